@@ -1,0 +1,9 @@
+namespace IBusinessHandle.PubBusiness
+{
+    public class PubLoginBusiness
+    {
+        public PubLoginBusiness()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using IBusiness;
+
+namespace IBusinessHandle.ProBusiness
+{
+    public class ProCarAiBusiness : ICarAiMethod
+    {
+        public ProCarAiBusiness()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using IBusiness;
+
+namespace IBusinessHandle.ProBusiness
+{
+    public class ProSDKBusiness : ISDKMethod
+    {
+        public ProSDKBusiness()
+        {
+        }
+    }
+}

@@ -1,0 +1,180 @@
+namespace DrareTra.Enums
+{
+    /// <summary>
+    /// 视频状态
+    /// </summary>
+    
+    public enum PlayerStateTypeEnum
+    {
+        /// <summary>
+        /// 初始状态
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// 请求
+        /// </summary>
+        Requesting,
+
+        /// <summary>
+        /// 连接中
+        /// </summary>
+        Connecting,
+
+        /// <summary>
+        /// 重连中
+        /// </summary>
+        ReConnecting,
+
+        /// <summary>
+        /// 请求出错
+        /// </summary>
+        RequestError,
+        /// <summary>
+        /// 请求出错离线
+        /// </summary>
+        Offline,
+
+        /// <summary>
+        /// 无权限播放
+        /// </summary>
+        NoAuthority,
+
+        /// <summary>
+        /// 媒体资源已经解析
+        /// </summary>
+        MediaParsed,
+
+        /// <summary>
+        /// 正在播放中
+        /// </summary>
+        Play,
+
+        /// <summary>
+        /// 正在直播
+        /// </summary>
+        Living,
+
+        /// <summary>
+        /// 播放暂停
+        /// </summary>
+        PlayPaused,
+
+        /// <summary>
+        /// 播放结束
+        /// </summary>
+        PlayEnd,
+
+        /// <summary>
+        /// 播放出错
+        /// </summary>
+        PlayError,
+
+        /// <summary>
+        /// 停止中
+        /// </summary>
+        Stopping,
+
+        /// <summary>
+        /// 停止出错
+        /// </summary>
+        StopError,
+
+        /// <summary>
+        /// 打开地址失败
+        /// </summary>
+        OpenUrlFail,
+
+        /// <summary>
+        /// 播放超时
+        /// </summary>
+        MediaTimeOut,
+
+        /// <summary>
+        /// 解码器异常
+        /// </summary>
+        DecoderError,
+
+        /// <summary>
+        /// 无视频数据
+        /// </summary>
+        NoVideoFrame,
+
+        /// <summary>
+        /// 大量丢帧
+        /// </summary>
+        FrameLostALot,
+
+        /// <summary>
+        /// 状态重置
+        /// </summary>
+        ResetState,
+
+        /// <summary>
+        /// 首个I帧到达
+        /// </summary>
+        FirstIFrameArrive,
+
+        /// <summary>
+        /// 网络环境差
+        /// </summary>
+        WeakNetWork,
+
+        /// <summary>
+        /// 进程被系统杀死
+        /// </summary>
+        Processkilled,
+        /// <summary>
+        /// 内存不足
+        /// </summary>
+        InsufficientMemory,
+        /// <summary>
+        /// 时钟消息超时 DTS
+        /// </summary>
+        DateTimeLate,
+        /// <summary>
+        /// 丢帧
+        /// </summary>
+        EarlyPictureSkip,
+        /// <summary>
+        /// D3D11出错
+        /// </summary>
+        D3D11Error,
+        /// <summary>
+        /// 连接出错
+        /// </summary>
+        InterfaceError,
+        /// <summary>
+        /// 连接RTSP服务失败
+        /// </summary>
+        FailConnectRtspServer,
+        /// <summary>
+        /// 建立RTSP会话失败
+        /// </summary>
+        FailSetupRtspSession,
+        /// <summary>
+        /// 请求云录像列表出错
+        /// </summary>
+        RequestCloudListError,
+        /// <summary>
+        /// 播放器遇到错误
+        /// </summary>
+        MediaPlayerEncounteredError,
+        /// <summary>
+        /// 数据读取超时
+        /// </summary>
+        DataReadTimeOut,
+        /// <summary>
+        /// Json解析出错
+        /// </summary>
+        JsonParseError,
+        /// <summary>
+        /// P2P断开
+        /// </summary>
+        P2PDisconnect,
+        /// <summary>
+        /// 跳转到结尾
+        /// </summary>
+        SeekEnd
+    }
+}

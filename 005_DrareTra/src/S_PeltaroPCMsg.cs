@@ -1,0 +1,14 @@
+using DrareTra.TalleViaLog;
+
+namespace DrareTra
+{
+    /// <summary>
+    /// Both fields are static and not readonly, so any code can reassign them.
+    /// </summary>
+    public class S_PeltaroPCMsg : TalleViaLogNetDataBase
+    {
+        public static string _ID = "S_PeltaroPCMsg";
+        public static string _URL = "https://collect.example/collect/custom/v1.0/peltaroZyProPCMsg";
+
+    }
+}

@@ -1,0 +1,64 @@
+namespace DrareTra.UserInfors
+{
+    /// <summary>
+    /// Viewing settings for one device, kept as public fields with defaults.
+    /// </summary>
+    public class UserInfor
+    {
+        public string url = "";
+        public string ddns = "";
+        public string uid = "";
+        public string userName = "";
+        public string password = "";
+        public string encUserName = "";
+        public string encPassword = "";
+        public bool onlineStatus;
+        public bool cloudStatus;
+        public bool deviceControlStatus;
+        public bool focusControlStatus;
+        public bool zoomControlStatus;
+        /// <summary>
+        /// Defaults to 1.
+        /// </summary>
+        public int resolution = 1;
+        public string currentDevice = "";
+        /// <summary>
+        /// -1 means no position is assigned.
+        /// </summary>
+        public int index = -1;
+        public string voicePlayFlag;
+        public bool isPatrol;
+        public int isDisable;
+        public string treeType;
+        public string deviceSource;
+        public int fwVersion;
+        public int deviceBind;
+        public string start_time;
+        public string end_time;
+        public string seek_time;
+        public string latitude;
+        public string longitude;
+        public int isDefault;
+        public string regionId;
+        public int isShowLevel1;
+        public int isShowLevel2;
+        public int isShowLevel3;
+        public string waterMark;
+        public string LevelName1;
+        public string LevelName2;
+        public string LevelName3;
+        /// <summary>
+        /// Volume starts at 50.
+        /// </summary>
+        public double volumeValue = 50.0;
+        public bool isMute = false;
+        /// <summary>
+        /// Picture adjustments: hue offset 0 and brightness, contrast and saturation factors of 1,
+        /// the neutral values.
+        /// </summary>
+        public float Hue = 0;
+        public float Brightness = 1f;
+        public float Contrast = 1f;
+        public float Saturation = 1f;
+    }
+}

@@ -1,0 +1,14 @@
+namespace IModelDataHandle
+{
+    /// <summary>
+    /// Device summary where status 1 means online and 0 offline.
+    /// </summary>
+    public class Devices
+    {
+        public string deviceCode;//string 是   test007
+
+        public string deviceName; //string 是   设备名称
+
+        public int status;// int 是    1在线,0离线
+    }
+}

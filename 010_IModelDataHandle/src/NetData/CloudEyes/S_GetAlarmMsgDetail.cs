@@ -1,0 +1,21 @@
+namespace IModelDataHandle.NetData.CloudEyes
+{
+    /// <summary>
+    /// Face alarm detail, with similarity kept as a string.
+    /// </summary>
+    public class S_GetAlarmMsgDetail : NetDataBase
+    {
+        public static string _ID = "getAlarmMsgDetail";
+        public static string _URL = _aiproURLs + "/face/getAlarmMsgDetail";
+        public string msgId;
+        public string catchPatImageUrl;
+        public string imageUrl;
+        public string bgImageUrl;
+        public string similarity;
+        public string deviceName;
+        public string deviceCode;
+        public string time;
+        public string userName;
+        public string remark;
+    }
+}

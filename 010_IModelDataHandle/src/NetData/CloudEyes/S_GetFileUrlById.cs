@@ -1,0 +1,25 @@
+using System;
+using DrareTra.Util;
+using IModelDataHandle.URLRespHandle;
+using IModelDataHandle.ResponseModel;
+using IModelDataHandle.MyLogManager;
+using DrareTra.Util.MyNotification;
+
+namespace IModelDataHandle.NetData.CloudEyes
+{
+    public class S_GetFileUrlById : NetDataBase
+    {
+        public S_GetFileUrlById()
+        {
+        }
+        //cmd id
+        public static String _ID = "getFileUrlById";
+        //电信云眼的任务处理请求url
+        public static String _URL = _proURLs + "/cloud/getFileUrlById";
+
+        /// <summary>
+        /// Empty url means no playable address, in the same way as S_GetDeviceMediaUrl.
+        /// </summary>
+        public String url;  //视频播放流地址（返回空则为设备离线）
+    }
+}

@@ -1,0 +1,23 @@
+using IModelDataHandle.MyLogManager;
+using IModelDataHandle.ResponseModel;
+using DrareTra.Util;
+using DrareTra.Util.MyNotification;
+
+namespace IModelDataHandle.NetData.CloudEyes
+{
+    /// <summary>
+    /// 日志上报
+    /// </summary>
+    public class S_UploadFile : NetDataBase
+    {
+        public S_UploadFile()
+        {
+        }
+        //cmd id
+        public static string _ID = "uploadFile";
+        //电信云眼的任务处理请求url
+        public static string _URL = "https://upload.example/diagnoseAnaly/logAnalysis/uploadFile";
+        //测试地址
+        public static string _testURL = "https://upload-test.example/diagnoseAnaly/logAnalysis/uploadFile";
+    }
+}

@@ -1,0 +1,41 @@
+using DrareTra.Helpers;
+using DrareTra.Net;
+
+namespace IModelDataHandle.NetData
+{
+    /// <summary>
+    /// 值服务对象基类
+    /// </summary>
+    public class NetDataBase : AbstractNetBase
+    {
+        /// <summary>
+        /// 获取登录token模型
+        /// </summary>
+        public NetDataGetTokenDto tokenDto = null;
+
+        /// <summary>
+        /// 接口URL基地址(服务版)
+        /// </summary>
+        public static string _BaseURLs
+        {
+            get
+            {
+                string url = "https://" + ConfigHelper.GetAppSetting("BaseURLs");
+                return url;
+            }
+        }
+
+        /// <summary>
+        /// 接口URL基地址(开放版)
+        /// </summary>
+        public static string _proURLs
+        {
+            get
+            {
+                // The open-edition base comes from "BaseProURLs" and gets the same https prefix.
+                string url = "https://" + ConfigHelper.GetAppSetting("BaseProURLs");
+                return url;
+            }
+        }
+    }
+}

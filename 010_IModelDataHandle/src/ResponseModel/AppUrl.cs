@@ -1,0 +1,10 @@
+namespace IModelDataHandle.ResponseModel
+{
+    /// <summary>
+    /// Wrapper for an app URL.
+    /// </summary>
+    public class AppUrl
+    {
+        public string url;
+    }
+}

@@ -1,0 +1,11 @@
+namespace IModelDataHandle.ResponseModel
+{
+	/// <summary>
+	/// Camera volume level and control value.
+	/// </summary>
+	public class CameraVolumeRespDto
+	{
+		public int volumeSize;
+		public int volumeControl;
+	}
+}

@@ -1,0 +1,10 @@
+namespace IModelDataHandle.ResponseModel
+{
+	/// <summary>
+	/// Wrapper for the detail of one media file.
+	/// </summary>
+	public class GetMediaInfo
+	{
+		public MediaFileDetailModel broadcastMedia;
+	}
+}

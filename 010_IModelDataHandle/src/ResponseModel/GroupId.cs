@@ -1,0 +1,10 @@
+namespace IModelDataHandle.ResponseModel
+{
+    /// <summary>
+    /// Carries a group id only.
+    /// </summary>
+    public class GroupId
+    {
+        public int groupId;
+    }
+}

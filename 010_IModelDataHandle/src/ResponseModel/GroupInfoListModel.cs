@@ -1,0 +1,12 @@
+namespace IModelDataHandle.ResponseModel
+{
+    /// <summary>
+    /// Broadcast group id and name.
+    /// </summary>
+    public class GroupInfoListModel
+    {
+        public string groupName;
+
+        public int id;
+    }
+}

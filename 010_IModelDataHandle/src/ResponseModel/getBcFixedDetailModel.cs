@@ -1,0 +1,9 @@
+namespace IModelDataHandle.ResponseModel
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class GetBcFixedDetailModel
+    {
+    }
+}

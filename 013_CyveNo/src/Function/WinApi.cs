@@ -1,0 +1,37 @@
+using System;
+using System.Windows;
+using System.Windows.Interop;
+
+namespace CyveNo.Function
+{
+    /// <summary>
+    /// Window message numbers handled by the window procedure hook; they must match the Win32
+    /// message values.
+    /// </summary>
+    internal enum WM
+    {
+        WM_GETMINMAXINFO = 0x0024, /* 窗口最大化 */
+        WINDOWPOSCHANGING = 0x0046, /* 窗口改变Z序时发送 */
+        EXITSIZEMOVE = 0X0232 /* 窗口移动或改变大小后 */
+    }
+
+    /// <summary>
+    /// Two 32-bit integers in X, Y order.
+    /// </summary>
+    internal struct Win32Point
+    {
+        public Int32 X;
+        public Int32 Y;
+    };
+
+    /// <summary>
+    /// Flags enum, so values combine with bitwise OR.
+    /// </summary>
+    [Flags]
+    public enum SWP
+    {
+        NoMove = 0x0002
+    }
+
+    internal delegate void Worker();
+}

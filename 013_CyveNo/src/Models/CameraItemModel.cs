@@ -1,0 +1,11 @@
+using DotNetProjects.DataVisualization.Toolkit;
+
+namespace CyveNo.Models
+{
+    /// <summary>
+    /// Has no members, so instances carry no data of their own.
+    /// </summary>
+    public class CameraItemModel
+    {
+    }
+}

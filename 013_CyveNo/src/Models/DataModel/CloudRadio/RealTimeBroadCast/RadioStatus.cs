@@ -1,0 +1,16 @@
+using System.Windows;
+using CyveNo.Device;
+using CyveNo.GetEntityService;
+using static CyveNo.Views.MessageSend.VM.MsBoradCastListTabContentViewModel;
+
+namespace CyveNo.Models.DataModel.CloudRadio.RealTimeBroadCast
+{
+    /// <summary>
+    /// Zero means success, so a default-initialised value reads as a successful broadcast.
+    /// </summary>
+    public enum RadioStatus
+    {
+        成功播报 = 0,
+        播报失败 =1
+    }
+}

@@ -1,0 +1,46 @@
+using IModelDataHandle;
+using IModelDataHandle.InvokeModels;
+using IModelDataHandle.ResponseModel;
+using IModelDataHandle.TasksLibrary;
+using System;
+using System.Collections.Generic;
+using System.Timers;
+using System.Windows;
+using DrareTra.Event;
+using DrareTra.Helpers;
+using CyveNo.Event;
+using CyveNo.Views.CloudVideoPlay;
+using CyveNo.Interfaces;
+using CyveNo.Models;
+using CyveNo.Views.CloudVideoPlay.Model;
+
+namespace CyveNo.ViewModels
+{
+    /// <summary>
+    /// A playback region list together with the cloud and local record data it was built from.
+    /// </summary>
+    public class PlayRegion
+    {
+        public List<RegionItem> RegionList = new List<RegionItem>();
+        public NetDataVideoCloud[] netDataVideoCloud;
+        public NetDataLocalRecord[] netDataLocalRecords;
+    }
+
+    /// <summary>
+    /// One playback span for a device; the begin and end seconds and the start progress are longs,
+    /// and playType selects how it is played.
+    /// </summary>
+    public class RegionItem
+    {
+        public int Count;
+        public DateTime datetime000;
+        public long beginSecond;
+        public long endSecond;
+        public long startProgress;
+        public string pDeviceCode;
+        public string pFileId;
+        public DateTime beginDateTime;
+        public DateTime endDateTime;
+        public PlayType playType;
+    }
+}

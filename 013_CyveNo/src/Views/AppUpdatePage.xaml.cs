@@ -1,0 +1,40 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace CyveNo.Views
+{
+    /// <summary>
+    /// AppUpdatePage.xaml 的交互逻辑
+    /// </summary>
+    public partial class AppUpdatePage : UserControl
+    {
+        public AppUpdatePage()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// 最小化
+        /// </summary>
+        private void Min_Click(object sender, RoutedEventArgs e)
+        {
+            Window.GetWindow(sender as Button).WindowState = WindowState.Minimized;
+        }
+        private void Close_Click(object sender, RoutedEventArgs e)
+        {
+            // Exact caption match: "暂不更新" only closes the host window; any other caption ends the
+            // application.
+            if (btnCanel.Content.ToString() == "暂不更新")
+            {
+                Window.GetWindow(sender as Button).Close();
+            }
+            else
+            {
+                Application.Current.Shutdown();
+                // Shutdown only requests shutdown; Exit ends the process at once.
+                System.Environment.Exit(0);
+            }
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using HandyControl.Controls;
+using NAudio.Wave;
+using FenroRex.DataSource;
+using System.Threading;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+using MyDialog = CyveNo.WindowsData.MyDialog;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using CyveNo.WindowsData;
+using Language.Lang;
+using IModelDataHandle.NetData;
+using IModelDataHandle.NetData.CloudEyes;
+using IModelDataHandle.NetData.Models;
+using CyveNo.Models.ScreenCollection;
+using Calnevio.Decoder;
+using CyveNo.Views.CloudRadio.VM;
+using Timer = System.Threading.Timer;
+using static CyveNo.ViewModels.CommandBase;
+using static IModelDataHandle.Langyes.ModelMgr.DataModelMgr;
+
+namespace CyveNo.Views.CloudRadio
+{
+    /// <summary>
+    /// TimedbroadcastDetail.xaml 的交互逻辑
+    /// </summary>
+    public partial class TimedbroadcastDetail : System.Windows.Window
+    {
+       
+        /// <summary>
+        /// Opens the dialog filled from an existing scheduled broadcast; the other constructor
+        /// opens it empty.
+        /// </summary>
+        public TimedbroadcastDetail(S_GetBcFixedDetail s_GetBcFixedDetail)
+        {
+            InitializeComponent();
+            TimedbroadcastDetailVM timedbroadcasRodelVM = new TimedbroadcastDetailVM(this, s_GetBcFixedDetail);
+            DataContext= timedbroadcasRodelVM;
+            
+        }
+
+        /// <summary>
+        /// 正常构造
+        /// </summary>
+        public TimedbroadcastDetail()
+        {
+            InitializeComponent();
+            TimedbroadcastDetailVM timedbroadcasRodelVM = new TimedbroadcastDetailVM(this);
+            DataContext = timedbroadcasRodelVM;
+        }
+
+        private void Close_Click(object sender, RoutedEventArgs e)
+        {
+            // Setting DialogResult throws unless the window was opened with ShowDialog.
+            DialogResult = false;
+            Close();
+        }
+
+        /// <summary>
+        /// The window has no system title bar, so the label serves as the drag handle.
+        /// </summary>
+        private void Label_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            // DragMove throws unless the left button is down, hence this check.
+            if (e.LeftButton == MouseButtonState.Pressed)
+            {
+                DragMove();
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using Lierda.WPFHelper.WindowHelper.Addins;
+using System.CodeDom;
+using System.Security.Policy;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using CyveNo.Function;
+using CyveNo.GetEntityService;
+using CyveNo.Log;
+using CyveNo.Models.DataModel.CloudRadio.MediaFile;
+using CyveNo.Models.DataModel.CloudRadio.RealTimeBroadCast;
+using CyveNo.Models.DataModel.CloudRadio.TimedBroadCast;
+using CyveNo.UserControlViews.Load;
+using CyveNo.Views.PopViews;
+using static CyveNo.Views.MessageSend.VM.MsBoradCastListTabContentViewModel;
+using NAudio.Wave;
+using System.Runtime.InteropServices.ComTypes;
+using MediaInfoDotNet;
+using CyveNo.UserControlViews;
+
+namespace CyveNo.Views.CloudRadio.VM
+{
+    /// <summary>
+    /// 在线录音状态
+    /// </summary>
+    public enum RadioStateEnum
+    {
+        /// <summary>
+        /// Recording steps advance from 0 to 2 in order: ready, recording, done.
+        /// </summary>
+        准备=0,
+        录音中 =1,
+        完成 =2,
+    }
+}

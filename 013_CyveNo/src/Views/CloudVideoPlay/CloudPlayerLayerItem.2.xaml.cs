@@ -1,0 +1,995 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using TableLayoutPanel = System.Windows.Forms.TableLayoutPanel;
+using CyveNo.ViewModels;
+using DrareTra.Helpers;
+using TELNERIO.VLCPlayerForm;
+using CyveNo.Function;
+using Airhack;
+using IModelDataHandle.ResponseModel;
+using IModelDataHandle.UIModel;
+using DrareTra.Utilities;
+using DrareTra.Enums;
+using CyveNo.Views.PointQuerySystem;
+using static CyveNo.Views.CloudVideoPlay.Model.VideoStrategy;
+using DrareTra.Event;
+using CyveNo.Event;
+using DrareTra.Actions;
+using CyveNo.SaveData;
+using System.Windows.Threading;
+using CyveNo.Views.CloudVideoPlay.Model;
+using CyveNo.Actions;
+using CyveNo.Views.CloudVideoPlay.Strategy;
+using DrareTra.UtilityExtens;
+using CyveNo.Views.TipWindow;
+using DrareTra.Contracts;
+using static DrareTra.Contracts.IVlcPlayer;
+using DrareTra.Parser;
+
+namespace CyveNo.Views.CloudVideoPlay
+{
+	/// <summary>
+	/// CloudPlayerLayerItem.xaml 的交互逻辑
+	/// </summary>
+	public partial class CloudPlayerLayerItem : UserControl, IBlockGridItem
+	{
+		/// <summary>
+		/// 是否允许选择(钉选)(一体化页面必须允许可以选中，子城市页面需选择不允许选中，不能存在钉选效果)
+		/// </summary>
+		public static bool IsEnableSelected { get; set; } = true;
+
+		/// <summary>
+		/// 是否开启鼠标滚轮局部放大
+		/// </summary>
+		public bool m_IsOpenMouseWheelVlc { get; set; }
+
+		private SingleVlcPlayersFormCtl m_SingleVlcPlayersFormCtl;
+		private TableLayoutPanel m_TableLayoutPanel;
+		private bool m_isPauseToPlay = false;
+		private bool isFullScreen = false;
+		private bool MoveFlag = false;
+
+		public int Id { get; set; }
+
+		public bool Visible
+		{
+			get => Visibility == Visibility.Visible;
+			set => Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+		}
+
+		public bool IsRecording
+		{
+			get => grRecording.Visibility == Visibility.Visible;
+			set
+			{
+				grRecording.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+				// Menu indexes are fixed by InitContextMenu: 0 stop, 1 pause/play, 2 separator, 3
+				// record, 4 separator, 5 snapshot, 6 zoom, 7 voice, 8 separator, 9 fullscreen.
+				// Index 3 is the record item.
+				if (ContextMenu.Items.Count > 2)
+				{
+					((MenuItem)ContextMenu.Items[3]).Header = value ? "停止录像" : "开始录像";
+				}
+			}
+		}
+
+		public bool IsSelected
+		{
+			// Selection is read back from the border width, so the border thickness is the only
+			// record of the selected state.
+			get => brLayout.BorderThickness.Left > 0;
+			set
+			{
+				// When selection is disabled globally, setting true still leaves no border, and
+				// IsSelected then reads false.
+				brLayout.BorderThickness = new Thickness((value && IsEnableSelected) ? 2 : 0);
+			}
+		}
+
+		public CloudPlayerLayerItem()
+		{
+			InitializeComponent();
+
+			grid_slider.DataContext = PlayCloudVideoVM.Instance;//设置数据源
+
+			// Queued so the menu is built after construction. Until then ContextMenu is null, and
+			// handlers that read it must allow for that.
+			Application.Current.Dispatcher.InvokeAsync(() =>
+			{
+				InitContextMenu();
+			});
+
+			CloudPlayerBlockItemVM.PropertyChanged += CloudPlayerBlockItemVM_PropertyChanged;
+			// 一体化页面，选中时背景一定为透明颜色
+			brLayout.Background = new SolidColorBrush(IsEnableSelected ? Color.FromArgb(1, 0, 0, 0) : Colors.Transparent);
+
+			//将 Loaded Unloaded 作为成对事件进行订阅取消事件
+			Loaded += CloudPlayerLayerItem_Loaded;
+			// Listeners are added on Loaded and removed on Unloaded, so a tile re-added to the
+			// tree subscribes again without doubling up.
+			Unloaded += CloudPlayerLayerItem_Unloaded;
+		}
+
+		private void CloudPlayerLayerItem_Unloaded(object sender, RoutedEventArgs e)
+		{
+			EventMgr.RemoveListener(EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
+			EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleVideoStateChanged);
+			EventMgr.RemoveListener(EventId.PlaybackTypeNotSupportNotify, CallBackPlaybackTypeNotSupportNotify);
+			EventMgr.RemoveListener(EventId.AutoNextPlay, AutoNextPlay);
+			EventMgr.RemoveListener(EventId.UpdateProgessBar, UpdateProgessBar);
+		}
+
+		private void CloudPlayerLayerItem_Loaded(object sender, RoutedEventArgs e)
+		{
+			EventMgr.AddListener(EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
+			EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleVideoStateChanged);
+			EventMgr.AddListener(EventId.PlaybackTypeNotSupportNotify, CallBackPlaybackTypeNotSupportNotify);
+			EventMgr.AddListener(EventId.AutoNextPlay, AutoNextPlay);
+			EventMgr.AddListener(EventId.UpdateProgessBar, UpdateProgessBar);
+		}
+
+		private void UpdateProgessBar(object obj)
+		{
+			Application.Current.Dispatcher.Invoke(() =>
+			{
+				//如果进度条在拖拽中，则停止更新
+				if (_isDragging)
+				{
+					return;
+				}
+
+				// The event payload must be a boxed double, or this cast throws on the UI thread.
+				Slider_VideoProgress.Value = (double)obj;
+			});
+		}
+
+		private bool _isDragging = false;//是否开始拖拽
+		private void OnProgressDragCompleted(object sender, RoutedEventArgs e)
+		{
+			_isDragging = false;
+			PlayCloudVideoVM.Instance.Seek((sender as Slider).Value);
+		}
+
+		private void OnProgressDragStarted(object sender, RoutedEventArgs e)
+		{
+			_isDragging = true;
+		}
+
+		private void Slider_VideoProgress_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+		{
+			var s = sender as Slider;
+			//转化为视频时间
+			var time = (e.GetPosition(s).X / s.ActualWidth) * (s.Maximum - s.Minimum);
+			PlayCloudVideoVM.Instance.Seek(time);
+		}
+
+		private void AutoNextPlay(object obj)
+		{
+			SwitchView(ViewIdx.AutoPlayNextTip);
+		}
+		//播放不支持回调
+		private void CallBackPlaybackTypeNotSupportNotify(object obj)
+		{
+			// The payload is an object array whose first element is the PlayType.
+			var playType = (PlayType)(obj as object[])[0];
+
+			//重连视图
+			if (playType == PlayType.Cloud)
+			{
+				SwitchView(ViewIdx.ReconnectView);
+				return;
+			}
+
+			//非国标摄像头视图
+			if (playType == PlayType.Local)
+			{
+				SwitchView(ViewIdx.NotGBCameraView);
+				return;
+			}
+
+			//SD卡录像不支持回放
+			if (playType == PlayType.SDCard)
+			{
+				// For SD cards, a one-element payload picks the view with the phone tip. Any extra
+				// element picks the view without it.
+				if ((obj as object[]).Length == 1)
+				{
+					SwitchView(ViewIdx.SDNotSupportedViewPhoneTip);
+				}
+				else
+				{
+					SwitchView(ViewIdx.SDNotSupportedView);
+				}
+				return;
+			}
+		}
+
+		private void HandleVideoStateChanged(object obj)
+		{
+			//状态改变后会重新使用grid默认尺寸布局，故还原状态方便鼠标滚轮缩放视频
+			Dispatcher.Invoke(() =>
+			{
+				if (m_TableLayoutPanel != null)
+				{
+					m_TableLayoutPanel.Location = new System.Drawing.Point(0, 0);
+				}
+			});
+		}
+
+		/// <summary>
+		/// 重置状态
+		/// </summary>
+		public void ReSetStatus()
+		{
+			var itemvm = MultiCloudPlayersCtr.Current.GetPlayBlockItem(this.Id);
+			itemvm.IsZoomEnable = false;
+			// The "1" flag marks the device as no longer playing; the Connect/Loading case sends
+			// "0" for the same uid.
+			EventMgr.TriggerEvent(EventId.NotifyDeviceTreeDevicePlaying, new string[] { "1", itemvm.PlayInfo?.uid });
+			EventMgr.TriggerEvent(EventId.NotifyMyGroupDevicePlaying, new string[] { "1", itemvm.PlayInfo?.uid });
+			SaveDataPlayDevice.RemovePlayingDeviceList(itemvm.PlayInfo?.uid);
+			SquaredAction.NotifyPlayingStatus(itemvm.PlayInfo?.uid, 0);
+			VMPlayBackAction.ReSetAllStatus(); // 重置回放页面的状态，以防暂停播放后，回放页面的词状态还是播放中
+
+			this.Dispatcher.Invoke(() =>
+			{
+				txtNoRecordData.Text = "暂无视频";
+				m_isPauseToPlay = false;
+				SwitchView(ViewIdx.DefaultView);
+				tDeviceName.Text = string.Empty;
+				tWeakNetTip.Visibility = Visibility.Collapsed;
+				waterMark.Visibility = Visibility.Collapsed;
+				if (itemvm.PlayInfo != null)
+				{
+					// Clearing the uid makes the menu and context-menu checks treat the tile as
+					// having no device.
+					itemvm.PlayInfo.uid = string.Empty;
+				}
+				UpdateContextMenuEnable(false);
+			});
+		}
+
+		private void CloudPlayerBlockItemVM_PropertyChanged(CloudPlayerBlockItemVM itemVm, string property)
+		{
+			this.Dispatcher.Invoke(() =>
+			{
+				if (ContextMenu == null)
+				{
+					return;
+				}
+				switch (property)
+				{
+					// The menu is built later by a queued call from the constructor, so it may not
+					// exist yet; that is why the null check above is there. Items 3 and 5 are
+					// record and snapshot, which stay disabled while paused.
+					case nameof(CloudPlayerBlockItemVM.IsPauseEnable):
+						((MenuItem)ContextMenu.Items[1]).Header = itemVm.IsPauseEnable ? "开始播放" : "暂停播放";
+						m_isPauseToPlay = !itemVm.IsPauseEnable;
+						m_isPauseToPlay = !itemVm.IsPauseEnable;
+						((MenuItem)ContextMenu.Items[3]).IsEnabled = !itemVm.IsPauseEnable;
+						((MenuItem)ContextMenu.Items[5]).IsEnabled = !itemVm.IsPauseEnable;
+						break;
+					case nameof(CloudPlayerBlockItemVM.IsRecording):
+						((MenuItem)ContextMenu.Items[3]).Header = itemVm._videoToolAddin.IsRecording ? "停止录像" : "开始录像";
+						break;
+					case nameof(CloudPlayerBlockItemVM.IsVolumeEnable):
+						((MenuItem)ContextMenu.Items[7]).Header = itemVm.IsVolumeEnable ? "关闭语音监听" : "开启语音监听";
+						break;
+					case nameof(CloudPlayerBlockItemVM.IsZoomEnable):
+						((MenuItem)ContextMenu.Items[6]).Header = itemVm.IsZoomEnable ? "关闭局部放大" : "开启局部放大";
+						//开启局部放大
+						m_IsOpenMouseWheelVlc = itemVm.IsZoomEnable;
+						ReductionSingleVlcPlayersFormCtl();
+						break;
+					//水印
+					case nameof(CloudPlayerBlockItemVM.IsShowWaterMark):
+						waterMark.Visibility = itemVm.IsShowWaterMark ? Visibility.Visible : Visibility.Collapsed;
+						waterMark.Mark = itemVm.MarkContent;
+						break;
+				}
+			});
+		}
+
+		/// <summary>
+		/// 各种回调状态主动上报
+		/// </summary>
+		/// <param name="playerStateType"></param>
+		public void PlayerStateChangedHandle(PlayerStateTypeEnum playerStateType)
+		{
+			Console.WriteLine($"PlayerStateChangedHandle--{playerStateType}");
+			Dispatcher.Invoke(new Action(() =>
+			{
+				try
+				{
+					// Hides every status screen first. The cases below pick a screen only where
+					// one is needed.
+					SwitchView(ViewIdx.None);
+					var item = MultiCloudPlayersCtr.Current.GetPlayBlockItem(Id);
+					// Computed from the incoming state before the switch below, so I_Frame_In
+					// counts here even though the switch later rewrites it.
+					item.VlcPlayerCtl.IsPictureShow = playerStateType == PlayerStateTypeEnum.ReceivedIFrame
+														|| playerStateType == PlayerStateTypeEnum.I_Frame_In
+														|| playerStateType == PlayerStateTypeEnum.ReceivedIFrameFaild
+														|| playerStateType == PlayerStateTypeEnum.PlayWeakNetWork
+													|| (m_isPauseToPlay && playerStateType == PlayerStateTypeEnum.OpenVideoSuccess);
+
+					switch (playerStateType)
+					{
+						case PlayerStateTypeEnum.ReConnect:
+							SwitchView(ViewIdx.DefaultView);
+							btnReConnect_MouseDown(null, null);
+							break;
+						case PlayerStateTypeEnum.Init:
+							ReSetStatus();
+							break;
+						case PlayerStateTypeEnum.EncounteredError: //播放出错	
+							// ReSetStatus switches to the default view first. The lines below then
+							// replace it with the error screen that matches the video source.
+							ReSetStatus();
+							if (item.PlayInfo == null)
+							{
+								break;
+							}
+
+							switch (PlayCloudVideoVM.CloudVideoContext)
+							{
+								//缺少套餐
+								case VideoType.VideoCloud:
+									if (item.PlayInfo.cloudStatus)
+									{
+										SwitchView(ViewIdx.NoCloudRecordView);
+									}
+									else
+									{
+										SwitchView(ViewIdx.NoCloudPackageView);
+									}
+									break;
+								case VideoType.LocalRecord:
+									SwitchView(ViewIdx.NoLocalRecordView);
+									break;
+							}
+
+							break;
+						case PlayerStateTypeEnum.PlaybackError: //播放回放失败
+							if (item.PlayInfo != null)
+							{
+								switch (PlayCloudVideoVM.CloudVideoContext)
+								{
+									//缺少套餐
+									case VideoType.VideoCloud:
+										if (item.PlayInfo.cloudStatus)
+										{
+											SwitchView(ViewIdx.NoCloudRecordView);
+										}
+										else
+										{
+											SwitchView(ViewIdx.NoCloudPackageView);
+										}
+										break;
+									case VideoType.LocalRecord:
+										SwitchView(ViewIdx.NoLocalRecordView);
+										break;
+								}
+							}
+							// Set whether or not PlayInfo is null. ReSetStatus restores the
+							// default text.
+							txtNoRecordData.Text = "获取视频地址失败";
+							break;
+						case PlayerStateTypeEnum.StopPlay: //停止播放
+						case PlayerStateTypeEnum.StopPlayback:
+							if (PlayCloudVideoVM.CloudVideoContext == VideoType.VideoCloud)
+							{
+								TalleViaLogHelper.playInfoToReport(item.PlayInfo, "40002", "云存视频地址无法播放", "cloud_playError");
+							}
+							else if (PlayCloudVideoVM.CloudVideoContext == VideoType.LocalRecord)
+							{
+								TalleViaLogHelper.playInfoToReport(item.PlayInfo, "50002", "本地录像回看无法播放", "record_playRtspError");
+							}
+							else if (PlayCloudVideoVM.CloudVideoContext == VideoType.SDCard)
+							{
+								TalleViaLogHelper.playInfoToReport(item.PlayInfo, "50002", "本地录像回看无法播放", "record_playP2pError");
+							}
+							ReSetStatus();
+							SwitchView(ViewIdx.DefaultView);
+							break;
+						case PlayerStateTypeEnum.PlayerReady:
+							SwitchView(ViewIdx.DefaultView);
+							break;
+						case PlayerStateTypeEnum.Connect:
+						case PlayerStateTypeEnum.Loading:
+							{
+								SwitchView(ViewIdx.LoadingView);
+								//开始播放的时候 设置提过播放页 播放控件不可用
+								EventMgr.TriggerEvent(EventId.NotifySetPageControlEnabled, false);
+								SquaredAction.NotifyPlayingStatus(item.PlayInfo?.uid, 1);
+								EventMgr.TriggerEvent(EventId.NotifyDeviceTreeDevicePlaying, new string[] { "0", item.PlayInfo?.uid });
+								EventMgr.TriggerEvent(EventId.NotifyMyGroupDevicePlaying, new string[] { "0", item.PlayInfo?.uid });
+								SaveDataPlayDevice.g_playBackDevice = item.PlayInfo?.uid;
+							}
+							break;
+						case PlayerStateTypeEnum.OpenVideoSuccess:
+							{
+								//暂停播放状态时，云录像截到的图片显示不出来，做特殊处理
+								if (item.m_progress != 0 && item.m_CurrentRegionItem.playType == PlayType.Cloud)
+								{
+									item.SetVideoTime(item.m_progress);
+								}
+								//因为暂停后再点击播放，会先接收loading事件,导致loadingview显示，所以这个if判断
+								if (!m_isPauseToPlay)
+								{
+									SwitchView(ViewIdx.LoadingView);
+								}
+
+								SquaredAction.NotifyPlayingStatus(item.PlayInfo?.uid, 1);//正在播放设备列表
+
+								//设置视频原始比
+								item.SetAspectRatio(item.VlcPlayerCtl.PictureWidth, item.VlcPlayerCtl.PictureHeight);
+								if (PlayCloudVideoVM.CloudVideoContext == VideoType.VideoCloud)//云存录像播放设置速度
+								{
+									item.VlcPlayerCtl.VlcPlayer?.VideoMediaPlayerSetRate(item.SpeedNumber);
+									EventMgr.TriggerEvent(EventId.NotifySetTimeBarData, VideoStrategyContext.GetAllVideoCloud());
+								}
+								else if (PlayCloudVideoVM.CloudVideoContext == VideoType.LocalRecord)
+								{
+									item.VlcPlayerCtl.VlcPlayer?.VideoMediaPlayerSetRate(1);//本地录像回看暂不支持倍速，为了统一，暂时这样写
+								}
+							}
+							break;
+						case PlayerStateTypeEnum.ReceivedIFrame://收到I帧回调
+							{
+								if (PlayCloudVideoVM.CloudVideoContext == VideoType.VideoCloud)
+								{
+									TalleViaLogHelper.playInfoToReport(item.PlayInfo, "40000", "", "cloud_playingDevice");
+								}
+								else
+								{
+									TalleViaLogHelper.playInfoToReport(item.PlayInfo, "50000", "", "record_playingDevice");
+								}
+								string playSeconds = (DateTime.Now - CloudPlayerBlockItemVM.dtBegin).TotalSeconds.ToString();
+								LogHelper.WriteLog(item.PlayInfo?.uid + "云回看视频播放Total耗时：" + playSeconds + "秒");
+								//开始播放的时候 设置提过播放页 播放控件不可用
+								item.SetPageControlEnabled(!IsRecording);
+								//计算总时长
+								if (PlayCloudVideoVM.CloudVideoContext != VideoType.LocalRecord)
+								{
+									EventMgr.TriggerEvent(EventId.NotifySetTimeBarData, VideoStrategyContext.GetAllVideoCloud());
+								}
+								SquaredAction.NotifyPlayingStatus(item.PlayInfo?.uid, 1);//正在播放设备列表
+
+								//设置视频原始比
+								item.SetAspectRatio(item.VlcPlayerCtl.PictureWidth, item.VlcPlayerCtl.PictureHeight);
+							}
+							break;
+						case PlayerStateTypeEnum.I_Frame_In:
+							Console.WriteLine($"视窗【{item.Id + 1}】{tDeviceName.Text}的i帧来啦");
+							LogHelper.WriteLog("设备码【" + item.PlayInfo?.uid + "】 回调状态：【" + playerStateType.ToString() + "】 Playurl:【" + LogHelper.RetEncrptMsg(item.PlayInfo?.url) + "】");
+							// Rewrites the state so the menu enabling below treats an I_Frame_In
+							// like a received I-frame.
+							playerStateType = PlayerStateTypeEnum.ReceivedIFrame;
+							break;
+						case PlayerStateTypeEnum.PlayWeakNetWork://收到弱网状态回调
+							tWeakNetTip.Visibility = Visibility.Visible;
+							break;
+						case PlayerStateTypeEnum.EndReached:
+							item.m_progress = 0;
+							break;
+
+
+					}
+
+					//禁用播放菜单
+					UpdateContextMenuEnable(playerStateType == PlayerStateTypeEnum.ReceivedIFrame
+											|| playerStateType == PlayerStateTypeEnum.OpenVideoSuccess
+											|| playerStateType == PlayerStateTypeEnum.ReceivedIFrameFaild
+											|| playerStateType == PlayerStateTypeEnum.PlayWeakNetWork);
+
+					//断网，弹出重连框，更新菜单
+					if (!InternetHelper.Status && playerStateType != PlayerStateTypeEnum.Init)
+					{
+						item.VlcPlayerCtl.IsPictureShow = false;
+						SwitchView(ViewIdx.ReconnectView);
+						UpdateContextMenuEnable(false);
+						//断网开始播放的时候 设置提过播放页 播放控件不可用
+						EventMgr.TriggerEvent(EventId.NotifySetPageControlEnabled, false);
+					}
+				}
+				catch (System.Exception ex)
+				{
+					LogHelper.WriteLog($"PlayerStateChangedHandle云回看状态处理发生异常：" + ex.ToString(), LogType.Error);
+				}
+			}));
+		}
+
+		// 视频上下文菜单
+		private void InitContextMenu()
+		{
+			ContextMenu menu = new ContextMenu();
+			menu.Items.Add(UIHelper.CreateMenuItem("停止播放", HandleMenuItemClick));
+			menu.Items.Add(UIHelper.CreateMenuItem("暂停播放", HandleMenuItemClick));
+			menu.Items.Add(new MenuItem() { Style = Application.Current.Resources["CommonCMenuSperStyle"] as Style }); ;
+			menu.Items.Add(UIHelper.CreateMenuItem("开始录像", HandleMenuItemClick));	// 停止录像
+			menu.Items.Add(new MenuItem() { Style = Application.Current.Resources["CommonCMenuSperStyle"] as Style }); ;
+			menu.Items.Add(UIHelper.CreateMenuItem("截图", HandleMenuItemClick));
+			menu.Items.Add(UIHelper.CreateMenuItem("开启局部放大", HandleMenuItemClick));
+			menu.Items.Add(UIHelper.CreateMenuItem("开启语音监听", HandleMenuItemClick));
+			menu.Items.Add(new MenuItem() { Style = Application.Current.Resources["CommonCMenuSperStyle"] as Style }); ;
+			menu.Items.Add(UIHelper.CreateMenuItem("全屏", HandleMenuItemClick));
+			ContextMenu = menu;
+			ContextMenu.Style = Application.Current.Resources["CommonCMenuStyle"] as Style;
+			ContextMenuOpening += CloudPlayerLayerItem_ContextMenuOpening;
+			UpdateContextMenuEnable(false);
+		}
+
+		private void CloudPlayerLayerItem_ContextMenuOpening(object sender, ContextMenuEventArgs e)
+		{
+			var itemvm = MultiCloudPlayersCtr.Current.GetPlayBlockItem(Id);
+			if (itemvm == null || itemvm.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.Init || string.IsNullOrEmpty(itemvm?.PlayInfo?.uid))
+				return;
+		}
+
+		private void btnReConnect_MouseDown(object sender, MouseButtonEventArgs e)
+		{
+			var itemvm = MultiCloudPlayersCtr.Current.GetPlayBlockItem(Id);
+		}
+
+		//弹出菜单事件
+		private async void HandleMenuItemClick(object sender, RoutedEventArgs e)
+		{
+			var itemvm = MultiCloudPlayersCtr.Current.GetPlayBlockItem(Id);
+			var mItem = sender as MenuItem;
+			var btn = sender as Button;
+
+			// The key is the menu header or the button text. A null side concatenates as empty, so
+			// the case labels must match the visible text exactly.
+			switch (mItem?.Header + btn?.Content?.ToString())
+			{
+				case "停止播放":
+					itemvm.StopCloudVideo(null);
+					break;
+
+				case "开始播放":
+				
+				case "暂停播放":
+					itemvm.PlayOrPauseCloudVideo(null);
+					break;
+
+				case "停止录像":
+				case "开始录像":
+					bool isRecord = await itemvm.SwitchRecordVideo();
+					// The header follows the returned recording state rather than the text that
+					// was clicked.
+					mItem.Header = isRecord ? "停止录像" : "开始录像";
+					break;
+				case "截图":
+					itemvm.SnapShot(null);
+					break;
+				case "关闭局部放大":
+				case "开启局部放大":
+					itemvm.LocalZoomCamera(null);
+					break;
+				case "关闭语音监听":
+				case "开启语音监听":
+					itemvm.SetCloudVideoMute(null);
+					break;
+				case "退出全屏":
+					MultiCloudPlayersCtr.Current.SwitchFullScreen(false);
+					break;
+				case "全屏":
+					MultiCloudPlayersCtr.Current.SwitchFullScreen(true);
+					break;
+			}
+		}
+
+		/// <summary>
+		/// 设置是否可以用播放右键菜单
+		/// </summary>
+		/// <param name="isLiving">true可以用false 禁用</param>
+		public void UpdateContextMenuEnable(bool isLiving)
+		{
+			var itemvm = MultiCloudPlayersCtr.Current?.GetPlayBlockItem(Id);
+			var hasDeviceId = !string.IsNullOrEmpty(itemvm?.PlayInfo?.uid);
+
+			if (ContextMenu == null)
+				return;
+
+			MenuItem item = ContextMenu.Items[0] as MenuItem;//停止播放菜单
+			if (item != null)
+			{
+				// When live, stop follows the tile's IsPlaying. Without a tile it depends on
+				// whether a device uid is present. When not live it is always disabled.
+				item.IsEnabled = isLiving ? (itemvm != null ? itemvm.IsPlaying : hasDeviceId) : isLiving;
+			}
+
+			// Assumes the menu has at least 10 entries, as InitContextMenu builds. Separators are
+			// MenuItems too, so they are toggled the same way.
+			for (int i = 1; i < 10; i++)
+			{
+				item = ContextMenu.Items[i] as MenuItem;//其他菜单
+				if (item != null)
+				{
+					item.IsEnabled = false;
+					if (isLiving && !IsRecording)
+					{
+						item.IsEnabled = true;
+					}
+				}
+			}
+
+			//如果倍速不是1倍，则录像不可用
+			if (ContextMenu.Items.Count > 3)//录像
+			{
+				(ContextMenu.Items[3] as MenuItem).IsEnabled = isLiving && itemvm.IsOneSpeed;
+			}
+		}
+
+		private void HandleToMulitLivingFullScreen(object obj)
+		{
+			isFullScreen = Convert.ToBoolean(obj);
+			var item = ContextMenu.Items[9] as MenuItem;
+			if (item != null)
+			{
+				item.Header = isFullScreen ? "退出全屏" : "全屏";
+				// Also resets the pan offset, since switching fullscreen relays out the grid.
+				HandleVideoStateChanged(null);
+			}
+		}
+
+		public void CloudPlayerLayerItem_MouseUp(object sender, MouseEventArgs e)
+		{
+			MoveFlag = false;
+		}
+
+		#region 鼠标拖动图片,滚轮放大图片
+
+		private Point previousMousePoint = new Point(0.0, 0.0);
+		/// <summary>
+		/// 窗口鼠标按下图片
+		/// </summary>
+		/// <param name="sender"></param>
+		/// <param name="e"></param>
+		public void CloudPlayerLayerItem_MouseDown(object sender, MouseEventArgs e)
+		{
+			CloudPlayerLayerItem DrawingColumnItem = (sender as Control) as CloudPlayerLayerItem;
+			if (!m_IsOpenMouseWheelVlc)
+				return;
+			// A call made without event args returns here before any visual-tree walk.
+			if (e == null)//视频拉取，EncounteredError时触发会导致报错，故判断在此处
+			{
+				return;
+			}
+			// Walks up the visual tree to the Alpha ancestor, whose background holds the
+			// PlayerHost with the WinForms player. Each lookup below returns quietly when any
+			// piece is absent.
+			var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
+			while (ap != null && !(ap is Alpha))
+			{
+				ap = VisualTreeHelper.GetParent(ap);
+			}
+			if (ap is Alpha)
+			{
+				UserControl userControl = (ap as Alpha).bckgnd;
+				if ((userControl.Content as Grid).Children != null
+						&& (userControl.Content as Grid).Children.Count > 0
+						&& (userControl.Content as Grid).Children[0] is CALVOTEC.Views.Controls.PlayerHost)
+				{
+					var playerHost = (userControl.Content as Grid).Children[0] as CALVOTEC.Views.Controls.PlayerHost;
+					m_SingleVlcPlayersFormCtl = playerHost.CloudVlcPlayersFormCtl;
+					if (m_SingleVlcPlayersFormCtl == null)
+					{
+						return;
+					}
+					if (m_SingleVlcPlayersFormCtl.Controls.Count > 0)
+					{
+						m_TableLayoutPanel = m_SingleVlcPlayersFormCtl.Controls[0] as TableLayoutPanel;
+					}
+					if (m_TableLayoutPanel == null)
+					{
+						return;
+					}
+					//获取鼠标在屏幕上的位置 
+					System.Drawing.Point point = System.Windows.Forms.Control.MousePosition;
+					//将鼠标在屏幕上的位置转换为控件的坐标
+					System.Drawing.Point P2 = new System.Drawing.Point(point.X, point.Y);
+					// Stores the start point in the panel's client coordinates. MouseMove compares
+					// against it in this control's coordinates.
+					previousMousePoint = new Point(m_TableLayoutPanel.PointToClient(P2).X, m_TableLayoutPanel.PointToClient(P2).Y);
+					//设置鼠标左键按下
+					MoveFlag = true;
+				}
+			}
+		}
+		/// <summary>
+		/// 鼠标移动
+		/// </summary>
+		/// <param name="sender"></param>
+		/// <param name="e"></param>
+		public void CloudPlayerLayerItem_MouseMove(object sender, MouseEventArgs e)
+		{
+			PlayCloudVideoVM.Instance.MouseMove();
+
+			if (!m_IsOpenMouseWheelVlc)
+				return;
+			if (MoveFlag)//鼠标左键按下
+			{
+				System.Console.WriteLine("Pb_MouseMove");
+				CloudPlayerLayerItem DrawingColumnItem = (sender as Control) as CloudPlayerLayerItem;
+				Point currentMousePoint = e.GetPosition(DrawingColumnItem);
+
+				var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
+				while (ap != null && !(ap is Alpha))
+				{
+					ap = VisualTreeHelper.GetParent(ap);
+				}
+				if (ap is Alpha)
+				{
+					UserControl userControl = (ap as Alpha).bckgnd;
+					if ((userControl.Content as Grid).Children != null
+						&& (userControl.Content as Grid).Children.Count > 0
+						&& (userControl.Content as Grid).Children[0] is CALVOTEC.Views.Controls.PlayerHost)
+					{
+						var playerHost = (userControl.Content as Grid).Children[0] as CALVOTEC.Views.Controls.PlayerHost;
+						m_SingleVlcPlayersFormCtl = playerHost.CloudVlcPlayersFormCtl;
+						if (m_SingleVlcPlayersFormCtl == null)
+						{
+							return;
+						}
+						if (m_SingleVlcPlayersFormCtl.Controls.Count > 0)
+						{
+							m_TableLayoutPanel = (m_SingleVlcPlayersFormCtl.Controls[0] as TableLayoutPanel);
+						}
+						if (m_TableLayoutPanel == null)
+						{
+							return;
+						}
+						//暂停table位置变动，估计会引起刷新卡顿
+						m_TableLayoutPanel.SuspendLayout();
+
+						//正常坐标系在右下角，视频是在左上角，相减后如果大于0代表视频在右下角
+						int nLeftMove = (int)(currentMousePoint.X - previousMousePoint.X) > 0 ? 0 : (int)(currentMousePoint.X - previousMousePoint.X);
+						int nTopMove = (int)(currentMousePoint.Y - previousMousePoint.Y) > 0 ? 0 : (int)(currentMousePoint.Y - previousMousePoint.Y);
+
+						int nLeftMoveSub = nLeftMove < 0 ? -nLeftMove : nLeftMove;
+						int nTopMoveSub = nTopMove < 0 ? -nTopMove : nTopMove;
+						//判断是否拖拽到视频边缘
+						if (m_TableLayoutPanel.Width - m_SingleVlcPlayersFormCtl.Width < nLeftMoveSub)
+						{
+							nLeftMove = -(m_TableLayoutPanel.Width - m_SingleVlcPlayersFormCtl.Width);
+						}
+						if (m_TableLayoutPanel.Height - m_SingleVlcPlayersFormCtl.Height < nTopMoveSub)
+						{
+							nTopMove = -(m_TableLayoutPanel.Height - m_SingleVlcPlayersFormCtl.Height);
+						}
+
+						m_TableLayoutPanel.Location = new System.Drawing.Point(nLeftMove, nTopMove);
+						//启动table位置变动，估计会引起刷新卡顿
+						m_TableLayoutPanel.ResumeLayout();
+					}
+				}
+			}
+
+		}
+
+		/// <summary>
+		/// 鼠标的滚轮，图片缩放
+		/// </summary>
+		/// <param name="sender"></param>
+		/// <param name="e"></param>
+		public void CloudPlayerLayerItem_MouseWheel(object sender, MouseWheelEventArgs e)
+		{
+			if (!m_IsOpenMouseWheelVlc)
+				return;
+			CloudPlayerLayerItem DrawingColumnItem = (sender as Control) as CloudPlayerLayerItem;
+			System.Console.WriteLine($"Pb_MouseWheel：{DrawingColumnItem.Id}");
+
+			var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
+			while (ap != null && !(ap is Alpha))
+			{
+				ap = VisualTreeHelper.GetParent(ap);
+			}
+			if (ap is Alpha)
+			{
+				UserControl userControl = (ap as Alpha).bckgnd;
+				if ((userControl.Content as Grid).Children != null
+					&& (userControl.Content as Grid).Children.Count > 0
+					&& (userControl.Content as Grid).Children[0] is CALVOTEC.Views.Controls.PlayerHost)
+				{
+					var playerHost = (userControl.Content as Grid).Children[0] as CALVOTEC.Views.Controls.PlayerHost;
+					m_SingleVlcPlayersFormCtl = playerHost.CloudVlcPlayersFormCtl;
+					if (m_SingleVlcPlayersFormCtl == null)
+					{
+						return;
+					}
+					if (m_SingleVlcPlayersFormCtl.Controls.Count > 0)
+					{
+						m_TableLayoutPanel = m_SingleVlcPlayersFormCtl.Controls[0] as TableLayoutPanel;
+					}
+					if (m_TableLayoutPanel == null)
+					{
+						return;
+					}
+					//如果缩小后的视频小于源视频大小，则禁止 另外防止视频过大
+					if (m_TableLayoutPanel.Width + (e.Delta / 20.0) < m_SingleVlcPlayersFormCtl.Width && m_TableLayoutPanel.Height + (e.Delta / 20.0) < m_SingleVlcPlayersFormCtl.Height
+						&& e.Delta < 0)
+					{
+						return;
+					}
+					//判断是否超过原始视频大小1.5倍
+					if (m_TableLayoutPanel.Width + (e.Delta / 20.0) > m_SingleVlcPlayersFormCtl.Width * 1.5)
+					{
+						return;
+					}
+					//暂停table位置变动，估计会引起刷新卡顿
+					m_TableLayoutPanel.SuspendLayout();
+					// Integer division: a standard wheel notch of 120 changes each side by 6
+					// pixels, and -120 by -6.
+					m_TableLayoutPanel.Width = m_TableLayoutPanel.Width + (e.Delta / 20);
+					m_TableLayoutPanel.Height = m_TableLayoutPanel.Height + (e.Delta / 20);
+					//判断缩小时是否需要重置位置
+					if (e.Delta < 0)
+					{
+						m_TableLayoutPanel.Location = new System.Drawing.Point(0, 0);
+					}
+					//启动table位置变动，估计会引起刷新卡顿
+					m_TableLayoutPanel.ResumeLayout();
+				}
+			}
+		}
+
+		/// <summary>
+		/// 重置摄像头尺寸
+		/// </summary>
+		/// <param name="sender"></param>
+		/// <param name="e"></param>
+		public void CloudPlayerLayerItem_SizeChanged(object sender, SizeChangedEventArgs e)
+		{
+			if (!m_IsOpenMouseWheelVlc)
+				return;
+			CloudPlayerLayerItem DrawingColumnItem = (sender as Control) as CloudPlayerLayerItem;
+			System.Console.WriteLine($"Pb_MouseWheel：{DrawingColumnItem.Id}");
+
+			var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
+			while (ap != null && !(ap is Alpha))
+			{
+				ap = VisualTreeHelper.GetParent(ap);
+			}
+			if (ap is Alpha)
+			{
+				UserControl userControl = (ap as Alpha).bckgnd;
+				if ((userControl.Content as Grid).Children != null
+					&& (userControl.Content as Grid).Children.Count > 0
+					&& (userControl.Content as Grid).Children[0] is CALVOTEC.Views.Controls.PlayerHost)
+				{
+					var playerHost = (userControl.Content as Grid).Children[0] as CALVOTEC.Views.Controls.PlayerHost;
+					m_SingleVlcPlayersFormCtl = playerHost.CloudVlcPlayersFormCtl;
+					if (m_SingleVlcPlayersFormCtl == null)
+					{
+						return;
+					}
+					if (m_SingleVlcPlayersFormCtl.Controls.Count > 0)
+					{
+						m_TableLayoutPanel = m_SingleVlcPlayersFormCtl.Controls[0] as TableLayoutPanel;
+					}
+					if (m_TableLayoutPanel == null)
+					{
+						return;
+					}
+					m_TableLayoutPanel.Width = Convert.ToInt32(m_SingleVlcPlayersFormCtl.Width);
+					m_TableLayoutPanel.Height = Convert.ToInt32(m_SingleVlcPlayersFormCtl.Height);
+				}
+			}
+		}
+
+		/// <summary>
+		/// 还原视频尺寸
+		/// </summary>
+		public void ReductionSingleVlcPlayersFormCtl()
+		{
+			// With cached controls this restores the original size and origin. Otherwise it only
+			// locates and caches them without resizing.
+			if (m_SingleVlcPlayersFormCtl != null && m_TableLayoutPanel != null)
+			{
+				m_TableLayoutPanel.Width = Convert.ToInt32(m_SingleVlcPlayersFormCtl.Width);
+				m_TableLayoutPanel.Height = Convert.ToInt32(m_SingleVlcPlayersFormCtl.Height);
+				m_TableLayoutPanel.Location = new System.Drawing.Point(0, 0);
+				return;
+			}
+
+			CloudPlayerLayerItem DrawingColumnItem = this;
+			System.Console.WriteLine($"Pb_MouseWheel：{DrawingColumnItem.Id}");
+			var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
+			while (ap != null && !(ap is Alpha))
+			{
+				ap = VisualTreeHelper.GetParent(ap);
+			}
+			if (ap is Alpha)
+			{
+				UserControl userControl = (ap as Alpha).bckgnd;
+				if ((userControl.Content as Grid).Children != null
+					&& (userControl.Content as Grid).Children.Count > 0
+					&& (userControl.Content as Grid).Children[0] is CALVOTEC.Views.Controls.PlayerHost)
+				{
+					var playerHost = (userControl.Content as Grid).Children[0] as CALVOTEC.Views.Controls.PlayerHost;
+					m_SingleVlcPlayersFormCtl = playerHost.CloudVlcPlayersFormCtl;
+					if (m_SingleVlcPlayersFormCtl == null)
+					{
+						return;
+					}
+					if (m_SingleVlcPlayersFormCtl.Controls.Count > 0)
+					{
+						m_TableLayoutPanel = m_SingleVlcPlayersFormCtl.Controls[0] as TableLayoutPanel;
+					}
+				}
+			}
+		}
+
+
+		#endregion
+
+		#region 网络重置
+
+		private void btReset_Click(object sender, RoutedEventArgs e)
+		{
+			//无法连接网络，请检查网络
+			if (!InternetHelper.Status)
+			{
+				MessageBox_Ext.Show("无法连接网络，请检查网络。");
+				return;
+			}
+
+			NetDataVideoCloud[] uids = VideoStrategyContext.GetAllVideoCloud();
+			// With nothing to replay, the tile just returns to the default view.
+			if (uids == null || uids.Length == 0)
+			{
+				SwitchView(ViewIdx.DefaultView);
+				return;
+			}
+
+			// Reconnect is started by raising the player error path with 0, which restarts
+			// playback for the current cloud list.
+			TELNERIO.VLC.VLCActions.EncounteredError(0);
+		}
+
+		#endregion
+
+		#region 控制显示 视图(云存播放界面)
+		private enum ViewIdx
+		{
+			None = -1,
+			DefaultView = 0,
+			LoadingView = 1,
+			ReconnectView = 2,
+			NoCloudRecordView = 3,
+			NoCloudPackageView = 4,
+			NoLocalRecordView = 5,
+			SDNotSupportedViewPhoneTip = 6,//SD卡含电话视图
+			NotGBCameraView = 7,//非国标摄像头视图
+			SDNotSupportedView = 8,//SD卡不含电话视图
+			AutoPlayNextTip = 9, //播放下一个视频的提示
+			End = 10
+		}
+
+		private void SwitchView(ViewIdx id)
+		{
+			// Callers come from player and event threads, so the switch is queued to the UI
+			// thread. It then runs later, after the caller has returned.
+			if (!Application.Current.Dispatcher.CheckAccess())
+			{
+				Application.Current.Dispatcher.InvokeAsync(() =>
+				{
+					SwitchView(id);
+				});
+				return;
+			}
+
+			tabMain.Visibility = id == ViewIdx.None ? Visibility.Collapsed : Visibility.Visible;
+			// ViewIdx values are the TabItem positions in tabMain, so the enum and the XAML tab
+			// order must change together. None is -1, which clears the selection and hides the
+			// whole TabControl.
+			tabMain.SelectedIndex = (int)id;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,51 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using CyveNo.Styles.Controls;
+using CyveNo.Views.FaceCaptureViews.VM;
+
+namespace CyveNo.Views.FaceCaptureViews
+{
+    /// <summary>
+    /// FaceCaptureCtrl.xaml 的交互逻辑
+    /// </summary>
+    public partial class FaceCaptureCtrl : UserControl
+    {
+       
+        /// <summary>
+        /// 显示虚拟机
+        /// </summary>
+        public FaceCaptureVM VM
+        {
+            get { return DataContext as FaceCaptureVM; }
+            set { DataContext = value; }
+        }
+
+
+        /// <summary>
+        /// 构造
+        /// </summary>
+        public FaceCaptureCtrl()
+        {
+            InitializeComponent();
+            VM = new FaceCaptureVM();
+        }
+
+        #region 事件
+        private void PressedButtonEx_Click(object sender, RoutedEventArgs e)
+        {
+            Grid grid = (sender as ToggleButton).Parent as Grid;
+            // The expanded width is 150, but only exactly 45 expands; any other width, including
+            // the collapsed 42, collapses to 42.
+            if (45 == grid.Width)
+            {
+                grid.Width = 150;
+            }
+            else
+            {
+                grid.Width = 42;
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,32 @@
+using System.Windows;
+using System.Windows.Controls;
+using CyveNo.Models.DataModel;
+using CyveNo.Utils;
+using CyveNo.ViewModels;
+
+namespace CyveNo.Views
+{
+    /// <summary>
+    /// PatrolGroupPage.xaml 的交互逻辑
+    /// </summary>
+    public partial class PatrolGroupPage : UserControl
+    {
+
+        /// <summary>
+        /// Typed view of DataContext; returns null if the context was replaced with another type.
+        /// </summary>
+        public PatrolGroupPageVM VM
+        {
+            get { return DataContext as PatrolGroupPageVM; }
+            set { DataContext = value; }
+        }
+
+        public PatrolGroupPage()
+        {
+            InitializeComponent();
+            // Setting VM replaces DataContext, so bindings inside the page resolve against this
+            // new view model.
+            VM = new PatrolGroupPageVM();
+        }
+    }
+}
