@@ -457,7 +457,7 @@ namespace DrareTra.Net
         private void NoticeSendCallBack(object pObj)
         {
             object[] _args = NetDispose.ToEventCallBackParam(m_SenderArgs, pObj);
-            EventMgr.TriggerEvent(m_EventId, _args);
+            EventMgr.TriggerEvent(m_EventId, _args.Length == 1 ? _args[0] : _args);
         }
 
         /// <summary>
@@ -508,7 +508,7 @@ namespace DrareTra.Net
             _contentStr = _contentStr + "&osVersion=0";
             _contentStr = _contentStr + "&mobileBrand=0";
             _contentStr = _contentStr + "&mobileModel=0";
-            _contentStr = _contentStr + "&timestamp=" + ComMath.GetTimeStamp().ToString();
+            _contentStr = _contentStr + "&timestamp=" + DateTimeHelper.GetTimeStamp().ToString();
             _contentStr = _contentStr + "&reqId=" + new Random().Next().ToString();
             _contentStr = _contentStr + "&roleId=" + NetConfig.roleId;
             _contentStr = _contentStr + "&appId=" + NetConfig.appId;
@@ -622,7 +622,7 @@ namespace DrareTra.Net
                     }
 
                     string enter = "\r\n";//加密串加入表单赋值回车
-                    string timestamp = ComMath.GetTimeStamp().ToString();
+                    string timestamp = DateTimeHelper.GetTimeStamp().ToString();
                     string signature = Md5Helper.Md5Hex(timestamp + NetConfig.publicKey);
                     string tParam = enter + "--" + boundary + enter + "Content-Disposition: form-data; name=\"t\"" + enter + enter + timestamp;
                     string signParam = enter + "--" + boundary + enter + "Content-Disposition: form-data; name=\"sign\"" + enter + enter + signature;

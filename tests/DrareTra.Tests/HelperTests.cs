@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Threading;
+using DrareTra.Helpers;
+using Xunit;
+
+namespace DrareTra.Tests
+{
+    public class HelperTests
+    {
+        [Fact]
+        public void LogHelper_WritesTheEntryToTheDailyFile()
+        {
+            string _marker = "entry-" + Guid.NewGuid();
+            LogHelper.WriteLog(_marker, LogType.Error);
+            string _file = LogHelper.GetEnvironmentPath() + "\\logs\\" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
+            for (int i = 0; i < 100 && !(File.Exists(_file) && File.ReadAllText(_file).Contains(_marker)); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Contains("Error\t: " + _marker, File.ReadAllText(_file));
+        }
+
+        [Fact]
+        public void IniHelper_WritesReadsAndOverwritesAValue()
+        {
+            string _path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ini");
+            var _ini = new IniHelper(_path);
+            _ini.IniWriteValue("Login", "phone", "13800000000");
+            _ini.IniWriteValue("Other", "phone", "other");
+            _ini.IniWriteValue("Login", "phone", "13900000000");
+
+            Assert.Equal("13900000000", _ini.IniReadValue("Login", "phone"));
+            Assert.Equal("other", _ini.IniReadValue("Other", "phone"));
+            Assert.Equal("", _ini.IniReadValue("Login", "missing"));
+            File.Delete(_path);
+        }
+
+        [Fact]
+        public void Hashes_MatchKnownVectors()
+        {
+            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Md5Helper.Md5Hex("abc"));
+            const string fox = "The quick brown fox jumps over the lazy dog";
+            Assert.Equal("F7BC83F430538424B13298E6AA6FB143EF4D59A14946175997479DBC2D1A3CD8", HmacSHAHelper.HmacSHA256ToString(fox, "key"));
+            Assert.Equal("3nybhbi3iqa8ino29wqQcBydtNk=", HmacSHAHelper.HMACSHA1TextToBase64(fox, "key"));
+        }
+
+        [Fact]
+        public void TripleDes_MatchesKnownVectorsAndDecrypts()
+        {
+            const string key = "0123456789abcdefghijklmn";
+            Assert.Equal("uAl5dcdjGcYXJofg2Q/U0Q==", DESHelper.Encrypt3Des("hello world", key));
+            Assert.Equal("fpGUzIJ6Ml25x2WFlxbMlw==", DESHelper.Encrypt3Des("hello world", key, CipherMode.CBC));
+            Assert.Equal("hello world", DESHelper.Decrypt3Des("fpGUzIJ6Ml25x2WFlxbMlw==", key, CipherMode.CBC));
+        }
+
+        [Fact]
+        public void DateTimeHelper_Conversions()
+        {
+            Assert.Equal(new DateTime(2015, 6, 8, 8, 3, 28), DateTimeHelper.GetDateTimeFrom_yyyyMMddHHmmss("20150608080328"));
+            Assert.Equal(7 * 3600 + 22 * 60 + 23, DateTimeHelper.GetTimeOfDayForSecond("20150605072223"));
+            DateTime _start = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            Assert.Equal(_start.AddSeconds(1433491343), DateTimeHelper.ToDateTime("1433491343"));
+            Assert.Equal(_start.AddMilliseconds(1433491343123), DateTimeHelper.ToDateTime("1433491343123"));
+            Assert.Equal(1433491343, DateTimeHelper.GetTotalSecond(_start.AddSeconds(1433491343)));
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using DrareTra.Event;
+using DrareTra.Helpers;
+using DrareTra.Net;
+using Xunit;
+
+namespace DrareTra.Tests
+{
+    public class HttpMgrTests
+    {
+        public class T_Answer
+        {
+            public int code;
+            public string msg;
+            public int statusCode;
+            public string name;
+        }
+
+        static HttpMgrTests()
+        {
+            NetConfig.appId = "app";
+            NetConfig.appsecret = "secret-key";
+        }
+
+        private static object Await(string pEventId, System.Action pSend)
+        {
+            object _result = null;
+            var _done = new ManualResetEventSlim();
+            EventCallBack _callBack = arg => { _result = arg; _done.Set(); };
+            EventMgr.AddListener(pEventId, _callBack);
+            pSend();
+            Assert.True(_done.Wait(30000), "no callback for " + pEventId);
+            EventMgr.RemoveListener(pEventId, _callBack);
+            return _result;
+        }
+
+        [Fact]
+        public void Post_IsSentEncryptedAndAnswerArrivesAsBoundTypeWithSenderArgs()
+        {
+            HttpMgr.accessToken = "token-1";
+            string _sent = null;
+            using (var _server = new LocalServer((req, body, resp) =>
+            {
+                var _form = body.Split('&').Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
+                _sent = XXTeaHelper.Decrypt(_form["params"], NetConfig.appsecret);
+                LocalServer.Write(resp, 200, "{\"code\":0,\"msg\":\"ok\",\"name\":\"camera\"}");
+            }))
+            {
+                HttpMgr.BindDataType("T_Post", typeof(T_Answer));
+                var _args = (object[])Await("T_Post", () =>
+                    HttpMgr.SendPost("T_Post", _server.BaseUrl + "post", new Dictionary<string, string> { { "deviceCode", "D1" } }, "extra"));
+
+                var _answer = Assert.IsType<T_Answer>(_args[0]);
+                Assert.Equal("camera", _answer.name);
+                Assert.Equal(200, _answer.statusCode);
+                Assert.Equal("extra", _args[1]);
+                Assert.StartsWith("deviceCode=D1&", _sent);
+                Assert.Contains("&accessToken=token-1", _sent);
+            }
+        }
+
+        [Fact]
+        public void HttpError_ComesBackAsErrorObjectOfBoundType()
+        {
+            int _count = 0;
+            using (var _server = new LocalServer((req, body, resp) =>
+            {
+                Interlocked.Increment(ref _count);
+                LocalServer.Write(resp, 500, "server down");
+            }))
+            {
+                HttpMgr.BindDataType("T_Error", typeof(T_Answer));
+                var _answer = Assert.IsType<T_Answer>(Await("T_Error", () => HttpMgr.SendGet("T_Error", _server.BaseUrl + "get")));
+
+                Assert.Equal(-1, _answer.code);
+                Assert.Equal(500, _answer.statusCode);
+                Assert.False(string.IsNullOrEmpty(_answer.msg));
+                Assert.Equal(2, _count);
+            }
+        }
+
+        [Fact]
+        public void UnboundId_UsesBaseTypeAndNonJsonGivesNull()
+        {
+            HttpMgr.SetBaseType(typeof(ResponseModel));
+            Assert.Equal(typeof(ResponseModel), HttpMgr.GetEventObjectType("T_NotBound"));
+            Assert.Null(HttpMgr.JsonToObject("T_NotBound", "<html/>", 200, 0));
+            var _error = (ResponseModel)HttpMgr.CreateNetErrorObj(typeof(ResponseModel), "down", 503, 10);
+            Assert.Equal(-1, _error.code);
+            Assert.Equal(503, _error.statusCode);
+        }
+
+        [Fact]
+        public void GetImageFromResponse_ReturnsTheBytes()
+        {
+            using (var _server = new LocalServer((req, body, resp) => LocalServer.Write(resp, 200, "PNGDATA")))
+            {
+                Assert.Equal("PNGDATA", System.Text.Encoding.UTF8.GetString(HttpMgr.GetImageFromResponse(_server.BaseUrl + "a.png")));
+            }
+        }
+    }
+}
