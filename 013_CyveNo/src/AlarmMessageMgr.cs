@@ -10,9 +10,7 @@ using DrareTra.Event;
 using DrareTra.Net;
 using CyveNo.Device;
 using CyveNo.Event;
-using CyveNo.Models.DataModel;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
-using CyveNo.Models.SendDatas.MsgMoveData;
 using CyveNo.ViewModels;
 using CyveNo.Views.MultiLivePlay;
 

@@ -22,7 +22,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using TY.AudioLib;
 
 using DrareTra;
 
@@ -34,9 +33,6 @@ using DrareTra.Net;
 using TELNERIO.Jpush;
 using TELNERIO.VLCPlayerForm.VlcPlayers;
 
-using TYAppCommon.Event;
-using TYAppCommon.Net;
-using TYAppCommon.SaveData;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Models;

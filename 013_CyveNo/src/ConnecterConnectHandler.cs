@@ -5,7 +5,6 @@ using System;
 using System.Windows;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using DrareTra.Rpc;
 
 
 namespace CyveNo

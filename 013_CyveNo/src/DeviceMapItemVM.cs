@@ -2,7 +2,7 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using CyveNo.Device;
 using CyveNo.Helpers;
-using TYAppCommon.Event;
+using CyveNo.ViewModels;
 using System.Windows.Controls;
 
 namespace CyveNo

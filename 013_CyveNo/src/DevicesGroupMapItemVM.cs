@@ -3,7 +3,6 @@ using DrareTra.Helpers;
 using CyveNo.Device;
 using CyveNo.Helpers;
 using System.Collections.Generic;
-using TYAppCommon.Event;
 using System.Windows.Controls;
 
 namespace CyveNo

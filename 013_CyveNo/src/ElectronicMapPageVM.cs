@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DrareTra;
 using DrareTra.Event;
-using TYAppCommon.Event;
+using CyveNo.ViewModels;
 using CyveNo.Device;
 using CyveNo.Helpers;
 using CyveNo.VM;

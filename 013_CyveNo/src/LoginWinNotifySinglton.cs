@@ -1,9 +1,7 @@
 using System;
 using System.Windows;
-using TYAppCommon;
 using DrareTra;
 using DrareTra.Event;
-using TYAppCommon.Event;
 using CyveNo.Device;
 using CyveNo.ViewModels;
 using CyveNo.Views;

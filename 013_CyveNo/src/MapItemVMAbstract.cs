@@ -2,7 +2,7 @@ using System.Windows.Input;
 using Microsoft.Maps.MapControl.WPF;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using TYAppCommon.Event;
+using CyveNo.ViewModels;
 using CyveNo.Device;
 using CyveNo.Helpers;
 using System.Windows.Controls;

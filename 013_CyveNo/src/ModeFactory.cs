@@ -9,11 +9,8 @@ using System.Management;
 using DrareTra.Net;
 using CyveNo.ViewModels;
 using DrareTra.Event;
-using CyveNo.SDKHelpers;
 using DrareTra.Helpers;
 using CyveNo.Device;
-using TYAppCommon.Event;
-using DrareTra.Helpers.Trans;
 using NPinyin;
 using CyveNo.Views.MultiLivePlay;
 

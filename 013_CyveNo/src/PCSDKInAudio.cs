@@ -1,8 +1,6 @@
 using System;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using SelbeRo;
-using CyveNo.Sdk.KjPCSdk;
 using static CyveNo.Sdk.KjPCSdk.KJSDK_WRAPPER;
 
 namespace CyveNo

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using DrareTra.Rpc;
 using Newtonsoft.Json;
 using DrareTra.Helpers;
 

@@ -11,14 +11,9 @@ using System.Windows.Threading;
 using DrareTra;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using DrareTra.Protocol;
-using SelbeRo;
 using TELNERIO.Jpush;
 
 using TELNERIO.VLCPlayerForm;
-using SolmeLin;
-using CyveNo.Applications;
-using CyveNo.Sdk.KjPCSdk;
 using CyveNo.ViewModels;
 using CyveNo.Views;
 using CyveNo.Views.MultiRole;

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
 using DrareTra.Helpers;
-using DrareTra.Rpc;
 
 namespace CyveNo
 {

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using DrareTra.Event;
 using DrareTra.Net;
-using DrareTra.Rpc;
 using DrareTra.Helpers;
 
 namespace CyveNo

@@ -1,4 +1,3 @@
-using DrareTra.Rpc;
 using DrareTra.Helpers;
 
 namespace CyveNo

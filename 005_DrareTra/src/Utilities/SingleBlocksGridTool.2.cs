@@ -7,7 +7,7 @@ namespace DrareTra.Utilities
     /// <summary>
     /// 单宫格工具，是用于处理由子项组成的宫格问题;  其主要功能有插入播放器控件，交换播放器控件（便于拖拽功能实现）
     /// </summary>
-    public class SingleBlocksGridTool<T> : SingleBlocksGridTool where T : IBlockGridItem, new()
+    public partial class SingleBlocksGridTool<T> : SingleBlocksGridTool where T : IBlockGridItem, new()
     {
         /// <summary>
         /// Saved layout fields are declared but never read or written in this class.

@@ -6,7 +6,7 @@ namespace DrareTra.Utilities
     /// <summary>
     /// Static events keep their handlers referenced until they are removed.
     /// </summary>
-    public class SingleBlocksGridTool
+    public partial class SingleBlocksGridTool
     {
         public static event Action<int?> FullScreenRequest;
         public static event Action<IBlockGridItem, int?> ItemDoubleClicked;

@@ -7,8 +7,6 @@ using CyveNo.SaveData;
 using CyveNo.ViewModels;
 using System.IO;
 using System.Reflection;
-using FenneLix;
-using FenneLix.ViewModels;
 using CyveNo.Function;
 
 namespace CyveNo.Config

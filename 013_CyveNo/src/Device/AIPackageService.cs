@@ -1,4 +1,3 @@
-using IModelDataHandle.NetData.CloudEyes.AIPackageSearch;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Threading;

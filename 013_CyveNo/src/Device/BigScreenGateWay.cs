@@ -1,5 +1,4 @@
 using IModelDataHandle.NetData.Common;
-using IModelDataHandle.Remote;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -13,7 +12,6 @@ using DrareTra;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Device

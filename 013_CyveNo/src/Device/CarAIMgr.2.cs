@@ -2,7 +2,6 @@ using DrareTra.Event;
 using IModelDataHandle;
 using CyveNo.Event;
 using CyveNo.ViewModels;
-using CyveNo.Common;
 using HandyControl.Controls;
 
 namespace CyveNo.Device

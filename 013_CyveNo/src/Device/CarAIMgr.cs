@@ -5,8 +5,6 @@ using System.Windows.Interop;
 using DrareTra;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon;
-using TYAppCommon.Event;
 using DrareTra.Event;
 using IModelDataHandle.NetData;
 using CyveNo.ViewModels;

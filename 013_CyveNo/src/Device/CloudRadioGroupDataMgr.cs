@@ -10,7 +10,6 @@ using DrareTra;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.Event;
 using CyveNo.Function;
 using CyveNo.ViewModels;
 

@@ -10,7 +10,6 @@ using System.Windows;
 using System.Xml;
 using DrareTra;
 using DrareTra.Actions;
-using DrareTra.EnterpriseManagement;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;

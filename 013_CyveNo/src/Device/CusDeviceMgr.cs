@@ -11,15 +11,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using TY.AudioLib;
 using DrareTra;
 using DrareTra.Actions;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using DrareTra.UserInfors;
-using TY.Vlc;
-using TYAppCommon.Event;
 using CyveNo.Function;
 using CyveNo.ViewModels;
 

@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Windows;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using DrareTra.UI;
 
 namespace CyveNo.Device
 {

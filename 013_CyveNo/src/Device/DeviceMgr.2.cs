@@ -12,8 +12,6 @@ using DrareTra.Actions;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.Const;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 using static TYAppCommon.Const.TYConst;
 

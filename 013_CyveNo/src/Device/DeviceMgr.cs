@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DrareTra.Actions;
 using DrareTra.Event;
-using MiraVex.Event;
 using CyveNo.ViewModels;
 using NetData = IModelDataHandle.NetData;
 

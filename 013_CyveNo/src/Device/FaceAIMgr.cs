@@ -1,7 +1,6 @@
 using IModelDataHandle.NetData.CloudEyes;
 using System;
 using DrareTra.Event;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Device

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using DrareTra.Event;
-using TYAppCommon.Event;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.ViewModels;
-using CyveNo.ViewModels.DevMsg;
 using CyveNo.Views.IOT;
 using CyveNo.Views.IOT.VM;
 

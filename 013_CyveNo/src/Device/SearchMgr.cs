@@ -10,8 +10,6 @@ using Newtonsoft.Json;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.AppSetting;
-using TYAppCommon.Event;
 using CyveNo.Function;
 using CyveNo.Models;
 using CyveNo.ViewModels;

@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Device

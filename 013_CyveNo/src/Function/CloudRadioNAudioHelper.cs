@@ -1,4 +1,3 @@
-using AudioIO;
 using NAudio.Wave;
 using System;
 using System.Linq;

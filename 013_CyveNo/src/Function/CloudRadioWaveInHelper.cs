@@ -1,4 +1,3 @@
-using AudioIO;
 using HandyControl.Data;
 using LumiSoft.Net.Media;
 using NAudio.Wave;

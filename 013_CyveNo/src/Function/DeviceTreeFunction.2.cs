@@ -10,7 +10,7 @@ namespace CyveNo.Function {
     using DrareTra.Helpers;
     using System.Text.RegularExpressions;
     using IModelDataHandle.ResponseModel;
-    using CyveNo.Models.DataModel.TreeView.AddGroupModel;
+    using CyveNo.Models.DataModel.TreeView;
 
     public class DeviceTreeFunction
     {

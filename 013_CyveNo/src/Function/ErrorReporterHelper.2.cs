@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using DrareTra.VO;
 using CyveNo;
 
 namespace CyveNo.Function

@@ -1,4 +1,3 @@
-using IModelDataHandle.Enum;
 using IModelDataHandle.RunData;
 using System;
 using System.Configuration;

@@ -1,4 +1,3 @@
-using IModelDataHandle.Enum;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -10,15 +10,10 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using DrareTra.UserInfors;
-using TYAppCommon;
-using TYAppCommon.Event;
-using TYAppCommon.SaveData;
-using TYAppCommon.Sdk;
 using CyveNo.Device;
 using CyveNo.Live;
 using CyveNo.ViewModels;
 using CyveNo.VM;
-using CyveNo.Views.ModeFolder._1080P;
 using CyveNo.Views.MultiLivePlay;
 using CyveNo.Views.WorkBenchs;
 

@@ -1,4 +1,3 @@
-using AudioIO;
 using LumiSoft.Net.Media;
 using NAudio.Wave;
 using System;

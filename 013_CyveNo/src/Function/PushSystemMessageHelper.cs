@@ -5,7 +5,6 @@ using System.Windows;
 using DrareTra;
 using DrareTra.Event;
 using DrareTra.Net;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 using CyveNo.Views;
 using CyveNo.Views.WorkBenchs;

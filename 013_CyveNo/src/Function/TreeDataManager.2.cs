@@ -10,7 +10,6 @@ using DrareTra.Net;
 using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Models;
-using CyveNo.SDK.Event.Event;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Function

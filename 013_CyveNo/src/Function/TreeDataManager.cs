@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Threading;
-using TYAppCommon.Event;
 using CyveNo.Device;
 using CyveNo.Models;
 using CyveNo.ViewModels;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using DrareTra.Helpers;
 using CyveNo.ViewModels;
-using DrareTra.ExtensionClass;
 using System.Windows;
 
 namespace CyveNo.Function

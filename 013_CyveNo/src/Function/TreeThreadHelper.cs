@@ -9,7 +9,6 @@ using System.Windows.Documents;
 using System.Windows.Threading;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using TYAppCommon.Event;
 
 namespace CyveNo.Function
 {

@@ -14,12 +14,10 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using TELNERIO.Jpush;
-using TYAppCommon.Event;
 using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.Views;
 using CyveNo.Views.IOT;
-using CyveNo.Views.MessageSend.VM.MessageBoxBarVM;
 
 namespace CyveNo.JPush
 {

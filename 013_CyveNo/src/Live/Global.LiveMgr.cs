@@ -1,4 +1,3 @@
-using IModelDataHandle.Entity;
 using IModelDataHandle.RunData;
 using Newtonsoft.Json;
 using System;
@@ -8,22 +7,15 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
 using DrareTra.Helpers;
-using TYAppCommon.Sdk;
 using CyveNo.Function;
 using System.Threading;
-using TYAppCommon.SaveData;
-using TYAppCommon.Http;
 using Newtonsoft.Json.Linq;
 using System.Windows.Controls;
 using CyveNo.ViewModels;
-using DrareTra.Entity;
-using CyveNo.Extensions.BaiduMapExtension.Model;
 using System.Management;
 using static DrareTra.Helpers.EncryptionHelper;
 using CyveNo.SaveData;
-using NalUnitUtil;
 using System.Windows.Media.Media3D;
-using CyveNo.DataCenter.WinRtc;
 using CyveNo.Views.MultiLivePlay;
 
 namespace CyveNo.Live

@@ -9,7 +9,6 @@ using IModelDataHandle.NetData.CloudEyes;
 using DrareTra.Actions;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using TYAppCommon.Event;
 using CyveNo.Function;
 using CyveNo.Models;
 using CyveNo.ViewModels;

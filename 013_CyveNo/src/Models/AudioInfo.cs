@@ -1,7 +1,4 @@
 using Lierda.WPFHelper;
-using TYAppCommon;
-using TYAppCommon.Helper;
-using DrareTra.AudioLib;
 using DrareTra.Net;
 using IModelDataHandle;
 using Microsoft.Win32;
@@ -12,10 +9,7 @@ using System.Windows.Media.Animation;
 using System.Management;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using DrareTra.Root;
 using CyveNo.Utils;
-using C1NAV;
-using TYAppCommon.Event;
 namespace CyveNo.Models
 {
     /// <summary>

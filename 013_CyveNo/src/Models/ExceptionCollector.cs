@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using CyveNo.Utils;
-using TYAppCommon.Event;
 using Microsoft.Win32;
 
 namespace CyveNo.Models

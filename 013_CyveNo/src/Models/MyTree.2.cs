@@ -3,11 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media.Imaging;
-using DrareTra.Cache;
-using DrareTra.Database;
 using DrareTra.Helpers;
-using TY.Lib.KitTool;
-using CyveNo.Cache;
 
 namespace CyveNo.Models
 {

@@ -1,9 +1,5 @@
 using DotNetProjects.DataVisualization.Toolkit;
-using DrareTra.Cache;
-using DrareTra.Database;
 using DrareTra.Helpers;
-using TY.Lib.KitTool;
-using CyveNo.Cache;
 
 namespace CyveNo.Models
 {

@@ -1,4 +1,3 @@
-using C1NAV;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Models

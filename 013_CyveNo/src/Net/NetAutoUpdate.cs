@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows;
 using DrareTra.Helpers;
 using CyveNo.Utils;
-using TYAppCommon.Event;
 using Microsoft.Win32;
 using CyveNo.Views;
 using CyveNo.ViewModels;

@@ -12,7 +12,6 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.ViewModels;
 using CyveNo.Views;
-using CyveNo.Views.EyesUserUc.HomeUC;
 using System.Runtime;
 
 namespace CyveNo.Net

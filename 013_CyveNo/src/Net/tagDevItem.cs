@@ -1,9 +1,7 @@
 using Lierda.WPFHelper.WindowHelper.Addins;
 using System;
 using System.Windows.Threading;
-using CyveNo.GetHttpService;
 using CyveNo.Sdk;
-using CyveNo.UserControlViews.AddDeviceForm;
 using CyveNo.Views;
 using CyveNo.Views.CloudRadio.VM;
 

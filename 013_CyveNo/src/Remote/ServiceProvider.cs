@@ -1,4 +1,3 @@
-using IModelDataHandle.Remote;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Threading;
 using System.Xaml;
+using CefSharp;
 
 namespace SHDocVw
 {

@@ -17,9 +17,7 @@ using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Threading;
 using DrareTra;
-using DrareTra.Entity;
 using DrareTra.Helpers;
-using TYAppCommon.SaveData;
 using CyveNo.ViewModels;
 using CyveNo.Views.MultiLivePlay;
 

@@ -1,4 +1,3 @@
-using DrareTra.DataModels;
 using DrareTra.Enums;
 using DrareTra.Event;
 using DrareTra.Helpers;

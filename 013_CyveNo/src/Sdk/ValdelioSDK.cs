@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using CyveNo.Net;
-using CyveNo.Views.MultiLivePlay.Addins.AudioIntercomAddin;
+using CyveNo.Views.MultiLivePlay.Addins;
 
 namespace CyveNo.Sdk
 {

@@ -13,7 +13,6 @@ using TELNERIO.VLC;
 using TELNERIO.VLCPlayerForm;
 using TELNERIO.VLCPlayerForm.VlcPlayers;
 using CyveNo.Event;
-using CyveNo.Handler;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.ViewModels;
 using CyveNo.Views;

@@ -1,5 +1,3 @@
-using TYAppCommon.Event;
-using CyveNo.Database.DAL;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Live;
@@ -19,7 +17,6 @@ using DrareTra.Helpers;
 using Dialog = HandyControl.Controls.Dialog;
 using HandyMessageBox = HandyControl.Controls.MessageBox;
 using TreeView = HandyControl.Controls.TreeView;
-using TYAppCommon;
 
 namespace CyveNo.ViewModels
 {

@@ -16,7 +16,6 @@ namespace CyveNo.ViewModels
     using DrareTra.Helpers;
     using CyveNo.Device;
     using CyveNo.Event;
-    using CyveNo.Filters;
     using CyveNo.Function;
     using CyveNo.Models;
     using CyveNo.Views;

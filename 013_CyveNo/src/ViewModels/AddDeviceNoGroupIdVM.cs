@@ -1,7 +1,6 @@
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.NetData.AlroRen;
 using IModelDataHandle.ResponseModel;
-using IModelDataHandle.ResponseModel.AIAnalySis;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -14,19 +13,14 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using DrareTra;
-using DrareTra.Download;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using MiraVex.Event;
-using MiraVex.Helpers;
-using CyveNo.Common;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Models;
 using CyveNo.Net;
 using CyveNo.Views;
-using WelviVo.AppCommon.Helpers;
 using DeviceItem = CyveNo.Device.DeviceItem;
 
 

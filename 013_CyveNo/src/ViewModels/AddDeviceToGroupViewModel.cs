@@ -9,7 +9,7 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Views.DeviceFilter;
-using CyveNo.Views.DeviceFilterWindowViewModel;
+using CyveNo.Views;
 using IS_EditGroupDevice = IModelDataHandle.NetData.CloudEyes.S_EditGroupDevice;
 
 namespace CyveNo.ViewModels

@@ -17,8 +17,6 @@ using DrareTra;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon;
-using TYAppCommon.Event;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Models;

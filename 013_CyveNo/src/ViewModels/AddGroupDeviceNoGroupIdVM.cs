@@ -6,8 +6,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using TYAppCommon.Event;
-using TYAppCommon.SaveData;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Models;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Threading;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.ResponseModel;
-using LogHelper;
 using DrareTra;
 using DrareTra.Event;
 using DrareTra.Net;

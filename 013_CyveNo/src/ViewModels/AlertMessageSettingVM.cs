@@ -1,12 +1,9 @@
-using CyveNo.Command;
 using CyveNo.Device;
 using CyveNo.Event;
-using CyveNo.models;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media;
 using System.Collections.Generic;
-using CyveNo.Properties;
 using IModelDataHandle.ResponseModel;
 using DrareTra.Net;
 using IModelDataHandle.NetData.CloudEyes;

@@ -9,7 +9,6 @@ using CyveNo.Event;
 using CyveNo.Function;
 using CyveNo.Models;
 using CyveNo.SaveData;
-using CyveNo.TY;
 using CyveNo.Views.CascadeTreeView.Vms;
 using System;
 using System.Collections.Generic;

@@ -13,15 +13,10 @@ using System.Windows.Threading;
 using DrareTra.Actions;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using CyveNo.Attributes;
 using CyveNo.Device;
-using CyveNo.Downloads;
 using CyveNo.Event;
-using CyveNo.Events;
 using CyveNo.Function;
 using CyveNo.Models;
-using CyveNo.Pay;
-using CyveNo.Soft;
 using CyveNo.ViewModels;
 using CyveNo.VM;
 

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Windows;
 
 using DrareTra;
-using DrareTra.Enum;
 using DrareTra.Event;
-using DrareTra.LogHelper;
 using DrareTra.Net;
 
 using CyveNo.Device;

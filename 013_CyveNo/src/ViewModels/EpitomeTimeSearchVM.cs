@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using CyveNo.Core;
 using CyveNo.Event;
 using CyveNo.Views;
 using CyveNo.Views.MoreAppPage;

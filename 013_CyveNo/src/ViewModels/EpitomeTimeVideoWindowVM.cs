@@ -4,14 +4,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using DrareTra;
-using DrareTra.Data;
 using DrareTra.Enums;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using EvmeVioClient.Common;
-using EvmeVioChat;
-using EvmeVioChat.Views;
 using static IModelDataHandle.NetData.HttpData.S_NVR;
 
 namespace CyveNo.ViewModels

@@ -14,17 +14,13 @@ using CyveNo.Models;
 using IModelDataHandle;
 using IModelDataHandle.ResponseModel;
 using DrareTra.Helpers;
-using IModelDataHandle.NetData.YTMobilePlatform;
-using IModelDataHandle.NetData.Video;
 using IModelDataHandle.NetData;
 using IModelDataHandle.NetData.AlroRen;
 using CyveNo.Controls;
-using CyveNo.Tools;
 using CyveNo.Views;
 using CyveNo.Views.CascadeTreeView;
 using CyveNo.Views.CascadeTreeView.Vms;
 using Application = System.Windows.Application;
-using IModelDataHandle.NetData.TYMeeting;
 using CyveNo;
 
 namespace CyveNo.ViewModels

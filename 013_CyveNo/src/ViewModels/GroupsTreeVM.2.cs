@@ -17,14 +17,11 @@ using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Function;
 using CyveNo.Models;
-using CyveNo.Modules.Base.ViewModel;
 using CyveNo.SaveData;
 using CyveNo.ViewModels;
 using CyveNo.Views;
 using CyveNo.Views.CascadeTreeView;
 using CyveNo.Views.CascadeTreeView.Vms;
-using CyveNo.Views.DeviceTreeView.Pages;
-using TYRefreshDataLibrary;
 
 namespace CyveNo.ViewModels
 {

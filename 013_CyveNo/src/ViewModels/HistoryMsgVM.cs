@@ -7,8 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using All_Window_MessageBox;
-using HandlerNetSDK;
 using IModelDataHandle.NetData.AlroRen;
 using DrareTra.Event;
 using CyveNo.Event;

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using DrareTra.Helpers;
-using DrareTra.Utility;
-using CyveNo.Common;
 using CyveNo.Views;
 
 namespace CyveNo.ViewModels

@@ -3,7 +3,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
-using CyveNo.Common;
 using CyveNo.Views;
 
 namespace CyveNo.ViewModels

@@ -15,12 +15,9 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Event;
-using CyveNo.ViewModels.Base;
 using CyveNo.Views;
 using CyveNo.Views.LeftDevicesTreeViews;
 using CyveNo.Views.MessageSend.VM;
-using CalbeRo.Interface;
-using CalbeRo.Service;
 using static Lierda.WPFHelper.ToolHelper;
 
 namespace CyveNo.ViewModels

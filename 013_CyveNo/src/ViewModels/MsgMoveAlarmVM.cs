@@ -17,7 +17,6 @@ using System.IO.Ports;
 using System.Windows.Controls;
 using System.Windows.Input;
 using TELNERIO.VLCPlayerForm;
-using IModelDataHandle.Msg;
 using TELNERIO.Jpush;
 using CyveNo.Views.LeftDevicesTreeViews;
 

@@ -1,6 +1,5 @@
 using IModelDataHandle.NetData;
 using IModelDataHandle.NetData.AlroRen;
-using IModelDataHandle.PMS.DataKeys;
 using System;
 using DrareTra.Event;
 using CyveNo.Event;
@@ -9,10 +8,7 @@ using System.Windows.Shapes;
 using System.Windows.Ink;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using DrareTra.WebApi.API;
 using System.Web.Caching;
-using DrareTra.DataCache;
-using DrareTra.WebApi.Request;
 using System.Windows;
 using CyveNo.VM;
 using CyveNo.Views;

@@ -9,7 +9,6 @@ using CyveNo.VM;
 using DrareTra.Event;
 using CyveNo.Event;
 using CyveNo.Views.MessagesCenter;
-using CyveNo.MessagesCenter;
 using System.Linq.Expressions;
 using CyveNo;
 

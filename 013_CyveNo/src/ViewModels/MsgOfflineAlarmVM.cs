@@ -1,7 +1,4 @@
-using IModelDataHandle.Business;
-using IModelDataHandle.Protocol;
 using IModelDataHandle.NetData;
-using IModelDataHandle.SettingData;
 using IModelDataHandle.NetData.CloudEyes;
 using HandyControl.Controls;
 using Microsoft.Maps.MapControl.WPF;

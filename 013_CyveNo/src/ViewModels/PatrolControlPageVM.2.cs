@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DrareTra.Event;
 using CyveNo.Device;
-using CyveNo.Device.PatrolMgr;
 using CyveNo.Event;
 using CyveNo.Live;
 using CyveNo.SaveData;

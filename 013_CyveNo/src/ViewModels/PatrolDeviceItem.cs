@@ -1,4 +1,3 @@
-using CyveNo.ViewModels.SystemManagerVM;
 
 namespace CyveNo.ViewModels
 {

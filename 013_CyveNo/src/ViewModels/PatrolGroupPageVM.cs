@@ -12,14 +12,10 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using DrareTra.Interface;
 using DrareTra.Net;
-using MiraVex;
-using MiraVex.Event;
 using CyveNo.Function;
 using CyveNo.Models;
 using CyveNo.SaveData;
-using CyveNo.Tools.Behaviors;
 using CyveNo.Views;
 using CyveNo.Views.DecodingOnWall;
 

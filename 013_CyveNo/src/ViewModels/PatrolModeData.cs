@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using DrareTra;
 using HandyControl.Controls;
-using TY.MQTT;
 
 namespace CyveNo.ViewModels
 {

@@ -1,22 +1,13 @@
-using CustomPropertyGridTest.ExtPropertyGrid;
 using IModelDataHandle.ResponseModel;
-using Calnevio.Model;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using DrareTra.Collections;
 using DrareTra.Event;
-using DrareTra.IO;
-using DrareTra.Net.Constant;
-using DrareTra.Utils;
-using CyveNo.Command;
 using CyveNo.Event;
-using CyveNo.models;
 using CyveNo.Views.VideoPatrolPage;
 
 using System.Windows;
 using System.Windows.Threading;
-using DrareTra.Modes;
 using CyveNo.Device;
 
 namespace CyveNo.ViewModels

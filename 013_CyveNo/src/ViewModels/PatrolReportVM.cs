@@ -3,10 +3,8 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Threading;
 using DrareTra.Event;
-using MiraVex.Event;
 using CyveNo.Controls;
 using CyveNo.Device;
-using CyveNo.UserSet;
 using CyveNo.Views.VideoPatrolPage;
 
 namespace CyveNo.ViewModels

@@ -17,7 +17,6 @@ using DrareTra.Utilities;
 using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Function;
-using CyveNo.Globals;
 using CyveNo.Live;
 using CyveNo.Models;
 using CyveNo.VM;
@@ -31,8 +30,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.ComponentModel;
-using YesterDayPay;
-using AutoUpdate;
 
 namespace CyveNo.ViewModels
 {

@@ -13,23 +13,17 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using DrareTra;
 using DrareTra.Actions;
-using DrareTra.CommonStruct;
-using DrareTra.DeviceData;
 using DrareTra.Enums;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using DrareTra.Manager;
 using DrareTra.Net;
 using DrareTra.Utilities;
-using TYAppCommon.Event;
 using CyveNo.Device;
-using CyveNo.Enums;
 using CyveNo.Function;
 using CyveNo.Live;
 using CyveNo.Views.LeftDevicesTreeViews;
 using CyveNo.Views.LeftDevicesTreeViews.Widgets;
 using CyveNo.Views.MultiLivePlay;
-using YuShiLib.Models;
 
 namespace CyveNo.ViewModels
 {

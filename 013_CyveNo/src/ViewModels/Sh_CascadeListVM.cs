@@ -7,7 +7,6 @@ namespace CyveNo.ViewModels
     using System.Linq;
     using System.Windows;
     using System.Threading.Tasks;
-    using DrareTra.Log.Helpers;
     using DrareTra.Actions;
     using DrareTra.Event;
     using DrareTra.Helpers;
@@ -15,11 +14,9 @@ namespace CyveNo.ViewModels
     using CyveNo.Device;
     using CyveNo.Views.CascadeTreeView.Vms;
     using CyveNo.Function;
-    using Helpers;
     using CyveNo.Event;
     using CyveNo.Models;
     using IModelDataHandle;
-    using IModelDataHandle.Net;
     using CyveNo.SaveData;
     using System.Windows.Threading;
     using DrareTra;

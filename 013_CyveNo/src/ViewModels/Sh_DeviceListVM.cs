@@ -12,12 +12,10 @@ using DrareTra.Actions;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using CyveNo.Constant;
 using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Function;
 using CyveNo.Models;
-using CyveNo.Properties;
 using CyveNo.Views;
 using CyveNo.Views.CascadeTreeView.Vms;
 

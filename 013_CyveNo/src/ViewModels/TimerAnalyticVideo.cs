@@ -1,7 +1,5 @@
 using IModelDataHandle;
-using IModelDataHandle.InvokeModels;
 using IModelDataHandle.ResponseModel;
-using IModelDataHandle.TasksLibrary;
 using System;
 using System.Collections.Generic;
 using System.Timers;
@@ -10,7 +8,6 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using CyveNo.Event;
 using CyveNo.Views.CloudVideoPlay;
-using CyveNo.Interfaces;
 using CyveNo.Models;
 using CyveNo.Views.CloudVideoPlay.Model;
 

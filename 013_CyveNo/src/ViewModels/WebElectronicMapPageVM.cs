@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DrareTra.Event;
-using MiraVex.Event;
 using CyveNo.Device;
 using CyveNo.ViewModels.Map;
 using CyveNo.Views.ElectronicMapPage;

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Threading;
 using DrareTra.Helpers;
-using DrareTra.Models;
-using DrareTra.Upgrade;
 using CyveNo.Views;
 
 namespace CyveNo.ViewModels

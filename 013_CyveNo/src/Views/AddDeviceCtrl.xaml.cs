@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using System.Windows.Media.Animation;
 using DrareTra.Helpers;
 using DrareTra;
-using CyveNo.Clients.AcsAppClient.Result;
 
 namespace CyveNo.Views
 {

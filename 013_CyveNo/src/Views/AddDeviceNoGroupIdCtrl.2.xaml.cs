@@ -3,8 +3,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DrareTra.Models.MgrForTy;
-using TY.ModelDataHandle;
 using CyveNo.VM;
 using CyveNo.ViewModels;
 

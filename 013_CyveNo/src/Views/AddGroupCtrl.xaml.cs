@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using DrareTra.Event;
-using DrareTra.Handler;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using IModelDataHandle.NetData.CloudEyes;

@@ -6,7 +6,6 @@ using CyveNo.ViewModels;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
 using DrareTra;
-using CyveNo.Clients.AcsAppClient.Result;
 
 namespace CyveNo.Views
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CyveNo.Models.DataModel.IntelligentInspect;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
+using HandyControl.Interactivity;
 
 namespace CyveNo.Views
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
-using CyveNo.Controllers;
-using CyveNo.ViewModels.DecodingOnWall.Decoder;
 
 namespace CyveNo.Views
 {

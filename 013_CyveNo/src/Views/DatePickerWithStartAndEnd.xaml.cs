@@ -3,7 +3,6 @@ using Lierda.WPFHelper;
 using CALVOTEC.Views.Controls;
 using System.Windows;
 using System.Windows.Controls;
-using CyveNo.Views.CloudVideoPlay.Controls;
 
 namespace CyveNo.Views
 {

@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Threading;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using DrareTra.Rpc;
 using DrareTra.UserInfors;
 using CyveNo.ViewModels;
 

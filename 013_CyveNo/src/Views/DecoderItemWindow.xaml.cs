@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using CyveNo.ViewModels;
-using CyveNo.ViewModels.DecodingOnWall.Decoder;
 
 namespace CyveNo.Views
 {

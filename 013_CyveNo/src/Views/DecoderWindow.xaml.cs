@@ -5,14 +5,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
-using CyveNo.ModelDataHandle.MapTransform;
-using CyveNo.ModelDataHandle.MapTransform.Decoder;
-using CyveNo.Services.Management;
 using CyveNo.ViewModels;
 using CyveNo.Views.DecodingOnWall.Decoder.Views;
-using TYLib.Device;
 using CyveNo.Views.DecodingOnWall;
-using CyveNo.Views.DecodingOnWall.Decoder;
 
 namespace CyveNo.Views
 {

@@ -11,8 +11,6 @@ using Microsoft.Expression.Interactivity.Core;
 using Newtonsoft.Json;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using TYAppCommon;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using CALVOTEC.Views.Controls;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using TYAppCommon.Event;
 using CyveNo.Live;
 using CyveNo.ViewModels;
 using CyveNo.VM;

@@ -12,19 +12,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using DrareTra.Jpush;
 using DrareTra.Utilities;
-using TYAppCommon.Cef;
-using TYAppCommon.Event;
-using TYAppCommon.WindowsApi;
-using IxmeFen.API;
-using IxmeFen.DeviceManagement;
-using IxmeFen.GlobalProvider;
-using IxmeFen.MulAudioDecoding;
-using IxmeFen.Utilities;
-using IxmeFen.ViewModels;
-using IxmeFen.Views.BottomInfor;
-using NorroRo.Views;
 
 namespace CyveNo.Views
 {

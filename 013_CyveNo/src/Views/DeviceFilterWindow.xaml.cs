@@ -10,23 +10,9 @@ using System.Windows.Threading;
 using Stylet;
 using DrareTra.Net;
 using CyveNo.Views.MessagesCenter;
-using CALVOTEC.Views.Windows;
-using CyveNo.DataModel.Media;
-using CyveNo.Language.Culture;
 using IModelDataHandle.NetData.CloudEyes;
-using CyveNo.ViewFactory;
-using CyveNo.Views.TreeViewUserControls;
-using DrareTra.Message;
-using CyveNo.DataModel;
-using DrareTra.Resource;
 using CyveNo.Event;
-using CyveNo.Event.TopicEvents;
-using CyveNo.Event.TopicEvents.DeviceFilter;
-using CyveNo.NetData.Common;
-using CyveNo.NetData.File;
-using CyveNo.NetData.Tag;
 using CyveNo.ViewModels;
-using CyveNo.Engine;
 using static CyveNo.Views.DeviceFilterWindowViewModel;
 
 namespace CyveNo.Views

@@ -13,9 +13,7 @@ using System.Windows.Threading;
 using DrareTra.Event;
 using DrareTra.Net;
 
-using TYAppCommon;
 
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 using CyveNo.Views.DeviceFilter;
 using CyveNo.Views.WorkBenchs;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using MiraVex.Utils;
 using CyveNo.Views.DeviceFilter;
 
 namespace CyveNo.Views

@@ -22,7 +22,6 @@ namespace CyveNo.Views
     using System.Windows.Media;
     using System.Windows.Media.Imaging;
     using System.Threading.Tasks;
-    using TYAppCommon.Event;
     using CyveNo.Function;
     using CyveNo.ViewModels;
     using CALVOTEC.Views.Controls;

@@ -7,8 +7,6 @@ using System.Windows.Documents;
 using DrareTra;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using TYAppCommon;
-using TYAppCommon.Event;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Live;
@@ -17,8 +15,6 @@ using CyveNo.Views.CascadeTreeView.Vms;
 using CyveNo.Views.LeftDevicesTreeViews;
 using CyveNo.VM;
 using CyveNo.ViewModels;
-using TYAppCommon.WebAPIResultBodys.GroupDeviceManager;
-using TYAppCommon.WebAPIResultBodys;
 
 namespace CyveNo.Views
 {

@@ -1,7 +1,5 @@
 using System;
 using DrareTra.Helpers;
-using TYAppCommon.Model;
-using TYAppCommon.Model.DataTrace;
 
 namespace CyveNo.Views
 {

@@ -15,8 +15,6 @@ using System.Windows.Input;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using ElviNor.LoginWindow;
-using ElviNor.OrderSeat;
 using CyveNo.Event;
 using CyveNo.Styles.Controls;
 using CyveNo.ViewModels;

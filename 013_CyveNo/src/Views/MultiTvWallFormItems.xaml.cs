@@ -6,9 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DrareTra.Utilities;
-using TYAppCommon.Event;
-using IxmeFen.Utilities;
-using NorroRo.Views;
 
 namespace CyveNo.Views
 {

@@ -4,9 +4,6 @@ using Stylet;
 using System.Threading;
 using System.Threading.Tasks;
 using DrareTra.Helpers;
-using TYAppCommon;
-using TYAppCommon.Function;
-using TYAppCommon.SaveData;
 using CyveNo.Function;
 using CyveNo.Live;
 using CyveNo.VM;
@@ -23,17 +20,12 @@ using DrareTra.Event;
 using DrareTra.Net;
 using DrareTra.UserInfors;
 using DrareTra.Utilities;
-using TYAppCommon.AppMode;
-using TYAppCommon.Event;
 using CyveNo.Device;
-using CyveNo.DeviceResource;
 using CyveNo.Views;
-using CydaTo.DbMgr;
 using CyveNo.ViewModels;
 using CyveNo.Views.DecodingOnWall;
 using CyveNo.Views.MultiLivePlay;
 using CyveNo.Views.MultiLivePlay.Addins;
-using CyveNo.Views.MultiLivePlay.BaseVLC;
 
 namespace CyveNo.Views
 {

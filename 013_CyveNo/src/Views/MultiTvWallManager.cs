@@ -7,8 +7,6 @@ using System.Windows;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Utilities;
-using MiraVex;
-using MiraVex.Event;
 using CyveNo.Function;
 using CyveNo.Live;
 using CyveNo.Views;

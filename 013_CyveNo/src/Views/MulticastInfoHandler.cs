@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DrareTra.Event;
-using DrareTra.Rpc;
-using TYAppCommon.Event;
 
 namespace CyveNo.Views
 {

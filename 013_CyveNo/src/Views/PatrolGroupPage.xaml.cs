@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using CyveNo.Models.DataModel;
 using CyveNo.Utils;
 using CyveNo.ViewModels;
 

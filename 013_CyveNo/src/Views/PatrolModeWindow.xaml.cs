@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using CyveNo.Models.DataModel;
 using CyveNo.Utils;
 using CyveNo.ViewModels;
 

@@ -1,5 +1,3 @@
-using CALVOTEC.Defines;
-using CALVOTEC.VlcPlayer;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;

@@ -7,11 +7,8 @@ using System.Windows.Media.Animation;
 using DrareTra;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 using CyveNo.Views.CloudVideoPlay.VM;
-using CyveNo.Views.DockingWindow.ViewModel;
-using CyveNo.Views.Tools;
 
 namespace CyveNo.Views
 {

@@ -11,8 +11,7 @@ using System.Windows.Interop;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using DrareTra.Properties;
-using TYAppCommon.Event;
+using CefSharp.Wpf;
 using CyveNo.Function;
 using CyveNo.ViewModels;
 

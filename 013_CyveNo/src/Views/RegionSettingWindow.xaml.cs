@@ -5,7 +5,6 @@ using System.Windows.Input;
 
 using System.Windows.Media.Animation;
 using CyveNo.VM;
-using CyveNo.Views.Children;
 using CyveNo.ViewModels;
 using DrareTra.Helpers;
 

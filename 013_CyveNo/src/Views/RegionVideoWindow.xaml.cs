@@ -1,4 +1,3 @@
-using IModelDataHandle.NetData.Measuring;
 using CALVOTEC.Views.Controls;
 using System;
 using System.CodeDom;

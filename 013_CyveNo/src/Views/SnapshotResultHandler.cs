@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DrareTra.Rpc;
 using Newtonsoft.Json;
 using System.IO;
 using System.Drawing;

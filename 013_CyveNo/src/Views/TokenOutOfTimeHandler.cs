@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using CyveNo.ViewModels;
-using DrareTra.Rpc;
 
 namespace CyveNo.Views
 {

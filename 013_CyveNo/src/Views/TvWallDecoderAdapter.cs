@@ -9,9 +9,6 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
 using DrareTra.Helpers;
-using DrareTra.Misc;
-using DrareTra.Rpc;
-using TYAppCommon;
 
 namespace CyveNo.Views
 {

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using DrareTra;
-using DrareTra.Delegates;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Views.DecodingOnWall;

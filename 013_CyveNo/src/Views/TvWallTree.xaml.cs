@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using HandyControl.Controls;
-using IModelDataHandle.Models;
 using Microsoft.Expression.Interactivity.Core;
 using Stylet;
 using TvManagerRemoteService = CyveNo.Views.DecodingOnWall.TvManagerRemoteService;

@@ -5,7 +5,7 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Device;
 using CyveNo.Function;
-using CyveNo.Models.DataModel.TreeView.AddGroupModel;
+using CyveNo.Models.DataModel.TreeView;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views

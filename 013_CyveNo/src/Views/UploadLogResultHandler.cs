@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using DrareTra.Rpc;
 
 namespace CyveNo.Views
 {

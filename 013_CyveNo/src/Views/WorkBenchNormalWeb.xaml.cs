@@ -24,7 +24,6 @@ using DrareTra.Event;
 using CyveNo.Event;
 using CyveNo.Styles.Controls;
 using CyveNo.VM;
-using CyveNo.Views.ZalraLor;
 using CyveNo.Views.WorkBenchs;
 
 namespace CyveNo.Views

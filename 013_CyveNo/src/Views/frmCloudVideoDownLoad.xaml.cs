@@ -7,10 +7,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Animation;
-using TY.SPIRIT.DAHUA;
-using CyveNo.Views.CloudVideoPlay.RequestVideo;
 using CyveNo.Views.CloudVideoPlay.Strategy;
-using DrareTra.Controls;
 
 namespace CyveNo.Views
 {

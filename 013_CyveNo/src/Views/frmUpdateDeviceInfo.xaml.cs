@@ -2,13 +2,9 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using Lierda.WPFHelper.Tools;
-using CyveNo.Views.CloudVideoPlay.RequestVideo;
-using GlobalObject.Singletons;
 using System.Windows.Input;
 using CyveNo.Models;
 using CyveNo.Views.CloudVideoPlay.Strategy;
-using DrareTra.Models;
-using DrareTra.Controls;
 
 namespace CyveNo.Views
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using MiraVex.Event;
 using DrareTra.Event;
 
 namespace CyveNo.Styles.Controls

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using DrareTra.Event;
 using CyveNo.Live;
 using DrareTra.Actions;
-using CyveNo.Common;
 using CyveNo.Views.LeftDevicesTreeViews;
 using System.Windows.Threading;
 using CefSharp;

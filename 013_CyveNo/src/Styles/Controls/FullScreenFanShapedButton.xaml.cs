@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DrareTra.Actions;
 using DrareTra.Event;
-using TYAppCommon;
-using TYAppCommon.Enums;
 using CyveNo.Live;
 using CyveNo.Views.MultiLivePlay;
 

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using DrareTra.Event;
 using CyveNo.Live;
 using DrareTra.Actions;
-using CyveNo.Common;
 using CyveNo.Views.MultiLivePlay;
 using System.Windows.Threading;
 using CefSharp;

@@ -1,11 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using TYAppCommon;
-using TYAppCommon.Enums;
-using TYAppCommon.Models.Devices;
 using CyveNo.Live;
-using CyveNo.Properties;
 using ToolClass = TYAppCommon.ToolClass;
 
 namespace CyveNo.Styles.Controls

@@ -5,9 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using DrareTra.Event;
-using MiraVex.Event;
-using MiraVex.SaveData;
-using CyveNo.Model.Menus;
 using CyveNo.ViewModels;
 
 namespace CyveNo.ViewForEyes.VM

@@ -1,5 +1,4 @@
 using IModelDataHandle;
-using IModelDataHandle.Constant;
 using IModelDataHandle.NetData.CloudEyes;
 using CyveNo.Function;
 using CyveNo.ViewForEyes.VM;
@@ -8,7 +7,6 @@ using System.Windows.Input;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.Event;
 using System.Windows.Controls;
 using System;
 using System.Diagnostics;

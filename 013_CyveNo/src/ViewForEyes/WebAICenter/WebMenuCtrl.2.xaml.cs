@@ -9,7 +9,6 @@ using CyveNo.Event;
 using CyveNo.SaveData;
 using CyveNo.ViewForEyes.VM;
 using CyveNo.ViewModels;
-using CyveNo.ViewModes;
 using CyveNo.Views;
 
 namespace CyveNo.ViewForEyes.WebAICenter

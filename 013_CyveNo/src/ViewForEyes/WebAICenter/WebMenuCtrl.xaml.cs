@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DrareTra.Event;
-using MiraVex.Event;
-using MiraVex.SaveData;
 using CyveNo.ViewForEyes.VM;
 using CyveNo.ViewModels;
 using CyveNo.Views;

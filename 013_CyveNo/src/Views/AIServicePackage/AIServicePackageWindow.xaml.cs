@@ -3,7 +3,6 @@ using System.Windows.Input;
 using DrareTra.Event;
 using HandyControl.Controls;
 using System.Windows.Controls;
-using TYAppCommon.Event;
 using CyveNo.Views.WorkBenchs;
 using CyveNo.ViewModels;
 using CyveNo.Views.CascadeTreeView.Vms;

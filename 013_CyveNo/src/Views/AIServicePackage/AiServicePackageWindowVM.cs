@@ -1,5 +1,4 @@
 using HandyControl.Tools;
-using IModelDataHandle.NetData.CloudEyes.AIPackageSearch;
 using Microsoft.Expression.Interactivity.Core;
 using System;
 using System.Collections.Generic;
@@ -15,7 +14,6 @@ using DrareTra;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.SaveData;
 using CyveNo.Views.CascadeTreeView.Vms;
 using CyveNo.Views.WorkBenchs;
 

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using CyveNo.ResourcesDll.Locales;
+using CyveNo.Views.SettingPage;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views.BottomPage

@@ -1,14 +1,10 @@
 using IModelDataHandle;
-using IModelDataHandle.Helpers;
-using IModelDataHandle.ResponseModel.CarAI;
 using CALVOTEC.Views.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using CyveNo.Models.DataModel.CarAI;
-using CyveNo.Models.DataModel.MainMenu;
-using CyveNo.Styles.Controls.MsgEventBox;
 using CyveNo.Views.CarAI.VM;
 
 namespace CyveNo.Views.CarAI

@@ -1,4 +1,3 @@
-using CALVOTEC.Bussiness;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using CefSharp.Wpf;
-using IModelDataHandle.NetData.DeviceManager;
 using Lierda.WPFHelper;
 using CALVOTEC.Views.Controls;
 using System;
@@ -16,18 +15,11 @@ using System.Xaml;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.Event;
-using IModelDataHandle.NetData.DataPushPlatform.TaskSender;
-using IModelDataHandle.NetData.NVRPlayBack;
-using TY.AudioLib;
 using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.ViewModels;
-using CyveNo.Models.DataModel.DataQuery.DeviceInfo;
-using CyveNo.Models.DataModel.CloudEye;
 using System.Threading.Tasks;
 using IModelDataHandle.ResponseModel.AlertInfo;
-using NetData.NonCloudEye.V2.MsgCenter;
 using IModelDataHandle.NetData.AlroRen;   
 
 namespace CyveNo.Views.CarAI

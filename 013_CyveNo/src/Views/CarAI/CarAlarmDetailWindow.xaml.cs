@@ -1,9 +1,6 @@
 using IModelDataHandle;
-using IModelDataHandle.Constant;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.ResponseModel.AlertInfo;
-using IModelDataHandle.ResponseModel.CarAI;
-using CALVOTEC.Bussiness;
 using CALVOTEC.Views.Controls;
 using System;
 using System.Collections.Generic;
@@ -18,7 +15,6 @@ using DrareTra.Net;
 using CyveNo.Event;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.ViewModels;
-using CyveNo.Views.MsgCenters;
 using AlertInfoDetailParaDto = IModelDataHandle.ResponseModel.AlertInfo.AlertInfoDetailParaDto;
 
 namespace CyveNo.Views.CarAI

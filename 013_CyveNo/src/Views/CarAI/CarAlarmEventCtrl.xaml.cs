@@ -1,4 +1,3 @@
-using CALVOTEC.Bussiness;
 using CALVOTEC.Views.Controls;
 using System.Windows;
 using System.Windows.Controls;

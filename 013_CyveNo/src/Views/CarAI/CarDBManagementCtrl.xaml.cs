@@ -12,7 +12,6 @@ using CyveNo.Event;
 using CyveNo.Models.DataModel.CarAI;
 using CyveNo.ViewModels;
 using CyveNo.Views.CarAI.VM;
-using CyveNo.Views.Controls;
 
 namespace CyveNo.Views.CarAI
 {

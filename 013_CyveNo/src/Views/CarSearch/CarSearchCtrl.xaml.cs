@@ -1,5 +1,4 @@
 using Lierda.WPFHelper;
-using CALVOTEC.Views.Pages;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

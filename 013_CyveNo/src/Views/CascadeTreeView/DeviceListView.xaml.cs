@@ -18,10 +18,7 @@ using System.Windows.Input;
 using CyveNo.Views.SettingPage;
 using CyveNo.Views.IOT;
 using System.Threading;
-using TYAppCommon.SaveData;
-using TYAppCommon.Event;
 using IModelDataHandle.NetData;
-using IModelDataHandle.NetData.CloudEyes.AIPackageSearch;
 
 namespace CyveNo.Views.CascadeTreeView
 {

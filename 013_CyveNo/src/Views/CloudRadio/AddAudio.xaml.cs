@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CyveNo.Views.CloudRadio.VM;
-using CyveNo.Models.DataModel.Subscribe;
 using CyveNo.Models.DataModel.CloudRadio.TimedBroadCast;
 
 namespace CyveNo.Views.CloudRadio

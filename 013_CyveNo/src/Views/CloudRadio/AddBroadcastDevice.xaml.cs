@@ -1,4 +1,3 @@
-using CALVOTEC.Core;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;

@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using DrareTra.Event;
-using TYAppCommon;
-using TYAppCommon.Event;
 using CyveNo.Views.CloudRadio.VM;
 using DrareTra.Event;
 using CyveNo.ViewModels;

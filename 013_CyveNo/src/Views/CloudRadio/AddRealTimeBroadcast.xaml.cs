@@ -4,7 +4,6 @@ using System.Windows.Input;
 
 using CyveNo.Views.CloudRadio.VM;
 
-using TYAppCommon.Event;
 
 using DrareTra.Event;
 

@@ -8,7 +8,6 @@ using CyveNo.Models.DataModel.CloudRadio.MediaFile;
 using CyveNo.Function;
 using CyveNo.Views.SettingPage;
 
-using TYAppCommon.Event;
 using DrareTra.Event;
 
 namespace CyveNo.Views.CloudRadio

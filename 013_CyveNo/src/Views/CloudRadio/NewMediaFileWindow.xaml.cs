@@ -1,17 +1,12 @@
 using IModelDataHandle;
 using IModelDataHandle.ResponseModel;
-using IModelDataHandle.ResponseModel.CloudRadio;
 using LierdaCracker;
 using Microsoft.Win32;
-using CALVOTEC.SDK;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CyveNo.Models;
-using CyveNo.Models.DataModel.CloudRadio;
-using CyveNo.Models.DataModel.CloudRadio.DeviceBcData;
 using CyveNo.Models.DataModel.CloudRadio.MediaFile;
-using CyveNo.Services;
 using CyveNo.ViewModels;
 using CyveNo.Views.CloudRadio.VM;
 

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DrareTra.Event;
-using TYAppCommon;
-using TYAppCommon.Event;
 using CyveNo.Views.CloudRadio.VM;
 
 namespace CyveNo.Views.CloudRadio

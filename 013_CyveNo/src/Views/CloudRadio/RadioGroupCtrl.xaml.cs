@@ -1,22 +1,13 @@
 using IModelDataHandle;
 using IModelDataHandle.ResponseModel;
-using CALVOTEC.SDK;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CyveNo.Models;
-using CyveNo.Models.AlarmModel;
-using CyveNo.Models.DataModel;
-using CyveNo.Models.DataModel.CloudRadio.DeviceBcData;
-using CyveNo.NetManagerCore.WelviRio;
-using CyveNo.PCWindow;
-using CyveNo.Services;
 using CyveNo.ViewModels;
 using CyveNo.Views.CloudRadio.VM;
-using CyveNo.Views.DevicePatrol.VM;
 using CyveNo.Views.LeftDevicesTreeViews;
-using CyveNo.Views.RealTimeSpeak;
 
 namespace CyveNo.Views.CloudRadio
 {

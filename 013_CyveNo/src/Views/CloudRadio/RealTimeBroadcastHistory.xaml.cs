@@ -1,20 +1,11 @@
 using IModelDataHandle.ResponseModel;
-using CALVOTEC.SDK;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using CyveNo.Models;
-using CyveNo.Models.DataModel;
-using CyveNo.Models.DataModel.CloudRadio.RealTimeBroadcast;
-using CyveNo.Models.DataModel.RealTimeSpeak;
-using CyveNo.NetManagerCore.WelviRio;
-using CyveNo.PCWindow;
-using CyveNo.Services;
 using CyveNo.ViewModels;
 using CyveNo.Views.CloudRadio.VM;
-using CyveNo.Views.DevicePatrol.VM;
 using CyveNo.Views.LeftDevicesTreeViews;
-using CyveNo.Views.RealTimeSpeak;
 
 namespace CyveNo.Views.CloudRadio
 {

@@ -1,15 +1,8 @@
 using IModelDataHandle.ResponseModel;
 using LierdaCracker;
-using CALVOTEC.SDK;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CyveNo.Common;
-using CyveNo.Models.CloudRadio;
-using CyveNo.Models.DataModel.CloudRadio.RealTimeBroadcast;
-using CyveNo.Models.DataModel.RealTimeSpeak;
-using CyveNo.Models.NodeMsgStatusModel;
-using CyveNo.Services;
 using CyveNo.Views.CloudRadio.VM;
 using static IModelDataHandle.ResponseModel.CloudRadio.BcInfoGroupListModel;
 

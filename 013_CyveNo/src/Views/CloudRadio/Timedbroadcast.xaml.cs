@@ -1,20 +1,14 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using CyveNo.Langyes;
 using CyveNo.Models;
-using FenroRex.DataSource;
 using CyveNo.ViewModels;
 
 using System.Windows.Media.Animation;
 using MessageBox = HandyControl.Controls.MessageBox;
-using CyveNo.Views.CloudBroadcast;
 using CyveNo.Views.CloudRadio.VM;
-using CyveNo.WindowsData;
 using IModelDataHandle.NetData;
 using IModelDataHandle.NetData.CloudEyes;
-using IModelDataHandle.NetData.Models;
-using IModelDataHandle.Langyes.ModelMgr;
 using HandyControl.Controls;
 using System.Windows.Threading;
 

@@ -1,5 +1,4 @@
 using DrareTra.Helpers;
-using CyveNo.VMs;
 
 namespace CyveNo.Views.CloudVideoPlay
 {

@@ -10,10 +10,8 @@ using TELNERIO.VLCPlayerForm;
 using CyveNo.Function;
 using Airhack;
 using IModelDataHandle.ResponseModel;
-using IModelDataHandle.UIModel;
 using DrareTra.Utilities;
 using DrareTra.Enums;
-using CyveNo.Views.PointQuerySystem;
 using static CyveNo.Views.CloudVideoPlay.Model.VideoStrategy;
 using DrareTra.Event;
 using CyveNo.Event;
@@ -23,11 +21,9 @@ using System.Windows.Threading;
 using CyveNo.Views.CloudVideoPlay.Model;
 using CyveNo.Actions;
 using CyveNo.Views.CloudVideoPlay.Strategy;
-using DrareTra.UtilityExtens;
 using CyveNo.Views.TipWindow;
 using DrareTra.Contracts;
 using static DrareTra.Contracts.IVlcPlayer;
-using DrareTra.Parser;
 
 namespace CyveNo.Views.CloudVideoPlay
 {

@@ -13,7 +13,6 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Utilities;
 using TELNERIO.VLCPlayerForm;
-using ZenveDexCommon.Event;
 using CyveNo.Function;
 using CyveNo.Styles.Controls.FastPlayerCtrl;
 using CyveNo.Views.CloudVideoPlay.VM;

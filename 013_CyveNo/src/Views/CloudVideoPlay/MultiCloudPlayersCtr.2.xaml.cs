@@ -1,6 +1,5 @@
 using HandyControl.Controls;
 using DrareTra.Event;
-using CALVOTEC.Views;
 using CALVOTEC.Views.Controls;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DrareTra.Event;
 using TELNERIO.VLCPlayerForm;
-using TYAppCommon.Event;
 using CyveNo.Styles.Controls.FastPlayerCtrl;
 using CyveNo.Views.CloudVideoPlay.VM;
 using CyveNo.ViewModels;

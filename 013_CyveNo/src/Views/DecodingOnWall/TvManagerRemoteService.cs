@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using IModelDataHandle.NetData.CloudEyes.Decoder;
 using Newtonsoft.Json;
 using DrareTra;
 using DrareTra.Event;

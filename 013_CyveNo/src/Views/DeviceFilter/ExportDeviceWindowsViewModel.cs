@@ -10,9 +10,7 @@ using Lierda.WPFHelper;
 using Microsoft.Expression.Interactivity.Core;
 using DrareTra.Event;
 using DrareTra.Net;
-using DrareTra.Singleton;
 using CyveNo.ViewModels;
-using CyveNo.Views.Popup.Model;
 using Window = System.Windows.Window;
 
 namespace CyveNo.Views.DeviceFilter

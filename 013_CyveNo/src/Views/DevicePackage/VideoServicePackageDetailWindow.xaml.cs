@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using DrareTra.Utils;
 using CyveNo.Views.DevicePackage.Vms;
 using CyveNo.ViewModels;
 

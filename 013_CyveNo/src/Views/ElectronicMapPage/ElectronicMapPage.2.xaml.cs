@@ -2,9 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using DrareTra.Event;
 using CyveNo.Event;
-using CyveNo.Server;
 using CyveNo.VM;
-using CyveNo.VMs;
 using System.Windows.Threading;
 using CyveNo.Styles.Controls;
 

@@ -5,10 +5,8 @@ using System;
 using System.Windows.Controls;
 using DrareTra;
 using DrareTra.Event;
-using TYAppCommon.Event;
 using CyveNo.Device;
 using CyveNo.Function;
-using CyveNo.Models.CEF;
 using CyveNo.VM;
 
 namespace CyveNo.Views.ElectronicMapPage

@@ -10,15 +10,10 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using DrareTra.Properties;
 using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Styles.Controls;
 using CyveNo.VM;
-using CyveNo.Views.ElectronicMapPage.ContextMenuHandle;
-using CyveNo.Views.PopupWindow;
-using CyveNo.Views.SingleDeviceWindow;
-using CyveNo.VMs;
 
 
 namespace CyveNo.Views.ElectronicMapPage

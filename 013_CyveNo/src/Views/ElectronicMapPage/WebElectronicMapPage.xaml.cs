@@ -8,10 +8,8 @@ using System.Windows;
 using System.Windows.Controls;
 using DrareTra;
 using DrareTra.Event;
-using TYAppCommon.Event;
 using CyveNo.Device;
 using CyveNo.Function;
-using CyveNo.Models.CEF;
 using CyveNo.VM;
 
 namespace CyveNo.Views.ElectronicMapPage

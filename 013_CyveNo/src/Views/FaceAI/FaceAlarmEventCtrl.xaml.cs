@@ -6,11 +6,9 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using TY.Utility.Convert;
 using CyveNo.Event;
 using CyveNo.Models;
 using CyveNo.ViewModels;
-using CyveNo.Views.AITreeView;
 using CyveNo.Views.FaceAI.VM;
 
 namespace CyveNo.Views.FaceAI

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using DrareTra.Event;
 using CyveNo.Styles.Controls;
 using CyveNo.ViewModels;
-using CyveNo.Views.AITreeView;
 using CyveNo.Views.FaceCaptureViews.VM;
 using CALVOTEC.Views.Controls;
 

@@ -1,4 +1,3 @@
-using ZalreTo.Enmus;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CyveNo.ViewModels;
-using CyveNo.Views.EventPage;
 using CyveNo.Views.IOT.VM;
 using CyveNo.Views.SettingPage;
 

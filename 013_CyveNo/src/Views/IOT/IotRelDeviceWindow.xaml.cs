@@ -3,9 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using CyveNo.Views.IOT.VM;
-using IModelDataHandle.Model;
 using CyveNo.ViewModels;
-using IModelDataHandle.Common;
 
 namespace CyveNo.Views.IOT
 {

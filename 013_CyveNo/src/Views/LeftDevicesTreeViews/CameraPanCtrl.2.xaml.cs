@@ -1,7 +1,6 @@
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle;
 using Lierda.WPFHelper;
-using NewObjectData;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using CyveNo.Function;
-using CyveNo.Views.AddDeviceAndGroup;
 using CyveNo.Views.LeftDevicesTreeViews.Vms;
 using static CyveNo.VM.MainWindowVM;
 using TreeView = System.Windows.Controls.TreeView;

@@ -13,9 +13,7 @@ using DrareTra.Helpers;
 using System.Linq.Expressions;
 using CyveNo.Function;
 using DrareTra;
-using DrareTra.Data;
 using DrareTra.UserInfors;
-using DrareTra.Models;
 
 namespace CyveNo.Views.LeftDevicesTreeViews
 {

@@ -5,11 +5,8 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using CALVOTEC;
 using System.Windows.Controls;
-using LanguageHelper;
 using System.Windows.Controls.Primitives;
-using CyveNo.Store;
 
 namespace CyveNo.Views.LeftDevicesTreeViews
 {

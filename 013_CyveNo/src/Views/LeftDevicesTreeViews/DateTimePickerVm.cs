@@ -1,8 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
-using DrareTra.DB;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views.LeftDevicesTreeViews

@@ -6,7 +6,6 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using CyveNo.Event;
 using CyveNo.Function;
-using CyveNo.Model;
 using CyveNo.ViewModels;
 using CyveNo.Views.CascadeTreeView.Vms;
 

@@ -4,13 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using TYAppCommon.Event;
-using CyveNo.DevMgr;
 using CyveNo.Function;
-using CyveNo.Helper;
 using CyveNo.Styles.Controls;
 using CyveNo.Views.CascadeTreeView.Vms;
-using CyveNo.Views.SubAiFunPages;
 using static IModelDataHandle.NetData.CloudEyes.TreeList_V3;
 
 namespace CyveNo.Views.LeftDevicesTreeViews

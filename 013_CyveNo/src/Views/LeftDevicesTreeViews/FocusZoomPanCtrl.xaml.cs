@@ -1,14 +1,9 @@
-using LanguageHelper;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using DrareTra.Event;
 using DrareTra.UserInfors;
-using MiraVex;
-using MiraVex.Event;
 using CyveNo.Live;
-using CyveNo.MainWindows;
-using CyveNo.Store;
 using CyveNo.Styles.Controls;
 
 namespace CyveNo.Views.LeftDevicesTreeViews

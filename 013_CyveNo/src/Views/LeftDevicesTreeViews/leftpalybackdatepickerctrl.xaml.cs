@@ -8,7 +8,6 @@ using DrareTra.Actions;
 using DrareTra.Event;
 using CyveNo.Event;
 using CyveNo.ViewModels;
-using DrareTra.Commons;
 using DrareTra.Helpers;
 using CyveNo.Actions;
 using CyveNo.SaveData;

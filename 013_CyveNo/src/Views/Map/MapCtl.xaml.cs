@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using DrareTra.Event;
-using TYAppCommon.Event;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.ViewModels;

@@ -2,7 +2,6 @@ using CALVOTEC.Views.Controls;
 using System.Windows;
 using System.Windows.Input;
 using DrareTra.Event;
-using TYAppCommon.Event;
 using CyveNo.Views.MessageSend.VM;
 namespace CyveNo.Views.MessageSend
 {

@@ -12,7 +12,6 @@ using System.Windows.Media;
 
 using DrareTra.Event;
 
-using TYAppCommon.Event;
 
 using CyveNo.Function;
 using CyveNo.Views.MessageSend.VM;

@@ -1,7 +1,6 @@
 using HandyControl.Controls;
 using System.Windows;
 using System.Windows.Controls;
-using ViewersCommon;
 
 namespace CyveNo.Views.MessagesCenter
 {

@@ -1,4 +1,3 @@
-using MsgBox;
 using System;
 using System.Windows;
 using System.Windows.Controls;

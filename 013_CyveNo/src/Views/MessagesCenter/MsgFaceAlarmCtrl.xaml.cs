@@ -3,13 +3,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
-using CyveNo.Views.SharedUI;
 using CyveNo.ViewModels;
 
 using CyveNo.Data;
 
-using DrareTra.Data;
-using CyveNo.Views.MessagesCenter.AlarmCommon;
 
 namespace CyveNo.Views.MessagesCenter
 {

@@ -1,5 +1,4 @@
 using HandyControl.Controls;
-using MsgBox;
 using System.Windows;
 using System.Windows.Controls;
 using DrareTra.Event;

@@ -1,5 +1,4 @@
 using HandyControl.Controls;
-using MsgBox;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using DrareTra.Helpers;
-using DrareTra.MsgCenter.MsgReportDTO;
 using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.ViewModels;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using DrareTra.Helpers;
-using DrareTra.MsgCenter.MsgReportDTO;
 using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.ViewModels;

@@ -1,9 +1,6 @@
 using IModelDataHandle;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.RunData;
-using LierdaDataOpera;
-using LierdaWPFHelper;
-using LierdaWPFHelper.Command;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -25,7 +22,6 @@ using DrareTra.Enums;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TY.vlcplayer;
 using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Function;
@@ -35,7 +31,6 @@ using CyveNo.Styles.Controls;
 using CyveNo.ViewModels;
 using CyveNo.Views.CascadeTreeView.Vms;
 using CyveNo.Views.SettingPage;
-using CyveNo.Views.Vms;
 using DrareTra.Utilities;
 
 namespace CyveNo.Views.MultiLivePlay

@@ -19,25 +19,17 @@ namespace CyveNo.Views.MultiLivePlay
     using DrareTra.Utilities;
     using DrareTra.Helpers;
     using TELNERIO.Jpush;
-    using TYAppCommon.Event;
-    using TYAppCommon.Function;
-    using TYAppCommon.SaveData;
     using CyveNo.Device;
     using CyveNo.Function;
     using CyveNo.Live;
     using CyveNo.SaveData;
     using CyveNo.ViewModels;
-    using CyveNo.ViewModels.PreviewLivePlayVM;
     using CyveNo.Views.CascadeTreeView.Vms;
-    using CyveNo.Views.Common;
     using CyveNo.Views.SettingPage;
     using IModelDataHandle;
-    using TY.Utility.Functions;
-    using DrareTra.Timers;
     using Newtonsoft.Json;
     using IModelDataHandle.RunData;
     using System.Diagnostics;
-    using IModelDataHandle.Cache;
     using IModelDataHandle.NetData.CloudEyes;
     using Ionic.Zip;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.DataVisualization.Charting;
 using ViewModel = CyveNo.Views.PassengerStatistics.VM;
-using Intex.Lierda.ModuleData.PassengerData;
 using DrareTra;
 
 namespace CyveNo.Views.PassengerStatistics

@@ -1,4 +1,3 @@
-using Intex.Lierda.ModuleData.PassengerData;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -10,7 +9,6 @@ using System.Windows.Media.Animation;
 using ViewModel = CyveNo.Views.PassengerStatistics.VM;
 using Microsoft.Win32;
 using ICSharpCode.SharpZipLib.Zip;
-using CyveNo.Views.DataStatistics.Charts;
 using CyveNo.ViewModels;
 using CyveNo.Function;
 

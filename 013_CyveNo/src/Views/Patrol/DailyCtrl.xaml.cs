@@ -4,12 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using CyveNo.ViewModels;
-using CyveNo.Views.CapturePerformance;
 using CyveNo.Views.Patrol.VM;
 using CyveNo.Models.DataModel.Patrol;
-using DrareTra.Db;
 using DrareTra.Net;
-using IModelDataHandle.NetData.CloudEyes.Patrol;
 using IModelDataHandle.NetData;
 
 namespace CyveNo.Views.Patrol

@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Controls;
-using CyveNo.Views.CapturePerformance;
 
 namespace CyveNo.Views.ScreenShot
 {

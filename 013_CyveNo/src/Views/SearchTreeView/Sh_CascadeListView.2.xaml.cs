@@ -1,5 +1,4 @@
 using HandyControl.Controls;
-using IModelDataHandle.Model.Devices;
 using IModelDataHandle.RunData;
 using Lierda.WPFHelper;
 using System;

@@ -3,14 +3,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using TYAppCommon.Event;
 using DrareTra.Event;
 using CyveNo.ViewModels;
 using CyveNo.Live;
 using DrareTra;
 using DrareTra.Helpers;
 using MessageBox = CyveNo.ViewModels.MessageBox_Ext;
-using CyveNo.Base;
 using CyveNo.Function;
 
 namespace CyveNo.Views.SearchTreeView

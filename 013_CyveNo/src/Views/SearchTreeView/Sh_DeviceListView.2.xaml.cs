@@ -1,5 +1,4 @@
 using ICSharpCode.SharpZipLib.Zip;
-using CALVOTEC.Function;
 using System;
 using System.Collections.Generic;
 using System.Linq;

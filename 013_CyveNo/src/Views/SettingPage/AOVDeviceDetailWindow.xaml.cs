@@ -9,7 +9,6 @@ using System.Windows.Input;
 using DrareTra.Event;
 using DrareTra.Net;
 using TELNERIO.Jpush;
-using CyveNo.Model;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views.SettingPage

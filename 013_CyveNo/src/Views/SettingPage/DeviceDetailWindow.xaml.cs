@@ -11,7 +11,6 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using IModelDataHandle;
-using CyveNo.Code.ViewModel;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views.SettingPage

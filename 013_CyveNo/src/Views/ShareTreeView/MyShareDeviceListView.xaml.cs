@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DrareTra.Event;
-using TYAppCommon.Event;
 using CyveNo.Function;
 using CyveNo.ViewModels;
 

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using CyveNo.ViewModels;
 using CyveNo.Views.MoreAppPage;
-using CyveNo.Views.MoreAppPage.DeviceManage;
 
 namespace CyveNo.Views.TipWindow
 {

@@ -4,7 +4,6 @@ using DrareTra;
 using CyveNo.VM;
 using TELNERIO.VLCPlayerForm;
 using CyveNo.ViewModels;
-using CyveNo.Views.Dialogs;
 
 
 namespace CyveNo.Views.WorkBenchs

@@ -6,12 +6,10 @@ using System.AddIn;
 using System.AddIn.Pipeline;
 using System.AddIn.Hosting;
 using Newtonsoft.Json.Linq;
-using CyveNo.Wins;
 using DrareTra.Helpers;
 using CefSharp;
 using System.Windows.Interop;
 using System.Windows.Controls.Primitives;
-using TYAppCommon.Event;
 using DrareTra.Event;
 using IModelDataHandle;
 

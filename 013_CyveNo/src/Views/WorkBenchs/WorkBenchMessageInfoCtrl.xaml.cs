@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using DrareTra.Log;
 using DrareTra.Net;
 using CyveNo.ViewModels;
 using CyveNo.VM;

@@ -13,7 +13,6 @@ using System.Drawing;
 using Microsoft.Maps.MapControl.WPF;
 using static DrareTra.DataModel.DataModelHandleBase;
 using HandyControl.Interactivity;
-using CyveNo.UserControls;
 using System.Windows.Interop;
 using System.Windows.Automation;
 using DrareTra.Net;
@@ -23,24 +22,14 @@ using IModelDataHandle.NetData;
 using CyveNo.Utils;
 using Point = System.Windows.Point;
 using Point3D = System.Windows.Media.Media3D.Point3D;
-using CyveNo.Weather;
 using QRCoder;
-using CyveNo.Session;
-using CyveNo.Alarm;
 using Application = System.Windows.Application;
 using System.Windows.Automation.Peers;
-using CyveNo.Modules.Home.ViewModels;
-using CyveNo.Influence;
-using CyveNo.DataCacheHandle;
-using CyveNo.Views.Dialogs.AsyncTaskDialog;
 using System.Windows.Automation.Provider;
 using Brush = System.Windows.Media.Brush;
 using DrareTra.Event;
 using CyveNo;
-using CyveNo.VM.DeviceInfoModule;
 using HandyControl.Data;
-using CyveNo.Views.BusinessPageCtrs;
-using DrareTra.LogUtils;
 
 namespace CyveNo.Views.WorkBenchs
 {

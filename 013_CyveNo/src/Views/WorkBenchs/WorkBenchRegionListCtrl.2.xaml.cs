@@ -1,7 +1,5 @@
 using IModelDataHandle;
 using IModelDataHandle.NetData.CloudEyes.WorkBench;
-using CALVOTEC.Model;
-using CALVOTEC.WPFHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using DrareTra;
-using DrareTra.Device;
 using DrareTra.Event;
 using DrareTra.Net;
 using TELNERIO.VLCPlayerForm;

@@ -13,11 +13,8 @@ using DrareTra;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.Event;
 using CyveNo.Device;
 using CyveNo.Function;
-using CyveNo.Modles;
-using CyveNo.Views.ManagementCenter;
 
 namespace CyveNo.Views.WorkBenchs
 {

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using TYAppCommon.Event;
 using CyveNo.Device;
 using CyveNo.Views.VideoPatrolPage;
 

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows;
-using DrareTra.Entity;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Models.DataModel.FaceAI

@@ -3,16 +3,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using DrareTra.Contracts;
-using DrareTra.DependecyService;
 using DrareTra.Utilities;
-using TY.VlcPlayerService;
-using TYAppCommon.Api;
-using TYAppCommon.Event;
 using DrareTra.Event;
 using CyveNo.Function;
-using TYAppCommon.DependecyService.DependecyRegisAct;
 using TELNERIO.VLCPlayerForm;
-using DrareTra.Replay;
 
 namespace CyveNo.Styles.Controls.FastPlayerCtrl
 {

@@ -1,4 +1,3 @@
-using IModelDataHandle.NetData.AccountService;
 using IModelDataHandle.NetData.CloudEyes;
 using System;
 using System.Collections.Generic;
@@ -12,8 +11,6 @@ using System.Windows.Media.Imaging;
 using CyveNo.ViewModels;
 using CyveNo.Event;
 using CyveNo.VM;
-using CyveNo.CloudEyes;
-using DrareTra.Manager;
 using DrareTra.Event;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls;

@@ -12,10 +12,8 @@ using System.Linq.Expressions;
 using System.Windows;
 using CyveNo;
 using IModelDataHandle.NetData.CloudEyes;
-using IModelDataHandle.BackData;
 using TELNERIO.VLCPlayerForm;
 using IModelDataHandle;
-using DrareTra.IO;
 using System.Windows.Interop;
 
 namespace CyveNo.Views.CarAI.VM

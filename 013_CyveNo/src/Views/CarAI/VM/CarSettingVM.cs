@@ -6,7 +6,6 @@ using CyveNo.VM;
 using CyveNo.ViewModels;
 using CyveNo.Event;
 using CyveNo.Device;
-using CyveNo.Mqtt;
 using System.Windows.Controls;
 using CyveNo.Models.DataModel.CarAI;
 using System.Linq.Expressions;

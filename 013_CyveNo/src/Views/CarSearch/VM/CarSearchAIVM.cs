@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using CyveNo.Event;
-using CyveNo.Views.VideoList.VM;
 
 namespace CyveNo.Views.CarSearch.VM
 {

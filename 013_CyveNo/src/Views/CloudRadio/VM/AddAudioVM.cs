@@ -10,7 +10,6 @@ using DrareTra.Net;
 using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Models;
-using CyveNo.Models.DataModel.CloudRadio;
 using CyveNo.Models.DataModel.CloudRadio.MediaFile;
 using CyveNo.Models.DataModel.CloudRadio.TimedBroadCast;
 using CyveNo.SaveData;

@@ -24,7 +24,6 @@ using DrareTra.Net;
 using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Function;
-using CyveNo.Models.DataModel.CloudRadio;
 using CyveNo.Models.DataModel.CloudRadio.MediaFile;
 using CyveNo.Models.DataModel.CloudRadio.RealTimeBroadCast;
 using CyveNo.Sdk;

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using DrareTra.Event;
-using CyveNo.CommonHelper;
 using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Function;

@@ -5,15 +5,12 @@ namespace CyveNo.Views.CloudRadio.VM
     using CyveNo.ViewModels;
     using System.Windows;
     using System.Windows.Controls;
-    using TYAppCommon.Event;
     using Stylet;
     using DrareTra.Helpers;
     using DrareTra.Event;
     using System.Windows.Media.Imaging;
     using IModelDataHandle.NetData.CloudEyes;
-    using IModelDataHandle.CloudRadio;
     using DrareTra.Net;
-    using CyveNo.Models.DataModel.CloudRadio;
 
     /// <summary>
     ///  综合音频

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using DrareTra.Event;
 using DrareTra.Net;
-using TYAppCommon.Event;
 using CyveNo.Controls;
 using CyveNo.Device;
 using CyveNo.Function;

@@ -5,18 +5,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using CyveNo.Function;
-using CyveNo.GetEntityService;
-using CyveNo.Log;
 using CyveNo.Models.DataModel.CloudRadio.MediaFile;
 using CyveNo.Models.DataModel.CloudRadio.RealTimeBroadCast;
 using CyveNo.Models.DataModel.CloudRadio.TimedBroadCast;
-using CyveNo.UserControlViews.Load;
-using CyveNo.Views.PopViews;
 using static CyveNo.Views.MessageSend.VM.MsBoradCastListTabContentViewModel;
 using NAudio.Wave;
 using System.Runtime.InteropServices.ComTypes;
 using MediaInfoDotNet;
-using CyveNo.UserControlViews;
 
 namespace CyveNo.Views.CloudRadio.VM
 {

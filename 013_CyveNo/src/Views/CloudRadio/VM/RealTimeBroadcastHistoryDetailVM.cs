@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using CyveNo.Control;
 using CyveNo.Event;
 using CyveNo.Models.DataModel.CloudRadio.GroupManage;
 using CyveNo.Models.DataModel.CloudRadio.RealTimeBroadCast;

@@ -1,4 +1,3 @@
-using CALVOTEC;
 using CALVOTEC.Views.Controls;
 using System;
 using System.IO;
@@ -8,7 +7,6 @@ using DrareTra.Contracts;
 using DrareTra.Helpers;
 using CyveNo.SaveData;
 using CyveNo.ViewModels;
-using CyveNo.Views.VideoPlay;
 
 namespace CyveNo.Views.CloudVideoPlay.Addins
 {

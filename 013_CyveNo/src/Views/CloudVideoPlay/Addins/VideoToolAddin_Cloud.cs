@@ -4,8 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DrareTra.Contracts;
 using DrareTra.Helpers;
-using TYAppCommon.AddinApi;
-using CyveNo.Services;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views.CloudVideoPlay.Addins

@@ -3,9 +3,7 @@ using Lierda.WPFHelper.MQTT.MsgModel;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using DrareTra.Connect;
 using DrareTra.Helpers;
-using CyveNo.Request;
 
 namespace CyveNo.Views.CloudVideoPlay.Model
 {

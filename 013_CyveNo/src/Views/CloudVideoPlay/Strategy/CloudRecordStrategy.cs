@@ -8,7 +8,6 @@ using System.Windows;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using CyveNo.CloudEye.ModleEyes;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views.CloudVideoPlay.Strategy

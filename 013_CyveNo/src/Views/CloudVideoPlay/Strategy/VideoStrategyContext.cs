@@ -1,21 +1,17 @@
 using IModelDataHandle.RequestModel;
 using IModelDataHandle.ResponseModel;
-using IModelDataHandle.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using DrareTra.Connect;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using CyveNo.Actions;
-using CyveNo.DAL;
 using CyveNo.Event;
 using CyveNo.ViewModels;
 using CyveNo.Views.CloudVideoPlay.Factory;
-using CyveNo.Views.CloudVideoPlay.Manager;
 using CyveNo.Views.CloudVideoPlay.Model;
 using CyveNo.Views.CloudVideoPlay.VM;
 

@@ -31,9 +31,6 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using DrareTra.UserInfors;
 using TELNERIO.VLCPlayerForm;
-using TYAppCommon.Event;
-using TYAppCommon.SaveData;
-using TYAppCommon.Sdk;
 using CyveNo.Function;
 using CyveNo.SaveData;
 using CyveNo.Styles.Controls;
@@ -42,7 +39,6 @@ using CyveNo.Views.CloudVideoPlay.Addins;
 using CyveNo.Views.CloudVideoPlay.Factory;
 using CyveNo.Views.CloudVideoPlay.Model;
 using CyveNo.Views.CloudVideoPlay.Strategy;
-using CyveNo.Views.Pages.Views.CloudVideo;
 using CyveNo.Views.WorkBenchs;
 
 #nullable disable

@@ -8,13 +8,10 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using IModelDataHandle.NetData.AlroRen;
-using IModelDataHandle.NetDataBase;
-using MapboxTool.Mqtt.UserCtl;
 using CALVOTEC.Views.Controls;
 using DrareTra.Event;
 using DrareTra.Net;
 using CyveNo.ViewModels;
-using CyveNo.ViewModels.Home.MenuItemDetials;
 
 namespace CyveNo.Views.DecodingOnWall.TvWall
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Media;
 using Lierda.WPFHelper;
 using CyveNo.ViewModels;
-using CyveNo.Views.DataVisualization.Model;
 using IModelDataHandle.NetData.CloudEyes.AlertInfo;
 using DrareTra.Net;
 using System.Threading.Tasks;

@@ -10,7 +10,6 @@ using System.Windows.Threading;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TY.Model.DataBase;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.ViewModels;

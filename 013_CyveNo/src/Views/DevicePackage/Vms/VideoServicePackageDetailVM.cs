@@ -9,9 +9,7 @@ using System.Windows.Threading;
 using DrareTra;
 using DrareTra.Event;
 using DrareTra.Net;
-using DrareTra.ORM;
 using CyveNo.Models;
-using CyveNo.Util;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views.DevicePackage.Vms

@@ -1,9 +1,6 @@
 using DrareTra.Event;
-using DrareTra.Logging;
 using CyveNo.Event;
 using CyveNo.ViewModels;
-using CyveNo.WebApi.WebApiControl;
-using CyveNo.WebApi.DataBase;
 using System.Windows;
 
 namespace CyveNo.Views.FaceAI.VM

@@ -14,7 +14,6 @@ using System.Windows.Media.Imaging;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TY_DataHandle;
 using CyveNo.Event;
 using CyveNo.VM;
 using CyveNo.Views.LeftDevicesTreeViews;

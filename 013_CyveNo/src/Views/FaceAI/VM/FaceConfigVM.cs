@@ -15,7 +15,6 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Event;
-using CyveNo.Handler.NetData;
 using CyveNo.Models.DataModel.FaceAI;
 using CyveNo.ViewModels;
 

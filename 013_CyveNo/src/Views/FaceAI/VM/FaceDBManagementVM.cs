@@ -13,7 +13,6 @@ using System.Web;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using DrareTra.Device;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;

@@ -2,10 +2,8 @@ using System.Linq.Expressions;
 using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Media.Effects;
-using TBV3Services.KeyboardEvent;
 using DrareTra.Event;
 using CyveNo.ViewModels;
-using CyveNo.ViewModels.MenuSets;
 
 namespace CyveNo.Views.FaceCaptureViews.VM
 {

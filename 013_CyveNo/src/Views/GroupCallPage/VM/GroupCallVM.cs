@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using DrareTra.Core;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;

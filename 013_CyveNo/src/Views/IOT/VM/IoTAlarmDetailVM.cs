@@ -1,6 +1,6 @@
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.NetData.CloudEyes.AlertInfo;
-using IModelDataHandle.NetData.CloudEyes.IOT;
+using CALVOTEC.Views.Controls;
 using IModelDataHandle.ResponseModel;
 using System;
 using System.Collections.Generic;
@@ -18,15 +18,12 @@ using DrareTra.Enums;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.Sdk;
-using CyveNo.Models.DataModel.EyeModel;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.SaveData;
 using CyveNo.Styles.Controls.FastPlayerCtrl;
 using CyveNo.Views.IOT.Model;
 using CyveNo.Views.IOT.Utils;
 using CyveNo.Views.MultiLivePlay;
-using CyveNo.Views.VlcPlayerForm33.Models;
 
 namespace CyveNo.Views.IOT.VM
 {

@@ -1,8 +1,5 @@
 using IModelDataHandle;
-using IModelDataHandle.HelperModel.ResponseModel;
 using IModelDataHandle.NetData.CloudEyes;
-using IModelDataHandle.NetData.CloudEyes.IOT;
-using IModelDataHandle.NetData.CloudEyes.MessageRecord;
 using IModelDataHandle.ResponseModel;
 using Newtonsoft.Json.Linq;
 using System;
@@ -17,15 +14,10 @@ using DrareTra;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using CyveNo.Pages.DeviceManager.Model;
-using CyveNo.Services;
 using CyveNo.Utils;
 using CyveNo.ViewModels;
 using CyveNo.Views.IOT.Model;
 using CyveNo.Views.IOT.Utils;
-using CyveNo.Views.Shell;
-using IxmeFen.Views;
-using ZYGIS.Views.MAPControl;
 
 namespace CyveNo.Views.IOT.VM
 {

@@ -13,19 +13,14 @@ using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Models;
 using CyveNo.Models.DataModel.TreeView;
-using CyveNo.Views.TreeView.Ctls.TreeViewMenuCtrl.DeviceMenu.CloudEyesMenu;
 using CyveNo.ViewModels;
-using CyveNo.Views.LeftDevicesTreeViews.Ctls;
 using DrareTra.Event;
-using DrareTra.Models;
 using DrareTra.Net;
 using DrareTra.Helpers;
 using CyveNo.Function;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.ResponseModel;
 using CyveNo.Views.CascadeTreeView.Vms;
-using CyveNo.Views.CascadeTreeView.Ctrls;
-using DrareTra.Common;
 
 namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using Microsoft.Maps.MapControl.WPF;
 using CyveNo;
-using CyveNo.Module;
 using CyveNo.ViewModels;
 using CyveNo.VM;
 using DrareTra;
@@ -17,7 +16,6 @@ using CyveNo.Device;
 using System.Linq.Expressions;
 using CyveNo.Views.SettingPage;
 using IModelDataHandle;
-using DrareTra.Response;
 
 namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 {

@@ -4,15 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using DrareTra.Actions;
 using DrareTra.Event;
-using MiraVex.Event;
-using DrareTra.Converters;
 using DrareTra.UserInfors;
-using WpfTest.GID;
-using CALVOTEC;
-using CALVOTEC.Models;
 
 using CyveNo.Styles.Controls;
-using CyveNo.Tool;
 using IModelDataHandle;
 using CyveNo.Function;
 using CyveNo.Live;

@@ -9,13 +9,7 @@ using HandyControl.Controls;
 using HandyControl.Tools.Extension;
 using CyveNo.Device;
 using CyveNo.Function;
-using CyveNo.GetEntityService;
-using CyveNo.Log;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
-using CyveNo.UserControlViews.Load;
-using CyveNo.Views.PopViews;
-using CyveNo.Views.VLC;
-using CyveNo.Views.VLC.VM;
 
 namespace CyveNo.Views.MessageSend.VM
 {

@@ -1,4 +1,3 @@
-using AudioLib.AudioIO;
 using NAudio.Wave;
 using System;
 using System.Collections.ObjectModel;

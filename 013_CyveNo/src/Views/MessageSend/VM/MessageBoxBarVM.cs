@@ -8,32 +8,22 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using NAudio.Wave;
 using Newtonsoft.Json;
-using TY.AudioLib;
 using DrareTra.Event;
-using DrareTra.Global;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.Config;
-using TYAppCommon.Event;
-using CyveNo.Functions;
 using CyveNo.Models;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.Function;
 using System.Security.Cryptography;
 using CyveNo.JPush;
 using CyveNo.ViewModels;
-using CyveNo.ViewModels.MessageCenter;
-using CyveNo.Views.NotifyWindow;
 using CyveNo.Views.SettingPage;
 using CyveNo.SaveData;
-using CyveNo.Strings;
 using IModelDataHandle.NetData.CloudEyes;
 using CefSharp;
 using IModelDataHandle.ResponseModel.AlertInfo;
 using IModelDataHandle.NetData.CloudEyes.AlertInfo;
 using CyveNo.Views.IOT;
-using IModelDataHandle.ResponseModel.IOT;
-using IModelDataHandle.ResponseModel.CloudEyes.Msg;
 
 namespace CyveNo.Views.MessageSend.VM
 {

@@ -9,8 +9,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using DrareTra.Event;
 using DrareTra.Net;
-using TYAppCommon.Event;
-using CyveNo.ModuleLogin;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views.MessagesCenter.Vms

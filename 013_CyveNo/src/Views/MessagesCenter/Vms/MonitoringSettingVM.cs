@@ -3,7 +3,6 @@ using IModelDataHandle.ResponseModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DrareTra.EDA;
 using DrareTra.Helpers;
 using CyveNo.Event;
 using CyveNo.ViewModels;

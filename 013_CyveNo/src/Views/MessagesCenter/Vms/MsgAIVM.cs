@@ -1,17 +1,11 @@
 using HandyControl.Tools.Extension;
-using IModelDataHandle.NetConfig;
 using IModelDataHandle.NetData.CloudEyes.AlertInfo;
-using IModelDataHandle.NetData.Device.CloudEyes;
 using IModelDataHandle.ResponseModel.AlertInfo;
 using Lierda.WPFHelper;
 using System;
 using System.Collections.Generic;
 using DrareTra.Event;
-using CyveNo.Model;
 using CyveNo.ViewModels;
-using CyveNo.Views.CustomControl.Views;
-using CyveNo.Views.MessagesCenter.Views;
-using CyveNo.Views.MyDataControl;
 
 namespace CyveNo.Views.MessagesCenter.Vms
 {

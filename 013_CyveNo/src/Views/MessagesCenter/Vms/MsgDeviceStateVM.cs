@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using CyveNo.Class;
 using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.ViewModels;

@@ -1,9 +1,7 @@
 using System.Windows;
 using DrareTra.Event;
-using CyveNo.Class;
 using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
-using CyveNo.Utility.SpeedVerificationCode.DataUtils;
 using CyveNo.ViewModels;
 using CyveNo.VM;
 

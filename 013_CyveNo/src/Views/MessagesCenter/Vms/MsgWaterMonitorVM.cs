@@ -4,16 +4,11 @@ using System.Windows;
 using System.Windows.Controls;
 
 using CyveNo.ViewModels;
-using CyveNo.Models.DataModel.MsgCenter;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
-using CyveNo.Views.MessagesCenter.Ctrls;
-using CyveNo.Models.CustomControlModel;
 using CyveNo.Event;
 
-using DrareTra.Context;
 using DrareTra.Event;
 using DrareTra.Net;
-using DrareTra.Result;
 using IModelDataHandle.NetData.CloudEyes.AlertInfo;
 
 

@@ -8,7 +8,6 @@ using System.Windows;
 using DrareTra.DownLoad;
 using DrareTra.Event;
 using DrareTra.Net;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 using CyveNo.Views.MessagesCenter.Model;
 using SaveFileDialog = System.Windows.Forms.SaveFileDialog;

@@ -5,8 +5,6 @@ using System.Web;
 using System.Windows;
 using DrareTra.Event;
 using DrareTra.Net;
-using TYAppCommon;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 using CyveNo.Views.MessagesCenter.Model;
 

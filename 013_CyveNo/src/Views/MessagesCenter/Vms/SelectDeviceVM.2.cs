@@ -5,21 +5,16 @@ using System.Linq;
 using CyveNo.ViewModels;
 using CyveNo.Device;
 using System.Windows;
-using CyveNo.DiffControls;
 using CyveNo.Function;
 using System.Windows.Controls.Primitives;
 using CyveNo.Models;
 using Microsoft.DwayneNeed.Win32.PresentationCore;
-using CyveNo.Offline;
-using CyveNo.Global;
 using System.Windows.Threading;
 using HandyControl.Controls;
 using HandyControl.Data;
 using CyveNo.Event;
 using DrareTra.Event;
 using System.Windows.Controls;
-using CyveNo.Channel;
-using CyveNo.Message;
 
 namespace CyveNo.Views.MessagesCenter.Vms
 {

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using MiraVex.Event;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.ViewModels;

@@ -14,10 +14,8 @@ using System.Windows.Media;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using TYAppCommon.Event;
 using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
-using CyveNo.Models.DataModel.MsgCenter.MsgMove.MsgDetail;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views.MoreAppPage.Vm

@@ -1,4 +1,3 @@
-using AudioIO;
 using IModelDataHandle;
 using IModelDataHandle.NetData.CloudEyes;
 using NAudio.Wave;

@@ -1,8 +1,6 @@
 #region
 
-using IModelDataHandle.BaseClass;
-using IModelDataHandle.Consts;
-using IModelDataHandle.Logic;
+using CyveNo.Sdk;
 using IModelDataHandle.NetData.CloudEyes;
 using LumiSoft.Net.Media;
 using DrareTra.Event;
@@ -19,10 +17,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
-using TYAppCommon.Event;
-using TYAppCommon.Net;
-using TYAppCommon.SaveData;
-using TYAppCommon.Sdk;
 using CyveNo.Device;
 using CyveNo.ViewModels;
 #endregion

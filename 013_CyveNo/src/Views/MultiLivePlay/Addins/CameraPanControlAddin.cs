@@ -1,6 +1,5 @@
 using System;
 using IModelDataHandle.NetData.CloudEyes;
-using TY.CloudEyes.SDK.Api;
 using CyveNo.Live;
 using CyveNo.ViewModels;
 

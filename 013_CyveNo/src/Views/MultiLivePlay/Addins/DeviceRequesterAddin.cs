@@ -1,10 +1,7 @@
 using IModelDataHandle.NetData.CloudEyes;
-using IModelDataHandle.NetData.Search;
 using System;
 using System.Collections.Generic;
-using TY.CloudEyes.SDK.Api;
 using IModelDataHandle.NetData.AlroRen;
-using IModelDataHandle.NetData.Statistics;
 using CyveNo.Net;
 using CyveNo.ViewModels;
 using DrareTra.Helpers;

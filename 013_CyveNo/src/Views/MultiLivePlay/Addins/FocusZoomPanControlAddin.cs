@@ -1,7 +1,4 @@
-using IModelDataHandle.NetData.Search;
 using System;
-using TY.AVPlayer.Sdk.Def;
-using TY.AVPlayer.Sdk.Api;
 using DrareTra.Helpers;
 using CyveNo.ViewModels;
 using CyveNo.Live;

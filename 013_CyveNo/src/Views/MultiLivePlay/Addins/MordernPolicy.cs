@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using CyveNo.Views.Account;
 
 namespace CyveNo.Views.MultiLivePlay.Addins
 {

@@ -1,12 +1,9 @@
-using IModelDataHandle.NetData.Search;
 using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
-using TY.AVPlayer.Sdk.Api;
-using TY.AVPlayer.Sdk.Base;
 using IModelDataHandle.RunData;
 using DrareTra.Helpers;
 using CyveNo.Device;
@@ -20,7 +17,6 @@ using DrareTra.Enums;
 using System.Reflection;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
-using TYAppCommon.Sdk;
 using DrareTra.Contracts;
 using CyveNo.SaveData;
 

@@ -11,20 +11,12 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using DrareTra.DBModel;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using DrareTra.Solr;
-using TYEvent.GAT1203_2016;
-using ValraLix.Views.PersonFaceQuery;
 using CyveNo.Device;
-using CyveNo.Models.DataModel;
 using CyveNo.Models.DataModel.PassengerStatistics;
-using CyveNo.Service;
 using CyveNo.ViewModels;
-using CyveNo.ViewModels.Component;
-using CyveNo.Views.Login.VM;
 using IModelDataHandle;
 namespace CyveNo.Views.PassengerStatistics.VM
 {

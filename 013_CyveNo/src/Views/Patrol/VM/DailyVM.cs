@@ -3,7 +3,6 @@ using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.ResponseModel;
 using DrareTra.Event;
 using DrareTra.Net;
-using CyveNo.Models.Tree;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -3,7 +3,6 @@ using HandyControl.Data;
 using System.Windows;
 using CyveNo;
 using CyveNo.Event;
-using DrareTra.Log;
 using DrareTra.Net;
 using IModelDataHandle;
 using CyveNo.Models;
@@ -11,7 +10,6 @@ using DrareTra;
 using DrareTra.Helpers;
 using IModelDataHandle.ResponseModel.AI;
 using CyveNo.VM;
-using IModelDataHandle.ResponseModel.PlaceInformation;
 using CyveNo.ViewModels;
 using HandyControl.Controls;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using MiraVex.Event;
 using CyveNo.Device;
 using CyveNo.Models;
 using CyveNo.Views.CascadeTreeView.Vms;

@@ -10,8 +10,6 @@ using IModelDataHandle.NetData.CloudEyes;
 using Lierda.WPFHelper;
 using DrareTra.Event;
 using DrareTra.Net;
-using DrareTra.Redis;
-using CyveNo.Datas.CacheConfig;
 using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Function;

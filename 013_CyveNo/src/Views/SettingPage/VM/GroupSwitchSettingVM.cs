@@ -26,14 +26,11 @@ using System.Windows.Threading;
 using DrareTra;
 using DrareTra.Net;
 using DrareTra.Event;
-using TYAppCommon.Event;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Models;
 using CyveNo.Models.DataModel.Setting;
-using CyveNo.Residenter;
 using CyveNo.ViewModels;
-using CyveNo.Views.CloudMenu;
 
 namespace CyveNo.Views.SettingPage.VM
 {

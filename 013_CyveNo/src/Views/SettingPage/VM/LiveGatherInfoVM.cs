@@ -8,7 +8,6 @@ using DrareTra.Event;
 using DrareTra.Net;
 using CyveNo.ViewModels;
 using CyveNo.Views.BottomPage;
-using CyveNo.Views.SettingPage.Model;
 using System.Text.RegularExpressions;
 using IModelDataHandle.RunData;
 using System.Windows;

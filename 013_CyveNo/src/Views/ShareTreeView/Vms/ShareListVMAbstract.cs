@@ -7,7 +7,6 @@ using Device = CyveNo.Device;
 using Event = DrareTra.Event;
 using IModelDataHandle;
 using LogType = DrareTra.Helpers.LogType;
-using TYAppCommon.Event;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views.ShareTreeView.Vms

@@ -1,4 +1,3 @@
-using CyveNo.Models.DataModel.MediaFile;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Models.DataModel.CloudRadio.MediaFile

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using CyveNo.Models.DataModel;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Models.DataModel.CloudRadio.RealTimeBroadCast

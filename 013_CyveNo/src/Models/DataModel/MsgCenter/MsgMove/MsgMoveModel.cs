@@ -1,14 +1,8 @@
 using System;
-using DrareTra.Expand.ev1v1xt01;
-using DrareTra.Expand.Track;
-using DrareTra.Entity;
 using CyveNo.Event;
 using CyveNo.ViewModels;
-using CyveNo.AppCode;
 using DrareTra.Event;
-using CyveNo.Models.DataModel.Entity;
 using System.Windows;
-using CyveNo.Common;
 
 namespace CyveNo.Models.DataModel.MsgCenter.MsgMove
 {

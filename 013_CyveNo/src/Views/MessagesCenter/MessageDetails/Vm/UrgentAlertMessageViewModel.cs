@@ -9,7 +9,6 @@ using IModelDataHandle.ResponseModel;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using CyveNo.Models.DataModel.MsgCenter;
 using CyveNo.ViewModels;
 using CyveNo.Views;
 

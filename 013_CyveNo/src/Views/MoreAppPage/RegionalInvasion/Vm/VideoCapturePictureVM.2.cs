@@ -10,31 +10,21 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 
-using CALVOTEC.Resource.Res;
 using CALVOTEC.Views.Controls;
 
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 
-using CyveNo.DataHandle;
-using CyveNo.DataHandle.NetHandle.Login;
 using CyveNo.Event;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
-using CyveNo.SDKCls.S_AlarmCall;
-using CyveNo.SDKCls.S_AlarmClient;
-using CyveNo.SDKCls.S_AlarmClientBase;
-using CyveNo.Tools;
 using CyveNo.ViewModels;
-using CyveNo.Views.Main.MainPage;
-using CyveNo.Views.Sort;
 
 using IModelDataHandle.NetData.CloudEyes.AlertInfo;
 using System.Windows.Media.Effects;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle;
 using IModelDataHandle.ResponseModel;
-using CyveNo.Views.RealPlay;
 
 namespace CyveNo.Views.MoreAppPage.RegionalInvasion.Vm
 {
