@@ -25,6 +25,10 @@ using CyveNo.VM;
 using CyveNo.Device;
 using HandyControl.Controls;
 using HandyControl.Data;
+using CyveNo.Event;
+using CyveNo.Models.DataModel.MsgCenter.MsgMove;
+using CyveNo.Views.MultiLivePlay;
+using DrareTra.Event;
 using NetDataProc = IModelDataHandle.NetData;
 using EventMgr = DrareTra.Event.EventMgr;
 
@@ -767,6 +771,104 @@ namespace CyveNo
         }
 
         #endregion
+
+        // ---- members carried over from AlarmMessageMgr.cs (left out of the build) ----
+
+        /// <summary>
+        /// This request is sent with GET, not POST. When type is null the "type" key is left out
+        /// completely instead of being sent empty.
+        /// </summary>
+        public static void GetCarAlarmMsg(string startTime, string endTime, int? type, int pageSize = 20, int pageNO = 1, string deviceCode = "", string groupId = "")
+        {
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("groupId", groupId);
+            param.Add("deviceCode", deviceCode);
+            param.Add("startTime", startTime);
+            param.Add("endTime", endTime);
+            param.Add("pageSize", pageSize.ToString());
+            param.Add("pageNo", pageNO.ToString());
+            if(type != null)
+                param.Add("type", type.ToString());
+            HttpMgr.SendGet(NetData.CloudEyes.S_GetMsgCenterCarAlarmMsg._ID, NetData.CloudEyes.S_GetMsgCenterCarAlarmMsg._URL, param);
+        }
+
+
+        /// <summary>
+        /// Message ids are sent in batches of 10, and each batch ends with a trailing comma. For
+        /// example, 23 messages give requests of 10, 10 and 3 ids. When the count is an exact
+        /// multiple of 10 the final call gets "", which RequestMsgImageByIds ignores. A null or
+        /// empty list sends nothing.
+        /// </summary>
+        public static void GetMsgImageByIds(ObservableCollection <MsgMoveModel> MessageList)
+        {
+            if (null != MessageList && MessageList.Count > 0)
+            {
+                string reqIds = "";
+                int count = 0;
+                for (int i = 0; i < MessageList.Count; i++)
+                {
+                    reqIds = reqIds + MessageList[i].msgId + ",";
+                    count++;
+                    if (count >= 10)
+                    {
+                        RequestMsgImageByIds(reqIds);
+                        reqIds = "";
+                        count = 0;
+                    }
+                }
+                RequestMsgImageByIds(reqIds);
+            }
+        }
+
+
+        /// <summary>
+        /// Blank input sends no request. One trailing comma is removed, so "a,b," is sent as "a,b".
+        /// </summary>
+        public static void RequestMsgImageByIds(string msgIds)
+        {
+            if (!string.IsNullOrWhiteSpace(msgIds))
+            {
+                //去掉结尾
+                if (msgIds[msgIds.Length - 1] == ',')
+                {
+                    msgIds = msgIds.Substring(0, msgIds.Length - 1);
+                }
+
+                Dictionary<string, string> param = new Dictionary<string, string>();
+                param.Add("ids", msgIds);
+                HttpMgr.SendPost(NetData.CloudEyes.AlertInfo.S_GetImgByIds._ID, NetData.CloudEyes.AlertInfo.S_GetImgByIds._URL, param);
+            }
+        }
+
+
+
+        /// <summary>
+        /// This opens tab 2 and sets the playback date to today's local date, in "yyyy-MM-dd"
+        /// format, before raising the cloud page event.
+        /// </summary>
+        public static void GotoPlayBack(CameraItemVM cameraItem)
+        {
+            RalleRel main = (RalleRel)Application.Current.MainWindow;
+            CommonBase cb = (main.DataContext as VM.MainWindowVM)?.CommonBase;
+            if (null != cb)
+            {
+                cb.SelectedTab = 2;
+            }
+            PlayCloudVideoVM.Instance.Selected_Date = DateTime.Now.ToString("yyyy-MM-dd");
+
+            CyveNo.Device.DeviceItem deviceitem = new CyveNo.Device.DeviceItem();
+            deviceitem.cloudStatus = cameraItem.cloudStatus;
+            deviceitem.deviceCode = cameraItem.id;
+            deviceitem.deviceName = cameraItem.DisplayName;
+            deviceitem.deviceSource = cameraItem.deviceSource;
+            deviceitem.fwVersion = cameraItem.fwVersion;
+            deviceitem.onlineStatus = cameraItem.onlineStatus;
+            deviceitem.sourceTypeFlag = cameraItem.SourceTypeFlag;
+            deviceitem.treeType = cameraItem.treeType;
+
+            EventMgr.TriggerEvent(EventId.NotifyCloudPageClick, deviceitem);
+        }
+
     }
     #endregion
 }

@@ -19,6 +19,9 @@ using DrareTra.Net;
 using DrareTra.UserInfors;
 using CyveNo.Function;
 using CyveNo.ViewModels;
+using CyveNo.Event;
+using System.Windows;
+using System.Xml;
 
 namespace CyveNo.Device
 {
@@ -1707,5 +1710,159 @@ namespace CyveNo.Device
             DeviceTreeDict.Add(organizationDeviceItem.id, organizationDeviceItem);
         }
         #endregion
+
+        // ---- members carried over from CusDeviceMgr.2.cs (left out of the build) ----
+
+        /// <summary>
+        /// 获取设备联网级联权限信息
+        /// </summary>
+        /// <param name="pDeviceCode"></param>
+        public static void GetDeviceCascadingPermission(string pDeviceCode)
+        {
+            Dictionary<string, string> dict = new Dictionary<string, string>();
+            dict.Add("deviceCode", pDeviceCode);
+            HttpMgr.SendPost(S_QryDevicePer._ID, S_QryDevicePer._URL, dict);
+        }
+
+
+        /// <summary>
+        /// 解析任务分组节点数据
+        /// </summary>
+        /// <param name="DeviceTreeDict"></param>
+        /// <param name="xnL"></param>
+        /// <param name="treeType"></param>
+        private static void GetChildNodes(Dictionary<string, OrganizationDeviceItem> DeviceTreeDict, XmlNodeList xnL, string treeType)
+        {
+            // Builds one organization node from the XML child elements and adds it to
+            // DeviceTreeDict under its id; a duplicate id throws.
+            OrganizationDeviceItem itemOrg = new OrganizationDeviceItem();
+            itemOrg.deviceModelList = new List<DeviceItem>();
+            foreach (XmlNode xn in xnL)
+            {
+                string prop = xn.Name;
+                switch (prop)
+                {
+                    case "id":
+                        itemOrg.id = xn.InnerText;
+                        break;
+                    case "parentId":
+                        itemOrg.parentId = xn.InnerText;
+                        break;
+                    case "name":
+                        itemOrg.name = xn.InnerText;
+                        break;
+                    case "treeNodeType":
+                        // An empty node type defaults to 1 here, but an empty device type below
+                        // defaults to 0.
+                        itemOrg.treeNodeType = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToInt32(xn.InnerText) : 1;
+                        break;
+                    case "treeNodeLevel":
+                        itemOrg.treeNodeLevel = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToInt32(xn.InnerText) : 0;
+                        break;
+                    case "hasChildren":
+                        itemOrg.hasChildren = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToBoolean(xn.InnerText) : false;
+                        break;
+                    case "hasExpand":
+                        itemOrg.hasExpand = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToBoolean(xn.InnerText) : false;
+                        break;
+                    case "onlineDeviceCount":
+                        itemOrg.onlineDeviceCount = xn.InnerText;
+                        break;
+                    case "deviceCount":
+                        itemOrg.deviceCount = xn.InnerText;
+                        break;
+                    case "TopIdPath":
+                        itemOrg.TopIdPath = xn.InnerText;
+                        break;
+                    case "TopIdPathName":
+                        itemOrg.TopIdPathName = xn.InnerText;
+                        break;
+                    case "IsChecked":
+                        itemOrg.IsChecked = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToBoolean(xn.InnerText) : false;
+                        break;
+
+                    #region 子节点
+                    case "organizationDeviceModelListDict":
+                        if (xn.ChildNodes.Count > 0)
+                        {
+                            // Child groups are read recursively into the node's own child map.
+                            GetChildNodes(itemOrg.organizationDeviceModelListDict, xn.ChildNodes, treeType);
+                        }
+                        break;
+                    case "deviceModelList":
+                        if (xn.ChildNodes.Count > 0)
+                        {
+                            // All children of one deviceModelList element make up a single device,
+                            // which is added to the node and to the flat lookup for its tree type.
+                            DeviceItem itemDevice = new DeviceItem();
+                            foreach (XmlNode _xn in xn.ChildNodes)
+                            {
+                                switch (_xn.Name)
+                                {
+                                    case "treeNodeType":
+                                        itemDevice.treeNodeType = !string.IsNullOrWhiteSpace(_xn.InnerText) ? Convert.ToInt32(_xn.InnerText) : 0;
+                                        break;
+                                    case "treeNodeLevel":
+                                        itemDevice.treeNodeLevel = !string.IsNullOrWhiteSpace(_xn.InnerText) ? Convert.ToInt32(_xn.InnerText) : 0;
+                                        break;
+                                    case "parentId":
+                                        itemDevice.parentId = _xn.InnerText;
+                                        break;
+                                    case "TopIdPath":
+                                        itemDevice.TopIdPath = _xn.InnerText;
+                                        break;
+                                    case "TopIdPathName":
+                                        itemDevice.TopIdPathName = _xn.InnerText;
+                                        break;
+                                    case "IsChecked":
+                                        itemDevice.IsChecked = !string.IsNullOrWhiteSpace(_xn.InnerText) ? Convert.ToBoolean(_xn.InnerText) : false;
+                                        break;
+
+                                    case "latitude":
+                                        itemDevice.latitude = _xn.InnerText;
+                                        break;
+                                    case "deviceCode":
+                                        itemDevice.deviceCode = _xn.InnerText;
+                                        break;
+                                    case "deviceName":
+                                        itemDevice.deviceName = _xn.InnerText;
+                                        break;
+                                    case "location":
+                                        itemDevice.location = _xn.InnerText;
+                                        break;
+                                    case "longitude":
+                                        itemDevice.longitude = _xn.InnerText;
+                                        break;
+                                    case "onlineStatus":
+                                        itemDevice.onlineStatus = !string.IsNullOrWhiteSpace(_xn.InnerText) ? Convert.ToBoolean(_xn.InnerText) : false;
+                                        break;
+                                    case "cloudStatus":
+                                        itemDevice.cloudStatus = !string.IsNullOrWhiteSpace(_xn.InnerText) ? Convert.ToBoolean(_xn.InnerText) : false;
+                                        break;
+                                    case "bandStatus":
+                                        itemDevice.bandStatus = _xn.InnerText;
+                                        break;
+                                }
+                            }
+
+                            itemOrg.deviceModelList.Add(itemDevice);
+                            switch (treeType)
+                            {
+                                case "1":
+                                    AddDeviceItem(itemDevice, treeType);
+                                    break;
+                                case "2":
+                                    AddCusDeviceItem(itemDevice, treeType);
+                                    break;
+                            }
+                        }
+                        break;
+                        #endregion
+                }
+            }
+
+            DeviceTreeDict.Add(itemOrg.id, itemOrg);
+        }
+    }
     }
 }

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows;
 using DrareTra.Helpers;
 using DrareTra.Net;
+using Lierda.WPFHelper;
 
 namespace CyveNo.Device
 {
@@ -132,6 +133,14 @@ namespace CyveNo.Device
             liveUrl = NetDispose.RemoveHttpHeader(liveUrl);
         }
 
+
+
+        // ---- members carried over from DeviceItem.2.cs (left out of the build) ----
+
+        /// <summary>
+        /// 设备是否禁用 1 禁用 || 非1不禁用
+        /// </summary>
+        public int isDisable;
 
     }
 }

@@ -13,6 +13,7 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.ViewModels;
+using CyveNo.Event;
 using static TYAppCommon.Const.TYConst;
 
 namespace CyveNo.Device {
@@ -1249,5 +1250,192 @@ namespace CyveNo.Device {
         public static bool m_bGDHeadNode = false;
         //正在播放的设备
         static List<string> m_IsPlayingDevice = new List<string>();
+
+        // ---- members carried over from DeviceMgr.3.cs (left out of the build) ----
+
+        #endregion
+
+        public static event Action DeviceTreeCleared;
+        /// <summary>
+
+        static void AddDeviceItemByCloudRadio(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
+        {
+            var deviceItem = CreateDeviceItem(netDataDeviceList);
+            if (!m_CloudRadioDeviceDict.ContainsKey(deviceItem.deviceCode))
+                m_CloudRadioDeviceDict.Add(deviceItem.deviceCode, deviceItem);
+            else
+                m_CloudRadioDeviceDict[deviceItem.deviceCode] = deviceItem;
+        }
+
+
+        private static void AddDeviceItem(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
+        {
+            var deviceItem = CreateDeviceItem(netDataDeviceList);
+            if (!m_DeviceDict.ContainsKey(deviceItem.deviceCode))
+                m_DeviceDict.Add(deviceItem.deviceCode, deviceItem);
+            else
+                m_DeviceDict[deviceItem.deviceCode] = deviceItem;
+        }
+
+
+        private static void AddDeviceItemByFaceAI(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
+        {
+            var deviceItem = CreateDeviceItem(netDataDeviceList);
+            if (!m_FaceAIDeviceDict.ContainsKey(deviceItem.deviceCode))
+                m_FaceAIDeviceDict.Add(deviceItem.deviceCode, deviceItem);
+            else
+                m_FaceAIDeviceDict[deviceItem.deviceCode] = deviceItem;
+        }
+
+
+        private static void AddDeviceItemByCarAI(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
+        {
+            var deviceItem = CreateDeviceItem(netDataDeviceList);
+            if (!m_CarAIDeviceDict.ContainsKey(deviceItem.deviceCode))
+                m_CarAIDeviceDict.Add(deviceItem.deviceCode, deviceItem);
+            else
+                m_CarAIDeviceDict[deviceItem.deviceCode] = deviceItem;
+        }
+
+
+        private static void AddDeviceItemByPatrol(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
+        {
+            var deviceItem = CreateDeviceItem(netDataDeviceList);
+            if (!m_PatrolDeviceDict.ContainsKey(deviceItem.deviceCode))
+                m_PatrolDeviceDict.Add(deviceItem.deviceCode, deviceItem);
+            else
+                m_PatrolDeviceDict[deviceItem.deviceCode] = deviceItem;
+        }
+
+
+        public static DeviceItem CreateDeviceItem(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
+        {
+            var deviceItem = new DeviceItem
+            {
+                deviceCode = netDataDeviceList.deviceCode,
+                deviceName = netDataDeviceList.deviceName,
+                deviceModel = netDataDeviceList.deviceModel,
+                longitude = netDataDeviceList.longitude,
+                latitude = netDataDeviceList.latitude,
+                waterMark = netDataDeviceList.waterMark,
+                location = netDataDeviceList.location,
+                onlineStatus = netDataDeviceList.onlineStatus,
+                cloudStatus = netDataDeviceList.cloudStatus,
+                deviceSource = netDataDeviceList.deviceSource,
+                treeNodeType = EnumTreeNodeType.Device.GetHashCode()
+            };
+            return deviceItem;
+        }
+        //获取设备在线状态
+        
+        private static void OnDeviceTreeCallBack(object pArg)
+        {
+            TreeVMAbstractOld.m_responDataTime = DateTime.Now;
+            //耗时打印日志
+            LogHelper.WriteLog("接口响应耗时:" + m_responDataTime.Subtract(m_requestDataTime).TotalSeconds.ToString() + "秒", LogType.INFO, "", "");
+
+            if (pArg == null)
+            {
+                m_InRefreshAllDevice = false;
+                //通知上层取消loading效果
+                EventMgr.TriggerEvent(EventId.DeviceTreeLoading, false);
+                return;
+            }
+            try
+            {
+                string id = "";
+                string name = string.Empty;
+                dtEnd = DateTime.Now;
+                TreeVMAbstractOld.m_endTime = DateTime.Now;
+                LogHelper.WriteLog("总耗时:" + name + ":" + m_endTime.Subtract(m_doubleClickTime).TotalSeconds.ToString() + "秒", LogType.INFO, "", "");
+                Console.WriteLine(string.Format("节点ID：{0},节点名字:{1} 获取区域或分组节点耗时：{2}秒", id, name, (dtEnd.Subtract(dtBegin).TotalSeconds)));
+            }
+            catch (Exception ex)
+            {
+                //通知上层取消loading效果
+                EventMgr.TriggerEvent(EventId.DeviceTreeLoading, false);
+                LogHelper.WriteLog("获取设备组织树区域数据回调发生异常！" + ex.ToString(), LogType.ERROR, "", "");
+            }
+        }
+
+
+        private static void OnAllDeviceCallBack(object pArg)
+        {
+            TreeVMAbstractOld.m_responDataTime = DateTime.Now;
+            //耗时打印日志
+            LogHelper.WriteLog("接口响应耗时:" + m_responDataTime.Subtract(m_requestDataTime).TotalSeconds.ToString() + "秒", LogType.INFO, "", "");
+
+            if (pArg == null)
+            {
+                m_InRefreshAllDevice = false;
+                return;
+            }
+        }
+
+
+        //获取设备在线状态回调
+        private static void OnDeviceLineStateCallBack(object pArg)
+        {
+            if (pArg == null) return;
+            //[0]IModelDataHandle.NetData.AlroRen.S_DeviceState_Pro;[1]deviceCode
+            object[] objects = pArg as object[];
+            IModelDataHandle.NetData.AlroRen.S_DeviceState_Pro result = objects[0] as IModelDataHandle.NetData.AlroRen.S_DeviceState_Pro;
+            string deviceCode = objects[1] as string;
+
+            //是否在线：1-在线，0-离线
+            string stateStr = result.onlineStatus ? "1" : "0";
+            result.at = NetDataPurpose.BackCall;
+            TalleViaLogHelper.AddTalleViaLog(result, "30001", S_DeviceState_Pro._URL, "", deviceCode);
+            DeviceItem device = GetDevice(deviceCode);
+            if (device == null)
+            {
+                LogHelper.WriteLog("DeviecItem is null, deviceCode:" + deviceCode, LogType.ERROR, "", "");
+                return;
+            }
+            device.onlineStatus = stateStr == "1" ? true : false;
+            EventMgr.TriggerEvent(EventId.DeviceLineState, device);
+        }
+
+
+        //获取设备能力回调
+        private static void OnDeviceAbility(object pArg)
+        {
+            if (pArg == null)
+                return;
+            //[0]IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility, hyDeviceCode
+            object[] objects = pArg as object[];
+            if (objects == null)
+                return;
+            IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility result = objects[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility;
+            string hyDeviceCode = objects[1] as string;
+
+            if (result == null)
+                return;
+            if (result.deviceList != null && result.deviceList.Count > 0)
+            {
+                foreach (var item in result.deviceList)
+                {
+                    DeviceItem device = GetDevice(hyDeviceCode);
+                    if (device != null)
+                    {
+                        device.voicePlayFlag = item.voicePlayFlag;
+                        device.deviceVersion = item.deviceVersion;
+                        device.sdkVersion = item.sdkVersion;
+
+                        device.ptzAbility = item.ptzAbility;
+                        device.deviceStatus = item.deviceStatus;
+                        device.channelAbility = item.channelAbility;
+
+                        result.at = NetDataPurpose.BackCall;
+                        TalleViaLogHelper.AddTalleViaLog(result, "30001", S_GetDeviceAbility._URL, "", hyDeviceCode);
+                    }
+                }
+            }
+        }
+
+
+
+        static List<string> IsPlayingDevice = new List<string>();
+        public static void SetPlayList()
     }
 }

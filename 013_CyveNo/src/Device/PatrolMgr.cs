@@ -5,6 +5,7 @@ using DrareTra;
 using System.Data;
 using DrareTra.Helpers;
 using CyveNo.ViewModels;
+using DrareTra.Event;
 
 
 namespace CyveNo.Device
@@ -269,6 +270,12 @@ namespace CyveNo.Device
                 }
             }
 
+
+        // ---- members carried over from PatrolMgr.2.cs (left out of the build) ----
+            public int _Id, _PatrolTimes, _DeviceCount, _SquareCount;
+            public string _StartTime, _EndTime;
+            public string _StartTime, _EndTime;
+
         }
 
         /// <summary>
@@ -355,6 +362,12 @@ namespace CyveNo.Device
                     OnPropertyChanged(() => PatrolTableID);
                 }
             }
+
+        // ---- members carried over from PatrolMgr.2.cs (left out of the build) ----
+            public int _Id, _PatrolTimes, _PatrolTableID;
+            public string _DeviceName, _DeviceCode, _GroupId, _GroupName;
+            public string _DeviceName, _DeviceCode, _GroupId, _GroupName;
+
         }
 
     }

@@ -8,6 +8,9 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.ViewModels;
+using CyveNo.Device;
+using CyveNo.Event;
+using DrareTra;
 
 namespace CyveNo.Device
 {
@@ -472,5 +475,38 @@ namespace CyveNo.Device
             }
         }
         #endregion
+
+        // ---- members carried over from ShareDeviceMgr.2.cs (left out of the build) ----
+
+        public static void ClearDeviceList()
+        {
+            m_ShareDevice.deviceModelList.Clear();
+        }
+
+
+        public static void GetDeviceList()
+        {
+            // A non-empty cached list is served without a request. A cached list that is empty
+            // always causes a new fetch, so a user with no shares asks the server each time.
+            if (m_ShareDevice != null && m_ShareDevice.deviceModelList != null && m_ShareDevice.deviceModelList.Count > 0)
+            {
+                EventMgr.TriggerEvent(EventId.NotifyGetAllReginWithGroupListForShare, m_ShareDevice);
+            }
+            else
+            {
+                HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetShareDeviceList._ID, IModelDataHandle.NetData.CloudEyes.S_GetShareDeviceList._URL, "");
+            }
+        }
+
+
+        public static List<DeviceItem> GetDeviceModelList()
+        {
+            if (m_ShareDevice != null && m_ShareDevice.deviceModelList != null)
+            {
+                return m_ShareDevice.deviceModelList;
+            }
+            return null;
+        }
+        /// <summary>
     }
 }

@@ -1220,5 +1220,314 @@ namespace CyveNo.Function
         #endregion
         #endregion
 
+
+        // ---- members carried over from DeviceTreeFunction.2.cs (left out of the build) ----
+
+        #endregion
+
+        #region 成员方法
+
+        /// <summary>
+        /// Returns the tree icon for a node. IsSelected is not read, and the whole lookup table is
+        /// rebuilt on every call from the static icons.
+        /// </summary>
+        public static ImageSource SetSelectedImg(bool IsSelected, int type, bool onlineStatus, bool CloudStatus, string deviceSource = "", int? SourceTypeFlag = null)
+        {
+            /**
+             * 1-区(正在使用)
+             * 2-组
+             * 3-设备
+             * 99-区 autobind
+             */
+
+            //新规则：  1011
+            //使用位运算：左移 + 按位或
+            //对应：图标含义，对应数组下标  
+            //00 ： 离线，无云台 -- 0
+            //01 ： 在线，无云台 -- 1
+            //10 ： 离线，有云台 -- 2
+            //11 ： 在线，有云台 -- 3
+            BitmapImage[][] iconSourceTable = new BitmapImage[5][] 
+            {
+                new BitmapImage[4], // 默认 $SourceTypeFlag$
+                new BitmapImage[4], // 自接入设备 $SourceTypeFlag$ = 1
+                new BitmapImage[4], // NVR设备 // $deviceSource$=4
+                new BitmapImage[4], // Gb设备 // $deviceSource$ in (6,7,8)
+                new BitmapImage[4] // Ss设备 // $deviceSource$ = 11
+            };
+
+            iconSourceTable[0][0] = m_iconDeviceOffNormalNoCloud;
+            iconSourceTable[0][1] = m_iconDeviceOnNormalNoCloud;
+            iconSourceTable[0][2] = m_iconDeviceOffNormalCloud;
+            iconSourceTable[0][3] = m_iconDeviceOnNormalCloud;
+
+            iconSourceTable[1][0] = m_iconSelfDeviceOffNormalNoCloud;
+            iconSourceTable[1][1] = m_iconSelfDeviceOnNormalNoCloud;
+            iconSourceTable[1][2] = m_iconSelfDeviceOffNormalCloud;
+            iconSourceTable[1][3] = m_iconSelfDeviceOnNormalCloud;
+
+            iconSourceTable[2][0] = m_iconNvrOffNormalNoCloud;
+            iconSourceTable[2][1] = m_iconNvrOnNormalNoCloud;
+            iconSourceTable[2][2] = m_iconNvrOffNormalCloud;
+            iconSourceTable[2][3] = m_iconNvrOnNormalCloud;
+
+            iconSourceTable[3][0] = m_iconGbDeviceOffNormalNoCloud;
+            iconSourceTable[3][1] = m_iconGbDeviceOnNormalNoCloud;
+            iconSourceTable[3][2] = m_iconGbDeviceOffNormalCloud;
+            iconSourceTable[3][3] = m_iconGbDeviceOnNormalCloud;
+
+            iconSourceTable[4][0] = m_iconSsDeviceOffNormalNoCloud;
+            iconSourceTable[4][1] = m_iconSsDeviceOnNormalNoCloud;
+            iconSourceTable[4][2] = m_iconSsDeviceOffNormalCloud;
+            iconSourceTable[4][3] = m_iconSsDeviceOnNormalCloud;
+
+            ImageSource src;
+            switch (type)
+            {
+                // Types 1, 2 and 99 share the location icon whatever their online or cloud state,
+                // so the table is only consulted for other types.
+                case 1: case 2: case 99:
+                    src = m_iconLocationNormal;
+                    break;
+                default:
+                    // Column index packs two flags: online is bit 0 and cloud is bit 1. Offline
+                    // with cloud gives 0 + (1 << 1) = 2, and online with cloud gives 1 + 2 = 3,
+                    // matching the order each row was filled in above.
+                    var sourceIndex = Convert.ToInt32(onlineStatus) + (Convert.ToInt32(CloudStatus) << 1);
+                    int currentIndex;
+                    // The deviceSource checks run before the SourceTypeFlag check, so an NVR, Gb
+                    // or Ss source wins even when SourceTypeFlag is 1. Any other source, or an
+                    // empty one, with SourceTypeFlag not equal to 1 falls to row 0.
+                    if (deviceSource == "4") currentIndex = 2;
+                    else if (deviceSource == "6" || deviceSource == "7" || deviceSource == "8") currentIndex = 3;
+                    else if (deviceSource == "11") currentIndex = 4;
+                    else if (deviceSource != "4" && SourceTypeFlag == 1) currentIndex = 1;
+                    else currentIndex = 0;
+                    src = iconSourceTable[currentIndex][sourceIndex];
+                    break;
+            }
+            return src;
+        }
+
+
+        /// <summary>
+        /// 设置正在播放的图标
+        /// </summary>
+        /// <param name="isSelect"></param>
+        /// <param name="parentId"></param>
+        /// <param name="treeType">1.自接入设备2.组网设备3.共享设备</param>
+        /// <returns></returns>
+        public static ImageSource[] SetPlayingImg(bool isSelect, string parentId, string treeType, bool isPlaying)
+        {
+            ImageSource[] imgSources = new ImageSource[2];
+            if (isPlaying)
+            {
+                // The playing icons are created lazily on first use and then shared by all later
+                // calls.
+                if (_bmpPlayingNormal == null)
+                {
+                    _bmpPlayingNormal = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + @"/Tree/iCON_Nowplay-normal.png", UriKind.RelativeOrAbsolute));
+                }
+                if (_bmpPlayingHover == null)
+                {
+                    _bmpPlayingHover = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + @"/Tree/iCON_Nowplay-hover.png", UriKind.RelativeOrAbsolute));
+                }
+                imgSources[0] = _bmpPlayingNormal;
+                imgSources[1] = _bmpPlayingHover;
+            }
+            else
+            {
+                // When not playing, both slots are null, so callers always receive a two-element
+                // array.
+                imgSources[0] = null;
+                imgSources[1] = null;
+            }
+            return imgSources;
+        }
+
+
+        /// <summary>
+        /// 通过节点Id查找指定的CameraItemVM
+        /// </summary>
+        /// <param name="ReginWithGroupData">ReginWithGroupData</param>
+        /// <param name="organizationDeviceItem">organizationDeviceItem</param>
+        /// <returns></returns>
+        public static CameraItemVM GetCurrentCameraItem(ObservableCollection<CameraItemVM> ReginWithGroupData, CyveNo.Device.OrganizationDeviceItem organizationDeviceItem)
+        {
+            CameraItemVM selectCamera = null;
+            if (organizationDeviceItem.isSearchNode)
+            {
+                // Search nodes can repeat an id at different depths, so they match on tree level
+                // as well.
+                if (ReginWithGroupData.Where(t => t.TreeNodeLevel == organizationDeviceItem.treeNodeLevel && t.id == organizationDeviceItem.id.ToString()).Count() > 0)
+                {
+                    selectCamera = ReginWithGroupData.Where(t => t.TreeNodeLevel == organizationDeviceItem.treeNodeLevel && t.id == organizationDeviceItem.id.ToString()).SingleOrDefault();
+                }
+                else
+                {
+                    foreach (var camera in ReginWithGroupData)
+                    {
+                        if (camera.Children != null && camera.Children.Count > 0)
+                        {
+                            selectCamera = GetCurrentCameraItem(camera.Children, organizationDeviceItem);
+                        }
+                        if (selectCamera != null)
+                        {
+                            break;
+                        }
+                    }
+                }
+
+            }
+            else
+            {
+                if (ReginWithGroupData.Where(t => t.id == organizationDeviceItem.id.ToString()).Count() > 0)
+                {
+                    selectCamera = ReginWithGroupData.Where(t => t.id == organizationDeviceItem.id.ToString()).SingleOrDefault();
+                }
+                else
+                {
+                    foreach (var camera in ReginWithGroupData)
+                    {
+                        if (camera.Children != null && camera.Children.Count > 0)
+                        {
+                            selectCamera = GetCurrentCameraItem(camera.Children, organizationDeviceItem);
+                        }
+                        if (selectCamera != null)
+                        {
+                            break;
+                        }
+                    }
+                } 
+                
+                
+                }
+
+            return selectCamera;
+        }
+
+
+        /// <summary>
+        /// 通过节点Id查找云台界面指定的CameraItemVM
+        /// </summary>
+        /// <param name="ReginWithGroupData">ReginWithGroupData</param>
+        /// <param name="organizationDeviceItem">organizationDeviceItem</param>
+        /// <returns></returns>
+        public static CameraItemVM GetCloudRadioCurrentCameraItem(ObservableCollection<CameraItemVM> ReginWithGroupData, CyveNo.Device.OrganizationDeviceItem organizationDeviceItem)
+        {
+            CameraItemVM selectCamera = null;
+            if (organizationDeviceItem.isSearchNode)
+            {
+                if (ReginWithGroupData.Where(t => t.TreeNodeLevel == organizationDeviceItem.treeNodeLevel && t.id == organizationDeviceItem.id.ToString()).Count() > 0)
+                {
+                    selectCamera = ReginWithGroupData.Where(t => t.TreeNodeLevel == organizationDeviceItem.treeNodeLevel && t.id == organizationDeviceItem.id.ToString()).SingleOrDefault();
+                }
+                else
+                {
+                    foreach (var camera in ReginWithGroupData)
+                    {
+                        if (camera.Children != null && camera.Children.Count > 0)
+                        {
+                            // Recursion for search nodes goes through GetCurrentCameraItem, while
+                            // the other branch recurses into this method. Both apply the same
+                            // matching rules.
+                            selectCamera = GetCurrentCameraItem(camera.Children, organizationDeviceItem);
+                        }
+                        if (selectCamera != null)
+                        {
+                            break;
+                        }
+                    }
+                }
+
+            }
+            else
+            {
+                if (ReginWithGroupData.Where(t => t.id == organizationDeviceItem.id.ToString()).Count() > 0)
+                {
+                    selectCamera = ReginWithGroupData.Where(t => t.id == organizationDeviceItem.id.ToString()).SingleOrDefault();
+                }
+                else
+                {
+                    foreach (var camera in ReginWithGroupData)
+                    {
+                        if (camera.Children != null && camera.Children.Count > 0)
+                        {
+                            selectCamera = GetCloudRadioCurrentCameraItem(camera.Children, organizationDeviceItem);
+                        }
+                        if (selectCamera != null)
+                        {
+                            break;
+                        }
+                    }
+                }
+
+
+            }
+
+            return selectCamera;
+        }
+
+
+        /// <summary>
+        /// 转换model，同名不同结构
+        /// </summary>
+        /// <param name="inputModel"></param>
+        /// <returns></returns>
+        public static MyGroupItem ConvertToMyGroupItem(CyveNo.Device.CloudRadioMyGroupItem inputModel)
+        {
+            if (inputModel == null)
+            {
+                return null;
+            }
+            // The device list starts empty rather than null, even when the input has no devices.
+            MyGroupItem outModel = new MyGroupItem();
+            outModel.myGroupDeviceModelList = new List<NetDataDeviceList>();
+            outModel.groupId = inputModel.groupId;
+            outModel.groupName = inputModel.groupName;
+            outModel.deviceCount = inputModel.deviceCount;
+            outModel.hasChildren = inputModel.hasChildren;
+            outModel.hasExpand = inputModel.hasExpand;
+            if (inputModel.myGroupDeviceModelList != null)
+            {
+                foreach (var item in inputModel.myGroupDeviceModelList)
+                {
+                    // Only code, name, model, position and online state are copied, so other
+                    // fields keep their DeviceItem defaults.
+                    CyveNo.Device.DeviceItem deviceItem = new CyveNo.Device.DeviceItem();
+                    deviceItem.deviceCode = item.deviceCode;
+                    deviceItem.deviceName = item.deviceName;
+                    deviceItem.deviceModel = item.deviceModel;
+                    deviceItem.longitude = item.longitude;
+                    deviceItem.latitude = item.latitude;
+                    deviceItem.onlineStatus = item.onlineStatus;
+                    outModel.myGroupDeviceModelList.Add(deviceItem);
+                }
+            }
+            return outModel;
+        }
+        /// <summary>
+        /// <summary>
+        /// 把状态装换为字符串
+        /// </summary>
+        /// <param name="op"></param>
+        /// <returns></returns>
+        public static string OpString(LoadOpetion op)
+        {
+            switch (op)
+            {
+                case LoadOpetion.Loading:
+                    return "加载中";
+                case LoadOpetion.LoadMore:
+                    return "加载更多";
+                case LoadOpetion.Reload:
+                    return "重新加载";
+            }
+
+            // Unknown states are logged and shown as loading rather than throwing.
+            LogHelper.WriteLog("出现未知加载状态", LogType.Error, "", "");
+            return "加载中";
+        }
+        /// <summary>
     }
 }

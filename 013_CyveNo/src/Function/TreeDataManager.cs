@@ -16,6 +16,8 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using System.Linq;
+using CyveNo.Event;
+using IModelDataHandle.RequestModel;
 using NetData = IModelDataHandle.NetData;
 
 namespace CyveNo.Function
@@ -1486,5 +1488,191 @@ namespace CyveNo.Function
         private static volatile TreeDataManager _instance = null;
         private static readonly object Obj = new object();
         #endregion
+
+        // ---- members carried over from TreeDataManager.2.cs (left out of the build) ----
+        /// <summary>
+        /// 从服务端 获取每个设备组下的设备列表数据
+        /// </summary>
+        /// <param name="RegionDataList"></param>
+        public void getRegionWithStatisticList(System.Collections.ObjectModel.ObservableCollection<CameraItemVM> RegionDataList, int aiAbilityType = 0)
+        {
+            if (RegionDataList != null)
+            {
+                if (RegionDataList.Count > 0)
+                {
+                    // The tree type of the first region is taken for the whole list, so every item
+                    // passed in is expected to belong to the same tree.
+                    string treeType = RegionDataList[0].treeType;//当前是监控区域，平台区域
+                    string regionCodes = "";
+                    string cloudRegionIds = "";
+                    int iCount = 0;
+                    for (int iIndex = 0; iIndex < RegionDataList.Count; iIndex++)
+                    {
+                        regionCodes += RegionDataList[iIndex].regionCode + ",";
+                        cloudRegionIds += RegionDataList[iIndex].id + ",";
+                        iCount++;
+
+                        // Requests go out in batches of 50 regions; the counter and both comma
+                        // lists reset after each send, so one request never carries more than 50
+                        // codes and the trailing partial batch is sent after the loop.
+                        if (iCount >= 50)
+                        {
+                            // With no AI ability filter, statistics are only requested for tree
+                            // type "1"; other tree types send nothing from here.
+                            if (aiAbilityType == 0)
+                            {
+                                if (treeType == "1")
+                                {
+                                    this.requestRegionWithStatisticList(treeType, regionCodes, RegionDataList);
+                                }
+                            }
+                            else
+                            {
+                                // Ability type 5 is queried by region id rather than region code,
+                                // so its batch is built from the id list.
+                                if (aiAbilityType == 5)
+                                {
+                                    this.requestReginDeviceCountByAI(aiAbilityType.ToString(), cloudRegionIds, RegionDataList);
+                                }
+                                else
+                                {
+                                    this.requestReginDeviceCountByAI(aiAbilityType.ToString(), regionCodes, RegionDataList);
+                                }
+                            }
+                            regionCodes = "";
+                            cloudRegionIds = "";
+                            iCount = 0;
+                        }
+                    }
+
+                    // Sends the last partial batch. When the region count is an exact multiple of
+                    // 50 the lists are empty here, and the request methods drop the call because
+                    // they skip blank code lists.
+                    if (aiAbilityType == 0)
+                    {
+                        if (treeType == "1")
+                        {
+                            this.requestRegionWithStatisticList(treeType, regionCodes, RegionDataList);
+                        }
+                    }
+                    else
+                    {
+                        if (aiAbilityType == 5)
+                        {
+                            this.requestReginDeviceCountByAI(aiAbilityType.ToString(), cloudRegionIds, RegionDataList);
+                        }
+                        else
+                        {
+                            this.requestReginDeviceCountByAI(aiAbilityType.ToString(), regionCodes, RegionDataList);
+                        }
+                    }
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// 更新抓拍机目录树的 设备总数数据
+        /// </summary>
+        /// <param name="treeType"></param>
+        /// <param name="regionCodes"></param>
+        /// <param name="RegionDataList"></param>
+        public void requestRegionWithStatisticList(string treeType, string regionCodes, System.Collections.ObjectModel.ObservableCollection<CameraItemVM> RegionDataList)
+        {
+            if (!string.IsNullOrWhiteSpace(regionCodes))
+            {
+                // Every code in the batch is appended with a trailing comma, so the last one is
+                // stripped before sending; e.g. "a,b," becomes "a,b".
+                if (regionCodes[regionCodes.Length - 1] == ',')
+                {
+                    regionCodes = regionCodes.Substring(0, regionCodes.Length - 1);
+                }
+                Dictionary<string, string> param = new Dictionary<string, string>();
+                param.Add("type", treeType);
+                param.Add("regionId", regionCodes);
+                // The region list rides along as callback state so the response handler can locate
+                // the nodes to update; it arrives as the second entry of the callback argument
+                // array.
+                HttpMgr.SendPost(S_GetReginWithStatisticList._ID, S_GetReginWithStatisticList._URL, param, new object[] { RegionDataList });
+            }
+        }
+        /// <summary>
+        /// <summary>
+        /// 更新抓拍机目录树的 设备总数数据（新接口）
+        /// </summary>
+        /// <param name="treeType"></param>
+        /// <param name="regionCode"></param>
+        /// <param name="RegionDataList"></param>
+        public void requestRegionWithStatisticListNew(string treeType, string regionCode, System.Collections.ObjectModel.ObservableCollection<CameraItemVM> RegionDataList)
+        {
+            // Unlike the batch request, an empty parent code is still sent; only null is skipped.
+            if (regionCode != null)
+            {
+                Dictionary<string, string> param = new Dictionary<string, string>();
+                param.Add("type", treeType);
+                param.Add("pRegionCode", regionCode);
+                HttpMgr.SendGet(S_GetRegionWithStatisticListNew._ID, S_GetRegionWithStatisticListNew._URL, param, new object[] { RegionDataList });
+            }
+        }
+
+
+
+        /// <summary>
+        /// 更新抓拍机目录树的 在线设备数
+        /// </summary>
+        /// <param name="treeType"></param>
+        /// <param name="regionCode"></param>
+        /// <param name="RegionDataList"></param>
+        public void requestGetRegionOnlineDeviceCount(string treeType, string regionCode, System.Collections.ObjectModel.ObservableCollection<CameraItemVM> RegionDataList)
+        {
+            if (regionCode != null)
+            {
+                Dictionary<string, string> param = new Dictionary<string, string>();
+                param.Add("type", treeType);
+                param.Add("pRegionCode", regionCode);
+                HttpMgr.SendGet(S_GetRegionOnlineDeviceCount._ID, S_GetRegionOnlineDeviceCount._URL, param, new object[] { RegionDataList });
+            }
+        }
+
+
+        #region AI
+
+
+        /// <summary>
+        /// 更新AI设备目录树的 设备总数数据
+        /// </summary>
+        /// <param name="aIAbilityType">AI能力类型：1.车辆属性分析2.车辆环境分析3.人员属性分析4.人脸抓拍5.逆行事件6.离岗事件7.事故事件8.安全帽事件9.区域入侵事件10.翻越事件11.危险行为检测12.玩手机事件13.吸烟事件14.睡岗事件15.工作服事件</param>
+        /// <param name="regionCodes">监控区域或行政区划编码</param>
+        /// <param name="RegionDataList"></param>
+        public void requestReginDeviceCountByAI(string aIAbilityType, string regionCodes, System.Collections.ObjectModel.ObservableCollection<CameraItemVM> RegionDataList)
+        {
+            if (!string.IsNullOrWhiteSpace(regionCodes))
+            {
+                // Same trailing comma trim as for statistics; ability type 5 below sends ids under
+                // "cusRegionIds" and fixes "cloudType" to "1", all other types send codes under
+                // "regionIds".
+                if (regionCodes[regionCodes.Length - 1] == ',')
+                {
+                    regionCodes = regionCodes.Substring(0, regionCodes.Length - 1);
+                }
+                if (aIAbilityType == "5")
+                {
+                    Dictionary<string, string> param = new Dictionary<string, string>();
+                    param.Add("cusRegionIds", regionCodes);
+                    param.Add("aiAbilityType", aIAbilityType);
+                    param.Add("cloudType", "1");
+                    HttpMgr.SendGet(S_GetDeviceCountByRegionIds._ID, S_GetDeviceCountByRegionIds._URL, param, new object[] { RegionDataList });
+                }
+                else
+                {
+                    Dictionary<string, string> param = new Dictionary<string, string>();
+                    param.Add("aiAbilityType", aIAbilityType);
+                    param.Add("regionIds", regionCodes);
+                    HttpMgr.SendGet(S_GetAIDeviceCountByRegions._ID, S_GetAIDeviceCountByRegions._URL, param, new object[] { RegionDataList });
+                }
+
+            }
+        }       
+        
     }
 }

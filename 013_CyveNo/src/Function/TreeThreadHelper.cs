@@ -16,7 +16,7 @@ namespace CyveNo.Function
     /// Predicates and trimming helpers for the camera tree. The Is* methods are meant to be passed
     /// as inputFunc to RemoveDataOneByOne.
     /// </summary>
-    public class TreeThreadHelper
+    public partial class TreeThreadHelper
     {
         /// <summary>
         /// 用于清除未勾选的数据

@@ -15,6 +15,7 @@ using CyveNo.ViewModels;
 using CyveNo.Views;
 using CyveNo.Views.DecodingOnWall;
 using CyveNo.Views.MultiLivePlay;
+using System.Collections.Concurrent;
 
 namespace CyveNo.Live
 {
@@ -1394,5 +1395,55 @@ namespace CyveNo.Live
             // key.
             CodingHelper.SetCache(_cacheDeviceStatusKey, gatherStateInfo);
         }
+
+        // ---- members carried over from LivePatrol.2.cs (left out of the build) ----
+        private static void StopAllPlaying()
+        {
+            var allPlayBlocks = Views.MultiLivePlay.MultiLivePlayersCtr.Current.GetAllPlayBlocks();
+            foreach (var item in allPlayBlocks)
+            {
+                item.CloseView();
+            }
+        }
+        public static void ReStartPatrolMode(object obj)
+        /// <summary>
+        /// 标记已经播放的设备数据
+        /// </summary>
+        /// <param name="itemChild"></param>
+        private static void MarkOverPlayDeviceData(int squaredNum, ViewModels.CameraItemVM itemChild)
+        {
+            List<ViewModels.CameraItemVM> lstItem = null;
+            m_OverPlayDeviceListDict.TryGetValue(squaredNum, out lstItem);
+            if (lstItem != null)
+            {
+                // Screens seen for the first time get a new list.
+                m_OverPlayDeviceListDict[squaredNum].Add(itemChild);
+            }
+            else
+            {
+                lstItem = new List<ViewModels.CameraItemVM>();
+                lstItem.Add(itemChild);
+                m_OverPlayDeviceListDict.Add(squaredNum, lstItem);
+            }
+        }
+        /// <summary>
+        /// <summary>
+        /// 请求设备播放
+        /// </summary>
+        /// <param name="deviceItem">直播设备</param>
+        /// <param name="squaredIndex">设备对应的分屏索引</param>
+        /// <param name="videoType">播放视频的类型码  -1直接关闭，1直接开启，0走平常逻辑（开启或关闭）</param>
+        private static void LiveControl(ViewModels.CameraItemVM deviceItem, int squaredIndex, int videoType)
+        {
+            // Cleared before each request; CallBackPlayingStatus sets it again.
+            IsCallBackLivePlay = false; // 重设回调标志
+            LivePlayData data = new LivePlayData();
+            data.deviceItem = deviceItem;
+            data.squaredIndex = squaredIndex;
+            data.playCode = videoType;
+            data.isPatrol = true;
+            DrareTra.Event.EventMgr.TriggerEvent(Event.EventId.NotifyLiveToPlayDevice, data);
+        }
+        /// <summary>
     }
 }

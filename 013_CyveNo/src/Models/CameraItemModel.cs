@@ -5,7 +5,7 @@ namespace CyveNo.Models
     /// <summary>
     /// Has no members, so instances carry no data of their own.
     /// </summary>
-    public class CameraItemModel
+    public partial class CameraItemModel
     {
     }
 }

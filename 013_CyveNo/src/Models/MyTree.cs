@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using DotNetProjects.DataVisualization.Toolkit;
+using DrareTra.Helpers;
 
 namespace CyveNo.Models
 {
@@ -217,5 +219,50 @@ namespace CyveNo.Models
                 { RevCurrentIdHandler(b); }
             }
         }
+
+        // ---- members carried over from MyTree.2.cs (left out of the build) ----
+
+        /// <summary>
+        /// null means mixed. Returning early on an unchanged value is what stops the upward
+        /// recursion.
+        /// </summary>
+        void SetIsChecked(System.Nullable<bool> value, bool checkedChildren, bool checkedParent)
+        {
+            if (_isChecked == value)
+                return;
+
+            _isChecked = value;
+            // A null (mixed) value is never pushed down, so children keep their own states.
+            if (checkedChildren && value.HasValue && Children != null)
+            {
+                // checkedParent is false so that the children do not recompute this node once per
+                // child in the middle of the loop.
+                Children.ForEach(ch => ch.SetIsChecked(value, true, false));
+            }
+
+            if (checkedParent && Parent != null)
+            {
+                Parent.CheckParentCheckState();
+            }
+
+            this.SetProperty(x => x.IsChecked);
+        }
+
+
+        #endregion
+
+        /// <summary>
+        /// Parent is linked before IsChecked is set, so setting the child's state recomputes this
+        /// node from all of its children.
+        /// </summary>
+        public void CreateTreeWithChildre(MyTree children, System.Nullable<bool> isChecked)
+        {
+            this.Children.Add(children);
+
+            children.Parent = this;
+
+            children.IsChecked = isChecked;
+        }
+
     }
 }

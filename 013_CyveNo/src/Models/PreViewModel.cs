@@ -55,7 +55,7 @@ namespace CyveNo.Models
         public bool canDeviceCtrl;
     }
 
-    public class CameraItemModel
+    public partial class CameraItemModel
     {
     }
 }

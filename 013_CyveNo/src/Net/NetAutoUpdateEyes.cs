@@ -13,6 +13,7 @@ using DrareTra.Net;
 using CyveNo.ViewModels;
 using CyveNo.Views;
 using System.Runtime;
+using System.Threading;
 
 namespace CyveNo.Net
 {
@@ -613,5 +614,122 @@ namespace CyveNo.Net
             return forceUpdate;
         }
         #endregion
+
+        // ---- members carried over from NetAutoUpdateEyes.2.cs (left out of the build) ----
+        private static async void BackgroundWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+        {
+            while (true)
+            {
+                try
+                {
+                    // Clears the slot before sending so that a reply left over from an earlier
+                    // round is not read as this round's answer. PopCache below also removes the
+                    // reply, leaving the slot empty for the next round.
+                    CodingHelper.SetCache(_cacheUrlKey, null);
+                    JudgeOnline();
+                    await Task.Run(() =>
+                    {
+                        var _i = 0;
+                        // Sleeps 5 ms per pass and breaks once _i passes 1000, so it waits at most
+                        // about 1002 passes, roughly 5 s plus sleep overhead. A null after this
+                        // means the server did not answer in time.
+                        while (CodingHelper.GetCache(_cacheUrlKey) == null)
+                        {
+                            Thread.Sleep(5);
+                            if (_i > 1000) { break; }
+                            _i++;
+                        }
+                    });
+                    var s_JudgeOnline = CodingHelper.PopCache(_cacheUrlKey) as IModelDataHandle.NetData.CloudEyes.S_JudgeOnline;
+                    if (s_JudgeOnline != null)
+                    {
+                        TalleViaLogHelper.AddTalleViaLog(s_JudgeOnline, "80000", IModelDataHandle.NetData.CloudEyes.S_JudgeOnline._URL);
+                        switch (s_JudgeOnline.code)
+                        {
+                            case 0:
+                            case 1://成功和弹框提示
+                                if (string.IsNullOrWhiteSpace(s_JudgeOnline.md5))
+                                {
+                                    LogHelper.WriteLog("检查版本更新，返回MD5值为空");
+                                    // continue jumps back to the top of the while loop and skips
+                                    // the 5 s sleep at its end, so the next check is sent straight
+                                    // away.
+                                    continue;
+                                }
+                                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("检查版本更新后台线程", () =>
+                                {
+                                    //更新提示；
+                                    if (s_JudgeOnline.forceFlage == "1")
+                                    {
+                                        CheckUpdateAppStartVM checkUpdate = new CheckUpdateAppStartVM();
+
+                                        checkUpdate.CurrentVersion = ConfigurationManager.AppSettings["windowAppVersion"].ToString();
+                                        checkUpdate.UpdateVersion = s_JudgeOnline.version;
+                                        checkUpdate.ForceFlag = s_JudgeOnline.forceFlage;
+                                        checkUpdate.UpdateReMark = s_JudgeOnline.remarks;
+                                        checkUpdate.UpdateUrl = s_JudgeOnline.url;
+                                        checkUpdate.UrlMd5 = s_JudgeOnline.md5;
+
+                                        var updateTime = "";
+                                        if (!string.IsNullOrWhiteSpace(s_JudgeOnline.updateTime))
+                                        {
+                                            var UpdateTime = Convert.ToDateTime(s_JudgeOnline.updateTime);
+                                            // Same date with the Chinese year, month and day
+                                            // characters, for example "Y年5月7日".
+                                            updateTime = UpdateTime.Year.ToString() + "年" + UpdateTime.Month.ToString() + "月" + UpdateTime.Day.ToString() + "日";
+                                        }
+                                        checkUpdate.UpdateTime = updateTime;
+                                        CheckUpdateAppStartWindow updateWin = new CheckUpdateAppStartWindow()
+                                        {
+                                            DataContext = checkUpdate,
+                                            Topmost = true
+                                        };
+                                        updateWin.ShowDialog();
+
+                                    }
+                                    else
+                                    {
+                                        vm_UpdateDeviceInfo __UpdateDeviceInfo = new vm_UpdateDeviceInfo
+                                        {
+                                            CurrentVersion = ConfigurationManager.AppSettings["windowAppVersion"].ToString(),
+                                            UpdateVersion = s_JudgeOnline.version,
+                                            ForceFlag = s_JudgeOnline.forceFlage,
+                                            UpdateReMark = s_JudgeOnline.remarks,
+                                            UpdateUrl = s_JudgeOnline.url,
+                                            UrlMd5 = s_JudgeOnline.md5
+                                        };
+                                        CheckUpdateWindow checkUpdateWin = new CheckUpdateWindow();
+                                        CheckUpdateVM checkUpdateData = checkUpdateWin.DataContext as CheckUpdateVM;
+                                        checkUpdateWin.uc_AppUpdatePage.DataContext = __UpdateDeviceInfo;
+                                        // Type 2 makes the dialog behave as if opened from the
+                                        // menu.
+                                        checkUpdateData.CheckUpdateType = 2;
+                                        checkUpdateData.IsShownAppUpdatePage = true;
+                                        checkUpdateData.IsShownCheckUpdateSuccessPage = false;
+                                        checkUpdateData.IsShownCheckUpdatingPage = false;
+                                        var _DialogResult = checkUpdateWin.ShowDialog().Value;
+                                    }
+                                });
+                                break;
+                            case 2:
+                            case 3:
+                                break;
+                            default:
+                                Console.WriteLine("检查客户端版本更新发生错误！\r\n" + JsonHelper.JsonSerializerByObj(s_JudgeOnline, false));
+                                break;
+                        }
+                    }
+                    // Pause between background checks. The while (true) loop has no exit, so
+                    // checking goes on for the life of the process.
+                    Thread.Sleep(5000);
+                }
+                catch (Exception ex)
+                {
+                    Thread.Sleep(5000);
+                    LogHelper.WriteLog("检查版本更新发生异常：" + ex.ToString(), DrareTra.Helpers.LogType.FILE);
+                }
+            }
+        }
+        public static void CallBackJudgeOnline(object pArgs)
     }
 }

@@ -20,6 +20,7 @@ using DrareTra;
 using DrareTra.Helpers;
 using CyveNo.ViewModels;
 using CyveNo.Views.MultiLivePlay;
+using System.Configuration;
 
 namespace CyveNo.SaveData
 {
@@ -514,5 +515,19 @@ namespace CyveNo.SaveData
                 return 1;
             }
         }
+
+        // ---- members carried over from SaveSettingData.cs (left out of the build) ----
+
+        /// <summary>
+        /// 是否默认展开高级设置
+        /// </summary>
+        public static bool IsDefaultHigh;
+        /// <summary>
+
+        /// <summary>
+        /// 是否开启消息提醒：AI守护提醒
+        /// </summary>
+        public static bool IsMsgPush;
+
     }
 }

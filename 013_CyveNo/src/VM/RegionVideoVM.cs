@@ -25,6 +25,13 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using DrareTra.Contracts;
 using DrareTra.Enums;
+using CyveNo.Event;
+using DrareTra;
+using System.Configuration;
+using System.Globalization;
+using TELNERIO.VLC;
+using TELNERIO.VLCPlayerForm.VlcPlayers;
+using TELNERIO.VLCPlayerForm;
 
 namespace CyveNo.VM
 {
@@ -1654,5 +1661,141 @@ namespace CyveNo.VM
             return duration;//单位秒
 
         }
+
+        // ---- members carried over from RegionVideoVM.2.cs (left out of the build) ----
+        public readonly string Core;
+
+        private Int64 m_currentSeconds, m_totalSeconds;
+        public DateTime DtSeekTime;
+        private string sortArrStr = "";
+        private bool _hadCompleted = true;
+        #endregion
+
+        #region 构造函数
+        public RegionVideoVM(RegionVideoWindow videoWindow, MsgMoveModel m_detailModel, string m_sortArrStr,string title)
+        {
+            // A missing "Core" key in the app settings makes this throw a NullReferenceException
+            // while the view model is being built.
+            Configuration configFile = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);//创建对配置文件App.config的引用;
+            Core = configFile.AppSettings.Settings["Core"].Value;//获取指定键(key)的值(value);
+
+            // Both labels start at "00:00". PositionChangedCallBack only updates progress while
+            // both labels are non-blank.
+            CloudStartTime = CloudEndTime = "00:00";
+            m_VideoWin = videoWindow;
+            detailModel = m_detailModel;
+            sortArrStr = m_sortArrStr;
+            IsMsgBar = m_detailModel.IsMsgBar;
+            VideoWinLoadCmd = new CommandBase(VideoWinLoadExcute, null);
+            VideoWinClosedCmd = new CommandBase(VideoWinClosedExcute, null);
+            VideoPauseCommand = new CommandBase(VideoPauseExcute, null);
+            VideoPlayAgainCommand = new CommandBase(VideoPlayAgainExcute, null);
+            RefreshCmd = new CommandBase(RefreshExcute, null);
+
+            PlaybackCommand = new CommandBase(Playback, null);
+            VoiceIntercomCommand = new CommandBase(VoiceIntercom, null);
+            PreviewCommand = new CommandBase(Preview, null);
+            Window_DeactivatedCmd = new CommandBase(RalleRel_Deactivated, null);
+            FullScreen_MouseLeftButtonUpCommand = new CommandBase(VideoFullScreen, null);
+            
+            DeviceCode = detailModel.DeviceCode;
+            DeviceName = detailModel.DeviceName;
+            MsgTypeName = detailModel.MsgTypeName;
+            CreateDateTime = detailModel.createTime;
+            // cameraItem is the node handed to AlarmMessageMgr for preview and playback. Its
+            // remaining fields are filled in by CallBackDeviceInfo.
+            cameraItem.id = DeviceCode;
+            cameraItem.DisplayName = DeviceName;
+            cameraItem.TreeNodeType = 3;
+            if (!string.IsNullOrEmpty(title))
+                this.TitleStr = title;
+
+            // 初始化播放加载超时定时器
+            timer = new System.Timers.Timer(30000);
+            timer.Elapsed += Timer_Elapsed;
+            timer.AutoReset = false;
+            timer.Enabled = false;
+        }
+
+        /// <summary>
+        /// Formats whole seconds as mm:ss. 125 becomes "02:05". Minutes are not wrapped into hours,
+        /// so 3725 becomes "62:05".
+        /// </summary>
+        private string ConvertLongToTimeStr(Int64 seconds)
+        {
+            string timeStr = "00:00";
+            try
+            {
+                long minutePart = seconds / 60;
+                long secondsPart = seconds % 60;
+                return (minutePart < 10 ? ("0" + minutePart.ToString()) : minutePart.ToString()) + ":" + (secondsPart < 10 ? ("0" + secondsPart.ToString()) : secondsPart.ToString());
+            }
+            catch
+            {
+                return timeStr;
+            }
+        }
+
+
+        private void Seek(Int64 totalseconds)
+        {
+            // The player takes milliseconds. Clearing the drag flag afterwards lets progress
+            // callbacks move the slider again.
+            m_fastPlayerCtrl.GetPlayer(-1).setVideoTime(totalseconds * 1000);
+            
+            m_IsDraggingVideoSilder = false;
+        }
+
+
+        #endregion
+
+        #region FastPalyer播放器回调
+
+        //播放进度回调(主线程调用)
+        private void PositionChangedCallBack(int frame, Int64 second)
+        {
+            if (!m_IsDraggingVideoSilder)
+            {
+                Console.WriteLine("区域入侵视频回调播放时间：" + second.ToString());
+                m_currentSeconds = second;
+                if (!string.IsNullOrWhiteSpace(CloudStartTime) && !string.IsNullOrWhiteSpace(CloudEndTime))
+                {
+                    // One percent of the clip in seconds. It is captured before the UI dispatch so
+                    // the closure uses a single value.
+                    double secondPart = m_totalSeconds / 100.0;
+                    AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("设置播放视频进度条和时间进度", () =>
+                    {
+                        if (secondPart > 0)
+                        {
+                            double audioBarWidthPart = (Convert.ToDouble(second) / secondPart);
+                            // The bar runs one percent ahead and is capped at 100. With a total of
+                            // 200 s, second 100 gives 50, and the bar shows 51.
+                            VideoValue = (Convert.ToInt32(audioBarWidthPart) + 1) <= 100 ? (Convert.ToInt32(audioBarWidthPart) + 1) : Convert.ToInt32(audioBarWidthPart);
+                        }
+                        // The label also leads by one second until the last second. Reaching 100
+                        // then counts as finished and shows the replay state.
+                        if (m_currentSeconds + 1 < m_totalSeconds)
+                        {
+                            CloudStartTime = ConvertLongToTimeStr(m_currentSeconds + 1);
+                        }
+                        else if (VideoValue >= 100)
+                        {
+                            CloudStartTime = ConvertLongToTimeStr(m_totalSeconds);
+                            _hadCompleted = true;
+                            SetPlayUI(5);
+                            if (IsShowWeakNet)
+                            {
+                                IsShowWeakNet = false;
+                            }
+                        }
+                        else
+                        {
+                            CloudStartTime = ConvertLongToTimeStr(m_currentSeconds);
+                        }
+                    });
+                }
+            }
+        }
+        #region 接口回调
     }
 }

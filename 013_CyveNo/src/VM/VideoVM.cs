@@ -21,6 +21,12 @@ using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.Styles.Controls.FastPlayerCtrl;
 using CyveNo.ViewModels;
 using CyveNo.Views;
+using CyveNo.Event;
+using IModelDataHandle.NetData.CloudEyes.AlertInfo;
+using System.Configuration;
+using TELNERIO.VLC;
+using TELNERIO.VLCPlayerForm.VlcPlayers;
+using TELNERIO.VLCPlayerForm;
 using static IModelDataHandle.NetData.CloudEyes.S_GetCloudEyesDetail;
 
 namespace CyveNo.VM
@@ -1655,6 +1661,218 @@ namespace CyveNo.VM
                     }
                 });
             }
+        }
+
+        // ---- members carried over from VideoVM.2.cs (left out of the build) ----
+        //1.公共属性
+        public readonly string Core;
+        public string DevicePath
+        public VideoVM(CyveNo.Views.VideoWindow videoWindow, IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3 dataModel, MsgMoveModel m_detailModel, long duration = 0)
+        {
+            // The "Core" key must exist in the exe config, otherwise .Value throws a
+            // NullReferenceException during construction.
+            Configuration cfa = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            Core = cfa.AppSettings.Settings["Core"].Value;
+
+            
+            CloudStartTime = CloudEndTime = "00:00";
+            //ViewModel赋值
+            m_VideoWin = videoWindow;
+            detailModel = m_detailModel;
+            // The URL from the alarm detail handed in is played on load. Later replays fetch a new
+            // one.
+            currentUrl = dataModel.data.@params.cloudFileDownUrl;
+            //命令
+            VideoWinLoadCmd = new CommandBase(VideoWinLoadExcute, null);
+            VideoWinClosedCmd = new CommandBase(VideoWinClosedExcute, null);
+            Window_DeactivatedCmd = new CommandBase(RalleRel_Deactivated, null);
+            VideoPauseCommand = new CommandBase(VideoPauseExcute, null);
+            VideoPlayAgainCommand = new CommandBase(VideoPlayAgainExcute, null);
+            PlaybackCommand = new CommandBase(Playback, null);
+            VoiceIntercomCommand = new CommandBase(VoiceIntercom, null);
+            PreviewCommand = new CommandBase(Preview, null);
+            RefreshCmd = new CommandBase(RefreshExcute, null);
+
+            DeviceCode = m_detailModel.DeviceCode;
+            DeviceName = m_detailModel.DeviceName;
+            IsMsgBar = m_detailModel.IsMsgBar;
+            cameraItem.id = DeviceCode;
+            cameraItem.DisplayName = DeviceName;
+            cameraItem.TreeNodeType = 3;
+            if (!string.IsNullOrEmpty(m_detailModel.MsgTypeName))
+            {
+                TitleStr = m_detailModel.MsgTypeName;
+            }
+            CreateDateTime = m_detailModel.createTime;
+            if (duration > 0)
+            {
+                m_totalSeconds = duration;
+            }
+            // One-shot watchdog (AutoReset false) of 30 s. If FirstRenderSuccess has not disposed
+            // it by then, Timer_Elapsed reports the source as broken and closes the window.
+            timer = new System.Timers.Timer(30000);
+            timer.Elapsed += new System.Timers.ElapsedEventHandler(Timer_Elapsed);
+            timer.AutoReset = false;
+            timer.Enabled = false;
+        }
+        /// <summary>
+
+
+
+        /// <summary>
+        /// While dragging, only the time label follows the thumb; the seek happens on release. The
+        /// slider ranges 0 to 100, so seconds = value * total / 100. For example, 50 on a 120 s
+        /// clip gives 60 s, shown as 01:00.
+        /// </summary>
+        public void videoSilder_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
+        {
+            if (m_IsDraggingVideoSilder)
+            {
+                double secondIndex = Convert.ToDouble(m_totalSeconds / 100d);
+                long seconds = Convert.ToInt64(e.NewValue * secondIndex);
+                if (secondIndex != 0)
+                {
+                    CloudStartTime = ConvertLongToTimeStr(seconds);
+                }
+            }
+        }
+
+        public void videoSilder_DragStarted(object sender, System.Windows.Controls.Primitives.DragStartedEventArgs e)
+        {
+            m_IsDraggingVideoSilder = true;
+        }
+        public void videoSilder_DragCompleted(object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e)
+        public void videoSilder_DragCompleted(object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e)
+        {
+            if (sender is System.Windows.Controls.Slider slider)
+            {
+                SetDragCompletedToPlay(slider);
+            }
+        }
+        public void videoSilder_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        public void videoSilder_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            if (sender is System.Windows.Controls.Slider slider)
+            {
+                SetDragCompletedToPlay(slider);
+            }
+        }
+
+
+        /// <summary>
+        /// Called from both DragCompleted and MouseLeftButtonUp, so one release can seek twice to
+        /// the same spot. With an unknown total (0), the slider is reset instead of seeking.
+        /// </summary>
+        private void SetDragCompletedToPlay(System.Windows.Controls.Slider slider)
+        {
+            double secondIndex = Convert.ToDouble(m_totalSeconds / 100d);
+            long seconds = Convert.ToInt64(slider.Value * secondIndex);
+            if (m_totalSeconds != 0)
+            {
+                CloudStartTime = ConvertLongToTimeStr(seconds);
+                Seek(seconds);
+            }
+            else
+            {
+                CloudStartTime = "";
+                slider.Value = 0;
+                m_IsDraggingVideoSilder = false;
+            }
+        }
+        /// <summary>
+        /// <summary>
+        /// Gives mm:ss with the minutes not wrapped into hours. For example, 3725 s gives "62:05".
+        /// </summary>
+        private string ConvertLongToTimeStr(long seconds)
+        {
+            try
+            {
+                var minute = seconds / 60;
+                var mSeonds = seconds % 60;
+                return (minute < 10 ? ("0" + minute) : minute.ToString()) + ":" + (mSeonds < 10 ? ("0" + mSeonds) : mSeonds.ToString());
+            }
+            catch
+            {
+                return "00:00";
+            }
+        }
+        /// <summary>
+        /// <summary>
+        /// Seek clears the drag flag, so position ticks resume updating the bar.
+        /// </summary>
+        private void Seek(long totalseconds)
+        {
+            m_fastPlayerCtrl.GetPlayer().setVideoTime(totalseconds * 1000);
+            m_IsDraggingVideoSilder = false;
+        }
+
+        /// <summary>
+        /// Runs for every position tick from VLCActions, off the UI thread. Ticks are ignored while
+        /// the slider is dragged so the thumb does not jump back under the mouse. The label is
+        /// shown one second ahead; for example, with 90 s total and second = 45, secondPart is 0.9,
+        /// the bar goes to 51 and the label to 00:46.
+        /// </summary>
+        private void PositionChangedCallBack(int frame, Int64 second)
+        {
+            if (!m_IsDraggingVideoSilder)
+            {
+                Console.WriteLine("视频回调播放时间：" + second.ToString());
+                m_currentSeconds = second;
+                if (!string.IsNullOrWhiteSpace(CloudStartTime) && !string.IsNullOrWhiteSpace(CloudEndTime))
+                {
+                    // If the total is 0, secondPart is 0 and the bar is left untouched. This
+                    // avoids dividing by zero when the duration is not yet known.
+                    var secondPart = m_totalSeconds / 100d;
+                    AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("设置播放视频进度条和时间进度",()=>
+                    {
+                        if (secondPart > 0)
+                        {
+                            double secondIndex = second / secondPart;
+                            // Adds one to the rounded percentage but never goes above 100. For
+                            // example, 99.6 rounds to 100 and stays 100 instead of becoming 101.
+                            VideoValue = Convert.ToInt32(secondIndex) + 1 <= 100 ? (Convert.ToInt32(secondIndex) + 1) : Convert.ToInt32(secondIndex);
+                        }
+                        // Within the last second of the clip, the label is only pinned to the
+                        // total once the bar has reached 100. That step also marks the clip
+                        // completed and shows the replay UI, which unlocks VideoPlayAgainExcute.
+                        if (m_currentSeconds + 1 < m_totalSeconds)
+                        {
+                            CloudStartTime = ConvertLongToTimeStr(m_currentSeconds + 1);
+                        }
+                    else if (VideoValue >= 100)
+                        {
+                            CloudStartTime = ConvertLongToTimeStr(m_totalSeconds);
+                            _hadCompleted = true;
+                            SetPlayUI(VideoUIType.Replay);
+                            if (IsShowWeakNet)
+                            {
+                                IsShowWeakNet = false;
+                            }
+                        }
+                        else
+                        {
+                            CloudStartTime = ConvertLongToTimeStr(m_currentSeconds);
+                        }
+                    });
+                }
+            }
+        }
+        private void Playback(object obj)
+        private bool _playing = true, _useFP, _isEnabledToolsBar, _isPauseEnable, _isShowWeakNet, _isLoading, _isPlayAgainVisible, _IsMsgBar;
+        private string _deviceName, _deviceCode, _title, _titleStr;
+        private string _deviceName, _deviceCode, _title, _titleStr;
+        private int _VideoValue;
+        private bool _isShowBackground = true, _videoWait;
+        private System.Timers.Timer timer;
+        private static class VideoUIType
+        {
+            public const int InitLoading = 1;
+            public const int Loading = 2;
+            public const int AutoPlay = 3;
+            public const int AutoPause = 4;
+            public const int Replay = 5;
+            public const int PlayAndPause = 6;
+            public const int Wait = 7;
         }
     }
 }

@@ -14,6 +14,11 @@ using System.Windows;
 using System.Windows.Threading;
 using DrareTra.Event;
 using DrareTra.Helpers;
+using CyveNo.Event;
+using CyveNo.SaveData;
+using System.Linq.Expressions;
+using System.Windows.Controls;
+using System;
 using Dialog = HandyControl.Controls.Dialog;
 using HandyMessageBox = HandyControl.Controls.MessageBox;
 using TreeView = HandyControl.Controls.TreeView;
@@ -468,6 +473,179 @@ namespace CyveNo.ViewModels
         #endregion 添加监听、回调
 
         #endregion 事件交互
+
+        // ---- members carried over from AIDeviceListVM.2.cs (left out of the build) ----
+
+        private void CallBackTopReginWithGroupDataList(object pArgs)
+        {
+            var deviceTreeDict = pArgs as Dictionary<string, OrganizationDeviceItem>;
+            // Invoke is synchronous, so the whole rebuild finishes on the UI thread before this
+            // callback returns.
+            Application.Current.Dispatcher.Invoke(new Action(() =>
+            {
+                this.CameraItemCollection.Clear();
+
+                if (deviceTreeDict != null && deviceTreeDict.Count > 0)
+                {
+                    this.NoDataViewVisiable = Visibility.Collapsed;
+                    // Nodes are built into a new collection and assigned once, rather than added
+                    // one by one to the bound collection.
+                    ObservableCollection<CameraItemVM> cameraItemCollection = new ObservableCollection<CameraItemVM>();
+                    foreach (var item in deviceTreeDict)
+                    {
+                        var value = item.Value;
+                        var cameraItem = TreeDataManager.Instance().CreatRegionNode(value, false, TreeViewArea.MainWindowLeft);
+                        cameraItem.aiAbilityType = value.aiAbilityType;
+                        cameraItemCollection.Add(cameraItem);
+                    }
+
+                    this.CameraItemCollection = cameraItemCollection;
+                    if (this.m_aIAbilityType != 0)
+                    {
+                        //获取区域统计信息
+                        TreeDataManager.Instance().getRegionWithStatisticList(this.CameraItemCollection, m_aIAbilityType);
+                    }
+                }
+                else
+                {
+                    // A null, non-dictionary or empty payload leaves the tree cleared and shows
+                    // the no-data view.
+                    this.NoDataViewVisiable = Visibility.Visible;
+                }
+            }));
+        }
+
+
+        private void CallBackDeviceList(object pArgs)
+        {
+            var organizationDeviceItem = pArgs as OrganizationDeviceItem;
+
+            // Search nodes are skipped; only tree-level device lists are attached here.
+            if (organizationDeviceItem != null && organizationDeviceItem.isSearchNode)
+            {
+                return;
+            }
+
+
+            CameraItemVM m_currentItem = null;
+            // Finds the region node for this device list and empties its children before they are
+            // reloaded. The large-list loop below adds to the m_currentItem assigned here.
+            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("AI设备树-获取当前层级节点，并清空子节点数据", () =>
+            {
+                m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, organizationDeviceItem);
+                if (m_currentItem != null)
+                {
+                    m_currentItem.Children.Clear();
+                }
+            });
+
+            if (organizationDeviceItem.deviceModelList != null && organizationDeviceItem.deviceModelList.Count > 0)
+            {
+                // Above 100 devices, each node is queued separately at ContextIdle priority so the
+                // dispatcher can handle input between items. For example, 250 devices give 250
+                // queued operations. At 100 or fewer, all nodes are added in one UI call.
+                if (organizationDeviceItem.deviceModelList.Count() > 100)
+                {
+                    foreach (var item in organizationDeviceItem.deviceModelList)
+                    {
+                        // Each closure gets its own item, since C# 5 gives every foreach iteration
+                        // a fresh variable.
+                        AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("AI设备树-获取当前层级节点，并异步加载设备列表数据", () =>
+                        {
+                            var playStatus = SetIsPlaying(item);
+                            var cItem = TreeDataManager.Instance().CreatDeviceNode(item, playStatus, false);
+                            m_currentItem.Children.Add(cItem);
+                        }, DispatcherPriority.ContextIdle);
+                    }
+                }
+                else
+                {
+                    AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("AI设备树-获取当前层级节点，并同步加载设备列表数据", () =>
+                    {
+                        foreach (var item in organizationDeviceItem.deviceModelList)
+                        {
+                            var playStatus = SetIsPlaying(item);
+                            var cItem = TreeDataManager.Instance().CreatDeviceNode(item, playStatus, false);
+                            // This branch attaches through BindDeviceDataList, whereas the large
+                            // branch adds straight to m_currentItem.Children.
+                            CameraItemCollection = DeviceTreeFunction.BindDeviceDataList(CameraItemCollection, cItem);
+                        }
+                    });
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// Unlike the top-level callback, nodes are created on the calling thread and each is added
+        /// with its own Invoke.
+        /// </summary>
+        private void CallBackShowAllReginWithGroupData(object pArgs)
+        {
+            var deviceTreeDict = pArgs as Dictionary<string, OrganizationDeviceItem>;
+
+            Application.Current.Dispatcher.Invoke(new Action(() =>
+            {
+                this.CameraItemCollection.Clear();
+            }));
+
+            if (deviceTreeDict != null && deviceTreeDict.Count > 0)
+            {
+                this.NoDataViewVisiable = Visibility.Collapsed;
+                foreach (var item in deviceTreeDict)
+                {
+                    var value = item.Value;
+                    var cItem = TreeDataManager.Instance().CreatRegionNode(value, false, TreeViewArea.MainWindowLeft);
+                    cItem.aiAbilityType = value.aiAbilityType;
+
+                    Application.Current.Dispatcher.Invoke(new Action(() =>
+                    {
+                        // A region whose id is already present is skipped, so one delivered twice
+                        // appears once.
+                        if (CameraItemCollection.Where(t => t.id == cItem.id).ToList().Count == 0)
+                        {
+                            CameraItemCollection.Add(cItem);
+                        }
+                    }));
+
+                    // Statistics are requested over the whole collection after every region. For
+                    // example, 3 regions give 3 requests, the last covering all 3.
+                    if (this.m_aIAbilityType != 0)
+                    {
+                        //获取区域统计信息
+                        TreeDataManager.Instance().getRegionWithStatisticList(this.CameraItemCollection, m_aIAbilityType);
+                    }
+
+                    // Child groups are requested only for regions that report children.
+                    if (value.hasChildren)
+                    {
+                        TreeDataManager.Instance().SetReginWithGroupDataList(value);
+                    }
+                }
+            }
+            else
+            {
+                this.NoDataViewVisiable = Visibility.Visible;
+            }
+        }
+
+
+        private void UnloadExcute(object obj)
+        {
+            this.RemoveListener();
+        }
+
+
+        /// <summary>
+        /// 刷新设备树
+        /// </summary>
+        /// <param name="obj"></param>
+        private void HandleMyDeviceListToRefresh(object obj)
+        {
+            // Null arguments are fine because RefreshTreeView does not read them.
+            RefreshTreeView(null, null);
+        }
+    }
     }
 
 

@@ -21,6 +21,7 @@ using CyveNo.Function;
 using CyveNo.Models;
 using CyveNo.Net;
 using CyveNo.Views;
+using CyveNo.Event;
 using DeviceItem = CyveNo.Device.DeviceItem;
 
 
@@ -1128,5 +1129,327 @@ namespace CyveNo.ViewModels
             m_watingDeviceData = true;
             SelectItem.TreeViemItemLoadMoreCloudRadio(SelectItem.parentId, SelectItem.TreeNodeLevel);
         }
+
+        // ---- members carried over from AddDeviceNoGroupIdVM.2.cs (left out of the build) ----
+
+        /// <summary>
+        /// 将查看更多节点设置为加载中
+        /// </summary>
+        /// <param name="pArgs"></param>
+        private void CallBackLoadingDevices(object pArgs)
+        {
+            if (pArgs == null)
+            {
+                return;
+            }
+
+            OrganizationDeviceItem organizationDeviceItem = pArgs as OrganizationDeviceItem;
+            if (organizationDeviceItem != null && organizationDeviceItem.isSearchNode)
+            {
+                return;
+            }
+
+            CameraItemVM pItem = DeviceTreeFunction.GetCurrentCameraItem(CameraList_1, organizationDeviceItem);
+            if (pItem == null)
+            {
+                return;
+            }
+
+            AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("设置加载中", () =>
+            {
+                CameraItemVM loadMoreItem = pItem.Children?.Where(t => t.IsShowLoadMore).FirstOrDefault();
+                if (loadMoreItem != null)
+                {
+                    loadMoreItem.DisplayName = "加载中";
+                    loadMoreItem.IsLoadingImgGif = true;
+                }
+            });
+        }
+
+
+        /// <summary>
+        /// 左侧树CheckBox状态更新事件  把选中结果添加到字典集合
+        /// </summary>
+        /// <param name="pArgs"></param>
+        private void CallBackLeftCheckBoxUpdate(object pArgs)
+        {
+            if (pArgs == null)
+            {
+                return;
+            }
+
+            CheckBoxParas inputArgs = (CheckBoxParas)pArgs;
+
+            // 操作的项是选中时
+            if (inputArgs.isCheck)
+            {
+                //---2020.08.05 天翼云播
+                if (inputArgs.treeViewType == 1 || inputArgs.treeViewType == 2)
+                {
+                    // 选项是项目或者区域
+                    if (!m_LeftCheckedDic.ContainsKey(inputArgs.id))
+                    {
+                        List<CheckBoxParas> idList = new List<CheckBoxParas>();
+                        m_LeftCheckedDic.Add(inputArgs.id, idList);
+                    }
+
+                    //// 选择节点是否有子节点没有选择,把子节点设为选中
+                    var pItem = DeviceTreeFunction.GetCurrentCameraItem(CameraList_1, inputArgs.id);
+                    // GetCurrentCameraItem is not null-checked here, unlike in the uncheck branch.
+                    if (pItem.Children != null && pItem.Children.Count > 0)
+                    {
+                        foreach (var item in pItem.Children)
+                        {
+                            if (!item.IsChecked)
+                            {
+                                item.IsChecked = true;
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    string key = inputArgs.parendId;
+                    if (!m_LeftCheckedDic.ContainsKey(key))
+                    {
+                        List<CheckBoxParas> idList = new List<CheckBoxParas>();
+                        m_LeftCheckedDic.Add(key, idList);
+                    }
+
+                    // Contains uses CheckBoxParas equality. The removal path below matches by id
+                    // instead.
+                    if (!m_LeftCheckedDic[key].Contains(inputArgs))
+                    {
+                        m_LeftCheckedDic[key].Add(inputArgs);
+
+                        CameraItemVM currentCameraItemVM = DeviceTreeFunction.GetCurrentCameraItem(CameraList_1, key);
+                        if (!currentCameraItemVM.IsChecked)
+                        {
+                            currentCameraItemVM.IsChildMultCheck = true;
+                        }
+
+                        // Example: a region with 4 children, all now ticked, has 0 unticked
+                        // children. The partial mark is cleared and the region becomes fully
+                        // checked.
+                        if (currentCameraItemVM.Children.Where(t => t.IsChecked == false).Count() < 1)
+                        {
+                            if (currentCameraItemVM.IsChildMultCheck)
+                            {
+                                currentCameraItemVM.IsChildMultCheck = false;
+                            }
+
+                            if (!currentCameraItemVM.IsChecked)
+                            {
+                                currentCameraItemVM.IsChecked = true;
+                            }
+                        }
+                    }
+                }
+            }
+            else // 目录项取消选中  将该节点移除选中字典
+            {
+                //---2020.08.05 天翼云播
+                if (inputArgs.treeViewType == 1 || inputArgs.treeViewType == 2)
+                {
+                    // 选项是项目或者区域
+                    var cItemVM = DeviceTreeFunction.GetCurrentCameraItem(CameraList_1, inputArgs.id);
+                    if (cItemVM == null)
+                    {
+                        return;
+                    }
+
+                    if (cItemVM.Children != null && cItemVM.Children.Count > 0)
+                    {
+                        foreach (var item in cItemVM.Children)
+                        {
+                            // 设备
+                            if (item.IsChecked)
+                            {
+                                item.IsChecked = false;
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    // 操作项是目录下的设备项
+                    string key = inputArgs.parendId;
+                    if (m_LeftCheckedDic.ContainsKey(key))
+                    {
+                        if (m_LeftCheckedDic[key].Select(t => t.id).ToList().Contains(inputArgs.id))
+                        {
+                            // 移除选中状态  则该字典集合不再存在
+                            m_LeftCheckedDic[key].RemoveAll(t => t.id == inputArgs.id);
+
+                            if (m_LeftCheckedDic[key].Count == 0)
+                            {
+                                m_LeftCheckedDic.Remove(key);
+                            }
+
+                            // 当前项所在的区域
+                            CameraItemVM currentCameraItemVM = DeviceTreeFunction.GetCurrentCameraItem(CameraList_1, inputArgs.parendId);
+
+                            // 如果选择设备的区域集合中还存在其他的设备项 则该设备区域进入多选状态
+                            if (m_LeftCheckedDic.ContainsKey(key) && m_LeftCheckedDic[key].Count > 0)
+                            {
+                                currentCameraItemVM.IsChildMultCheck = true;
+                            }
+                            else
+                            {
+                                // 如果没有选择的设备项  则直接把设备区域设置为未选中状态，多选图标也取消
+                                if (currentCameraItemVM.IsChecked)
+                                {
+                                    currentCameraItemVM.IsChecked = false;
+                                }
+
+                                currentCameraItemVM.IsChildMultCheck = false;
+                            }
+
+                            // Example: 2 of 5 children still ticked gives a count of 2, which is
+                            // below 5. A region still shown as checked is then marked partial. A
+                            // count of 0 unticks the region.
+                            int count = currentCameraItemVM.Children.Where(t => t.IsChecked == true).Count();
+                            if (count < 1)
+                            {
+                                currentCameraItemVM.IsChecked = false;
+                            }
+                            else if (count < currentCameraItemVM.Children.Count)
+                            {
+                                if (currentCameraItemVM.IsChecked)
+                                {
+                                    currentCameraItemVM.IsChildMultCheck = true;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// 右侧树CheckBox状态更新事件   把选中结果添加到字典集合
+        /// </summary>
+        /// <param name="pArgs"></param>
+        private void CallBackRightCheckBoxUpdate(object pArgs)
+        {
+            if (pArgs == null)
+            {
+                return;
+            }
+
+            CheckBoxParas inputArgs = (CheckBoxParas)pArgs;
+
+            // 操作的项是选中时
+            if (inputArgs.isCheck)
+            {
+                // 选择区域项
+                // 2020.08.05 天翼云播
+                if (inputArgs.treeViewType == 1 || inputArgs.treeViewType == 2)
+                {
+                    // 选项是项目或者区域
+                    if (!m_RightCheckedDic.ContainsKey(inputArgs.id))
+                    {
+                        List<CheckBoxParas> idList = new List<CheckBoxParas>();
+                        m_RightCheckedDic.Add(inputArgs.id, idList);
+                    }
+
+                    //// 选择节点是否有子节点没有选择,把子节点设为选中
+                    var pItem = GroupData.Where(t => t.id == inputArgs.id).FirstOrDefault();
+                    if (pItem.Children != null && pItem.Children.Count > 0)
+                    {
+                        foreach (var item in pItem.Children)
+                        {
+                            if (!item.IsChecked)
+                            {
+                                item.IsChecked = true;
+                            }
+                        }
+                    }
+                }
+                else // 选择设备项
+                {
+                    // A device tick on this side only ensures an empty entry in the left
+                    // dictionary and then returns. It is not recorded in m_RightCheckedDic.
+                    string key = inputArgs.parendId;
+                    if (!m_LeftCheckedDic.ContainsKey(key))
+                    {
+                        List<CheckBoxParas> idList = new List<CheckBoxParas>();
+                        m_LeftCheckedDic.Add(key, idList);
+                    }
+
+                    return;
+                }
+            }
+            else // 目录项取消选中  将该节点移除选中字典
+            {
+                // 2020.08.05 天翼云播
+                if (inputArgs.treeViewType == 1 || inputArgs.treeViewType == 2)
+                {
+                    var cItemVM = GroupData.Where(t => t.id == inputArgs.id).FirstOrDefault();
+                    if (cItemVM.Children != null && cItemVM.Children.Count > 0)
+                    {
+                        foreach (var item in cItemVM.Children)
+                        {
+                            if (item.IsChecked)
+                            {
+                                item.IsChecked = false;
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    // 操作项是目录下的设备项
+                    string key = inputArgs.parendId;
+                    if (m_RightCheckedDic.ContainsKey(key))
+                    {
+                        if (m_RightCheckedDic[key].Select(t => t.id).ToList().Contains(inputArgs.id))
+                        {
+                            // 移除选中状态  则该字典集合不再存在
+                            m_RightCheckedDic[key].RemoveAll(t => t.id == inputArgs.id);
+
+                            if (m_RightCheckedDic[key].Count == 0)
+                            {
+                                m_RightCheckedDic.Remove(key);
+                            }
+
+                            // 当前项所在的区域
+                            CameraItemVM currentCameraItemVM = GroupData.Where(t => t.id == inputArgs.parendId).FirstOrDefault();
+
+                            // 如果选择设备的区域集合中还存在其他的设备项 则该设备区域进入多选状态
+                            if (m_RightCheckedDic.ContainsKey(key) && m_RightCheckedDic[key].Count > 0)
+                            {
+                                currentCameraItemVM.IsChildMultCheck = true;
+                            }
+                            else
+                            {
+                                // 如果没有选择的设备项  则直接把设备区域设置为未选中状态，多选图标也取消
+                                if (currentCameraItemVM.IsChecked)
+                                {
+                                    currentCameraItemVM.IsChecked = false;
+                                }
+
+                                currentCameraItemVM.IsChildMultCheck = false;
+                            }
+
+                            int count = currentCameraItemVM.Children.Where(t => t.IsChecked == true).Count();
+                            if (count < 1)
+                            {
+                                currentCameraItemVM.IsChecked = false;
+                            }
+                            else if (count < currentCameraItemVM.Children.Count)
+                            {
+                                if (currentCameraItemVM.IsChecked)
+                                {
+                                    currentCameraItemVM.IsChildMultCheck = true;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
     }
 }

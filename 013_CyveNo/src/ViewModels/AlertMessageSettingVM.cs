@@ -14,43 +14,6 @@ using System.Windows;
 
 namespace CyveNo.ViewModels
 {
-    /// <summary>
-    /// 警情报警消息项
-    /// </summary>
-    public class AlertMessageTypeItem
-    {
-        private bool _bSelected = false;
-        public bool Selected
-        {
-            get { return _bSelected; }
-            set { _bSelected = value; }
-        }
-
-        private int _id = -1;
-
-        public int ID
-        {
-            get { return _id; }
-            set { _id = value; }
-        }
-
-        private string _text = "";
-
-        public string Text
-        {
-            get { return _text; }
-            set { _text = value; }
-        }
-
-        private Brush _messageColor;
-
-        public Brush MessageColor
-        {
-            get { return _messageColor; }
-            set { _messageColor = value; }
-        }
-
-    }
 
     public class AlertMessageSettingVM : ViewModelBase
     {

@@ -30,6 +30,16 @@ using System.Runtime.InteropServices;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.ComponentModel;
+using CyveNo.Views.LeftDevicesTreeViews.Widgets;
+using CyveNo.Views.LeftDevicesTreeViews;
+using DrareTra;
+using IModelDataHandle.NetData.CloudEyes;
+using IModelDataHandle.NetData;
+using IModelDataHandle.ResponseModel;
+using IModelDataHandle;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
 
 namespace CyveNo.ViewModels
 {
@@ -714,5 +724,400 @@ namespace CyveNo.ViewModels
             await blockItem.OpenDevice(user);
         }
 
+
+        // ---- members carried over from PreviewLivePlayVM.cs (left out of the build) ----
+        /// <summary>
+        /// Id of the latest background-image request. Responses that carry any other id are dropped
+        /// as stale.
+        /// </summary>
+        static long _reqId = -1;
+
+
+        private ObservableCollection<SnapPictureItemVM> _snapPictureList = new ObservableCollection<SnapPictureItemVM>();
+
+
+        public ObservableCollection<SnapPictureItemVM> SnapPictureList
+        {
+            get => _snapPictureList;
+
+            set
+            {
+                _snapPictureList = value;
+                this.OnPropertyChanged(() => SnapPictureList);
+            }
+        }
+
+
+        /// <summary>
+        /// 绑定UI
+        /// </summary>
+        /// <param name="ctl"></param>
+        public void BindUI(PreviewLivePlayCtr ctl)
+        {
+            // Commands and handlers that use PreviewCtl need this to have been called first.
+            PreviewCtl = ctl;
+            ctl.Loaded += Ctl_Loaded;
+            ctl.Unloaded += Ctl_Unloaded;
+        }
+        private void Ctl_Loaded(object sender, RoutedEventArgs e)
+
+        /// <summary>
+        /// 处理节点点击
+        /// </summary>
+        /// <param name="obj"></param>
+        private void HandleTreeNodeExpandNotify(object obj)
+        {
+            var item = obj as OrganizationDeviceItem;
+            // A missing or empty device list leaves the background list untouched. Otherwise the
+            // list is replaced, because reset is true.
+            if (item != null && item.deviceModelList != null && item.deviceModelList.Count != 0)
+            {
+                var cameraItems = new List<CameraItemVM>();
+                foreach (var device1 in item.deviceModelList)
+                {
+                    var item1 = TreeDataManager.Instance().CreatDeviceNode(device1, boxShow: false, isExpandCall: true);
+                    cameraItems.Add(item1);
+                }
+                HandleSnaps(cameraItems, true);
+            }
+        }
+
+
+        #region 上图下图事件处理
+        private void OnAllDeviceCallBack(object pArg)
+        {
+            try
+            {
+                if (pArg == null)
+                {
+                    return;
+                }
+                string trteeType = "";
+                bool reset = true;
+                S_GetDeviceList deviceList = null;
+                OrganizationDeviceItem organizationItem = null;
+                object[] objs = pArg as object[];
+
+                // Payload layout: [0] S_GetDeviceList, [1] tree type string, [2] optional
+                // organization node, [3] optional reset flag, true by default. With fewer than two
+                // elements deviceList stays null and the outer catch handles it.
+                if (objs != null && objs.Length > 1)
+                {
+                    deviceList = objs[0] as S_GetDeviceList;
+                    trteeType = objs[1] as string;
+                }
+                if (objs != null && objs.Length > 2)
+                {
+                    organizationItem = objs[2] as OrganizationDeviceItem;
+                }
+                if (objs != null && objs.Length >= 4)
+                {
+                    reset = (bool)objs[3];
+                }
+                // An error code shows the message, but any devices returned are still processed.
+                if (deviceList.code != 0)
+                {
+                    NetDataCommon.ShowNetMsg(deviceList);
+                }
+                // Without an organization node no background entries are built.
+                if (deviceList.deviceList != null && organizationItem != null)
+                {
+                    var cameraItems = new List<CameraItemVM>();
+
+                    foreach (var item in deviceList.deviceList)
+                    {
+                        // A failing entry is skipped so the rest of the list still loads.
+                        try
+                        {
+                            // An existing device item is updated in place. A new one is created
+                            // only when none is found.
+                            var deviceItem = DeviceTreeFunction.GetCurrentDeviceItem(item.deviceCode, item.treeType);
+                            if (deviceItem == null)
+                                deviceItem = new DeviceItem();
+
+                            deviceItem.deviceCode = item.deviceCode;
+                            deviceItem.deviceName = item.deviceName == null ? "" : item.deviceName.Trim();
+                            deviceItem.longitude = item.longitude;
+                            deviceItem.location = item.location;
+                            deviceItem.latitude = item.latitude;
+                            deviceItem.onlineStatus = item.onlineStatus;
+                            deviceItem.cloudStatus = item.cloudStatus;
+                            deviceItem.deviceSource = item.deviceSource;
+                            deviceItem.categoryId = item.categoryId;
+                            deviceItem.deviceType = item.fwVersion;
+                            deviceItem.fwVersion = item.fwVersion;
+                            deviceItem.sourceTypeFlag = item.sourceTypeFlag;
+                            deviceItem.treeNodeType = (int)EnumTreeNodeType.DeviceItem;
+                            // The node sits one level below its organization. For example,
+                            // TopIdPath "1,5" with id "9" gives "1,5,9", and the name path gains
+                            // the device name the same way.
+                            deviceItem.treeNodeLevel = organizationItem.treeNodeLevel + 1;
+                            deviceItem.parentId = organizationItem.id;
+                            deviceItem.TopIdPath = organizationItem.TopIdPath + "," + organizationItem.id;
+                            deviceItem.TopIdPathName = organizationItem.TopIdPathName + "," + deviceItem.deviceName;
+                            deviceItem.IsChecked = organizationItem.IsChecked;
+                            deviceItem.videoIsDisable = item.videoIsDisable;
+                            var temp = TreeDataManager.Instance().CreatDeviceNode(deviceItem, boxShow: false, isExpandCall: true);
+                            temp.treeType = trteeType;
+                            cameraItems.Add(temp);
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.WriteLine(ex.Message);
+                        }
+                    }
+
+                    HandleSnaps(cameraItems, reset);
+                }
+            }
+            catch (Exception ex)
+            {
+                // Ends the tree loading state so a failed callback does not leave it running.
+                EventMgr.TriggerEvent(EventId.DeviceTreeLoading, false);
+                LogHelper.WriteLog("获取设备列表数据回调发生异常！" + ex.ToString(), LogType.Error);
+            }
+        }
+
+
+        private void HandleSnaps(List<CameraItemVM> cameras, bool reset)
+        {
+            // Off the UI thread, the call re-posts itself at Background priority with the same
+            // arguments and returns.
+            if (!Application.Current.Dispatcher.CheckAccess())
+            {
+                AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("延后处理底图逻辑", () => HandleSnaps(cameras, reset), DispatcherPriority.Background);
+                return;
+            }
+
+            if (reset)
+                SnapPictureList.Clear();
+            string deviceCodeList = "";
+
+            foreach (var item in cameras)
+            {
+                //不加载半球设备的底图
+                if (item.deviceSource != 13)
+                {
+                    var snapPic = new SnapPictureItemVM();
+                    snapPic.cameraItemVM = item;
+                    snapPic.DeviceCode = item.id;
+                    snapPic.DeviceName = item.DisplayName;
+                    snapPic.parentId = item.parentId;
+                    try
+                    {
+                        // Starts from the locally stored picture. If that is neither the
+                        // application default nor an existing file, the skin's default image is
+                        // used. A lookup error leaves Image as already set.
+                        snapPic.Image = DeviceBackGroundImageMgr.getPicture(item.id);
+
+                        var appLiveBackPath = Application.Current.Resources["LiveBackBackgroundName"] as string;
+
+                        if (snapPic.Image != appLiveBackPath && (!File.Exists(snapPic.Image)))
+                        {
+                            snapPic.Image = "pack://application:,,,/Images/" + SkinHelper.m_currentSkin + "/CommonView/LivePlay/iMG_default.jpg";
+                        }
+                    }
+                    catch
+                    {
+
+                    }
+                    // Every listed camera is requested from the server, whatever its local image
+                    // was.
+                    deviceCodeList += snapPic.DeviceCode + ",";
+                    // Index is the list position at insertion. With reset false, it continues
+                    // after the existing entries.
+                    snapPic.Index = SnapPictureList.Count();
+                    SnapPictureList.Add(snapPic);
+                }
+
+            }
+
+            // No request is sent when every camera was skipped.
+            if (deviceCodeList != "")
+            {
+                // Drops the trailing comma, so "a,b," becomes "a,b".
+                deviceCodeList = deviceCodeList.Substring(0, deviceCodeList.Length - 1);
+                Dictionary<string, string> rems = new Dictionary<string, string>();
+                rems.Add("deviceCodes", deviceCodeList);
+                // Millisecond timestamp as the request id. Only the response to the latest request
+                // is applied, so two requests in the same millisecond would share an id.
+                _reqId = DateTimeOffset.Now.ToUnixTimeMilliseconds();
+                HttpMgr.SendPost(S_GetDevicemediaImg._ID, S_GetDevicemediaImg._URL, rems, _reqId);
+            }
+        }
+
+
+        private void OnGetDevicemediaImgCallBack(object pArg)
+        {
+            try
+            {
+                if (pArg == null)
+                {
+                    return;
+                }
+                object[] objs = pArg as object[];
+                // Expects exactly [response, request id]. Anything else is ignored.
+                if (objs == null || objs.Length != 2)
+                {
+                    return;
+                }
+                S_GetDevicemediaImg devices = objs[0] as S_GetDevicemediaImg;
+                long reqId = long.Parse(objs[1].ToString());
+                if (reqId != _reqId)
+                    return;
+                if (devices?.code == 0)
+                {
+                    AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新底图逻辑", () =>
+                    {
+                        // data must be non-null. Only the first entry with a matching device code
+                        // is updated, and a null URL keeps the current image.
+                        if (devices.data.Length != 0)
+                            foreach (var resp in devices.data)
+                            {
+                                var snap = SnapPictureList.FirstOrDefault(p => p.DeviceCode == resp.deviceCode);
+                                if (snap != null && resp.imgUrl != null)
+                                    snap.Image = resp.imgUrl;
+                            }
+                    });
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLog("获取设备列表数据回调发生异常！" + ex.ToString(), LogType.Error);
+            }
+        }
+
+
+        private void CallBackLiveBackgroundChanged(object pArgs)
+        {
+            try
+            {
+                // The argument must be a dictionary with "deviceCode" and "filePath". The image
+                // changes only if that file exists.
+                AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("更新底图列表的设备底图",
+                    () =>
+                    {
+                        var dic = pArgs as Dictionary<string, string>;
+                        string deviceCode = dic["deviceCode"].ToString();
+                        string filePath = dic["filePath"].ToString();
+                        var snap = SnapPictureList.FirstOrDefault(p => p.DeviceCode == deviceCode);
+                        if (snap != null)
+                        {
+                            if (File.Exists(filePath))
+                            {
+                                snap.Image = filePath;
+                            }
+                        }
+                    });
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLog("CallBackLiveBackgroundChanged异常：" + ex.ToString(), LogType.Error);
+            }
+        }
+        #endregion
+        #endregion
+
+        #region 我的群组摄像头
+        /// <summary>
+        /// 我的分组的设备
+        /// </summary>
+        /// <param name="pArg"></param>
+        private void QueryGroupDeviceInfoCallBack(object pArg)
+        {
+            if (pArg == null)
+            {
+                return;
+            }
+            object[] objs = pArg as object[];
+            // Payload: [0] S_MyGroupDeviceList, [1] tree type, [2] optional group type. The first
+            // two are required.
+            S_MyGroupDeviceList deviceList = objs[0] as S_MyGroupDeviceList;
+            LogHelper.WriteLog("获取我的分组的设备列表数据: " + JsonHelper.JsonSerializerByObj(deviceList, false));
+            string treeType = objs[1].ToString();
+            string groupType = "";
+            if (objs.Length > 2)
+            {
+                groupType = objs[2].ToString();
+            }
+            if (deviceList.code == 0 && deviceList.data != null && deviceList.data.Count > 0)
+            {
+                var cameraItems = new List<CameraItemVM>();
+
+                foreach (NetDataDeviceList item in deviceList.data)
+                {
+                    item.deviceName = item.deviceName?.Trim();
+                    try
+                    {
+                        DeviceItem deviceItem = new DeviceItem();
+                        deviceItem.deviceCode = item.deviceCode;
+                        deviceItem.deviceName = item.deviceName == null ? "" : item.deviceName.Trim();
+                        deviceItem.longitude = item.longitude;
+                        deviceItem.location = item.location;
+                        deviceItem.latitude = item.latitude;
+                        deviceItem.onlineStatus = item.onlineStatus;
+                        deviceItem.cloudStatus = item.cloudStatus;
+                        deviceItem.deviceSource = item.deviceSource;
+                        deviceItem.categoryId = item.categoryId;
+                        deviceItem.deviceType = item.fwVersion;
+                        deviceItem.fwVersion = item.fwVersion;
+                        deviceItem.sourceTypeFlag = item.sourceTypeFlag;
+                        deviceItem.treeNodeType = (int)EnumTreeNodeType.DeviceItem;
+                        deviceItem.videoIsDisable = item.videoIsDisable;
+                        var temp = TreeDataManager.Instance().CreatDeviceNode(deviceItem, boxShow: false, isExpandCall: true);
+                        // The tree type comes from sourceTypeFlag, or "" when that is null.
+                        temp.treeType = item.sourceTypeFlag == null ? "" : item.sourceTypeFlag.ToString();
+                        cameraItems.Add(temp);
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine(ex.Message);
+                    }
+                }
+                // The background list is replaced only when no group type was given.
+                if (groupType.Equals(""))
+                {
+                    HandleSnaps(cameraItems, true);
+                }
+            }
+        }
+        #endregion
+        /// <summary>
+        /// One entry in the background-image list. Image holds a local path, a pack URI or a server
+        /// URL.
+        /// </summary>
+        public class SnapPictureItemVM : ViewModelBase
+        {
+            public string parentId { get; set; }
+            public int Index { get; set; }
+            public int Status { get; set; }
+            public string DeviceName { get; set; }
+            public string DeviceCode { get; set; }
+            string deviceImage = "";
+
+            public string Image
+            {
+                get => deviceImage;
+                set
+                {
+                    deviceImage = value;
+                    OnPropertyChanged(() => Image);
+                }
+            }
+            public CameraItemVM cameraItemVM { get; set; }
+
+            public CommandBase ImageFailed { get; set; }
+
+            public SnapPictureItemVM()
+            {
+                ImageFailed = new CommandBase(OnImageFailed);
+            }
+            private void OnImageFailed(object obj)
+            {
+                // When an image fails to load, it falls back to the path kept in the
+                // LiveBackBackgroundName application resource.
+                Image = Application.Current.Resources["LiveBackBackgroundName"] as string;
+            }
+        }
     }
 }

@@ -47,5 +47,15 @@ namespace CyveNo.Views
                 this.DragMove();
             }
         }
+
+        // ---- members carried over from AlertMessageSettingWindow.2.xaml.cs (left out of the build) ----
+        public AlertMessageSettingWindow()
+        {
+            this.DataContext = new AlertMessageSettingVM();
+
+            InitializeComponent();
+            
+        }
+
     }
 }

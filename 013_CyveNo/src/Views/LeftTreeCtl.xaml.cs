@@ -15,6 +15,7 @@ using CyveNo.Views.CascadeTreeView.Vms;
 using CyveNo.Views.LeftDevicesTreeViews;
 using CyveNo.VM;
 using CyveNo.ViewModels;
+using CyveNo.Event;
 
 namespace CyveNo.Views
 {
@@ -550,6 +551,27 @@ namespace CyveNo.Views
                 }
             }
         }
+
+        // ---- members carried over from LeftTreeCtl.2.xaml.cs (left out of the build) ----
+
+        private void GrPlaybackDatePickerLayout_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            // Re-evaluated whenever the playback area shows or hides, so the date picker always
+            // targets the camera that is current at that moment.
+            leftPalybackDatePickerCtrl.VM = this.GetCurrentSelectItem();
+        }
+
+        private void HandleCloudPageClick(object obj)
+        {
+            // Selections that are not cameras, such as group or folder nodes, leave the date
+            // picker on its previous camera.
+            if (!(obj is CameraItemVM vm))
+            {
+                return;
+            }
+            leftPalybackDatePickerCtrl.VM = vm;
+        }
+
     }
 
     /// <summary>

@@ -3,6 +3,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using CyveNo.ViewModels;
 using CyveNo.Views.MultiLivePlay;
+using System.Threading;
+using System;
 
 namespace CyveNo.Views
 {
@@ -101,5 +103,20 @@ namespace CyveNo.Views
                 MultiLivePlayersCtr.Current.SwitchEscTips(false);
             });
         }
+
+        // ---- members carried over from PreviewLivePlayFullScreenWindow.2.xaml.cs (left out of the build) ----
+
+        private void RalleRel_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Escape && brFullScreen != null)
+            {
+                // Restore the player and main window before setting the flag, because the flag
+                // makes later unload calls return early.
+                Window_Unloaded(null, null);
+                _isEscaped = true;
+                Close();
+            }
+        }
+
     }
 }

@@ -22,6 +22,8 @@ using System.IO;
 using System.Runtime.InteropServices;
 using CefSharp.Wpf.Experimental;
 using System.Windows.Forms;
+using CyveNo.Event;
+using System.Security.Cryptography.X509Certificates;
 
 namespace CyveNo.Views
 {
@@ -334,6 +336,16 @@ namespace CyveNo.Views
                 ((IDisposable)callback).Dispose();
                 return false;
             }
+
+        // ---- members carried over from AppCenterWeb.2.xaml.cs (left out of the build) ----
+
+            public bool OnSelectClientCertificate(IWebBrowser chromiumWebBrowser, IBrowser browser, bool isProxy, string host, int port, X509Certificate2Collection certificates, ISelectClientCertificateCallback callback)
+            {
+
+                callback.Dispose();
+                return false;
+            }
+        }
         }
 
         internal class LifeSpanHandler : ILifeSpanHandler
@@ -439,5 +451,62 @@ namespace CyveNo.Views
                 }
             }
         }
+
+        // ---- members carried over from AppCenterWeb.2.xaml.cs (left out of the build) ----
+        #region 构造函数
+        public AppCenterWeb()
+        {
+
+
+            InitializeComponent();
+
+            spLoadUrlFail.Visibility= Visibility.Collapsed;
+
+            webBrowser.LifeSpanHandler = new LifeSpanHandler();
+            webBrowser.RequestHandler = new RequestHandler();
+            webBrowser.DownloadHandler = new DownloadFileHandle();
+            webBrowser.MenuHandler = new MenuHandler();
+
+            EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+            EventMgr.AddListener(EventId.NotifyAppCenterLoadUrl, CallBackAppCenterLoadUrl);
+            EventMgr.AddListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
+
+            obj =  ScriptCallbackManager.GetInstance();
+            webBrowser.JavascriptObjectRepository.Settings.LegacyBindingEnabled = true;
+            webBrowser.JavascriptObjectRepository.Register("jsObj", obj, true, BindingOptions.DefaultBinder);
+
+        }
+        #endregion        
+        private void Window_Error(object sender, HtmlElementErrorEventArgs e)
+        {
+            e.Handled = true;
+        }
+
+
+        private void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
+        {
+        }
+        #endregion
+        #endregion
+        #region 缩放
+        /// <summary>
+        /// 缩放网页
+        /// </summary>
+        /// <param name="axIWebBrowser2">WebBrowser核心浏览器</param>
+        /// <param name="factor">缩放值</param>
+        public void Zoom(IWebBrowser2 axIWebBrowser2, int factor)
+        {
+            object factor1 = factor;
+            try
+            {
+                axIWebBrowser2.ExecWB(OLECMDID.OLECMDID_OPTICAL_ZOOM, OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, ref factor1, IntPtr.Zero);
+
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLog("Zoom异常！" + ex.ToString(), DrareTra.Helpers.LogType.Error);
+            }
+        }
+        #endregion
     }
 }

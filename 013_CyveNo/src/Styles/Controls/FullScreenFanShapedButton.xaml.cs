@@ -6,6 +6,10 @@ using DrareTra.Actions;
 using DrareTra.Event;
 using CyveNo.Live;
 using CyveNo.Views.MultiLivePlay;
+using CefSharp.Wpf;
+using CefSharp;
+using IModelDataHandle.NetData;
+using IModelDataHandle;
 
 namespace CyveNo.Styles.Controls
 {
@@ -134,5 +138,55 @@ namespace CyveNo.Styles.Controls
                 }
             }
         }
+
+        // ---- members carried over from FullScreenFanShapedButton.2.xaml.cs (left out of the build) ----
+
+        private void TopMoveButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (IsCameraPanControl == false)
+            {
+                // Set first, so repeat presses are ignored until the reply and the listener is
+                // added only once.
+                IsCameraPanControl = true;
+                // Added before sending so the reply cannot arrive with no listener.
+                // MultiVlcPlayersLayer handles it.
+                EventMgr.AddListener(CloudEyes.S_DeviceControl._ID, MultiVlcPlayersLayer.CallBackDeviceControl);
+                DrareTra.Actions.SquaredAction.NotifyDeviceControl((int)DeviceControlType.TurnUp);
+            }
+        }
+
+
+        private void RightMoveButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (IsCameraPanControl == false)
+            {
+                IsCameraPanControl = true;
+                EventMgr.AddListener(CloudEyes.S_DeviceControl._ID, MultiVlcPlayersLayer.CallBackDeviceControl);
+                DrareTra.Actions.SquaredAction.NotifyDeviceControl((int)DeviceControlType.TurnRight);
+            }
+        }
+
+
+        private void BottomMoveButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (IsCameraPanControl == false)
+            {
+                IsCameraPanControl = true;
+                EventMgr.AddListener(CloudEyes.S_DeviceControl._ID, MultiVlcPlayersLayer.CallBackDeviceControl);
+                DrareTra.Actions.SquaredAction.NotifyDeviceControl((int)DeviceControlType.TurnDown);
+            }
+        }
+
+
+        private void LeftMoveButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (IsCameraPanControl == false)
+            {
+                IsCameraPanControl = true;
+                EventMgr.AddListener(CloudEyes.S_DeviceControl._ID, MultiVlcPlayersLayer.CallBackDeviceControl);
+                DrareTra.Actions.SquaredAction.NotifyDeviceControl((int)DeviceControlType.TurnLeft);
+            }
+        }
+
     }
 }

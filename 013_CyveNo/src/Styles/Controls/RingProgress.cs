@@ -37,4 +37,26 @@ namespace CyveNo.Styles.Controls
             set { SetValue(StrokeProperty, value); }
         }
     }
+
+    internal static class RingProgressExtension
+    {
+        /// <summary>
+        /// Converts degrees to radians, for example 180 to π.
+        /// </summary>
+        public static double AngleToArc(this double a)
+        {
+            return Math.PI * a / 180.0;
+        }
+
+        /// <summary>
+        /// Gives a point on a circle inside a square of side 2*radius, moved by offset. With radius
+        /// 50 and offset 0, angle 0 gives (100, 50) and 90 gives about (50, 100). Screen Y grows
+        /// downward, so angles run clockwise.
+        /// </summary>
+        public static Point AngleToPoint(this double a, double radius, double offset = 0)
+        {
+            return new Point(Math.Cos(a.AngleToArc()) * radius + radius + offset,
+                Math.Sin(a.AngleToArc()) * radius + radius + offset);
+        }
+    }
 }

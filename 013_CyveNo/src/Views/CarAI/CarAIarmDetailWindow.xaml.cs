@@ -21,6 +21,9 @@ using CyveNo.ViewModels;
 using System.Threading.Tasks;
 using IModelDataHandle.ResponseModel.AlertInfo;
 using IModelDataHandle.NetData.AlroRen;   
+using CyveNo.Event;
+using IModelDataHandle.NetData.CloudEyes;
+using IModelDataHandle;
 
 namespace CyveNo.Views.CarAI
 {
@@ -692,5 +695,24 @@ namespace CyveNo.Views.CarAI
             // the zoom centre.
             UIHelper.DowheelZoom(Imgbg.FindResource("Imageview") as TransformGroup, mouseXY, zoom);
         }
+
+        // ---- members carried over from CarAlarmDetailWindow.xaml.cs (left out of the build) ----
+		/// <summary>
+		/// 根据告警详情和消息初始化
+		/// </summary>
+		/// <param name="detailDto"></param>
+		/// <param name="deviceCode"></param>
+		/// <param name="m_detailModel"></param>
+		public CarAlarmDetailWindow(AlertInfoDetailParaDto detailDto, string deviceCode, MsgMoveModel m_detailModel )
+		{
+			InitializeComponent();
+			// Taken from the message so that closing can tell the message bar to drop this entry.
+			this.IsMsgBar = m_detailModel.IsMsgBar;
+            this.detailModel = m_detailModel;
+			// The fields are filled right away from the DTO and the message, with no server
+			// request.
+			this.Init(detailDto, deviceCode, m_detailModel.DeviceName, m_detailModel.DateTime);
+		}
+
     }
 }

@@ -6,7 +6,7 @@ namespace CyveNo.Views.CloudVideoPlay
     /// Base type for cloud-playback add-ins; each add-in is tied to one player block, which is set
     /// once in the constructor and cannot be replaced afterwards.
     /// </summary>
-    public abstract class AddinAbstract_Cloud
+    public abstract partial class AddinAbstract_Cloud
     {
         public CloudPlayerBlockItemVM PBlock { get; private set; }
 

@@ -5,7 +5,7 @@ namespace CyveNo.Views.CloudVideoPlay
     ///<summary>
     ///功能扩展
     ///</summary>
-    public abstract class AddinAbstract_Cloud
+    public abstract partial class AddinAbstract_Cloud
     {
         /// <summary>
         /// 播放器

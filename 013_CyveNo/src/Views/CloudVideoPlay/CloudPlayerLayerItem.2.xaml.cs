@@ -23,6 +23,12 @@ using CyveNo.Actions;
 using CyveNo.Views.CloudVideoPlay.Strategy;
 using CyveNo.Views.TipWindow;
 using DrareTra.Contracts;
+using CyveNo.Styles.Controls.FastPlayerCtrl;
+using CyveNo.Views.CloudVideoPlay.VM;
+using System.ComponentModel;
+using System.IO;
+using System.Net.Cache;
+using System.Windows.Media.Imaging;
 using static DrareTra.Contracts.IVlcPlayer;
 
 namespace CyveNo.Views.CloudVideoPlay
@@ -987,5 +993,353 @@ namespace CyveNo.Views.CloudVideoPlay
 			tabMain.SelectedIndex = (int)id;
 		}
 		#endregion
+
+        // ---- members carried over from CloudPlayerLayerItem.xaml.cs (left out of the build) ----
+        private PlaybackBlockItemViewModel VM
+        {
+            get { return DataContext as PlaybackBlockItemViewModel; }
+        }
+        // 鼠标移动引用
+        private static ImageSource DefaultPic = Application.Current.Resources["LiveBackBackgroundNomarl"] as ImageSource;
+        private string _BackImage;
+        private string _BackImage;
+        public bool m_IsOpenMouseWheelVlc { get; set; }
+
+        /// <summary>
+        /// 背景墙图片位置
+        /// </summary>
+        public string BackImage
+        {
+            get
+            {
+                return _BackImage;
+            }
+
+            set
+            {
+                // Invoke lets the setter be called from any thread; the image work always runs on
+                // the UI thread.
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    _BackImage = value;
+                    // A missing file or a tile with no camera id falls back to the shared default
+                    // picture.
+                    if (!File.Exists(value) || string.IsNullOrEmpty(VM.CameraItem?.id))
+                    {
+                        ImgBackground.Source = null;
+                        ImgBackground.Source = DefaultPic;
+                        return;
+                    }
+                    ImgBackground.Source = null;
+                    BitmapImage bmp = new BitmapImage();
+                    bmp.BeginInit();
+                    bmp.UriCachePolicy = new RequestCachePolicy(RequestCacheLevel.CacheIfAvailable);
+                    // IgnoreImageCache makes a file rewritten at the same path load again, and
+                    // OnLoad reads it fully at EndInit so the file is not kept open afterwards.
+                    bmp.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+                    bmp.CacheOption = BitmapCacheOption.OnLoad;
+                    bmp.UriSource = new Uri(value);
+                    bmp.EndInit();
+                    ImgBackground.Source = bmp;
+                }));
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// Listeners are removed here and added again in Loaded, so a tile that is unloaded and
+        /// loaded again is subscribed once.
+        /// </summary>
+        private void CloudPlayerLayerItemUnloaded(object sender, RoutedEventArgs e)
+        {
+            EventMgr.RemoveListener(EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
+            EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleVideoStateChanged);
+        }
+
+
+        private void CloudPlayerLayerItemLoaded(object sender, RoutedEventArgs e)
+        {
+            
+            EventMgr.AddListener(EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
+            EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleVideoStateChanged);
+            // The menu is built again on every Loaded and starts with the playback entries
+            // disabled until IsPlaying reports otherwise.
+            InitContextMenu();
+            UpdateContextMenuEnable(false);
+            VM.PropertyChanged += PropertyChanged;
+
+            LocateMovement();
+        }
+
+        /// <summary>
+        /// 修改VM属性后，更新ContextMenu的状态
+        /// </summary>
+        private void PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            // Invoke runs synchronously, so the headers are already current when the next property
+            // change arrives.
+            this.Dispatcher.Invoke((Action)(() =>
+           {
+               if (ContextMenu == null) return;
+               switch (e.PropertyName)
+               {
+                   case nameof(VM.CameraItem):
+                       var item = ContextMenu.Items[Convert.ToInt32(menuItemList.CloseWin)] as MenuItem;
+                       if (item != null)
+                           item.IsEnabled = VM.CameraItem != null;
+                       break;
+                   case nameof(VM.State):
+                       PlayerStateChangedHandle(VM.State);
+                       break;
+                   case nameof(VM.IsPlaying):
+                       UpdateContextMenuEnable(VM.IsPlaying);
+                       break;
+                   case nameof(VM.VideoVolume):
+                       //声音
+                       var itemV = ContextMenu.Items[Convert.ToInt32(menuItemList.Volume)] as MenuItem;
+                       // These header texts are also the keys HandleMenuItemClick switches on, so
+                       // the two places must use identical strings.
+                       itemV.Header = VM.VideoVolume == 0 ? "开启语音监听" : "关闭语音监听";
+                       break;
+                   case nameof(VM.IsZoomEnable):
+                       var itemZ = ContextMenu.Items[Convert.ToInt32(menuItemList.ZoomOut)] as MenuItem;
+                       itemZ.Header = VM.IsZoomEnable ? "关闭局部放大" : "开启局部放大";
+                       // The drag and wheel handlers only act while this mirrors VM.IsZoomEnable;
+                       // the video panel is reset to fit the tile on every toggle.
+                       m_IsOpenMouseWheelVlc = VM.IsZoomEnable;
+                       ReductionSingleVlcPlayersFormCtl();
+                       break;
+                   case nameof(VM.IsPause):
+                       var itemP = ContextMenu.Items[Convert.ToInt32(menuItemList.PauseWin)] as MenuItem;
+                       itemP.Header = VM.IsPause ? "开始播放" : "暂停播放";
+                       break;
+                   case nameof(VM.IsRecording):
+                       var itemR = ContextMenu.Items[Convert.ToInt32(menuItemList.Record)] as MenuItem;
+                       itemR.Header = VM.IsRecording ? "停止录像" : "开始录像";
+                       break;
+               }
+           }));
+        }
+
+
+        //子菜单 调整视频名字大小单位处理
+        private void SubHandleMenuItemClick(object sender, RoutedEventArgs e)
+        {
+            string strHeader = (sender as MenuItem).Header.ToString();//这里得到类似“12px” 的字符串
+            // Drops the two-character "px" suffix, e.g. "16px" becomes 16.
+            tDeviceName.FontSize = Convert.ToDouble(strHeader.Substring(0, strHeader.Length - 2));
+        }
+        /// <summary>
+        #endregion
+
+
+        private void CloudPlayerLayerIteMouseLeave(object sender, MouseEventArgs e)
+        {
+            MoveFlag = false;
+
+        }
+
+
+        public void CloudPlayerLayerItemMouseUp(object sender, MouseButtonEventArgs e)
+        {
+            MoveFlag = false;
+        }
+        public void CloudPlayerLayerItemMouseDown(object sender, MouseButtonEventArgs e)
+        public void CloudPlayerLayerItemMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            // The tile is selected on every press, before the zoom check.
+            PlaybackViewModel.Instance.SelectItem((DataContext as PlaybackBlockItemViewModel).Id);
+            if (!m_IsOpenMouseWheelVlc)
+            {
+                return;
+            }
+            if (e == null) 
+            {
+                return;
+            }
+            // Starts a drag; the point is taken relative to the tile.
+            previousMousePoint = e.GetPosition(sender as CloudPlayerLayerItem);
+            MoveFlag = true;
+        }
+        public void CloudPlayerLayerItemMouseMove(object sender, MouseEventArgs e)
+        public void CloudPlayerLayerItemMouseMove(object sender, MouseEventArgs e)
+        {
+            (DataContext as PlaybackBlockItemViewModel).MouseMove();
+            if (!m_IsOpenMouseWheelVlc)
+            {
+                return;
+            }
+            if (MoveFlag)
+            {
+                Console.WriteLine("Pb_MouseMove");
+                var layer = sender as CloudPlayerLayerItem;
+                Point currentPoint = e.GetPosition(layer);
+                var posX = (int)(currentPoint.X - previousMousePoint.X);
+                var posY = (int)(currentPoint.Y - previousMousePoint.Y);
+                if (posX == 0 && posY == 0)
+                {
+                    return;
+                }
+                // The point is moved only after a non-zero step, so sub-pixel moves add up until
+                // they reach a whole pixel.
+                previousMousePoint = currentPoint;
+                m_TableLayoutPanel.SuspendLayout();
+                bool isReverseOne = posX < 0;
+                bool isReverseTwo = posY < 0;
+                int currX = m_TableLayoutPanel.Location.X + posX;
+                int currY = m_TableLayoutPanel.Location.Y + posY;
+                // Clamps the enlarged panel so it always covers the tile: left edge at most 0,
+                // right edge at least the tile width. E.g. tile 600 px and panel 900 px allow X
+                // from -300 to 0.
+                if (isReverseOne)
+                {
+                    currX = currX + m_TableLayoutPanel.Width < GetDpiWidth(ActualWidth) ? (int)(GetDpiWidth(ActualWidth) - m_TableLayoutPanel.Width) : currX;
+                }
+                else
+                {
+                    currX = currX > 0 ? 0 : currX;
+                }
+                if (isReverseTwo)
+                {
+                    currY = currY + m_TableLayoutPanel.Height < GetDpiHeight(ActualHeight) ? (int)(GetDpiHeight(ActualHeight) - m_TableLayoutPanel.Height) : currY;
+                }
+                else
+                {
+                    currY = currY > 0 ? 0 : currY;
+                }
+                m_TableLayoutPanel.Location = new System.Drawing.Point(currX, currY);
+                m_TableLayoutPanel.ResumeLayout();
+            }
+        }
+        public void CloudPlayerLayerItemMouseWheel(object sender, MouseWheelEventArgs e)
+        public void CloudPlayerLayerItemMouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            if (!m_IsOpenMouseWheelVlc)
+            {
+                return;
+            }
+            // The wheel changes both sides by Delta/20 pixels, so a notch of 120 gives 6.
+            // Shrinking stops once both sides would fall below the tile size.
+            if ((m_TableLayoutPanel.Width + e.Delta / 20.0) < GetDpiWidth(ActualWidth) && (m_TableLayoutPanel.Height + e.Delta / 20.0) < GetDpiHeight(ActualHeight) && e.Delta < 0)
+            {
+                return;
+            }
+            // Growth stops at 1.5 times the tile width; a 600 px tile allows up to 900 px.
+            if ((m_TableLayoutPanel.Width + e.Delta / 20.0) > GetDpiWidth(ActualWidth) * 1.5)
+            {
+                return;
+            }
+            m_TableLayoutPanel.SuspendLayout();
+            m_TableLayoutPanel.Width = m_TableLayoutPanel.Width + e.Delta / 20;
+            m_TableLayoutPanel.Height = m_TableLayoutPanel.Height + e.Delta / 20;
+            // After shrinking, the panel returns to the origin so the earlier offset cannot leave
+            // part of the tile uncovered.
+            if (e.Delta < 0)
+                m_TableLayoutPanel.Location = new System.Drawing.Point(0, 0);
+            m_TableLayoutPanel.ResumeLayout();
+        }
+        /// <summary>
+        /// <summary>
+        /// 改变大小
+        /// 改变视窗时初始化 片段界面 让推流位置合适
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public void CloudPlayerLayerItemSizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            if (!m_IsOpenMouseWheelVlc)
+            {
+                return;
+            }
+            // With zoom on, any resize of the tile resets the panel to exactly the tile size in
+            // physical pixels, dropping the current zoom level.
+            m_TableLayoutPanel.Width = Convert.ToInt32(GetDpiWidth(ActualWidth));
+            m_TableLayoutPanel.Height = Convert.ToInt32(GetDpiHeight(ActualHeight));
+        }
+        /// <summary>
+        /// <summary>
+        /// 单击，跳转到指定时间播放
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void SliderVideoProgressPreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            // Converts the click x into a position on the slider range. With Minimum 0 and Maximum
+            // 600 on a 300 px slider, a click at 150 seeks to 300.
+            double targetValue = e.GetPosition(Slider_VideoProgress).X / Slider_VideoProgress.ActualWidth * (Slider_VideoProgress.Maximum - Slider_VideoProgress.Minimum);
+            (DataContext as PlaybackBlockItemViewModel).Seek(targetValue);
+        }
+        /// <summary>
+        /// <summary>
+        /// Walks up to the enclosing CloudPlayerMainForm and takes the player host at index Id in
+        /// GridAgreegate, so Id must equal this tile's position in that grid.
+        /// </summary>
+        private void LocateMovement()
+        {
+            var cloudControl = (this as CloudPlayerLayerItem);
+            int seq = cloudControl.Id;
+            Console.WriteLine($"Pb_MouseWheel：{cloudControl.Id}");
+            var parentControl = VisualTreeHelper.GetParent(cloudControl);
+            while (parentControl != null)
+            {
+                if (parentControl is CloudPlayerMainForm)
+                    break;
+                parentControl = VisualTreeHelper.GetParent(parentControl);
+            }
+            if (parentControl is CloudPlayerMainForm)
+            {
+                var path = ((CloudPlayerMainForm)parentControl).bckgnd;
+
+                if (path != null && (path.Content as Grid).Children != null && (path.Content as Grid).Children.Count > 0 && (path.Content as Grid).Children[0] is FastPlayerHostAgreegate)
+                {
+                    var agreegate = (path.Content as Grid).Children[0] as FastPlayerHostAgreegate;
+                    if (agreegate != null)
+                    {
+                        var playerHost = agreegate.GridAgreegate.Children[seq] as PlayerHost;
+                        m_TableLayoutPanel = playerHost.CloudVlcPlayersFormCtl;
+                    }
+                }
+            }
+        }
+
+
+        // 获取物理像素宽度
+        private double GetDpiWidth(double actualWidth)
+        {
+            // WPF sizes are in 1/96-inch units while the hosted WinForms panel works in pixels; at
+            // 144 DPI (150% scaling) a 400-unit tile is 600 pixels.
+            return actualWidth * (VisualTreeHelper.GetDpi(this).PixelsPerInchX / 96.0);
+        }
+        // 获取物理像素高度
+        // 获取物理像素高度
+        private double GetDpiHeight(double actualHeight)
+        {
+            return actualHeight * (VisualTreeHelper.GetDpi(this).PixelsPerInchY / 96.0);
+        }
+
+
+        private void OnPreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            EventMgr.TriggerEvent(EventId.PlaybackDoubleClick, Id);
+        }
+    }
+        /// <summary>
+        /// Each value is the index of its entry in ContextMenu.Items as built by InitContextMenu;
+        /// the gaps at 3, 5 and 11 are the separators. Adding, removing or reordering a menu entry
+        /// there shifts every index after it.
+        /// </summary>
+        enum menuItemList
+        {
+            CloseAll,
+            CloseWin,
+            PauseWin,
+            Record = 4,
+            SnapShot = 6,
+            Download = 7,
+            ZoomOut = 8,
+            Volume = 9,
+            NameSize = 10,
+            Full = 12,
+        }
 	}
 }

@@ -9,6 +9,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CyveNo.ViewModels;
+using CyveNo.Styles.Controls.FastPlayerCtrl;
+using CyveNo.Views.CloudVideoPlay.VM;
+using TELNERIO.VLCPlayerForm;
 
 namespace CyveNo.Views.CloudVideoPlay
 {
@@ -175,5 +178,60 @@ namespace CyveNo.Views.CloudVideoPlay
             }
             _loaded = true;
         }
+
+        // ---- members carried over from MultiCloudPlayersCtr.xaml.cs (left out of the build) ----
+        /// <summary>
+        /// Hosts the four playback tiles; each tile's player and layer are looked up from it by id.
+        /// </summary>
+        private FastPlayerCtrl<CloudPlayerLayerItem> PlayerCtrl;
+
+
+        private void MultiCloudPlayersCtr_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Tile 0 starts as the selected tile each time the control loads.
+            Views.CloudVideoPlay.VM.PlaybackViewModel.Instance.SelectItem(0);
+        }
+
+
+        #region 事件响应
+
+        /// <summary>
+        /// 全屏切换
+        /// </summary>
+        /// <param name="obj"></param>
+        private void OnPlaybackFullScreenSwitch(object obj)
+        {
+            // The payload must read as "True" or "False", or Parse throws.
+            SwitchFullScreen(bool.Parse(obj.ToString()));
+        }
+
+
+        /// <summary>
+        /// 切换画面
+        /// </summary>
+        /// <param name="obj"></param>
+        private void OnSwitchPlaybackSquare(object obj)
+        {
+            // The payload must be an integer string, or Parse throws.
+            PlayerCtrl.SwitchMode(int.Parse(obj.ToString()));
+        }
+
+
+        /// <summary>
+        /// 双击事件
+        /// </summary>
+        /// <param name="obj"></param>
+        private void OnPlaybackDoubleClick(object obj)
+        {
+
+            PlayerCtrl.DoubleClick(int.Parse(obj.ToString()));
+        }
+
+
+        private void CloudVlcPlayersHostUnloaded(object sender, RoutedEventArgs e)
+        {
+            PlaybackViewModel.Instance.CloseAll(-1);
+        }
+
     }
 }

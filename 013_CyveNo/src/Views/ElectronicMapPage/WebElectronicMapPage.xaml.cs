@@ -150,4 +150,66 @@ namespace CyveNo.Views.ElectronicMapPage
         }
     }
 
+    /// <summary>
+    /// 右键菜单管理
+    /// </summary>
+    public class MenuHandler : IContextMenuHandler
+    {
+        public void OnBeforeContextMenu(IWebBrowser browserControl, IBrowser browser, IFrame frame, IContextMenuParams parameters, IMenuModel model)
+        {
+            // Removing every item means the page shows no right-click menu at all.
+            model.Clear();
+        }
+
+        public bool OnContextMenuCommand(IWebBrowser browserControl, IBrowser browser, IFrame frame, IContextMenuParams parameters, CefMenuCommand commandId, CefEventFlags eventFlags)
+        {
+            return false;
+        }
+
+        public void OnContextMenuDismissed(IWebBrowser browserControl, IBrowser browser, IFrame frame)
+        {
+
+        }
+
+        public bool RunContextMenu(IWebBrowser browserControl, IBrowser browser, IFrame frame, IContextMenuParams parameters, IMenuModel model, IRunContextMenuCallback callback)
+        {
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// 窗口打开处理
+    /// </summary>
+    class LifeSpanHandler : ILifeSpanHandler
+    {
+        public bool DoClose(IWebBrowser chromiumWebBrowser, IBrowser browser)
+        {
+            return false;
+        }
+
+        public void OnAfterCreated(IWebBrowser chromiumWebBrowser, IBrowser browser)
+        {
+            
+        }
+
+        public void OnBeforeClose(IWebBrowser chromiumWebBrowser, IBrowser browser)
+        {
+        }
+        
+        /// <summary>
+        /// Popups never open a new window; the target URL is loaded into the same browser,
+        /// replacing the map page.
+        /// </summary>
+        public bool OnBeforePopup(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, string targetUrl, string targetFrameName, WindowOpenDisposition targetDisposition, bool userGesture, IPopupFeatures popupFeatures, IWindowInfo windowInfo, IBrowserSettings browserSettings, ref bool noJavascriptAccess, out IWebBrowser newBrowser)
+        {
+            newBrowser = null;
+            var _Wb = chromiumWebBrowser as ChromiumWebBrowser;
+
+            // Assumes the host is a WPF ChromiumWebBrowser; any other IWebBrowser would make _Wb
+            // null here.
+            _Wb.Load(targetUrl);
+            //请求被处理 通知CEF不要创建的新窗口
+            return true;
+        }
+    }
 }

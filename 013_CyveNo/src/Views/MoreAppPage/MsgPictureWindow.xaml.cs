@@ -276,5 +276,15 @@ namespace CyveNo.Views.MoreAppPage
             // is (0,0) until the image is first pressed.
             UIHelper.DowheelZoom(transformGroup, mouseXY, zoom);
         }
+
+        // ---- members carried over from MsgPictureWindow.2.xaml.cs (left out of the build) ----
+
+        public MsgPictureWindow(ImageSource img, MsgMoveModel model)
+        {
+            InitializeComponent();
+            // The view model gets the window itself along with the snapshot and message.
+            VM = new MsgPictureVM(this, img, model);
+        }
+
     }
 }

@@ -91,5 +91,40 @@ namespace CyveNo.Views.MoreAppPage
             }
         }
 
+
+        // ---- members carried over from NoPictureMsgWindow.2.xaml.cs (left out of the build) ----
+
+        public NoPictureMsgWindow(MsgMoveModel curRow)
+        {
+            InitializeComponent();
+            VM = new NoPictureMsgVM(this, curRow);
+            // Button visibility is set only for known message types; other types keep the
+            // visibility from the XAML.
+            switch (curRow.msgType)
+            {
+                // Type 1 offers only playback.
+                case 1:
+                    PreviewCmd.Visibility = Visibility.Hidden;
+                    PlaybackCmd.Visibility = Visibility.Visible;
+                    ReportCmd.Visibility = Visibility.Hidden;
+                    break;
+                // Face and vehicle messages offer only the report action.
+                case 3://人脸
+                case 12://车辆
+                    PreviewCmd.Visibility = Visibility.Hidden;
+                    PlaybackCmd.Visibility = Visibility.Hidden;
+                    ReportCmd.Visibility = Visibility.Visible;
+                    break;
+                // GPS messages offer only live preview.
+                case 10://GPS
+                    PreviewCmd.Visibility = Visibility.Visible;
+                    PlaybackCmd.Visibility = Visibility.Hidden;
+                    ReportCmd.Visibility = Visibility.Hidden;
+                    break;
+                default:
+                    break;
+            }
+        }
+
     }
 }

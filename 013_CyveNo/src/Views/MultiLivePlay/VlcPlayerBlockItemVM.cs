@@ -32,6 +32,9 @@ using CyveNo.Remote;
 using CyveNo.SaveData;
 using CyveNo.ViewModels;
 using CyveNo.Views.MultiLivePlay.Addins;
+using CyveNo.Event;
+using IModelDataHandle;
+using TELNERIO.VLCPlayerForm;
 
 namespace CyveNo.Views.MultiLivePlay
 {
@@ -3584,5 +3587,543 @@ namespace CyveNo.Views.MultiLivePlay
         private string _DeviceName = "";
         #endregion
 
+
+        // ---- members carried over from VlcPlayerBlockItemVM.2.cs (left out of the build) ----
+        /// <summary>
+        /// 关闭界面前的声音状态
+        /// </summary>
+        private bool IsCloseViewTemp = false;
+        public bool IsIntercom => _audioIntercomAddin.IsOpened;
+
+
+        //记录视频查看器状态
+        private bool _isVideoRecordTemp = false;
+
+        //计算播放时长用，思路：播放时间总长=播放至关闭或停止时间之间的秒数，一旦设备停止播放，技术暂定。
+        public static Dictionary<string, double> dtTdi = new Dictionary<string, double>();
+        public static Dictionary<string, double> dtTd = new Dictionary<string, double>();
+        public static Dictionary<string, double> dtTd = new Dictionary<string, double>();
+        public static Dictionary<string, DateTime> dtBegin = new Dictionary<string, DateTime>();
+        public static Dictionary<string, DateTime> dtBegin = new Dictionary<string, DateTime>();
+        public static Dictionary<string, DateTime> dtEnd = new Dictionary<string, DateTime>();
+        public static Dictionary<string, DateTime> dtEnd = new Dictionary<string, DateTime>();
+
+        /// <summary>
+        /// 获取播放地址起始时间
+        /// </summary>
+        public DateTime GetPlayUrlTime;
+        /// <summary>
+        public VlcPlayerBlockItemVM(IVlcPlayerCtl vlcCtl, VlcPlayerLayerItem layer)
+        {
+            VlcPlayerCtl = vlcCtl;
+            LayerItem = layer;
+            m_ReconnectTimer = new System.Timers.Timer();
+            m_ReconnectTimer.AutoReset = true;
+            m_ReconnectTimer.Elapsed += ReconnectTimer_Elapsed;
+
+            VlcPlayerCtl.PlayerStateChanged += VlcPlayerCtl_PlayerStateChanged;
+            VlcPlayerCtl.CallBackTrigger += VlcPlayerCtrl_CallBackTrigger;
+
+            _deviceRequesterAddin = new DeviceRequesterAddin(this);
+            _audioIntercomAddin = new AudioIntercomAddin(this);
+            _videoToolAddin = new VideoToolAddin(this);
+            _cameraPanControlAddin = new CameraPanControlAddin(this);
+            _focusZoomPanControlAddin = new FocusZoomPanControlAddin(this);
+            _videoToolAddin.RecordingProgress += _videoToolAddin_RecordingProgress;
+            _videoToolAddin.RecordStateChanged += _videoToolAddin_RecordCompleted;
+            _audioIntercomAddin.IntercomProgress += _audioIntercomAddin_IntercomProgress;
+
+            InitCmds();
+            EventMgr.AddListener(S_GetDeviceAbilityBeforeLive._ID, CallBackAblityGot);
+            EventMgr.AddListener(S_GetGDDeviceAbility._ID, CallBackAblityGot2);
+            EventMgr.AddListener(S_QryDevicePerBeforeLive._ID, CallBackQryDevicePerGot);
+            // 1095版本对讲功能的逻辑 监听放再viewmodeBase ，1097版本 放这
+            EventMgr.AddListener(EventId.AudioIntercomAddinTalkOpen, CallBackAudioIntercomAddinTalkOpen);
+        }
+        public void CallBackAudioIntercomAddinTalkOpen(object obj)
+
+        private void CallBackAblityGot(object pArgs)
+        {
+            try
+            {
+                object[] arr = pArgs as Object[];
+                if (PlayInfo == null) return;
+                if (PlayInfo.uid != arr[1] as string) return;
+                var data = arr[0] as S_GetDeviceAbilityBeforeLive;
+                // Only a successful reply is used, and only its first device entry. Any exception,
+                // such as an empty list, is swallowed.
+                if (data.code != 0) return;
+                var ablity = data.deviceList[0];
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    IsSupportVoicecall = DeviceTreeFunction.CanVoicecall(ablity.voicePlayFlag);
+                    IsSupportZoomIn = DeviceTreeFunction.CanPtzControl(ablity.zoomFlag) | DeviceTreeFunction.CanPtzControl(ablity.focalFlag);
+                    IsSupportPtz = DeviceTreeFunction.CanPtzControl(ablity.ptzAbility);
+                    // A device status of 0 marks the tile as illegal.
+                    LayerItem.Illegal = ablity.deviceStatus == 0;
+                    ChannelAblity = ablity.channelAbility;
+                });
+            }
+            catch { }
+        }
+        private void CallBackAblityGot2(object pArgs)
+        private void CallBackAblityGot2(object pArgs)
+        {
+            try
+            {
+                object[] arr = pArgs as object[];
+                if (PlayInfo == null) return;
+                if (PlayInfo.uid != arr[1] as string) return;
+                var data = arr[0] as S_GetGDDeviceAbility;
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    IsSupportVoicecall = DeviceTreeFunction.CanVoicecall(data.data.cameraInfo.voiceBroadcast);
+                });
+            }
+            catch { }
+        }
+
+
+        private void CallBackWaterMarkSwitch(object pArgs)
+        {
+            if (pArgs == null)
+            {
+                return;
+            }
+            Object[] objArr = pArgs as Object[];
+            if (objArr != null && objArr.Length >= 2)
+            {
+                var tData = objArr[0] as S_GetDeviceAbilitySwitch;
+                var uid = objArr[1] as string;
+                if (uid != PlayInfo?.uid)
+                {
+                    return;
+                }
+                if (tData?.featureSet != null && tData.featureSet.OSDSetAbility != null)
+                {
+                    AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("视频水印开启，隐藏设备名称", () =>
+                    {
+                        // An OSD value of 1 means the device draws its own name, so the overlay
+                        // name is hidden. Any other value, or no value, shows it.
+                        if (tData.featureSet.OSDSetAbility.Value == 1)
+                        {
+                            LayerItem.tDeviceName.Visibility = System.Windows.Visibility.Collapsed;
+                        }
+                        else
+                        {
+                            LayerItem.tDeviceName.Visibility = System.Windows.Visibility.Visible;
+                        }
+                    });
+                }
+                else
+                {
+                    AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("视频水印叠加设备名称", () => { LayerItem.tDeviceName.Visibility = System.Windows.Visibility.Visible; });
+                    LogHelper.WriteLog("获取设备水印失败,设备码：" + uid + ",返回内容：" + tData?.ToString(), LogType.error);
+                }
+                // Code 10002 shows the account message. tData is not null-checked here.
+                if (tData.code == 10002)
+                {
+                    // 账号异常，弹出登陆框，提示挤掉了。
+                    // 发生后，客户端直接退出。 只要显示一次
+                    NetDataCommon.ShowNetMsg(tData);
+                    LogHelper.WriteLog("S_GetDeviceAbilitySwitch接口请求异常！" + JsonHelper.JsonSerializerByObj(tData, false), LogType.unkown);
+                    return;
+                }
+            }
+        }
+        /// <summary>
+
+        /// <summary>
+        /// Reconnect starts only when the recorded state still matches the player's current state
+        /// and that state is a finished or reconnected one.
+        /// </summary>
+        public void IsNeedReconnect()
+        {
+            if (m_lastPlayerState == VlcPlayerCtl.PlayerStateType)
+            {
+                var tStateType = m_lastPlayerState;
+                if (tStateType == PlayerStateTypeEnum.HasReConnected ||
+                    tStateType == PlayerStateTypeEnum.Stopped ||
+                     tStateType == PlayerStateTypeEnum.Ended)
+                {
+                    SetReconnectTimer(true);
+                }
+            }
+        }
+        /// <summary>
+
+        #region 设备操作
+
+        /// <summary>
+        /// 重播设备
+        /// </summary>
+        /// <param name="deviceUserInfo">VLC备份数据</param>
+        public async Task OpenDevice(UserInfor deviceUserInfo)
+        {
+            if (_videoToolAddin.IsRecording || _audioIntercomAddin.IsOpened)
+            {
+                LogHelper.WriteLog("if (_videoToolAddin.IsRecording || _audioIntercomAddin.IsOpened)", LogType.error);
+                CloseViewTemp(true);
+            }
+            if (string.IsNullOrWhiteSpace(deviceUserInfo?.uid))
+            {
+                LogHelper.WriteLog("if (string.IsNullOrWhiteSpace(deviceUserInfo?.uid))直接返回了.....", LogType.error);
+                return;
+            }
+            if (!LivePatrol.IsPlayPatroling) LogHelper.WriteLog($"打开设备{deviceUserInfo?.uid}", LogType.warn);
+            //点击某一个打开设备时先取消上一个打开设备操作
+            if (_cancellationTokenSource != null)
+            {
+                _cancellationTokenSource.Cancel();
+            }
+            MaskDicInfo(deviceUserInfo);
+            IsSuspend = false;
+            PlayInfo = deviceUserInfo;
+            LayerItem.Dispatcher.Invoke(() =>
+            {
+                LayerItem.tDeviceName.Text = deviceUserInfo.currentDevice.Trim();//打开设备或录像设备时设置标题名称
+                LayerItem.tDeviceName.Visibility = System.Windows.Visibility.Visible;
+            });
+            if (!LivePatrol.IsPlayPatroling) LogHelper.WriteLog($"宫格：{Id} 完成设置了标题：{deviceUserInfo.currentDevice.Trim()}", LogType.warn);
+            string deviceSource = PlayInfo?.deviceSource;
+            // Device sources 6, 7, 8 and 11 use the GD ability request. Every other source uses
+            // the standard request.
+            if (deviceSource == "6" || deviceSource == "7" || deviceSource == "8" || deviceSource == "11")
+            {
+
+                GroupDataMgr.GetGDDeviceAbility(PlayInfo.uid);
+                CusDeviceMgr.GetGDDeviceAbility(PlayInfo.uid);
+            }
+            else
+            {
+                GroupDataMgr.GetDeviceAbility(PlayInfo.uid);
+                CusDeviceMgr.GetDeviceAbility(PlayInfo.uid);
+            }
+            // A disabled device is only reported with status -3 and is not requested.
+            if (deviceUserInfo.isDisable == 1)
+            {
+                SquaredAction.NotifyPlayingStatus(deviceUserInfo.uid, -3);
+            }
+            else
+            {
+                await OpenDevice(deviceUserInfo.uid, deviceUserInfo.treeType, deviceUserInfo.isPatrol);
+            }
+            if (!LivePatrol.IsPlayPatroling) LogHelper.WriteLog($"打开设备{deviceUserInfo?.uid}完成", LogType.warn);
+        }
+        /// <summary>
+        /// <summary>
+        /// 重置播放时长统计
+        /// </summary>
+        /// <param name="deviceUserInfo"></param>
+        private void MaskDicInfo(UserInfor deviceUserInfo)
+        {
+            // The play-time tables are keyed by device code and reset on each open. A null uid
+            // would throw here, because this runs before the null check that follows the call.
+            string uid = deviceUserInfo?.uid;
+            if (!dtBegin.ContainsKey(uid))
+            {
+                dtBegin.Add(uid, DateTime.Now);
+            }
+            else
+            {
+                dtBegin[uid] = DateTime.Now;
+            }
+            if (dtEnd.ContainsKey(uid))
+            {
+                dtEnd[uid] = DateTime.Now;
+            }
+            if (dtTd.ContainsKey(uid))
+            {
+                dtTd[uid] = 0d;
+            }
+            if (dtTdi.ContainsKey(uid))
+            {
+                dtTdi[uid] = 0d;
+            }
+        }
+        /// <summary>
+        public void GetDeviceAbilitySwitch()
+        {
+            if (PlayInfo != null)
+            {
+                var dic = new System.Collections.Generic.Dictionary<string, string>();
+                dic.Add("deviceCode", PlayInfo.uid);
+                dic.Add("featureSet", "[\"OSDSetAbility\"]");
+                //  设备OSD能力集查询 应答接口
+                HttpMgr.SendPost(S_GetDeviceAbilitySwitch._ID, S_GetDeviceAbilitySwitch._URL, dic, PlayInfo.uid);
+            }
+        }
+        /// <summary>
+        /// <summary>
+        /// 异步重播设备
+        /// </summary>
+        /// <returns></returns>
+        private async Task OpenDevice(string deviceCode, string treeType, bool isPatrol)
+        {
+            if (isPatrol && !LivePatrol.IsPlayPatroling) return;
+            //1、获取设备码
+            if (string.IsNullOrWhiteSpace(deviceCode))
+            {
+                return;
+            }
+
+            // Patrol playback skips the ability and permission requests and only fetches the
+            // stream address.
+            if (!isPatrol)
+            {
+                //2.获取口能力集
+                Dictionary<string, string> dicDa = new Dictionary<string, string> { { "deviceCode", deviceCode } }; //步骤1
+                HttpMgr.SendPost(S_GetDeviceAbilityBeforeLive._ID, S_GetDeviceAbilityBeforeLive._URL, dicDa, deviceCode);//步骤2
+                //获取操作权限 
+                Dictionary<string, string> dicDvp = new Dictionary<string, string> { { "deviceCode", deviceCode } };
+                HttpMgr.SendPost(S_QryDevicePerBeforeLive._ID, S_QryDevicePerBeforeLive._URL, dicDvp, deviceCode);
+
+                string deviceSource = PlayInfo?.deviceSource;
+                if (deviceSource == "6" || deviceSource == "7" || deviceSource == "8" || deviceSource == "11")
+                {
+                    Dictionary<string, string> dic = new Dictionary<string, string> { { "deviceCode", deviceCode } };
+                    HttpMgr.SendPost(S_GetGDDeviceAbility._ID, S_GetGDDeviceAbility._URL, dic, deviceCode);//单独处理
+                }
+            }
+
+            // PlayInfo is created with the default resolution only when none exists yet. Otherwise
+            // only uid is replaced and the earlier settings are kept.
+            if (PlayInfo == null)
+                PlayInfo = new UserInfor() { uid = deviceCode, treeType = treeType, resolution = (int)DefaultSettingResolution };
+            else
+                PlayInfo.uid = deviceCode;
+            // The url is cleared before a new address is requested, so Playing states from the old
+            // stream are ignored.
+            PlayInfo.url = string.Empty;
+            VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.Opening);
+            _deviceRequesterAddin.GetLiveUrl(deviceCode, (ResolutionTypeEnum)PlayInfo.resolution, PlayInfo.treeType,isPatrol);
+        }
+        /// <summary>
+        /// <summary>
+        /// 解密及其他处理数据
+        /// </summary>
+        /// <param name="pArgs"></param>
+        public void CallBackMediaUrl(object pArgs)
+        {
+            if (pArgs == null)
+            {
+                return;
+            }
+            Object[] objArr = pArgs as Object[];
+            if (objArr == null)
+            {
+                return;
+            }
+            string id = objArr[1] as string;
+            string uid = objArr[2] as string;
+            bool isPatrol = Convert.ToBoolean(objArr[4]);
+            if (isPatrol && !LivePatrol.IsPlayPatroling)
+            {
+                return;
+            }
+            // The media url reply is broadcast to every tile, so each tile keeps only replies that
+            // carry its own Id and its current device.
+            if (Convert.ToInt32(id) != Id)
+            {
+                return;
+            }
+            //防止持续操作（打开，关闭，打开，关闭）导致异步过程没了控件引用，却还能联显示设置语句，归引用
+            if (PlayInfo?.uid != uid)
+            {
+                LogHelper.WriteLog("当前窗口已关闭，返回状态也不管了CallBackMediaUrl:" + uid);
+                return;
+            }
+            S_GetDeviceMediaUrl tData = objArr[0] as S_GetDeviceMediaUrl;
+            tData.at = 3;
+            TalleViaLogHelper.AddTalleViaLog(tData, "30000", S_GetDeviceMediaUrl._URL, "", uid);
+
+            if (!LivePatrol.IsPlayPatroling && tData.fwVersion == 1)
+            {
+                Dictionary<string, string> dicAbility = new Dictionary<string, string> { { "deviceCode", uid } };
+                HttpMgr.SendPost(S_InsertOrUpdateDeviceAbilityAndConfig._ID, S_InsertOrUpdateDeviceAbilityAndConfig._URL, dicAbility);
+            }
+
+            //设置最近使用设备类型
+            DeviceItem deviceItem = CusDeviceMgr.GetDevice(uid);
+            if (deviceItem != null)
+            {
+                deviceItem.deviceType = tData.type;
+            }
+            DeviceItem deviceItemCus = CusDeviceMgr.GetCusDevice(uid);
+            if (deviceItemCus != null)
+            {
+                deviceItemCus.deviceType = tData.type;
+            }
+            DeviceItem deviceItemMyGroup = GroupDataMgr.GetMyGroupDeviceItem(uid);
+            if (deviceItemMyGroup != null)
+            {
+                deviceItemMyGroup.deviceType = tData.type;
+            }
+            DeviceItem deviceItemShardDevice = ShareDeviceMgr.GetDevice(PlayInfo?.uid);//共享设备，兼容分享到我的分组的设备(3%)
+            if (deviceItemShardDevice != null)
+            {
+                deviceItemShardDevice.deviceType = tData.type;
+            }
+
+            // Clears a recorded Done so state handling for the new stream is not blocked.
+            m_lastPlayerState = PlayerStateTypeEnum.Stop;
+            if (tData.code != 0)//同1.1版本
+            {
+                string toReportResult = tData.code.ToString() + "#" + tData.msg;
+                // Codes 20004 and 20012 mean the device is offline or the system is busy.
+                // Reconnecting continues with a longer delay.
+                if (tData.code == 20004 || tData.code == 20012)
+                {
+                    if (PlaySuccess)
+                    {
+                        TalleViaLogHelper.playInfoToReport(PlayInfo, "30041", toReportResult, "live_PlayingToError");
+                    }
+                    else
+                    {
+                        // Failure reports are sent only while fewer than five failures have been
+                        // counted. The first failure gets its own event name.
+                        if (PlayFailTimes == 0)
+                            TalleViaLogHelper.playInfoToReport(PlayInfo, "30001", toReportResult, "live_deviceOffline");
+                        else if (PlayFailTimes < 5)
+                            TalleViaLogHelper.playInfoToReport(PlayInfo, "30001", toReportResult, "live_PlayingReconnect");
+                    }
+                    // Each offline or busy reply moves the delay one step up, 5 s to 1 min to 2
+                    // min, and then stays at 5 min. The delay goes back to 5 s on close, on a play
+                    // error, or when a fresh url fails to play.
+                    if (TSIndex == TimerInterval.wait5Sec)
+                    {
+                        TSIndex = TimerInterval.wait1Min;
+                    }
+                    else if (TSIndex == TimerInterval.wait1Min)
+                    {
+                        TSIndex = TimerInterval.wait2Min;
+                    }
+                    else
+                    {
+                        TSIndex = TimerInterval.wait5Min;
+                    }
+                    NetResult = tData.msg;
+                    VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.Stop);
+                    if (tData.msg == "系统繁忙")
+                    {
+                        LogHelper.WriteLog(uid + "系统繁忙");
+                    }
+                    else
+                    {
+                        LogHelper.WriteLog(uid + "设备离线");
+                    }
+                    // Patrol tiles do not reconnect on their own.
+                    SetReconnectTimer(!isPatrol);
+                }
+                else if (tData.code == 20008 || tData.code == 20001)
+                {
+                    if (PlaySuccess)
+                    {
+                        TalleViaLogHelper.playInfoToReport(PlayInfo, "30041", toReportResult, "live_PlayingToError");
+                    }
+                    else
+                    {
+                        if (PlayFailTimes == 0)
+                            TalleViaLogHelper.playInfoToReport(PlayInfo, "30003", toReportResult, "live_openNoAuthority");
+                        else if (PlayFailTimes < 5)
+                            TalleViaLogHelper.playInfoToReport(PlayInfo, "30003", toReportResult, "live_PlayingReconnect");
+                    }
+
+                    //这里给他结束重连
+                    m_IsStateKeepQuieq = true;
+
+                    // No permission to view the device is final: the state is set to Done and the
+                    // timer stops, so the tile does not retry.
+                    VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.Done);
+                    LogHelper.WriteLog(uid + "您的账号无获取摄像机数据的权限");
+                    SetReconnectTimer(false);
+                }
+                else//只是提示一下
+                {
+                    if (PlaySuccess)
+                    {
+                        TalleViaLogHelper.playInfoToReport(PlayInfo, "30041", toReportResult, "live_PlayingToError");
+                    }
+                    else
+                    {
+                        if (PlayFailTimes == 0)
+                            TalleViaLogHelper.playInfoToReport(PlayInfo, "30002", toReportResult, "live_getMediaUrlError");
+                        else if (PlayFailTimes < 5)
+                            TalleViaLogHelper.playInfoToReport(PlayInfo, "30002", toReportResult, "live_PlayingReconnect");
+                    }
+                    // A parameter or account error clears the url and stops reconnecting. It also
+                    // returns before the error state is raised, so the tile shows no error state
+                    // for it.
+                    if (tData.code == 10002 || tData.code == 10005)//获取流地址字段，参数异常
+                    {
+                        PlayInfo.url = "";
+                        SetReconnectTimer(false);
+                        NetDataCommon.ShowNetMsg(tData);
+                        LogHelper.WriteLog("S_GetDeviceMediaUrl接口请求异常！" + JsonHelper.JsonSerializerByObj(tData, false), LogType.unkown);
+                        return;
+                    }
+                    //这里给他结束重连
+                    m_IsStateKeepQuieq = true;
+
+                    NetResult = tData.msg;
+                    VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.ErrorOccur);
+                    SetReconnectTimer(false);
+                }
+                return;
+            }
+
+            //解密url
+            string url2 = string.Empty;
+            if (tData.url != null)
+            {
+                // The stream address arrives encrypted and is decrypted here with XXTEA and the
+                // app secret. A null address leaves the url empty, which raises the error state
+                // below.
+                url2 = XXTeaHelper.Decrypt(tData.url, NetConfig.appsecret);
+                LogHelper.WriteLog("url:" + tData.url + "----preiview playUrl:" + DateTime.Now.ToString("yyy-MM-dd hh:mm:ss:zzz"));
+            }
+            //写入播放信息
+            string url = PlayInfo.url = url2;
+            if (!string.IsNullOrWhiteSpace(url))
+            {
+
+                GetPlayUrlTime = DateTime.Now;
+                string currUrl = VlcPlayerCtl.VlcPlayer?.Url;
+                if (isPatrol && !LivePatrol.IsPlayPatroling)
+                {
+                    return;
+                }
+                VlcPlayerCtl.userInfor = PlayInfo;
+                bool playResult = VlcPlayerCtl.PlayUrl(url);
+                VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.HasReConnected);
+                string playResultTemp = (playResult ? "成功" : "失败");
+                if (!LivePatrol.IsPlayPatroling)
+                {
+                    LogHelper.WriteLog($"Block{Id}--VlcPlayerCtl.PlayUrl打开设备{tData.url}---{playResultTemp}");
+                }
+                // A failed play with an address that differs from the one loaded before goes back
+                // to the shortest delay and is marked as timed out.
+                if (!playResult && currUrl != url)//首次发生重连发生地址没播放成功
+                {
+                    TSIndex = TimerInterval.wait5Sec;
+                    VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.Overtime);
+                }
+                else
+                {
+                    m_IsStateKeepQuieq = true;
+
+                    SetReconnectTimer(false);
+                }
+            }
+            else
+            {
+                if (!string.IsNullOrWhiteSpace(PlayInfo?.uid))
+                {
+                    VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.ErrorOccur);
+                }
+            }
+        }
+        /// <summary>
+        public enum TimerInterval { wait5Sec, wait1Min, wait2Min, wait5Min }
     }
 }

@@ -32,6 +32,15 @@ namespace CyveNo.Views.MultiLivePlay
     using System.Diagnostics;
     using IModelDataHandle.NetData.CloudEyes;
     using Ionic.Zip;
+using CyveNo.Event;
+using CyveNo.Styles.Controls;
+using DrareTra.Net;
+using DrareTra;
+using System.Reflection;
+using System.Runtime.Remoting.Contexts;
+using System.Threading.Tasks;
+using System.Timers;
+using System.Windows.Threading;
 
     public partial class VlcPlayerLayerItem : UserControl, IBlockGridItem
     {
@@ -78,6 +87,9 @@ namespace CyveNo.Views.MultiLivePlay
             Intercom = 18,
             PTZControl = 19,
             Volume = 20
+
+        // ---- members carried over from VlcPlayerLayerItem.2.xaml.cs (left out of the build) ----
+            Zoom,
         }
         public int Id { get; set; }
 
@@ -1738,6 +1750,89 @@ namespace CyveNo.Views.MultiLivePlay
             (sender as Image).Source = null;
             (sender as Image).Source = DefaultPic;
         }
+
+        // ---- members carried over from VlcPlayerLayerItem.2.xaml.cs (left out of the build) ----
+
+        /// <summary>
+        /// 播放状态时间统计
+        /// </summary>
+        private string playStateTimeContent = "";
+
+        /// <summary>
+        /// 视窗是否显示设备名称
+        /// </summary>
+        public bool IsShowDeviceName
+        {
+            get => tDeviceName.Visibility == Visibility.Visible;
+            set => tDeviceName.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+
+        /// <summary>
+        /// 重置视窗状态（状态及内容）
+        /// </summary>
+        public void ReSetStatus()
+        {
+            // The lookup goes through the static item list rather than GetPlayBlockItem, so a tile
+            // with no view model simply returns.
+            var blockItem = MultiLivePlayersCtr.VlcPlayerBlockItems.SingleOrDefault(p => p.Id == this.Id);
+            if (blockItem == null)
+                return;
+            // This restores the idle overlay: the default poster and tips panel are shown unless
+            // patrol playback is running, which keeps them hidden. The watermark, device name and
+            // coordinates are also cleared.
+            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke($"初始化多分屏{Id}浮层内容状态", () =>
+            {
+                imgLoading.Visibility = Visibility.Collapsed;
+                tTips.Visibility = Visibility.Collapsed;
+                if (!LivePatrol.IsPlayPatroling)
+                {
+                    imgDefault.Visibility = Visibility.Visible;
+                    spTips.Visibility = Visibility.Visible;
+                }
+                tTips.Text = "";
+                tNetTips.Visibility = Visibility.Collapsed;
+                grIntercom.Visibility = Visibility.Collapsed;
+                grRecording.Visibility = Visibility.Collapsed;
+                waterMark.Visibility = Visibility.Collapsed;
+                // 设备名称
+                tDeviceName.Text = string.Empty;
+                // 经纬度清空
+                tLongitude.Text = string.Empty;
+                tLatitude.Text = string.Empty;
+            });
+
+            // 移除给此视窗的计时信息
+            if (!(String.IsNullOrWhiteSpace(blockItem.PlayInfo?.uid)))
+            {
+                if (VlcPlayerBlockItemVM.dtBegin.ContainsKey(blockItem.PlayInfo?.uid))
+                {
+                    VlcPlayerBlockItemVM.dtBegin.Remove(blockItem.PlayInfo?.uid);
+                }
+                if (VlcPlayerBlockItemVM.dtEnd.ContainsKey(blockItem.PlayInfo?.uid))
+                {
+                    VlcPlayerBlockItemVM.dtEnd.Remove(blockItem.PlayInfo?.uid);
+                }
+            }
+            
+            //写通知正在播放实体
+            if (!LivePatrol.IsPlayPatroling)
+            {
+                // "1" in the first slot marks the device as no longer playing;
+                // NotifyDeviceTreeSetting sends "0" when it starts playing. The device tree is not
+                // updated during patrol, but the group list always is.
+                EventMgr.TriggerEvent(EventId.NotifyDeviceTreeDevicePlaying, new string[] { "1", blockItem.PlayInfo?.uid });
+            }
+
+            //写通知正在播放实体
+            EventMgr.TriggerEvent(EventId.NotifyMyGroupDevicePlaying, new string[] { "1", blockItem.PlayInfo?.uid });
+            // Status 0 is reported to SquaredAction as offline. The codes used elsewhere in this
+            // file are 1 for playing, -1 for a playback failure and -2 for refused or unavailable.
+            SaveDataPlayDevice.RemovePlayingDeviceList(blockItem.PlayInfo?.uid);
+            SquaredAction.NotifyPlayingStatus(blockItem.PlayInfo?.uid, 0); //设备离线
+            Illegal = false;
+        }
+        /// <summary>
     }
 
 

@@ -17,6 +17,9 @@ using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Live;
 using DrareTra.Enums;
+using CyveNo.SaveData;
+using DrareTra.Event;
+using System.Runtime.Remoting;
 
 namespace CyveNo.Views.MultiLivePlay
 {
@@ -595,5 +598,84 @@ namespace CyveNo.Views.MultiLivePlay
                 break;
             }
         }
+
+        // ---- members carried over from VlcPlayerPanelItem.xaml.cs (left out of the build) ----
+        public event Func<string, object, object> BusinessCallBackTrigger;
+        public PlayerStateTypeEnum PlayerStateType { get; private set; }
+
+
+        /// <summary>
+        /// Playback starts on a background task, so the return is always true. Failures arrive
+        /// later as PlayerError through PlayerStateChanged.
+        /// </summary>
+        public bool PlayUrl(string url, int is_upload)
+        {
+            AsyncExecuteHelper.CreateTask($"分屏{Id}-PlayUrl：{LogHelper.RetEncrptMsg(url)}", () =>
+            {
+                // The URL is saved before the try, so ReConnectURL can retry even a URL that
+                // failed to play.
+                _lastPlayingUrl = url;
+                try
+                {
+                    VlcPlayer.userInfor = userInfor;
+                    // Blur is on only when resolution is 0 and the setting is enabled. Otherwise
+                    // it is set to 0 explicitly, so a reused tile does not keep blur from its
+                    // previous stream.
+                    if (VlcPlayer.userInfor.resolution == 0 && SaveSettingData.IsGaussiblurFilter)
+                    {
+                        VlcPlayer.VideoGaussianblur(1);
+                    }
+                    else
+                    {
+                        VlcPlayer.VideoGaussianblur(0);
+                    }
+                    // For devices whose source is "20", the security tags are set before Play so
+                    // the stream opens with them. If the key auth or its data is null, a null
+                    // security level is passed.
+                    if (VlcPlayer.userInfor.deviceSource == "20")
+                    {
+                        VlcPlayer?.SetTags("Media35114Init", new object[] { "fp/codec/security_level", Media35114Mgr.m_S_UkeyAuth?.data?.securityLevel });
+                        VlcPlayer?.SetTags("Media35114Init", new object[] { "fp/codec/channel_id", VlcPlayer.userInfor.uid });
+                        VlcPlayer?.SetTags("Media35114Init", new object[] { "fp/codec/token", Media35114Mgr.m_UkeyToken });
+                    }
+                    VlcPlayer.Play(url, PlayType.STREAM, true, is_upload);
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.WriteLog($"分屏{Id}-PlayUrl异常：{ex}");
+                    InvokePlayerStateChanged(PlayerStateTypeEnum.PlayerError);
+                }
+            });
+
+            return true;
+        }
+
+
+        public void VideoGaussianblur(int value)
+        {
+            VlcPlayer?.VideoGaussianblur(value);
+        }
+
+        public void InvokePlayerStateChanged(PlayerStateTypeEnum playerState)
+        {
+
+            Console.WriteLine($"InvokePlayerStateChanged业务状态回调：{playerState}");
+            // After Dispose, state changes are dropped and PlayerStateType keeps its last value.
+            if (_isShuttingDown)
+            {
+                return;
+            }
+            PlayerStateType = playerState;
+            PlayerStateChanged?.Invoke(playerState);
+        }
+
+
+        public object InvokeBusinessCallbackTrigger(string arg1, object arg2)
+        {
+            // Whatever subscribers return is discarded; the host always gets null.
+            BusinessCallBackTrigger?.Invoke(arg1, arg2);
+            return null;
+        }
+
     }
 }

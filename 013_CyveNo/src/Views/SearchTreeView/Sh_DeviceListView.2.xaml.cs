@@ -14,6 +14,10 @@ using TELNERIO.VLCPlayerForm;
 using CyveNo.Function;
 using CyveNo.ViewModels;
 using CyveNo.Views.CascadeTreeView.Vms;
+using CALVOTEC.Views.Controls;
+using CyveNo.Views.IOT;
+using CyveNo.Views.SearchTreeView;
+using CyveNo.Views.SettingPage;
 
 namespace CyveNo.Views.SearchTreeView
 {
@@ -331,5 +335,33 @@ namespace CyveNo.Views.SearchTreeView
                 }
             });
         }
+
+        // ---- members carried over from Sh_DeviceListView.xaml.cs (left out of the build) ----
+
+        private void nvrChaRuImg_Click(object sender, RoutedEventArgs e)
+        {
+            var data = (sender as IconButton).DataContext as CameraItemVM;
+            if (data != null)
+            {
+                // Only IsGbNvr == 0 opens the NVR detail window.
+                if (data.IsGbNvr == 0)
+                {
+                    NVRDeviceDetailWindow nvrDeviceDetailWindow = new NVRDeviceDetailWindow(data.id);
+                    nvrDeviceDetailWindow.ShowDialog();
+                }
+            }
+        }
+
+
+        private void btn_iot_Click(object sender, RoutedEventArgs e)
+        {
+            var data = (sender as Button).DataContext as CameraItemVM;
+            if (data == null)
+                return;
+            RelIotDeviceWindow relIotDeviceWindow = new RelIotDeviceWindow(data.id, data.DisplayName, data.IsRelatedIot);
+            // Non-modal, so several IoT windows can be open at once.
+            relIotDeviceWindow.Show();
+        }
+    }
     }
 }

@@ -12,6 +12,9 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using IModelDataHandle;
 using CyveNo.ViewModels;
+using IModelDataHandle.NetData.AlroRen;
+using IModelDataHandle.NetData.CloudEyes;
+using IModelDataHandle.ResponseModel;
 
 namespace CyveNo.Views.SettingPage
 {
@@ -410,5 +413,24 @@ namespace CyveNo.Views.SettingPage
                 btnCopy2.IsEnabled = true;
             }
         }
+
+        // ---- members carried over from DeviceDetailWindow.2.xaml.cs (left out of the build) ----
+
+        /// <summary>
+        /// Listeners are registered here, not on Loaded, so they exist before the requests sent in
+        /// Loaded can answer. The path title starts collapsed and is shown only for tree types "1"
+        /// and "2".
+        /// </summary>
+        public DeviceDetailWindow(string deviceCode, string deviceName, string treeType = null)
+        {
+            this.InitializeComponent();
+            m_deviceName = deviceName;
+            m_deviceCode = deviceCode;
+            m_treeType = treeType;
+            tbDevicePathTitle.Visibility = Visibility.Collapsed;
+            EventMgr.AddListener(S_GetDeviceAbility._ID, OnDeviceAbility);
+            EventMgr.AddListener(S_GetDeviceFullPath._ID, OnDeviceFullPath);
+        }
+
     }
 }

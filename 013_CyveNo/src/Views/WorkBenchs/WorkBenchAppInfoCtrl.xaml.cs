@@ -22,6 +22,18 @@ using CyveNo.ViewForEyes.WebAICenter;
 using CyveNo.ViewModels;
 using CyveNo.Views.CloudRadio;
 using CyveNo.Views.CloudRadio.VM;
+using CyveNo.Event;
+using CyveNo.SaveData;
+using CyveNo.VM;
+using CyveNo.Views.CarSearch;
+using CyveNo.Views.EpitomeTime;
+using CyveNo.Views.FaceCaptureViews;
+using CyveNo.Views.Patrol;
+using IModelDataHandle.ResponseModel.AI;
+using IModelDataHandle.ResponseModel;
+using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
+using System.Windows.Threading;
 
 namespace CyveNo.Views.WorkBenchs
 {
@@ -1745,5 +1757,157 @@ namespace CyveNo.Views.WorkBenchs
                     break;
             }
         }
+
+        // ---- members carried over from WorkBenchAppInfoCtrl.2.xaml.cs (left out of the build) ----
+
+        private void CheckBindChildControl(string ctName)
+        {
+            switch (ctName)
+            {
+                case "faceCaptureCtrl":
+                    var faceCaptureCtrl = new CyveNo.Views.FaceCaptureViews.FaceCaptureCtrl();
+                    faceCaptureCtrl.Name = "faceCaptureCtrl";
+                    var faceCaptureWindow = new WorkBenchAppWindow("人脸抓拍", 1230);
+                    faceCaptureWindow.contentControl.Children.Add(faceCaptureCtrl);
+                    faceCaptureWindow.ShowDialog();
+                    break;
+                case "carSearchCtrl":
+                    var carSearchCtrl = new CyveNo.Views.CarSearch.CarSearchAICtrl();
+                    carSearchCtrl.Name = "carSearchAICtrl";
+                    var carSearchWindow = new WorkBenchAppWindow("车牌抓拍", 1230);
+                    carSearchWindow.contentControl.Children.Add(carSearchCtrl);
+                    carSearchWindow.ShowDialog();
+                    break;
+                case "patrolCtrl":
+                    var patrolCtrl = new CyveNo.Views.Patrol.PatrolCtrl();
+                    patrolCtrl.Name = "patrolCtrl";
+                    var patrolWindow = new WorkBenchAppWindow("画面异常巡检", 1230);
+                    patrolWindow.contentControl.Children.Add(patrolCtrl);
+                    patrolWindow.ShowDialog();
+                    break;
+                case "epitomeTimeCtrl":
+                    var epitometimeCtrl = new EpitomeTimeCtrl();
+                    epitometimeCtrl.Name = "epitomeTimeCtrl";
+                    var epitometimeWindow = new WorkBenchAppWindow("时光缩影", 1230);
+                    epitometimeWindow.contentControl.Children.Add(epitometimeCtrl);
+                    epitometimeWindow.ShowDialog();
+                    break;
+                case "cloudRadioPage":
+                    // The role check is repeated here because this case can be reached through the
+                    // event bus, not only from the menu.
+                    if (LoginUserModel.roleType != 2)
+                        return;
+                    var cloudRadioPage = new CyveNo.Views.CloudRadio.CloudRadioPage();
+                    cloudRadioPage.Name = "cloudRadioPage";
+                    var cloudRadioWindow = new WorkBenchAppWindow("天翼云播", 1230);
+                    cloudRadioWindow.contentControl.Children.Add(cloudRadioPage);
+                    cloudRadioWindow.ShowDialog();
+                    break;
+                case "managerCenterCtrl":
+                    ManagementCenterWeb managementCenterCtrl = new ManagementCenterWeb("");
+                    var managerCenterWindow = new WorkBenchAppWindow("管理中心", 1230);
+                    managerCenterWindow.contentControl.Children.Add(managementCenterCtrl);
+                    managerCenterWindow.ShowDialog();
+                    break;
+                case "VirtualExperienceCtrl":
+                    // The virtual-experience page is built on the shared base URL rather than
+                    // taken from a server item.
+                    WorkBenchNormalWeb wbVirtualExperienceControl = new WorkBenchNormalWeb(NetDataBase._BaseURLs + "/eh5/virtually-web/#/virtuals");
+                    var virtualExperienceCtrlWindow = new WorkBenchAppWindow("虚拟体验", 1230);
+                    virtualExperienceCtrlWindow.contentControl.Children.Add(wbVirtualExperienceControl);
+                    virtualExperienceCtrlWindow.ShowDialog();
+                    break;
+                default:
+                    // Unknown names are looked up first by display name among the AI items and
+                    // then among the industry apps. A name shared by both lists always opens the
+                    // AI item.
+                    ApplicationDetailModel aiMenu = AIModelList.Find(t => t.appName == ctName);
+                    if (aiMenu != null && aiMenu.appType != null && aiMenu.appId != null)
+                    {
+                        var wb = new MoreAppWeb(aiMenu.appType, aiMenu.appId);
+                        wb.Name = aiMenu.appName;
+                        var window = new WorkBenchAppWindow(aiMenu.appName, 1230);
+                        window.contentControl.Children.Add(wb);
+                        window.ShowDialog();
+                    }
+                    else
+                    {
+                        ApplicationDetailModel appMenu = ProAppModelList.Find(t => t.appName == ctName);
+
+                        // Industry apps open through GrantMenuWindow, which receives the whole
+                        // model. An app with a blank appId is only logged.
+                        if (appMenu != null && !string.IsNullOrWhiteSpace(appMenu.appId))
+                        {
+                            GrantMenuWindow grantMenuWindow = new GrantMenuWindow(appMenu);
+                            grantMenuWindow.ShowDialog();
+                        }
+                        else
+                        {
+                            LogHelper.WriteLog("绑定" + ctName + "控件失败", LogType.WARN);
+                        }
+                    }
+
+                    break;
+            }
+        }
+
+
+        private void SendTalleViaLog(string appType)
+        {
+            switch (appType)
+            {
+                case "1"://入侵检测
+                    TalleViaLogHelper.AddTalleViaLog(null, "153000", "", "pc_AIcenter_regionIntrusion", "");
+                    break;
+                case "2"://人流统计
+                    TalleViaLogHelper.AddTalleViaLog(null, "154000", "", "pc_AIcenter_flowStatistics", "");
+                    break;
+                case "3"://厨帽限制
+                    TalleViaLogHelper.AddTalleViaLog(null, "158000", "", "pc_AIservices_Chumao", "");
+                    break;
+                case "4"://吸烟监测
+                    TalleViaLogHelper.AddTalleViaLog(null, "158000", "", "pc_AIservices_Chouyan", "");
+                    break;
+                case "5"://口罩监测
+                    TalleViaLogHelper.AddTalleViaLog(null, "158000", "", "pc_AIservices_Kouzhao", "");
+                    break;
+                case "6"://玩手机监测
+                    TalleViaLogHelper.AddTalleViaLog(null, "158000", "", "pc_AIservices_WanShouji", "");
+                    break;
+                case "7"://火情监测
+                    TalleViaLogHelper.AddTalleViaLog(null, "158000", "", "pc_AIservices_Huoqin", "");
+                    break;
+                case "9"://人脸AI
+                    TalleViaLogHelper.AddTalleViaLog(null, "158000", "", "pc_AIservices_FaceAI", "");
+                    break;
+                case "10"://车牌AI
+                    TalleViaLogHelper.AddTalleViaLog(null, "158000", "", "pc_AIservices_CarAI", "");
+                    break;
+                // Industry apps use menuName as appType, so these cases match the app names from
+                // the server.
+                case "平安慧眼":
+                    TalleViaLogHelper.AddTalleViaLog(null, "160000", "", "pc_applicationCenter_pahy", "");
+                    break;
+                case "智慧商企":
+                    TalleViaLogHelper.AddTalleViaLog(null, "160000", "", "pc_applicationCenter_zhsq", "");
+                    break;
+                case "明厨亮灶":
+                    TalleViaLogHelper.AddTalleViaLog(null, "160000", "", "pc_applicationCenter_mclz", "");
+                    break;
+                case "天翼应急":
+                    TalleViaLogHelper.AddTalleViaLog(null, "160000", "", "pc_applicationCenter_tyyj", "");
+                    break;
+                case "视图库":
+                    TalleViaLogHelper.AddTalleViaLog(null, "160000", "", "pc_applicationCenter_1400stk", "");
+                    break;
+                default:
+                    LogHelper.WriteLog("当前appType为" + appType, LogType.INFO);
+                    // Any appType without its own case is logged under an event name built from
+                    // the appType text itself.
+                    TalleViaLogHelper.AddTalleViaLog(null, "158000", "", "pc_services_" + appType, "");
+                    break;
+            }
+        }
+
     }
 }

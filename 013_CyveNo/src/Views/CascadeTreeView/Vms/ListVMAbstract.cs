@@ -39,6 +39,9 @@ using CyveNo.Models.DataModel.Patrol;
 using CyveNo.Views.Patrol;
 using CyveNo.Views.DevicePackage;
 using CyveNo.Views.AIServicePackage;
+using CyveNo.Actions;
+using CyveNo.Event;
+using System.ComponentModel;
 
 namespace CyveNo.Views.CascadeTreeView.Vms
 {
@@ -1785,5 +1788,31 @@ namespace CyveNo.Views.CascadeTreeView.Vms
             return resultItem;
         }
         #endregion
+
+        // ---- members carried over from ListVMAbstract.2.cs (left out of the build) ----
+        public static DateTime m_doubleClickTime = new DateTime();
+        public static DateTime m_requestDataTime = new DateTime();
+
+        /// <summary>
+        /// 双击节点，打开设备
+        /// </summary>
+        /// <param name="obj">选中的节点</param>
+        public void OpenDevice(object obj)
+        {
+            // obj must be a CameraItemVM; any other type fails on the next line.
+            CameraItemVM SelectedValue = obj as CameraItemVM;
+            SelectedValue.IsHighlight = true;
+            OpenCameras(SelectedValue);
+        }
+
+
+        /// <summary>
+        /// 回放设备
+        /// </summary>
+        public void PlaybackDevice(CameraItemVM item)
+        {
+            EventMgr.TriggerEvent(EventId.NotifyDoubleClickItemToCloudSearch, item);
+        }
+
     }
 }

@@ -24,6 +24,15 @@ using CefSharp;
 using IModelDataHandle.ResponseModel.AlertInfo;
 using IModelDataHandle.NetData.CloudEyes.AlertInfo;
 using CyveNo.Views.IOT;
+using CyveNo.Event;
+using DrareTra;
+using System.Configuration;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows.Media;
+using TELNERIO.Jpush;
 
 namespace CyveNo.Views.MessageSend.VM
 {
@@ -655,5 +664,346 @@ namespace CyveNo.Views.MessageSend.VM
 
         #endregion
 
+
+        // ---- members carried over from MessageBoxBarVM.2.cs (left out of the build) ----
+
+		private JpushDll.MsgProcCallBackFunc JpushMsgCallBack;
+
+
+		private JpushDll.TagAliasCallBackFunc JpushTagaliasCallBack;
+
+
+		private bool isInit;
+
+
+		private bool createData;
+
+
+		private bool isPlayingMp3 = false;
+
+
+		private AudioFilePlayer audioFilePlayer;
+
+
+		private bool needShow;
+
+
+		[return: MarshalAs(UnmanagedType.I4)]
+		public int TagAliasCallBackFunc([MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] byte[] data, [MarshalAs(UnmanagedType.I4)] int size)
+		{
+			return 0;
+		}
+
+
+		[return: MarshalAs(UnmanagedType.I4)]
+		public int MsgProcCallBackFunc([MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] byte[] msg, [MarshalAs(UnmanagedType.I4)] int size)
+		{
+			try
+			{
+				string text = Encoding.UTF8.GetString(msg);
+				Console.WriteLine("消息通知内容：" + text);
+				LogHelper.WriteLog("消息通知内容：" + text, LogType.INFO, "", "");
+				// Both payload shapes are read from the same struct. A missing JSON member leaves
+				// its default, so alertType is 0 rather than -1.
+				jpushMsg jpushMsg = JsonHelper.JsonDeserializeByObj<jpushMsg>(text);
+				if (jpushMsg.extras.alertType == -1)
+				{
+					EventMgr.TriggerEvent(EventId.NotifyUploadLog);
+				}
+				else
+				{
+					MsgMoveModel msgMoveModel = new MsgMoveModel();
+					msgMoveModel.msgType = jpushMsg.m_content.n_extras.alertType;
+					msgMoveModel.DateTime = jpushMsg.m_content.n_extras.alertTime;
+					msgMoveModel.createTime = jpushMsg.m_content.n_extras.alertTime;
+					msgMoveModel.MsgTypeName = jpushMsg.m_content.n_extras.detailMsg;
+					msgMoveModel.DeviceCode = jpushMsg.m_content.n_extras.deviceCode;
+					msgMoveModel.DeviceName = jpushMsg.m_content.n_extras.deviceName;
+					msgMoveModel.msgId = jpushMsg.m_content.n_extras.alertId;
+					msgMoveModel.featureId = jpushMsg.m_content.n_extras.featureId;
+					msgMoveModel.IsEmphasize = false;
+					// Unlisted types, such as 8, 9 or 0, get no icon and stay unemphasized. Types
+					// 3, 5, 14, 17, 20, 21 and 23 are flagged IsEmphasize.
+					switch (msgMoveModel.msgType)
+					{
+					case 1:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["OfflineIcon"] as ImageSource;
+						break;
+					case 2:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["ScreenChangeIcon"] as ImageSource;
+						break;
+					case 3:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["PictureAbnormalIcon"] as ImageSource;
+						msgMoveModel.IsEmphasize = true;
+						break;
+					case 4:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["EpitomeOfTimeIcon"] as ImageSource;
+						break;
+					case 5:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["RegionalIntrusionMaskAiIcon"] as ImageSource;
+						msgMoveModel.IsEmphasize = true;
+						break;
+					case 6:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["CarAiIcon"] as ImageSource;
+						break;
+					case 7:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["FaceIcon"] as ImageSource;
+						break;
+					case 10:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["OnLineIcon"] as ImageSource;
+						break;
+					case 11:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["SomeoneMovesIcon"] as ImageSource;
+						break;
+					case 12:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["PassengerFlowStatisticsIcon"] as ImageSource;
+						break;
+					case 13:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["KitchenIcon"] as ImageSource;
+						break;
+					case 14:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["SmokeIcon"] as ImageSource;
+						msgMoveModel.IsEmphasize = true;
+						break;
+					case 15:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["MaskIcon"] as ImageSource;
+						break;
+					case 16:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["PhoneIcon"] as ImageSource;
+						break;
+					case 17:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["FireIcon"] as ImageSource;
+						msgMoveModel.IsEmphasize = true;
+						break;
+					case 18:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["FacePinganIcon"] as ImageSource;
+						break;
+					case 19:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["CarPinganIcon"] as ImageSource;
+						break;
+					case 20:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["RegionalIntrusionMaskPinganIcon"] as ImageSource;
+						msgMoveModel.IsEmphasize = true;
+						break;
+					case 21:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["ElephantIcon"] as ImageSource;
+						msgMoveModel.IsEmphasize = true;
+						break;
+					case 22:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["ElectricVehicleIcon"] as ImageSource;
+						break;
+					case 23:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["RegionalIntrusionMaskWaterIcon"] as ImageSource;
+						msgMoveModel.IsEmphasize = true;
+						break;
+					case 24:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["DetentionAlarmIcon"] as ImageSource;
+						break;
+					case 25:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["CrowdGatheringIcon"] as ImageSource;
+						break;
+					case 26:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["ProtectiveClothingIcon"] as ImageSource;
+						break;
+					case 27:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["ParabolaIcon"] as ImageSource;
+						break;
+					case 28:
+						msgMoveModel.BgImageUrl = Application.Current.Resources["SafeCapIcon"] as ImageSource;
+						break;
+					}
+					EventMgr.TriggerEvent(EventId.NotifySetMsgWindowsShowMsg, msgMoveModel);
+				}
+			}
+			catch (Exception ex)
+			{
+				LogHelper.WriteLog("消息通知错误：" + ex.Message, LogType.ERROR, "", "");
+			}
+			return 0;
+		}
+
+
+		private void HandleWindowDeactivated(object obj)
+		{
+			AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("主窗口大小改变时触发改变消息菜单栏页面", delegate
+			{
+				popup.IsOpen = false;
+			});
+		}
+
+
+		private void JpushSubscribeMsg()
+		{
+			LogHelper.WriteLog("订阅 消息推送isInit:" + isInit, LogType.RUNNING, "", "");
+			if (!isInit)
+			{
+				LogHelper.WriteLog("初始化jpush", LogType.RUNNING, "", "");
+				try
+				{
+					// createData decides the alias retry rule further down: retry until 0 if the
+					// folder exists, otherwise until -899.
+					System.IO.Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "/jpush");
+					createData = true;
+				}
+				catch (System.IO.IOException ex)
+				{
+					createData = false;
+					LogHelper.WriteLog("消息通知创建文件夹错误：" + ex, LogType.INFO, "", "");
+				}
+				isInit = true;
+				// Throws if BASEURL is missing from appSettings. A value containing "beta" selects
+				// the first address.
+				if (ConfigurationManager.AppSettings["BASEURL"].Contains("beta"))
+				{
+					JpushDll.addConnectAddress(Encoding.ASCII.GetBytes("203.0.113.10"), 3000);
+				}
+				else
+				{
+					JpushDll.addConnectAddress(Encoding.ASCII.GetBytes("connect-push.example"), 3000);
+				}
+				string jpushDecryptAppsecret = NetConfig.jpushDecryptAppsecret;
+				byte[] value = Encoding.ASCII.GetBytes(jpushDecryptAppsecret);
+				byte[] value2 = Encoding.ASCII.GetBytes("YOUR_APP_PACKAGE_ID");
+				string text = System.Windows.Forms.Application.StartupPath + "\\jpush\\";
+				Console.WriteLine(text);
+				byte[] value3 = Encoding.ASCII.GetBytes(text);
+				JpushInitTalleVia jpush = new JpushInitTalleVia();
+				jpush.behaviorId = "10001";
+				jpush.behaviorName = "极光初始化";
+				int value4 = JpushDll.init(value, value2, value3);
+				// Retries with no delay until init returns 0, blocking this caller for the whole
+				// time.
+				while (value4 != 0)
+				{
+					jpush.connectStatus = 2;
+					jpush.registrationId = "";
+					isInit = false;
+					TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush));
+					value4 = JpushDll.init(value, value2, value3);
+				}
+				jpush.connectStatus = 1;
+				// The 32-byte buffer is decoded whole, so any unused trailing zero bytes remain as
+				// '\0' characters in text2.
+				byte[] array = new byte[32];
+				value4 = JpushDll.getRegistrationID(array);
+				string text2 = Encoding.ASCII.GetString(array);
+				while (value4 != 0)
+				{
+					jpush.registrationId = "";
+					TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush));
+					value4 = JpushDll.getRegistrationID(array);
+					text2 = Encoding.ASCII.GetString(array);
+				}
+				jpush.registrationId = text2;
+				TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush));
+				LogHelper.WriteLog("regid:" + text2, LogType.RUNNING, "", "");
+				// runLoop blocks inside the native library, so it gets its own thread. Callbacks
+				// are registered there before the loop starts.
+				new Thread(runLoop).Start();
+			}
+			// Runs after a 1000 ms delay. The alias is first cleared, then set to
+			// vcp_alert_<userId>, each retried once a second until its success code.
+			AsyncExecuteHelper.AsyncExecuteWaitForSeconds("消息通知内容订阅", delegate
+			{
+				JpushAliasTalleVia jpush2 = new JpushAliasTalleVia();
+				jpush2.behaviorId = "10003";
+				jpush2.behaviorName = "删除极光别名";
+				jpush2.alias = "";
+				int num = JpushDll.setAlias(Encoding.ASCII.GetBytes(""));
+				jpush2.aliasCode = num;
+				LogHelper.WriteLog("消息通知内容解订阅的状态：" + num, LogType.RUNNING, "", "");
+				TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush2));
+				while (num != 0)
+				{
+					Thread.Sleep(1000);
+					num = JpushDll.setAlias(Encoding.ASCII.GetBytes(""));
+					jpush2.aliasCode = num;
+					TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush2));
+				}
+				LogHelper.WriteLog("消息通知内容解订阅成功", LogType.RUNNING, "", "");
+				JpushAliasTalleVia jpush3 = new JpushAliasTalleVia();
+				jpush3.behaviorId = "10002";
+				jpush3.behaviorName = "设置极光别名";
+				int num2 = JpushDll.setAlias(Encoding.ASCII.GetBytes("vcp_alert_" + LoginUserModel.userId));
+				LogHelper.WriteLog("消息通知内容订阅的状态：" + num2, LogType.RUNNING, "", "");
+				jpush3.alias = "vcp_alert_" + LoginUserModel.userId;
+				jpush3.aliasCode = num2;
+				TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush3));
+				// With createData false, the loop ends only on -899, so a 0 result keeps it
+				// retrying.
+				while (createData ? (num2 != 0) : (num2 != -899))
+				{
+					Thread.Sleep(1000);
+					num2 = JpushDll.setAlias(Encoding.ASCII.GetBytes("vcp_alert_" + LoginUserModel.userId));
+					jpush3.alias = "vcp_alert_" + LoginUserModel.userId;
+					jpush3.aliasCode = num2;
+					TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush3));
+				}
+				LogHelper.WriteLog("消息通知内容订阅的状态：" + num2, LogType.RUNNING, "", "");
+				if (num2 == 0)
+				{
+					LogHelper.WriteLog("消息通知内容订阅成功", LogType.RUNNING, "", "");
+				}
+			}, 1000);
+			LogHelper.WriteLog("消息通知内容订阅的id：vcp_alert_" + LoginUserModel.userId, LogType.INFO, "", "");
+		}
+
+
+		/// <summary>
+		/// The callbacks must be registered before JpushDll.runLoop, which does not return while
+		/// the loop runs.
+		/// </summary>
+		public void runLoop()
+		{
+			JpushDll.setTagAliasCallback(JpushTagaliasCallBack);
+			JpushDll.setMsgCallback(JpushMsgCallBack);
+			JpushDll.runLoop();
+		}
+
+
+		public void PlayingVoice()
+		{
+			try
+			{
+				Task.Factory.StartNew(delegate
+				{
+					// If the sound is already playing when the task starts, it waits for it to end
+					// and does not replay, so bursts of alerts give one sound.
+					isPlayingMp3 = false;
+					if (audioFilePlayer == null)
+					{
+						audioFilePlayer = new AudioFilePlayer();
+					}
+					// The lock on the shared player serializes tasks started by quick, successive
+					// alerts.
+					lock (audioFilePlayer)
+					{
+						if (wavePlayer == null)
+						{
+							Console.WriteLine("wavePlayer == null进行第一次播放！");
+							wavePlayer = audioFilePlayer.openAudioFile(System.Windows.Forms.Application.StartupPath + "\\Music\\warning.mp3");
+						}
+						Console.WriteLine($"此时的告警音频播放状态为：{wavePlayer.PlaybackState}");
+						while (wavePlayer.PlaybackState == PlaybackState.Playing)
+						{
+							isPlayingMp3 = true;
+							Thread.Sleep(100);
+							Console.WriteLine("告警声音正在播放中，不反复播放！");
+						}
+						if (!isPlayingMp3)
+						{
+							Console.WriteLine("再次触发告警声音！");
+							wavePlayer = audioFilePlayer.openAudioFile(System.Windows.Forms.Application.StartupPath + "\\Music\\warning.mp3");
+							Thread.Sleep(20);
+						}
+					}
+				});
+			}
+			catch (Exception ex)
+			{
+				LogHelper.WriteLog("播放告警声音发生异常！" + ex.ToString(), LogType.ERROR, "", "");
+			}
+		}
+	}
     }
 }

@@ -9,6 +9,13 @@ using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.ViewModels;
 using CyveNo.Views.MoreAppPage.RegionalInvasion.Vm;
+using CyveNo.Event;
+using DrareTra.Event;
+using DrareTra.Net;
+using IModelDataHandle.NetData.CloudEyes.AlertInfo;
+using IModelDataHandle.NetData.CloudEyes;
+using IModelDataHandle.ResponseModel;
+using System.Windows.Threading;
 
 namespace CyveNo.Views.MoreAppPage.RegionalInvasion
 {
@@ -305,5 +312,21 @@ namespace CyveNo.Views.MoreAppPage.RegionalInvasion
             // click point. Before any press, that point is (0,0).
             UIHelper.DowheelZoom(transformGroup, this.mouseXY, value);
         }
+
+        // ---- members carried over from VideoCapturePictureWindow.2.xaml.cs (left out of the build) ----
+        private Point mousePos;
+        private Thickness _mouseDownMargin;
+
+        /// <summary>
+        /// Builds the view model and makes it the DataContext, so every binding and command in the
+        /// XAML resolves against it.
+        /// </summary>
+        public VideoCapturePictureWindow(MsgMoveModel m_detailModel, string m_sortArrStr, int m_code, S_GetSnapImgV3 m_dataModel)
+        {
+            InitializeComponent();
+
+            VM = new VideoCapturePictureVM(this, m_detailModel, m_sortArrStr, m_code, m_dataModel);
+        }
+
     }
 }

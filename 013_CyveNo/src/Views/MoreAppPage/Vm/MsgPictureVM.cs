@@ -17,6 +17,8 @@ using DrareTra.Net;
 using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.ViewModels;
+using CyveNo.Event;
+using HandyControl.Tools.Extension;
 
 namespace CyveNo.Views.MoreAppPage.Vm
 {
@@ -777,5 +779,36 @@ namespace CyveNo.Views.MoreAppPage.Vm
             UIHelper.GetDeviceInfomation(cameraItem, netData, this, objArg[2]);
         }
         #endregion
+
+        // ---- members carried over from MsgPictureVM.2.cs (left out of the build) ----
+
+        public MsgPictureVM(MsgPictureWindow window, System.Windows.Media.ImageSource img, MsgMoveModel m_detailModel)
+        {
+            win = window;
+            VideoImage = img;
+            detailModel = m_detailModel;
+
+            DeviceName = m_detailModel.DeviceName;
+            DeviceCode = m_detailModel.DeviceCode;
+            MsgTypeName = m_detailModel.MsgTypeName;
+            IsMsgBar = m_detailModel.IsMsgBar;
+
+            CreateDateTime = m_detailModel.createTime;
+            cameraItem.id = DeviceCode;
+            cameraItem.DisplayName = DeviceName;
+            cameraItem.TreeNodeType = 3;
+
+            Window_LoadedCommand = new CommandBase(Window_Load);
+            Window_ClosingCommand = new CommandBase(Window_Closing);
+            PlaybackCommand = new CommandBase(Playback);
+            VoiceIntercomCommand = new CommandBase(VoiceIntercom);
+            PreviewCommand = new CommandBase(Preview);
+            ZoomInCommand = new CommandBase(ZoomIn);
+            ZoomOutCommand = new CommandBase(ZoomOut);
+            DownloadCommand = new CommandBase(Download);
+
+            Window_DeactivatedCmd = new CommandBase(RalleRel_Deactivated);
+        }
+        #region 属性命令绑定
     }
 }

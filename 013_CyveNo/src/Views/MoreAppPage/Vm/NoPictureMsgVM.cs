@@ -19,6 +19,8 @@ using CyveNo.Models.DataModel.Patrol;
 using CyveNo.ViewModels;
 using CyveNo.Views.PassengerStatistics;
 using CyveNo.Views.Patrol;
+using CyveNo.Event;
+using HandyControl.Tools.Extension;
 
 namespace CyveNo.Views.MoreAppPage.Vm
 {
@@ -528,5 +530,45 @@ namespace CyveNo.Views.MoreAppPage.Vm
             UIHelper.GetDeviceInfomation(cameraItem, m_DataBase, this, args[2]);
 
         }
+
+        // ---- members carried over from NoPictureMsgVM.2.cs (left out of the build) ----
+
+        public NoPictureMsgVM(NoPictureMsgWindow window, MsgMoveModel m_detailModel)
+        {
+            CreateDateTime = m_detailModel.createTime;
+            MsgTypeName = m_detailModel.MsgTypeName;
+            DeviceCode = m_detailModel.DeviceCode;
+            DeviceName = m_detailModel.DeviceName;
+            win = window;
+            IsMsgBar = m_detailModel.IsMsgBar;
+            detailModel = m_detailModel;
+            cameraItem.id = DeviceCode;
+            cameraItem.DisplayName = DeviceName;
+            cameraItem.TreeNodeType = 3;
+            Window_LoadedCommand = new CommandBase(Window_Load);
+            Window_ClosingCommand = new CommandBase(Window_Closing);
+            PlaybackCommand = new CommandBase(Playback);
+            ReportCommand = new CommandBase(Report);
+            PreviewCommand = new CommandBase(Preview);
+
+            // Only these four message types get a placeholder; any other type leaves VideoImage
+            // null.
+            switch (detailModel.msgType)
+            {
+                case MsgCenterEnum.MessageType.DeviceOffline:
+                    VideoImage = System.Windows.Application.Current.Resources["OfflineSmallBackground"] as ImageSource;
+                    break;
+                case MsgCenterEnum.MessageType.DeviceOnline:
+                    VideoImage = System.Windows.Application.Current.Resources["OnlineSmallBackground"] as ImageSource;
+                    break;
+                case MsgCenterEnum.MessageType.PassengerCall:
+                    VideoImage = System.Windows.Application.Current.Resources["PassengerSmallBackground"] as ImageSource;
+                    break;
+                case MsgCenterEnum.MessageType.DutyAbnormal:
+                    VideoImage = System.Windows.Application.Current.Resources["PictureAbnormalSmallBackground"] as ImageSource;
+                    break;
+            }
+        }
+
     }
 }

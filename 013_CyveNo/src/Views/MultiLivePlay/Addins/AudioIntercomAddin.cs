@@ -19,6 +19,14 @@ using System.Threading.Tasks;
 using System.Timers;
 using CyveNo.Device;
 using CyveNo.ViewModels;
+using CyveNo.Event;
+using CyveNo.Function;
+using CyveNo.Net;
+using CyveNo.SaveData;
+using DrareTra;
+using IModelDataHandle;
+using NAudio.Wave;
+using TELNERIO.VLCPlayerForm;
 #endregion
 
 namespace CyveNo.Views.MultiLivePlay.Addins
@@ -1230,5 +1238,204 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 			this.ResetIntercomTimer();
 			return true;
 		}
+
+        // ---- members carried over from AudioIntercomAddin.2.cs (left out of the build) ----
+        #region Callback定义
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        public delegate void SetAddDeviceByCTEIEventCallback(int msg);
+
+
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        public delegate void statusCallback(KjPCSdk.VOICE_TALK_STATUS status, ref IntPtr p, KjPCSdk.VOICE_TALK_ERROR_CODE errCode, [MarshalAs(UnmanagedType.LPStr)] string errMsg);
+        #endregion
+
+        private static KjPCSdk.VOICE_TALK_STATUS m_CallBackStatus_PCSDK;
+        private static CaptureState lastState;
+
+        /// <summary>
+        /// 开启语音对讲
+        /// </summary>
+        /// <returns>开启是否成功</returns>
+        public async Task<bool> Open()
+        {
+            if (!IsTalkEnable)
+            {
+                DrareTra.Helpers.TalleViaLogHelper.AddTalleViaLog(null, "30000", "", "pc_live_talk_fail", PBlock.PlayInfo.uid);
+
+                MessageBox_Ext.Show("未检测到麦克风");
+                return false;
+            }
+
+            var deviceItem = DeviceTreeFunction.GetCurrentDeviceItem(PBlock.PlayInfo.uid, PBlock.PlayInfo.treeType);
+            if (deviceItem == null)
+            {
+                MessageBox_Ext.Show("开启语音对讲失败，请稍后再试！");
+                return false;
+            }
+
+            m_intercomSeconds = 0;
+
+            m_FwVersion = PBlock.PlayInfo.fwVersion;
+
+            if (deviceItem.deviceSource == (int)TYDeviceSource.SecurityNVRLocal || deviceItem.deviceSource == (int)TYDeviceSource.SecurityIPCLocal || deviceItem.deviceSource == (int)TYDeviceSource.ServerPlatform || deviceItem.deviceSource == (int)TYDeviceSource.ESeeBoxLocal)
+            {
+                MessageBox_Ext.Show(@"如果设备不支持，设备不会有反应提示");
+                IsOpened = await OpenTalkingGBSB_PCSDK();
+            }
+            else
+            {   
+                #region  分设备类型对讲
+                switch (m_FwVersion)
+                {
+                    case 2: //3.0设备
+                        IsOpened = await OpenTalking_Valdelio();
+                        break;
+                    case 3: //4.0设备
+                        IsOpened = await OpenTalking_PCSDK();
+                        break;
+                    default: //2.0设备
+                        IsOpened = await OpenTalking_Calnevio();
+                        break;
+                }
+                #endregion
+            }
+            
+
+            if (IsOpened)
+            {
+                m_intercomTimer.Start();
+            }
+            else if (m_FwVersion != 2)
+                MessageBox_Ext.Show("开启语音对讲失败，请稍后再试！");
+
+            EventMgr.TriggerEvent(EventId.AudioIntercomAddinTalkOpen, new object[] { PBlock.Id, IsOpened});
+            return IsOpened;
+        }
+
+
+        /// <summary>
+        /// 语音对讲Callback回调
+        /// </summary>
+        /// <param name="status"></param>
+        /// <param name="p"></param>
+        /// <param name="errCode"></param>
+        /// <param name="errMsg"></param>
+        public static void voiceTalkStatusCallback(KjPCSdk.VOICE_TALK_STATUS status, ref IntPtr p, KjPCSdk.VOICE_TALK_ERROR_CODE errCode, [MarshalAs(UnmanagedType.LPStr)] string errMsg)
+        {
+            m_CallBackStatus_PCSDK = status;
+            LogHelper.WriteLog(String.Format("4.0设备{0}回调状态：{1}；errCode：{2}；errMsg：{3}", m_deviceUid, status, errCode, errMsg), LogType.Server);
+            switch (status)
+            {
+                case KjPCSdk.VOICE_TALK_STATUS.VOICE_TALK_STATUS_CONNECT_FAILED:
+                    {
+                        break;
+                    }
+                case KjPCSdk.VOICE_TALK_STATUS.VOICE_TALK_STATUS_CONNECTED:
+                    {
+                        break;
+                    }
+                case KjPCSdk.VOICE_TALK_STATUS.VOICE_TALK_STATUS_LOGINED:
+                    {
+                        break;
+                    }
+            }
+        }
+
+        #endregion
+
+        public void eventCallBack(IntPtr hand, IntPtr userdata, int what, Int64 arg1, Int64 arg2, string strarg1, string strarg2)
+        {
+            try
+            {
+                if (arg1 == 43006)
+                {
+                    var json = (JsonConvert.DeserializeObject(strarg1) as Newtonsoft.Json.Linq.JObject)["data"] as Newtonsoft.Json.Linq.JObject;
+                    int status = (int)(json["talkStatus"] as Newtonsoft.Json.Linq.JArray)[0]["status"];
+                    if (status != 0)
+                    {
+                        //对讲异常
+                        if (IsOpened)
+                        {
+                            AsyncExecuteHelper.AsyncExecuteWaitForTrueOrCancel("成功后异常调用停止对讲", () =>
+                            {
+                                try
+                                {
+                                    MessageBox_Ext.Show("语音对讲发生异常，请稍后重试");
+                                    PBlock.SwitchIntercom(PBlock.Id);
+                                }
+                                catch (Exception e)
+                                {
+                                    LogHelper.WriteLog("停止对讲 Exception：" + e.ToString() + e.StackTrace, LogType.ERROR);
+                                }
+
+
+                                return true;
+                            });
+                        }
+                        else
+                        {
+                            AsyncExecuteHelper.AsyncExecuteWaitForTrueOrCancel("停止对讲", () =>
+                            {
+                                try
+                                {
+                                    handle.stopTalk();
+                                    handle.Dispose();
+                                }
+                                catch (Exception e)
+                                {
+                                    LogHelper.WriteLog("停止对讲 Exception：" + e.ToString() + e.StackTrace, LogType.ERROR);
+                                }
+
+
+                                return true;
+                            });
+                        }
+                        IsOpened = false;
+                        LogHelper.WriteLog("语音对讲 KJUNI_RESQUEST_FAILED Exception：" + arg1 + arg2, LogType.ERROR);
+                        _isFinish = true;
+                    }
+                }
+                else
+                {
+                    switch (what)
+                    {
+                        case -4:
+                            Console.WriteLine("KJUNI_IDLE");
+                            LogHelper.WriteLog("KJUNI_IDLE", LogType.ERROR);
+                            break;
+                        case -1:
+                            Console.WriteLine("KJUNI_RESQUEST_FAILED");
+                            break;
+                        case -2:
+                            Console.WriteLine("KJUNI_RESQUEST_SUCC");
+                            LogHelper.WriteLog("KJUNI_RESQUEST_SUCC", LogType.Normal);
+                            IsOpened = true;
+                            _isFinish = true;
+                            return;
+                        case -3:
+                            Console.WriteLine("KJUNI_RESQUESTING");
+                            LogHelper.WriteLog("KJUNI_RESQUESTING", LogType.ERROR);
+                            break;
+                        case -5:
+                            Console.WriteLine("KJUNI_CONNECT_INTERRUPT");
+                            LogHelper.WriteLog("KJUNI_CONNECT_INTERRUPT", LogType.ERROR);
+                            break;
+                        case -6:
+                        default:
+                            break;
+                    }
+                    IsOpened = false;
+                    LogHelper.WriteLog("语音对讲 KJUNI_RESQUEST_FAILED Exception：" + arg1 + arg2, LogType.ERROR);
+                    _isFinish = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLog(ex.Message, LogType.ERROR);
+                IsOpened = false;
+                _isFinish = true;
+            }
+        }
+
 	}
 }

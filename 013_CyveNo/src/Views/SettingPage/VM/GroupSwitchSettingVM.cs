@@ -31,6 +31,9 @@ using CyveNo.Function;
 using CyveNo.Models;
 using CyveNo.Models.DataModel.Setting;
 using CyveNo.ViewModels;
+using CyveNo.Event;
+using Lierda.WPFHelper;
+using System.Data;
 
 namespace CyveNo.Views.SettingPage.VM
 {
@@ -1438,5 +1441,616 @@ namespace CyveNo.Views.SettingPage.VM
                 HttpMgr.SendPost(S_GetDeviceSwitch._ID, S_GetDeviceSwitch._URL, param);
             }
         }
+
+        // ---- members carried over from GroupSwitchSettingVM.2.cs (left out of the build) ----
+
+        /// <summary>
+        /// 点击上一页 
+        /// </summary>
+        private void PreviousPage(object obj)
+        {
+            // Page 1 has no previous page.
+            if (this.PageIndex <= 1)
+            {
+                return;
+            }
+            if (this.PageIndex != 1)
+            {
+                this.m_PageIndex -= 1;
+            }
+
+            // Every row on a page gets the same parentId, so the first row identifies the
+            // directory to page through.
+            MsgPushSwitchSettingModel model = SwitchSettingDataList.ElementAt(0);
+            GetPageDataList(model.parentId, this.treeType, false);
+        }
+
+
+        /// <summary>
+        /// 点击下一页
+        /// </summary>
+        private void NextPage(object obj)
+        {
+            // An empty grid gives no directory id to page from.
+            if (SwitchSettingDataList.Count == 0)
+            {
+                return;
+            }
+            MsgPushSwitchSettingModel model = SwitchSettingDataList.ElementAt(0);
+            // The command may pass the tree type as its parameter. Without one, the type of the
+            // last opened tree is used.
+            if (obj == null)
+            {
+                obj = this.treeType;
+            }
+            // The counter moves before the request. If the request fails, the "right" list
+            // callbacks undo the increment.
+            this.m_PageIndex += 1;
+            GetPageDataList(model.parentId, obj.ToString(), false);
+        }
+
+        #endregion
+
+        #region 各种事件回调处理
+        /// <summary>
+        /// The device list response itself only ends the loading state. The list and grid are
+        /// filled by the Notify… events.
+        /// </summary>
+        private void OnAllDeviceCallBack(object pArg)
+        {
+            if (this.LoadingVisiable != Visibility.Collapsed)
+            {
+                this.LoadingVisiable = Visibility.Collapsed;
+            }
+        }
+        /// <summary>
+        /// <summary>
+        /// 获取当前目录的报警开关列表 回调
+        /// </summary>
+        /// <param name="pArg"></param>
+        private void GetDeviceSwitchCallBack(object pArg)
+        {
+            // Loading ends as soon as any reply arrives, even a failed one.
+            if (this.LoadingVisiable != Visibility.Collapsed)
+            {
+                this.LoadingVisiable = Visibility.Collapsed;
+            }
+            if (pArg == null)
+            {
+                return;
+            }
+            S_GetDeviceSwitch model = pArg as S_GetDeviceSwitch;
+            if (model.code != 0)
+            {
+                NetDataCommon.ShowNetMsg(model);
+                return;
+            }
+            // A page with no returned switch states keeps every row at its default of off.
+            if (model.data != null && model.data.Count > 0)
+            {
+                foreach (var item in model.data)
+                {
+                    // Each update is posted to the dispatcher at background priority, so the grid
+                    // rows are changed on the UI thread. A UID must appear at most once in the
+                    // list, because SingleOrDefault throws on duplicates.
+                    Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
+                    {
+                        var item1 = SwitchSettingDataList.SingleOrDefault(t => t.UID == item.deviceCode);
+                        if (item1 != null)
+                        {
+                            // Only a status of 1 counts as on. Any other value shows as off.
+                            item1.ConfigBtnEnable = item.switchStatus == 1;
+                        }
+                    }));
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// “设置开关报警” 回调
+        /// </summary>
+        /// <param name="pArg"></param>
+        private void UpdateDeviceSwitchCallBack(object pArg)
+        {
+            if (pArg == null)
+            {
+                return;
+            }
+            // A non-zero code shows the server message and skips the success box.
+            S_UpdateDeviceSwitch model = pArg as S_UpdateDeviceSwitch;
+            if (model.code != 0)
+            {
+                NetDataCommon.ShowNetMsg(model);
+                return;
+            }
+
+            if (this.LoadingVisiable != Visibility.Collapsed)
+            {
+                this.LoadingVisiable = Visibility.Collapsed;
+            }
+            MessageBox_Ext.Show("设置成功");
+        }
+
+
+
+        /// <summary>
+        /// 级联管理受到新的目录数据的响应处理 ，并且刷新表格数据
+        /// </summary>
+        /// <param name="pArgs"></param>
+        private void CallBackReginWithGroupDataList(object pArgs)
+        {
+            OrganizationDeviceItem organizationDeviceItem = pArgs as OrganizationDeviceItem;
+            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("下级节点数据回调", () =>
+            {
+                //目录数据
+                var group = DeviceTreeFunction.GetCurrentCameraItem(this.DeviceListCameraList, organizationDeviceItem);
+                if (group != null)
+                {
+                    //更新组织的源端编码
+                    //组织内目录原节点需要清空
+                    var waitForRemove = new List<CameraItemVM>();
+                    foreach (var item in group.Children)
+                    {
+                        // Old child nodes of types 1, 2 and 99 are cleared first, so the re-added
+                        // region nodes do not appear twice. Other child types are kept.
+                        if (item.TreeNodeType == 1 || item.TreeNodeType == 2 || item.TreeNodeType == 99)
+                        {
+                            waitForRemove.Add(item);
+                        }
+                    }
+                    // Removal goes through a separate list because the children cannot be changed
+                    // while they are being enumerated.
+                    foreach (var item in waitForRemove)
+                    {
+                        group.Children.Remove(item);
+                    }
+                }
+                if (organizationDeviceItem.organizationDeviceModelListDict != null && organizationDeviceItem.organizationDeviceModelListDict.Count > 0)
+                {
+                    ObservableCollection<CameraItemVM> TreeNodes = new ObservableCollection<CameraItemVM>();
+                    foreach (KeyValuePair<string, OrganizationDeviceItem> item in organizationDeviceItem.organizationDeviceModelListDict)
+                    {
+                        OrganizationDeviceItem deviceItem = item.Value;
+                        var cameraItem = TreeDataManager.Instance().CreatRegionNode(deviceItem, false, TreeViewArea.MainWindowLeft);
+                        TreeNodes.Add(cameraItem);
+                        this.DeviceListCameraList = DeviceTreeFunction.BindReginWithGroupDataList(this.DeviceListCameraList, cameraItem);
+                    }
+                    // Asks for statistics of the new nodes. The results arrive later through
+                    // events.
+                    TreeDataManager.Instance().getRegionWithStatisticList(TreeNodes, 0);
+                }
+            });
+        }
+
+
+        /// <summary>
+        /// 我的设备-我的组织树中的设备列表控件响应处理
+        /// </summary>
+        /// <param name="pArgs"></param>
+        private void CallBackDeviceList(object pArgs)
+        {
+            if (pArgs is string)
+            {
+                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("获取设备列表数据回调", () =>
+                {
+                    // A string payload ends paging for that region, so the next-page button is
+                    // turned off.
+                    IsNextPageEnable = false;
+                    string regionCode = pArgs.ToString();
+                    var group = DeviceTreeFunction.GetCurrentCameraItem(this.DeviceListCameraList, regionCode);
+                    DeviceTreeFunction.RemoveLoadingItem(group.Children);
+
+                });
+
+                // Clears the wait flag so a later load-more is accepted again.
+                m_watingDeviceData = false;
+                return;
+            }
+
+            OrganizationDeviceItem organizationDeviceItem = pArgs as OrganizationDeviceItem;
+            CameraItemVM m_currentItem = null;
+            TreeThreadHelper treeThreadHelper = new TreeThreadHelper();
+
+
+            // Runs after the clearing step below, on a worker task. It queues one UI insert per
+            // device and then waits until every insert has run. Only after that does it fix the
+            // trailing load-more item.
+            Action act = () =>
+            {
+                //增加几个节点展示后Action才能结束
+
+                int i = 0;
+                foreach (var item in organizationDeviceItem.deviceModelList)
+                {
+                    m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载设备树设备列表数据", () =>
+                    {
+                        CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, false);
+                        m_currentItem.Children.Add(cItem);
+                        i++;
+                    }, DispatcherPriority.ContextIdle);
+                    // An aborted dispatcher operation means the UI is no longer processing these
+                    // inserts, so the rest are not queued.
+                    if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
+                    {
+                        break;
+                    }
+                }
+
+                while (i != organizationDeviceItem.deviceModelList.Count) ;
+
+                
+                AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
+                {
+                    // With more pages on the server, the loading item stays as a last "load more"
+                    // node. Otherwise it is removed.
+                    if (organizationDeviceItem.IsShowLoadMore)
+                    {
+                        if (m_currentItem == null) { return; }
+                        DeviceTreeFunction.SetLoadingLast(m_currentItem.Children, false);
+                        if (this.IsNextPageEnable == false)
+                        {
+                            this.IsNextPageEnable = true;
+                        }
+                    }
+                    else
+                    {
+                        if (m_currentItem == null) { return; }
+                        DeviceTreeFunction.RemoveLoadingItem(m_currentItem.Children);
+                    }
+
+                }, DispatcherPriority.Background);
+
+                // Cleared only after the finishing step has been queued, so no new page request
+                // overlaps this one.
+                m_watingDeviceData = false;
+            };
+
+            // The first function clears the old device children (when a refresh is needed) and
+            // locates the target node. The action above runs after it.
+            AsyncExecuteHelper.AsyncExecuteContinueWith("逐步清空设备树数据", new Func<bool>(() =>
+            {
+                if (organizationDeviceItem.NeedRefresh)
+                {
+                    m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(this.DeviceListCameraList, organizationDeviceItem);
+                    if (m_currentItem != null)
+                    {
+                        treeThreadHelper.RemoveDataOneByOne(m_currentItem.Children, treeThreadHelper.IsContrainDeviceType, false);
+                    }
+                }
+                else
+                {
+                    // Without a refresh, the target node is found through the parentId of the
+                    // first device. This needs at least one device in the list.
+                    m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, organizationDeviceItem.deviceModelList.FirstOrDefault().parentId);
+                }
+
+                return true;
+
+            }), act);
+        }
+
+
+        /// <summary>
+        /// //我的设备-监控目录树中设备列表控件响应处理
+        /// </summary>
+        /// <param name="pArgs"></param>
+        private void CallBackRightDeviceList(object pArgs)
+        {
+            if (pArgs is string)
+            {
+                // A string payload means the page did not load, so the increment made before the
+                // request is undone.
+                m_PageIndex -= 1;
+                return;
+            }
+            OrganizationDeviceItem organizationDeviceItem = pArgs as OrganizationDeviceItem;
+            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("我的设备更新开关设置数据列表", () =>
+            {
+                List<MsgPushSwitchSettingModel> modelDataList = new List<MsgPushSwitchSettingModel>();
+                foreach (var item in organizationDeviceItem.deviceModelList)
+                {
+                    MsgPushSwitchSettingModel model = new MsgPushSwitchSettingModel();
+                    model.DeviceName = item.deviceName;
+                    model.UID = (item.deviceCode);
+                    // Rows start switched off until GetDeviceSwitchCallBack reports the server
+                    // state.
+                    model.ConfigBtnEnable = false;
+                    model.parentId =organizationDeviceItem.id!=null? organizationDeviceItem.id: this.organizationDeviceItemId;
+                    modelDataList.Add(model);
+                    
+                }
+                SwitchSettingDataList = modelDataList;
+                // LastPageIndex is treated as one past the last loaded page. For example, a value
+                // of 4 shows page 3.
+                this.PageIndex = this.m_PageIndex = (int)organizationDeviceItem.LastPageIndex-1;
+                this.treeType = "1";
+                if (organizationDeviceItem.deviceModelList.Count > 0)
+                {
+                    //获取这些设备的开关设置
+                    GetDeviceSwitch(string.Join(",", organizationDeviceItem.deviceModelList.Select(t => t.deviceCode)));
+                }
+            });
+
+        }
+
+
+        /// <summary>
+        /// 级联管理-受到新的目录数据的响应处理 ，并且刷新表格数据
+        /// 监控目录树上节点的响应处理
+        /// </summary>
+        /// <param name="pArgs"></param>
+        private void CallBackCusReginWithGroupDataList(object pArgs)
+        {
+            OrganizationDeviceItem organizationDeviceItem = pArgs as OrganizationDeviceItem;
+            //目录数据
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                var group = DeviceTreeFunction.GetCurrentCameraItem(this.CascadeListCameraList, organizationDeviceItem);
+                if (group != null)
+                {
+                    //更新组织的源端编码
+                    //组织内目录原节点需要清空，只保留用户设定的目录即可
+                    var waitForRemove = new List<CameraItemVM>();
+                    foreach (var item in group.Children)
+                    {
+                        if (item.TreeNodeType == 1 || item.TreeNodeType == 2 || item.TreeNodeType == 99)
+                        {
+                            waitForRemove.Add(item);
+                        }
+                    }
+                    foreach (var item in waitForRemove)
+                    {
+                        group.Children.Remove(item);
+                    }
+                }
+                else
+                {
+                    //寻找组织的父组织建立节点关系。当前级联管理树上节点 ， 此组织的父组织
+                    string parentId = organizationDeviceItem.parentId;
+                    var parent = DeviceTreeFunction.GetCurrentCameraItem(this.CascadeListCameraList, parentId);
+                    if (parent == null)
+                    {
+                        return;
+                    }
+                    //将组织结构插入
+                    CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(organizationDeviceItem, false, TreeViewArea.MainWindowLeft);
+                    cItem.IsExpand = false;
+                    parent.Children.Add(cItem);
+                }
+
+
+                //目录
+                if (organizationDeviceItem.organizationDeviceModelListDict != null && organizationDeviceItem.organizationDeviceModelListDict.Count > 0)
+                {
+                    ObservableCollection<CameraItemVM> TreeNodes = new ObservableCollection<CameraItemVM>();
+                    foreach (KeyValuePair<string, OrganizationDeviceItem> item in organizationDeviceItem.organizationDeviceModelListDict)
+                    {
+                        OrganizationDeviceItem deviceItem = item.Value;
+                        var cameraItem = TreeDataManager.Instance().CreatRegionNode(deviceItem, false, TreeViewArea.MainWindowLeft);
+                        cameraItem.IsExpand = false;
+                        TreeNodes.Add(cameraItem);
+                        this.CascadeListCameraList = DeviceTreeFunction.BindReginWithGroupDataList(this.CascadeListCameraList, cameraItem);
+                    }
+                    // The statistics and online counts are requested under the real region code of
+                    // the updated node.
+                    TreeDataManager.Instance().requestRegionWithStatisticListNew("2", organizationDeviceItem.realRegionCode, TreeNodes);  //获取二级以下统计
+                    TreeDataManager.Instance().requestGetRegionOnlineDeviceCount("2", organizationDeviceItem.realRegionCode, TreeNodes);
+                }
+            });
+        }
+
+
+        /// <summary>
+        /// 级联管理-组织树中的设备列表控件响应处理
+        /// </summary>
+        /// <param name="pArgs"></param>
+        private void CallBackCusDeviceList(object pArgs)
+        {
+            if (pArgs is string)
+            {
+                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("获取设备列表数据回调", () =>
+                {
+                    IsNextPageEnable = false;
+                    string regionCode = pArgs.ToString();
+                    var item = DeviceTreeFunction.GetCurrentCameraItem(this.CascadeListCameraList, regionCode);
+                    DeviceTreeFunction.RemoveLoadingItem(item.Children);
+
+                });
+
+                m_watingDeviceData = false;
+                return;
+            }
+
+            OrganizationDeviceItem organizationDeviceItem = pArgs as OrganizationDeviceItem;
+            string parentId = organizationDeviceItem.id;
+
+            CameraItemVM m_currentItem = null;
+            TreeThreadHelper treeThreadHelper = new TreeThreadHelper();
+
+
+            Action act = () =>
+            {
+                //增加几个节点展示后Action才能结束
+                
+                int i = 0;
+                foreach (var item in organizationDeviceItem.deviceModelList)
+                {
+                    m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载组织树设备列表数据", () =>
+                    {
+                        CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, false);
+                        m_currentItem.Children.Add(cItem);
+                        i++;
+                    }, DispatcherPriority.ContextIdle);
+                    if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
+                    {
+                        break;
+                    }
+                }
+
+                while (i != organizationDeviceItem.deviceModelList.Count) ;
+
+
+
+                AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
+                {
+                    if (organizationDeviceItem.IsShowLoadMore)
+                    {
+                        DeviceTreeFunction.SetLoadingLast(m_currentItem.Children, false);
+                        if (this.IsNextPageEnable == false)
+                        {
+                            this.IsNextPageEnable = true;
+                        }
+                    }
+                    else
+                    {
+                        DeviceTreeFunction.RemoveLoadingItem(m_currentItem.Children);
+                    }
+                }, DispatcherPriority.Background);
+
+                m_watingDeviceData = false;
+            };
+
+
+            AsyncExecuteHelper.AsyncExecuteContinueWith("逐步清空组织树数据", new Func<bool>(() =>
+            {
+                if (organizationDeviceItem.NeedRefresh)
+                {
+                    m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(this.CascadeListCameraList, organizationDeviceItem);
+                    if (m_currentItem != null)
+                    {
+                        treeThreadHelper.RemoveDataOneByOne(m_currentItem.Children, treeThreadHelper.IsContrainDeviceType, false);
+                    }
+                }
+                else
+                {
+                    m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, organizationDeviceItem.deviceModelList.FirstOrDefault().parentId);
+                }
+
+                //这个是为了状态的更新，当添加删除设备时
+                if (organizationDeviceItem.onlineDeviceCount != null && organizationDeviceItem.deviceCount != null)
+                {
+                    m_currentItem.DeviceCountFormat = string.Format("({0}/{1})", organizationDeviceItem.onlineDeviceCount, organizationDeviceItem.deviceCount);
+                }
+
+                return true;
+
+            }), act);
+        }
+
+
+        /// <summary>
+        /// 收到网络错误的响应
+        /// </summary>
+        /// <param name="pArgs"></param>
+        private void CallBackDeviceListNetError(object pArgs)
+        {
+            if (pArgs is string)
+            {
+
+                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("获取设备列表数据回调", () =>
+                {
+                    string regionCode = pArgs.ToString();
+                    var group = DeviceTreeFunction.GetCurrentCameraItem(this.DeviceListCameraList, regionCode);
+                    if (group != null)
+                    {
+                        DeviceTreeFunction.LoadAgain(group.Children);
+                    }
+                });
+                m_watingDeviceData = false;
+
+                return;
+            }
+        }
+
+
+        /// <summary>
+        /// 收到网络错误的响应
+        /// </summary>
+        /// <param name="pArgs"></param>
+        private void CallBackDeviceListNetErrorForCus(object pArgs)
+        {
+            if (pArgs is string)
+            {
+                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("获取设备列表数据回调", () =>
+                {
+                    string regionCode = pArgs.ToString();
+                    var item = DeviceTreeFunction.GetCurrentCameraItem(this.CascadeListCameraList, regionCode);
+                    if (item != null)
+                    {
+                        DeviceTreeFunction.LoadAgain(item.Children);
+                    }
+
+                });
+
+                m_watingDeviceData = false;
+                return;
+            }
+        }
+
+
+        /// <summary>
+        /// 级联管理-监控目录树中设备列表控件响应处理
+        /// </summary>
+        /// <param name="pArgs"></param>
+        private void CallBackCusRightDeviceList(object pArgs)
+        {
+            if (pArgs is string)
+            {
+                m_PageIndex -= 1;
+                return;
+            }
+            OrganizationDeviceItem organizationDeviceItem = pArgs as OrganizationDeviceItem;
+            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("监控目录更新开关设置数据列表", () =>
+            {
+                List<MsgPushSwitchSettingModel> modelDataList = new List<MsgPushSwitchSettingModel>();
+                foreach (var item in organizationDeviceItem.deviceModelList)
+                {
+                    MsgPushSwitchSettingModel model = new MsgPushSwitchSettingModel();
+                    model.DeviceName = item.deviceName;
+                    model.UID = (item.deviceCode);
+                    model.ConfigBtnEnable = false;
+                    model.parentId = organizationDeviceItem.id != null ? organizationDeviceItem.id : this.organizationDeviceItemId;
+                    modelDataList.Add(model);
+                    // Kept so that later responses with a null id still give rows the right
+                    // parentId.
+                    this.organizationDeviceItemId = model.parentId;
+                }
+                SwitchSettingDataList = modelDataList;
+                //页码
+                this.PageIndex = this.m_PageIndex = (int)organizationDeviceItem.LastPageIndex-1;
+                this.treeType = "2";
+                if (organizationDeviceItem.deviceModelList.Count > 0)
+                {
+                    //获取这些设备的开关设置
+                    GetDeviceSwitch(string.Join(",", organizationDeviceItem.deviceModelList.Select(t => t.deviceCode)));
+                }
+            });
+        }
+
+
+
+        #endregion
+
+        #region 开关设置相关
+        /// <summary>
+        /// 获取当前目录的报警开关列表，设备编号用逗号隔开，没有for就批量请求
+        /// </summary>
+        /// <param name="deviceCodeArr"></param>
+        private void GetDeviceSwitch(string deviceCodeArr)
+        {
+            Dictionary<string, string> request = new Dictionary<string, string>();
+            if (deviceCodeArr != "")
+            {
+                request.Add("treeType", this.treeType.ToString());
+                request.Add("deviceCodeArr", deviceCodeArr);
+                if (this.LoadingVisiable != Visibility.Visible)
+                {
+                    this.LoadingVisiable = Visibility.Visible;
+                }
+                HttpMgr.SendPost(S_GetDeviceSwitch._ID, S_GetDeviceSwitch._URL, request);
+            }
+        }
+        #endregion
     }
 }

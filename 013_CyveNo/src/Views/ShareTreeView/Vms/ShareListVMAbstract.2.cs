@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
+using IModelDataHandle;
 
 namespace CyveNo.Views.ShareTreeView.Vms
 {
@@ -397,5 +398,98 @@ namespace CyveNo.Views.ShareTreeView.Vms
         public abstract void Init();
 
         #endregion Tree Expand
+
+        // ---- members carried over from ShareListVMAbstract.cs (left out of the build) ----
+        private ObservableCollection<CameraItemVM> _myShareCameraItemCollection = new ObservableCollection<CameraItemVM>();
+        public CameraItemVM _selectItem;
+
+
+		public ObservableCollection<CameraItemVM> MyShareCameraItemCollection
+		{
+			get => _myShareCameraItemCollection;
+			set
+			{
+				_myShareCameraItemCollection = value;
+				OnPropertyChanged(() => MyShareCameraItemCollection);
+			}
+		}
+
+
+        //加载树自动展开
+        protected void ExpandTree(string deviceCode, string treeType, string shareType)
+        {
+            // If the code names an organization node, that node is expanded and the walk continues
+            // with its own id.
+            Device.OrganizationDeviceItem organizationDeviceItem = Device.ShareDeviceMgr.GetOrganizationDeviceItemByDevice(deviceCode, shareType);
+            if (organizationDeviceItem != null)
+            {
+                CameraItemVM cameraItem = null;
+                // My-share devices live in a separate collection from the other shared devices.
+                if (shareType == Device.ShareDeviceMgr.ShareType.myShare.ToString())
+				{
+                    cameraItem = Function.DeviceTreeFunction.GetCurrentCameraItem(MyShareCameraItemCollection, organizationDeviceItem);
+                }
+                else
+				{
+                    cameraItem = Function.DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, organizationDeviceItem);
+                }
+                if (cameraItem == null)
+                {
+                    return;
+                }
+                cameraItem.IsExpand = true;
+                Console.WriteLine(cameraItem.DisplayName);
+                if (cameraItem.id != "0")
+                {
+                    ExpandTree(cameraItem.id, treeType, shareType);
+                }
+            }
+            else
+            {
+                CameraItemVM cameraItem = null;
+                if (shareType == Device.ShareDeviceMgr.ShareType.myShare.ToString())
+                {
+                    cameraItem = SearchDeviceTree(MyShareCameraItemCollection, deviceCode);
+                }
+                else
+                {
+                    cameraItem = SearchDeviceTree(CameraItemCollection, deviceCode);
+                }
+                if (cameraItem == null)
+                {
+                    return;
+                }
+                // Leaf devices are not expanded; only nodes with children are.
+                if(cameraItem?.Children?.Count > 0)
+                {
+                    cameraItem.IsExpand = true;
+                }
+                // Only the id is set, so the parent lookup below is done by id alone.
+                Device.OrganizationDeviceItem OrganizationDeviceItem = new Device.OrganizationDeviceItem();
+                if (cameraItem.parentId != null)
+                {
+                    OrganizationDeviceItem.id = cameraItem.parentId;
+                    CameraItemVM cameraItemVM = null;
+                    if (shareType == Device.ShareDeviceMgr.ShareType.myShare.ToString())
+                    {
+                        cameraItemVM = Function.DeviceTreeFunction.GetCurrentCameraItem(MyShareCameraItemCollection, OrganizationDeviceItem);
+                    }
+                    else
+                    {
+                        cameraItemVM = Function.DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, OrganizationDeviceItem);
+                    }
+                    if (cameraItemVM != null)
+					{
+                        cameraItemVM.IsExpand = true;
+                        Console.WriteLine(cameraItemVM.DisplayName);
+                        if (cameraItemVM.id != "0")
+                        {
+                            ExpandTree(cameraItemVM.id, treeType, shareType);
+                        }
+                    }
+                }
+            }
+        }
+        public static CameraItemVM SearchDeviceTree(ObservableCollection<CameraItemVM> treeViewModel, string id)
     }
 }

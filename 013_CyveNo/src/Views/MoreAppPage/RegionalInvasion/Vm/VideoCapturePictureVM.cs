@@ -35,6 +35,10 @@ using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.Styles.Controls.FastPlayerCtrl;
 using CyveNo.ViewModels;
+using CyveNo.Event;
+using System.Runtime.CompilerServices;
+using System.Windows.Media.Animation;
+using System.Windows.Media.Effects;
 
 namespace CyveNo.Views.MoreAppPage.RegionalInvasion.Vm;
 
@@ -1820,4 +1824,41 @@ public class VideoCapturePictureVM : ViewModelBase
 			}
 		});
 	}
+
+        // ---- members carried over from VideoCapturePictureVM.2.cs (left out of the build) ----
+        public VideoCapturePictureVM(VideoCapturePictureWindow window, MsgMoveModel m_detailModel, string m_sortArrStr, int m_code, S_GetSnapImgV3 m_dataModel)
+        {
+            // The snapshot download starts first and completes asynchronously. Fields set below do
+            // not depend on it.
+            getPicture(m_dataModel.data);
+            CreateDateTime = m_detailModel.createTime;
+            MsgTypeName = m_detailModel.MsgTypeName;
+            DeviceCode = m_detailModel.DeviceCode;
+            DeviceName = m_detailModel.DeviceName;
+
+            win = window;
+            sortArrStr = m_sortArrStr;
+            code = m_code;
+            dataModel = m_dataModel;
+            detailModel = m_detailModel;
+
+            // cameraItem is what playback and preview navigate to. It is keyed by the device code,
+            // and CallBackDeviceInfo fills in more of it later.
+            cameraItem.id = DeviceCode;
+            cameraItem.DisplayName = DeviceName;
+            cameraItem.TreeNodeType = (int)TreeNodeType.camera;
+
+            IsMsgBar = m_detailModel.IsMsgBar;
+            Window_LoadedCommand = new CommandBase(Window_Load, null);
+            Window_ClosingCommand = new CommandBase(Window_Closing, null);
+            PlaybackCommand = new CommandBase(Playback, null);
+            VoiceIntercomCommand = new CommandBase(VoiceIntercom, null);
+            PreviewCommand = new CommandBase(Preview, null);
+            LookCommand = new CommandBase(Look, null);
+            ZoomInCommand = new CommandBase(ZoomIn, null);
+            ZoomOutCommand = new CommandBase(ZoomOut, null);
+            DownloadCommand = new CommandBase(Download, null);
+            Window_DeactivatedCmd = new CommandBase(RalleRel_Deactivated, null);
+        }
+
 }
