@@ -46,6 +46,24 @@ namespace DrareTra.Helpers
         SystemLog=11,
         HttpInfo = 12, // http请求日志
         WebInfo = 13, // web请求日志
+        Record = 14, // 守护进程(dorteRo)运行记录
+        LocalException = 15, // 守护进程(dorteRo)捕获的异常
+        MAIN = 16, // 登录等主流程
+        OPERATION = 17, // 用户操作
+        // TELNERIO.VLC / TY.VLCPlayerForm write these names: the upper-case forms are the types above
+        ERROR = Error,
+        INFO = Info,
+        DEBUG = Debug,
+        WARN = Warning,
+        Warn = Warning,
+        Operation = OPERATION,
+        ErrorMsg = 18, // 播放器错误信息
+        Normal = 19, // 播放器常规记录
+        Trace = 20, // 播放器跟踪
+        Stop = 21, // 停止播放
+        MediaMsg = 22, // 媒体操作消息
+        Config = 23, // 配置读取
+        Banned = 24, // 禁用
     }
 
     /// <summary>

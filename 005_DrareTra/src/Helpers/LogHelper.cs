@@ -19,6 +19,14 @@ namespace DrareTra.Helpers
         private static bool _writeProgramLog;
 
         /// <summary>
+        /// The form without a type, as many callers write it: the entry is written as Debug.
+        /// </summary>
+        public static void WriteLog(string msg)
+        {
+            WriteLog(msg, LogType.Debug);
+        }
+
+        /// <summary>
         /// Returns at once; the write happens later on a task, so a caller cannot know when or
         /// whether the entry reached disk.
         /// </summary>
