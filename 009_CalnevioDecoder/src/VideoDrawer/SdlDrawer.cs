@@ -200,7 +200,7 @@ namespace Calnevio.Decoder.VideoDrawer
                     SDL_UpdateTexture(_sdlTexture, IntPtr.Zero, pImgBuf, imgWidth);
 
                     SDL_RenderClear(_sdlRender);
-                    if (DrawSizeMode == VideoDrawSizeMode.Origin)
+                    if (DrawSizeMode == VideoDrawSizeMode.Fill)
                     {
                         // 使用视频大小
                         SDL_RenderCopy(_sdlRender, _sdlTexture, IntPtr.Zero, IntPtr.Zero);

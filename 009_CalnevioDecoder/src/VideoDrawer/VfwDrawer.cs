@@ -106,7 +106,7 @@ namespace Calnevio.Decoder.VideoDrawer
 
                     //计算要重绘的矩形
                     Rectangle[] rectRedraw = SizeCalculator.GetRectanglesNeedRedraw(_dstRect, _windowWidth,
-                        _windowHeight);
+                        _windowHeight).ToArray();
 
                     // Only the strips left outside the scaled picture are repainted, so the old
                     // picture does not linger in them after a resize.

@@ -63,7 +63,7 @@ namespace Calnevio.Decoder.VideoDecoders.FFmpeg
             if (windowHwnd != IntPtr.Zero)
             {
                 _control = Control.FromHandle(windowHwnd);
-                if (videoDrawerType != VideoDrawerType.Null)
+                if (videoDrawerType != VideoDrawerType.None)
                 {
                     _drawer = DrawerFactory.CreateDrawer(videoDrawerType);
                     _drawer.Init(windowHwnd, drawSizeMode);
@@ -130,7 +130,6 @@ namespace Calnevio.Decoder.VideoDecoders.FFmpeg
                 finally
                 {
                     ffmpeg.av_packet_unref(_pPacket);
-                    ffmpeg.av_free(_pPacket);
                 }
 
                 ffmpeg.avcodec_receive_frame(_pCodecContext, _pFrame);

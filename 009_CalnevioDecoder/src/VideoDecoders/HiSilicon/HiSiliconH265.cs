@@ -45,7 +45,7 @@ namespace Calnevio.Decoder.VideoDecoders.HiSilicon
             if (windowHwnd != IntPtr.Zero)
             {
                 _control = Control.FromHandle(windowHwnd);
-                if (videoDrawerType != VideoDrawerType.Null)
+                if (videoDrawerType != VideoDrawerType.None)
                 {
                     _drawer = DrawerFactory.CreateDrawer(videoDrawerType);
                     _drawer.Init(windowHwnd, drawSizeMode);
