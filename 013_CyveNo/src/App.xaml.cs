@@ -1,7 +1,6 @@
 using CefSharp;
 using CefSharp.Wpf;
 using HandyControl.Controls;
-using HandyControl.Tools;
 using IModelDataHandle;
 using IModelDataHandle.NetData.Common;
 

@@ -17,7 +17,6 @@ using System.Windows;
 using CefSharp.Wpf;
 using CefSharp;
 using Lierda.WPFHelper;
-using HandyControl.Tools.Extension;
 using CyveNo.Function;
 using CyveNo.Models;
 using IModelDataHandle;

@@ -1,5 +1,4 @@
 using HandyControl.Controls;
-using HandyControl.Themes;
 using IModelDataHandle;
 using IModelDataHandle.NetData;
 using IModelDataHandle.NetData.CloudEyes;

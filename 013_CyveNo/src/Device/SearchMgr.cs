@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using HandyControl.Data;
-using HandyControl.Tools.Extension;
 using IModelDataHandle.NetData.CloudEyes;
 using NAudio.CoreAudioApi;
 using Newtonsoft.Json;

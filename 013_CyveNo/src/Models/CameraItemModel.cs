@@ -1,4 +1,3 @@
-using DotNetProjects.DataVisualization.Toolkit;
 
 namespace CyveNo.Models
 {

@@ -1,4 +1,3 @@
-using DotNetProjects.DataVisualization.Toolkit;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using DotNetProjects.DataVisualization.Toolkit;
 using DrareTra.Helpers;
 
 namespace CyveNo.Models

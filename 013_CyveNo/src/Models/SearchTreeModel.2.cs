@@ -1,4 +1,3 @@
-using DotNetProjects.DataVisualization.Toolkit;
 using DrareTra.Helpers;
 
 namespace CyveNo.Models

@@ -1,4 +1,3 @@
-using Lierda.WPFHelper.WindowHelper.Addins;
 using System;
 using System.Windows.Threading;
 using CyveNo.Sdk;

@@ -19,9 +19,6 @@ using CyveNo.SaveData;
 using System.Linq.Expressions;
 using System.Windows.Controls;
 using System;
-using Dialog = HandyControl.Controls.Dialog;
-using HandyMessageBox = HandyControl.Controls.MessageBox;
-using TreeView = HandyControl.Controls.TreeView;
 
 namespace CyveNo.ViewModels
 {

@@ -1,4 +1,3 @@
-using HandyControl.Tools.Extension;
 using IModelDataHandle.ResponseModel;
 using Lierda.WPFHelper;
 using QRCoder;

@@ -1,4 +1,3 @@
-using HandyControl.Tools.Extension;
 using IModelDataHandle;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.NetData.AlroRen;

@@ -24,7 +24,6 @@ using CyveNo.Event;
 using CyveNo.SaveData;
 using CyveNo.ViewModels;
 using CyveNo.Views.CascadeTreeView;
-using HandyControl.Tools.Extension;
 using IModelDataHandle;
 
 namespace CyveNo.ViewModels

@@ -1,6 +1,5 @@
 using HandyControl.Controls;
 using HandyControl.Data;
-using HandyControl.Tools.Extension;
 using IModelDataHandle;
 using IModelDataHandle.NetData.CloudEyes;
 using System;

@@ -1,5 +1,4 @@
 using HandyControl.Controls;
-using HandyControl.Tools.Extension;
 using IModelDataHandle.RunData;
 using ICSharpCode.SharpZipLib.Zip;
 using CALVOTEC.Views.Controls;

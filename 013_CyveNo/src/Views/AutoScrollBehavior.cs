@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
-using HandyControl.Interactivity;
 
 namespace CyveNo.Views
 {

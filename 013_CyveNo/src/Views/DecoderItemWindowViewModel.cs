@@ -1,4 +1,3 @@
-using HandyControl.Tools;
 using IModelDataHandle.NetData.AlroRen;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,8 @@
 using CefSharp;
-using CefSharp.SchemeHandler;
 using IModelDataHandle.NetData.CloudEyes;
 using Newtonsoft.Json.Linq;
 using SHDocVw;
+using IWebBrowser = CefSharp.IWebBrowser;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

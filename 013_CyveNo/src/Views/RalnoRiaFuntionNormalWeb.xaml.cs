@@ -1,5 +1,4 @@
 using CefSharp;
-using CefSharp.Wpf.HwndHost;
 using IModelDataHandle.NetData.CloudEyes.WorkBench;
 using System;
 using System.Net;

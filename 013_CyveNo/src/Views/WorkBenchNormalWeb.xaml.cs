@@ -1,6 +1,4 @@
 using CefSharp;
-using CefSharp.Handler;
-using CefSharp.Internals;
 using CefSharp.Wpf;
 using System;
 using System.CodeDom.Compiler;

@@ -8,6 +8,7 @@ using DrareTra.Helpers;
 using System.ComponentModel;
 using CyveNo.ViewModels;
 using SHDocVw;
+using IWebBrowser = CefSharp.IWebBrowser;
 using CyveNo.VM;
 using CefSharp.Enums;
 using System.Drawing;

@@ -1,7 +1,6 @@
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
-using Lierda.WPFHelper.Tools;
 using System.Windows.Input;
 using CyveNo.Models;
 using CyveNo.Views.CloudVideoPlay.Strategy;

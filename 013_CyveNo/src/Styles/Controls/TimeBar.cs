@@ -1,6 +1,5 @@
 using HandyControl.Data;
 using HandyControl.Interactivity;
-using HandyControl.Tools;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using CyveNo.Views.WorkBenchs;
 using CyveNo.ViewModels;
 using CyveNo.Views.CascadeTreeView.Vms;
-using Button = HandyControl.Controls.Button;
-using DialogResult = HandyControl.Data.MessageBoxResult;
 using App = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
 

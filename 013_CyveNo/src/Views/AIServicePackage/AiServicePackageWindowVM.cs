@@ -1,4 +1,3 @@
-using HandyControl.Tools;
 using Microsoft.Expression.Interactivity.Core;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Lierda.TYSDK.Domain.Model.Post;
 using CALVOTEC.Views.Controls;
 using CyveNo.Function;
 using CyveNo.Live;

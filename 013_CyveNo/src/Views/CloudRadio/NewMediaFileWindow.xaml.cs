@@ -1,6 +1,5 @@
 using IModelDataHandle;
 using IModelDataHandle.ResponseModel;
-using LierdaCracker;
 using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Controls;

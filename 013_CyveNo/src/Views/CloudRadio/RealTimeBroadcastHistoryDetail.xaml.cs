@@ -1,5 +1,4 @@
 using IModelDataHandle.ResponseModel;
-using LierdaCracker;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

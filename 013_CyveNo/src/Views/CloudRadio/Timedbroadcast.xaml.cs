@@ -5,7 +5,6 @@ using CyveNo.Models;
 using CyveNo.ViewModels;
 
 using System.Windows.Media.Animation;
-using MessageBox = HandyControl.Controls.MessageBox;
 using CyveNo.Views.CloudRadio.VM;
 using IModelDataHandle.NetData;
 using IModelDataHandle.NetData.CloudEyes;

@@ -1,4 +1,3 @@
-using CefSharp.DevTools.Accessibility;
 using Microsoft.Maps.MapControl.WPF;
 using System;
 using System.Collections.Generic;

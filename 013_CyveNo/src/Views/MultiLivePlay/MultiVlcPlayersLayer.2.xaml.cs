@@ -1,4 +1,3 @@
-using CefSharp.DevTools.Browser;
 using IModelDataHandle;
 using System;
 using System.Collections.Generic;

@@ -20,7 +20,6 @@ using DrareTra.Actions;
 using CyveNo.Views.MultiLivePlay.Addins;
 using DrareTra.Enums;
 using Airhack;
-using CefSharp.DevTools.Browser;
 using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Styles;

@@ -1,5 +1,3 @@
-using HandyControl.Expression.Shapes;
-using HandyControl.Tools;
 using IModelDataHandle.NetData;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.ResponseModel;

@@ -1,4 +1,3 @@
-using Lierda.WPFHelper.WindowHelper.Addins;
 using System.CodeDom;
 using System.Security.Policy;
 using System.Windows;

@@ -1,5 +1,4 @@
 using IModelDataHandle.RequestModel;
-using Lierda.WPFHelper.MQTT.MsgModel;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

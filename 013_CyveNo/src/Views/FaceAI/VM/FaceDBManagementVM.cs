@@ -1,4 +1,3 @@
-using CefSharp.DevTools.Page;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.ResponseModel;
 using Lierda.WPFHelper;

@@ -5,8 +5,6 @@ using System.Windows;
 using CefSharp.Wpf;
 using HandyControl.Controls;
 using Lierda.WPFHelper;
-using Lierda.WPFHelper.EventTypeEx;
-using MediaInfoDotNet.Models;
 using Newtonsoft.Json.Linq;
 using DrareTra;
 using DrareTra.Event;

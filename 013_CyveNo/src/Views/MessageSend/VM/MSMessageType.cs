@@ -6,7 +6,6 @@ using System.Security.Policy;
 using System.Windows;
 using System.Windows.Media.Animation;
 using HandyControl.Controls;
-using HandyControl.Tools.Extension;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;

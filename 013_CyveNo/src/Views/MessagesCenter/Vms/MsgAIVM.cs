@@ -1,4 +1,3 @@
-using HandyControl.Tools.Extension;
 using IModelDataHandle.NetData.CloudEyes.AlertInfo;
 using IModelDataHandle.ResponseModel.AlertInfo;
 using Lierda.WPFHelper;

@@ -8,7 +8,6 @@ using System.Windows;
 using CyveNo.Function;
 using System.Windows.Controls.Primitives;
 using CyveNo.Models;
-using Microsoft.DwayneNeed.Win32.PresentationCore;
 using System.Windows.Threading;
 using HandyControl.Controls;
 using HandyControl.Data;

@@ -18,7 +18,6 @@ using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.ViewModels;
 using CyveNo.Event;
-using HandyControl.Tools.Extension;
 
 namespace CyveNo.Views.MoreAppPage.Vm
 {

@@ -20,7 +20,6 @@ using CyveNo.ViewModels;
 using CyveNo.Views.PassengerStatistics;
 using CyveNo.Views.Patrol;
 using CyveNo.Event;
-using HandyControl.Tools.Extension;
 
 namespace CyveNo.Views.MoreAppPage.Vm
 {

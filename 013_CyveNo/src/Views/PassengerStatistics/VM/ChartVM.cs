@@ -1,5 +1,3 @@
-using CefSharp.DevTools.Debugger;
-using CefSharp.DevTools.Tracing;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

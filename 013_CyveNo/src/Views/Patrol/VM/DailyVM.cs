@@ -18,7 +18,6 @@ using CyveNo.ViewModels;
 using static IModelDataHandle.NetData.CloudEyes.S_GetInspectionMsg;
 using CyveNo.Models.DataModel.Patrol;
 using Button = System.Windows.Controls.Button;
-using MessageBox = LierdaCoreWPF.Controls.MessageHelper.MessageBox;
 
 namespace CyveNo.Views.Patrol.VM
 {

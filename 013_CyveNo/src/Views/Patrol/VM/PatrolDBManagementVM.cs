@@ -14,7 +14,6 @@ using IModelDataHandle;
 using DrareTra.Event;
 using CyveNo.ViewModels;
 using CyveNo.VM;
-using HandyControl.Tools;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
