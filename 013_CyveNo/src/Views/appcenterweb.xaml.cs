@@ -338,7 +338,7 @@ namespace CyveNo.Views
                 return false;
             }
 
-        // ---- members carried over from AppCenterWeb.2.xaml.cs (left out of the build) ----
+        // members carried over from AppCenterWeb.2.xaml.cs, a repeat of this class left out of the build
 
             public bool OnSelectClientCertificate(IWebBrowser chromiumWebBrowser, IBrowser browser, bool isProxy, string host, int port, X509Certificate2Collection certificates, ISelectClientCertificateCallback callback)
             {
@@ -346,7 +346,6 @@ namespace CyveNo.Views
                 callback.Dispose();
                 return false;
             }
-        }
         }
 
         internal class LifeSpanHandler : ILifeSpanHandler
@@ -453,8 +452,7 @@ namespace CyveNo.Views
             }
         }
 
-        // ---- members carried over from AppCenterWeb.2.xaml.cs (left out of the build) ----
-        #region 构造函数
+        // members carried over from AppCenterWeb.2.xaml.cs, a repeat of this class left out of the build
         public AppCenterWeb()
         {
 
@@ -477,19 +475,14 @@ namespace CyveNo.Views
             webBrowser.JavascriptObjectRepository.Register("jsObj", obj, true, BindingOptions.DefaultBinder);
 
         }
-        #endregion        
         private void Window_Error(object sender, HtmlElementErrorEventArgs e)
         {
             e.Handled = true;
         }
 
-
         private void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
         }
-        #endregion
-        #endregion
-        #region 缩放
         /// <summary>
         /// 缩放网页
         /// </summary>
@@ -508,6 +501,5 @@ namespace CyveNo.Views
                 LogHelper.WriteLog("Zoom异常！" + ex.ToString(), DrareTra.Helpers.LogType.Error);
             }
         }
-        #endregion
     }
 }

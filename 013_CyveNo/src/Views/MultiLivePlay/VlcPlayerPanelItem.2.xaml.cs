@@ -599,9 +599,8 @@ namespace CyveNo.Views.MultiLivePlay
             }
         }
 
-        // ---- members carried over from VlcPlayerPanelItem.xaml.cs (left out of the build) ----
+        // members carried over from VlcPlayerPanelItem.xaml.cs, a repeat of this class left out of the build
         public event Func<string, object, object> BusinessCallBackTrigger;
-        public PlayerStateTypeEnum PlayerStateType { get; private set; }
 
 
         /// <summary>
@@ -650,12 +649,10 @@ namespace CyveNo.Views.MultiLivePlay
             return true;
         }
 
-
         public void VideoGaussianblur(int value)
         {
             VlcPlayer?.VideoGaussianblur(value);
         }
-
         public void InvokePlayerStateChanged(PlayerStateTypeEnum playerState)
         {
 
@@ -669,13 +666,11 @@ namespace CyveNo.Views.MultiLivePlay
             PlayerStateChanged?.Invoke(playerState);
         }
 
-
         public object InvokeBusinessCallbackTrigger(string arg1, object arg2)
         {
             // Whatever subscribers return is discarded; the host always gets null.
             BusinessCallBackTrigger?.Invoke(arg1, arg2);
             return null;
         }
-
     }
 }

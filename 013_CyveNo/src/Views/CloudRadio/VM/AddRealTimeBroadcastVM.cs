@@ -1272,8 +1272,7 @@ namespace CyveNo.Views.CloudRadio.VM
             }
         }
 
-        // ---- members carried over from AddRealTimeBroadcastVM.2.cs (left out of the build) ----
-        #endregion
+        // members carried over from AddRealTimeBroadcastVM.2.cs, a repeat of this class left out of the build
 
         /// <summary>
         /// 音频对讲
@@ -1321,6 +1320,5 @@ namespace CyveNo.Views.CloudRadio.VM
                 }
             }
         }
-
     }
 }
