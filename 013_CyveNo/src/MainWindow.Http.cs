@@ -771,7 +771,7 @@ namespace CyveNo
 
         #endregion
 
-        // members carried over from AlarmMessageMgr.cs, a repeat of this class left out of the build
+        // ---- members carried over from AlarmMessageMgr.cs (left out of the build) ----
 
         /// <summary>
         /// This request is sent with GET, not POST. When type is null the "type" key is left out
@@ -790,6 +790,7 @@ namespace CyveNo
                 param.Add("type", type.ToString());
             HttpMgr.SendGet(NetData.CloudEyes.S_GetMsgCenterCarAlarmMsg._ID, NetData.CloudEyes.S_GetMsgCenterCarAlarmMsg._URL, param);
         }
+
 
         /// <summary>
         /// Message ids are sent in batches of 10, and each batch ends with a trailing comma. For
@@ -818,6 +819,7 @@ namespace CyveNo
             }
         }
 
+
         /// <summary>
         /// Blank input sends no request. One trailing comma is removed, so "a,b," is sent as "a,b".
         /// </summary>
@@ -836,6 +838,7 @@ namespace CyveNo
                 HttpMgr.SendPost(NetData.CloudEyes.AlertInfo.S_GetImgByIds._ID, NetData.CloudEyes.AlertInfo.S_GetImgByIds._URL, param);
             }
         }
+
 
 
         /// <summary>
@@ -864,6 +867,7 @@ namespace CyveNo
 
             EventMgr.TriggerEvent(EventId.NotifyCloudPageClick, deviceitem);
         }
+
     }
     #endregion
 }

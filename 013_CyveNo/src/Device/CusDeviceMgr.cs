@@ -1710,7 +1710,7 @@ namespace CyveNo.Device
         }
         #endregion
 
-        // members carried over from CusDeviceMgr.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from CusDeviceMgr.2.cs (left out of the build) ----
 
         /// <summary>
         /// 获取设备联网级联权限信息
@@ -1722,6 +1722,7 @@ namespace CyveNo.Device
             dict.Add("deviceCode", pDeviceCode);
             HttpMgr.SendPost(S_QryDevicePer._ID, S_QryDevicePer._URL, dict);
         }
+
 
         /// <summary>
         /// 解析任务分组节点数据
@@ -1779,6 +1780,7 @@ namespace CyveNo.Device
                         itemOrg.IsChecked = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToBoolean(xn.InnerText) : false;
                         break;
 
+                    #region 子节点
                     case "organizationDeviceModelListDict":
                         if (xn.ChildNodes.Count > 0)
                         {
@@ -1854,10 +1856,12 @@ namespace CyveNo.Device
                             }
                         }
                         break;
+                        #endregion
                 }
             }
 
             DeviceTreeDict.Add(itemOrg.id, itemOrg);
         }
+    }
     }
 }

@@ -1251,10 +1251,12 @@ namespace CyveNo.Device {
         //正在播放的设备
         static List<string> m_IsPlayingDevice = new List<string>();
 
-        // members carried over from DeviceMgr.3.cs, a repeat of this class left out of the build
+        // ---- members carried over from DeviceMgr.3.cs (left out of the build) ----
 
+        #endregion
 
         public static event Action DeviceTreeCleared;
+        /// <summary>
 
         static void AddDeviceItemByCloudRadio(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
         {
@@ -1265,6 +1267,7 @@ namespace CyveNo.Device {
                 m_CloudRadioDeviceDict[deviceItem.deviceCode] = deviceItem;
         }
 
+
         private static void AddDeviceItem(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
         {
             var deviceItem = CreateDeviceItem(netDataDeviceList);
@@ -1273,6 +1276,7 @@ namespace CyveNo.Device {
             else
                 m_DeviceDict[deviceItem.deviceCode] = deviceItem;
         }
+
 
         private static void AddDeviceItemByFaceAI(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
         {
@@ -1283,6 +1287,7 @@ namespace CyveNo.Device {
                 m_FaceAIDeviceDict[deviceItem.deviceCode] = deviceItem;
         }
 
+
         private static void AddDeviceItemByCarAI(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
         {
             var deviceItem = CreateDeviceItem(netDataDeviceList);
@@ -1292,6 +1297,7 @@ namespace CyveNo.Device {
                 m_CarAIDeviceDict[deviceItem.deviceCode] = deviceItem;
         }
 
+
         private static void AddDeviceItemByPatrol(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
         {
             var deviceItem = CreateDeviceItem(netDataDeviceList);
@@ -1300,6 +1306,7 @@ namespace CyveNo.Device {
             else
                 m_PatrolDeviceDict[deviceItem.deviceCode] = deviceItem;
         }
+
 
         public static DeviceItem CreateDeviceItem(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
         {
@@ -1319,6 +1326,7 @@ namespace CyveNo.Device {
             };
             return deviceItem;
         }
+        //获取设备在线状态
         
         private static void OnDeviceTreeCallBack(object pArg)
         {
@@ -1350,6 +1358,7 @@ namespace CyveNo.Device {
             }
         }
 
+
         private static void OnAllDeviceCallBack(object pArg)
         {
             TreeVMAbstractOld.m_responDataTime = DateTime.Now;
@@ -1362,6 +1371,7 @@ namespace CyveNo.Device {
                 return;
             }
         }
+
 
         //获取设备在线状态回调
         private static void OnDeviceLineStateCallBack(object pArg)
@@ -1385,6 +1395,7 @@ namespace CyveNo.Device {
             device.onlineStatus = stateStr == "1" ? true : false;
             EventMgr.TriggerEvent(EventId.DeviceLineState, device);
         }
+
 
         //获取设备能力回调
         private static void OnDeviceAbility(object pArg)
@@ -1423,6 +1434,8 @@ namespace CyveNo.Device {
         }
 
 
+
         static List<string> IsPlayingDevice = new List<string>();
+        public static void SetPlayList()
     }
 }

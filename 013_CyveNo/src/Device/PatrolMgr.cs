@@ -271,9 +271,11 @@ namespace CyveNo.Device
             }
 
 
-        // members carried over from PatrolMgr.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from PatrolMgr.2.cs (left out of the build) ----
             public int _Id, _PatrolTimes, _DeviceCount, _SquareCount;
             public string _StartTime, _EndTime;
+            public string _StartTime, _EndTime;
+
         }
 
         /// <summary>
@@ -361,9 +363,11 @@ namespace CyveNo.Device
                 }
             }
 
-        // members carried over from PatrolMgr.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from PatrolMgr.2.cs (left out of the build) ----
             public int _Id, _PatrolTimes, _PatrolTableID;
             public string _DeviceName, _DeviceCode, _GroupId, _GroupName;
+            public string _DeviceName, _DeviceCode, _GroupId, _GroupName;
+
         }
 
     }

@@ -1221,9 +1221,11 @@ namespace CyveNo.Function
         #endregion
 
 
-        // members carried over from DeviceTreeFunction.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from DeviceTreeFunction.2.cs (left out of the build) ----
 
+        #endregion
 
+        #region 成员方法
 
         /// <summary>
         /// Returns the tree icon for a node. IsSelected is not read, and the whole lookup table is
@@ -1307,6 +1309,7 @@ namespace CyveNo.Function
             return src;
         }
 
+
         /// <summary>
         /// 设置正在播放的图标
         /// </summary>
@@ -1341,6 +1344,7 @@ namespace CyveNo.Function
             }
             return imgSources;
         }
+
 
         /// <summary>
         /// 通过节点Id查找指定的CameraItemVM
@@ -1401,6 +1405,7 @@ namespace CyveNo.Function
 
             return selectCamera;
         }
+
 
         /// <summary>
         /// 通过节点Id查找云台界面指定的CameraItemVM
@@ -1463,6 +1468,7 @@ namespace CyveNo.Function
             return selectCamera;
         }
 
+
         /// <summary>
         /// 转换model，同名不同结构
         /// </summary>
@@ -1501,6 +1507,7 @@ namespace CyveNo.Function
             return outModel;
         }
         /// <summary>
+        /// <summary>
         /// 把状态装换为字符串
         /// </summary>
         /// <param name="op"></param>
@@ -1521,5 +1528,6 @@ namespace CyveNo.Function
             LogHelper.WriteLog("出现未知加载状态", LogType.Error, "", "");
             return "加载中";
         }
+        /// <summary>
     }
 }

@@ -1489,7 +1489,7 @@ namespace CyveNo.Function
         private static readonly object Obj = new object();
         #endregion
 
-        // members carried over from TreeDataManager.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from TreeDataManager.2.cs (left out of the build) ----
         /// <summary>
         /// 从服务端 获取每个设备组下的设备列表数据
         /// </summary>
@@ -1570,6 +1570,7 @@ namespace CyveNo.Function
             }
         }
 
+
         /// <summary>
         /// 更新抓拍机目录树的 设备总数数据
         /// </summary>
@@ -1596,6 +1597,7 @@ namespace CyveNo.Function
             }
         }
         /// <summary>
+        /// <summary>
         /// 更新抓拍机目录树的 设备总数数据（新接口）
         /// </summary>
         /// <param name="treeType"></param>
@@ -1612,6 +1614,7 @@ namespace CyveNo.Function
                 HttpMgr.SendGet(S_GetRegionWithStatisticListNew._ID, S_GetRegionWithStatisticListNew._URL, param, new object[] { RegionDataList });
             }
         }
+
 
 
         /// <summary>
@@ -1631,6 +1634,8 @@ namespace CyveNo.Function
             }
         }
 
+
+        #region AI
 
 
         /// <summary>
@@ -1668,5 +1673,6 @@ namespace CyveNo.Function
 
             }
         }       
+        
     }
 }

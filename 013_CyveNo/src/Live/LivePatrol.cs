@@ -1396,7 +1396,7 @@ namespace CyveNo.Live
             CodingHelper.SetCache(_cacheDeviceStatusKey, gatherStateInfo);
         }
 
-        // members carried over from LivePatrol.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from LivePatrol.2.cs (left out of the build) ----
         private static void StopAllPlaying()
         {
             var allPlayBlocks = Views.MultiLivePlay.MultiLivePlayersCtr.Current.GetAllPlayBlocks();
@@ -1405,6 +1405,7 @@ namespace CyveNo.Live
                 item.CloseView();
             }
         }
+        public static void ReStartPatrolMode(object obj)
         /// <summary>
         /// 标记已经播放的设备数据
         /// </summary>
@@ -1426,6 +1427,7 @@ namespace CyveNo.Live
             }
         }
         /// <summary>
+        /// <summary>
         /// 请求设备播放
         /// </summary>
         /// <param name="deviceItem">直播设备</param>
@@ -1442,5 +1444,6 @@ namespace CyveNo.Live
             data.isPatrol = true;
             DrareTra.Event.EventMgr.TriggerEvent(Event.EventId.NotifyLiveToPlayDevice, data);
         }
+        /// <summary>
     }
 }

@@ -25,7 +25,7 @@ namespace CyveNo.Models
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        // members carried over from NotifyPropertyBase.cs, a repeat of this class left out of the build
+        // ---- members carried over from NotifyPropertyBase.cs (left out of the build) ----
         /// <summary>
         /// Raised only when a handler is attached. The name is passed on unchecked.
         /// </summary>
@@ -36,6 +36,7 @@ namespace CyveNo.Models
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
+
     }
 
     /// <summary>

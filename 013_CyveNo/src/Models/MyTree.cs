@@ -219,7 +219,7 @@ namespace CyveNo.Models
             }
         }
 
-        // members carried over from MyTree.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from MyTree.2.cs (left out of the build) ----
 
         /// <summary>
         /// null means mixed. Returning early on an unchanged value is what stops the upward
@@ -248,6 +248,8 @@ namespace CyveNo.Models
         }
 
 
+        #endregion
+
         /// <summary>
         /// Parent is linked before IsChecked is set, so setting the child's state recomputes this
         /// node from all of its children.
@@ -260,5 +262,6 @@ namespace CyveNo.Models
 
             children.IsChecked = isChecked;
         }
+
     }
 }

@@ -615,7 +615,7 @@ namespace CyveNo.Net
         }
         #endregion
 
-        // members carried over from NetAutoUpdateEyes.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from NetAutoUpdateEyes.2.cs (left out of the build) ----
         private static async void BackgroundWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             while (true)
@@ -730,5 +730,6 @@ namespace CyveNo.Net
                 }
             }
         }
+        public static void CallBackJudgeOnline(object pArgs)
     }
 }

@@ -1662,11 +1662,16 @@ namespace CyveNo.VM
 
         }
 
-        // members carried over from RegionVideoVM.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from RegionVideoVM.2.cs (left out of the build) ----
         public readonly string Core;
-        private Int64 m_currentSeconds, m_totalSeconds;
-        private string sortArrStr = "";
 
+        private Int64 m_currentSeconds, m_totalSeconds;
+        public DateTime DtSeekTime;
+        private string sortArrStr = "";
+        private bool _hadCompleted = true;
+        #endregion
+
+        #region 构造函数
         public RegionVideoVM(RegionVideoWindow videoWindow, MsgMoveModel m_detailModel, string m_sortArrStr,string title)
         {
             // A missing "Core" key in the app settings makes this throw a NullReferenceException
@@ -1711,6 +1716,7 @@ namespace CyveNo.VM
             timer.AutoReset = false;
             timer.Enabled = false;
         }
+
         /// <summary>
         /// Formats whole seconds as mm:ss. 125 becomes "02:05". Minutes are not wrapped into hours,
         /// so 3725 becomes "62:05".
@@ -1730,6 +1736,7 @@ namespace CyveNo.VM
             }
         }
 
+
         private void Seek(Int64 totalseconds)
         {
             // The player takes milliseconds. Clearing the drag flag afterwards lets progress
@@ -1740,6 +1747,9 @@ namespace CyveNo.VM
         }
 
 
+        #endregion
+
+        #region FastPalyer播放器回调
 
         //播放进度回调(主线程调用)
         private void PositionChangedCallBack(int frame, Int64 second)
@@ -1786,5 +1796,6 @@ namespace CyveNo.VM
                 }
             }
         }
+        #region 接口回调
     }
 }

@@ -1663,9 +1663,10 @@ namespace CyveNo.VM
             }
         }
 
-        // members carried over from VideoVM.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from VideoVM.2.cs (left out of the build) ----
         //1.公共属性
         public readonly string Core;
+        public string DevicePath
         public VideoVM(CyveNo.Views.VideoWindow videoWindow, IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3 dataModel, MsgMoveModel m_detailModel, long duration = 0)
         {
             // The "Core" key must exist in the exe config, otherwise .Value throws a
@@ -1714,6 +1715,7 @@ namespace CyveNo.VM
             timer.AutoReset = false;
             timer.Enabled = false;
         }
+        /// <summary>
 
 
 
@@ -1734,10 +1736,12 @@ namespace CyveNo.VM
                 }
             }
         }
+
         public void videoSilder_DragStarted(object sender, System.Windows.Controls.Primitives.DragStartedEventArgs e)
         {
             m_IsDraggingVideoSilder = true;
         }
+        public void videoSilder_DragCompleted(object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e)
         public void videoSilder_DragCompleted(object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e)
         {
             if (sender is System.Windows.Controls.Slider slider)
@@ -1746,12 +1750,14 @@ namespace CyveNo.VM
             }
         }
         public void videoSilder_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        public void videoSilder_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             if (sender is System.Windows.Controls.Slider slider)
             {
                 SetDragCompletedToPlay(slider);
             }
         }
+
 
         /// <summary>
         /// Called from both DragCompleted and MouseLeftButtonUp, so one release can seek twice to
@@ -1774,6 +1780,7 @@ namespace CyveNo.VM
             }
         }
         /// <summary>
+        /// <summary>
         /// Gives mm:ss with the minutes not wrapped into hours. For example, 3725 s gives "62:05".
         /// </summary>
         private string ConvertLongToTimeStr(long seconds)
@@ -1790,6 +1797,7 @@ namespace CyveNo.VM
             }
         }
         /// <summary>
+        /// <summary>
         /// Seek clears the drag flag, so position ticks resume updating the bar.
         /// </summary>
         private void Seek(long totalseconds)
@@ -1797,6 +1805,7 @@ namespace CyveNo.VM
             m_fastPlayerCtrl.GetPlayer().setVideoTime(totalseconds * 1000);
             m_IsDraggingVideoSilder = false;
         }
+
         /// <summary>
         /// Runs for every position tick from VLCActions, off the UI thread. Ticks are ignored while
         /// the slider is dragged so the thumb does not jump back under the mouse. The label is
@@ -1848,9 +1857,13 @@ namespace CyveNo.VM
                 }
             }
         }
+        private void Playback(object obj)
         private bool _playing = true, _useFP, _isEnabledToolsBar, _isPauseEnable, _isShowWeakNet, _isLoading, _isPlayAgainVisible, _IsMsgBar;
         private string _deviceName, _deviceCode, _title, _titleStr;
+        private string _deviceName, _deviceCode, _title, _titleStr;
+        private int _VideoValue;
         private bool _isShowBackground = true, _videoWait;
+        private System.Timers.Timer timer;
         private static class VideoUIType
         {
             public const int InitLoading = 1;

@@ -471,7 +471,7 @@ namespace CyveNo.ViewModels
 
         #endregion 事件交互
 
-        // members carried over from AIDeviceListVM.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from AIDeviceListVM.2.cs (left out of the build) ----
 
         private void CallBackTopReginWithGroupDataList(object pArgs)
         {
@@ -511,6 +511,7 @@ namespace CyveNo.ViewModels
                 }
             }));
         }
+
 
         private void CallBackDeviceList(object pArgs)
         {
@@ -571,6 +572,7 @@ namespace CyveNo.ViewModels
             }
         }
 
+
         /// <summary>
         /// Unlike the top-level callback, nodes are created on the calling thread and each is added
         /// with its own Invoke.
@@ -624,10 +626,12 @@ namespace CyveNo.ViewModels
             }
         }
 
+
         private void UnloadExcute(object obj)
         {
             this.RemoveListener();
         }
+
 
         /// <summary>
         /// 刷新设备树
@@ -638,6 +642,7 @@ namespace CyveNo.ViewModels
             // Null arguments are fine because RefreshTreeView does not read them.
             RefreshTreeView(null, null);
         }
+    }
     }
 
 

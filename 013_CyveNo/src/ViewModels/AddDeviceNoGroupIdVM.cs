@@ -1130,7 +1130,7 @@ namespace CyveNo.ViewModels
             SelectItem.TreeViemItemLoadMoreCloudRadio(SelectItem.parentId, SelectItem.TreeNodeLevel);
         }
 
-        // members carried over from AddDeviceNoGroupIdVM.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from AddDeviceNoGroupIdVM.2.cs (left out of the build) ----
 
         /// <summary>
         /// 将查看更多节点设置为加载中
@@ -1165,6 +1165,7 @@ namespace CyveNo.ViewModels
                 }
             });
         }
+
 
         /// <summary>
         /// 左侧树CheckBox状态更新事件  把选中结果添加到字典集合
@@ -1325,6 +1326,7 @@ namespace CyveNo.ViewModels
             }
         }
 
+
         /// <summary>
         /// 右侧树CheckBox状态更新事件   把选中结果添加到字典集合
         /// </summary>
@@ -1448,5 +1450,6 @@ namespace CyveNo.ViewModels
                 }
             }
         }
+
     }
 }

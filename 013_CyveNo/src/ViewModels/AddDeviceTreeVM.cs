@@ -1475,7 +1475,10 @@ namespace CyveNo.ViewModels
             SelectItem.TreeViemItemLoadMoreCloudRadio(SelectItem.parentId, SelectItem.TreeNodeLevel);
         }
 
-        // members carried over from AddDeviceTreeVM.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from AddDeviceTreeVM.2.cs (left out of the build) ----
+        #endregion
+        #region 回调方法
+        #region 修改播放分组回调
         private void OnUpdateMyGroupCallBack(object pArg)
         {
             if (pArg == null)
@@ -1501,6 +1504,9 @@ namespace CyveNo.ViewModels
                 window.Close();
             });
         }
+        #endregion
+        #endregion
+        #region 窗口拖动
         public void DockPanel_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
         {
             if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
@@ -1512,5 +1518,6 @@ namespace CyveNo.ViewModels
                 win.DragMove();
             }
         }
+        #endregion
     }
 }

@@ -1571,7 +1571,7 @@ namespace CyveNo.ViewModels
             }
         }
 
-        // members carried over from AddGroupDeviceNoGroupIdVM.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from AddGroupDeviceNoGroupIdVM.2.cs (left out of the build) ----
 
         /// <summary>
         /// 处理是否已经播放中的标志
@@ -1596,6 +1596,7 @@ namespace CyveNo.ViewModels
 
             return isPlaying;
         } 
+
         public void DockPanel_MouseMove(object sender, MouseEventArgs e)
         {
             // The window is dragged only while the left button is held. sender must be a Rectangle
@@ -1605,5 +1606,6 @@ namespace CyveNo.ViewModels
                 Window.GetWindow(sender as Rectangle).DragMove();
             }
         }
+        #endregion
     }
 }

@@ -368,7 +368,7 @@ namespace CyveNo.ViewModels
             return cameraItem;
         }
 
-        // members carried over from ContextMenuBase.cs, a repeat of this class left out of the build
+        // ---- members carried over from ContextMenuBase.cs (left out of the build) ----
 
         /// <summary>
         /// DeviceMapModel转CameraItem
@@ -399,5 +399,6 @@ namespace CyveNo.ViewModels
             pItem.videoIsDisable = deviceItem.videoIsDisable;
             return pItem;
         }
+        #endregion
     }
 }

@@ -1131,11 +1131,12 @@ namespace CyveNo.ViewModels
 
         #endregion
 
-        // members carried over from GroupsTreeVM.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from GroupsTreeVM.2.cs (left out of the build) ----
 
         private void AddGroupExcute(Object obj)
         {
             AddGroup_Click(obj, null);
         }
+        public void RefreshTreeView(object sender, RoutedEventArgs e)
     }
 }

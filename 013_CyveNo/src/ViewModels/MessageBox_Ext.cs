@@ -372,7 +372,7 @@ namespace CyveNo.ViewModels
             return IsOK;
         }
 
-        // members carried over from MessageBox_Ext.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from MessageBox_Ext.2.cs (left out of the build) ----
         /// <summary>
         /// 自定义标题按钮监听关闭弹窗提示
         /// </summary>
@@ -393,6 +393,9 @@ namespace CyveNo.ViewModels
             });
             return IsOK;
         }
+        /// <summary>
+        #endregion
+        #region 显示人脸图片
         public static bool? ShowFacePic(ImageSource imageSource, string titls = "")
         {
             bool? IsOK = false;
@@ -408,6 +411,7 @@ namespace CyveNo.ViewModels
 
         }
         public static bool? ShowFacePic(ImageSource imageSource, double w, double h, string title = "")
+        public static bool? ShowFacePic(ImageSource imageSource, double w, double h, string title = "")
         {
             bool? IsOK = false;
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("统一弹窗提示图标+标题", () =>
@@ -418,6 +422,9 @@ namespace CyveNo.ViewModels
             });
             return IsOK;
         }
+        #endregion
+        #endregion
+        #region 显示巡检图片
         public static bool? ShowPatrolPic(ImageSource imageSource, string titls = "")
         {
             bool? IsOK = false;
@@ -433,5 +440,6 @@ namespace CyveNo.ViewModels
             }));
             return IsOK;
         }
+        #endregion
     }
 }

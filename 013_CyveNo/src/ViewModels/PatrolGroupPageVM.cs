@@ -1221,7 +1221,7 @@ namespace CyveNo.ViewModels
             });
         }
 
-        // members carried over from PatrolGroupPageVM.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from PatrolGroupPageVM.2.cs (left out of the build) ----
         /// <summary>
         /// 防止多次刷新
         /// </summary>
@@ -1239,14 +1239,17 @@ namespace CyveNo.ViewModels
                 {
                     if (cItem.Children.Count < 1)
                     {
+                        #region 启动绑定加载动画
                         Dictionary<string, string> paraDic = new Dictionary<string, string>();
                         paraDic.Add("groupId", cItem.id);
                         HttpMgr.SendPost(CloudEyes.S_MyGroupDeviceList._ID, CloudEyes.S_MyGroupDeviceList._URL, paraDic, cItem.id, "PatrolGroup");
                         IsShownWaitingGif = true;
+                        #endregion
                     }
                 }
             }
         }
+
 
         /// <summary>
         /// MyGroupDataList改变
@@ -1272,5 +1275,6 @@ namespace CyveNo.ViewModels
                 }
             }
         }
+        private void AddGroupExcute(object obj)
     }
 }

@@ -425,7 +425,7 @@ namespace CyveNo.ViewModels
             }
         }
 
-        // members carried over from PatrolModeWindowVM.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from PatrolModeWindowVM.2.cs (left out of the build) ----
 
         /// <summary>
         /// 轮巡模式-下一页
@@ -442,5 +442,6 @@ namespace CyveNo.ViewModels
             (m_PatrolModeWindow.uc_PatrolGroupPage.DataContext as PatrolGroupPageVM).m_PatrolType = m_PatrolType;
 
         }
+        #endregion
     }
 }

@@ -94,7 +94,7 @@ namespace CyveNo.Views
             }
         }
 
-        // members carried over from AddDeviceNoGroupIdCtrl.2.xaml.cs, a repeat of this class left out of the build
+        // ---- members carried over from AddDeviceNoGroupIdCtrl.2.xaml.cs (left out of the build) ----
 
         public void ContextMenu_MouseRight(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
@@ -113,5 +113,6 @@ namespace CyveNo.Views
                 DrareTra.Helpers.LogHelper.WriteLog("右键菜单" + ex.Message, DrareTra.Helpers.LogType.Error);
             }
         }
+
     }
 }

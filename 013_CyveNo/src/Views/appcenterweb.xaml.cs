@@ -338,7 +338,7 @@ namespace CyveNo.Views
                 return false;
             }
 
-        // members carried over from AppCenterWeb.2.xaml.cs, a repeat of this class left out of the build
+        // ---- members carried over from AppCenterWeb.2.xaml.cs (left out of the build) ----
 
             public bool OnSelectClientCertificate(IWebBrowser chromiumWebBrowser, IBrowser browser, bool isProxy, string host, int port, X509Certificate2Collection certificates, ISelectClientCertificateCallback callback)
             {
@@ -346,6 +346,7 @@ namespace CyveNo.Views
                 callback.Dispose();
                 return false;
             }
+        }
         }
 
         internal class LifeSpanHandler : ILifeSpanHandler
@@ -452,7 +453,8 @@ namespace CyveNo.Views
             }
         }
 
-        // members carried over from AppCenterWeb.2.xaml.cs, a repeat of this class left out of the build
+        // ---- members carried over from AppCenterWeb.2.xaml.cs (left out of the build) ----
+        #region 构造函数
         public AppCenterWeb()
         {
 
@@ -475,14 +477,19 @@ namespace CyveNo.Views
             webBrowser.JavascriptObjectRepository.Register("jsObj", obj, true, BindingOptions.DefaultBinder);
 
         }
+        #endregion        
         private void Window_Error(object sender, HtmlElementErrorEventArgs e)
         {
             e.Handled = true;
         }
 
+
         private void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
         }
+        #endregion
+        #endregion
+        #region 缩放
         /// <summary>
         /// 缩放网页
         /// </summary>
@@ -501,5 +508,6 @@ namespace CyveNo.Views
                 LogHelper.WriteLog("Zoom异常！" + ex.ToString(), DrareTra.Helpers.LogType.Error);
             }
         }
+        #endregion
     }
 }

@@ -139,7 +139,7 @@ namespace CyveNo.Styles.Controls
             }
         }
 
-        // members carried over from FullScreenFanShapedButton.2.xaml.cs, a repeat of this class left out of the build
+        // ---- members carried over from FullScreenFanShapedButton.2.xaml.cs (left out of the build) ----
 
         private void TopMoveButton_Click(object sender, RoutedEventArgs e)
         {
@@ -155,6 +155,7 @@ namespace CyveNo.Styles.Controls
             }
         }
 
+
         private void RightMoveButton_Click(object sender, RoutedEventArgs e)
         {
             if (IsCameraPanControl == false)
@@ -164,6 +165,7 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Actions.SquaredAction.NotifyDeviceControl((int)DeviceControlType.TurnRight);
             }
         }
+
 
         private void BottomMoveButton_Click(object sender, RoutedEventArgs e)
         {
@@ -175,6 +177,7 @@ namespace CyveNo.Styles.Controls
             }
         }
 
+
         private void LeftMoveButton_Click(object sender, RoutedEventArgs e)
         {
             if (IsCameraPanControl == false)
@@ -184,5 +187,6 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Actions.SquaredAction.NotifyDeviceControl((int)DeviceControlType.TurnLeft);
             }
         }
+
     }
 }

@@ -213,7 +213,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
             });
         }
 
-        // members carried over from FaceAIDevicesTreeView.2.xaml.cs, a repeat of this class left out of the build
+        // ---- members carried over from FaceAIDevicesTreeView.2.xaml.cs (left out of the build) ----
 
         /// <summary>
         /// 跳转指定树节点
@@ -234,6 +234,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 }
             }
         }
+        /// <summary>
         /// <summary>
         /// Recursive depth-first search by reference equality on DataContext; returns null when no
         /// match exists.
@@ -258,5 +259,6 @@ namespace CyveNo.Views.LeftDevicesTreeViews
             }
             return null;
         }
+
     }
 }

@@ -945,7 +945,7 @@ namespace CyveNo.Views.MultiLivePlay
         #endregion
 
 
-        // members carried over from MultiVlcPlayersLayer.2.xaml.cs, a repeat of this class left out of the build
+        // ---- members carried over from MultiVlcPlayersLayer.2.xaml.cs (left out of the build) ----
 
         /// <summary>
         /// SizeChanged
@@ -975,5 +975,6 @@ namespace CyveNo.Views.MultiLivePlay
                 }
             }
         }
+
     }
 }

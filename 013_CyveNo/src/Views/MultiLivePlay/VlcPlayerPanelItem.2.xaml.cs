@@ -599,8 +599,9 @@ namespace CyveNo.Views.MultiLivePlay
             }
         }
 
-        // members carried over from VlcPlayerPanelItem.xaml.cs, a repeat of this class left out of the build
+        // ---- members carried over from VlcPlayerPanelItem.xaml.cs (left out of the build) ----
         public event Func<string, object, object> BusinessCallBackTrigger;
+        public PlayerStateTypeEnum PlayerStateType { get; private set; }
 
 
         /// <summary>
@@ -649,10 +650,12 @@ namespace CyveNo.Views.MultiLivePlay
             return true;
         }
 
+
         public void VideoGaussianblur(int value)
         {
             VlcPlayer?.VideoGaussianblur(value);
         }
+
         public void InvokePlayerStateChanged(PlayerStateTypeEnum playerState)
         {
 
@@ -666,11 +669,13 @@ namespace CyveNo.Views.MultiLivePlay
             PlayerStateChanged?.Invoke(playerState);
         }
 
+
         public object InvokeBusinessCallbackTrigger(string arg1, object arg2)
         {
             // Whatever subscribers return is discarded; the host always gets null.
             BusinessCallBackTrigger?.Invoke(arg1, arg2);
             return null;
         }
+
     }
 }

@@ -900,7 +900,7 @@ namespace CyveNo.Views.MultiLivePlay
             }
         }
 
-        // members carried over from MultiLivePlayersCtr.2.xaml.cs, a repeat of this class left out of the build
+        // ---- members carried over from MultiLivePlayersCtr.2.xaml.cs (left out of the build) ----
 
         /// <summary>
         /// Polls the snapshot queue once a second and has no exit condition. Any exception from a
@@ -933,6 +933,7 @@ namespace CyveNo.Views.MultiLivePlay
             }
         }
 
+
         /// <summary>
         /// 恢复控制
         /// </summary>
@@ -950,5 +951,6 @@ namespace CyveNo.Views.MultiLivePlay
                 }
             }
         }
+
     }
 }

@@ -342,7 +342,7 @@ namespace CyveNo.Views.WorkBenchs
             Nullable<bool> dialogResult = client.ShowDialog();
         }
 
-        // members carried over from WorkBenchPackageInfoCtrl.2.xaml.cs, a repeat of this class left out of the build
+        // ---- members carried over from WorkBenchPackageInfoCtrl.2.xaml.cs (left out of the build) ----
 
         /// <summary>
         /// Each tab selection sends its own range query, including the first selection when the
@@ -396,5 +396,6 @@ namespace CyveNo.Views.WorkBenchs
                     break;
             }
         }
+
     }
 }

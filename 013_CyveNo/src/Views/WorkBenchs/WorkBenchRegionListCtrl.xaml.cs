@@ -543,7 +543,7 @@ namespace CyveNo.Views.WorkBenchs
             updateCount(onlineCountDic[tem.SelectedItem.ToString()], totalCountDic[tem.SelectedItem.ToString()], tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
         }
 
-        // members carried over from WorkBenchRegionListCtrl.2.xaml.cs, a repeat of this class left out of the build
+        // ---- members carried over from WorkBenchRegionListCtrl.2.xaml.cs (left out of the build) ----
 
         /// <summary>
         /// 定时刷新统计数据
@@ -557,5 +557,6 @@ namespace CyveNo.Views.WorkBenchs
                 this.UserControl_Loaded(null, null);
             }, System.Windows.Threading.DispatcherPriority.Background);
         }
+
     }
 }

@@ -1272,7 +1272,8 @@ namespace CyveNo.Views.CloudRadio.VM
             }
         }
 
-        // members carried over from AddRealTimeBroadcastVM.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from AddRealTimeBroadcastVM.2.cs (left out of the build) ----
+        #endregion
 
         /// <summary>
         /// 音频对讲
@@ -1320,5 +1321,6 @@ namespace CyveNo.Views.CloudRadio.VM
                 }
             }
         }
+
     }
 }

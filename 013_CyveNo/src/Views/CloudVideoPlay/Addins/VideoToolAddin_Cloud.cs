@@ -236,7 +236,7 @@ namespace CyveNo.Views.CloudVideoPlay.Addins
             }
         }
 
-        // members carried over from VideoToolAddin_Cloud.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from VideoToolAddin_Cloud.2.cs (left out of the build) ----
         public VideoToolAddin_Cloud(CloudPlayerBlockItemVM block) : base(block)
         {
             // Ticks once a second; each tick adds one second to the recorded time.
@@ -244,6 +244,7 @@ namespace CyveNo.Views.CloudVideoPlay.Addins
             _recordTimer.Interval = 1000;
             _recordTimer.Elapsed += _recordTimer_Elapsed;
         }
+
 
         public void SnapShot(Action<bool, string, string> callback)
         {
@@ -316,6 +317,7 @@ namespace CyveNo.Views.CloudVideoPlay.Addins
                 });
             }
         }
+        //录制视频
 
         private async void _recordTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -339,5 +341,6 @@ namespace CyveNo.Views.CloudVideoPlay.Addins
                 await StopRecord();
             }
         }
+    }
     }
 }

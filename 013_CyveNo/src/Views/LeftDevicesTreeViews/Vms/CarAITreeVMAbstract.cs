@@ -237,7 +237,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
         }
         #endregion
 
-        // members carried over from CarAITreeVMAbstract.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from CarAITreeVMAbstract.2.cs (left out of the build) ----
 
 
         /// <summary>
@@ -253,6 +253,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                 detailWindow.ShowDialog();
             }
         }
+
 
         /// <summary>
         /// A new listener is added on every call without being removed, so repeated clicks stack
@@ -270,5 +271,6 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                 HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetCarSwitch._ID, IModelDataHandle.NetData.CloudEyes.S_GetCarSwitch._URL, paramDic, new object[] { SelectItem.id, "treeEvent" });
             }
         }
+
     }
 }

@@ -1239,14 +1239,18 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 			return true;
 		}
 
-        // members carried over from AudioIntercomAddin.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from AudioIntercomAddin.2.cs (left out of the build) ----
+        #region Callback定义
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         public delegate void SetAddDeviceByCTEIEventCallback(int msg);
 
+
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         public delegate void statusCallback(KjPCSdk.VOICE_TALK_STATUS status, ref IntPtr p, KjPCSdk.VOICE_TALK_ERROR_CODE errCode, [MarshalAs(UnmanagedType.LPStr)] string errMsg);
+        #endregion
 
         private static KjPCSdk.VOICE_TALK_STATUS m_CallBackStatus_PCSDK;
+        private static CaptureState lastState;
 
         /// <summary>
         /// 开启语音对讲
@@ -1280,6 +1284,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             }
             else
             {   
+                #region  分设备类型对讲
                 switch (m_FwVersion)
                 {
                     case 2: //3.0设备
@@ -1292,6 +1297,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                         IsOpened = await OpenTalking_Calnevio();
                         break;
                 }
+                #endregion
             }
             
 
@@ -1305,6 +1311,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             EventMgr.TriggerEvent(EventId.AudioIntercomAddinTalkOpen, new object[] { PBlock.Id, IsOpened});
             return IsOpened;
         }
+
 
         /// <summary>
         /// 语音对讲Callback回调
@@ -1333,6 +1340,8 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                     }
             }
         }
+
+        #endregion
 
         public void eventCallBack(IntPtr hand, IntPtr userdata, int what, Int64 arg1, Int64 arg2, string strarg1, string strarg2)
         {
@@ -1427,5 +1436,6 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                 _isFinish = true;
             }
         }
+
 	}
 }

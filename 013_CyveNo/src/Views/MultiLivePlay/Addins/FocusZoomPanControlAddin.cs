@@ -70,7 +70,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
         }
         #endregion
 
-        // members carried over from FocusZoomPanControlAddin.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from FocusZoomPanControlAddin.2.cs (left out of the build) ----
 
         /// <summary>
         /// 调焦控制
@@ -123,6 +123,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             }
         }
         /// <summary>
+        /// <summary>
         /// 变倍控制
         /// </summary>
         /// <param name="pActionType">操作类型</param>
@@ -169,5 +170,6 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             {
             }
         }
+
     }
 }

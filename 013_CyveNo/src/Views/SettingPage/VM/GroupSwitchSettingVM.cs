@@ -1442,7 +1442,7 @@ namespace CyveNo.Views.SettingPage.VM
             }
         }
 
-        // members carried over from GroupSwitchSettingVM.2.cs, a repeat of this class left out of the build
+        // ---- members carried over from GroupSwitchSettingVM.2.cs (left out of the build) ----
 
         /// <summary>
         /// 点击上一页 
@@ -1464,6 +1464,7 @@ namespace CyveNo.Views.SettingPage.VM
             MsgPushSwitchSettingModel model = SwitchSettingDataList.ElementAt(0);
             GetPageDataList(model.parentId, this.treeType, false);
         }
+
 
         /// <summary>
         /// 点击下一页
@@ -1488,6 +1489,9 @@ namespace CyveNo.Views.SettingPage.VM
             GetPageDataList(model.parentId, obj.ToString(), false);
         }
 
+        #endregion
+
+        #region 各种事件回调处理
         /// <summary>
         /// The device list response itself only ends the loading state. The list and grid are
         /// filled by the Notify… events.
@@ -1499,6 +1503,7 @@ namespace CyveNo.Views.SettingPage.VM
                 this.LoadingVisiable = Visibility.Collapsed;
             }
         }
+        /// <summary>
         /// <summary>
         /// 获取当前目录的报警开关列表 回调
         /// </summary>
@@ -1541,6 +1546,7 @@ namespace CyveNo.Views.SettingPage.VM
             }
         }
 
+
         /// <summary>
         /// “设置开关报警” 回调
         /// </summary>
@@ -1565,6 +1571,7 @@ namespace CyveNo.Views.SettingPage.VM
             }
             MessageBox_Ext.Show("设置成功");
         }
+
 
 
         /// <summary>
@@ -1615,6 +1622,7 @@ namespace CyveNo.Views.SettingPage.VM
                 }
             });
         }
+
 
         /// <summary>
         /// 我的设备-我的组织树中的设备列表控件响应处理
@@ -1722,6 +1730,7 @@ namespace CyveNo.Views.SettingPage.VM
             }), act);
         }
 
+
         /// <summary>
         /// //我的设备-监控目录树中设备列表控件响应处理
         /// </summary>
@@ -1764,6 +1773,7 @@ namespace CyveNo.Views.SettingPage.VM
             });
 
         }
+
 
         /// <summary>
         /// 级联管理-受到新的目录数据的响应处理 ，并且刷新表格数据
@@ -1829,6 +1839,7 @@ namespace CyveNo.Views.SettingPage.VM
                 }
             });
         }
+
 
         /// <summary>
         /// 级联管理-组织树中的设备列表控件响应处理
@@ -1927,6 +1938,7 @@ namespace CyveNo.Views.SettingPage.VM
             }), act);
         }
 
+
         /// <summary>
         /// 收到网络错误的响应
         /// </summary>
@@ -1951,6 +1963,7 @@ namespace CyveNo.Views.SettingPage.VM
             }
         }
 
+
         /// <summary>
         /// 收到网络错误的响应
         /// </summary>
@@ -1974,6 +1987,7 @@ namespace CyveNo.Views.SettingPage.VM
                 return;
             }
         }
+
 
         /// <summary>
         /// 级联管理-监控目录树中设备列表控件响应处理
@@ -2016,6 +2030,9 @@ namespace CyveNo.Views.SettingPage.VM
 
 
 
+        #endregion
+
+        #region 开关设置相关
         /// <summary>
         /// 获取当前目录的报警开关列表，设备编号用逗号隔开，没有for就批量请求
         /// </summary>
@@ -2034,5 +2051,6 @@ namespace CyveNo.Views.SettingPage.VM
                 HttpMgr.SendPost(S_GetDeviceSwitch._ID, S_GetDeviceSwitch._URL, request);
             }
         }
+        #endregion
     }
 }
