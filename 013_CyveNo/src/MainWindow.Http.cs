@@ -771,54 +771,7 @@ namespace CyveNo
 
         #endregion
 
-        // ---- members carried over from AlarmMessageMgr.cs (left out of the build) ----
-
-        /// <summary>
-        /// This request is sent with GET, not POST. When type is null the "type" key is left out
-        /// completely instead of being sent empty.
-        /// </summary>
-        public static void GetCarAlarmMsg(string startTime, string endTime, int? type, int pageSize = 20, int pageNO = 1, string deviceCode = "", string groupId = "")
-        {
-            Dictionary<string, string> param = new Dictionary<string, string>();
-            param.Add("groupId", groupId);
-            param.Add("deviceCode", deviceCode);
-            param.Add("startTime", startTime);
-            param.Add("endTime", endTime);
-            param.Add("pageSize", pageSize.ToString());
-            param.Add("pageNo", pageNO.ToString());
-            if(type != null)
-                param.Add("type", type.ToString());
-            HttpMgr.SendGet(NetData.CloudEyes.S_GetMsgCenterCarAlarmMsg._ID, NetData.CloudEyes.S_GetMsgCenterCarAlarmMsg._URL, param);
-        }
-
-
-        /// <summary>
-        /// Message ids are sent in batches of 10, and each batch ends with a trailing comma. For
-        /// example, 23 messages give requests of 10, 10 and 3 ids. When the count is an exact
-        /// multiple of 10 the final call gets "", which RequestMsgImageByIds ignores. A null or
-        /// empty list sends nothing.
-        /// </summary>
-        public static void GetMsgImageByIds(ObservableCollection <MsgMoveModel> MessageList)
-        {
-            if (null != MessageList && MessageList.Count > 0)
-            {
-                string reqIds = "";
-                int count = 0;
-                for (int i = 0; i < MessageList.Count; i++)
-                {
-                    reqIds = reqIds + MessageList[i].msgId + ",";
-                    count++;
-                    if (count >= 10)
-                    {
-                        RequestMsgImageByIds(reqIds);
-                        reqIds = "";
-                        count = 0;
-                    }
-                }
-                RequestMsgImageByIds(reqIds);
-            }
-        }
-
+        // members carried over from AlarmMessageMgr.cs, a repeat of this class left out of the build
 
         /// <summary>
         /// Blank input sends no request. One trailing comma is removed, so "a,b," is sent as "a,b".
@@ -838,7 +791,6 @@ namespace CyveNo
                 HttpMgr.SendPost(NetData.CloudEyes.AlertInfo.S_GetImgByIds._ID, NetData.CloudEyes.AlertInfo.S_GetImgByIds._URL, param);
             }
         }
-
 
 
         /// <summary>
@@ -867,7 +819,6 @@ namespace CyveNo
 
             EventMgr.TriggerEvent(EventId.NotifyCloudPageClick, deviceitem);
         }
-
     }
     #endregion
 }

@@ -135,12 +135,11 @@ namespace CyveNo.Device
 
 
 
-        // ---- members carried over from DeviceItem.2.cs (left out of the build) ----
+        // members carried over from DeviceItem.2.cs, a repeat of this class left out of the build
 
         /// <summary>
         /// 设备是否禁用 1 禁用 || 非1不禁用
         /// </summary>
         public int isDisable;
-
     }
 }

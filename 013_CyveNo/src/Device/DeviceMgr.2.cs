@@ -1251,82 +1251,10 @@ namespace CyveNo.Device {
         //正在播放的设备
         static List<string> m_IsPlayingDevice = new List<string>();
 
-        // ---- members carried over from DeviceMgr.3.cs (left out of the build) ----
+        // members carried over from DeviceMgr.3.cs, a repeat of this class left out of the build
 
-        #endregion
 
         public static event Action DeviceTreeCleared;
-        /// <summary>
-
-        static void AddDeviceItemByCloudRadio(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
-        {
-            var deviceItem = CreateDeviceItem(netDataDeviceList);
-            if (!m_CloudRadioDeviceDict.ContainsKey(deviceItem.deviceCode))
-                m_CloudRadioDeviceDict.Add(deviceItem.deviceCode, deviceItem);
-            else
-                m_CloudRadioDeviceDict[deviceItem.deviceCode] = deviceItem;
-        }
-
-
-        private static void AddDeviceItem(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
-        {
-            var deviceItem = CreateDeviceItem(netDataDeviceList);
-            if (!m_DeviceDict.ContainsKey(deviceItem.deviceCode))
-                m_DeviceDict.Add(deviceItem.deviceCode, deviceItem);
-            else
-                m_DeviceDict[deviceItem.deviceCode] = deviceItem;
-        }
-
-
-        private static void AddDeviceItemByFaceAI(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
-        {
-            var deviceItem = CreateDeviceItem(netDataDeviceList);
-            if (!m_FaceAIDeviceDict.ContainsKey(deviceItem.deviceCode))
-                m_FaceAIDeviceDict.Add(deviceItem.deviceCode, deviceItem);
-            else
-                m_FaceAIDeviceDict[deviceItem.deviceCode] = deviceItem;
-        }
-
-
-        private static void AddDeviceItemByCarAI(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
-        {
-            var deviceItem = CreateDeviceItem(netDataDeviceList);
-            if (!m_CarAIDeviceDict.ContainsKey(deviceItem.deviceCode))
-                m_CarAIDeviceDict.Add(deviceItem.deviceCode, deviceItem);
-            else
-                m_CarAIDeviceDict[deviceItem.deviceCode] = deviceItem;
-        }
-
-
-        private static void AddDeviceItemByPatrol(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
-        {
-            var deviceItem = CreateDeviceItem(netDataDeviceList);
-            if (!m_PatrolDeviceDict.ContainsKey(deviceItem.deviceCode))
-                m_PatrolDeviceDict.Add(deviceItem.deviceCode, deviceItem);
-            else
-                m_PatrolDeviceDict[deviceItem.deviceCode] = deviceItem;
-        }
-
-
-        public static DeviceItem CreateDeviceItem(IModelDataHandle.ResponseModel.NetDataDeviceList netDataDeviceList)
-        {
-            var deviceItem = new DeviceItem
-            {
-                deviceCode = netDataDeviceList.deviceCode,
-                deviceName = netDataDeviceList.deviceName,
-                deviceModel = netDataDeviceList.deviceModel,
-                longitude = netDataDeviceList.longitude,
-                latitude = netDataDeviceList.latitude,
-                waterMark = netDataDeviceList.waterMark,
-                location = netDataDeviceList.location,
-                onlineStatus = netDataDeviceList.onlineStatus,
-                cloudStatus = netDataDeviceList.cloudStatus,
-                deviceSource = netDataDeviceList.deviceSource,
-                treeNodeType = EnumTreeNodeType.Device.GetHashCode()
-            };
-            return deviceItem;
-        }
-        //获取设备在线状态
         
         private static void OnDeviceTreeCallBack(object pArg)
         {
@@ -1358,7 +1286,6 @@ namespace CyveNo.Device {
             }
         }
 
-
         private static void OnAllDeviceCallBack(object pArg)
         {
             TreeVMAbstractOld.m_responDataTime = DateTime.Now;
@@ -1371,7 +1298,6 @@ namespace CyveNo.Device {
                 return;
             }
         }
-
 
         //获取设备在线状态回调
         private static void OnDeviceLineStateCallBack(object pArg)
@@ -1395,7 +1321,6 @@ namespace CyveNo.Device {
             device.onlineStatus = stateStr == "1" ? true : false;
             EventMgr.TriggerEvent(EventId.DeviceLineState, device);
         }
-
 
         //获取设备能力回调
         private static void OnDeviceAbility(object pArg)
@@ -1434,8 +1359,6 @@ namespace CyveNo.Device {
         }
 
 
-
         static List<string> IsPlayingDevice = new List<string>();
-        public static void SetPlayList()
     }
 }

@@ -5,7 +5,6 @@ using DrareTra;
 using System.Data;
 using DrareTra.Helpers;
 using CyveNo.ViewModels;
-using DrareTra.Event;
 
 
 namespace CyveNo.Device
@@ -270,12 +269,6 @@ namespace CyveNo.Device
                 }
             }
 
-
-        // ---- members carried over from PatrolMgr.2.cs (left out of the build) ----
-            public int _Id, _PatrolTimes, _DeviceCount, _SquareCount;
-            public string _StartTime, _EndTime;
-            public string _StartTime, _EndTime;
-
         }
 
         /// <summary>
@@ -362,12 +355,6 @@ namespace CyveNo.Device
                     OnPropertyChanged(() => PatrolTableID);
                 }
             }
-
-        // ---- members carried over from PatrolMgr.2.cs (left out of the build) ----
-            public int _Id, _PatrolTimes, _PatrolTableID;
-            public string _DeviceName, _DeviceCode, _GroupId, _GroupName;
-            public string _DeviceName, _DeviceCode, _GroupId, _GroupName;
-
         }
 
     }

@@ -476,13 +476,12 @@ namespace CyveNo.Device
         }
         #endregion
 
-        // ---- members carried over from ShareDeviceMgr.2.cs (left out of the build) ----
+        // members carried over from ShareDeviceMgr.2.cs, a repeat of this class left out of the build
 
         public static void ClearDeviceList()
         {
             m_ShareDevice.deviceModelList.Clear();
         }
-
 
         public static void GetDeviceList()
         {
@@ -498,7 +497,6 @@ namespace CyveNo.Device
             }
         }
 
-
         public static List<DeviceItem> GetDeviceModelList()
         {
             if (m_ShareDevice != null && m_ShareDevice.deviceModelList != null)
@@ -507,6 +505,5 @@ namespace CyveNo.Device
             }
             return null;
         }
-        /// <summary>
     }
 }

@@ -1221,11 +1221,9 @@ namespace CyveNo.Function
         #endregion
 
 
-        // ---- members carried over from DeviceTreeFunction.2.cs (left out of the build) ----
+        // members carried over from DeviceTreeFunction.2.cs, a repeat of this class left out of the build
 
-        #endregion
 
-        #region 成员方法
 
         /// <summary>
         /// Returns the tree icon for a node. IsSelected is not read, and the whole lookup table is
@@ -1309,7 +1307,6 @@ namespace CyveNo.Function
             return src;
         }
 
-
         /// <summary>
         /// 设置正在播放的图标
         /// </summary>
@@ -1344,190 +1341,5 @@ namespace CyveNo.Function
             }
             return imgSources;
         }
-
-
-        /// <summary>
-        /// 通过节点Id查找指定的CameraItemVM
-        /// </summary>
-        /// <param name="ReginWithGroupData">ReginWithGroupData</param>
-        /// <param name="organizationDeviceItem">organizationDeviceItem</param>
-        /// <returns></returns>
-        public static CameraItemVM GetCurrentCameraItem(ObservableCollection<CameraItemVM> ReginWithGroupData, CyveNo.Device.OrganizationDeviceItem organizationDeviceItem)
-        {
-            CameraItemVM selectCamera = null;
-            if (organizationDeviceItem.isSearchNode)
-            {
-                // Search nodes can repeat an id at different depths, so they match on tree level
-                // as well.
-                if (ReginWithGroupData.Where(t => t.TreeNodeLevel == organizationDeviceItem.treeNodeLevel && t.id == organizationDeviceItem.id.ToString()).Count() > 0)
-                {
-                    selectCamera = ReginWithGroupData.Where(t => t.TreeNodeLevel == organizationDeviceItem.treeNodeLevel && t.id == organizationDeviceItem.id.ToString()).SingleOrDefault();
-                }
-                else
-                {
-                    foreach (var camera in ReginWithGroupData)
-                    {
-                        if (camera.Children != null && camera.Children.Count > 0)
-                        {
-                            selectCamera = GetCurrentCameraItem(camera.Children, organizationDeviceItem);
-                        }
-                        if (selectCamera != null)
-                        {
-                            break;
-                        }
-                    }
-                }
-
-            }
-            else
-            {
-                if (ReginWithGroupData.Where(t => t.id == organizationDeviceItem.id.ToString()).Count() > 0)
-                {
-                    selectCamera = ReginWithGroupData.Where(t => t.id == organizationDeviceItem.id.ToString()).SingleOrDefault();
-                }
-                else
-                {
-                    foreach (var camera in ReginWithGroupData)
-                    {
-                        if (camera.Children != null && camera.Children.Count > 0)
-                        {
-                            selectCamera = GetCurrentCameraItem(camera.Children, organizationDeviceItem);
-                        }
-                        if (selectCamera != null)
-                        {
-                            break;
-                        }
-                    }
-                } 
-                
-                
-                }
-
-            return selectCamera;
-        }
-
-
-        /// <summary>
-        /// 通过节点Id查找云台界面指定的CameraItemVM
-        /// </summary>
-        /// <param name="ReginWithGroupData">ReginWithGroupData</param>
-        /// <param name="organizationDeviceItem">organizationDeviceItem</param>
-        /// <returns></returns>
-        public static CameraItemVM GetCloudRadioCurrentCameraItem(ObservableCollection<CameraItemVM> ReginWithGroupData, CyveNo.Device.OrganizationDeviceItem organizationDeviceItem)
-        {
-            CameraItemVM selectCamera = null;
-            if (organizationDeviceItem.isSearchNode)
-            {
-                if (ReginWithGroupData.Where(t => t.TreeNodeLevel == organizationDeviceItem.treeNodeLevel && t.id == organizationDeviceItem.id.ToString()).Count() > 0)
-                {
-                    selectCamera = ReginWithGroupData.Where(t => t.TreeNodeLevel == organizationDeviceItem.treeNodeLevel && t.id == organizationDeviceItem.id.ToString()).SingleOrDefault();
-                }
-                else
-                {
-                    foreach (var camera in ReginWithGroupData)
-                    {
-                        if (camera.Children != null && camera.Children.Count > 0)
-                        {
-                            // Recursion for search nodes goes through GetCurrentCameraItem, while
-                            // the other branch recurses into this method. Both apply the same
-                            // matching rules.
-                            selectCamera = GetCurrentCameraItem(camera.Children, organizationDeviceItem);
-                        }
-                        if (selectCamera != null)
-                        {
-                            break;
-                        }
-                    }
-                }
-
-            }
-            else
-            {
-                if (ReginWithGroupData.Where(t => t.id == organizationDeviceItem.id.ToString()).Count() > 0)
-                {
-                    selectCamera = ReginWithGroupData.Where(t => t.id == organizationDeviceItem.id.ToString()).SingleOrDefault();
-                }
-                else
-                {
-                    foreach (var camera in ReginWithGroupData)
-                    {
-                        if (camera.Children != null && camera.Children.Count > 0)
-                        {
-                            selectCamera = GetCloudRadioCurrentCameraItem(camera.Children, organizationDeviceItem);
-                        }
-                        if (selectCamera != null)
-                        {
-                            break;
-                        }
-                    }
-                }
-
-
-            }
-
-            return selectCamera;
-        }
-
-
-        /// <summary>
-        /// 转换model，同名不同结构
-        /// </summary>
-        /// <param name="inputModel"></param>
-        /// <returns></returns>
-        public static MyGroupItem ConvertToMyGroupItem(CyveNo.Device.CloudRadioMyGroupItem inputModel)
-        {
-            if (inputModel == null)
-            {
-                return null;
-            }
-            // The device list starts empty rather than null, even when the input has no devices.
-            MyGroupItem outModel = new MyGroupItem();
-            outModel.myGroupDeviceModelList = new List<NetDataDeviceList>();
-            outModel.groupId = inputModel.groupId;
-            outModel.groupName = inputModel.groupName;
-            outModel.deviceCount = inputModel.deviceCount;
-            outModel.hasChildren = inputModel.hasChildren;
-            outModel.hasExpand = inputModel.hasExpand;
-            if (inputModel.myGroupDeviceModelList != null)
-            {
-                foreach (var item in inputModel.myGroupDeviceModelList)
-                {
-                    // Only code, name, model, position and online state are copied, so other
-                    // fields keep their DeviceItem defaults.
-                    CyveNo.Device.DeviceItem deviceItem = new CyveNo.Device.DeviceItem();
-                    deviceItem.deviceCode = item.deviceCode;
-                    deviceItem.deviceName = item.deviceName;
-                    deviceItem.deviceModel = item.deviceModel;
-                    deviceItem.longitude = item.longitude;
-                    deviceItem.latitude = item.latitude;
-                    deviceItem.onlineStatus = item.onlineStatus;
-                    outModel.myGroupDeviceModelList.Add(deviceItem);
-                }
-            }
-            return outModel;
-        }
-        /// <summary>
-        /// <summary>
-        /// 把状态装换为字符串
-        /// </summary>
-        /// <param name="op"></param>
-        /// <returns></returns>
-        public static string OpString(LoadOpetion op)
-        {
-            switch (op)
-            {
-                case LoadOpetion.Loading:
-                    return "加载中";
-                case LoadOpetion.LoadMore:
-                    return "加载更多";
-                case LoadOpetion.Reload:
-                    return "重新加载";
-            }
-
-            // Unknown states are logged and shown as loading rather than throwing.
-            LogHelper.WriteLog("出现未知加载状态", LogType.Error, "", "");
-            return "加载中";
-        }
-        /// <summary>
     }
 }

@@ -12,7 +12,7 @@ namespace CyveNo.Function
     /// Helpers for pruning the camera/region tree, plus the node predicates passed to it as
     /// filters.
     /// </summary>
-    public partial class TreeThreadHelper
+    public class TreeThreadHelper
     {
 
         /// <summary>

@@ -9,6 +9,7 @@ using System.Windows.Documents;
 using System.Windows.Threading;
 using DrareTra.Event;
 using DrareTra.Helpers;
+using CyveNo.ViewModels;
 
 namespace CyveNo.Function
 {
@@ -16,7 +17,7 @@ namespace CyveNo.Function
     /// Predicates and trimming helpers for the camera tree. The Is* methods are meant to be passed
     /// as inputFunc to RemoveDataOneByOne.
     /// </summary>
-    public partial class TreeThreadHelper
+    public class TreeThreadHelper
     {
         /// <summary>
         /// 用于清除未勾选的数据
@@ -118,6 +119,39 @@ namespace CyveNo.Function
             types.Add((int)TreeNodeType.OrganBackCtrl);
             types.Add((int)TreeNodeType.ReginBackCtrl);
             return item.TreeNodeType == (int)TreeNodeType.Device && item.IsChecked == true;
+        }
+    }
+
+    // carried over from TreeThreadHelper.2.cs, left out of the build
+    public static class Extensions
+    {
+        public static IEnumerable<T> MyDistinct<T, V>(this IEnumerable<T> query, Func<T, V> f, Func<IGrouping<V, T>, T> h = null)
+        {
+            if (h == null)
+            {
+                // By default the first element of each key wins. LINQ GroupBy keeps the order in
+                // which keys first appear.
+                h = x => x.First();
+            }
+            return query.GroupBy(f).Select(h);
+        }
+
+        public static IEnumerable<T> MyDistinct2<T, V>(this IEnumerable<T> query, Func<T, V> f, Func<T, bool> h = null)
+        {
+            if (h == null)
+            {
+                h = y => true;
+            }
+            // If no element in a group satisfies h, FirstOrDefault yields default(T). The result
+            // still has one entry per key, and for reference types that entry is null.
+            return query.GroupBy(f).Select(x => x.FirstOrDefault(h));
+        }
+
+        public static List<T> GetList<T, V>(this IEnumerable<T> query, Func<T, bool> f)
+        {
+            // Runs the filter once and returns a copy. Later changes to the source do not show in
+            // the list.
+            return query.Where(f).ToList();
         }
     }
 }

@@ -48,9 +48,8 @@ namespace CyveNo.Live
         public int patrolType;//官方 1轮播 2画面组
         public int pullType;//0TCP取流 1UDP取流3转码直播
 
-        // ---- members carried over from LiveData.cs.cs (left out of the build) ----
+        // members carried over from LiveData.cs.cs, a repeat of this class left out of the build
         public bool isPatrol;
-        
     }
 
     public class LiveMgr

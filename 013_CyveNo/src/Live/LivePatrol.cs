@@ -1396,7 +1396,7 @@ namespace CyveNo.Live
             CodingHelper.SetCache(_cacheDeviceStatusKey, gatherStateInfo);
         }
 
-        // ---- members carried over from LivePatrol.2.cs (left out of the build) ----
+        // members carried over from LivePatrol.2.cs, a repeat of this class left out of the build
         private static void StopAllPlaying()
         {
             var allPlayBlocks = Views.MultiLivePlay.MultiLivePlayersCtr.Current.GetAllPlayBlocks();
@@ -1405,28 +1405,6 @@ namespace CyveNo.Live
                 item.CloseView();
             }
         }
-        public static void ReStartPatrolMode(object obj)
-        /// <summary>
-        /// 标记已经播放的设备数据
-        /// </summary>
-        /// <param name="itemChild"></param>
-        private static void MarkOverPlayDeviceData(int squaredNum, ViewModels.CameraItemVM itemChild)
-        {
-            List<ViewModels.CameraItemVM> lstItem = null;
-            m_OverPlayDeviceListDict.TryGetValue(squaredNum, out lstItem);
-            if (lstItem != null)
-            {
-                // Screens seen for the first time get a new list.
-                m_OverPlayDeviceListDict[squaredNum].Add(itemChild);
-            }
-            else
-            {
-                lstItem = new List<ViewModels.CameraItemVM>();
-                lstItem.Add(itemChild);
-                m_OverPlayDeviceListDict.Add(squaredNum, lstItem);
-            }
-        }
-        /// <summary>
         /// <summary>
         /// 请求设备播放
         /// </summary>
@@ -1444,6 +1422,5 @@ namespace CyveNo.Live
             data.isPatrol = true;
             DrareTra.Event.EventMgr.TriggerEvent(Event.EventId.NotifyLiveToPlayDevice, data);
         }
-        /// <summary>
     }
 }

@@ -24,19 +24,6 @@ namespace CyveNo.Models
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
-
-        // ---- members carried over from NotifyPropertyBase.cs (left out of the build) ----
-        /// <summary>
-        /// Raised only when a handler is attached. The name is passed on unchecked.
-        /// </summary>
-        public void OnPropertyChanged(String propertyName)
-        {
-            if (PropertyChanged != null)
-            {
-                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
-            }
-        }
-
     }
 
     /// <summary>

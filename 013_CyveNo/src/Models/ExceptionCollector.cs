@@ -342,16 +342,12 @@ namespace CyveNo.Models
         }
 
 
-        // ---- members carried over from ExceptionCollector.2.cs (left out of the build) ----
-
-        public static readonly ExceptionCollector Instance = new ExceptionCollector();
-
+        // members carried over from ExceptionCollector.2.cs, a repeat of this class left out of the build
 
         private void OnCrash(string filename, bool success)
         {
             LogHelper.WriteLog("Crash Happened! " + filename, LogType.Error);
         }
-    }
     }
 
 }

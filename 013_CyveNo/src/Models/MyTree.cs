@@ -218,50 +218,5 @@ namespace CyveNo.Models
                 { RevCurrentIdHandler(b); }
             }
         }
-
-        // ---- members carried over from MyTree.2.cs (left out of the build) ----
-
-        /// <summary>
-        /// null means mixed. Returning early on an unchanged value is what stops the upward
-        /// recursion.
-        /// </summary>
-        void SetIsChecked(System.Nullable<bool> value, bool checkedChildren, bool checkedParent)
-        {
-            if (_isChecked == value)
-                return;
-
-            _isChecked = value;
-            // A null (mixed) value is never pushed down, so children keep their own states.
-            if (checkedChildren && value.HasValue && Children != null)
-            {
-                // checkedParent is false so that the children do not recompute this node once per
-                // child in the middle of the loop.
-                Children.ForEach(ch => ch.SetIsChecked(value, true, false));
-            }
-
-            if (checkedParent && Parent != null)
-            {
-                Parent.CheckParentCheckState();
-            }
-
-            this.SetProperty(x => x.IsChecked);
-        }
-
-
-        #endregion
-
-        /// <summary>
-        /// Parent is linked before IsChecked is set, so setting the child's state recomputes this
-        /// node from all of its children.
-        /// </summary>
-        public void CreateTreeWithChildre(MyTree children, System.Nullable<bool> isChecked)
-        {
-            this.Children.Add(children);
-
-            children.Parent = this;
-
-            children.IsChecked = isChecked;
-        }
-
     }
 }

@@ -516,18 +516,16 @@ namespace CyveNo.SaveData
             }
         }
 
-        // ---- members carried over from SaveSettingData.cs (left out of the build) ----
+        // members carried over from SaveSettingData.cs, a repeat of this class left out of the build
 
         /// <summary>
         /// 是否默认展开高级设置
         /// </summary>
         public static bool IsDefaultHigh;
-        /// <summary>
 
         /// <summary>
         /// 是否开启消息提醒：AI守护提醒
         /// </summary>
         public static bool IsMsgPush;
-
     }
 }

@@ -1662,16 +1662,10 @@ namespace CyveNo.VM
 
         }
 
-        // ---- members carried over from RegionVideoVM.2.cs (left out of the build) ----
+        // members carried over from RegionVideoVM.2.cs, a repeat of this class left out of the build
         public readonly string Core;
-
-        private Int64 m_currentSeconds, m_totalSeconds;
-        public DateTime DtSeekTime;
         private string sortArrStr = "";
-        private bool _hadCompleted = true;
-        #endregion
 
-        #region 构造函数
         public RegionVideoVM(RegionVideoWindow videoWindow, MsgMoveModel m_detailModel, string m_sortArrStr,string title)
         {
             // A missing "Core" key in the app settings makes this throw a NullReferenceException
@@ -1717,39 +1711,7 @@ namespace CyveNo.VM
             timer.Enabled = false;
         }
 
-        /// <summary>
-        /// Formats whole seconds as mm:ss. 125 becomes "02:05". Minutes are not wrapped into hours,
-        /// so 3725 becomes "62:05".
-        /// </summary>
-        private string ConvertLongToTimeStr(Int64 seconds)
-        {
-            string timeStr = "00:00";
-            try
-            {
-                long minutePart = seconds / 60;
-                long secondsPart = seconds % 60;
-                return (minutePart < 10 ? ("0" + minutePart.ToString()) : minutePart.ToString()) + ":" + (secondsPart < 10 ? ("0" + secondsPart.ToString()) : secondsPart.ToString());
-            }
-            catch
-            {
-                return timeStr;
-            }
-        }
 
-
-        private void Seek(Int64 totalseconds)
-        {
-            // The player takes milliseconds. Clearing the drag flag afterwards lets progress
-            // callbacks move the slider again.
-            m_fastPlayerCtrl.GetPlayer(-1).setVideoTime(totalseconds * 1000);
-            
-            m_IsDraggingVideoSilder = false;
-        }
-
-
-        #endregion
-
-        #region FastPalyer播放器回调
 
         //播放进度回调(主线程调用)
         private void PositionChangedCallBack(int frame, Int64 second)
@@ -1796,6 +1758,5 @@ namespace CyveNo.VM
                 }
             }
         }
-        #region 接口回调
     }
 }

@@ -1663,10 +1663,9 @@ namespace CyveNo.VM
             }
         }
 
-        // ---- members carried over from VideoVM.2.cs (left out of the build) ----
+        // members carried over from VideoVM.2.cs, a repeat of this class left out of the build
         //1.公共属性
         public readonly string Core;
-        public string DevicePath
         public VideoVM(CyveNo.Views.VideoWindow videoWindow, IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3 dataModel, MsgMoveModel m_detailModel, long duration = 0)
         {
             // The "Core" key must exist in the exe config, otherwise .Value throws a
@@ -1715,97 +1714,6 @@ namespace CyveNo.VM
             timer.AutoReset = false;
             timer.Enabled = false;
         }
-        /// <summary>
-
-
-
-        /// <summary>
-        /// While dragging, only the time label follows the thumb; the seek happens on release. The
-        /// slider ranges 0 to 100, so seconds = value * total / 100. For example, 50 on a 120 s
-        /// clip gives 60 s, shown as 01:00.
-        /// </summary>
-        public void videoSilder_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
-        {
-            if (m_IsDraggingVideoSilder)
-            {
-                double secondIndex = Convert.ToDouble(m_totalSeconds / 100d);
-                long seconds = Convert.ToInt64(e.NewValue * secondIndex);
-                if (secondIndex != 0)
-                {
-                    CloudStartTime = ConvertLongToTimeStr(seconds);
-                }
-            }
-        }
-
-        public void videoSilder_DragStarted(object sender, System.Windows.Controls.Primitives.DragStartedEventArgs e)
-        {
-            m_IsDraggingVideoSilder = true;
-        }
-        public void videoSilder_DragCompleted(object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e)
-        public void videoSilder_DragCompleted(object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e)
-        {
-            if (sender is System.Windows.Controls.Slider slider)
-            {
-                SetDragCompletedToPlay(slider);
-            }
-        }
-        public void videoSilder_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
-        public void videoSilder_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
-        {
-            if (sender is System.Windows.Controls.Slider slider)
-            {
-                SetDragCompletedToPlay(slider);
-            }
-        }
-
-
-        /// <summary>
-        /// Called from both DragCompleted and MouseLeftButtonUp, so one release can seek twice to
-        /// the same spot. With an unknown total (0), the slider is reset instead of seeking.
-        /// </summary>
-        private void SetDragCompletedToPlay(System.Windows.Controls.Slider slider)
-        {
-            double secondIndex = Convert.ToDouble(m_totalSeconds / 100d);
-            long seconds = Convert.ToInt64(slider.Value * secondIndex);
-            if (m_totalSeconds != 0)
-            {
-                CloudStartTime = ConvertLongToTimeStr(seconds);
-                Seek(seconds);
-            }
-            else
-            {
-                CloudStartTime = "";
-                slider.Value = 0;
-                m_IsDraggingVideoSilder = false;
-            }
-        }
-        /// <summary>
-        /// <summary>
-        /// Gives mm:ss with the minutes not wrapped into hours. For example, 3725 s gives "62:05".
-        /// </summary>
-        private string ConvertLongToTimeStr(long seconds)
-        {
-            try
-            {
-                var minute = seconds / 60;
-                var mSeonds = seconds % 60;
-                return (minute < 10 ? ("0" + minute) : minute.ToString()) + ":" + (mSeonds < 10 ? ("0" + mSeonds) : mSeonds.ToString());
-            }
-            catch
-            {
-                return "00:00";
-            }
-        }
-        /// <summary>
-        /// <summary>
-        /// Seek clears the drag flag, so position ticks resume updating the bar.
-        /// </summary>
-        private void Seek(long totalseconds)
-        {
-            m_fastPlayerCtrl.GetPlayer().setVideoTime(totalseconds * 1000);
-            m_IsDraggingVideoSilder = false;
-        }
-
         /// <summary>
         /// Runs for every position tick from VLCActions, off the UI thread. Ticks are ignored while
         /// the slider is dragged so the thumb does not jump back under the mouse. The label is
@@ -1857,13 +1765,6 @@ namespace CyveNo.VM
                 }
             }
         }
-        private void Playback(object obj)
-        private bool _playing = true, _useFP, _isEnabledToolsBar, _isPauseEnable, _isShowWeakNet, _isLoading, _isPlayAgainVisible, _IsMsgBar;
-        private string _deviceName, _deviceCode, _title, _titleStr;
-        private string _deviceName, _deviceCode, _title, _titleStr;
-        private int _VideoValue;
-        private bool _isShowBackground = true, _videoWait;
-        private System.Timers.Timer timer;
         private static class VideoUIType
         {
             public const int InitLoading = 1;

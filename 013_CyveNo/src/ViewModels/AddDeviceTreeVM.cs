@@ -21,10 +21,6 @@ using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Models;
 using CyveNo.Views;
-using CyveNo.Event;
-using Lierda.WPFHelper;
-using System.ComponentModel;
-using System.Windows.Controls.Primitives;
 
 namespace CyveNo.ViewModels
 {
@@ -1474,50 +1470,5 @@ namespace CyveNo.ViewModels
             m_watingDeviceData = true;
             SelectItem.TreeViemItemLoadMoreCloudRadio(SelectItem.parentId, SelectItem.TreeNodeLevel);
         }
-
-        // ---- members carried over from AddDeviceTreeVM.2.cs (left out of the build) ----
-        #endregion
-        #region 回调方法
-        #region 修改播放分组回调
-        private void OnUpdateMyGroupCallBack(object pArg)
-        {
-            if (pArg == null)
-            {
-                LogHelper.WriteLog("OnUpdateMyGroupCallBack 返回参数为null");
-                return;
-            }
-            S_MoveGroupDeviceInfo model = pArg as S_MoveGroupDeviceInfo;
-            // The response is tagged and logged before the code check, so failures are logged as
-            // well.
-            model.at = NetLogType.UpdateMyGroup;
-            TalleViaLogHelper.AddTalleViaLog(model, "70000", S_MoveGroupDeviceInfo._URL);
-            if (model.code != 0)
-            {
-                NetDataCommon.ShowNetMsg(model);
-                return;
-            }
-            // Other views are notified of the new membership only when the server reports success
-            // (code 0).
-            EventMgr.TriggerEvent(EventId.SendCloudRadioGroupUpdateToMyGroup, GroupData);
-            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("关闭天翼云播-添加设备窗口", () =>
-            {
-                window.Close();
-            });
-        }
-        #endregion
-        #endregion
-        #region 窗口拖动
-        public void DockPanel_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
-        {
-            if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
-            {
-                // DragMove needs the left button held down. The sender is expected to be a
-                // Rectangle inside the dialog.
-                System.Windows.DependencyObject obj = ((sender as System.Windows.Shapes.Rectangle) as System.Windows.DependencyObject);
-                System.Windows.Window win = System.Windows.Window.GetWindow(obj);
-                win.DragMove();
-            }
-        }
-        #endregion
     }
 }

@@ -12,12 +12,6 @@ using CyveNo.Models;
 using CyveNo.Views;
 using DrareTra;
 using DrareTra.Event;
-using CyveNo.Event;
-using CyveNo.SaveData;
-using IModelDataHandle.RequestModel;
-using IModelDataHandle.ResponseModel;
-using System.Windows.Input;
-using System.Windows.Shapes;
 
 namespace CyveNo.ViewModels
 {
@@ -1570,42 +1564,5 @@ namespace CyveNo.ViewModels
                 Window.GetWindow(sender as System.Windows.Shapes.Rectangle).DragMove();
             }
         }
-
-        // ---- members carried over from AddGroupDeviceNoGroupIdVM.2.cs (left out of the build) ----
-
-        /// <summary>
-        /// 处理是否已经播放中的标志
-        /// </summary>
-        /// <param name="item"></param>
-        /// <returns></returns>
-        private bool SetIsPlaying(CyveNo.Device.DeviceItem item)
-        {
-            bool isPlaying = false;
-            // The play state depends on the current main page. On live preview a device counts as
-            // playing if it is in the saved play list. On playback only the single playback device
-            // counts. Any other page, or a null MyBase, gives false.
-            switch (MyBase?.CurrentPage)
-            {
-                case "PreViewCtl":
-                    isPlaying = SaveDataPlayDevice.Contains(item.deviceCode);
-                    break;
-                case "PlayBackCtl":
-                    isPlaying = (item.deviceCode == SaveDataPlayDevice.g_playBackDevice);
-                    break;
-            }
-
-            return isPlaying;
-        } 
-
-        public void DockPanel_MouseMove(object sender, MouseEventArgs e)
-        {
-            // The window is dragged only while the left button is held. sender must be a Rectangle
-            // hosted in a window for GetWindow to find it.
-            if (e.LeftButton == MouseButtonState.Pressed)
-            {
-                Window.GetWindow(sender as Rectangle).DragMove();
-            }
-        }
-        #endregion
     }
 }

@@ -14,10 +14,6 @@ using CyveNo.Device;
 using CyveNo.Event;
 using CyveNo.Function;
 using CyveNo.VM;
-using CyveNo.ViewModels.Map;
-using CyveNo.Views.MessageSend.VM;
-using IModelDataHandle.NetData.AlroRen;
-using System.Windows.Controls;
 
 namespace CyveNo.ViewModels
 {
@@ -367,38 +363,5 @@ namespace CyveNo.ViewModels
             };
             return cameraItem;
         }
-
-        // ---- members carried over from ContextMenuBase.cs (left out of the build) ----
-
-        /// <summary>
-        /// DeviceMapModel转CameraItem
-        /// </summary>
-        /// <param name="deviceItem"></param>
-        /// <returns></returns>
-        private CameraItemVM MapItemToCameraItem(DeviceMapModel deviceItem)
-        {
-            CameraItemVM pItem = new CameraItemVM();
-
-            pItem.treeType = deviceItem.treeType;
-            pItem.id = deviceItem.deviceCode;
-            pItem.parentId = deviceItem.regionId;
-            pItem.DisplayName = deviceItem.deviceName;
-            pItem.Longitude = deviceItem.longitude;
-            pItem.Latitude = deviceItem.latitude;
-            pItem.cloudStatus = deviceItem.cloudStatus;
-            pItem.onlineStatus = deviceItem.onlineStatus;
-            if (!string.IsNullOrEmpty(deviceItem.devicePath))
-            {
-                pItem.TreeNodeLevel = deviceItem.devicePath.Split(',').Count();
-            }
-            pItem.TreeNodeType = 3;
-            pItem.deviceSource = deviceItem.deviceSource;
-            pItem.fwVersion = deviceItem.fwVersion;
-            pItem.SourceTypeFlag = deviceItem.sourceTypeFlag;
-            pItem.IsSelected = true;
-            pItem.videoIsDisable = deviceItem.videoIsDisable;
-            return pItem;
-        }
-        #endregion
     }
 }

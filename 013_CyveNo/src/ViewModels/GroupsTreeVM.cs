@@ -20,11 +20,6 @@ using CyveNo.Models;
 using CyveNo.Views;
 using CyveNo.Views.CascadeTreeView.Vms;
 using CyveNo.Views.DevicePackage.Vms;
-using CyveNo.Event;
-using CyveNo.SaveData;
-using CyveNo.ViewModels;
-using CyveNo.Views.CascadeTreeView;
-using IModelDataHandle;
 
 namespace CyveNo.ViewModels
 {
@@ -1130,13 +1125,5 @@ namespace CyveNo.ViewModels
         }
 
         #endregion
-
-        // ---- members carried over from GroupsTreeVM.2.cs (left out of the build) ----
-
-        private void AddGroupExcute(Object obj)
-        {
-            AddGroup_Click(obj, null);
-        }
-        public void RefreshTreeView(object sender, RoutedEventArgs e)
     }
 }

@@ -4,10 +4,6 @@ using System.Windows.Controls;
 using CyveNo.Helpers;
 using CyveNo.Views;
 using CyveNo.Views.TipWindow;
-using HandyControl.Controls;
-using System.ComponentModel;
-using System.Windows.Media;
-using System.Windows;
 
 namespace CyveNo.ViewModels
 {
@@ -371,75 +367,5 @@ namespace CyveNo.ViewModels
             }));
             return IsOK;
         }
-
-        // ---- members carried over from MessageBox_Ext.2.cs (left out of the build) ----
-        /// <summary>
-        /// 自定义标题按钮监听关闭弹窗提示
-        /// </summary>
-        /// <param name="msg"></param>
-        /// <param name="messageBox_ExtButton"></param>
-        /// <returns></returns>
-        public static bool? Show(string msg, string title, MessageBox_ExtButton messageBox_ExtButton, CancelEventHandler cancelEvent)
-        {
-            bool? IsOK = false;
-            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke($"MessageBox_Ext.Show({msg})", () =>
-            {
-                frmTipPro frm = new frmTipPro(msg, title, messageBox_ExtButton);
-                frm.Topmost = true;
-                // The handler is attached before ShowDialog so it sees every close path, and the
-                // caller can set Cancel to keep the dialog open.
-                frm.Closing += cancelEvent;
-                IsOK = frm.ShowDialog();
-            });
-            return IsOK;
-        }
-        /// <summary>
-        #endregion
-        #region 显示人脸图片
-        public static bool? ShowFacePic(ImageSource imageSource, string titls = "")
-        {
-            bool? IsOK = false;
-            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("统一弹窗提示图标+标题", () =>
-            {
-                // Width and height of 0 are passed to fmShowFacePicture as the default-size case
-                // of the sized overload below.
-                fmShowFacePicture frm = new fmShowFacePicture(imageSource, titls, 0, 0);
-                frm.Topmost = true;
-                IsOK = frm.ShowDialog();
-            });
-            return IsOK;
-
-        }
-        public static bool? ShowFacePic(ImageSource imageSource, double w, double h, string title = "")
-        public static bool? ShowFacePic(ImageSource imageSource, double w, double h, string title = "")
-        {
-            bool? IsOK = false;
-            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("统一弹窗提示图标+标题", () =>
-            {
-                fmShowFacePicture frm = new fmShowFacePicture(imageSource, title, w, h);
-                frm.Topmost = true;
-                IsOK = frm.ShowDialog();
-            });
-            return IsOK;
-        }
-        #endregion
-        #endregion
-        #region 显示巡检图片
-        public static bool? ShowPatrolPic(ImageSource imageSource, string titls = "")
-        {
-            bool? IsOK = false;
-            // Unlike the other dialogs, this one goes straight through Dispatcher.Invoke, which
-            // blocks until the dialog closes, so the returned IsOK is always the real dialog
-            // result.
-            Application.Current.Dispatcher.Invoke(new Action(() =>
-            {
-                fmShowPatrolPicture frm = new fmShowPatrolPicture(imageSource, titls);
-                frm.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                frm.Topmost = true;
-                IsOK = frm.ShowDialog();
-            }));
-            return IsOK;
-        }
-        #endregion
     }
 }

@@ -18,11 +18,6 @@ using CyveNo.Models;
 using CyveNo.SaveData;
 using CyveNo.Views;
 using CyveNo.Views.DecodingOnWall;
-using CyveNo.Event;
-using IModelDataHandle.NetData;
-using IModelDataHandle;
-using System.Linq.Expressions;
-using TELNERIO.VLCPlayerForm;
 
 namespace CyveNo.ViewModels
 {
@@ -1220,61 +1215,5 @@ namespace CyveNo.ViewModels
                 atg.ShowDialog();
             });
         }
-
-        // ---- members carried over from PatrolGroupPageVM.2.cs (left out of the build) ----
-        /// <summary>
-        /// 防止多次刷新
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        private void CItem_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            // Only checking a group that has no device nodes yet sends a device list request and
-            // starts the waiting animation. Unchecking, or checking a group that already has
-            // devices, does nothing.
-            if (e.PropertyName == "IsChecked")
-            {
-                CameraItemVM cItem = sender as CameraItemVM;
-                if (cItem != null && cItem.IsChecked)
-                {
-                    if (cItem.Children.Count < 1)
-                    {
-                        #region 启动绑定加载动画
-                        Dictionary<string, string> paraDic = new Dictionary<string, string>();
-                        paraDic.Add("groupId", cItem.id);
-                        HttpMgr.SendPost(CloudEyes.S_MyGroupDeviceList._ID, CloudEyes.S_MyGroupDeviceList._URL, paraDic, cItem.id, "PatrolGroup");
-                        IsShownWaitingGif = true;
-                        #endregion
-                    }
-                }
-            }
-        }
-
-
-        /// <summary>
-        /// MyGroupDataList改变
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        void CameraItemCollection_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
-        {
-            // Only Add and Remove are handled. Reset, raised by Clear, is covered in
-            // InitBindMyGroupData.
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add)//添加
-            {
-                if (NoDataAddGroupBtnVisiable == Visibility.Visible)
-                {
-                    NoDataAddGroupBtnVisiable = Visibility.Collapsed;
-                }
-            }
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove)//移除
-            {
-                if (NoDataAddGroupBtnVisiable == Visibility.Collapsed && MyGroupDataList.Count < 1)
-                {
-                    NoDataAddGroupBtnVisiable = Visibility.Visible;
-                }
-            }
-        }
-        private void AddGroupExcute(object obj)
     }
 }

@@ -11,9 +11,6 @@ using System.Data;
 using DrareTra.Helpers;
 using HandyControl.Controls;
 using DrareTra;
-using CyveNo.Event;
-using System.Windows.Controls;
-using System.Windows.Media;
 
 namespace CyveNo.ViewModels
 {
@@ -424,24 +421,5 @@ namespace CyveNo.ViewModels
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
-
-        // ---- members carried over from PatrolModeWindowVM.2.cs (left out of the build) ----
-
-        /// <summary>
-        /// 轮巡模式-下一页
-        /// </summary>
-        /// <param name="obj"></param>
-        public void NextPageExcute(Object obj)
-        {
-            // The mode must reach the group page view model before it starts, because its
-            // validation depends on m_PatrolType. The page's DataContext must be a
-            // PatrolGroupPageVM for the cast to succeed.
-            m_PatrolModeWindow.txtTitle.Content = "选择分组及设备";
-            IsShowPatrolGroupPage = true;
-            m_PatrolModeWindow.uc_PatrolGroupPage.Visibility = Visibility.Visible;
-            (m_PatrolModeWindow.uc_PatrolGroupPage.DataContext as PatrolGroupPageVM).m_PatrolType = m_PatrolType;
-
-        }
-        #endregion
     }
 }

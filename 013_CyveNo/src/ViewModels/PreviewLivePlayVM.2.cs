@@ -724,16 +724,14 @@ namespace CyveNo.ViewModels
         }
 
 
-        // ---- members carried over from PreviewLivePlayVM.cs (left out of the build) ----
+        // members carried over from PreviewLivePlayVM.cs, a repeat of this class left out of the build
         /// <summary>
         /// Id of the latest background-image request. Responses that carry any other id are dropped
         /// as stale.
         /// </summary>
         static long _reqId = -1;
 
-
         private ObservableCollection<SnapPictureItemVM> _snapPictureList = new ObservableCollection<SnapPictureItemVM>();
-
 
         public ObservableCollection<SnapPictureItemVM> SnapPictureList
         {
@@ -746,7 +744,6 @@ namespace CyveNo.ViewModels
             }
         }
 
-
         /// <summary>
         /// 绑定UI
         /// </summary>
@@ -758,7 +755,6 @@ namespace CyveNo.ViewModels
             ctl.Loaded += Ctl_Loaded;
             ctl.Unloaded += Ctl_Unloaded;
         }
-        private void Ctl_Loaded(object sender, RoutedEventArgs e)
 
         /// <summary>
         /// 处理节点点击
@@ -781,8 +777,6 @@ namespace CyveNo.ViewModels
             }
         }
 
-
-        #region 上图下图事件处理
         private void OnAllDeviceCallBack(object pArg)
         {
             try
@@ -877,7 +871,6 @@ namespace CyveNo.ViewModels
             }
         }
 
-
         private void HandleSnaps(List<CameraItemVM> cameras, bool reset)
         {
             // Off the UI thread, the call re-posts itself at Background priority with the same
@@ -945,7 +938,6 @@ namespace CyveNo.ViewModels
             }
         }
 
-
         private void OnGetDevicemediaImgCallBack(object pArg)
         {
             try
@@ -986,7 +978,6 @@ namespace CyveNo.ViewModels
             }
         }
 
-
         private void CallBackLiveBackgroundChanged(object pArgs)
         {
             try
@@ -1014,10 +1005,7 @@ namespace CyveNo.ViewModels
                 LogHelper.WriteLog("CallBackLiveBackgroundChanged异常：" + ex.ToString(), LogType.Error);
             }
         }
-        #endregion
-        #endregion
 
-        #region 我的群组摄像头
         /// <summary>
         /// 我的分组的设备
         /// </summary>
@@ -1080,7 +1068,6 @@ namespace CyveNo.ViewModels
                 }
             }
         }
-        #endregion
         /// <summary>
         /// One entry in the background-image list. Image holds a local path, a pack URI or a server
         /// URL.

@@ -48,7 +48,7 @@ namespace CyveNo.Views
             }
         }
 
-        // ---- members carried over from AlertMessageSettingWindow.2.xaml.cs (left out of the build) ----
+        // members carried over from AlertMessageSettingWindow.2.xaml.cs, a repeat of this class left out of the build
         public AlertMessageSettingWindow()
         {
             this.DataContext = new AlertMessageSettingVM();
@@ -56,6 +56,5 @@ namespace CyveNo.Views
             InitializeComponent();
             
         }
-
     }
 }

@@ -552,7 +552,7 @@ namespace CyveNo.Views
             }
         }
 
-        // ---- members carried over from LeftTreeCtl.2.xaml.cs (left out of the build) ----
+        // members carried over from LeftTreeCtl.2.xaml.cs, a repeat of this class left out of the build
 
         private void GrPlaybackDatePickerLayout_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
@@ -560,7 +560,6 @@ namespace CyveNo.Views
             // targets the camera that is current at that moment.
             leftPalybackDatePickerCtrl.VM = this.GetCurrentSelectItem();
         }
-
         private void HandleCloudPageClick(object obj)
         {
             // Selections that are not cameras, such as group or folder nodes, leave the date
@@ -571,7 +570,6 @@ namespace CyveNo.Views
             }
             leftPalybackDatePickerCtrl.VM = vm;
         }
-
     }
 
     /// <summary>

@@ -104,7 +104,7 @@ namespace CyveNo.Views
             });
         }
 
-        // ---- members carried over from PreviewLivePlayFullScreenWindow.2.xaml.cs (left out of the build) ----
+        // members carried over from PreviewLivePlayFullScreenWindow.2.xaml.cs, a repeat of this class left out of the build
 
         private void RalleRel_KeyUp(object sender, KeyEventArgs e)
         {
@@ -117,6 +117,5 @@ namespace CyveNo.Views
                 Close();
             }
         }
-
     }
 }

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using CyveNo.Function;
 using CyveNo.ViewModels;
-using CyveNo.VM;
 
 namespace CyveNo.Views
 {
@@ -93,26 +92,5 @@ namespace CyveNo.Views
 
             }
         }
-
-        // ---- members carried over from AddDeviceNoGroupIdCtrl.2.xaml.cs (left out of the build) ----
-
-        public void ContextMenu_MouseRight(object sender, System.Windows.Input.MouseButtonEventArgs e)
-        {
-            try
-            {
-                TreeView tc = this.leftTree;
-                ContextMenu treeContextMenu = new ContextMenu();
-                treeContextMenu.Items.Add(Function.UIHelper.CreateMenuItem("刷新组织树", this.VM.RefreshTreeView));
-                treeContextMenu.Height = 60;
-                tc.ContextMenu = treeContextMenu;
-                tc.ContextMenu.Style = Application.Current.Resources["CommonCMenuStyle"] as Style;
-
-            }
-            catch (Exception ex)
-            {
-                DrareTra.Helpers.LogHelper.WriteLog("右键菜单" + ex.Message, DrareTra.Helpers.LogType.Error);
-            }
-        }
-
     }
 }

@@ -337,16 +337,6 @@ namespace CyveNo.Views
                 ((IDisposable)callback).Dispose();
                 return false;
             }
-
-        // ---- members carried over from AppCenterWeb.2.xaml.cs (left out of the build) ----
-
-            public bool OnSelectClientCertificate(IWebBrowser chromiumWebBrowser, IBrowser browser, bool isProxy, string host, int port, X509Certificate2Collection certificates, ISelectClientCertificateCallback callback)
-            {
-
-                callback.Dispose();
-                return false;
-            }
-        }
         }
 
         internal class LifeSpanHandler : ILifeSpanHandler
@@ -453,8 +443,7 @@ namespace CyveNo.Views
             }
         }
 
-        // ---- members carried over from AppCenterWeb.2.xaml.cs (left out of the build) ----
-        #region 构造函数
+        // members carried over from AppCenterWeb.2.xaml.cs, a repeat of this class left out of the build
         public AppCenterWeb()
         {
 
@@ -477,37 +466,5 @@ namespace CyveNo.Views
             webBrowser.JavascriptObjectRepository.Register("jsObj", obj, true, BindingOptions.DefaultBinder);
 
         }
-        #endregion        
-        private void Window_Error(object sender, HtmlElementErrorEventArgs e)
-        {
-            e.Handled = true;
-        }
-
-
-        private void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
-        {
-        }
-        #endregion
-        #endregion
-        #region 缩放
-        /// <summary>
-        /// 缩放网页
-        /// </summary>
-        /// <param name="axIWebBrowser2">WebBrowser核心浏览器</param>
-        /// <param name="factor">缩放值</param>
-        public void Zoom(IWebBrowser2 axIWebBrowser2, int factor)
-        {
-            object factor1 = factor;
-            try
-            {
-                axIWebBrowser2.ExecWB(OLECMDID.OLECMDID_OPTICAL_ZOOM, OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, ref factor1, IntPtr.Zero);
-
-            }
-            catch (Exception ex)
-            {
-                LogHelper.WriteLog("Zoom异常！" + ex.ToString(), DrareTra.Helpers.LogType.Error);
-            }
-        }
-        #endregion
     }
 }

@@ -139,7 +139,7 @@ namespace CyveNo.Styles.Controls
             }
         }
 
-        // ---- members carried over from FullScreenFanShapedButton.2.xaml.cs (left out of the build) ----
+        // members carried over from FullScreenFanShapedButton.2.xaml.cs, a repeat of this class left out of the build
 
         private void TopMoveButton_Click(object sender, RoutedEventArgs e)
         {
@@ -155,7 +155,6 @@ namespace CyveNo.Styles.Controls
             }
         }
 
-
         private void RightMoveButton_Click(object sender, RoutedEventArgs e)
         {
             if (IsCameraPanControl == false)
@@ -165,7 +164,6 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Actions.SquaredAction.NotifyDeviceControl((int)DeviceControlType.TurnRight);
             }
         }
-
 
         private void BottomMoveButton_Click(object sender, RoutedEventArgs e)
         {
@@ -177,7 +175,6 @@ namespace CyveNo.Styles.Controls
             }
         }
 
-
         private void LeftMoveButton_Click(object sender, RoutedEventArgs e)
         {
             if (IsCameraPanControl == false)
@@ -187,6 +184,5 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Actions.SquaredAction.NotifyDeviceControl((int)DeviceControlType.TurnLeft);
             }
         }
-
     }
 }

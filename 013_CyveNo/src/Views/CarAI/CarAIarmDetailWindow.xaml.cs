@@ -696,7 +696,7 @@ namespace CyveNo.Views.CarAI
             UIHelper.DowheelZoom(Imgbg.FindResource("Imageview") as TransformGroup, mouseXY, zoom);
         }
 
-        // ---- members carried over from CarAlarmDetailWindow.xaml.cs (left out of the build) ----
+        // members carried over from CarAlarmDetailWindow.xaml.cs, a repeat of this class left out of the build
 		/// <summary>
 		/// 根据告警详情和消息初始化
 		/// </summary>
@@ -713,6 +713,5 @@ namespace CyveNo.Views.CarAI
 			// request.
 			this.Init(detailDto, deviceCode, m_detailModel.DeviceName, m_detailModel.DateTime);
 		}
-
     }
 }

@@ -994,16 +994,13 @@ namespace CyveNo.Views.CloudVideoPlay
 		}
 		#endregion
 
-        // ---- members carried over from CloudPlayerLayerItem.xaml.cs (left out of the build) ----
+        // members carried over from CloudPlayerLayerItem.xaml.cs, a repeat of this class left out of the build
         private PlaybackBlockItemViewModel VM
         {
             get { return DataContext as PlaybackBlockItemViewModel; }
         }
-        // 鼠标移动引用
         private static ImageSource DefaultPic = Application.Current.Resources["LiveBackBackgroundNomarl"] as ImageSource;
         private string _BackImage;
-        private string _BackImage;
-        public bool m_IsOpenMouseWheelVlc { get; set; }
 
         /// <summary>
         /// 背景墙图片位置
@@ -1044,7 +1041,6 @@ namespace CyveNo.Views.CloudVideoPlay
                 }));
             }
         }
-        #endregion
 
         /// <summary>
         /// Listeners are removed here and added again in Loaded, so a tile that is unloaded and
@@ -1055,7 +1051,6 @@ namespace CyveNo.Views.CloudVideoPlay
             EventMgr.RemoveListener(EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
             EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleVideoStateChanged);
         }
-
 
         private void CloudPlayerLayerItemLoaded(object sender, RoutedEventArgs e)
         {
@@ -1070,7 +1065,6 @@ namespace CyveNo.Views.CloudVideoPlay
 
             LocateMovement();
         }
-
         /// <summary>
         /// 修改VM属性后，更新ContextMenu的状态
         /// </summary>
@@ -1121,7 +1115,6 @@ namespace CyveNo.Views.CloudVideoPlay
            }));
         }
 
-
         //子菜单 调整视频名字大小单位处理
         private void SubHandleMenuItemClick(object sender, RoutedEventArgs e)
         {
@@ -1129,8 +1122,6 @@ namespace CyveNo.Views.CloudVideoPlay
             // Drops the two-character "px" suffix, e.g. "16px" becomes 16.
             tDeviceName.FontSize = Convert.ToDouble(strHeader.Substring(0, strHeader.Length - 2));
         }
-        /// <summary>
-        #endregion
 
 
         private void CloudPlayerLayerIteMouseLeave(object sender, MouseEventArgs e)
@@ -1139,12 +1130,10 @@ namespace CyveNo.Views.CloudVideoPlay
 
         }
 
-
         public void CloudPlayerLayerItemMouseUp(object sender, MouseButtonEventArgs e)
         {
             MoveFlag = false;
         }
-        public void CloudPlayerLayerItemMouseDown(object sender, MouseButtonEventArgs e)
         public void CloudPlayerLayerItemMouseDown(object sender, MouseButtonEventArgs e)
         {
             // The tile is selected on every press, before the zoom check.
@@ -1161,7 +1150,6 @@ namespace CyveNo.Views.CloudVideoPlay
             previousMousePoint = e.GetPosition(sender as CloudPlayerLayerItem);
             MoveFlag = true;
         }
-        public void CloudPlayerLayerItemMouseMove(object sender, MouseEventArgs e)
         public void CloudPlayerLayerItemMouseMove(object sender, MouseEventArgs e)
         {
             (DataContext as PlaybackBlockItemViewModel).MouseMove();
@@ -1212,7 +1200,6 @@ namespace CyveNo.Views.CloudVideoPlay
             }
         }
         public void CloudPlayerLayerItemMouseWheel(object sender, MouseWheelEventArgs e)
-        public void CloudPlayerLayerItemMouseWheel(object sender, MouseWheelEventArgs e)
         {
             if (!m_IsOpenMouseWheelVlc)
             {
@@ -1239,7 +1226,6 @@ namespace CyveNo.Views.CloudVideoPlay
             m_TableLayoutPanel.ResumeLayout();
         }
         /// <summary>
-        /// <summary>
         /// 改变大小
         /// 改变视窗时初始化 片段界面 让推流位置合适
         /// </summary>
@@ -1257,7 +1243,6 @@ namespace CyveNo.Views.CloudVideoPlay
             m_TableLayoutPanel.Height = Convert.ToInt32(GetDpiHeight(ActualHeight));
         }
         /// <summary>
-        /// <summary>
         /// 单击，跳转到指定时间播放
         /// </summary>
         /// <param name="sender"></param>
@@ -1269,7 +1254,6 @@ namespace CyveNo.Views.CloudVideoPlay
             double targetValue = e.GetPosition(Slider_VideoProgress).X / Slider_VideoProgress.ActualWidth * (Slider_VideoProgress.Maximum - Slider_VideoProgress.Minimum);
             (DataContext as PlaybackBlockItemViewModel).Seek(targetValue);
         }
-        /// <summary>
         /// <summary>
         /// Walks up to the enclosing CloudPlayerMainForm and takes the player host at index Id in
         /// GridAgreegate, so Id must equal this tile's position in that grid.
@@ -1302,7 +1286,6 @@ namespace CyveNo.Views.CloudVideoPlay
             }
         }
 
-
         // 获取物理像素宽度
         private double GetDpiWidth(double actualWidth)
         {
@@ -1311,18 +1294,15 @@ namespace CyveNo.Views.CloudVideoPlay
             return actualWidth * (VisualTreeHelper.GetDpi(this).PixelsPerInchX / 96.0);
         }
         // 获取物理像素高度
-        // 获取物理像素高度
         private double GetDpiHeight(double actualHeight)
         {
             return actualHeight * (VisualTreeHelper.GetDpi(this).PixelsPerInchY / 96.0);
         }
 
-
         private void OnPreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             EventMgr.TriggerEvent(EventId.PlaybackDoubleClick, Id);
         }
-    }
         /// <summary>
         /// Each value is the index of its entry in ContextMenu.Items as built by InitContextMenu;
         /// the gaps at 3, 5 and 11 are the separators. Adding, removing or reordering a menu entry

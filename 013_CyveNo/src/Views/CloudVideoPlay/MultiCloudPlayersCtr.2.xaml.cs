@@ -179,12 +179,11 @@ namespace CyveNo.Views.CloudVideoPlay
             _loaded = true;
         }
 
-        // ---- members carried over from MultiCloudPlayersCtr.xaml.cs (left out of the build) ----
+        // members carried over from MultiCloudPlayersCtr.xaml.cs, a repeat of this class left out of the build
         /// <summary>
         /// Hosts the four playback tiles; each tile's player and layer are looked up from it by id.
         /// </summary>
         private FastPlayerCtrl<CloudPlayerLayerItem> PlayerCtrl;
-
 
         private void MultiCloudPlayersCtr_Loaded(object sender, RoutedEventArgs e)
         {
@@ -192,8 +191,6 @@ namespace CyveNo.Views.CloudVideoPlay
             Views.CloudVideoPlay.VM.PlaybackViewModel.Instance.SelectItem(0);
         }
 
-
-        #region 事件响应
 
         /// <summary>
         /// 全屏切换
@@ -205,7 +202,6 @@ namespace CyveNo.Views.CloudVideoPlay
             SwitchFullScreen(bool.Parse(obj.ToString()));
         }
 
-
         /// <summary>
         /// 切换画面
         /// </summary>
@@ -215,7 +211,6 @@ namespace CyveNo.Views.CloudVideoPlay
             // The payload must be an integer string, or Parse throws.
             PlayerCtrl.SwitchMode(int.Parse(obj.ToString()));
         }
-
 
         /// <summary>
         /// 双击事件
@@ -227,11 +222,9 @@ namespace CyveNo.Views.CloudVideoPlay
             PlayerCtrl.DoubleClick(int.Parse(obj.ToString()));
         }
 
-
         private void CloudVlcPlayersHostUnloaded(object sender, RoutedEventArgs e)
         {
             PlaybackViewModel.Instance.CloseAll(-1);
         }
-
     }
 }

@@ -7,10 +7,6 @@ using System.Windows.Input;
 using CyveNo.Function;
 using CyveNo.Styles.Controls;
 using CyveNo.Views.CascadeTreeView.Vms;
-using CyveNo.Event;
-using CyveNo.ViewModels;
-using DrareTra.Event;
-using DrareTra.Helpers;
 using static IModelDataHandle.NetData.CloudEyes.TreeList_V3;
 
 namespace CyveNo.Views.LeftDevicesTreeViews
@@ -212,53 +208,5 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 }
             });
         }
-
-        // ---- members carried over from FaceAIDevicesTreeView.2.xaml.cs (left out of the build) ----
-
-        /// <summary>
-        /// 跳转指定树节点
-        /// </summary>
-        /// <param name="itemVM"></param>
-        public void LocateTo(CameraItemVM itemVM)
-        {
-            // Only realized containers are searched, so nodes under collapsed parents are not
-            // reached.
-            var itemList = VisualTreeExtensions.GetVisualChildCollection<TreeViewItem>(this);
-            foreach (var col in itemList)
-            {
-                var locateItem = GetViewItem(col, itemVM);
-                if (locateItem != null)
-                {
-                    locateItem?.BringIntoView();
-                    break;
-                }
-            }
-        }
-        /// <summary>
-        /// <summary>
-        /// Recursive depth-first search by reference equality on DataContext; returns null when no
-        /// match exists.
-        /// </summary>
-        public FrameworkElement GetViewItem(TreeViewItem rootItem, CameraItemVM targetItem)
-        {
-            var itemList = VisualTreeExtensions.GetVisualChildCollection<TreeViewItem>(rootItem);
-            foreach (var item in itemList)
-            {
-                if (item.DataContext == targetItem)
-                {
-                    return item;
-                }
-                else if (item != null)
-                {
-                    var resultItem = GetViewItem(item, targetItem);
-                    if (resultItem != null)
-                    {
-                        return resultItem;
-                    }
-                }
-            }
-            return null;
-        }
-
     }
 }

@@ -277,7 +277,7 @@ namespace CyveNo.Views.MoreAppPage
             UIHelper.DowheelZoom(transformGroup, mouseXY, zoom);
         }
 
-        // ---- members carried over from MsgPictureWindow.2.xaml.cs (left out of the build) ----
+        // members carried over from MsgPictureWindow.2.xaml.cs, a repeat of this class left out of the build
 
         public MsgPictureWindow(ImageSource img, MsgMoveModel model)
         {
@@ -285,6 +285,5 @@ namespace CyveNo.Views.MoreAppPage
             // The view model gets the window itself along with the snapshot and message.
             VM = new MsgPictureVM(this, img, model);
         }
-
     }
 }

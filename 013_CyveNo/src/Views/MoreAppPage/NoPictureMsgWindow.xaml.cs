@@ -92,7 +92,7 @@ namespace CyveNo.Views.MoreAppPage
         }
 
 
-        // ---- members carried over from NoPictureMsgWindow.2.xaml.cs (left out of the build) ----
+        // members carried over from NoPictureMsgWindow.2.xaml.cs, a repeat of this class left out of the build
 
         public NoPictureMsgWindow(MsgMoveModel curRow)
         {
@@ -125,6 +125,5 @@ namespace CyveNo.Views.MoreAppPage
                     break;
             }
         }
-
     }
 }

@@ -20,11 +20,6 @@ using DrareTra.Actions;
 using CyveNo.Views.MultiLivePlay.Addins;
 using DrareTra.Enums;
 using Airhack;
-using CyveNo.Device;
-using CyveNo.Event;
-using CyveNo.Styles;
-using CyveNo.ViewModels;
-using DrareTra;
 
 namespace CyveNo.Views.MultiLivePlay
 {
@@ -943,38 +938,6 @@ namespace CyveNo.Views.MultiLivePlay
             DrareTra.Event.EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyLiveMouseMove);
         }
         #endregion
-
-
-        // ---- members carried over from MultiVlcPlayersLayer.2.xaml.cs (left out of the build) ----
-
-        /// <summary>
-        /// SizeChanged
-        /// </summary>
-        private void Pb_SizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
-        {
-            if (m_IsOpenMouseWheelVlc == false) return;
-            var pb = sender as Control as VlcPlayerLayerItem;
-            Console.WriteLine($"Pb_MouseWheel：{pb.Id}");
-            DependencyObject parents = VisualTreeHelper.GetParent(pb);
-            while (parents != null)
-            {
-                if (parents is Airhack.Alpha) break;
-                parents = VisualTreeHelper.GetParent(parents);
-            }
-            if (parents is Airhack.Alpha)
-            {
-                var playLivegGrid = (parents as Airhack.Alpha).bckgnd;
-                if ((playLivegGrid.Content as Grid).Children != null && (playLivegGrid.Content as Grid).Children.Count > 0 && (playLivegGrid.Content as Grid).Children[0] is MultiVlcPlayersPanel)
-                {
-                    var lastPlayer = (((playLivegGrid.Content as Grid).Children[0]) as MultiVlcPlayersPanel).MultiBlocksTool.GetVlcPlayerCtl(pb.Id);
-                    if (lastPlayer == null) return;
-                    // Any tile resize resets the picture to the tile's size, which drops the
-                    // current zoom and offset.
-                    lastPlayer.Width = pb.ActualWidth;
-                    lastPlayer.Height = pb.ActualHeight;
-                }
-            }
-        }
 
     }
 }

@@ -3588,31 +3588,24 @@ namespace CyveNo.Views.MultiLivePlay
         #endregion
 
 
-        // ---- members carried over from VlcPlayerBlockItemVM.2.cs (left out of the build) ----
+        // members carried over from VlcPlayerBlockItemVM.2.cs, a repeat of this class left out of the build
         /// <summary>
         /// 关闭界面前的声音状态
         /// </summary>
         private bool IsCloseViewTemp = false;
-        public bool IsIntercom => _audioIntercomAddin.IsOpened;
 
 
         //记录视频查看器状态
         private bool _isVideoRecordTemp = false;
-
         //计算播放时长用，思路：播放时间总长=播放至关闭或停止时间之间的秒数，一旦设备停止播放，技术暂定。
         public static Dictionary<string, double> dtTdi = new Dictionary<string, double>();
         public static Dictionary<string, double> dtTd = new Dictionary<string, double>();
-        public static Dictionary<string, double> dtTd = new Dictionary<string, double>();
-        public static Dictionary<string, DateTime> dtBegin = new Dictionary<string, DateTime>();
         public static Dictionary<string, DateTime> dtBegin = new Dictionary<string, DateTime>();
         public static Dictionary<string, DateTime> dtEnd = new Dictionary<string, DateTime>();
-        public static Dictionary<string, DateTime> dtEnd = new Dictionary<string, DateTime>();
-
         /// <summary>
         /// 获取播放地址起始时间
         /// </summary>
         public DateTime GetPlayUrlTime;
-        /// <summary>
         public VlcPlayerBlockItemVM(IVlcPlayerCtl vlcCtl, VlcPlayerLayerItem layer)
         {
             VlcPlayerCtl = vlcCtl;
@@ -3640,7 +3633,6 @@ namespace CyveNo.Views.MultiLivePlay
             // 1095版本对讲功能的逻辑 监听放再viewmodeBase ，1097版本 放这
             EventMgr.AddListener(EventId.AudioIntercomAddinTalkOpen, CallBackAudioIntercomAddinTalkOpen);
         }
-        public void CallBackAudioIntercomAddinTalkOpen(object obj)
 
         private void CallBackAblityGot(object pArgs)
         {
@@ -3667,7 +3659,6 @@ namespace CyveNo.Views.MultiLivePlay
             catch { }
         }
         private void CallBackAblityGot2(object pArgs)
-        private void CallBackAblityGot2(object pArgs)
         {
             try
             {
@@ -3682,7 +3673,6 @@ namespace CyveNo.Views.MultiLivePlay
             }
             catch { }
         }
-
 
         private void CallBackWaterMarkSwitch(object pArgs)
         {
@@ -3731,7 +3721,6 @@ namespace CyveNo.Views.MultiLivePlay
                 }
             }
         }
-        /// <summary>
 
         /// <summary>
         /// Reconnect starts only when the recorded state still matches the player's current state
@@ -3750,9 +3739,7 @@ namespace CyveNo.Views.MultiLivePlay
                 }
             }
         }
-        /// <summary>
 
-        #region 设备操作
 
         /// <summary>
         /// 重播设备
@@ -3811,7 +3798,6 @@ namespace CyveNo.Views.MultiLivePlay
             if (!LivePatrol.IsPlayPatroling) LogHelper.WriteLog($"打开设备{deviceUserInfo?.uid}完成", LogType.warn);
         }
         /// <summary>
-        /// <summary>
         /// 重置播放时长统计
         /// </summary>
         /// <param name="deviceUserInfo"></param>
@@ -3841,7 +3827,6 @@ namespace CyveNo.Views.MultiLivePlay
                 dtTdi[uid] = 0d;
             }
         }
-        /// <summary>
         public void GetDeviceAbilitySwitch()
         {
             if (PlayInfo != null)
@@ -3853,7 +3838,6 @@ namespace CyveNo.Views.MultiLivePlay
                 HttpMgr.SendPost(S_GetDeviceAbilitySwitch._ID, S_GetDeviceAbilitySwitch._URL, dic, PlayInfo.uid);
             }
         }
-        /// <summary>
         /// <summary>
         /// 异步重播设备
         /// </summary>
@@ -3898,7 +3882,6 @@ namespace CyveNo.Views.MultiLivePlay
             VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.Opening);
             _deviceRequesterAddin.GetLiveUrl(deviceCode, (ResolutionTypeEnum)PlayInfo.resolution, PlayInfo.treeType,isPatrol);
         }
-        /// <summary>
         /// <summary>
         /// 解密及其他处理数据
         /// </summary>
@@ -4123,7 +4106,6 @@ namespace CyveNo.Views.MultiLivePlay
                 }
             }
         }
-        /// <summary>
         public enum TimerInterval { wait5Sec, wait1Min, wait2Min, wait5Min }
     }
 }

@@ -87,9 +87,6 @@ using System.Windows.Threading;
             Intercom = 18,
             PTZControl = 19,
             Volume = 20
-
-        // ---- members carried over from VlcPlayerLayerItem.2.xaml.cs (left out of the build) ----
-            Zoom,
         }
         public int Id { get; set; }
 
@@ -1751,13 +1748,12 @@ using System.Windows.Threading;
             (sender as Image).Source = DefaultPic;
         }
 
-        // ---- members carried over from VlcPlayerLayerItem.2.xaml.cs (left out of the build) ----
+        // members carried over from VlcPlayerLayerItem.2.xaml.cs, a repeat of this class left out of the build
 
         /// <summary>
         /// 播放状态时间统计
         /// </summary>
         private string playStateTimeContent = "";
-
         /// <summary>
         /// 视窗是否显示设备名称
         /// </summary>
@@ -1766,7 +1762,6 @@ using System.Windows.Threading;
             get => tDeviceName.Visibility == Visibility.Visible;
             set => tDeviceName.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
         }
-
 
         /// <summary>
         /// 重置视窗状态（状态及内容）
@@ -1832,7 +1827,6 @@ using System.Windows.Threading;
             SquaredAction.NotifyPlayingStatus(blockItem.PlayInfo?.uid, 0); //设备离线
             Illegal = false;
         }
-        /// <summary>
     }
 
 

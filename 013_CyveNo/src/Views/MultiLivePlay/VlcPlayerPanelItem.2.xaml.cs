@@ -599,9 +599,8 @@ namespace CyveNo.Views.MultiLivePlay
             }
         }
 
-        // ---- members carried over from VlcPlayerPanelItem.xaml.cs (left out of the build) ----
+        // members carried over from VlcPlayerPanelItem.xaml.cs, a repeat of this class left out of the build
         public event Func<string, object, object> BusinessCallBackTrigger;
-        public PlayerStateTypeEnum PlayerStateType { get; private set; }
 
 
         /// <summary>
@@ -650,25 +649,10 @@ namespace CyveNo.Views.MultiLivePlay
             return true;
         }
 
-
         public void VideoGaussianblur(int value)
         {
             VlcPlayer?.VideoGaussianblur(value);
         }
-
-        public void InvokePlayerStateChanged(PlayerStateTypeEnum playerState)
-        {
-
-            Console.WriteLine($"InvokePlayerStateChanged业务状态回调：{playerState}");
-            // After Dispose, state changes are dropped and PlayerStateType keeps its last value.
-            if (_isShuttingDown)
-            {
-                return;
-            }
-            PlayerStateType = playerState;
-            PlayerStateChanged?.Invoke(playerState);
-        }
-
 
         public object InvokeBusinessCallbackTrigger(string arg1, object arg2)
         {
@@ -676,6 +660,5 @@ namespace CyveNo.Views.MultiLivePlay
             BusinessCallBackTrigger?.Invoke(arg1, arg2);
             return null;
         }
-
     }
 }

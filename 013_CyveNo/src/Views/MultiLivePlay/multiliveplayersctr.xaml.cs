@@ -900,39 +900,7 @@ namespace CyveNo.Views.MultiLivePlay
             }
         }
 
-        // ---- members carried over from MultiLivePlayersCtr.2.xaml.cs (left out of the build) ----
-
-        /// <summary>
-        /// Polls the snapshot queue once a second and has no exit condition. Any exception from a
-        /// snapshot ends the loop for good, and it is only logged.
-        /// </summary>
-        private void SnapBackgroundWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
-        {
-            try
-            {
-                while (true)
-                {
-                    // The queue is read on the worker thread, so anything that enqueues on another
-                    // thread shares it without a lock.
-                    if (VlcPlayerBlockItemsForSnap.Count > 0)
-                    {
-                        VlcPlayerBlockItemVM blockItem = VlcPlayerBlockItemsForSnap.Dequeue();
-                        //背景截图
-                        var result = blockItem.SnapShotTemp((blockItem.Id));
-                        DrareTra.Helpers.LogHelper.WriteLog($"设备码【{blockItem.PlayInfo?.uid}】 分屏位置：【{blockItem.Id}】 背景截图：【{result}】", LogType.Debug);
-                        // The event is raised once for each snapshot taken, not once per batch.
-                        EventMgr.TriggerEvent(EventId.NotifyLiveBackgroundChanged, SaveSettingData.IsDefaultLiveBackground);
-                    }
-
-                    Thread.Sleep(1000);
-                }
-            }
-            catch (Exception ex)
-            {
-                LogHelper.WriteLog($"SnapBackgroundWorker_DoWork发生异常：{ex.ToString()}");
-            }
-        }
-
+        // members carried over from MultiLivePlayersCtr.2.xaml.cs, a repeat of this class left out of the build
 
         /// <summary>
         /// 恢复控制
@@ -951,6 +919,5 @@ namespace CyveNo.Views.MultiLivePlay
                 }
             }
         }
-
     }
 }

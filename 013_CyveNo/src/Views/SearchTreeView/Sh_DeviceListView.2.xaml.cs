@@ -336,7 +336,7 @@ namespace CyveNo.Views.SearchTreeView
             });
         }
 
-        // ---- members carried over from Sh_DeviceListView.xaml.cs (left out of the build) ----
+        // members carried over from Sh_DeviceListView.xaml.cs, a repeat of this class left out of the build
 
         private void nvrChaRuImg_Click(object sender, RoutedEventArgs e)
         {
@@ -352,7 +352,6 @@ namespace CyveNo.Views.SearchTreeView
             }
         }
 
-
         private void btn_iot_Click(object sender, RoutedEventArgs e)
         {
             var data = (sender as Button).DataContext as CameraItemVM;
@@ -362,6 +361,5 @@ namespace CyveNo.Views.SearchTreeView
             // Non-modal, so several IoT windows can be open at once.
             relIotDeviceWindow.Show();
         }
-    }
     }
 }

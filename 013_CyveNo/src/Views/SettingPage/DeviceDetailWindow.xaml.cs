@@ -414,7 +414,7 @@ namespace CyveNo.Views.SettingPage
             }
         }
 
-        // ---- members carried over from DeviceDetailWindow.2.xaml.cs (left out of the build) ----
+        // members carried over from DeviceDetailWindow.2.xaml.cs, a repeat of this class left out of the build
 
         /// <summary>
         /// Listeners are registered here, not on Loaded, so they exist before the requests sent in
@@ -431,6 +431,5 @@ namespace CyveNo.Views.SettingPage
             EventMgr.AddListener(S_GetDeviceAbility._ID, OnDeviceAbility);
             EventMgr.AddListener(S_GetDeviceFullPath._ID, OnDeviceFullPath);
         }
-
     }
 }

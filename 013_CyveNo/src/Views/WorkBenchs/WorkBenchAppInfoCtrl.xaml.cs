@@ -1758,7 +1758,7 @@ namespace CyveNo.Views.WorkBenchs
             }
         }
 
-        // ---- members carried over from WorkBenchAppInfoCtrl.2.xaml.cs (left out of the build) ----
+        // members carried over from WorkBenchAppInfoCtrl.2.xaml.cs, a repeat of this class left out of the build
 
         private void CheckBindChildControl(string ctName)
         {
@@ -1851,7 +1851,6 @@ namespace CyveNo.Views.WorkBenchs
             }
         }
 
-
         private void SendTalleViaLog(string appType)
         {
             switch (appType)
@@ -1908,6 +1907,5 @@ namespace CyveNo.Views.WorkBenchs
                     break;
             }
         }
-
     }
 }

@@ -12,24 +12,6 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Views.DecodingOnWall;
 using CyveNo.Views.WorkBenchs;
-using CyveNo.Utils;
-using CyveNo.VM;
-using CyveNo.ViewModels;
-using CyveNo;
-using HandyControl.Data;
-using HandyControl.Interactivity;
-using IModelDataHandle.NetData;
-using IModelDataHandle;
-using Microsoft.Maps.MapControl.WPF;
-using Newtonsoft.Json;
-using QRCoder;
-using System.Drawing;
-using System.Windows.Automation.Peers;
-using System.Windows.Automation.Provider;
-using System.Windows.Automation;
-using System.Windows.Interop;
-using System.Windows.Media;
-using TELNERIO.VLCPlayerForm;
 using static CyveNo.Views.Alarm.AlertAndImage.AlarmPushImmediate;
 
 namespace CyveNo.Views.WorkBenchs
@@ -341,61 +323,5 @@ namespace CyveNo.Views.WorkBenchs
             client.contentControl.Children.Add(homeNormalWeb);
             Nullable<bool> dialogResult = client.ShowDialog();
         }
-
-        // ---- members carried over from WorkBenchPackageInfoCtrl.2.xaml.cs (left out of the build) ----
-
-        /// <summary>
-        /// Each tab selection sends its own range query, including the first selection when the
-        /// control is built. Role type 4 never queries and always sees the demo panel.
-        /// </summary>
-        private void MyTabControl_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
-        {
-            if (LoginUserModel.roleType == 4)
-            {
-                gdSubAccountNoData.Visibility = Visibility.Visible;
-                return;
-            }
-            DateTime dateTime_now = DateTime.Now;
-            // A null selection maps to an empty name, which matches no case and sends nothing.
-            switch ((sender as TabControl).SelectedItem as TabItem != null ? ((sender as TabControl).SelectedItem as TabItem).Name : "")
-            {
-                case "tabNearThreeMonths":
-                    Dictionary<string, string> reqcmd = new Dictionary<string, string>();
-
-                    // Starts at midnight of the same calendar day three months back; AddMonths
-                    // clamps to the month's end, so May 31 gives Feb 28 or 29.
-                    DateTime dateTime_start = Convert.ToDateTime(dateTime_now.AddMonths(-3).ToString("D").ToString());
-                    // Ends at 23:59:59 today, so the window covers whole days including today.
-                    DateTime dateTime_end = Convert.ToDateTime(dateTime_now.AddDays(1).ToString("D").ToString()).AddSeconds(-1);
-
-                    reqcmd.Add("startTime", dateTime_start.ToString("yyyy-MM-dd HH:mm:ss"));
-                    reqcmd.Add("endTime", dateTime_end.ToString("yyyy-MM-dd HH:mm:ss"));
-                    HttpMgr.SendPost(NetData.CloudEyes.WorkBench.S_SelectOrderNum._ID, NetData.CloudEyes.WorkBench.S_SelectOrderNum._URL, reqcmd, "3");
-                    break;
-                case "tabNearSixMonths":
-                    Dictionary<string, string> reqcmd6 = new Dictionary<string, string>();
-                    DateTime dateTime_start1 = Convert.ToDateTime(dateTime_now.AddMonths(-6).ToString("D").ToString());
-                    //查询今天
-                    DateTime dateTime_end1 = Convert.ToDateTime(dateTime_now.AddDays(1).ToString("D").ToString()).AddSeconds(-1);
-
-                    reqcmd6.Add("startTime", dateTime_start1.ToString("yyyy-MM-dd HH:mm:ss"));
-                    reqcmd6.Add("endTime", dateTime_end1.ToString("yyyy-MM-dd HH:mm:ss"));
-                    HttpMgr.SendPost(NetData.CloudEyes.WorkBench.S_SelectOrderNum._ID, NetData.CloudEyes.WorkBench.S_SelectOrderNum._URL, reqcmd6, "6");
-                    break;
-
-                case "tabNearOneYear":
-                    Dictionary<string, string> reqcmd12 = new Dictionary<string, string>();
-                    // One year back from today's date; from Feb 29 AddYears gives Feb 28.
-                    DateTime dateTime_start2 = Convert.ToDateTime(dateTime_now.AddYears(-1).ToString("D").ToString());
-                    //查询今天
-                    DateTime dateTime_end2 = Convert.ToDateTime(dateTime_now.AddDays(1).ToString("D").ToString()).AddSeconds(-1);
-
-                    reqcmd12.Add("startTime", dateTime_start2.ToString("yyyy-MM-dd HH:mm:ss"));
-                    reqcmd12.Add("endTime", dateTime_end2.ToString("yyyy-MM-dd HH:mm:ss"));
-                    HttpMgr.SendPost(NetData.CloudEyes.WorkBench.S_SelectOrderNum._ID, NetData.CloudEyes.WorkBench.S_SelectOrderNum._URL, reqcmd12, "12");
-                    break;
-            }
-        }
-
     }
 }

@@ -15,10 +15,6 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Device;
 using CyveNo.Function;
-using CyveNo;
-using IModelDataHandle;
-using System.Windows.Media.Animation;
-using TELNERIO.VLCPlayerForm;
 
 namespace CyveNo.Views.WorkBenchs
 {
@@ -542,21 +538,5 @@ namespace CyveNo.Views.WorkBenchs
             // already hold the selected name.
             updateCount(onlineCountDic[tem.SelectedItem.ToString()], totalCountDic[tem.SelectedItem.ToString()], tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
         }
-
-        // ---- members carried over from WorkBenchRegionListCtrl.2.xaml.cs (left out of the build) ----
-
-        /// <summary>
-        /// 定时刷新统计数据
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        private void Timer_Elapsed(object sender, ElapsedEventArgs e)
-        {
-            AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("定时刷新统计数据", () =>
-            {
-                this.UserControl_Loaded(null, null);
-            }, System.Windows.Threading.DispatcherPriority.Background);
-        }
-
     }
 }

@@ -1787,9 +1787,8 @@ namespace CyveNo.Views.CascadeTreeView.Vms
         }
         #endregion
 
-        // ---- members carried over from ListVMAbstract.2.cs (left out of the build) ----
+        // members carried over from ListVMAbstract.2.cs, a repeat of this class left out of the build
         public static DateTime m_doubleClickTime = new DateTime();
-        public static DateTime m_requestDataTime = new DateTime();
 
         /// <summary>
         /// 双击节点，打开设备
@@ -1803,7 +1802,6 @@ namespace CyveNo.Views.CascadeTreeView.Vms
             OpenCameras(SelectedValue);
         }
 
-
         /// <summary>
         /// 回放设备
         /// </summary>
@@ -1811,6 +1809,5 @@ namespace CyveNo.Views.CascadeTreeView.Vms
         {
             EventMgr.TriggerEvent(EventId.NotifyDoubleClickItemToCloudSearch, item);
         }
-
     }
 }

@@ -24,12 +24,6 @@ using CyveNo.Function;
 using CyveNo.Models.DataModel.CloudRadio.MediaFile;
 using CyveNo.Models.DataModel.CloudRadio.RealTimeBroadCast;
 using CyveNo.ViewModels;
-using CyveNo.Event;
-using IModelDataHandle;
-using Lierda.WPFHelper;
-using Microsoft.Maps.MapControl.WPF;
-using System.Windows.Controls;
-using System.Windows.Threading;
 
 namespace CyveNo.Views.CloudRadio.VM
 {
@@ -1271,56 +1265,5 @@ namespace CyveNo.Views.CloudRadio.VM
                 }
             }
         }
-
-        // ---- members carried over from AddRealTimeBroadcastVM.2.cs (left out of the build) ----
-        #endregion
-
-        /// <summary>
-        /// 音频对讲
-        /// </summary>
-        private void bwTalk_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
-        {
-            // The loop runs until CancelAsync is called, either from the session-state callback or
-            // when the window closes. It reads _audioIn and m_sid fresh on each pass, so a reset
-            // microphone or a new session is picked up without restarting.
-            while (!_bwTalk.CancellationPending)
-            {
-                int oneTimeSize = 1024;
-                if (_audioIn != null)
-                {
-                    if (_audioIn.Available >= oneTimeSize)
-                    {
-                        // Read 1024 bytes only once that many are buffered, so every packet sent
-                        // to the session has the same length. At 8000 Hz, 16-bit mono that is 512
-                        // samples, about 64 ms of audio.
-                        byte[] audioBuffer = new byte[oneTimeSize];
-                        _audioIn.Read(audioBuffer, 0, oneTimeSize);
-                        // The SDK takes a native pointer, so each packet is copied into unmanaged
-                        // memory and freed right after the call returns. If the send throws, that
-                        // block is not freed.
-                        IntPtr unmanagedPointer = Marshal.AllocHGlobal(audioBuffer.Length);
-                        Marshal.Copy(audioBuffer, 0, unmanagedPointer, audioBuffer.Length);
-                        // 上传语音数据
-
-                        /*****************************
-                           * session_id: 会话编码
-                           * IntPtr audio_data: 采集语音数据包
-                           * int data_length: 语音数据包长度
-                           * int chanel: 语音数据通道序号
-                           ********************************/
-                        AudioCloudClientSDK.input_audio_data_to_session(m_sid, unmanagedPointer, audioBuffer.Length, 1);
-                        Marshal.FreeHGlobal(unmanagedPointer);
-                    }
-                    else
-                    {
-                        // With less than one packet buffered, the loop sleeps 100 ms instead of
-                        // spinning. If _audioIn is null, nothing sleeps and the loop spins until
-                        // cancelled.
-                        Thread.Sleep(100);
-                    }
-                }
-            }
-        }
-
     }
 }

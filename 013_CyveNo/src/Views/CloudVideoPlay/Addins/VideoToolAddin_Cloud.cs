@@ -236,7 +236,7 @@ namespace CyveNo.Views.CloudVideoPlay.Addins
             }
         }
 
-        // ---- members carried over from VideoToolAddin_Cloud.2.cs (left out of the build) ----
+        // members carried over from VideoToolAddin_Cloud.2.cs, a repeat of this class left out of the build
         public VideoToolAddin_Cloud(CloudPlayerBlockItemVM block) : base(block)
         {
             // Ticks once a second; each tick adds one second to the recorded time.
@@ -244,103 +244,5 @@ namespace CyveNo.Views.CloudVideoPlay.Addins
             _recordTimer.Interval = 1000;
             _recordTimer.Elapsed += _recordTimer_Elapsed;
         }
-
-
-        public void SnapShot(Action<bool, string, string> callback)
-        {
-            TalleViaLogHelper.AddTalleViaLog(null, "40000", "", "pc_cloud_screenshot", PBlock?.PlayInfo?.uid);
-
-            // A snapshot is refused while IsPauseEnable is set.
-            if(PBlock.IsPauseEnable)
-            {
-               MessageBox_Ext.Show("截图失败，请稍后重试！");
-
-                return;
-            }
-
-            //抓拍的当前视频
-            var vlc = PBlock.VlcPlayerCtl.VlcPlayer;
-
-            //截图保存抓拍的视频文件
-            var snapshotCurrentFileDirPath = SaveSettingData.SnapshotFilePath + "\\" + IModelDataHandle.RunData.RunDataMgr.login.mobileName + "\\" +
-                IModelDataHandle.RunData.RunDataMgr.CurrentDeviceName + "\\" + IModelDataHandle.RunData.RunDataMgr.CurrentCloudVideoDate + "\\" + IModelDataHandle.RunData.RunDataMgr.CurrentDeviceCode + "\\playback";
-
-            snapshotCurrentFileDirPath = CommonBase.GetStringFilePath(snapshotCurrentFileDirPath);
-
-            Console.WriteLine(snapshotCurrentFileDirPath);
-            if(!Directory.Exists(snapshotCurrentFileDirPath))
-            {
-                Directory.CreateDirectory(snapshotCurrentFileDirPath);
-            }
-
-            // The device name is cut to its first 20 characters for the file name, e.g. a
-            // 25-character name keeps 20.
-            string newChar = IModelDataHandle.RunData.RunDataMgr.CurrentDeviceName.Length > 20 ? IModelDataHandle.RunData.RunDataMgr.CurrentDeviceName.Substring(0, 20) : IModelDataHandle.RunData.RunDataMgr.CurrentDeviceName;
-            var filename = newChar + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
-            if (vlc != null)
-            {
-                var ok = false;
-                // The snapshot runs off the UI thread; the continuation reads ok after that task
-                // has finished.
-                Task.Run(async () =>
-                {
-                    // 开始截图
-                    System.Diagnostics.Trace.WriteLine("设置vlc截屏为" + filename + "，文件名为" + filename);
-
-                    ok = vlc.VideoTakeSnapShot(snapshotCurrentFileDirPath, filename);
-                    LogHelper.WriteLog(string.Format("设置vlc截屏为{0}，文件名为{1}完毕：{2}", filename, filename, ok));
-                })
-                .GetAwaiter()
-                .OnCompleted(async () =>
-                {
-                    if(!ok)
-                    {
-                        callback?.Invoke(ok, snapshotCurrentFileDirPath, filename);
-                        return;
-                    }
-                    
-                    {
-                        string localfile = snapshotCurrentFileDirPath + "\\" + filename;
-                        // VLC may write the file after reporting success, so the file's existence
-                        // is polled (with argument 2) and ok becomes false if it never appears.
-                        await CodingHelper.WaitForTrue(() =>
-                        {
-                            return File.Exists(localfile);
-                        }, 2);
-
-                        if (!File.Exists(localfile))
-                        {
-                            ok = false;
-                        }
-                    }
-                    callback?.Invoke(ok, snapshotCurrentFileDirPath, filename);
-                });
-            }
-        }
-        //录制视频
-
-        private async void _recordTimer_Elapsed(object sender, ElapsedEventArgs e)
-        {
-            _recordedSeconds++;
-
-            var timeSpan = TimeSpan.FromSeconds(_recordedSeconds);
-
-            int maxMinute = 0;
-            // An unparsable setting leaves maxMinute at 0, so with the limit enabled recording
-            // stops on the first tick.
-            int.TryParse(SaveData.SaveSettingData.VideoMaxDurationMinute, out maxMinute);
-            var maxSecond = maxMinute * 60;
-
-            RecordingProgress?.Invoke(timeSpan);
-
-            // For example, a setting of 5 stops recording when 300 seconds are reached.
-            if (SaveData.SaveSettingData.IsVideoMaxDuration
-                && timeSpan.TotalSeconds >= maxSecond)
-            {
-                _recordTimer.Stop();
-                await StopRecord();
-            }
-        }
-    }
     }
 }

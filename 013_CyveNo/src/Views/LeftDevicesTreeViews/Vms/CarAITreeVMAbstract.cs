@@ -13,11 +13,6 @@ using HandyControl.Data;
 using System.Windows.Interop;
 using CyveNo.Helpers;
 using System.Collections.ObjectModel;
-using CyveNo.Config;
-using CyveNo.Device;
-using CyveNo.Event;
-using CyveNo.Function;
-using CyveNo.SaveData;
 
 namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 {
@@ -236,41 +231,5 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             }
         }
         #endregion
-
-        // ---- members carried over from CarAITreeVMAbstract.2.cs (left out of the build) ----
-
-
-        /// <summary>
-        /// 设备详情
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        public void DeviceDetail(object sender, System.Windows.RoutedEventArgs e)
-        {
-            if (SelectItem != null)
-            {
-                DeviceDetailWindow detailWindow = new DeviceDetailWindow(SelectItem.id, SelectItem.DisplayName, null);
-                detailWindow.ShowDialog();
-            }
-        }
-
-
-        /// <summary>
-        /// A new listener is added on every call without being removed, so repeated clicks stack
-        /// the callbacks and each reply can show several message boxes.
-        /// </summary>
-        public void DeviceSwitchState(object sender, System.Windows.RoutedEventArgs e)
-        {
-            if (SelectItem != null)
-            {
-                EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_GetCarSwitch._ID, CallBackGetCarSwitch);
-                Dictionary<string, string> paramDic = new Dictionary<string, string>();
-                paramDic.Add("deviceCode", SelectItem.id);
-                // The trailing object array carries the device code and the "treeEvent" tag; the
-                // callback matches that tag to tell these replies apart.
-                HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetCarSwitch._ID, IModelDataHandle.NetData.CloudEyes.S_GetCarSwitch._URL, paramDic, new object[] { SelectItem.id, "treeEvent" });
-            }
-        }
-
     }
 }

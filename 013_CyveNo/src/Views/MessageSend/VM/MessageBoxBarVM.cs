@@ -665,35 +665,27 @@ namespace CyveNo.Views.MessageSend.VM
         #endregion
 
 
-        // ---- members carried over from MessageBoxBarVM.2.cs (left out of the build) ----
+        // members carried over from MessageBoxBarVM.2.cs, a repeat of this class left out of the build
 
 		private JpushDll.MsgProcCallBackFunc JpushMsgCallBack;
 
-
 		private JpushDll.TagAliasCallBackFunc JpushTagaliasCallBack;
-
 
 		private bool isInit;
 
-
 		private bool createData;
-
 
 		private bool isPlayingMp3 = false;
 
-
 		private AudioFilePlayer audioFilePlayer;
 
-
 		private bool needShow;
-
 
 		[return: MarshalAs(UnmanagedType.I4)]
 		public int TagAliasCallBackFunc([MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] byte[] data, [MarshalAs(UnmanagedType.I4)] int size)
 		{
 			return 0;
 		}
-
 
 		[return: MarshalAs(UnmanagedType.I4)]
 		public int MsgProcCallBackFunc([MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] byte[] msg, [MarshalAs(UnmanagedType.I4)] int size)
@@ -822,7 +814,6 @@ namespace CyveNo.Views.MessageSend.VM
 			return 0;
 		}
 
-
 		private void HandleWindowDeactivated(object obj)
 		{
 			AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("主窗口大小改变时触发改变消息菜单栏页面", delegate
@@ -830,7 +821,6 @@ namespace CyveNo.Views.MessageSend.VM
 				popup.IsOpen = false;
 			});
 		}
-
 
 		private void JpushSubscribeMsg()
 		{
@@ -948,7 +938,6 @@ namespace CyveNo.Views.MessageSend.VM
 			LogHelper.WriteLog("消息通知内容订阅的id：vcp_alert_" + LoginUserModel.userId, LogType.INFO, "", "");
 		}
 
-
 		/// <summary>
 		/// The callbacks must be registered before JpushDll.runLoop, which does not return while
 		/// the loop runs.
@@ -959,7 +948,6 @@ namespace CyveNo.Views.MessageSend.VM
 			JpushDll.setMsgCallback(JpushMsgCallBack);
 			JpushDll.runLoop();
 		}
-
 
 		public void PlayingVoice()
 		{
@@ -1004,6 +992,5 @@ namespace CyveNo.Views.MessageSend.VM
 				LogHelper.WriteLog("播放告警声音发生异常！" + ex.ToString(), LogType.ERROR, "", "");
 			}
 		}
-	}
     }
 }

@@ -313,9 +313,8 @@ namespace CyveNo.Views.MoreAppPage.RegionalInvasion
             UIHelper.DowheelZoom(transformGroup, this.mouseXY, value);
         }
 
-        // ---- members carried over from VideoCapturePictureWindow.2.xaml.cs (left out of the build) ----
+        // members carried over from VideoCapturePictureWindow.2.xaml.cs, a repeat of this class left out of the build
         private Point mousePos;
-        private Thickness _mouseDownMargin;
 
         /// <summary>
         /// Builds the view model and makes it the DataContext, so every binding and command in the
@@ -327,6 +326,5 @@ namespace CyveNo.Views.MoreAppPage.RegionalInvasion
 
             VM = new VideoCapturePictureVM(this, m_detailModel, m_sortArrStr, m_code, m_dataModel);
         }
-
     }
 }

@@ -779,7 +779,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
         }
         #endregion
 
-        // ---- members carried over from MsgPictureVM.2.cs (left out of the build) ----
+        // members carried over from MsgPictureVM.2.cs, a repeat of this class left out of the build
 
         public MsgPictureVM(MsgPictureWindow window, System.Windows.Media.ImageSource img, MsgMoveModel m_detailModel)
         {
@@ -808,6 +808,5 @@ namespace CyveNo.Views.MoreAppPage.Vm
 
             Window_DeactivatedCmd = new CommandBase(RalleRel_Deactivated);
         }
-        #region 属性命令绑定
     }
 }

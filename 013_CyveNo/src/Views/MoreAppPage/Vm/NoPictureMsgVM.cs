@@ -530,7 +530,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
 
         }
 
-        // ---- members carried over from NoPictureMsgVM.2.cs (left out of the build) ----
+        // members carried over from NoPictureMsgVM.2.cs, a repeat of this class left out of the build
 
         public NoPictureMsgVM(NoPictureMsgWindow window, MsgMoveModel m_detailModel)
         {
@@ -568,6 +568,5 @@ namespace CyveNo.Views.MoreAppPage.Vm
                     break;
             }
         }
-
     }
 }

@@ -1239,18 +1239,14 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 			return true;
 		}
 
-        // ---- members carried over from AudioIntercomAddin.2.cs (left out of the build) ----
-        #region Callback定义
+        // members carried over from AudioIntercomAddin.2.cs, a repeat of this class left out of the build
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         public delegate void SetAddDeviceByCTEIEventCallback(int msg);
 
-
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         public delegate void statusCallback(KjPCSdk.VOICE_TALK_STATUS status, ref IntPtr p, KjPCSdk.VOICE_TALK_ERROR_CODE errCode, [MarshalAs(UnmanagedType.LPStr)] string errMsg);
-        #endregion
 
         private static KjPCSdk.VOICE_TALK_STATUS m_CallBackStatus_PCSDK;
-        private static CaptureState lastState;
 
         /// <summary>
         /// 开启语音对讲
@@ -1284,7 +1280,6 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             }
             else
             {   
-                #region  分设备类型对讲
                 switch (m_FwVersion)
                 {
                     case 2: //3.0设备
@@ -1297,7 +1292,6 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                         IsOpened = await OpenTalking_Calnevio();
                         break;
                 }
-                #endregion
             }
             
 
@@ -1311,7 +1305,6 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             EventMgr.TriggerEvent(EventId.AudioIntercomAddinTalkOpen, new object[] { PBlock.Id, IsOpened});
             return IsOpened;
         }
-
 
         /// <summary>
         /// 语音对讲Callback回调
@@ -1340,102 +1333,5 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                     }
             }
         }
-
-        #endregion
-
-        public void eventCallBack(IntPtr hand, IntPtr userdata, int what, Int64 arg1, Int64 arg2, string strarg1, string strarg2)
-        {
-            try
-            {
-                if (arg1 == 43006)
-                {
-                    var json = (JsonConvert.DeserializeObject(strarg1) as Newtonsoft.Json.Linq.JObject)["data"] as Newtonsoft.Json.Linq.JObject;
-                    int status = (int)(json["talkStatus"] as Newtonsoft.Json.Linq.JArray)[0]["status"];
-                    if (status != 0)
-                    {
-                        //对讲异常
-                        if (IsOpened)
-                        {
-                            AsyncExecuteHelper.AsyncExecuteWaitForTrueOrCancel("成功后异常调用停止对讲", () =>
-                            {
-                                try
-                                {
-                                    MessageBox_Ext.Show("语音对讲发生异常，请稍后重试");
-                                    PBlock.SwitchIntercom(PBlock.Id);
-                                }
-                                catch (Exception e)
-                                {
-                                    LogHelper.WriteLog("停止对讲 Exception：" + e.ToString() + e.StackTrace, LogType.ERROR);
-                                }
-
-
-                                return true;
-                            });
-                        }
-                        else
-                        {
-                            AsyncExecuteHelper.AsyncExecuteWaitForTrueOrCancel("停止对讲", () =>
-                            {
-                                try
-                                {
-                                    handle.stopTalk();
-                                    handle.Dispose();
-                                }
-                                catch (Exception e)
-                                {
-                                    LogHelper.WriteLog("停止对讲 Exception：" + e.ToString() + e.StackTrace, LogType.ERROR);
-                                }
-
-
-                                return true;
-                            });
-                        }
-                        IsOpened = false;
-                        LogHelper.WriteLog("语音对讲 KJUNI_RESQUEST_FAILED Exception：" + arg1 + arg2, LogType.ERROR);
-                        _isFinish = true;
-                    }
-                }
-                else
-                {
-                    switch (what)
-                    {
-                        case -4:
-                            Console.WriteLine("KJUNI_IDLE");
-                            LogHelper.WriteLog("KJUNI_IDLE", LogType.ERROR);
-                            break;
-                        case -1:
-                            Console.WriteLine("KJUNI_RESQUEST_FAILED");
-                            break;
-                        case -2:
-                            Console.WriteLine("KJUNI_RESQUEST_SUCC");
-                            LogHelper.WriteLog("KJUNI_RESQUEST_SUCC", LogType.Normal);
-                            IsOpened = true;
-                            _isFinish = true;
-                            return;
-                        case -3:
-                            Console.WriteLine("KJUNI_RESQUESTING");
-                            LogHelper.WriteLog("KJUNI_RESQUESTING", LogType.ERROR);
-                            break;
-                        case -5:
-                            Console.WriteLine("KJUNI_CONNECT_INTERRUPT");
-                            LogHelper.WriteLog("KJUNI_CONNECT_INTERRUPT", LogType.ERROR);
-                            break;
-                        case -6:
-                        default:
-                            break;
-                    }
-                    IsOpened = false;
-                    LogHelper.WriteLog("语音对讲 KJUNI_RESQUEST_FAILED Exception：" + arg1 + arg2, LogType.ERROR);
-                    _isFinish = true;
-                }
-            }
-            catch (Exception ex)
-            {
-                LogHelper.WriteLog(ex.Message, LogType.ERROR);
-                IsOpened = false;
-                _isFinish = true;
-            }
-        }
-
 	}
 }

@@ -33,7 +33,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             }
         }
 
-        // ---- members carried over from CameraPanControlAddin.2.cs (left out of the build) ----
+        // members carried over from CameraPanControlAddin.2.cs, a repeat of this class left out of the build
         /// <summary>
         /// 设备控制
         /// </summary>
@@ -97,6 +97,5 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             {
             }
         }
-    }
     }
 }

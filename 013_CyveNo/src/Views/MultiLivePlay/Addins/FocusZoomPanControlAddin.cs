@@ -70,7 +70,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
         }
         #endregion
 
-        // ---- members carried over from FocusZoomPanControlAddin.2.cs (left out of the build) ----
+        // members carried over from FocusZoomPanControlAddin.2.cs, a repeat of this class left out of the build
 
         /// <summary>
         /// 调焦控制
@@ -122,54 +122,5 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             {
             }
         }
-        /// <summary>
-        /// <summary>
-        /// 变倍控制
-        /// </summary>
-        /// <param name="pActionType">操作类型</param>
-        public void ZoomControl(Live.ZoomControlType pActionType,string uid)
-        {
-            try
-            {
-                Dictionary<String, String> pParameter = new Dictionary<string, string>();
-                pParameter.Add("accessToken", HttpMgr.accessToken);
-                string DeviceID = null;
-                // Same fallback as in focus control: a null uid means this block's own device.
-                if (uid == null)
-                {
-                    DeviceID = this.PBlock.PlayInfo.uid;
-                }
-                else
-                {
-                    DeviceID = uid;
-                }
-                pParameter.Add("DeviceID", DeviceID);
-                Console.WriteLine(DeviceID);
-                switch (pActionType)
-                {
-                    case Live.ZoomControlType.Stop:
-                        pParameter.Add("Action", "000");
-                        break;
-                    case Live.ZoomControlType.Plus:
-                        pParameter.Add("Action", "001");
-                        break;
-                    case Live.ZoomControlType.Minus:
-                        pParameter.Add("Action", "002");
-                        break;
-                }
-
-                // Only the ID and URL differ from the focus request; the parameter layout is the
-                // same.
-                HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_ZoomControl._ID, IModelDataHandle.NetData.CloudEyes.S_ZoomControl._URL, pParameter, DeviceID);
-            }
-            catch (Exception ex)
-            {
-                LogHelper.WriteLog(ex.ToString(), DrareTra.Helpers.LogType.Error);
-            }
-            finally
-            {
-            }
-        }
-
     }
 }

@@ -399,9 +399,8 @@ namespace CyveNo.Views.ShareTreeView.Vms
 
         #endregion Tree Expand
 
-        // ---- members carried over from ShareListVMAbstract.cs (left out of the build) ----
+        // members carried over from ShareListVMAbstract.cs, a repeat of this class left out of the build
         private ObservableCollection<CameraItemVM> _myShareCameraItemCollection = new ObservableCollection<CameraItemVM>();
-        public CameraItemVM _selectItem;
 
 
 		public ObservableCollection<CameraItemVM> MyShareCameraItemCollection
@@ -413,7 +412,6 @@ namespace CyveNo.Views.ShareTreeView.Vms
 				OnPropertyChanged(() => MyShareCameraItemCollection);
 			}
 		}
-
 
         //加载树自动展开
         protected void ExpandTree(string deviceCode, string treeType, string shareType)
@@ -490,6 +488,5 @@ namespace CyveNo.Views.ShareTreeView.Vms
                 }
             }
         }
-        public static CameraItemVM SearchDeviceTree(ObservableCollection<CameraItemVM> treeViewModel, string id)
     }
 }

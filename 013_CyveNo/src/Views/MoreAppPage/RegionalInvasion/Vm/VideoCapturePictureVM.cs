@@ -1825,7 +1825,7 @@ public class VideoCapturePictureVM : ViewModelBase
 		});
 	}
 
-        // ---- members carried over from VideoCapturePictureVM.2.cs (left out of the build) ----
+        // members carried over from VideoCapturePictureVM.2.cs, a repeat of this class left out of the build
         public VideoCapturePictureVM(VideoCapturePictureWindow window, MsgMoveModel m_detailModel, string m_sortArrStr, int m_code, S_GetSnapImgV3 m_dataModel)
         {
             // The snapshot download starts first and completes asynchronously. Fields set below do
@@ -1860,5 +1860,4 @@ public class VideoCapturePictureVM : ViewModelBase
             DownloadCommand = new CommandBase(Download, null);
             Window_DeactivatedCmd = new CommandBase(RalleRel_Deactivated, null);
         }
-
 }
