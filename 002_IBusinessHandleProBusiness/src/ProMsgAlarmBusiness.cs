@@ -10,8 +10,6 @@ using IModelDataHandle.RequestModel;
 
 using DrareTra.Helpers;
 using DrareTra.Event;
-using TY.Enums;
-using IModelDataHandle.MsgData;
 
 namespace IBusinessHandle.ProBusiness
 {

@@ -1,4 +1,3 @@
-using DrareTra.Modules.BaseSystem;
 
 namespace IModelDataHandle
 {

@@ -1,5 +1,3 @@
-using DrareTra.Modules.BaseSystem;
-using DrareTra.Modules.Experimental;
 using System.Configuration;
 
 namespace IModelDataHandle

@@ -89,7 +89,13 @@ namespace DrareTra.Net
             }
             try
             {
-                return JsonConvert.DeserializeObject(pJson, GetEventObjectType(pEventId));
+                object _obj = JsonConvert.DeserializeObject(pJson, GetEventObjectType(pEventId));
+                //返回对象填好后调用基类的Init(如解密字段)
+                if (m_BaseType.IsInstanceOfType(_obj))
+                {
+                    m_BaseType.GetMethod("Init", Type.EmptyTypes)?.Invoke(_obj, null);
+                }
+                return _obj;
             }
             catch (Exception ex)
             {

@@ -6,7 +6,7 @@ namespace IModelDataHandle.NetData
     /// <summary>
     /// 值服务对象基类
     /// </summary>
-    public class NetDataBase : AbstractNetBase
+    public class NetDataBase : IModelDataHandle.NetDataBase
     {
         /// <summary>
         /// 获取登录token模型

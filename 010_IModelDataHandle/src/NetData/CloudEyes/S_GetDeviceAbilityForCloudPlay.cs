@@ -1,9 +1,6 @@
-using IModelDataHandle.MyLogManager;
 using IModelDataHandle.ResponseModel;
 using System;
 using System.Collections.Generic;
-using DrareTra.Util;
-using DrareTra.Util.MyNotification;
 
 namespace IModelDataHandle.NetData.CloudEyes
 {

@@ -1,9 +1,5 @@
 using System;
-using DrareTra.Util;
-using IModelDataHandle.URLRespHandle;
 using IModelDataHandle.ResponseModel;
-using IModelDataHandle.MyLogManager;
-using DrareTra.Util.MyNotification;
 
 namespace IModelDataHandle.NetData.CloudEyes
 {

@@ -1,7 +1,6 @@
 using IModelDataHandle.ResponseModel.AlertInfo;
 using System;
 using System.Collections.Generic;
-using DrareTra.Util;
 
 namespace IModelDataHandle.NetData.CloudEyes
 {

@@ -1,8 +1,5 @@
-using IModelDataHandle.MyLogManager;
 using IModelDataHandle.ResponseModel;
 using System;
-using DrareTra.Util;
-using DrareTra.Util.MyNotification;
 
 namespace IModelDataHandle.NetData.CloudEyes
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DrareTra.Util;
 
 namespace IModelDataHandle.NetData.CloudEyes
 {

@@ -1,7 +1,4 @@
 using System;
-using DrareTra.Util;
-using IModelDataHandle.URLRespHandle;
-using DrareTra.Util.MyNotification;
 
 namespace IModelDataHandle.NetData.CloudEyes
 {

@@ -1,7 +1,4 @@
-using IModelDataHandle.MyLogManager;
 using IModelDataHandle.ResponseModel;
-using DrareTra.Util;
-using DrareTra.Util.MyNotification;
 
 namespace IModelDataHandle.NetData.CloudEyes
 {

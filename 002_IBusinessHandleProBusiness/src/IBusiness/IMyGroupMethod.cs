@@ -1,0 +1,6 @@
+namespace IBusiness
+{
+    public interface IMyGroupMethod
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using IBusiness;
+
+namespace IBusinessHandle.ProBusiness
+{
+    public class ProMyGroupBusiness : IMyGroupMethod
+    {
+        public ProMyGroupBusiness()
+        {
+        }
+    }
+}
