@@ -31,6 +31,10 @@ namespace IModelDataHandle.NetData.Common
         /// 进入主页的时间
         /// </summary>
         public string loginDateTime;
+        /// <summary>
+        /// 保存登录的期限：0不保存，1七天，2十五天，3三十天
+        /// </summary>
+        public string saveNameType;
 
         /// <summary>
         /// 加密过的参数 进行解密处理
