@@ -10,5 +10,10 @@ namespace IModelDataHandle
         public string deviceName; //string 是   设备名称
 
         public int status;// int 是    1在线,0离线
+
+        /// <summary>
+        /// 在线状态 true 在线
+        /// </summary>
+        public bool onlineStatus;
     }
 }

@@ -355,7 +355,39 @@ namespace IModelDataHandle
             HttpMgr.BindDataType(NetData.AlroRen.S_GetCarAIDeviceList_Pro._ID, typeof(NetData.AlroRen.S_GetCarAIDeviceList_Pro));
             // Sensitive word check response.
             HttpMgr.BindDataType(NetData.AlroRen.S_SensitiveWordCheck._ID, typeof(NetData.AlroRen.S_SensitiveWordCheck));
+            // TV wall: licence counts, wall layouts and the token code handed to decoders.
+            HttpMgr.BindDataType(NetData.CloudEyes.Decoder.DecoderOrdersNum._ID, typeof(NetData.CloudEyes.Decoder.DecoderOrdersNum));
+            HttpMgr.BindDataType(NetData.CloudEyes.Decoder.UpperWallConsume._ID, typeof(NetData.CloudEyes.Decoder.UpperWallConsume));
+            HttpMgr.BindDataType(NetData.CloudEyes.Decoder.S_SetLayoutInfo._ID, typeof(NetData.CloudEyes.Decoder.S_SetLayoutInfo));
+            HttpMgr.BindDataType(NetData.CloudEyes.Decoder.DeleteTvWall._ID, typeof(NetData.CloudEyes.Decoder.DeleteTvWall));
+            HttpMgr.BindDataType(NetData.CloudEyes.Decoder.TvWallLayoutList._ID, typeof(NetData.CloudEyes.Decoder.TvWallLayoutList));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetTokenCodeByToken._ID, typeof(NetData.CloudEyes.S_GetTokenCodeByToken));
+            // Device state gathering, false-alarm feedback, third-party single sign-on and the
+            // tag-based device filter.
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GatherStateInfo._ID, typeof(NetData.CloudEyes.S_GatherStateInfo));
+            HttpMgr.BindDataType(NetData.AlroRen.S_SubmitErrorAlert._ID, typeof(NetData.AlroRen.S_SubmitErrorAlert));
+            HttpMgr.BindDataType(NetData.CloudEyes.WorkBench.S_GetTgc._ID, typeof(NetData.CloudEyes.WorkBench.S_GetTgc));
+            HttpMgr.BindDataType(NetData.CloudEyes.WorkBench.S_LoginWithOutRedirect._ID, typeof(NetData.CloudEyes.WorkBench.S_LoginWithOutRedirect));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetAllTagTypeList._ID, typeof(NetData.CloudEyes.S_GetAllTagTypeList));
+            // The tag request is sent under its ID with the suffix "0", "1" or "2" for the tag level.
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetTagInfoByTagTypeCode._ID + "0", typeof(NetData.CloudEyes.S_GetTagInfoByTagTypeCode));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetTagInfoByTagTypeCode._ID + "1", typeof(NetData.CloudEyes.S_GetTagInfoByTagTypeCode));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetTagInfoByTagTypeCode._ID + "2", typeof(NetData.CloudEyes.S_GetTagInfoByTagTypeCode));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_DeviceFilterSelect._ID, typeof(NetData.CloudEyes.S_DeviceFilterSelect));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_DeviceFilterCount._ID, typeof(NetData.CloudEyes.S_DeviceFilterCount));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_DeviceFilterExport._ID, typeof(NetData.CloudEyes.S_DeviceFilterExport));
             
+            // Alert type lists, snapshots (4.0), IoT devices and video-gather statistics.
+            HttpMgr.BindDataType(NetData.CloudEyes.AlertInfo.S_GetTabAlertTypeListForAllType._ID, typeof(NetData.CloudEyes.AlertInfo.S_GetTabAlertTypeListForAllType));
+            HttpMgr.BindDataType(NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._ID, typeof(NetData.CloudEyes.AlertInfo.S_GetSnapImgV4));
+            HttpMgr.BindDataType(NetData.CloudEyes.AlertInfo.S_GetSnapImgV4ForSwitchPage._ID, typeof(NetData.CloudEyes.AlertInfo.S_GetSnapImgV4ForSwitchPage));
+            HttpMgr.BindDataType(NetData.CloudEyes.AlertInfo.S_GetSnapImgV4ForMessageDetail._ID, typeof(NetData.CloudEyes.AlertInfo.S_GetSnapImgV4ForMessageDetail));
+            HttpMgr.BindDataType(NetData.CloudEyes.IOT.S_GetIotDeviceDetail._ID, typeof(NetData.CloudEyes.IOT.S_GetIotDeviceDetail));
+            HttpMgr.BindDataType(NetData.CloudEyes.IOT.S_SetIotAlertViewStatus._ID, typeof(NetData.CloudEyes.IOT.S_SetIotAlertViewStatus));
+            HttpMgr.BindDataType(NetData.CloudEyes.IOT.S_SetIotCapAndVideo._ID, typeof(NetData.CloudEyes.IOT.S_SetIotCapAndVideo));
+            HttpMgr.BindDataType(NetData.CloudEyes.IOT.S_AddOrDelRelDevice._ID, typeof(NetData.CloudEyes.IOT.S_AddOrDelRelDevice));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetVideoGatherData._ID, typeof(NetData.CloudEyes.S_GetVideoGatherData));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetVideoGatherDetailData._ID, typeof(NetData.CloudEyes.S_GetVideoGatherDetailData));
         }
     }
 }

@@ -5,6 +5,7 @@ using System;
 using System.Windows;
 using DrareTra.Helpers;
 using DrareTra.Net;
+using DrareTra.Rpc;
 
 
 namespace CyveNo

@@ -1,7 +1,7 @@
 using System;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using static CyveNo.Sdk.KjPCSdk.KJSDK_WRAPPER;
+using static CyveNo.Sdk.KjPCSdk;
 
 namespace CyveNo
 {

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using DrareTra.Helpers;
+using DrareTra.Rpc;
 
 namespace CyveNo
 {

@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using System.Threading.Tasks;
 using DrareTra.Helpers;
 using DrareTra.Net;
+using DrareTra.Rpc;
 
 namespace CyveNo
 {

@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
 using DrareTra.Helpers;
+using DrareTra.Rpc;
 
 namespace CyveNo
 {

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using DrareTra.Event;
 using DrareTra.Net;
 using DrareTra.Helpers;
+using DrareTra.Rpc;
 
 namespace CyveNo
 {

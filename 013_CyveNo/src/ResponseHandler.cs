@@ -1,4 +1,5 @@
 using DrareTra.Helpers;
+using DrareTra.Rpc;
 
 namespace CyveNo
 {

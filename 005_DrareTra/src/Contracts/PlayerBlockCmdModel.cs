@@ -30,5 +30,10 @@ namespace DrareTra.Contracts
         /// 窗口选中状态
         /// </summary>
         Select,
+
+        /// <summary>
+        /// 宫格布局改变后重新绘制窗口
+        /// </summary>
+        UpdateRender,
     }
 }

@@ -98,6 +98,28 @@ namespace DrareTra.Event
 
             panel.TriggerEvent(pArg);
         }
+
+        /// <summary>
+        /// Fires an id with no argument: listeners get null.
+        /// </summary>
+        public static void TriggerEvent(int pEventId)
+        {
+            TriggerEvent(pEventId, null);
+        }
+
+        /// <summary>
+        /// With pAsync true the listeners run on a background task and this returns at once;
+        /// with false it is the plain synchronous trigger.
+        /// </summary>
+        public static void TriggerEvent(int pEventId, object pArg, bool pAsync)
+        {
+            if (pAsync)
+            {
+                System.Threading.Tasks.Task.Factory.StartNew(() => TriggerEvent(pEventId, pArg));
+                return;
+            }
+            TriggerEvent(pEventId, pArg);
+        }
       
         public static void TriggerEvent(string pEventId, object pArg)
         {

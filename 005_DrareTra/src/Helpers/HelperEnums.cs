@@ -64,6 +64,34 @@ namespace DrareTra.Helpers
         MediaMsg = 22, // 媒体操作消息
         Config = 23, // 配置读取
         Banned = 24, // 禁用
+        // CyveNo (013) writes these names too
+        Information = Info,
+        Web = WebInfo,
+        DEFAULT = 25, // 默认
+        DebugError = 26, // 调试错误
+        FocusDebug = 27, // 聚焦调试
+        TEST = 28, // 测试
+        ConsoleLog = 29, // 控制台输出
+        HANDLE_API = 30, // 接口处理
+        HANDLE_TREE = 31, // 设备树处理
+        Preview_RealTimePlay = 32, // 实时预览
+        // CyveNo (013) views write these names too
+        Exception = 33, // 异常
+        FATAL = 34, // 致命错误
+        Infomation = Info,
+        LogFile = 35, // 日志文件
+        Result = 36, // 结果
+        Server = 37, // 服务端
+        error = Error,
+        unkown = 38, // 未知
+        warn = Warning,
+        // CyveNo (013) decoder/push/root files write these names too
+        Ex = 39, // 扩展/初始化记录
+        All = 40, // 全部
+        WatchWall = 41, // 电视墙(解码器)操作
+        ErrorPush = 42, // 推送错误
+        FILE = 43, // 文件操作
+        Call = 44, // 呼叫
     }
 
     /// <summary>

@@ -55,11 +55,26 @@ namespace DrareTra.Helpers
 
         public DataTable GetDataTable(string pSql)
         {
+            return GetDataTable(pSql, null);
+        }
+
+        /// <summary>
+        /// 查询，值以参数传入（键为 SQL 中的参数名，如 @tvId）
+        /// </summary>
+        public DataTable GetDataTable(string pSql, Dictionary<string, string> pParams)
+        {
             lock (m_Lock)
             {
                 using (SQLiteConnection _conn = Open())
                 using (SQLiteDataAdapter _adapter = new SQLiteDataAdapter(pSql, _conn))
                 {
+                    if (pParams != null)
+                    {
+                        foreach (var item in pParams)
+                        {
+                            _adapter.SelectCommand.Parameters.AddWithValue(item.Key, item.Value);
+                        }
+                    }
                     DataTable _table = new DataTable();
                     _adapter.Fill(_table);
                     return _table;

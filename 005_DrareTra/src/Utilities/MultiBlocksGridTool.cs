@@ -207,7 +207,7 @@ namespace DrareTra.Utilities
         /// </summary>
         /// <param name="blockItem"></param>
         /// <param name="id"></param>
-        private void HandleItemDoubleClicked(IBlockGridItem blockItem, int? id)
+        public void HandleItemDoubleClicked(IBlockGridItem blockItem, int? id)
         {
             Console.WriteLine("HandleItemDoubleClicked");
             if (id == null)

@@ -16,5 +16,9 @@ namespace IModelDataHandle.ResponseModel
         /// regionCode
         /// </summary>
         public string regionCode;
+        /// <summary>
+        /// 根节点名称
+        /// </summary>
+        public string rootName;
     }
 }

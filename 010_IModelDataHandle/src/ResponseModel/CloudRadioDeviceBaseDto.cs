@@ -70,6 +70,10 @@ namespace IModelDataHandle.ResponseModel
         /// 版本信息
         /// </summary>
         public int fwVersion;
+        /// <summary>
+        /// 视频是否可用：1、4 可看；0 未绑定，2 已退订，3 已过期
+        /// </summary>
+        public int videoIsDisable;
 
     }
 }

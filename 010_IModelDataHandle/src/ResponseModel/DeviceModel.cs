@@ -29,5 +29,9 @@ namespace IModelDataHandle.ResponseModel
         public int? id;
 
         public long updateTime;
+        /// <summary>
+        /// 视频是否可用：1、4 可看；0 未绑定，2 已退订，3 已过期
+        /// </summary>
+        public int videoIsDisable;
     }
 }

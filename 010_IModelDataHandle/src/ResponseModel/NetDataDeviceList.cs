@@ -140,5 +140,17 @@ namespace IModelDataHandle.ResponseModel
         /// Defaults to 1 when the value is absent.
         /// </summary>
         public int isDisable = 1;
+        /// <summary>
+        /// 物联网设备品类（图标按品类区分）
+        /// </summary>
+        public string categoryId;
+        /// <summary>
+        /// 视频是否可用：1、4 可看；0 未绑定，2 已退订，3 已过期
+        /// </summary>
+        public int videoIsDisable;
+        /// <summary>
+        /// 国标类型
+        /// </summary>
+        public string gbType;
     }
 }

@@ -211,5 +211,9 @@ namespace IModelDataHandle.ResponseModel
         /// 版本信息
         /// </summary>
         public int? fwVersion;
+        /// <summary>
+        /// 云存储状态：1、2 为已开通
+        /// </summary>
+        public int videoCloudStatus;
     }
 }

@@ -6,6 +6,7 @@ using DrareTra;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using DrareTra.Event;
+using CyveNo.Event;
 using IModelDataHandle.NetData;
 using CyveNo.ViewModels;
 

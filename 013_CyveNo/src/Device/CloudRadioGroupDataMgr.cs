@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Documents;
 using DrareTra;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Function;

@@ -1,5 +1,6 @@
 using HandyControl.Controls;
 using IModelDataHandle;
+using NetData = IModelDataHandle.NetData;
 using IModelDataHandle.NetData;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.NetData.AlroRen;

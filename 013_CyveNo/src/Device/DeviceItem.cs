@@ -75,8 +75,7 @@ namespace CyveNo.Device
 
         public int DeviceCascadingPermissionSource; //从后台获取到的数据
         #region 级联设备拓展字段
-        public int videoIsDisable;
-        public string gbType;
+        // videoIsDisable and gbType are inherited from NetDataDeviceList
         #endregion
 
         /// <summary>

@@ -1,4 +1,5 @@
 using IModelDataHandle;
+using NetData = IModelDataHandle.NetData;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.NetData.AlroRen;
 using IModelDataHandle.ResponseModel;
@@ -14,7 +15,6 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.ViewModels;
 using CyveNo.Event;
-using static TYAppCommon.Const.TYConst;
 
 namespace CyveNo.Device {
     class DeviceMgr {
@@ -766,14 +766,14 @@ namespace CyveNo.Device {
                 // An empty appended page notifies with the node id string instead of an item, so
                 // the handler has to accept both types.
                 if (newItemTemp?.deviceModelList?.Count == 0) {
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyGetDeviceListByCloudRadio, organizationDeviceItem.id);
+                    EventMgr.TriggerEvent(EventId.NotifyGetDeviceListByCloudRadio, organizationDeviceItem.id);
                     return;
                 }
                 if (!IsResetData) {
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyGetDeviceListByCloudRadio, newItemTemp);
+                    EventMgr.TriggerEvent(EventId.NotifyGetDeviceListByCloudRadio, newItemTemp);
                 } else {
                     //处理数据完成通知UI
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyGetDeviceListByCloudRadio, organizationDeviceItem);
+                    EventMgr.TriggerEvent(EventId.NotifyGetDeviceListByCloudRadio, organizationDeviceItem);
                 }
 
             }
@@ -1076,17 +1076,17 @@ namespace CyveNo.Device {
                 }
                 if (newItemTemp?.deviceModelList?.Count == 0)
                 {
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyGetDeviceListByCloudRadio, organizationDeviceItem.id);
+                    EventMgr.TriggerEvent(EventId.NotifyGetDeviceListByCloudRadio, organizationDeviceItem.id);
                     return;
                 }
                 if (!IsResetData)
                 {
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyGetDeviceListByCloudRadio, newItemTemp);
+                    EventMgr.TriggerEvent(EventId.NotifyGetDeviceListByCloudRadio, newItemTemp);
                 }
                 else
                 {
                     //处理数据完成通知UI
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyGetDeviceListByCloudRadio, organizationDeviceItem);
+                    EventMgr.TriggerEvent(EventId.NotifyGetDeviceListByCloudRadio, organizationDeviceItem);
                 }
 
             }

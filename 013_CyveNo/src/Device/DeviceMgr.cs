@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DrareTra.Actions;
 using DrareTra.Event;
+using CyveNo.Event;
 using CyveNo.ViewModels;
 using NetData = IModelDataHandle.NetData;
 

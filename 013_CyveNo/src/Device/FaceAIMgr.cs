@@ -1,6 +1,7 @@
 using IModelDataHandle.NetData.CloudEyes;
 using System;
 using DrareTra.Event;
+using CyveNo.Event;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Device

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DrareTra.Event;
+using CyveNo.Event;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.ViewModels;
 using CyveNo.Views.IOT;

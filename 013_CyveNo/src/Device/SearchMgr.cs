@@ -7,6 +7,7 @@ using IModelDataHandle.NetData.CloudEyes;
 using NAudio.CoreAudioApi;
 using Newtonsoft.Json;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Function;

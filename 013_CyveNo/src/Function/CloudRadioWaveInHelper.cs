@@ -1,5 +1,6 @@
 using HandyControl.Data;
 using LumiSoft.Net.Media;
+using AudioIO;
 using NAudio.Wave;
 using System;
 using System.ComponentModel;

@@ -14,7 +14,6 @@ using DrareTra.Helpers;
 using CyveNo.Device;
 using System.Windows.Media.Imaging;
 using CyveNo.Models.DataModel.TreeView;
-using static IModelDataHandle.RequestModel.QueryDeviceTree;
 using System.Text;
 using CyveNo.ViewModels;
 using System.Diagnostics.Eventing.Reader;
@@ -169,7 +168,7 @@ namespace CyveNo.Function
         /// <param name="onlineStatus">是否在线</param>
         /// <param name="CloudStatus">是否在云</param>
         /// <returns></returns>
-        public static ImageSource SetSelectedImg(bool IsSelected, int type, bool onlineStatus, bool CloudStatus, string deviceSource = "", int? SourceTypeFlag = null,string categoryId=null)
+        public static ImageSource SetSelectedImg(bool IsSelected, int type, bool onlineStatus = false, bool CloudStatus = false, string deviceSource = "", int? SourceTypeFlag = null,string categoryId=null)
         {
             // 节点类型为：分组节点 = 1，云设备：直属父节点 =2，区域节点: 99
             if (type == 1 || type == 2 || type == 99)
@@ -1224,88 +1223,6 @@ namespace CyveNo.Function
         // members carried over from DeviceTreeFunction.2.cs, a repeat of this class left out of the build
 
 
-
-        /// <summary>
-        /// Returns the tree icon for a node. IsSelected is not read, and the whole lookup table is
-        /// rebuilt on every call from the static icons.
-        /// </summary>
-        public static ImageSource SetSelectedImg(bool IsSelected, int type, bool onlineStatus, bool CloudStatus, string deviceSource = "", int? SourceTypeFlag = null)
-        {
-            /**
-             * 1-区(正在使用)
-             * 2-组
-             * 3-设备
-             * 99-区 autobind
-             */
-
-            //新规则：  1011
-            //使用位运算：左移 + 按位或
-            //对应：图标含义，对应数组下标  
-            //00 ： 离线，无云台 -- 0
-            //01 ： 在线，无云台 -- 1
-            //10 ： 离线，有云台 -- 2
-            //11 ： 在线，有云台 -- 3
-            BitmapImage[][] iconSourceTable = new BitmapImage[5][] 
-            {
-                new BitmapImage[4], // 默认 $SourceTypeFlag$
-                new BitmapImage[4], // 自接入设备 $SourceTypeFlag$ = 1
-                new BitmapImage[4], // NVR设备 // $deviceSource$=4
-                new BitmapImage[4], // Gb设备 // $deviceSource$ in (6,7,8)
-                new BitmapImage[4] // Ss设备 // $deviceSource$ = 11
-            };
-
-            iconSourceTable[0][0] = m_iconDeviceOffNormalNoCloud;
-            iconSourceTable[0][1] = m_iconDeviceOnNormalNoCloud;
-            iconSourceTable[0][2] = m_iconDeviceOffNormalCloud;
-            iconSourceTable[0][3] = m_iconDeviceOnNormalCloud;
-
-            iconSourceTable[1][0] = m_iconSelfDeviceOffNormalNoCloud;
-            iconSourceTable[1][1] = m_iconSelfDeviceOnNormalNoCloud;
-            iconSourceTable[1][2] = m_iconSelfDeviceOffNormalCloud;
-            iconSourceTable[1][3] = m_iconSelfDeviceOnNormalCloud;
-
-            iconSourceTable[2][0] = m_iconNvrOffNormalNoCloud;
-            iconSourceTable[2][1] = m_iconNvrOnNormalNoCloud;
-            iconSourceTable[2][2] = m_iconNvrOffNormalCloud;
-            iconSourceTable[2][3] = m_iconNvrOnNormalCloud;
-
-            iconSourceTable[3][0] = m_iconGbDeviceOffNormalNoCloud;
-            iconSourceTable[3][1] = m_iconGbDeviceOnNormalNoCloud;
-            iconSourceTable[3][2] = m_iconGbDeviceOffNormalCloud;
-            iconSourceTable[3][3] = m_iconGbDeviceOnNormalCloud;
-
-            iconSourceTable[4][0] = m_iconSsDeviceOffNormalNoCloud;
-            iconSourceTable[4][1] = m_iconSsDeviceOnNormalNoCloud;
-            iconSourceTable[4][2] = m_iconSsDeviceOffNormalCloud;
-            iconSourceTable[4][3] = m_iconSsDeviceOnNormalCloud;
-
-            ImageSource src;
-            switch (type)
-            {
-                // Types 1, 2 and 99 share the location icon whatever their online or cloud state,
-                // so the table is only consulted for other types.
-                case 1: case 2: case 99:
-                    src = m_iconLocationNormal;
-                    break;
-                default:
-                    // Column index packs two flags: online is bit 0 and cloud is bit 1. Offline
-                    // with cloud gives 0 + (1 << 1) = 2, and online with cloud gives 1 + 2 = 3,
-                    // matching the order each row was filled in above.
-                    var sourceIndex = Convert.ToInt32(onlineStatus) + (Convert.ToInt32(CloudStatus) << 1);
-                    int currentIndex;
-                    // The deviceSource checks run before the SourceTypeFlag check, so an NVR, Gb
-                    // or Ss source wins even when SourceTypeFlag is 1. Any other source, or an
-                    // empty one, with SourceTypeFlag not equal to 1 falls to row 0.
-                    if (deviceSource == "4") currentIndex = 2;
-                    else if (deviceSource == "6" || deviceSource == "7" || deviceSource == "8") currentIndex = 3;
-                    else if (deviceSource == "11") currentIndex = 4;
-                    else if (deviceSource != "4" && SourceTypeFlag == 1) currentIndex = 1;
-                    else currentIndex = 0;
-                    src = iconSourceTable[currentIndex][sourceIndex];
-                    break;
-            }
-            return src;
-        }
 
         /// <summary>
         /// 设置正在播放的图标

@@ -7,6 +7,7 @@ using System.Windows;
 using DrareTra.Actions;
 using DrareTra.Enums;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using DrareTra.UserInfors;

@@ -1,4 +1,5 @@
 using LumiSoft.Net.Media;
+using AudioIO;
 using NAudio.Wave;
 using System;
 using System.Windows.Threading;

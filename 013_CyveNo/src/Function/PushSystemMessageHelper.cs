@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using DrareTra;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Net;
 using CyveNo.ViewModels;
 using CyveNo.Views;

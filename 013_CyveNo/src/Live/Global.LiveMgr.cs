@@ -13,7 +13,6 @@ using Newtonsoft.Json.Linq;
 using System.Windows.Controls;
 using CyveNo.ViewModels;
 using System.Management;
-using static DrareTra.Helpers.EncryptionHelper;
 using CyveNo.SaveData;
 using System.Windows.Media.Media3D;
 using CyveNo.Views.MultiLivePlay;

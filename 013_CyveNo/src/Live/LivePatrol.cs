@@ -8,6 +8,7 @@ using System.Windows;
 using IModelDataHandle.NetData.CloudEyes;
 using DrareTra.Actions;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using CyveNo.Function;
 using CyveNo.Models;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Windows;
 using System.Threading.Tasks;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using CyveNo.Utils;
 using Microsoft.Win32;

@@ -1,4 +1,5 @@
 using IModelDataHandle;
+using NetData = IModelDataHandle.NetData;
 using IModelDataHandle.ResponseModel.AlertInfo;
 using System;
 using DrareTra.Event;

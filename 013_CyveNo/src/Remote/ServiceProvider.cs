@@ -1,3 +1,4 @@
+using IModelDataHandle.Remote;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

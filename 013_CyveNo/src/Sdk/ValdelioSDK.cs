@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using CyveNo.Net;
-using CyveNo.Views.MultiLivePlay.Addins;
+using static CyveNo.Views.MultiLivePlay.Addins.AudioIntercomAddin;
 
 namespace CyveNo.Sdk
 {

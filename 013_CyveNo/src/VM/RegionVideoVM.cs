@@ -45,7 +45,7 @@ namespace CyveNo.VM
         MsgMoveModel detailModel = new MsgMoveModel();
 
         //私有变量
-        private FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl;
+        private CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl;
         private System.Timers.Timer timer;
         private long m_currentSeconds; // 当前秒数
         private long m_totalSeconds;  // 总秒数
@@ -1025,7 +1025,7 @@ namespace CyveNo.VM
             UseFP = true;
             // The player is built once per window and placed into grPlayer, taking its width and
             // height.
-            m_fastPlayerCtrl = new FastPlayerCtrl<BlankLayer>();
+            m_fastPlayerCtrl = new CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer>();
             m_fastPlayerCtrl.GetPlayerFormCtl(0).PlayerStateChanged += PlayerStateChangedHandle;
             m_fastPlayerCtrl.GetPlayerFormCtl(0).BusinessCallback += BusinessCallBack;
             m_fastPlayerCtrl.Name = "fastPlayerCtrl";

@@ -27,7 +27,6 @@ using System.Configuration;
 using TELNERIO.VLC;
 using TELNERIO.VLCPlayerForm.VlcPlayers;
 using TELNERIO.VLCPlayerForm;
-using static IModelDataHandle.NetData.CloudEyes.S_GetCloudEyesDetail;
 
 namespace CyveNo.VM
 {
@@ -38,7 +37,7 @@ namespace CyveNo.VM
     /// </summary>
     public class VideoVM : ViewModelBase
     {
-        private FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl = null;
+        private CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl = null;
 
         MsgMoveModel detailModel = new MsgMoveModel();
         CameraItemVM cameraItem = new CameraItemVM();
@@ -963,7 +962,7 @@ namespace CyveNo.VM
             // Only player index 0 is used throughout; the state and position handlers are attached
             // to it. The control is sized from grPlayer as it is at this moment.
             UseFP = true;
-            m_fastPlayerCtrl = new FastPlayerCtrl<BlankLayer>();
+            m_fastPlayerCtrl = new CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer>();
             m_fastPlayerCtrl.GetPlayerFormCtl(0).PlayerStateChanged += PlayerStateChangedHandle;
             m_fastPlayerCtrl.GetPlayerFormCtl(0).BusinessCallback += BusinessCallBack;
             m_fastPlayerCtrl.Name = "fastPlayerCtrl";

@@ -7,12 +7,14 @@ using CyveNo.Views.CascadeTreeView.Vms;
 using HandyControl.Controls;
 using IModelDataHandle.NetData.CloudEyes;
 using Stylet;
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 
 namespace CyveNo.ViewModels

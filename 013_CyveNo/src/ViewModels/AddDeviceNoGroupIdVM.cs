@@ -14,6 +14,7 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using DrareTra;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Device;

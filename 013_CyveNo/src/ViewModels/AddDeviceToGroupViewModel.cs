@@ -10,6 +10,7 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Views.DeviceFilter;
 using CyveNo.Views;
+using static CyveNo.Views.DeviceFilterWindowViewModel;
 using IS_EditGroupDevice = IModelDataHandle.NetData.CloudEyes.S_EditGroupDevice;
 
 namespace CyveNo.ViewModels

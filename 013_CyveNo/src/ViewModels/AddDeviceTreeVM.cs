@@ -15,6 +15,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using DrareTra;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Device;

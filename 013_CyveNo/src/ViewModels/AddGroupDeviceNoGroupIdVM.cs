@@ -12,6 +12,7 @@ using CyveNo.Models;
 using CyveNo.Views;
 using DrareTra;
 using DrareTra.Event;
+using CyveNo.Event;
 
 namespace CyveNo.ViewModels
 {

@@ -8,7 +8,6 @@ using DrareTra.Enums;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using static IModelDataHandle.NetData.HttpData.S_NVR;
 
 namespace CyveNo.ViewModels
 {

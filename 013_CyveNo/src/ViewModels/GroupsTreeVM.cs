@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Threading;
 using DrareTra;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Device;

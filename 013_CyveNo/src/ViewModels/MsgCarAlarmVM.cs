@@ -17,7 +17,6 @@ using CyveNo.Event;
 using CyveNo.Views;
 using CyveNo.Views.LeftDevicesTreeViews;
 using CyveNo.Views.MessageSend.VM;
-using static Lierda.WPFHelper.ToolHelper;
 
 namespace CyveNo.ViewModels
 {

@@ -21,8 +21,8 @@ namespace CyveNo.ViewModels
         /// <summary>
         /// Static lists shared across the app. SetChooseDateTime fills them.
         /// </summary>
-        public static ObservableCollection<LeftDevicesTreeViews.ChooseDateTimeModel> Hourlist = new ObservableCollection<LeftDevicesTreeViews.ChooseDateTimeModel>();
-        public static ObservableCollection<LeftDevicesTreeViews.ChooseDateTimeModel> MinutesSecondslist = new ObservableCollection<LeftDevicesTreeViews.ChooseDateTimeModel>();
+        public static ObservableCollection<Views.LeftDevicesTreeViews.ChooseDateTimeModel> Hourlist = new ObservableCollection<Views.LeftDevicesTreeViews.ChooseDateTimeModel>();
+        public static ObservableCollection<Views.LeftDevicesTreeViews.ChooseDateTimeModel> MinutesSecondslist = new ObservableCollection<Views.LeftDevicesTreeViews.ChooseDateTimeModel>();
         /// <summary>
         /// 显示请求出现的错误信息
         /// </summary>
@@ -179,7 +179,7 @@ namespace CyveNo.ViewModels
             Hourlist.Clear();
             for (int i = 0; i < 24; i++)
             {
-                var model = new LeftDevicesTreeViews.ChooseDateTimeModel();
+                var model = new Views.LeftDevicesTreeViews.ChooseDateTimeModel();
                 // Single-digit values get a leading zero, so 7 becomes "07" and 15 stays "15".
                 if (i.ToString().Length < 2)
                 {
@@ -195,7 +195,7 @@ namespace CyveNo.ViewModels
             MinutesSecondslist.Clear();
             for (int i = 0; i < 60; i++)
             {
-                var model = new LeftDevicesTreeViews.ChooseDateTimeModel();
+                var model = new Views.LeftDevicesTreeViews.ChooseDateTimeModel();
                 if (i.ToString().Length < 2)
                 {
                     model.TimeName = "0" + i.ToString();

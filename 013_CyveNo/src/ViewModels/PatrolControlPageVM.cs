@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using DrareTra;
 using DrareTra.Event;
+using CyveNo.Event;
 using static CyveNo.Device.PatrolMgr;
 using CyveNo.Live;
 using CyveNo.VM;

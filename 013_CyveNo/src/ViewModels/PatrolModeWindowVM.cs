@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using CyveNo.Views;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using CyveNo.Helpers;
 using System.Windows;

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Threading;
 using DrareTra.Event;
+using CyveNo.Event;
 using CyveNo.Controls;
 using CyveNo.Device;
 using CyveNo.Views.VideoPatrolPage;

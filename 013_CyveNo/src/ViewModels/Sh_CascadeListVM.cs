@@ -17,6 +17,7 @@ namespace CyveNo.ViewModels
     using CyveNo.Event;
     using CyveNo.Models;
     using IModelDataHandle;
+    using NetData = IModelDataHandle.NetData;
     using CyveNo.SaveData;
     using System.Windows.Threading;
     using DrareTra;

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using IModelDataHandle;
+using NetData = IModelDataHandle.NetData;
 using IModelDataHandle.NetData.CloudEyes;
 using DrareTra.Actions;
 using DrareTra.Event;

@@ -60,9 +60,9 @@ namespace CyveNo.Views
         /// </summary>
         public void SetImageVisiable(LogoEnum input)
         {
-            // China hides LogoC, ChinaNet hides LogoD; any other value hides both and moves
+            // Default hides LogoC, ChinaNet hides LogoD; any other value hides both and moves
             // appName down 58 to fill the gap.
-            if (input == LogoEnum.China)
+            if (input == LogoEnum.Default)
             {
                 LogoC.Visibility = Visibility.Hidden;
             }

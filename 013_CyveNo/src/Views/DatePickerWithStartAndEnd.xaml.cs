@@ -1,6 +1,7 @@
 using System;
 using Lierda.WPFHelper;
 using CALVOTEC.Views.Controls;
+using CyveNo.Views.CloudVideoPlay.Controls;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -13,6 +13,7 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using DrareTra.UserInfors;
 using CyveNo.ViewModels;
+using DrareTra.Rpc;
 
 namespace CyveNo.Views
 {

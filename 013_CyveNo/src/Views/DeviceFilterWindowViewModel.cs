@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Net;
 
 

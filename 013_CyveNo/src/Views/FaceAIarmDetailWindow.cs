@@ -151,7 +151,7 @@ namespace CyveNo.Views
             // Preview, playback and paging close without this notice.
             if (this.IsMsgBar)
             {
-                EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyMsgDeleteChange, this.detailModel);
+                EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyMsgDeleteChange, this.detailModel);
             }
             this.Close();
         }
@@ -258,7 +258,7 @@ namespace CyveNo.Views
                     return;
                 }
 
-                AlertDataDto dataDto = newDataModel.data;
+                AlertInfoDetailDto dataDto = newDataModel.data;
                 if (dataDto != null && dataDto.@params != null)
                 {
                     AlertInfoDetailParaDto detail = dataDto.@params;
@@ -297,7 +297,7 @@ namespace CyveNo.Views
         {
             if (this.IsMsgBar)
             {
-                EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyMsgDeleteChange, this.detailModel);
+                EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyMsgDeleteChange, this.detailModel);
             }
             this.Close();
         }

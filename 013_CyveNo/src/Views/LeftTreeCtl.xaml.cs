@@ -241,7 +241,7 @@ namespace CyveNo.Views
 
 
                 //处理播放列表和云镜的冲突
-                var deviceId = TYAppCommon.SaveData.SaveDataPlayDevice.g_playBackDevice;
+                var deviceId = CyveNo.SaveData.SaveDataPlayDevice.g_playBackDevice;
 
                 // Re-announce the device that is playing back to both trees with flag "1". Nothing
                 // is sent when no device is stored.

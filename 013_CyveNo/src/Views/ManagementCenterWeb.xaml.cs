@@ -89,7 +89,7 @@ namespace CyveNo.Views
 
         private void uc_MoreAppWeb_Loaded(object sender, RoutedEventArgs e)
         {
-            CommonUserBase commonUserBase = (((RalleRel)System.Windows.Application.Current.MainWindow).DataContext as MainWindowVM)?.CommonBase;
+            CommonBase commonUserBase = (((RalleRel)System.Windows.Application.Current.MainWindow).DataContext as MainWindowVM)?.CommonBase;
             InitLoad();
         }
 

@@ -26,6 +26,7 @@ using CyveNo.ViewModels;
 using CyveNo.Views.DecodingOnWall;
 using CyveNo.Views.MultiLivePlay;
 using CyveNo.Views.MultiLivePlay.Addins;
+using ResolutionTypeEnum = DrareTra.Helpers.ResolutionTypeEnum;
 
 namespace CyveNo.Views
 {

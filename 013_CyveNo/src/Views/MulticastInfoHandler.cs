@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DrareTra.Event;
+using DrareTra.Rpc;
 
 namespace CyveNo.Views
 {

@@ -19,6 +19,16 @@ namespace CyveNo.Views
         }
 
         /// <summary>
+        /// Callers on the live, workbench and AI pages pass true; the TV wall page passes false,
+        /// which makes the patrol a TV wall patrol.
+        /// </summary>
+        public PatrolModeWindow(bool isLivePatrol)
+            : this()
+        {
+            this.DataContext = new PatrolModeWindowVM() { m_PatrolOrigin = isLivePatrol ? PatrolOriginType.Live : PatrolOriginType.TvWall };
+        }
+
+        /// <summary>
         /// Only a left press starts DragMove, which needs the button held when called.
         /// </summary>
         private void Grid0_MouseDown(object sender, MouseButtonEventArgs e)

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using DrareTra;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using CyveNo.ViewModels;
 using CyveNo.Views.CloudVideoPlay.VM;
@@ -36,7 +37,7 @@ namespace CyveNo.Views
 
             EventMgr.AddListener(EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
             EventMgr.AddListener("MaxOrNormal", HandleToMaxOrBack);
-            EventMgr.AddListener(TYAppCommon.Event.EventId.NotifyCloudPlayIsHasYtstApp, CallBackNotifyCloudPlayIsHasYtstApp);
+            EventMgr.AddListener(CyveNo.Event.EventId.NotifyCloudPlayIsHasYtstApp, CallBackNotifyCloudPlayIsHasYtstApp);
         }
 
         private void HandleToMulitLivingFullScreen(object obj)

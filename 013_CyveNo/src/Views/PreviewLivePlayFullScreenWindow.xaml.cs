@@ -98,7 +98,7 @@ namespace CyveNo.Views
                 i--;
                 System.Threading.Thread.Sleep(2000);
             }
-            CyveNo.Views.AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("实时视频全屏弹窗提示",()=>
+            CyveNo.AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("实时视频全屏弹窗提示",()=>
             {
                 MultiLivePlayersCtr.Current.SwitchEscTips(false);
             });

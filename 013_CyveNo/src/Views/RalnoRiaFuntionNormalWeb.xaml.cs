@@ -8,9 +8,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CefSharp.Wpf;
+using KeyType = CefSharp.KeyType;
 using CyveNo.Function;
 using CyveNo.ViewModels;
 

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using CyveNo.ViewModels;
+using DrareTra.Rpc;
 
 namespace CyveNo.Views
 {

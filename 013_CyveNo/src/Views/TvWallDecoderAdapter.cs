@@ -9,6 +9,7 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
 using DrareTra.Helpers;
+using DrareTra.Rpc;
 
 namespace CyveNo.Views
 {

@@ -6,6 +6,7 @@ using DrareTra.Net;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Models.DataModel.TreeView;
+using static CyveNo.Models.DataModel.TreeView.AddGroupModel;
 using CyveNo.ViewModels;
 
 namespace CyveNo.Views

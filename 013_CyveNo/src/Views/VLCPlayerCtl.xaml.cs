@@ -1195,13 +1195,13 @@ namespace CyveNo.Views
                 wfPanel.ContextMenuStrip.Items[6].Text = "关闭局部放大";
                 m_IsLocalZoom = !m_IsLocalZoom;
 
-                DrareTra.Helpers.LogHelper.WriteLog("开启局部放大功能", LogType.Behavior);
+                DrareTra.Helpers.LogHelper.WriteLog("开启局部放大功能", LogType.OPERATION);
             }
             else
             {
                 //还原放大缩小的操作
                 ReductionWfPictureBoxSize();
-                DrareTra.Helpers.LogHelper.WriteLog("关闭局部放大功能", LogType.Behavior);
+                DrareTra.Helpers.LogHelper.WriteLog("关闭局部放大功能", LogType.OPERATION);
             }
         }
 

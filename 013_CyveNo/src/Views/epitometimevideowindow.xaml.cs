@@ -10,9 +10,7 @@ using DrareTra.Net;
 using CyveNo.Event;
 using CyveNo.Utils;
 using CyveNo.ViewModels;
-using static TELNERIO.VLC.IVLC;
 using ListBox = System.Windows.Controls.ListBox;
-using static IModelDataHandle.NetData.ModelTalleViaData;
 using IModelDataHandle.NetData;
 using IModelDataHandle.NetData.AlroRen;
 using Microsoft.DwayneNeed.Interop;
@@ -38,6 +36,7 @@ namespace CyveNo.Views
         public EpitomeTimeVideoWindow(EpitomeTimeItem item)
         {
             InitializeComponent();
+            VM = new EpitomeTimeVideoWindowVM(this, item);
         }
         private void VideoPhotoListWin_Load(object sender, RoutedEventArgs e)
         {

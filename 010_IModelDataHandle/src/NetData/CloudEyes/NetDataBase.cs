@@ -1000,6 +1000,14 @@ namespace IModelDataHandle.NetData.CloudEyes
         public int? level;
         public int? treeType;
         public bool hasChildren;
+        /// <summary>
+        /// 标签名称
+        /// </summary>
+        public string tagName;
+        /// <summary>
+        /// 根节点名称
+        /// </summary>
+        public string rootName;
     };
 
     /// <summary>

@@ -17,5 +17,9 @@ namespace IModelDataHandle.NetData.CloudEyes
         public string time;
         public string userName;
         public string remark;
+        /// <summary>
+        /// 人脸告警类型，"1" 黑名单 "2" 陌生人
+        /// </summary>
+        public string faceType;
     }
 }

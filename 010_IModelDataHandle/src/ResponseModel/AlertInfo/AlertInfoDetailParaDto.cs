@@ -76,5 +76,15 @@ namespace IModelDataHandle.ResponseModel.AlertInfo
         /// 人脸识别 识别结果的人脸识别类型 1白名单 2黑名单
         /// </summary>
         public int? faceType;
+
+        /// <summary>
+        /// 未成年人检测 性别
+        /// </summary>
+        public string sex;
+
+        /// <summary>
+        /// 未成年人检测 年龄
+        /// </summary>
+        public int? age;
     }
 }

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using DrareTra.Event;
+using CyveNo.Event;
 
 namespace CyveNo.Styles.Controls
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using CyveNo.Live;
-using ToolClass = TYAppCommon.ToolClass;
 
 namespace CyveNo.Styles.Controls
 {

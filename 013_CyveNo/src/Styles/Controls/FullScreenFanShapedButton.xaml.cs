@@ -10,6 +10,7 @@ using CefSharp.Wpf;
 using CefSharp;
 using IModelDataHandle.NetData;
 using IModelDataHandle;
+using CloudEyes = IModelDataHandle.NetData.CloudEyes;
 
 namespace CyveNo.Styles.Controls
 {

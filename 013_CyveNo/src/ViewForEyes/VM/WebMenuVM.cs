@@ -5,7 +5,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using DrareTra.Event;
+using CyveNo.Event;
 using CyveNo.ViewModels;
+using CyveNo.SaveData;
 
 namespace CyveNo.ViewForEyes.VM
 {

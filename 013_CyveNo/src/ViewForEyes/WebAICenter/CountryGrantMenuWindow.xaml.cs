@@ -5,6 +5,7 @@ using CyveNo.ViewForEyes.VM;
 using System.Windows;
 using System.Windows.Input;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using System.Windows.Controls;
@@ -13,7 +14,6 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using CyveNo.ViewModels;
 using System.Security.Cryptography;
-using Rect = TYAppCommon.Utility.Win32.User32.Rect;
 using CyveNo.Views.WorkBenchs;
 using CyveNo.Views;
 

@@ -3,9 +3,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DrareTra.Event;
+using CyveNo.Event;
 using CyveNo.ViewForEyes.VM;
 using CyveNo.ViewModels;
 using CyveNo.Views;
+using CyveNo.SaveData;
 
 namespace CyveNo.ViewForEyes.WebAICenter
 {

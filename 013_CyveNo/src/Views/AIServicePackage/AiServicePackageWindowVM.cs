@@ -15,6 +15,7 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Views.CascadeTreeView.Vms;
 using CyveNo.Views.WorkBenchs;
+using IModelDataHandle.ResponseModel.AI;
 
 namespace CyveNo.Views.AIServicePackage
 {

@@ -8,6 +8,7 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Views.SettingPage;
 using CyveNo.ViewModels;
+using IModelDataHandle;
 
 namespace CyveNo.Views.BottomPage
 {

@@ -32,7 +32,7 @@ namespace CyveNo.Views.CarAI
             // The label and the size are set before RefreshOpenNode, so the reload uses the new
             // page size.
             VM.PageSize = 10;
-            VM.RefreshOpenNode();
+            VM.RefreshOpenNode(null);
         }
 
         private void Select20PageSize(object sender, RoutedEventArgs e)
@@ -40,7 +40,7 @@ namespace CyveNo.Views.CarAI
             CountEveryPageBtn.IsChecked = false;
             VM.PageSizeText = "每页20条";
             VM.PageSize = 20;
-            VM.RefreshOpenNode();
+            VM.RefreshOpenNode(null);
 
         }
 
@@ -49,14 +49,14 @@ namespace CyveNo.Views.CarAI
             CountEveryPageBtn.IsChecked= false;
             VM.PageSizeText = "每页30条";
             VM.PageSize = 30;
-            VM.RefreshOpenNode();
+            VM.RefreshOpenNode(null);
         }
         private void Select50PageSize(object sender, RoutedEventArgs e)
         {
             CountEveryPageBtn.IsChecked= false;
             VM.PageSizeText = "每页50条";
             VM.PageSize = 50;
-            VM.RefreshOpenNode();
+            VM.RefreshOpenNode(null);
         }
 
         private void Select100PageSize(object sender, RoutedEventArgs e)
@@ -64,7 +64,7 @@ namespace CyveNo.Views.CarAI
             CountEveryPageBtn.IsChecked = false;
             VM.PageSizeText = "每页100条";
             VM.PageSize = 100;
-            VM.RefreshOpenNode();
+            VM.RefreshOpenNode(null);
         }
     }
 }

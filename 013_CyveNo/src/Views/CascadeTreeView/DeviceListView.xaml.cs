@@ -1,6 +1,7 @@
 using DrareTra;
 using DrareTra.Helpers;
 using DrareTra.Event;
+using CyveNo.Event;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows;
@@ -19,6 +20,7 @@ using CyveNo.Views.SettingPage;
 using CyveNo.Views.IOT;
 using System.Threading;
 using IModelDataHandle.NetData;
+using CyveNo.SaveData;
 
 namespace CyveNo.Views.CascadeTreeView
 {

@@ -13,6 +13,7 @@ using CyveNo.Views.SettingPage;
 using DrareTra;
 using DrareTra.Helpers;
 using DrareTra.Event;
+using CyveNo.Event;
 using CyveNo.Views.CascadeTreeView.Widgets;
 using QRCoder;
 using HandyControl.Data;

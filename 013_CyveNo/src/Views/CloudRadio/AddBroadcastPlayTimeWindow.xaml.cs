@@ -9,6 +9,7 @@ using DrareTra.Event;
 using CyveNo.Views.CloudRadio.VM;
 using DrareTra.Event;
 using CyveNo.ViewModels;
+using CyveNo.Event;
 
 namespace CyveNo.Views.CloudRadio
 {

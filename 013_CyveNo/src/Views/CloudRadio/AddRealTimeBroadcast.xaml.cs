@@ -6,6 +6,7 @@ using CyveNo.Views.CloudRadio.VM;
 
 
 using DrareTra.Event;
+using CyveNo.Event;
 
 namespace CyveNo.Views.CloudRadio
 {

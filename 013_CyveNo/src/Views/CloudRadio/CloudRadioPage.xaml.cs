@@ -9,6 +9,7 @@ using CyveNo.Function;
 using CyveNo.Views.SettingPage;
 
 using DrareTra.Event;
+using CyveNo.Event;
 
 namespace CyveNo.Views.CloudRadio
 {

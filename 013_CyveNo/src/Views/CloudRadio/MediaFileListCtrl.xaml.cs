@@ -35,7 +35,7 @@ namespace CyveNo.Views.CloudRadio
             // The view model must be set before InitPageSizes, because SelectPageSize writes
             // PageSize on it.
             VM = new MediaFileListVM();
-            VM.AddListen();
+            VM.AddListen(null);
 
             InitPageSizes();
         }
@@ -119,7 +119,7 @@ namespace CyveNo.Views.CloudRadio
             // label with any other wording makes Convert.ToInt32 throw.
             VM.PageSize = Convert.ToInt32(countEveryPage.Replace("条", ""));
             // The new page size takes effect only after this reload.
-            VM.RefreshOpenNode();
+            VM.RefreshOpenNode(null);
         }
 
         // 小于item左上角距离时就不让dataGrid滚动

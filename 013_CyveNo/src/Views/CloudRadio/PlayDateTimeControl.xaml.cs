@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DrareTra.Event;
 using CyveNo.Views.CloudRadio.VM;
+using CyveNo.Event;
 
 namespace CyveNo.Views.CloudRadio
 {

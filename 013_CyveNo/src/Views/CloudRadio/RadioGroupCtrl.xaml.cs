@@ -34,7 +34,7 @@ namespace CyveNo.Views.CloudRadio
             InitializeComponent();
             // The view model is created before InitPageSizes so page size selection has a target.
             VM = new RadioGroupVM();
-            VM.AddListen();
+            VM.AddListen(null);
 
             InitPageSizes();
         }
@@ -104,7 +104,7 @@ namespace CyveNo.Views.CloudRadio
 
             // Only works while labels follow the "每页N条" pattern, for example "每页100条" gives 100.
             VM.PageSize = Convert.ToInt32(countEveryPage.Replace("条", ""));
-            VM.RefreshOpenNode();
+            VM.RefreshOpenNode(null);
         }
 
         /// <summary>

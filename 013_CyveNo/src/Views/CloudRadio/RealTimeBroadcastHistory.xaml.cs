@@ -31,7 +31,7 @@ namespace CyveNo.Views.CloudRadio
         {
             InitializeComponent();
             VM = new RealTimeBroadcastHistoryVM();
-            VM.AddListen();
+            VM.AddListen(null);
             InitPageSizes();
         }
         #endregion
@@ -106,7 +106,7 @@ namespace CyveNo.Views.CloudRadio
 
             // Removing "每页" and "条" leaves only digits, for example "每页30条" gives 30.
             VM.PageSize = Convert.ToInt32(countEveryPage.Replace("条", ""));
-            VM.RefreshOpenNode();
+            VM.RefreshOpenNode(null);
         }
 
         // 小于item左上角距离时就不让dataGrid滚动

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CyveNo.Views.CloudRadio.VM;
-using static IModelDataHandle.ResponseModel.CloudRadio.BcInfoGroupListModel;
 
 namespace CyveNo.Views.CloudRadio
 {

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using MyDialog = CyveNo.WindowsData.MyDialog;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using IModelDataHandle.NetData;
@@ -12,7 +11,6 @@ using IModelDataHandle.NetData.CloudEyes;
 using CyveNo.Views.CloudRadio.VM;
 using Timer = System.Threading.Timer;
 using static CyveNo.ViewModels.CommandBase;
-using static IModelDataHandle.Langyes.ModelMgr.DataModelMgr;
 
 namespace CyveNo.Views.CloudRadio
 {

@@ -28,6 +28,7 @@ using CyveNo.Views.CloudVideoPlay.VM;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.ResponseModel;
 using System.Windows.Controls;
+using NetData = IModelDataHandle.NetData;
 
 namespace CyveNo.Views.CloudVideoPlay
 {
@@ -78,7 +79,7 @@ namespace CyveNo.Views.CloudVideoPlay
         public bool VolumeEnable = true;
         public int DeviceCascadingPermissionSource = -1;
         public bool PlaybackPictureEnable = true;
-        public static ResolutionTypeEnum DefaultSettingResolution { get; set; }
+        public static MultiLivePlay.ResolutionTypeEnum DefaultSettingResolution { get; set; }
 
         public static event Action<CloudPlayerBlockItemVM, PlayerStateTypeEnum> ItemPlayerStateTypeChanged;
         public static event Action<CloudPlayerBlockItemVM, string> PropertyChanged;

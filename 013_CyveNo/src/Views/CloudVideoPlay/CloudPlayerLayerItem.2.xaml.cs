@@ -12,7 +12,6 @@ using Airhack;
 using IModelDataHandle.ResponseModel;
 using DrareTra.Utilities;
 using DrareTra.Enums;
-using static CyveNo.Views.CloudVideoPlay.Model.VideoStrategy;
 using DrareTra.Event;
 using CyveNo.Event;
 using DrareTra.Actions;

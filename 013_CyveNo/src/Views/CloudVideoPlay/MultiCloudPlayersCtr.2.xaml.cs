@@ -31,7 +31,7 @@ namespace CyveNo.Views.CloudVideoPlay
         /// </summary>
         public static readonly List<CloudPlayerBlockItemVM> CloudPlayerBlockItems=new List<CloudPlayerBlockItemVM>();
 
-        private FastPlayerCtrl<CloudPlayerLayerItem> _playerCtrl;
+        private CALVOTEC.Views.Controls.FastPlayerCtrl<CloudPlayerLayerItem> _playerCtrl;
 
         public FullScreenAddin PreviewLivePlayFullScreenVM { get; private set; }
 
@@ -53,7 +53,7 @@ namespace CyveNo.Views.CloudVideoPlay
         
         void Init()
         {
-            _playerCtrl = new FastPlayerCtrl<CloudPlayerLayerItem>();
+            _playerCtrl = new CALVOTEC.Views.Controls.FastPlayerCtrl<CloudPlayerLayerItem>();
             _playerCtrl.Loaded += _cloudVlcPlayersHost_Loaded;
             _playerCtrl.Unloaded += _cloudVlcPlayersHost_Unloaded;
             this.brContainer.Child = _playerCtrl;
@@ -183,7 +183,7 @@ namespace CyveNo.Views.CloudVideoPlay
         /// <summary>
         /// Hosts the four playback tiles; each tile's player and layer are looked up from it by id.
         /// </summary>
-        private FastPlayerCtrl<CloudPlayerLayerItem> PlayerCtrl;
+        private CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<CloudPlayerLayerItem> PlayerCtrl;
 
         private void MultiCloudPlayersCtr_Loaded(object sender, RoutedEventArgs e)
         {

@@ -140,7 +140,7 @@ namespace CyveNo.Views.CloudVideoPlay
         {
             // Broadcasts the change first, then shows or hides the Esc hint. Only entering full
             // screen schedules the hint to close itself.
-            EventMgr.TriggerEvent(TYAppCommon.Event.EventId.ToMulitLivingFullScreen, isFullScreen);
+            EventMgr.TriggerEvent(CyveNo.Event.EventId.ToMulitLivingFullScreen, isFullScreen);
             SwitchEscTips(isFullScreen);
             if (isFullScreen)
             {

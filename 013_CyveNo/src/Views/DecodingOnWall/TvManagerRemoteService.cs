@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using IModelDataHandle.NetData.CloudEyes.Decoder;
 using DrareTra;
 using DrareTra.Event;
 using DrareTra.Helpers;

@@ -11,6 +11,7 @@ using DrareTra.Event;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.VM;
+using CyveNo.Event;
 
 namespace CyveNo.Views.ElectronicMapPage
 {

@@ -20,6 +20,7 @@ using DrareTra.Net;
 using System.Threading;
 using DrareTra.Helpers;
 using Newtonsoft.Json;
+using CyveNo.Event;
 
 namespace CyveNo.Views.IOT
 {

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using DrareTra.Actions;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using DrareTra.UserInfors;
 using CyveNo.Function;

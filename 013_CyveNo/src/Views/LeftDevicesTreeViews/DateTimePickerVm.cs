@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using CyveNo.ViewModels;
+using CyveNo.Event;
 
 namespace CyveNo.Views.LeftDevicesTreeViews
 {

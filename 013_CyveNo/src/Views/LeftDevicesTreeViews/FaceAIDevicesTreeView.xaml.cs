@@ -7,7 +7,7 @@ using System.Windows.Input;
 using CyveNo.Function;
 using CyveNo.Styles.Controls;
 using CyveNo.Views.CascadeTreeView.Vms;
-using static IModelDataHandle.NetData.CloudEyes.TreeList_V3;
+using CyveNo.Event;
 
 namespace CyveNo.Views.LeftDevicesTreeViews
 {

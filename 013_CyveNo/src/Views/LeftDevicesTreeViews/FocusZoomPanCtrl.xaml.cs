@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.UserInfors;
 using CyveNo.Live;
 using CyveNo.Styles.Controls;

@@ -13,6 +13,7 @@ using CyveNo.Function;
 using CyveNo.ViewModels;
 using static System.Collections.Specialized.BitVector32;
 using Point = System.Windows.Point;
+using CyveNo.Event;
 
 namespace CyveNo.Views.Map
 {

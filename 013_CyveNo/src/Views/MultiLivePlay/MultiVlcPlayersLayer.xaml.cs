@@ -20,6 +20,7 @@ using DrareTra.Actions;
 using CyveNo.Views.MultiLivePlay.Addins;
 using DrareTra.Enums;
 using Airhack;
+using NetData = IModelDataHandle.NetData;
 
 namespace CyveNo.Views.MultiLivePlay
 {
@@ -68,13 +69,13 @@ namespace CyveNo.Views.MultiLivePlay
 
             MultiBlocksGridTool.ContextMenuRequest += MultiBlocksGridTool_ContextMenuRequest;
 
-            EventMgr.AddListener(TYAppCommon.Event.EventId.LivePlayCtrLock, SetMultiLivePlayersCtrEnabled);
+            EventMgr.AddListener(CyveNo.Event.EventId.LivePlayCtrLock, SetMultiLivePlayersCtrEnabled);
 
             EventMgr.AddListener("PreviewLivePlayCtrIsEnabled", this.grLayoutIsEnabled);
             // The tile grid ignores input until the "PreviewLivePlayCtrIsEnabled" event enables
             // it.
             grLayout.IsEnabled = false;
-            EventMgr.AddListener(TYAppCommon.Event.EventId.NotifyCameraPanDataContextChanged, HandleNotifyCameraPanDataContextChanged);
+            EventMgr.AddListener(CyveNo.Event.EventId.NotifyCameraPanDataContextChanged, HandleNotifyCameraPanDataContextChanged);
         }
 
         private async Task ResetScreenDbClickAsync()
@@ -109,7 +110,7 @@ namespace CyveNo.Views.MultiLivePlay
                 return;
             }
             this.Dispatcher.Invoke(()=>{
-            DrareTra.Event.EventMgr.TriggerEvent(TYAppCommon.Event.EventId.LeftFocusZoomAndPtzPanBarShow, true, false);
+            DrareTra.Event.EventMgr.TriggerEvent(CyveNo.Event.EventId.LeftFocusZoomAndPtzPanBarShow, true, false);
             // Pan is marked unsupported, with its tooltip shown, unless the device reports control
             // status or its source is 20, 8, 7 or 6.
             grCameraPanToolTip.Visibility = (playInfo.deviceControlStatus || playInfo.deviceSource == "20"||playInfo.deviceSource == "8" || playInfo.deviceSource == "7" || playInfo.deviceSource == "6") ? Visibility.Collapsed : Visibility.Visible;
@@ -554,7 +555,7 @@ namespace CyveNo.Views.MultiLivePlay
                 }
             }
             //前端属性面板下发信息用的
-            EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyYuntaiDeviceNameChanged, item.tTips.Text);
+            EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyYuntaiDeviceNameChanged, item.tTips.Text);
         }
 
         private void VlcPlayerLayerItem_MouseDoubleClick(object sender, MouseButtonEventArgs e)
@@ -935,7 +936,7 @@ namespace CyveNo.Views.MultiLivePlay
             if (Mouse.GetPosition(this) == _lastestMousePos)
                 return;
             _lastestMousePos = Mouse.GetPosition(this);
-            DrareTra.Event.EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyLiveMouseMove);
+            DrareTra.Event.EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyLiveMouseMove);
         }
         #endregion
 

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DrareTra.Utilities;
+using CyveNo.Event;
 
 namespace CyveNo.Views.MultiLivePlay
 {

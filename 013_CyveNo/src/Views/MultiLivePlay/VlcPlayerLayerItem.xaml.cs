@@ -221,7 +221,7 @@ using System.Windows.Threading;
         private void VlcPlayerLayerItem_Unloaded(object sender, RoutedEventArgs e)
         {
 
-            EventMgr.RemoveListener(TYAppCommon.Event.EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
+            EventMgr.RemoveListener(CyveNo.Event.EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
             EventMgr.RemoveListener(EventId.NotifyRreshVideo, CallBackRreshVideo);
             EventMgr.RemoveListener(S_GetCameraVolume._ID, CallBackGetCameraVolume);
             EventMgr.RemoveListener(EventId.NotifyLiveBackgroundChanged, CallBackLiveBackgroundChanged);
@@ -240,7 +240,7 @@ using System.Windows.Threading;
             InitContextMenu();
 
             VlcPlayerBlockItemVM.PropertyChanged += VlcPlayerBlockItemVM_PropertyChanged;
-            EventMgr.AddListener(TYAppCommon.Event.EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
+            EventMgr.AddListener(CyveNo.Event.EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
             EventMgr.AddListener(EventId.NotifyRreshVideo, CallBackRreshVideo);
             EventMgr.AddListener(S_GetCameraVolume._ID, CallBackGetCameraVolume);
             EventMgr.AddListener(EventId.NotifyLiveBackgroundChanged, CallBackLiveBackgroundChanged);
@@ -1693,10 +1693,10 @@ using System.Windows.Threading;
             }
 
             var snapPictureItemVM = e.Data.GetData(typeof(SnapPictureItemVM)) as SnapPictureItemVM;
-            if (snapPictureItemVM == null)
+            // A camera dragged from a device list (DragHelper) comes as the CameraItemVM itself.
+            var cameraItemVM = snapPictureItemVM?.cameraItemVM ?? e.Data.GetData(typeof(CameraItemVM)) as CameraItemVM;
+            if (cameraItemVM == null)
                 return;
-
-            var cameraItemVM = snapPictureItemVM.cameraItemVM;
 
             MultiBlocksGridTool.SelectedId = this.Id;
             #region 设备重复点击判断

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DrareTra.Event;
+using CyveNo.Event;
 using CyveNo.ViewModels;
 using CyveNo.Live;
 using DrareTra;

@@ -15,6 +15,8 @@ using CyveNo.ViewModels;
 using IModelDataHandle.NetData.AlroRen;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.ResponseModel;
+using NetData = IModelDataHandle.NetData;
+using ResponseModel = IModelDataHandle.ResponseModel;
 
 namespace CyveNo.Views.SettingPage
 {

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DrareTra.Event;
+using CyveNo.Event;
 using CyveNo.Function;
 using CyveNo.ViewModels;
 

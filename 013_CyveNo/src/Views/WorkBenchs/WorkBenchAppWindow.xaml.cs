@@ -12,6 +12,7 @@ using System.Windows.Interop;
 using System.Windows.Controls.Primitives;
 using DrareTra.Event;
 using IModelDataHandle;
+using CyveNo.Event;
 
 namespace CyveNo.Views.WorkBenchs
 {

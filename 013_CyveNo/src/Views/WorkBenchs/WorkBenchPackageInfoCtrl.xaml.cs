@@ -12,7 +12,6 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Views.DecodingOnWall;
 using CyveNo.Views.WorkBenchs;
-using static CyveNo.Views.Alarm.AlertAndImage.AlarmPushImmediate;
 
 namespace CyveNo.Views.WorkBenchs
 {

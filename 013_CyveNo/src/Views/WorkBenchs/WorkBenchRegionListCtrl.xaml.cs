@@ -15,6 +15,7 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Device;
 using CyveNo.Function;
+using CyveNo.Event;
 
 namespace CyveNo.Views.WorkBenchs
 {

@@ -9,6 +9,7 @@ using DrareTra.Event;
 using DrareTra.Helpers;
 using CyveNo.Device;
 using CyveNo.Views.VideoPatrolPage;
+using CyveNo.Event;
 
 namespace CyveNo.Views.WorkBenchs
 {

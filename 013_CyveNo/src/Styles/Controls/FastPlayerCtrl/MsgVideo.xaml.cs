@@ -9,6 +9,7 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using CyveNo.Function;
 using DrareTra.Event;
+using CyveNo.Event;
 using CyveNo.Views.CloudVideoPlay;
 
 using MessageBox = System.Windows.Forms.MessageBox;
@@ -31,7 +32,7 @@ namespace CyveNo.Styles.Controls.FastPlayerCtrl
     public partial class MsgVideo : UserControl, IBlockGridItem
     {
 
-        TELNERIO.VLCPlayerForm.MultiMediaFormCtrl m_TableLayoutPanel;
+        TELNERIO.VLCPlayerForm.FastPlayerFormCtl m_TableLayoutPanel;
 
 
         public bool m_IsOpenMouseWheelVlc { get; set; } = false;

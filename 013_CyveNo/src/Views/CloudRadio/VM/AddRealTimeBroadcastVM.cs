@@ -24,6 +24,7 @@ using CyveNo.Function;
 using CyveNo.Models.DataModel.CloudRadio.MediaFile;
 using CyveNo.Models.DataModel.CloudRadio.RealTimeBroadCast;
 using CyveNo.ViewModels;
+using CyveNo.Event;
 
 namespace CyveNo.Views.CloudRadio.VM
 {
@@ -807,7 +808,7 @@ namespace CyveNo.Views.CloudRadio.VM
                 int err = AudioCloudClientSDK.create_live_session(dataModel.data.serverIp, dataModel.data.serverPort, m_sid);//创建sdk直播对象
                 LogHelper.WriteLog(string.Format("create_live_session 返回：{0}", err));
 
-                CloudRadioRealBCDataMgr.SetDataChange();
+                CloudRadioRealBCDataMgr.SetDataChange(true);
                 // false locks the preview screen while broadcasting. The cancel callback unlocks
                 // it with true.
                 EventMgr.TriggerEvent(EventId.NotifyLockPreViewControl, false);

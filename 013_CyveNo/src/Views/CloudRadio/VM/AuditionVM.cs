@@ -46,6 +46,25 @@ namespace CyveNo.Views.CloudRadio.VM
         private string _cloudRadioPreviewStr;
         private string _fileNameText;
 
+        /// <summary>
+        /// duration is the play time in seconds; the counter shows the position against it.
+        /// </summary>
+        public AuditionVM(GetFileType getFileType, long mediaId, double duration, string fileName = "")
+        {
+            m_GetFileType = getFileType;
+            m_MediaId = mediaId;
+            FileNameText = fileName;
+            m_InputPlayDuartion = CloudRadioTimeHelper.GetPlayDurationDateTime(duration);
+            MediaDurationStr = $"{"00:00"} | {m_InputPlayDuartion.ToString("mm:ss")}";
+            CloudRadioPreviewStr = "预览";
+            m_cloudRadioPlayer = new CloudRadioPlayer();
+            SetTimeControl();
+
+            Window_LoadedCommand = new CommandBase(WindowsLoad);
+            Window_ClosingCommand = new CommandBase(WindowsClosed);
+            PreviewCmd = new CommandBase(PreviewExcute);
+        }
+
         private void WindowsLoad(object obj)
         {
             EventMgr.AddListener(S_CloudRadioGetMediaUrl._ID, CallBackGetMediUrl);

@@ -11,6 +11,8 @@ namespace CyveNo.Views.CloudRadio.VM
     using System.Windows.Media.Imaging;
     using IModelDataHandle.NetData.CloudEyes;
     using DrareTra.Net;
+    using MediaFile = CyveNo.Models.DataModel.CloudRadio.MediaFile;
+    using CyveNo.Event;
 
     /// <summary>
     ///  综合音频

@@ -12,6 +12,7 @@ using CyveNo.Function;
 using CyveNo.Models.DataModel.CloudRadio.MediaFile;
 using CyveNo.ViewModels;
 using CyveNo.VM;
+using CyveNo.Event;
 
 namespace CyveNo.Views.CloudRadio.VM
 {

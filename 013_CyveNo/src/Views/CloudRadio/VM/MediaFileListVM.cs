@@ -11,6 +11,7 @@ using CyveNo.VM;
 using System.Collections.Generic;
 using System.Windows;
 using IModelDataHandle.NetData.CloudEyes;
+using ResponseModel = IModelDataHandle.ResponseModel;
 
 namespace CyveNo.Views.CloudRadio.VM
 {

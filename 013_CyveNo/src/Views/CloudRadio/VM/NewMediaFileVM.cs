@@ -742,6 +742,50 @@ namespace CyveNo.Views.CloudRadio.VM
         public CommandBase PreviewCmd { get; set; }
         #endregion
 
+        #region 构造函数
+
+        /// <summary>
+        /// 新建媒体文件
+        /// </summary>
+        public NewMediaFileVM(NewMediaFileWindow window)
+        {
+            m_Windows = window;
+            InitPlayerAndCommands();
+            TitleStr = "新建媒体文件";
+            FileTypeIndex = 0;
+        }
+
+        /// <summary>
+        /// 查看已有媒体文件: 来源类型锁定, 详情在窗体加载时请求
+        /// </summary>
+        public NewMediaFileVM(NewMediaFileWindow window, MediaFileListModel mediaFileListModel)
+        {
+            m_Windows = window;
+            m_MediaFileListModel = mediaFileListModel;
+            InitPlayerAndCommands();
+            TitleStr = "媒体文件详情";
+            FileNameText = mediaFileListModel.FileName;
+            // The combo index is one lower than the source type.
+            FileTypeIndex = (int)mediaFileListModel.FileSourceType - 1;
+            IsTypeComboBoxEnable = false;
+        }
+
+        private void InitPlayerAndCommands()
+        {
+            m_cloudRadioPlayer = new CloudRadioPlayer();
+            SetTimeControl();
+
+            Window_LoadedCommand = new CommandBase(WindowsLoad);
+            Window_ClosingCommand = new CommandBase(WindowsClosed);
+            AddLocalFileCmd = new CommandBase(AddLocalFileExcute);
+            SubmitCmd = new CommandBase(SubmitCmdExcute);
+            LocalRecordRecordCmd = new CommandBase(LocalRecordRecordExcute);
+            LocalRecordPlayCmd = new CommandBase(LocalRecordPlayExcute);
+            LocalRecordDoneCmd = new CommandBase(LocalRecordDoneExcute);
+            PreviewCmd = new CommandBase(PreviewExcute);
+        }
+        #endregion
+
         #region 窗体生命周期
 
         private void WindowsLoad(object obj)

@@ -9,7 +9,6 @@ using CyveNo.Event;
 using CyveNo.Function;
 using CyveNo.Models.DataModel.CloudRadio.GroupManage;
 using CyveNo.ViewModels;
-using static CyveNo.ViewHelper.CommonHelper;
 
 namespace CyveNo.Views.CloudRadio.VM
 {

@@ -7,7 +7,6 @@ using CyveNo.Function;
 using CyveNo.Models.DataModel.CloudRadio.MediaFile;
 using CyveNo.Models.DataModel.CloudRadio.RealTimeBroadCast;
 using CyveNo.Models.DataModel.CloudRadio.TimedBroadCast;
-using static CyveNo.Views.MessageSend.VM.MsBoradCastListTabContentViewModel;
 using NAudio.Wave;
 using System.Runtime.InteropServices.ComTypes;
 using MediaInfoDotNet;

@@ -26,6 +26,7 @@ using DrareTra.Contracts;
 using DrareTra.DownLoad;
 using DrareTra.Enums;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using DrareTra.UserInfors;
@@ -39,6 +40,8 @@ using CyveNo.Views.CloudVideoPlay.Factory;
 using CyveNo.Views.CloudVideoPlay.Model;
 using CyveNo.Views.CloudVideoPlay.Strategy;
 using CyveNo.Views.WorkBenchs;
+using PlayType = DrareTra.Contracts.PlayType;
+using NetData = IModelDataHandle.NetData;
 
 #nullable disable
 namespace CyveNo.Views.CloudVideoPlay.VM;

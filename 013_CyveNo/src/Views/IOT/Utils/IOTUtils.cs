@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Windows;
 using DrareTra.Event;
 using DrareTra.Net;
+using NetData = IModelDataHandle.NetData;
 
 namespace CyveNo.Views.IOT.Utils
 {

@@ -643,7 +643,7 @@ namespace CyveNo.Views.IOT.VM
             DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.IOT.S_SetIotAlertViewStatus._ID, CallBackSetIotAlertViewStatus);
             HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.IOT.S_SetIotAlertViewStatus._ID,
                              IModelDataHandle.NetData.CloudEyes.IOT.S_SetIotAlertViewStatus._URL,
-                             "");
+                             formItems);
         }
 
         /// <summary>

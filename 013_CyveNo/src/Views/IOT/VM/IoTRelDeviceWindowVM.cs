@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using DrareTra;
 using IModelDataHandle;
 using static CyveNo.Views.IOT.VM.IoTRelDeviceWindowVM;
+using NetData = IModelDataHandle.NetData;
 
 namespace CyveNo.Views.IOT.VM
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Windows;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Net;
 using CyveNo.VM;
 using CyveNo.ViewModels;
@@ -13,6 +14,7 @@ using HandyControl.Data;
 using System.Windows.Interop;
 using CyveNo.Helpers;
 using System.Collections.ObjectModel;
+using NetData = IModelDataHandle.NetData;
 
 namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 {

@@ -8,12 +8,11 @@ using Lierda.WPFHelper;
 using Newtonsoft.Json.Linq;
 using DrareTra;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using CyveNo.ViewModels;
 using CyveNo.VM;
 using CyveNo.Views.SettingPage;
-using static DrareTra.ResponseModels.DeviceResponse;
-using static TYAppCommon.CommonHelpers;
 
 namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 {

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using DrareTra.Actions;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.UserInfors;
 
 using CyveNo.Styles.Controls;

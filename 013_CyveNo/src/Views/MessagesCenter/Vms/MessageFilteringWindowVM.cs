@@ -10,6 +10,7 @@ using System.Windows.Media;
 using DrareTra.Event;
 using DrareTra.Net;
 using CyveNo.ViewModels;
+using CyveNo.Event;
 
 namespace CyveNo.Views.MessagesCenter.Vms
 {

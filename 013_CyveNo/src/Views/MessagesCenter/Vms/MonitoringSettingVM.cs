@@ -6,6 +6,7 @@ using System.Linq;
 using DrareTra.Helpers;
 using CyveNo.Event;
 using CyveNo.ViewModels;
+using DrareTra.Event;
 
 namespace CyveNo.Views.MessagesCenter.Vms
 {

@@ -11,6 +11,7 @@ using DrareTra.Net;
 using CyveNo.ViewModels;
 using CyveNo.Views.MessagesCenter.Model;
 using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
+using CyveNo.Event;
 namespace CyveNo.Views.MessagesCenter.Vms
 {
     /// <summary>

@@ -7,6 +7,7 @@ using DrareTra.Event;
 using DrareTra.Net;
 using CyveNo.ViewModels;
 using CyveNo.Views.MessagesCenter.Model;
+using CyveNo.Event;
 
 namespace CyveNo.Views.MessagesCenter.Vms
 {

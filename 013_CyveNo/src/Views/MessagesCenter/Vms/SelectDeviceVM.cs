@@ -12,6 +12,7 @@ using CyveNo.ViewModels;
 using DrareTra.Event;
 using System.Collections.Generic;
 using CyveNo.Models;
+using CyveNo.Event;
 
 namespace CyveNo.Views.MessagesCenter.Vms
 {

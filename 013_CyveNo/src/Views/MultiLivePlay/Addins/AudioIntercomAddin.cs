@@ -85,7 +85,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 		/// <summary>
 		/// The static field keeps this delegate alive for as long as the native SDK may call it.
 		/// </summary>
-		public static TYAppCommon.Sdk.ValdelioSdk.SetAddDeviceByCTEIEventCallback SetAddDeviceByCTEICallbackHandle = SetAddDeviceByCTEICallback;
+		public static SetAddDeviceByCTEIEventCallback SetAddDeviceByCTEICallbackHandle = SetAddDeviceByCTEICallback;
 
 		//流媒体
 		private BackgroundWorker _bwTalk = new BackgroundWorker();
@@ -106,7 +106,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 		/// The static field keeps the callback delegate alive while UMP voice objects created with
 		/// it exist.
 		/// </summary>
-		public static TYAppCommon.Sdk.UmpVoiceTalkSdk.EVENT_CALLBACK voiceStatusCallbackHandle = voiceTalkStatusCallback;
+		public static UmpVoiceTalkSdk.EVENT_CALLBACK voiceStatusCallbackHandle = voiceTalkStatusCallback;
 
 		private const int _Timeout = 10000;
 
@@ -770,7 +770,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 			return true;
 		}
 
-		public static void voiceTalkStatusCallback(IntPtr pHandle, IntPtr userdata, int what, long arg1, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(TYAppCommon.UTF8Marshaler))] string strarg1)
+		public static void voiceTalkStatusCallback(IntPtr pHandle, IntPtr userdata, int what, long arg1, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(UTF8Marshaler))] string strarg1)
 		{
 			// userdata is the weak GCHandle allocated in OpenTalking_PCSDK.
 			GCHandle gch = (GCHandle)userdata;
@@ -980,7 +980,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 			public string token = "YOUR_WS_TOKEN";
 		}
 
-		TYAppCommon.Sdk.KJuniVoiceTalk handle;
+		KJuniVoiceTalk handle;
 
 		private bool _isFinish;
 
@@ -1042,25 +1042,25 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 				{
 					switch (what)
 					{
-						case UNI_NOTIFY_EVENT_CONNECT_STATUS.KJUNI_RESQUEST_FAILED:
+						case (int)KJUNI_VOICE_STATUS.KJUNI_RESQUEST_FAILED:
 							System.Console.WriteLine("KJUNI_RESQUEST_FAILED");
 							break;
-						case UNI_NOTIFY_EVENT_CONNECT_STATUS.KJUNI_RESQUEST_SUCC:
+						case (int)KJUNI_VOICE_STATUS.KJUNI_RESQUEST_SUCC:
 							System.Console.WriteLine("KJUNI_RESQUEST_SUCC");
 
 							LogHelper.WriteLog("KJUNI_RESQUEST_SUCC", LogType.Debug, "", "");
 							IsOpened = true;
 							_isFinish = true;
 							return;
-						case UNI_NOTIFY_EVENT_CONNECT_STATUS.KJUNI_RESQUESTING:
+						case (int)KJUNI_VOICE_STATUS.KJUNI_RESQUESTING:
 							System.Console.WriteLine("KJUNI_RESQUESTING");
 							LogHelper.WriteLog("KJUNI_RESQUESTING", LogType.Error, "", "");
 							break;
-						case UNI_NOTIFY_EVENT_CONNECT_STATUS.KJUNI_IDLE:
+						case (int)KJUNI_VOICE_STATUS.KJUNI_IDLE:
 							System.Console.WriteLine("KJUNI_IDLE");
 							LogHelper.WriteLog("KJUNI_IDLE", LogType.Error, "", "");
 							break;
-						case UNI_NOTIFY_EVENT_CONNECT_STATUS.KJUNI_CONNECT_INTERRUPT:
+						case (int)KJUNI_VOICE_STATUS.KJUNI_CONNECT_INTERRUPT:
 							System.Console.WriteLine("KJUNI_CONNECT_INTERRUPT");
 							LogHelper.WriteLog("KJUNI_CONNECT_INTERRUPT", LogType.Error, "", "");
 							break;
@@ -1185,7 +1185,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 				{
 					//获取连接参数
 					_resp = JsonConvert.SerializeObject(info);
-					handle = new KJuniVoiceTalk(PBlock.PlayInfo.uid, KJUNI_GET_MODE.KJUNI_GET_P2P);
+					handle = new KJuniVoiceTalk(PBlock.PlayInfo.uid, KJUNI_GET_MODE.KJUNI_P2P);
 					if (IntPtr.Zero == handle.m_handle)
 					{
 						IsOpened = false;

@@ -11,6 +11,7 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Views.MoreAppPage;
 using IModelDataHandle;
+using NetData = IModelDataHandle.NetData;
 using DrareTra.Event;
 using CyveNo.ViewModels;
 using CyveNo.VM;

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Windows;
 using DrareTra.Event;
+using CyveNo.Event;
 using DrareTra.Helpers;
 using CyveNo.Device;
 using CyveNo.Models;

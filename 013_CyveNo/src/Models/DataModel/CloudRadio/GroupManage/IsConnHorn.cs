@@ -1,6 +1,5 @@
 using System.Windows;
 using CyveNo.Device;
-using static CyveNo.Views.MessageSend.VM.MsBoradCastListTabContentViewModel;
 
 namespace CyveNo.Models.DataModel.CloudRadio.GroupManage
 {

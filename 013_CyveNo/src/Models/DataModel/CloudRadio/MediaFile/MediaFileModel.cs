@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using System.Windows;
 using CyveNo.Device;
-using static CyveNo.Views.MessageSend.VM.MsBoradCastListTabContentViewModel;
 
 namespace CyveNo.Models.DataModel.CloudRadio.MediaFile
 {

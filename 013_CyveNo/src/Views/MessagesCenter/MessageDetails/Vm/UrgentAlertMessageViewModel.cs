@@ -11,6 +11,7 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.ViewModels;
 using CyveNo.Views;
+using MsgMove = CyveNo.Models.DataModel.MsgCenter.MsgMove;
 
 namespace CyveNo.Views.MessagesCenter.MessageDetails.Vm;
 
