@@ -352,6 +352,27 @@ namespace DrareTra.Enums
         UnKnowNull,
         UnOpen,
         Unauthorized,
-        VideoOutput
+        VideoOutput,
+        // States the CyveNo (013) device managers and video view models report and test by these names
+        DecodeMediaError,
+        HostDisConnectPlayError,
+        MediaEnded,
+        MediaParseError,
+        MediaParsing,
+        NetOk,
+        Opened,
+        PLAY_ERROR,
+        PLAY_JSON_ERROR,
+        PLAY_LOADING,
+        PLAY_P2P_CONNNECT_FAIL,
+        PLAY_PLAYING,
+        PlaySuccess,
+        PlayerLogIn,
+        SetNew,
+        SetPlayer,
+        Stoping,
+        WeakNetEnd,
+        WeakNetStart,
+        disconnect
     }
 }

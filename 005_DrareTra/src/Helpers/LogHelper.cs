@@ -19,6 +19,19 @@ namespace DrareTra.Helpers
         private static bool _writeProgramLog;
 
         /// <summary>
+        /// 日志级别：0 全部写入(调试)，1 及以上不写 Debug 日志
+        /// </summary>
+        private static int _level;
+
+        /// <summary>
+        /// 设置日志级别：0 调试时全部写入，1 不写 Debug 日志
+        /// </summary>
+        public static void setLevel(int level)
+        {
+            _level = level;
+        }
+
+        /// <summary>
         /// The form without a type, as many callers write it: the entry is written as Debug.
         /// </summary>
         public static void WriteLog(string msg)
@@ -32,6 +45,11 @@ namespace DrareTra.Helpers
         /// </summary>
         public static void WriteLog(string msg, LogType type, string httpUrl = "", string httpResult = "")
         {
+            // At level 1 and above (a non-debug run) Debug entries are dropped.
+            if (_level > 0 && type == LogType.Debug)
+            {
+                return;
+            }
             // The file name is built from the date at call time, while the timestamp inside the
             // entry is taken later on the background task, so an entry queued just before midnight
             // can carry the next day's time in the previous day's file.

@@ -60,5 +60,34 @@ namespace DrareTra.UserInfors
         public float Brightness = 1f;
         public float Contrast = 1f;
         public float Saturation = 1f;
+
+        /// <summary>
+        /// 埋点调用场景 1：启动初始化，2：重要动作或结果，3：普通动作
+        /// </summary>
+        public int actionType;
+        /// <summary>
+        /// 视频是否可用：1、4 可看；0 未绑定，2 已退订，3 已过期
+        /// </summary>
+        public int videoIsDisable;
+        /// <summary>
+        /// 是否由双击树节点打开
+        /// </summary>
+        public bool isDoubleClick;
+        /// <summary>
+        /// 是否上报：0 否，1 是
+        /// </summary>
+        public int is_upload;
+        /// <summary>
+        /// 是否支持云台速度调节
+        /// </summary>
+        public bool IsSupportYuntaiSpeed;
+        /// <summary>
+        /// 云台转动速度
+        /// </summary>
+        public int YunTaiSpeed;
+        /// <summary>
+        /// 国标设备类型
+        /// </summary>
+        public string gbType;
     }
 }
