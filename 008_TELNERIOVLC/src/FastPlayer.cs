@@ -9,11 +9,9 @@ using DrareTra.Contracts;
 using TalraLio.Shared;
 using System.Collections.Generic;
 using DrareTra.Helpers;
-using DrareTra.Contracts.Common;
-using DrareTra.ViewModels;
 using DrareTra.Enums;
 using DrareTra.UserInfors;
-using DrareTra.Contracts.PlayerCallBack;
+using static DrareTra.Contracts.PlayerCallBack;
 using System.Runtime.InteropServices;
 
 namespace TELNERIO.VLC

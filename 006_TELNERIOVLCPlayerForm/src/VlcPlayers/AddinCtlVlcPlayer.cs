@@ -232,7 +232,7 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             catch (Exception ex)
             {
                 Console.WriteLine("InvokeSafe:" + ex.Message);
-                DrareTra.Helpers.LogHelper.WriteLog("InvokeSafe:" + ex.Message, Domain.Helpers.LogType.Error);
+                DrareTra.Helpers.LogHelper.WriteLog("InvokeSafe:" + ex.Message, DrareTra.Helpers.LogType.Error);
             }
         }
 
@@ -250,7 +250,7 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             catch (Exception ex)
             {
                 Console.WriteLine("InvokeSafe:" + ex.Message);
-                DrareTra.Helpers.LogHelper.WriteLog("InvokeSafe:" + ex.Message, Domain.Helpers.LogType.Error);
+                DrareTra.Helpers.LogHelper.WriteLog("InvokeSafe:" + ex.Message, DrareTra.Helpers.LogType.Error);
             }
             return t;
         }

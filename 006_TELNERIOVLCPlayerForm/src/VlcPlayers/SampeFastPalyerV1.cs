@@ -1,6 +1,6 @@
 using System;
 using DrareTra.Contracts;
-using DrareTra.Contracts.PlayerCallBack;
+using static DrareTra.Contracts.PlayerCallBack;
 using DrareTra.Enums;
 using DrareTra.Helpers;
 using DrareTra.UserInfors;

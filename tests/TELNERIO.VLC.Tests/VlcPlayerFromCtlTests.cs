@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DrareTra.Enums;
+using Xunit;
+
+namespace TELNERIO.VLC.Tests
+{
+    /// <summary>
+    /// The Windows Forms player tile (VlcPlayerFromCtl → SampeVlcPalyerV1 → VLCPlayerV1) on
+    /// Debian's libvlc under Mono.
+    /// </summary>
+    public class VlcPlayerFromCtlTests : IClassFixture<PlayerFixture>
+    {
+        private readonly PlayerFixture _fixture;
+
+        public VlcPlayerFromCtlTests(PlayerFixture fixture)
+        {
+            _fixture = fixture;
+        }
+
+        [Fact]
+        public void PlayUrl_PlaysTheClip_AndReadsBackLengthAndTime()
+        {
+            _fixture.WithPlayer((ctl, states) =>
+            {
+                Assert.True(ctl.PlayUrl(_fixture.ClipUrl));
+                var engine = PlayerFixture.Engine(ctl);
+
+                Assert.True(PlayerFixture.WaitFor(() => states.Contains(PlayerStateTypeEnum.Playing) && engine.getVideoTime() > 500));
+                Assert.Equal(PlayerStateTypeEnum.Connecting, states.First());
+                Assert.True(engine.IsPlaying());
+                Assert.InRange(engine.getVideoDuration(), 9900, 10100);
+                Assert.InRange(engine.getVideoTime(), 500, 10000);
+            });
+        }
+
+        [Fact]
+        public void PauseAndStop_ChangeTheState()
+        {
+            _fixture.WithPlayer((ctl, states) =>
+            {
+                ctl.PlayUrl(_fixture.ClipUrl);
+                var engine = PlayerFixture.Engine(ctl);
+                Assert.True(PlayerFixture.WaitFor(() => states.Contains(PlayerStateTypeEnum.Playing)));
+
+                ctl.VlcPlayer.Pause();
+                Assert.True(PlayerFixture.WaitFor(() => states.Contains(PlayerStateTypeEnum.Pasued)));
+                Assert.Equal(libvlc_state_t.PAUSED, engine.mediaGetState());
+                Assert.False(engine.IsPlaying());
+
+                ctl.VlcPlayer.Pause();
+                Assert.True(PlayerFixture.WaitFor(() => engine.IsPlaying()));
+
+                // The tile stops on a worker task; libVLC's Stopped event comes back as Stoped.
+                ctl.Stop();
+                Assert.True(PlayerFixture.WaitFor(() => states.Contains(PlayerStateTypeEnum.Stoped)));
+                Assert.Equal(PlayerStateTypeEnum.Stoped, ctl.PlayerStateType);
+                Assert.False(engine.IsPlaying());
+                Thread.Sleep(300);
+            });
+        }
+
+        [Fact]
+        public void VideoTakeSnapShot_WritesAPngOfTheFrame()
+        {
+            _fixture.WithPlayer((ctl, states) =>
+            {
+                ctl.PlayUrl(_fixture.ClipUrl);
+                var engine = PlayerFixture.Engine(ctl);
+                // ReFlashSucess: libVLC reports a video output; a second in, pictures are shown.
+                Assert.True(PlayerFixture.WaitFor(() => states.Contains(PlayerStateTypeEnum.ReFlashSucess) && engine.getVideoTime() > 1000));
+                var dir = Path.Combine(_fixture.Dir, "shots");
+
+                Assert.True(ctl.VlcPlayer.VideoTakeSnapShot(dir, "frame.png"));
+
+                // The player joins folder and name with "\": on Linux that is one file name beside the folder.
+                var file = dir + "\\frame.png";
+                Assert.True(PlayerFixture.WaitFor(() => File.Exists(file) && new FileInfo(file).Length > 0));
+                Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(file).Take(4).ToArray());
+            });
+        }
+
+        [Fact]
+        public void VideoAdjustments_AreAppliedThroughTheWrapper()
+        {
+            _fixture.WithPlayer((ctl, states) =>
+            {
+                ctl.PlayUrl(_fixture.ClipUrl);
+                Assert.True(PlayerFixture.WaitFor(() => states.Contains(PlayerStateTypeEnum.ReFlashSucess)));
+                var player = ctl.VlcPlayer;
+
+                player.VideoSetBrightness(1.5f);
+                player.VideoSetContrast(1.25f);
+                player.VideoSetHue(30f);
+                player.VideoSetSaturation(0.5f);
+                player.VideoSetAspectRatio("4:3");
+
+                Assert.Equal(1.5f, player.VideoGetBrightness());
+                Assert.Equal(1.25f, player.VideoGetContrast());
+                Assert.Equal(30f, player.VideoGetHue());
+                Assert.Equal(0.5f, player.VideoGetSaturation());
+                Thread.Sleep(300);
+                Assert.True(PlayerFixture.Engine(ctl).IsPlaying());
+            });
+        }
+
+        [Fact]
+        public void PlayUrl_OfAMissingFile_ReportsTheOpenFailure()
+        {
+            var errors = new ConcurrentQueue<PlayerStateTypeEnum>();
+            Action<int, PlayerStateTypeEnum> handler = (id, type) => errors.Enqueue(type);
+            VLCActions.EncounteredDetailErrorHandler += handler;
+            try
+            {
+                _fixture.WithPlayer((ctl, states) =>
+                {
+                    ctl.PlayUrl(new Uri(Path.Combine(_fixture.Dir, "missing.mp4")).AbsoluteUri);
+
+                    // libVLC logs "VLC is unable to open the MRL" (ErrorUrl) and raises
+                    // MediaPlayerEncounteredError (Unknow); the tile never reaches Playing.
+                    Assert.True(PlayerFixture.WaitFor(() => errors.Contains(PlayerStateTypeEnum.ErrorUrl) && errors.Contains(PlayerStateTypeEnum.Unknow)));
+                    Assert.DoesNotContain(PlayerStateTypeEnum.Playing, states);
+                    Assert.False(PlayerFixture.Engine(ctl).IsPlaying());
+                });
+            }
+            finally
+            {
+                VLCActions.EncounteredDetailErrorHandler -= handler;
+            }
+        }
+    }
+}
