@@ -362,6 +362,7 @@ namespace IModelDataHandle
             HttpMgr.BindDataType(NetData.CloudEyes.Decoder.DeleteTvWall._ID, typeof(NetData.CloudEyes.Decoder.DeleteTvWall));
             HttpMgr.BindDataType(NetData.CloudEyes.Decoder.TvWallLayoutList._ID, typeof(NetData.CloudEyes.Decoder.TvWallLayoutList));
             HttpMgr.BindDataType(NetData.CloudEyes.S_GetTokenCodeByToken._ID, typeof(NetData.CloudEyes.S_GetTokenCodeByToken));
+            HttpMgr.BindDataType(NetData.CloudEyes.AlertInfo.S_GetIotAlertInfoForPopup._ID, typeof(NetData.CloudEyes.AlertInfo.S_GetIotAlertInfoForPopup));
             // Device state gathering, false-alarm feedback, third-party single sign-on and the
             // tag-based device filter.
             HttpMgr.BindDataType(NetData.CloudEyes.S_GatherStateInfo._ID, typeof(NetData.CloudEyes.S_GatherStateInfo));
@@ -388,6 +389,17 @@ namespace IModelDataHandle
             HttpMgr.BindDataType(NetData.CloudEyes.IOT.S_AddOrDelRelDevice._ID, typeof(NetData.CloudEyes.IOT.S_AddOrDelRelDevice));
             HttpMgr.BindDataType(NetData.CloudEyes.S_GetVideoGatherData._ID, typeof(NetData.CloudEyes.S_GetVideoGatherData));
             HttpMgr.BindDataType(NetData.CloudEyes.S_GetVideoGatherDetailData._ID, typeof(NetData.CloudEyes.S_GetVideoGatherDetailData));
+            // Live PTZ, low-power wake-up, cloud and local playback, and the AI-service search of the device lists.
+            HttpMgr.BindDataType(NetData.CloudEyes.S_ExecutePTZ._ID, typeof(NetData.CloudEyes.S_ExecutePTZ));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetDeviceAbility2ForPlayback._ID, typeof(NetData.CloudEyes.S_GetDeviceAbility2ForPlayback));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_BatchGetDidStatus._ID, typeof(NetData.CloudEyes.S_BatchGetDidStatus));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_SetDeviceSwitchStatus._ID, typeof(NetData.CloudEyes.S_SetDeviceSwitchStatus));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetTimeRecordUrlForSeek._ID, typeof(NetData.CloudEyes.S_GetTimeRecordUrlForSeek));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetFolderList._ID, typeof(NetData.CloudEyes.S_GetFolderList));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_UpdateRegionAllDeviceSwitchFromMenu._ID, typeof(NetData.CloudEyes.S_UpdateRegionAllDeviceSwitchFromMenu));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GatherStateInfoForCloudPlay._ID, typeof(NetData.CloudEyes.S_GatherStateInfoForCloudPlay));
+            HttpMgr.BindDataType(NetData.CloudEyes.AIPackageSearch.S_GetDeviceAiAbilityList._ID, typeof(NetData.CloudEyes.AIPackageSearch.S_GetDeviceAiAbilityList));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_SetCameraVolume._ID, typeof(NetData.CloudEyes.S_SetCameraVolume));
         }
     }
 }

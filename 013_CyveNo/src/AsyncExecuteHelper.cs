@@ -151,7 +151,7 @@ namespace CyveNo
         /// Sleeps once and then runs TaskMethod on a pool thread. The sleep blocks that pool thread
         /// for the whole delay.
         /// </summary>
-        public static async void AsyncExecuteWaitForSeconds(string taskName, Action TaskMethod, int waitMilliseconds)
+        public static async void AsyncExecuteWaitForSeconds(string taskName, Action TaskMethod, int waitMilliseconds = 0)
         {
             try
             {

@@ -6,6 +6,7 @@ using System.Windows;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using DrareTra.Rpc;
+using CyveNo.Views;
 
 
 namespace CyveNo

@@ -233,5 +233,15 @@ namespace CyveNo
         {
             OnConnected?.Invoke(this);
         }
+
+        /// <summary>
+        /// Starts a new batch of work on this decoder: the previous batch's token is cancelled and
+        /// a fresh one takes its place.
+        /// </summary>
+        public void AllocToken()
+        {
+            CancellationToken?.Cancel();
+            CancellationToken = new CancellationTokenSource();
+        }
     }
 }

@@ -160,7 +160,7 @@ namespace CyveNo
             try
             {
                 DataTable dt = App.db.GetDataTable("select * from t_decoder;");
-                foreach (DataRow dr in dt.AsEnumerable())
+                foreach (DataRow dr in dt.Rows)
                 {
                     list.Add(new DecoderItem
                     {

@@ -26,7 +26,7 @@ namespace CyveNo
             {
                 DataTable dt = App.db.GetDataTable("select * from t_tv_form where tvId=@tvId order by winNumber;",
                     new Dictionary<string, string> { { "@tvId", tvId ?? "" } });
-                foreach (DataRow dr in dt.AsEnumerable())
+                foreach (DataRow dr in dt.Rows)
                 {
                     list.Add(new DeviceFormItem
                     {

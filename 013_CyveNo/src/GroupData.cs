@@ -15,6 +15,7 @@ using CyveNo.Device;
 using CyveNo.ViewModels;
 using System.Configuration;
 using CyveNo.Views.MultiLivePlay;
+using CyveNo.Event;
 
 namespace CyveNo
 {
@@ -386,15 +387,15 @@ namespace CyveNo
 					return;
 				}
 				//预览图片
-				deviceItemMyGroup.PreviewPictureEnable = 1 == model.data.livePer ||-1 == model.data.livePer;
+				deviceItemMyGroup.PreviewPictureEnable = "1" == model.data.livePer || "-1" == model.data.livePer;
 				//回放图片
-				deviceItemMyGroup.PlaybackPictureEnable = 1 == model.data.backSeePer || -1 == model.data.backSeePer;
+				deviceItemMyGroup.PlaybackPictureEnable = "1" == model.data.backSeePer || "-1" == model.data.backSeePer;
 				//云台音量
-				deviceItemMyGroup.VolumeEnable = 1 == model.data.voicePer || -1 == model.data.voicePer;
+				deviceItemMyGroup.VolumeEnable = "1" == model.data.voicePer || "-1" == model.data.voicePer;
 				//告警信息
-				deviceItemMyGroup.WarnMsgEnable = 1 == model.data.warnInfoPer || -1 == model.data.warnInfoPer;
+				deviceItemMyGroup.WarnMsgEnable = "1" == model.data.warnInfoPer || "-1" == model.data.warnInfoPer;
 				//ai设置
-				deviceItemMyGroup.AiSettingEnable = 1 == model.data.aiServicePer || -1 == model.data.aiServicePer;
+				deviceItemMyGroup.AiSettingEnable = "1" == model.data.aiServicePer || "-1" == model.data.aiServicePer;
 				//级联权限来源
 				deviceItemMyGroup.DeviceCascadingPermissionSource = Convert.ToInt32(model.data.source);
 			}

@@ -5,6 +5,7 @@ using DrareTra.Event;
 using CyveNo.Device;
 using CyveNo.ViewModels;
 using CyveNo.Views;
+using CyveNo.Event;
 
 namespace CyveNo
 {

@@ -13,6 +13,7 @@ using DrareTra.Helpers;
 using CyveNo.Device;
 using NPinyin;
 using CyveNo.Views.MultiLivePlay;
+using DrareTra;
 
 namespace CyveNo
 {

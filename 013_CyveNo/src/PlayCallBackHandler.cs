@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using DrareTra.Helpers;
 using DrareTra.Rpc;
+using CyveNo.Views;
 
 namespace CyveNo
 {

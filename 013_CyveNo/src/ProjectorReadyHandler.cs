@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using DrareTra.Rpc;
+using CyveNo.Views;
 
 namespace CyveNo
 {

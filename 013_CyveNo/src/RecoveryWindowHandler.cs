@@ -3,6 +3,7 @@ using System;
 using System.Threading.Tasks;
 using DrareTra.Helpers;
 using DrareTra.Rpc;
+using CyveNo.Views;
 
 namespace CyveNo
 {

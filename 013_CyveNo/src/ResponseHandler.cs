@@ -11,7 +11,7 @@ namespace CyveNo
         /// </summary>
         protected virtual void Response(Connector connector,string method, long seqID, object responseData)
         {
-            var content = (responseData is string) ? (string)responseData : responseData.ToJson();
+            var content = (responseData is string) ? (string)responseData : JsonHelper.ToJson(responseData);
             connector.Response(method, seqID, content);
         }
     }

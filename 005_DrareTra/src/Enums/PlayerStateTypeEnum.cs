@@ -373,6 +373,9 @@ namespace DrareTra.Enums
         Stoping,
         WeakNetEnd,
         WeakNetStart,
-        disconnect
+        disconnect,
+        // The TV wall reports the start of a stream by this name
+        PlayStart,
+        NotExists1
     }
 }

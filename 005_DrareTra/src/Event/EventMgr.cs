@@ -128,5 +128,19 @@ namespace DrareTra.Event
 
             panel.TriggerEvent(pArg);
         }
+
+        /// <summary>
+        /// The string-keyed form of TriggerEvent(int, object, bool): with pAsync true the
+        /// listeners run on a background task.
+        /// </summary>
+        public static void TriggerEvent(string pEventId, object pArg, bool pAsync)
+        {
+            if (pAsync)
+            {
+                System.Threading.Tasks.Task.Factory.StartNew(() => TriggerEvent(pEventId, pArg));
+                return;
+            }
+            TriggerEvent(pEventId, pArg);
+        }
     }
 }

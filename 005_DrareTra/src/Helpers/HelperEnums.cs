@@ -123,6 +123,10 @@ namespace DrareTra.Helpers
         /// 标清
         /// </summary>
         BD=1,
+        /// <summary>
+        /// 标清 (the name CyveNo's wall and settings code uses)
+        /// </summary>
+        SD=BD,
     }
 
    

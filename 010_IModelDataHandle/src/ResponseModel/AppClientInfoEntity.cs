@@ -80,5 +80,15 @@ namespace IModelDataHandle.ResponseModel
         /// 小程序id
         /// </summary>
         public string appletsId;
+
+        /// <summary>
+        /// 隐私政策地址
+        /// </summary>
+        public string privacyPolicy;
+
+        /// <summary>
+        /// 服务协议地址
+        /// </summary>
+        public string serviceAgreement;
     }
 }

@@ -1,3 +1,4 @@
+using IModelDataHandle.NetData.CloudEyes.AIPackageSearch;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Threading;

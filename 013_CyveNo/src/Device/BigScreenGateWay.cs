@@ -10,6 +10,7 @@ using System.Web;
 using System.Windows;
 using DrareTra;
 using DrareTra.Event;
+using IModelDataHandle.Remote;
 using CyveNo.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;

@@ -1112,33 +1112,33 @@ namespace CyveNo.Device
                 if (device != null)
                 {
                     //这里需要兼容老的设备权限的值
-                    device.PreviewPictureEnable = (1 == netData.data.livePer || (-1) == netData.data.livePer);//实时监控菜单权限
-                    device.PlaybackPictureEnable = (1 == netData.data.backSeePer || -1 == netData.data.backSeePer);//校准视频回放菜单权限
-                    device.VolumeEnable = (1 == netData.data.voicePer || -1 == netData.data.voicePer);//广播喊话功能
-                    device.WarnMsgEnable = (1 == netData.data.warnInfoPer || -1 == netData.data.warnInfoPer);//设备设置中的声光报警
-                    device.AiSettingEnable = (1 == netData.data.aiServicePer || -1 == netData.data.aiServicePer);//设备设置中的AI排除接口
+                    device.PreviewPictureEnable = ("1" == netData.data.livePer || "-1" == netData.data.livePer);//实时监控菜单权限
+                    device.PlaybackPictureEnable = ("1" == netData.data.backSeePer || "-1" == netData.data.backSeePer);//校准视频回放菜单权限
+                    device.VolumeEnable = ("1" == netData.data.voicePer || "-1" == netData.data.voicePer);//广播喊话功能
+                    device.WarnMsgEnable = ("1" == netData.data.warnInfoPer || "-1" == netData.data.warnInfoPer);//设备设置中的声光报警
+                    device.AiSettingEnable = ("1" == netData.data.aiServicePer || "-1" == netData.data.aiServicePer);//设备设置中的AI排除接口
 
                     device.DeviceCascadingPermissionSource = Convert.ToInt32(netData.data.source);
                 }
 
                 if (cusDevice != null)
                 {
-                    cusDevice.PreviewPictureEnable = (1 == netData.data.livePer || (-1) == netData.data.livePer);//实时监控菜单权限
-                    cusDevice.PlaybackPictureEnable = (1 == netData.data.backSeePer || -1 == netData.data.backSeePer);//校准视频回放菜单权限
-                    cusDevice.VolumeEnable = (1 == netData.data.voicePer || -1 == netData.data.voicePer);//广播喊话功能
-                    cusDevice.WarnMsgEnable = (1 == netData.data.warnInfoPer || -1 == netData.data.warnInfoPer);//设备设置中的声光报警
-                    cusDevice.AiSettingEnable = (1 == netData.data.aiServicePer || -1 == netData.data.aiServicePer);//设备设置中的AI排除接口
+                    cusDevice.PreviewPictureEnable = ("1" == netData.data.livePer || "-1" == netData.data.livePer);//实时监控菜单权限
+                    cusDevice.PlaybackPictureEnable = ("1" == netData.data.backSeePer || "-1" == netData.data.backSeePer);//校准视频回放菜单权限
+                    cusDevice.VolumeEnable = ("1" == netData.data.voicePer || "-1" == netData.data.voicePer);//广播喊话功能
+                    cusDevice.WarnMsgEnable = ("1" == netData.data.warnInfoPer || "-1" == netData.data.warnInfoPer);//设备设置中的声光报警
+                    cusDevice.AiSettingEnable = ("1" == netData.data.aiServicePer || "-1" == netData.data.aiServicePer);//设备设置中的AI排除接口
 
                     cusDevice.DeviceCascadingPermissionSource = Convert.ToInt32(netData.data.source);
                 }
 
                 if (myGroupMonitorDevice != null)
                 {
-                    myGroupMonitorDevice.PreviewPictureEnable = (1 == netData.data.livePer || (-1) == netData.data.livePer);//实时监控菜单权限
-                    myGroupMonitorDevice.PlaybackPictureEnable = (1 == netData.data.backSeePer || -1 == netData.data.backSeePer);//校准视频回放菜单权限
-                    myGroupMonitorDevice.VolumeEnable = (1 == netData.data.voicePer || -1 == netData.data.voicePer);//广播喊话功能
-                    myGroupMonitorDevice.WarnMsgEnable = (1 == netData.data.warnInfoPer || -1 == netData.data.warnInfoPer);//设备设置中的声光报警
-                    myGroupMonitorDevice.AiSettingEnable = (1 == netData.data.aiServicePer || -1 == netData.data.aiServicePer);//设备设置中的AI排除接口
+                    myGroupMonitorDevice.PreviewPictureEnable = ("1" == netData.data.livePer || "-1" == netData.data.livePer);//实时监控菜单权限
+                    myGroupMonitorDevice.PlaybackPictureEnable = ("1" == netData.data.backSeePer || "-1" == netData.data.backSeePer);//校准视频回放菜单权限
+                    myGroupMonitorDevice.VolumeEnable = ("1" == netData.data.voicePer || "-1" == netData.data.voicePer);//广播喊话功能
+                    myGroupMonitorDevice.WarnMsgEnable = ("1" == netData.data.warnInfoPer || "-1" == netData.data.warnInfoPer);//设备设置中的声光报警
+                    myGroupMonitorDevice.AiSettingEnable = ("1" == netData.data.aiServicePer || "-1" == netData.data.aiServicePer);//设备设置中的AI排除接口
 
                     myGroupMonitorDevice.DeviceCascadingPermissionSource = Convert.ToInt32(netData.data.source);
                 }

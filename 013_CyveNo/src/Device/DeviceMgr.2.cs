@@ -15,6 +15,8 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.ViewModels;
 using CyveNo.Event;
+using CyveNo.Views.LeftDevicesTreeViews.Vms;
+using static CyveNo.Views.LeftDevicesTreeViews.Vms.TreeVMAbstractOld;
 
 namespace CyveNo.Device {
     class DeviceMgr {

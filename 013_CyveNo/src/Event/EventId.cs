@@ -590,5 +590,60 @@ namespace CyveNo.Event
         /// 成员管理参数
         /// </summary>
         public static int NotifyGroupManage = 1009;
+
+		#region 其他（调用方用到而此前缺少的事件）
+		public static int AppActive = 5001;
+		public static int CleanCascadeSearchOptions = 5002;
+		public static int CleanDeviceSearchOptions = 5003;
+		public static int FastPlayback = 5004;
+		public static int FullPush = 5005;
+		public static int IntercomProgress = 5006;
+		public static int LeftFocusZoomAndPtzPanBarClose = 5007;
+		public static int LeftFocusZoomAndPtzPanBarShow = 5008;
+		public static int LeftZoomAndPtzBarSpeedSwitchShow = 5009;
+		public static int LeftZoomAndPtzBarSpeedValue = 5010;
+		public static int LeftZoomAndPtzBarSwitchShow = 5011;
+		public static int MessageOutputSuccessed = 5012;
+		public static int NewDecoderSearched = 5013;
+		public static int NotifyCloseIotWebWindow = 5014;
+		public static int NotifyCloseMsgLiveBox = 5015;
+		public static int NotifyCloudPlayIsHasYtstApp = 5016;
+		public static int NotifyDeletePlayTime = 5017;
+		public static int NotifyDeviceNameDisplay = 5018;
+		public static int NotifyGetAllReginWithGroupListForMyShare = 5019;
+		public static int NotifyGetRegionOnlineDeviceCount = 5020;
+		public static int NotifyGetRegionWithStatisticListNew = 5021;
+		public static int NotifyGetTopGDReginWithGroupListByCloudRadio = 5022;
+		public static int NotifyGroupDeviceSelect = 5023;
+		public static int NotifyLiveListBackgroundChanged = 5024;
+		public static int NotifyLockChanged = 5025;
+		public static int NotifyMyCascadeChangeSearchType = 5026;
+		public static int NotifyMyCascadeListToChangeSearchType = 5027;
+		public static int NotifyMyCascadeListToEditSearchContent = 5028;
+		public static int NotifyMyDeviceListChangeSearchType = 5029;
+		public static int NotifyMyDeviceListToChangeSearchType = 5030;
+		public static int NotifyMyDeviceListToChangeSearchTypeAiServicePk = 5031;
+		public static int NotifyNextPageVis = 5032;
+		public static int NotifyOpenMsgLiveBox = 5033;
+		public static int NotifyPageLoading = 5034;
+		public static int NotifyPatrolGroupDevice = 5035;
+		public static int NotifyPatrolReadyToFinish = 5036;
+		public static int NotifyPrePageVis = 5037;
+		public static int NotifySendCloudImagesDataToWebWiew = 5038;
+		public static int NotifyWallZoomRecovery = 5039;
+		public static int NotifyWebWiewSetCloudImagesData = 5040;
+		public static int NotifyWorkToGetTopReginWithGroupList = 5041;
+		public static int PlaybackDoubleClick = 5042;
+		public static int PlaybackFullScreenSwitch = 5043;
+		public static int RedirectToManageWeb = 5044;
+		public static int StopAllOnWall = 5045;
+		public static int TreeNodeExpandNotify = 5046;
+		public static int UpdateDeviceBackground = 5047;
+		public static int UploadExceptionLog = 5048;
+		public static int VideoRefreshEvent = 5049;
+		public static int NotifyMyCascadeListToChangeSearchType2 = 5050;
+		public static int NotifyMyDeviceListToChangeSearchType2 = 5051;
+		public static int NotifyMyDeviceListToChangeSearchTypeAiServicePk2 = 5052;
+		#endregion
 	}
 }

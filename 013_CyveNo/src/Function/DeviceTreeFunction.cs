@@ -28,7 +28,7 @@ namespace CyveNo.Function
     /// Static helpers for the device tree: node icons, node lookup and insertion, loading
     /// placeholders and device ability checks. The only shared state is the cached icon images.
     /// </summary>
-    public class DeviceTreeFunction
+    public static class DeviceTreeFunction
     {
         #region 图片属性
 
@@ -330,7 +330,7 @@ namespace CyveNo.Function
             }
         }
 
-        public static ObservableCollection<CameraItemVM> BindReginWithGroupDataList(ObservableCollection<CameraItemVM> treeViewModel, CameraItemVM newItem)
+        public static ObservableCollection<CameraItemVM> BindReginWithGroupDataList(this ObservableCollection<CameraItemVM> treeViewModel, CameraItemVM newItem)
         {
             if (newItem.isSearchInfo)
             {
@@ -516,7 +516,7 @@ namespace CyveNo.Function
             }
             return currSelectItem;
         }
-        public static CameraItemVM GetCurrentCameraItem(ObservableCollection<CameraItemVM> ReginWithGroupData, string id)
+        public static CameraItemVM GetCurrentCameraItem(this ObservableCollection<CameraItemVM> ReginWithGroupData, string id)
         {
             CameraItemVM currSelectItem = null;
             if (ReginWithGroupData.Where(t => t.id == id).Count() > 0)
@@ -540,7 +540,7 @@ namespace CyveNo.Function
             }
             return currSelectItem;
         }
-        public static CameraItemVM GetCurrentCameraItem(ObservableCollection<CameraItemVM> ReginWithGroupData, OrganizationDeviceItem organizationDeviceItem)
+        public static CameraItemVM GetCurrentCameraItem(this ObservableCollection<CameraItemVM> ReginWithGroupData, OrganizationDeviceItem organizationDeviceItem)
         {
             CameraItemVM currSelectItem = null;
             // Search results can hold the same id at several levels, so search nodes must also
@@ -1083,7 +1083,7 @@ namespace CyveNo.Function
             {
                 case AddGroupModel.LoadOpetion.Loading:
                     return "加载中";
-                case AddGroupModel.LoadOpetion.More:
+                case AddGroupModel.LoadOpetion.LoadMore:
                     return "加载更多";
                 case AddGroupModel.LoadOpetion.Reload:
                     return "重新加载";
@@ -1093,7 +1093,7 @@ namespace CyveNo.Function
             return "加载中";
         }
 
-        public static void SetLoadingLast(ObservableCollection<CameraItemVM> Children, bool isCheckBoxEnable = false)
+        public static void SetLoadingLast(this ObservableCollection<CameraItemVM> Children, bool isCheckBoxEnable = false)
         {
             // An empty list returns without a placeholder; only a non-empty list gets one added or
             // moved.
@@ -1129,7 +1129,7 @@ namespace CyveNo.Function
         /// 移除加载对接
         /// </summary>
         /// <param name="Children"></param>
-        public static void RemoveLoadingItem(ObservableCollection<CameraItemVM> Children)
+        public static void RemoveLoadingItem(this ObservableCollection<CameraItemVM> Children)
         {
             if (Children == null || Children.Count < 1)
             {

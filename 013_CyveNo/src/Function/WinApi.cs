@@ -25,6 +25,21 @@ namespace CyveNo.Function
     };
 
     /// <summary>
+    /// Win32 WINDOWPOS, the lParam of WM_WINDOWPOSCHANGING: the new position and size of the
+    /// window and the SWP flags of the change.
+    /// </summary>
+    internal struct WINDOWPOS
+    {
+        public IntPtr hwnd;
+        public IntPtr hwndInsertAfter;
+        public int x;
+        public int y;
+        public int cx;
+        public int cy;
+        public int flags;
+    };
+
+    /// <summary>
     /// Flags enum, so values combine with bitwise OR.
     /// </summary>
     [Flags]

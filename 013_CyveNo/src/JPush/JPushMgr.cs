@@ -18,6 +18,8 @@ using CyveNo.Function;
 using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.Views;
 using CyveNo.Views.IOT;
+using static CyveNo.Views.MessageSend.VM.MessageBoxBarVM;
+using CyveNo.Event;
 
 namespace CyveNo.JPush
 {

@@ -14,6 +14,7 @@ using System.Windows.Controls;
 using CyveNo.ViewModels;
 using System.Management;
 using CyveNo.SaveData;
+using CyveNo.Sdk;
 using System.Windows.Media.Media3D;
 using CyveNo.Views.MultiLivePlay;
 

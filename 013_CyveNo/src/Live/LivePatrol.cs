@@ -7,6 +7,7 @@ using System.Web;
 using System.Windows;
 using IModelDataHandle.NetData.CloudEyes;
 using DrareTra.Actions;
+using DrareTra;
 using DrareTra.Event;
 using CyveNo.Event;
 using DrareTra.Helpers;
@@ -17,6 +18,7 @@ using CyveNo.Views;
 using CyveNo.Views.DecodingOnWall;
 using CyveNo.Views.MultiLivePlay;
 using System.Collections.Concurrent;
+using ResolutionTypeEnum = CyveNo.Views.MultiLivePlay.ResolutionTypeEnum;
 
 namespace CyveNo.Live
 {

@@ -11,6 +11,7 @@ using CyveNo.Utils;
 using Microsoft.Win32;
 using CyveNo.Views;
 using CyveNo.ViewModels;
+using NetData = IModelDataHandle.NetData;
 
 namespace CyveNo.Net
 {

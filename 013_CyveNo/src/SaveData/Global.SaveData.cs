@@ -21,6 +21,7 @@ using DrareTra.Helpers;
 using CyveNo.ViewModels;
 using CyveNo.Views.MultiLivePlay;
 using System.Configuration;
+using ResolutionTypeEnum = CyveNo.Views.MultiLivePlay.ResolutionTypeEnum;
 
 namespace CyveNo.SaveData
 {

@@ -83,6 +83,21 @@ namespace CyveNo.VM
             GuideSkipOverCmd = new CommandBase((obj) => GuideSkipOverCmdExcute(obj), null);
         }
 
+        /// <summary>
+        /// 由调用方保存"已读"标记的引导(如 2.6.3 版本引导)：isRead 为当前是否已读，
+        /// onGuideRead 在引导显示时调用，用来保存已读标记
+        /// </summary>
+        private readonly Action m_OnGuideRead;
+
+        public GuideReadAttribute(Action onGuideRead, bool isRead)
+        {
+            m_OnGuideRead = onGuideRead;
+            IsGuideRead = isRead;
+            GuideShow = false;
+            GuideNextCmd = new CommandBase((obj) => GuideNextCmdExcute(obj), null);
+            GuideSkipOverCmd = new CommandBase((obj) => GuideSkipOverCmdExcute(obj), null);
+        }
+
         public void HideGuide()
         {
             Application.Current.Dispatcher.Invoke(() =>
@@ -115,6 +130,11 @@ namespace CyveNo.VM
                 GuideShow = true;
 
                 //更新设置
+                if (m_OnGuideRead != null)
+                {
+                    m_OnGuideRead();
+                    return;
+                }
                 SaveSettingData.IsGuideRead = true;
                 SaveSettingData.SaveSetting();
             });

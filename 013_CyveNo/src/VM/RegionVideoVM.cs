@@ -26,6 +26,7 @@ using DrareTra.Net;
 using DrareTra.Contracts;
 using DrareTra.Enums;
 using CyveNo.Event;
+using CyveNo.Sdk;
 using DrareTra;
 using System.Configuration;
 using System.Globalization;
@@ -407,7 +408,7 @@ namespace CyveNo.VM
                 return;
             }
             // Either 1 or -1 counts as having cloud playback permission.
-            cameraItem.cloudStatus = (1 == pResult.data.backSeePer) || (-1 == pResult.data.backSeePer);
+            cameraItem.cloudStatus = ("1" == pResult.data.backSeePer) || ("-1" == pResult.data.backSeePer);
         }
 
         private void Feedback(object obj) {

@@ -22,6 +22,7 @@ using CyveNo.Styles.Controls.FastPlayerCtrl;
 using CyveNo.ViewModels;
 using CyveNo.Views;
 using CyveNo.Event;
+using CyveNo.Sdk;
 using IModelDataHandle.NetData.CloudEyes.AlertInfo;
 using System.Configuration;
 using TELNERIO.VLC;

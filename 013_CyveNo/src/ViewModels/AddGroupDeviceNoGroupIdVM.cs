@@ -13,6 +13,7 @@ using CyveNo.Views;
 using DrareTra;
 using DrareTra.Event;
 using CyveNo.Event;
+using CyveNo.SaveData;
 
 namespace CyveNo.ViewModels
 {

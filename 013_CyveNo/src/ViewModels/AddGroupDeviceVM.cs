@@ -7,6 +7,7 @@ using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.ResponseModel;
 using DrareTra;
 using DrareTra.Event;
+using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Device;
 using CyveNo.Event;

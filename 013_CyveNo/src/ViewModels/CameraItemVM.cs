@@ -1211,5 +1211,175 @@ namespace CyveNo.ViewModels
             }
         }
         #endregion
+
+        #region 设备扩展信息
+        /// <summary>
+        /// 视频是否可用：1、4 可看；0 未绑定，2 已退订，3 已过期
+        /// </summary>
+        public int videoIsDisable;
+
+        /// <summary>
+        /// 国标类型
+        /// </summary>
+        public string gbType;
+
+        /// <summary>
+        /// 物联网设备品类
+        /// </summary>
+        public string CategoryId;
+
+        /// <summary>
+        /// 是否锁定在当前分屏(轮巡时不替换)
+        /// </summary>
+        public bool isLock;
+
+        /// <summary>
+        /// 所在分屏序号，-1 为未在播放
+        /// </summary>
+        public int blockIndex = -1;
+
+        /// <summary>
+        /// 是否由双击打开
+        /// </summary>
+        public bool isDoubleClick;
+
+        /// <summary>
+        /// 绑定的 AI 类型，逗号分隔
+        /// </summary>
+        public string aiBindType;
+
+        /// <summary>
+        /// 绑定的视频汇聚套餐类型
+        /// </summary>
+        public string bindVideoGatherType;
+
+        /// <summary>
+        /// 视频汇聚套餐
+        /// </summary>
+        public CyveNo.Views.DevicePackage.Vms.PackageListData packageData;
+
+        /// <summary>
+        /// 已绑定 AI 套餐
+        /// </summary>
+        public List<IModelDataHandle.ResponseModel.AI.PackageInfo> PackageInfos;
+
+        private bool _isAiBind;
+        /// <summary>
+        /// 是否绑定了 AI 套餐
+        /// </summary>
+        public bool IsAiBind
+        {
+            get { return _isAiBind; }
+            set
+            {
+                _isAiBind = value;
+                OnPropertyChanged(() => IsAiBind);
+            }
+        }
+
+        private Visibility _isRelatedIot = Visibility.Collapsed;
+        /// <summary>
+        /// 关联物联设备标识
+        /// </summary>
+        public Visibility IsRelatedIot
+        {
+            get { return _isRelatedIot; }
+            set
+            {
+                _isRelatedIot = value;
+                OnPropertyChanged(() => IsRelatedIot);
+            }
+        }
+
+        private Visibility _isGbNvr = Visibility.Collapsed;
+        /// <summary>
+        /// 国标 NVR 标识
+        /// </summary>
+        public Visibility IsGbNvr
+        {
+            get { return _isGbNvr; }
+            set
+            {
+                _isGbNvr = value;
+                OnPropertyChanged(() => IsGbNvr);
+            }
+        }
+
+        private Visibility _isSOS = Visibility.Collapsed;
+        /// <summary>
+        /// SOS 报警能力标识
+        /// </summary>
+        public Visibility IsSOS
+        {
+            get { return _isSOS; }
+            set
+            {
+                _isSOS = value;
+                OnPropertyChanged(() => IsSOS);
+            }
+        }
+
+        private Visibility _hasYinZhu = Visibility.Collapsed;
+        /// <summary>
+        /// 外接音柱标识
+        /// </summary>
+        public Visibility HasYinZhu
+        {
+            get { return _hasYinZhu; }
+            set
+            {
+                _hasYinZhu = value;
+                OnPropertyChanged(() => HasYinZhu);
+            }
+        }
+
+        private Visibility _isGb35114Type = Visibility.Collapsed;
+        /// <summary>
+        /// GB35114 设备标识
+        /// </summary>
+        public Visibility IsGb35114Type
+        {
+            get { return _isGb35114Type; }
+            set
+            {
+                _isGb35114Type = value;
+                OnPropertyChanged(() => IsGb35114Type);
+            }
+        }
+        #endregion
+
+        #region 轮巡
+        /// <summary>
+        /// 可播放的设备子节点：设备节点，videoIsDisable 为 1 或 4，且不是物联网设备(deviceSource 13)
+        /// </summary>
+        public List<CameraItemVM> GetCanPlayChildren()
+        {
+            return Children.Where(t => t.TreeNodeType == 3 && (t.videoIsDisable == 1 || t.videoIsDisable == 4) && t.deviceSource != 13).ToList();
+        }
+
+        /// <summary>
+        /// 可播放且已锁定的设备子节点
+        /// </summary>
+        public List<CameraItemVM> GetlockCanPlayChildren()
+        {
+            return GetCanPlayChildren().Where(t => t.isLock).ToList();
+        }
+
+        /// <summary>
+        /// 可播放且未锁定的设备子节点
+        /// </summary>
+        public List<CameraItemVM> GetUnlockCanPlayChildren()
+        {
+            return GetCanPlayChildren().Where(t => !t.isLock).ToList();
+        }
+
+        /// <summary>
+        /// 轮巡分组树的节点展开，与设备树展开相同
+        /// </summary>
+        public void PatrolTreeViemItemExpanded(bool isUpdateData = true)
+        {
+            TreeViemItemExpanded(isUpdateData);
+        }
+        #endregion
     }
 }

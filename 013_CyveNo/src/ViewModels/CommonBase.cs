@@ -41,6 +41,7 @@ namespace CyveNo.ViewModels
             set
             {
                 _currentPage = value;
+                DrareTra.PageHelper.CurrentPage = value;
                 OnPropertyChanged(() => CurrentPage);
             }
         }

@@ -39,7 +39,19 @@ namespace CyveNo.ViewModels
         /// 重试 取消
         /// </summary>
         ReTryCancel,
-        JmmpToGuide
+        JmmpToGuide,
+        /// <summary>
+        /// 去订购 取消
+        /// </summary>
+        ToBuyCancel,
+        /// <summary>
+        /// 去绑定 取消
+        /// </summary>
+        ToBindCancel,
+        /// <summary>
+        /// 我知道了
+        /// </summary>
+        IKnow
     }
     /// <summary>
     /// 弹框图案

@@ -658,7 +658,7 @@ namespace CyveNo.ViewModels
             // replay can still go through.
             if (!InternetHelper.Status)
             {
-                Common.MessageBox_Ext.Show("无法连接网络！");
+                MessageBox_Ext.Show("无法连接网络！");
                 return;
             }
             // _hadCompleted blocks repeated clicks while a video request is pending. It is set
@@ -901,7 +901,7 @@ namespace CyveNo.ViewModels
             //检测是否有网络
             if (!InternetHelper.Status)
             {
-                Common.MessageBox_Ext.Show("无法连接网络！");
+                MessageBox_Ext.Show("无法连接网络！");
                 return;
             }
         }
@@ -973,7 +973,7 @@ namespace CyveNo.ViewModels
             // A playback error uses the finished state (5), so the user gets the replay button
             // instead of a dead toolbar.
             SetPlayUI(5);
-            Common.MessageBox_Ext.Show("视频播放失败，请稍后再试");
+            MessageBox_Ext.Show("视频播放失败，请稍后再试");
         }
         /// <summary>
         /// 播放完成

@@ -13,6 +13,7 @@ using System.Windows.Threading;
 using DrareTra;
 using DrareTra.Event;
 using CyveNo.Event;
+using CyveNo.SaveData;
 using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Device;

@@ -9,6 +9,7 @@ using System.Windows.Threading;
 using DrareTra;
 using DrareTra.Event;
 using CyveNo.Event;
+using CyveNo.SaveData;
 using static CyveNo.Device.PatrolMgr;
 using CyveNo.Live;
 using CyveNo.VM;

@@ -39,6 +39,7 @@ using IModelDataHandle;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using ResolutionTypeEnum = CyveNo.Views.MultiLivePlay.ResolutionTypeEnum;
 
 namespace CyveNo.ViewModels
 {

@@ -538,7 +538,7 @@ namespace CyveNo.ViewModels
         /// 设置播放中设备
         /// </summary>
         /// <returns></returns>
-        private bool SetIsPlaying(DeviceItem item)
+        public bool SetIsPlaying(DeviceItem item)
         {
             bool isPlaying = false;
             // The preview page may show many playing devices, from SaveDataPlayDevice. The

@@ -9,6 +9,7 @@ using System.Windows.Threading;
 using CyveNo.ViewModels;
 using DrareTra.Net;
 using DrareTra.Event;
+using HandyControl.Tools;
 
 namespace CyveNo.Views
 {

@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using CyveNo.ViewModels;
+using CyveNo.Event;
 
 namespace CyveNo.Views
 {

@@ -8,6 +8,8 @@ using CyveNo.ViewModels;
 using CyveNo.VM;
 using CyveNo.Views.DecodingOnWall.TvWall;
 using CyveNo.Views.MultiLivePlay;
+using CyveNo.Event;
+using ResolutionTypeEnum = CyveNo.Views.MultiLivePlay.ResolutionTypeEnum;
 
 
 namespace CyveNo.Views

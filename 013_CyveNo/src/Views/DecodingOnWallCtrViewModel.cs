@@ -13,6 +13,7 @@ using System.Windows.Threading;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Utilities;
+using CyveNo.Event;
 
 namespace CyveNo.Views
 {
@@ -314,7 +315,7 @@ namespace CyveNo.Views
                             // that window's view.
                             mDecoderController.ChangeSquare(mdecoder, DeviceFormItem.channel, DeviceFormItem.squareCount);
 
-                            EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyWallZoomRecovery, DeviceFormItem);
+                            EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyWallZoomRecovery, DeviceFormItem);
                         }
                         catch (Exception ex)
                         {

@@ -6,6 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DrareTra.Utilities;
+using CyveNo.Event;
+using DrareTra.Event;
 
 namespace CyveNo.Views
 {

@@ -27,6 +27,8 @@ using CyveNo.Views.DecodingOnWall;
 using CyveNo.Views.MultiLivePlay;
 using CyveNo.Views.MultiLivePlay.Addins;
 using ResolutionTypeEnum = DrareTra.Helpers.ResolutionTypeEnum;
+using CyveNo.Event;
+using DrareTra;
 
 namespace CyveNo.Views
 {
@@ -364,9 +366,9 @@ namespace CyveNo.Views
                 // block is opened.
                 if (!string.IsNullOrWhiteSpace(blockItem.UserInfo?.uid))
                 {
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
-                    TYAppCommon.SaveData.SaveDataPlayDevice.RemovePlayingDeviceList(blockItem.UserInfo?.uid);
+                    EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
+                    EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
+                    CyveNo.SaveData.SaveDataPlayDevice.RemovePlayingDeviceList(blockItem.UserInfo?.uid);
                 }
                 // Resolution rule: layouts with more than 4 squares play SD. The exception is
                 // block Id 0 in 5-, 6- and 8-square layouts, which plays HD. Layouts of 4 or fewer
@@ -488,9 +490,9 @@ namespace CyveNo.Views
             blockItem.UserInfo = user;
             if (!string.IsNullOrWhiteSpace(blockItem.UserInfo?.uid))
             {
-                EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
-                EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
-                TYAppCommon.SaveData.SaveDataPlayDevice.RemovePlayingDeviceList(blockItem.UserInfo?.uid);
+                EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
+                EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
+                CyveNo.SaveData.SaveDataPlayDevice.RemovePlayingDeviceList(blockItem.UserInfo?.uid);
             }
             //根据上墙所用的Squarecount 的值决定是用高清还是标清 
             if (blockItem.DeviceFormItem.squareCount > 4 && blockItem.UserInfo != null)
@@ -522,9 +524,9 @@ namespace CyveNo.Views
             {
                 return Task.CompletedTask;
             }
-            EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "1", user?.uid });
-            EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "1", user?.uid });
-            TYAppCommon.SaveData.SaveDataPlayDevice.RemovePlayingDeviceList(blockItem.UserInfo?.uid);
+            EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "1", user?.uid });
+            EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "1", user?.uid });
+            CyveNo.SaveData.SaveDataPlayDevice.RemovePlayingDeviceList(blockItem.UserInfo?.uid);
             // OpenDevice is not awaited. The elapsed time the caller logs covers only the part of
             // the open that runs before its first await.
             blockItem.Player.OpenDevice(user);
@@ -761,9 +763,9 @@ namespace CyveNo.Views
                 // adds it back.
                 if (!string.IsNullOrWhiteSpace(blockItem?.UserInfo?.uid))
                 {
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
-                    TYAppCommon.SaveData.SaveDataPlayDevice.RemovePlayingDeviceList(blockItem.UserInfo.uid);
+                    EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
+                    EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "1", blockItem.UserInfo?.uid });
+                    CyveNo.SaveData.SaveDataPlayDevice.RemovePlayingDeviceList(blockItem.UserInfo.uid);
                 }
 
                 if (!LivePatrol.IsPlayPatroling)
@@ -998,8 +1000,8 @@ namespace CyveNo.Views
                 }
                 // These announcements are raised before the result code is checked, so they go out
                 // whether the request succeeded or not.
-                EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "0", player.UserInfo?.uid, "TvWallCtrl" });
-                EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "0", player.UserInfo?.uid, "TvWallCtrl" });
+                EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "0", player.UserInfo?.uid, "TvWallCtrl" });
+                EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "0", player.UserInfo?.uid, "TvWallCtrl" });
                 // Any non-zero code clears the url so the block does not replay an old address.
                 // True is returned for timeouts, offline devices and unlisted codes; false is
                 // returned for the listed account, channel and other errors. CallBackMediaUrl
@@ -1063,9 +1065,9 @@ namespace CyveNo.Views
                     // The address is XXTEA-encrypted with the app secret before the player gets
                     // it. The device is added to the playing list only when an address exists.
                     player.Player?.OpenUrl(XXTeaHelper.Encrypt(code?.data?.url, NetConfig.appsecret));
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "0", player.UserInfo?.uid, "TvWallCtrl" });
-                    EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "0", player.UserInfo?.uid, "TvWallCtrl" });
-                    TYAppCommon.SaveData.SaveDataPlayDevice.AddPlayingDeviceList(player.UserInfo?.uid);
+                    EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyDeviceTreeDevicePlaying, new[] { "0", player.UserInfo?.uid, "TvWallCtrl" });
+                    EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyMyGroupDevicePlaying, new[] { "0", player.UserInfo?.uid, "TvWallCtrl" });
+                    CyveNo.SaveData.SaveDataPlayDevice.AddPlayingDeviceList(player.UserInfo?.uid);
                     Console.WriteLine("加密的URL：" + code?.data?.url);
                 }
                 else

@@ -13,6 +13,7 @@ using CyveNo.Views;
 using CyveNo.Views.DecodingOnWall;
 using CyveNo.ViewModels;
 using CyveNo.VM;
+using CyveNo.Event;
 
 namespace CyveNo.Views
 {

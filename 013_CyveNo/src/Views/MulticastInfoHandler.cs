@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using DrareTra.Event;
 using DrareTra.Rpc;
+using CyveNo.Event;
 
 namespace CyveNo.Views
 {

@@ -82,7 +82,7 @@ namespace CyveNo.Views
                                        IModelDataHandle.RunData.RunDataMgr.login.mobileName?.Replace("'", "''") + "'";
                         App.db.Update("DeviceBackGroundImageTable", dic, where);
                         // Listeners receive the device code and the full file path, in that order.
-                        DrareTra.Event.EventMgr.TriggerEvent(TYAppCommon.Event.EventId.UpdateDeviceBackground, new object[] { snapshotResultInfo.devicecode, Path.Combine(path, uporPath) });
+                        DrareTra.Event.EventMgr.TriggerEvent(CyveNo.Event.EventId.UpdateDeviceBackground, new object[] { snapshotResultInfo.devicecode, Path.Combine(path, uporPath) });
                     }
                     #endregion 生成背景图
                 }

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using CyveNo.ViewModels;
+using CyveNo.Event;
 
 namespace CyveNo.Views
 {

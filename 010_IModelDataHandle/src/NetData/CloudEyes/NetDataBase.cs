@@ -631,6 +631,16 @@ namespace IModelDataHandle.NetData.CloudEyes
         public string DevEncKey;
 
         public string DevEncLoad;
+        /// <summary>
+        /// 媒体流服务器IPv6地址
+        /// </summary>
+        public string MediaIPv6;
+
+        /// <summary>
+        /// 媒体信令有效期
+        /// </summary>
+        public string Expiration;
+
     };
     #endregion
 

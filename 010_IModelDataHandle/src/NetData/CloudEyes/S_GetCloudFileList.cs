@@ -17,5 +17,15 @@ namespace IModelDataHandle.NetData.CloudEyes
         /// list.
         /// </summary>
         public NetDataVideoCloud[] fileList;
+
+        /// <summary>
+        /// Newer replies carry the list under data; fileList above is the older form.
+        /// </summary>
+        public CloudFileListData data;
+    }
+
+    public class CloudFileListData
+    {
+        public NetDataVideoCloud[] fileList;
     }
 }

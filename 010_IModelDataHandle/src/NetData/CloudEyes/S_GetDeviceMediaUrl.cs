@@ -26,5 +26,15 @@ namespace IModelDataHandle.NetData.CloudEyes
         /// -1 means the reply did not say whether the stream is live or playback.
         /// </summary>
         public int type = -1;//直播回放
+
+        /// <summary>
+        /// Newer replies carry the address under data.
+        /// </summary>
+        public DeviceMediaUrlData data;
+    }
+
+    public class DeviceMediaUrlData
+    {
+        public String url;
     }
 }

@@ -17,5 +17,19 @@ namespace IModelDataHandle.NetData.CloudEyes
         /// Empty url means no playable address, in the same way as S_GetDeviceMediaUrl.
         /// </summary>
         public String url;  //视频播放流地址（返回空则为设备离线）
+
+        /// <summary>
+        /// Newer replies carry the address under data, with the video cipher of an encrypted file.
+        /// </summary>
+        public FileUrlData data;
+    }
+
+    public class FileUrlData
+    {
+        public String url;
+        /// <summary>
+        /// XXTea-encrypted "x:key:v" for decoding an encrypted recording.
+        /// </summary>
+        public String videoCipher;
     }
 }

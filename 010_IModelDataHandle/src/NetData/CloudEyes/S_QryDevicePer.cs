@@ -27,5 +27,20 @@ namespace IModelDataHandle.NetData.CloudEyes
         /// </summary>
         public int recordPer = 1;
         public int cloudDownPer = 1;
+        /// <summary>
+        /// 设备是否启用（1 或 -1 为可用）
+        /// </summary>
+        public int ifEnabled;
+
+        /// <summary>
+        /// 卡回看/本地录像权限（1 或 -1 为有权限）
+        /// </summary>
+        public int sdOrRecordPer;
+
+        /// <summary>
+        /// 语音对讲权限（1 或 -1 为有权限）
+        /// </summary>
+        public int voiceIntercomPer;
+
     }
 }

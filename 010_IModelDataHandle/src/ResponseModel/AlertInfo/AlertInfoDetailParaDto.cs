@@ -86,5 +86,15 @@ namespace IModelDataHandle.ResponseModel.AlertInfo
         /// 未成年人检测 年龄
         /// </summary>
         public int? age;
+        /// <summary>
+        /// 画面偏移 检测周期 0每时 1每天 2每周 3每月
+        /// </summary>
+        public int periodType;
+
+        /// <summary>
+        /// 画面偏移 偏移阈值
+        /// </summary>
+        public int threshold;
+
     }
 }

@@ -58,7 +58,7 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, new DrareTra.Event.EventCallBack(Views.LeftDevicesTreeViews.FocusZoomPanCtrl.CallBackFocusControl));
 
                 // The enum is sent as its integer value.
-                DrareTra.Actions.SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Plus));
+                DrareTra.Actions.SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Plus), null);
             }
         }
         /// <summary>
@@ -73,7 +73,7 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_FocusControl._ID, new DrareTra.Event.EventCallBack(Views.LeftDevicesTreeViews.FocusZoomPanCtrl.CallBackFocusControl));
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, new DrareTra.Event.EventCallBack(Views.LeftDevicesTreeViews.FocusZoomPanCtrl.CallBackFocusControl));
 
-                DrareTra.Actions.SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Minus));
+                DrareTra.Actions.SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Minus), null);
             }
         }
         /// <summary>
@@ -90,7 +90,7 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ZoomControl._ID, new DrareTra.Event.EventCallBack(Views.LeftDevicesTreeViews.FocusZoomPanCtrl.CallBackZoomControl));
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, new DrareTra.Event.EventCallBack(Views.LeftDevicesTreeViews.FocusZoomPanCtrl.CallBackZoomControl));
 
-                DrareTra.Actions.SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Plus));
+                DrareTra.Actions.SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Plus), null);
             }
         }
 
@@ -106,7 +106,7 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ZoomControl._ID, new DrareTra.Event.EventCallBack(Views.LeftDevicesTreeViews.FocusZoomPanCtrl.CallBackZoomControl));
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, new DrareTra.Event.EventCallBack(Views.LeftDevicesTreeViews.FocusZoomPanCtrl.CallBackZoomControl));
 
-                DrareTra.Actions.SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Minus));
+                DrareTra.Actions.SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Minus), null);
             }
         }
     }

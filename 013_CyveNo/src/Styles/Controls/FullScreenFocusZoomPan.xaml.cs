@@ -58,7 +58,7 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, new DrareTra.Event.EventCallBack(Views.MultiLivePlay.MultiVlcPlayersLayer.CallBackFocusControl));
 
                 // The enum is sent as its integer value.
-                DrareTra.Actions.SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Plus));
+                DrareTra.Actions.SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Plus), null);
             }
         }
 
@@ -74,7 +74,7 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_FocusControl._ID, new DrareTra.Event.EventCallBack(Views.MultiLivePlay.MultiVlcPlayersLayer.CallBackFocusControl));
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, new DrareTra.Event.EventCallBack(Views.MultiLivePlay.MultiVlcPlayersLayer.CallBackFocusControl));
 
-                DrareTra.Actions.SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Minus));
+                DrareTra.Actions.SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Minus), null);
             }
         }
 
@@ -91,7 +91,7 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ZoomControl._ID, new DrareTra.Event.EventCallBack(Views.MultiLivePlay.MultiVlcPlayersLayer.CallBackZoomControl));
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, new DrareTra.Event.EventCallBack(Views.MultiLivePlay.MultiVlcPlayersLayer.CallBackZoomControl));
 
-                DrareTra.Actions.SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Plus));
+                DrareTra.Actions.SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Plus), null);
             }
         }
 
@@ -107,7 +107,7 @@ namespace CyveNo.Styles.Controls
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ZoomControl._ID, new DrareTra.Event.EventCallBack(Views.MultiLivePlay.MultiVlcPlayersLayer.CallBackZoomControl));
                 DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, new DrareTra.Event.EventCallBack(Views.MultiLivePlay.MultiVlcPlayersLayer.CallBackZoomControl));
 
-                DrareTra.Actions.SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Minus));
+                DrareTra.Actions.SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Minus), null);
             }
         }
     }

@@ -40,7 +40,7 @@ namespace CyveNo.ViewForEyes.WebAICenter
             // on.
             webBrowser.LifeSpanHandler = new LifeSpanHandler();
             webBrowser.RequestHandler = new RequestHandler();
-            webBrowser.DownloadHandler = new DownloadFileHandle();
+            webBrowser.DownloadHandler = new CyveNo.Config.DownloadFileHandle();
             webBrowser.MenuHandler = new MenuHandler();
             //通知播放【最大化，最小化】
             EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);

@@ -129,7 +129,7 @@ namespace CyveNo.ViewForEyes.WebAICenter
             // reuse it.
             if (!isExist)
             {
-                var appweb = new AppCenterWeb(url: "");
+                var appweb = new AppCenterWeb("");
                 appweb.Tag = ctName;
                 this.contentControl.Children.Add(appweb);
             }

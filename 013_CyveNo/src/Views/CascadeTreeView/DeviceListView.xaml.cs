@@ -21,6 +21,7 @@ using CyveNo.Views.IOT;
 using System.Threading;
 using IModelDataHandle.NetData;
 using CyveNo.SaveData;
+using IModelDataHandle.NetData.CloudEyes.AIPackageSearch;
 
 namespace CyveNo.Views.CascadeTreeView
 {

@@ -21,6 +21,7 @@ using CyveNo.Models;
 using System.Collections.ObjectModel;
 using DrareTra.Net;
 using System.Linq;
+using IModelDataHandle.NetData.CloudEyes.AIPackageSearch;
 
 namespace CyveNo.Views.CascadeTreeView
 {

@@ -29,6 +29,7 @@ using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.ResponseModel;
 using System.Windows.Controls;
 using NetData = IModelDataHandle.NetData;
+using PlayType = CyveNo.Views.CloudVideoPlay.Model.PlayType;
 
 namespace CyveNo.Views.CloudVideoPlay
 {
@@ -610,7 +611,7 @@ namespace CyveNo.Views.CloudVideoPlay
                     // target being the same path.
                     if (IsCutWaterMark)
                     {
-                        WaterMarkTagger.AddWaterMark(Regex.Replace(RunData.RunDataMgr.login.mobileName, @"(\d{3})\d{4}(\d{4})", "$1****$2"), filePath, filePath, -30);
+                        WaterMarkTagger.AddWaterMark(Regex.Replace(RunDataMgr.login.mobileName, @"(\d{3})\d{4}(\d{4})", "$1****$2"), filePath, filePath, -30);
                     }
                     if (SaveSettingData.IsSnapshotEditing)
                     {
@@ -873,7 +874,7 @@ namespace CyveNo.Views.CloudVideoPlay
                         LogHelper.WriteLog("没有获取到网络视频列表数据", LogType.Error);
                         this.VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.NoVideoData);
                     }
-                    else if (regionItem.playType == PlayType.Url)
+                    else
                     { //摄像头、iDVR设备、云存储
                         this.IsZoomEnable = false;
                         AsyncExecuteHelper.AsyncExecuteWaitForSeconds("打开云存视频", () =>

@@ -29,6 +29,7 @@ using System.IO;
 using System.Net.Cache;
 using System.Windows.Media.Imaging;
 using static DrareTra.Contracts.IVlcPlayer;
+using PlayType = CyveNo.Views.CloudVideoPlay.Model.PlayType;
 
 namespace CyveNo.Views.CloudVideoPlay
 {
@@ -172,7 +173,7 @@ namespace CyveNo.Views.CloudVideoPlay
 			SwitchView(ViewIdx.AutoPlayNextTip);
 		}
 		//播放不支持回调
-		private void CallBackPlaybackTypeNotSupportNotify(object obj)
+		public void CallBackPlaybackTypeNotSupportNotify(object obj)
 		{
 			// The payload is an object array whose first element is the PlayType.
 			var playType = (PlayType)(obj as object[])[0];
@@ -273,7 +274,7 @@ namespace CyveNo.Views.CloudVideoPlay
 						((MenuItem)ContextMenu.Items[3]).IsEnabled = !itemVm.IsPauseEnable;
 						((MenuItem)ContextMenu.Items[5]).IsEnabled = !itemVm.IsPauseEnable;
 						break;
-					case nameof(CloudPlayerBlockItemVM.IsRecording):
+					case "IsRecording":
 						((MenuItem)ContextMenu.Items[3]).Header = itemVm._videoToolAddin.IsRecording ? "停止录像" : "开始录像";
 						break;
 					case nameof(CloudPlayerBlockItemVM.IsVolumeEnable):
@@ -1254,7 +1255,7 @@ namespace CyveNo.Views.CloudVideoPlay
             (DataContext as PlaybackBlockItemViewModel).Seek(targetValue);
         }
         /// <summary>
-        /// Walks up to the enclosing CloudPlayerMainForm and takes the player host at index Id in
+        /// Walks up to the enclosing Alpha window and takes the player host at index Id in
         /// GridAgreegate, so Id must equal this tile's position in that grid.
         /// </summary>
         private void LocateMovement()
@@ -1265,13 +1266,13 @@ namespace CyveNo.Views.CloudVideoPlay
             var parentControl = VisualTreeHelper.GetParent(cloudControl);
             while (parentControl != null)
             {
-                if (parentControl is CloudPlayerMainForm)
+                if (parentControl is Alpha)
                     break;
                 parentControl = VisualTreeHelper.GetParent(parentControl);
             }
-            if (parentControl is CloudPlayerMainForm)
+            if (parentControl is Alpha)
             {
-                var path = ((CloudPlayerMainForm)parentControl).bckgnd;
+                var path = ((Alpha)parentControl).bckgnd;
 
                 if (path != null && (path.Content as Grid).Children != null && (path.Content as Grid).Children.Count > 0 && (path.Content as Grid).Children[0] is FastPlayerHostAgreegate)
                 {
@@ -1279,7 +1280,8 @@ namespace CyveNo.Views.CloudVideoPlay
                     if (agreegate != null)
                     {
                         var playerHost = agreegate.GridAgreegate.Children[seq] as PlayerHost;
-                        m_TableLayoutPanel = playerHost.CloudVlcPlayersFormCtl;
+                        var formCtl = playerHost.CloudVlcPlayersFormCtl;
+                        m_TableLayoutPanel = formCtl.Controls.Count > 0 ? formCtl.Controls[0] as TableLayoutPanel : null;
                     }
                 }
             }

@@ -279,7 +279,7 @@ namespace CyveNo.Views.DecodingOnWall
             catch (Exception exception)
             {
                 Console.WriteLine(exception.ToString());
-                exception.Error();
+                LogHelperExtends.Error(exception);
             }
             finally
             {
@@ -343,7 +343,7 @@ namespace CyveNo.Views.DecodingOnWall
             }
             catch (Exception e)
             {
-                e.Error();
+                LogHelperExtends.Error(e);
                 return false;
             }
         }

@@ -47,6 +47,8 @@ namespace CyveNo.Views.FaceAI
             // The tree's no-data tip is set after the view model is created and after
             // InitializeComponent has built MyDeviceTree.
             VM = new FaceAlarmEventVM();
+            // 左侧AI设备树: 树的VM按设备AI能力类型创建
+            MyDeviceTree.DataContext = new AIDeviceListVM(CommonDefinePar.DeviceAbilityType.CEMARA_ABILITY_AI);
             this.SetDeviceTreeNoDataViewBinding();
         }
 

@@ -44,6 +44,9 @@ namespace CyveNo.Views.FaceAI
             // there.
             InitPageSizes();
             VM = new FaceSettingVM();
+            // 左侧AI设备树: 树的VM按设备AI能力类型创建, 选中节点交给 MyDeviceTree_SelectedNodeChanged
+            MyDeviceTree.DataContext = new AIDeviceListVM(CommonDefinePar.DeviceAbilityType.CEMARA_ABILITY_AI);
+            MyDeviceTree.SelectedItemChanged += (sender, e) => MyDeviceTree_SelectedNodeChanged(e.NewValue as CameraItemVM);
             this.SetDeviceTreeNoDataViewBinding();
         }
 

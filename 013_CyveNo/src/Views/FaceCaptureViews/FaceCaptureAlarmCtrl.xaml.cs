@@ -43,6 +43,9 @@ namespace CyveNo.Views.FaceCaptureViews
         {
             InitializeComponent();
             VM = new FaceCaptureAlarmEventVM();
+            // 左侧AI设备树: 树的VM按设备AI能力类型创建, 选中节点交给 MyDeviceTree_SelectedNodeChanged
+            MyDeviceTree.DataContext = new AIDeviceListVM(CommonDefinePar.DeviceAbilityType.CEMARA_ABILITY_CAPTURE);
+            MyDeviceTree.SelectedItemChanged += (sender, e) => MyDeviceTree_SelectedNodeChanged(e.NewValue as CameraItemVM);
             SetDeviceTreeNoDataViewBinding();
         }
 

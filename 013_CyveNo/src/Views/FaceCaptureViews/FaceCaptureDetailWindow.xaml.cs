@@ -23,6 +23,8 @@ namespace CyveNo.Views.FaceCaptureViews
             InitializeComponent();
             this.VM = new FaceCaptureDetailVM();
             this.VM.SetFaceCaptureDetailCmd.Execute(faceModel);
+            // The captured face shown here is the picture that AddBtn_Click hands to the face library.
+            ImgCatchPatImage.Source = faceModel?.CatchPatImageUrl;
         }
         //关闭窗口
         private void Close_Click(object sender, RoutedEventArgs e)

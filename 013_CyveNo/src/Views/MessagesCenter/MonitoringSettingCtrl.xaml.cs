@@ -8,6 +8,14 @@ namespace CyveNo.Views.MessagesCenter
     /// </summary>
     public partial class MonitoringSettingCtrl : UserControl
     {
+        /// <summary>
+        /// 消息中心的页签, 值为 tabMessageCenter 中的索引
+        /// </summary>
+        public enum ItemType
+        {
+            AI = 2,
+        }
+
         public MonitoringSettingCtrl()
         {
             InitializeComponent();

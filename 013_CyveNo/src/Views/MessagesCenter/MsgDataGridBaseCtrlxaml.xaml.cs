@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using CyveNo.Views.MessagesCenter.Vms;
 
 namespace CyveNo.Views.MessagesCenter
 {
@@ -10,6 +11,9 @@ namespace CyveNo.Views.MessagesCenter
         public MsgDataGridBaseCtrlxaml()
         {
             InitializeComponent();
+            // The view model of the hosting message page fills leftColumn, so it is handed this
+            // control as soon as the control takes its data context.
+            DataContextChanged += (sender, e) => (DataContext as MsgDataGridBaseVM)?.getWin(this);
         }
     }
 }

@@ -114,6 +114,16 @@ namespace CyveNo.Views.MessagesCenter
             // The popup is only opened here. The shown code never sets IsOpen back to false.
             this.endTime_Popup.IsOpen = true;
         }
+
+        private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            Vm.ListBox_SelectionChanged(sender, e);
+        }
+
+        private void DatePicker_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
+        {
+            Vm.DatePicker_SelectedDateChanged(sender, e);
+        }
     }
 
     /// <summary>

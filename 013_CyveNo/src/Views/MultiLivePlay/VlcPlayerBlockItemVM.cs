@@ -1447,7 +1447,7 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 // The setter also copies the value to TalleViaCommon.
                 _resolutionTypeEnum = value;
-                TalleViaCommon.defaultSettingResolution = value;
+                TalleViaCommon.defaultSettingResolution = (DrareTra.Helpers.ResolutionTypeEnum)value;
             }
         }
         #endregion
@@ -1593,16 +1593,16 @@ namespace CyveNo.Views.MultiLivePlay
         public void SetAspectRatio(int width, int height)
         {
 
-            // Only 32:9 selects mode 2. Every other width and height falls back to 0.
+            // Only 32:9 is set as such. Every other width and height falls back to the player's default.
             IVlcPlayer player = this.VlcPlayerCtl.VlcPlayer;
             if (player != null)
             {
                 if ((width == 32) && (height == 9))
                 {
-                    player.VideoSetAspectRatio(2); // 32:9
+                    player.VideoSetAspectRatio("32:9");
                 }
                 else
-                    player.VideoSetAspectRatio(0);
+                    player.VideoSetAspectRatio(null);
             }
         }
 
@@ -3059,7 +3059,7 @@ namespace CyveNo.Views.MultiLivePlay
             IsVoiceIntercomPer = (qryDevicePer.voiceIntercomPer == 1 || qryDevicePer.voiceIntercomPer == -1);
             IsSdOrRecordPer = (qryDevicePer.sdOrRecordPer == 1 || qryDevicePer.sdOrRecordPer == -1);
             IsIfEnabled = (qryDevicePer.ifEnabled == 1 || qryDevicePer.ifEnabled == -1);
-            IsAiServicePer = (qryDevicePer.aiServicePer == 1 || qryDevicePer.aiServicePer == -1);
+            IsAiServicePer = (qryDevicePer.aiServicePer == "1" || qryDevicePer.aiServicePer == "-1");
 
             // roleType 4 is limited to its allotted hours. Outside them the tile closes, and the
             // notice is skipped during patrol.
@@ -3608,7 +3608,7 @@ namespace CyveNo.Views.MultiLivePlay
         public DateTime GetPlayUrlTime;
         public VlcPlayerBlockItemVM(IVlcPlayerCtl vlcCtl, VlcPlayerLayerItem layer)
         {
-            VlcPlayerCtl = vlcCtl;
+            VlcPlayerCtl = (VlcPlayerPanelItem)vlcCtl;
             LayerItem = layer;
             m_ReconnectTimer = new System.Timers.Timer();
             m_ReconnectTimer.AutoReset = true;

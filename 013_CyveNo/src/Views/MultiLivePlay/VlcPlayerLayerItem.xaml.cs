@@ -1496,7 +1496,7 @@ using System.Windows.Threading;
                 case "刷新视窗":
                     TalleViaLogHelper.AddTalleViaLogByAction("02010504", "实时视频_监控目录_图像右键_刷新视窗");
 
-                    blockItem.TSIndex = TimerInterval.wait5Sec;
+                    blockItem.TSIndex = VlcPlayerBlockItemVM.TimerInterval.wait5Sec;
                     // This ties the play info to this tile's id before the stream is reopened.
                     blockItem.PlayInfo.index = blockItem.Id;
                     blockItem.FirstClick = true;
@@ -1521,13 +1521,13 @@ using System.Windows.Threading;
                     mItem.Header = resolution == ResolutionTypeEnum.BD ? "切换至高清" : "切换至标清";
                     break;
                 case "云台控制":
-                    blockItem.SwitchCameraPanEnable();
+                    blockItem.SwitchCameraPanEnable(null);
                     break;
                 case "变焦/变倍":
-                    blockItem.SwitchFocusZoomPanEnable();
+                    blockItem.SwitchFocusZoomPanEnable(null);
                     break;
                 case "云台/变焦":
-                    blockItem.SwitchFocusZoomAndCameraPanEnable();
+                    blockItem.SwitchFocusZoomAndCameraPanEnable(null);
                     break;
                 case "视频画面设置":
                     TalleViaLogHelper.AddTalleViaLogByAction("02010506", "实时视频_监控目录_图像右键_视频画面设置");
@@ -1561,7 +1561,7 @@ using System.Windows.Threading;
                     {
                         blockItem.SwitchVoiceIntercom(this.Id);
                         return true;
-                    });
+                    }, 0);
                     break;
                 case "获取设备信息":
                     TalleViaLogHelper.AddTalleViaLogByAction("02010507", "实时视频_监控目录_图像右键_获取设备信息");
@@ -1692,7 +1692,7 @@ using System.Windows.Threading;
                 }
             }
 
-            var snapPictureItemVM = e.Data.GetData(typeof(SnapPictureItemVM)) as SnapPictureItemVM;
+            var snapPictureItemVM = e.Data.GetData(typeof(PreviewLivePlayVM.SnapPictureItemVM)) as PreviewLivePlayVM.SnapPictureItemVM;
             // A camera dragged from a device list (DragHelper) comes as the CameraItemVM itself.
             var cameraItemVM = snapPictureItemVM?.cameraItemVM ?? e.Data.GetData(typeof(CameraItemVM)) as CameraItemVM;
             if (cameraItemVM == null)

@@ -32,6 +32,7 @@ using CyveNo.SaveData;
 using DrareTra;
 using IModelDataHandle.NetData.CloudEyes;
 using System.Configuration;
+using IModelDataHandle.Remote;
 
 namespace CyveNo.Views.MultiLivePlay
 {

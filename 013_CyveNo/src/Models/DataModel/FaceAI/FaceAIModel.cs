@@ -11,13 +11,21 @@ namespace CyveNo.Models.DataModel.FaceAI
         NotSent = 0,
         Sending,
         Success,
-        Failed
+        Failed,
+        /// <summary>
+        /// 未下发(同 NotSent)
+        /// </summary>
+        None = NotSent
     }
     /// <summary>
     /// 设备操作状态
     /// </summary>
     public enum OpeartorStatus
     {
+        /// <summary>
+        /// 无操作
+        /// </summary>
+        None = -1,
         /// <summary>
         /// 发送消息
         /// </summary>

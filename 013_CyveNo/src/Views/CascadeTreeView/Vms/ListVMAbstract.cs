@@ -1519,7 +1519,7 @@ namespace CyveNo.Views.CascadeTreeView.Vms
             }
             userInfor.currentDevice = item.DisplayName;
 
-            SquaredAction.UserToMultiPlay(userInfor);
+            SquaredAction.UserToMultiPlay(userInfor, -1);
         }
         #endregion
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -80,6 +81,81 @@ namespace CyveNo.Views.CascadeTreeView.Widgets
         {
             add => AddHandler(SearchChangedEvent, value);
             remove => RemoveHandler(SearchChangedEvent, value);
+        }
+
+        /// <summary>
+        /// Raised when the search type shown changes, by the type popup or by a caller.
+        /// </summary>
+        public event EventHandler<FunctionEventArgs<SearchTreeModel>> NotifySearchTypeChanged;
+
+        /// <summary>
+        /// Raised when an AI service (package) is picked from the AI list.
+        /// </summary>
+        public event EventHandler<FunctionEventArgs<SearchTreeModel>> AiItemSelecedChanged;
+
+        /// <summary>
+        /// The search type shown: "目录", "设备", "设备码" or "AI服务".
+        /// </summary>
+        public string searchType
+        {
+            get => txtSearchType.Text;
+            set
+            {
+                if (txtSearchType.Text == value)
+                {
+                    return;
+                }
+                txtSearchType.Text = value;
+                NotifySearchTypeChanged?.Invoke(this, new FunctionEventArgs<SearchTreeModel>(CreateSearchModel()));
+            }
+        }
+
+        /// <summary>
+        /// aiType of the AI service searched for.
+        /// </summary>
+        public string AiSearchType { get; set; }
+
+        /// <summary>
+        /// aiName of the AI service searched for.
+        /// </summary>
+        public string AiName { get; set; }
+
+        public Visibility AiPackagesVisibility
+        {
+            get => lbAiPackages.Visibility;
+            set => lbAiPackages.Visibility = value;
+        }
+
+        /// <summary>
+        /// The AI services offered in the AI list.
+        /// </summary>
+        public IEnumerable ItemsSource
+        {
+            get => lbAiPackages.ItemsSource;
+            set => lbAiPackages.ItemsSource = value;
+        }
+
+        private SearchTreeModel CreateSearchModel()
+        {
+            return new SearchTreeModel
+            {
+                searchContent = txtSearch.Text.Trim(),
+                searchType = txtSearchType.Text,
+                PackageType = AiSearchType
+            };
+        }
+
+        private void lbAiPackages_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var ability = lbAiPackages.SelectedItem as IModelDataHandle.NetData.CloudEyes.AIPackageSearch.DeviceAiAbility;
+            if (ability == null)
+            {
+                return;
+            }
+            AiSearchType = ability.aiType;
+            AiName = ability.aiName;
+            txtSearchType.Text = "AI服务";
+            AiItemSelecedChanged?.Invoke(this, new FunctionEventArgs<SearchTreeModel>(CreateSearchModel()));
         }
         #endregion
 
@@ -173,7 +249,7 @@ namespace CyveNo.Views.CascadeTreeView.Widgets
         {
             // The label is set before any popup handling, so the choice applies even if the method
             // returns early below.
-            this.txtSearchType.Text = "目录";
+            this.searchType = "目录";
             if (obj != null)
             {
                 CALVOTEC.Views.Controls.IconTextButton btn = obj as CALVOTEC.Views.Controls.IconTextButton;
@@ -207,7 +283,7 @@ namespace CyveNo.Views.CascadeTreeView.Widgets
 
         private void HandleDeviceSearchSelected(Object obj)
         {
-            this.txtSearchType.Text = "设备";
+            this.searchType = "设备";
             if (obj != null)
             {
                 CALVOTEC.Views.Controls.IconTextButton btn = obj as CALVOTEC.Views.Controls.IconTextButton;
@@ -235,7 +311,7 @@ namespace CyveNo.Views.CascadeTreeView.Widgets
 
         private void HandleUidSearchSelected(Object obj)
         {
-            this.txtSearchType.Text = "设备码";
+            this.searchType = "设备码";
             if (obj != null)
             {
                 CALVOTEC.Views.Controls.IconTextButton btn = obj as CALVOTEC.Views.Controls.IconTextButton;

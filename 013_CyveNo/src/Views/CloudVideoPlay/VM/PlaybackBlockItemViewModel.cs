@@ -41,6 +41,7 @@ using CyveNo.Views.CloudVideoPlay.Model;
 using CyveNo.Views.CloudVideoPlay.Strategy;
 using CyveNo.Views.WorkBenchs;
 using PlayType = DrareTra.Contracts.PlayType;
+using NetDataBase = IModelDataHandle.NetData.NetDataBase;
 using NetData = IModelDataHandle.NetData;
 
 #nullable disable
@@ -1618,8 +1619,8 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       if (s_QryDevicePer.code == 0)
       {
         this.MarkContent = Regex.Replace(IModelDataHandle.RunData.RunDataMgr.login.mobileName, "(\\d{3})\\d{4}(\\d{4})", "$1****$2");
-        this.VoicePermission = 1 == s_QryDevicePer.data.voicePer || -1 == s_QryDevicePer.data.voicePer;
-        this.PlaybackPictureEnable = 1 == s_QryDevicePer.data.backSeePer || -1 == s_QryDevicePer.data.backSeePer;
+        this.VoicePermission = "1" == s_QryDevicePer.data.voicePer || "-1" == s_QryDevicePer.data.voicePer;
+        this.PlaybackPictureEnable = "1" == s_QryDevicePer.data.backSeePer || "-1" == s_QryDevicePer.data.backSeePer;
         this.DeviceCascadingPermissionSource = Convert.ToInt32(s_QryDevicePer.data.source);
         this.IsShowWaterMark = 1 == s_QryDevicePer.data.playWaterPer || -1 == s_QryDevicePer.data.playWaterPer;
         this.IsCutWaterMark = 1 == s_QryDevicePer.data.cutWaterPer || -1 == s_QryDevicePer.data.cutWaterPer;
@@ -1627,7 +1628,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         this.IsSupportRecord = 1 == s_QryDevicePer.data.recordPer || -1 == s_QryDevicePer.data.recordPer;
         this.IsSdOrRecordPer = 1 == s_QryDevicePer.data.sdOrRecordPer || -1 == s_QryDevicePer.data.sdOrRecordPer;
         this.IsIfEnabled = 1 == s_QryDevicePer.data.ifEnabled || -1 == s_QryDevicePer.data.ifEnabled;
-        this.IsAiServicePer = 1 == s_QryDevicePer.data.aiServicePer || -1 == s_QryDevicePer.data.aiServicePer;
+        this.IsAiServicePer = "1" == s_QryDevicePer.data.aiServicePer || "-1" == s_QryDevicePer.data.aiServicePer;
         string str1 = this.FileSource == PlayType.VideoPlayCloudPlayback ? "暂无回看权限" : "暂无卡回看权限";
         if (!this.IsIfEnabled)
         {
@@ -1781,7 +1782,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   {
     this.VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PlayerStateReconnect);
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
-    string json = JsonConvert.SerializeObject((object) new q<string, int>(this.CameraItem?.id, 5));
+    string json = JsonConvert.SerializeObject((object) new { deviceId = this.CameraItem?.id, type = 5 });
     dictionary.Add("reqParam", json);
     EventMgr.AddListener(NetData.CloudEyes.S_GetDeviceAbility2ForPlayback._ID, new EventCallBack(this.OnGetDeviceAbility2ForPlayback));
     HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceAbility2ForPlayback._ID, NetData.CloudEyes.S_GetDeviceAbility2ForPlayback._URL, dictionary, new object[1]
@@ -2349,10 +2350,10 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       else
       {
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        string json = JsonConvert.SerializeObject((object) new u<List<string>>(new List<string>()
+        string json = JsonConvert.SerializeObject((object) new { deviceIds = new List<string>()
         {
           this.CameraItem?.id
-        }));
+        } });
         dictionary.Add("reqParam", json);
         EventMgr.AddListener(NetData.CloudEyes.S_BatchGetDidStatus._ID, new EventCallBack(this.OnBatchGetDidStatus));
         HttpMgr.SendPost(NetData.CloudEyes.S_BatchGetDidStatus._ID, NetData.CloudEyes.S_BatchGetDidStatus._URL, dictionary, new object[3]
@@ -2410,7 +2411,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   private void WakeupDevice()
   {
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
-    string json = JsonConvert.SerializeObject((object) new v<string, string>(this.CameraItem?.id, "1"));
+    string json = JsonConvert.SerializeObject((object) new { deviceId = this.CameraItem?.id, status = "1" });
     dictionary.Add("reqParam", json);
     HttpMgr.SendPost(NetData.CloudEyes.S_SetDeviceSwitchStatus._ID, NetData.CloudEyes.S_SetDeviceSwitchStatus._URL, dictionary);
   }

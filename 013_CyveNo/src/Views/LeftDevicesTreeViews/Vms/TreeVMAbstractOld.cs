@@ -364,7 +364,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                 currentDevice = item.DisplayName,
                 latitude = item.Latitude,
                 longitude = item.Longitude
-            });
+            }, -1);
         }
 
         /// <summary>

@@ -378,7 +378,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Widgets
                 FocusZoomPan.IsFocusControl = true;
                 EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_FocusControl._ID, FocusZoomPanCtrl.CallBackFocusControl);
                 EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, FocusZoomPanCtrl.CallBackFocusControl);
-                SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Plus));
+                SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Plus), null);
             }
         }
         /// <summary>
@@ -393,7 +393,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Widgets
                 FocusZoomPan.IsFocusControl = true;
                 EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_FocusControl._ID, FocusZoomPanCtrl.CallBackFocusControl);
                 EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, FocusZoomPanCtrl.CallBackFocusControl);
-                SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Minus));
+                SquaredAction.NotifyFocusControl(Convert.ToInt32(FocusControlType.Minus), null);
             }
         }
         /// <summary>
@@ -409,7 +409,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Widgets
                 FocusZoomPan.IsZoomControl = true;
                 EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ZoomControl._ID, FocusZoomPanCtrl.CallBackZoomControl);
                 EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, FocusZoomPanCtrl.CallBackZoomControl);
-                SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Plus));
+                SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Plus), null);
             }
         }
         /// <summary>
@@ -424,7 +424,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Widgets
                 FocusZoomPan.IsZoomControl = true;
                 EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ZoomControl._ID, FocusZoomPanCtrl.CallBackZoomControl);
                 EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_ExecutePTZ._ID, FocusZoomPanCtrl.CallBackZoomControl);
-                SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Minus));
+                SquaredAction.NotifyZoomControl(Convert.ToInt32(ZoomControlType.Minus), null);
             }
         }
 

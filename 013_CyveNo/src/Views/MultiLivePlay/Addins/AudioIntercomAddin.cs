@@ -496,7 +496,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 						S_GetVideoSecurityCode pData = args[0] as S_GetVideoSecurityCode;
 						if (pData.code != 0)
 						{
-							NetDataCommon.ShowNetMsg(pData, "");
+							NetDataCommon.ShowNetMsg(pData);
 						}
 						else
 						{
@@ -1316,7 +1316,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
         public static void voiceTalkStatusCallback(KjPCSdk.VOICE_TALK_STATUS status, ref IntPtr p, KjPCSdk.VOICE_TALK_ERROR_CODE errCode, [MarshalAs(UnmanagedType.LPStr)] string errMsg)
         {
             m_CallBackStatus_PCSDK = status;
-            LogHelper.WriteLog(String.Format("4.0设备{0}回调状态：{1}；errCode：{2}；errMsg：{3}", m_deviceUid, status, errCode, errMsg), LogType.Server);
+            LogHelper.WriteLog(String.Format("4.0设备{0}回调状态：{1}；errCode：{2}；errMsg：{3}", string.Empty, status, errCode, errMsg), LogType.Server);
             switch (status)
             {
                 case KjPCSdk.VOICE_TALK_STATUS.VOICE_TALK_STATUS_CONNECT_FAILED:

@@ -500,7 +500,7 @@ namespace CyveNo.Views.Patrol.VM
             if (null == getPage.data.list)
                 return;
             ObservableCollection<PatrolDBManagementModel> ChangedCollection = new ObservableCollection<PatrolDBManagementModel>();
-            foreach (DeviceBaseDto lostItem in getPage.data.list)
+            foreach (IModelDataHandle.ResponseModel.AI.DeviceBaseDto lostItem in getPage.data.list)
             {
                 PatrolDBManagementModel temp = new PatrolDBManagementModel();
                 temp.DeviceName = lostItem.deviceName;

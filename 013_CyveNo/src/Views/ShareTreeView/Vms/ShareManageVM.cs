@@ -89,7 +89,7 @@ namespace CyveNo.Views.ShareTreeView.Vms
             // window has closed.
             EventMgr.AddListener(EventId.NotifyActivateDone, ActivateDoneCallBack);
             EventMgr.AddListener(EventId.NotifyRefreshDeviceShareWindow, RefreshDeviceShareCallBack);
-            EventMgr.AddListener((int)S_RemoveShare._ID, RemoveShareCallBack);
+            EventMgr.AddListener(S_RemoveShare._ID, RemoveShareCallBack);
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace CyveNo.Views.ShareTreeView.Vms
         /// <param name="obj"></param>
         private void WindowsClose_Excute(object obj)
         {
-            EventMgr.RemoveListener((int)S_RemoveShare._ID, RemoveShareCallBack);
+            EventMgr.RemoveListener(S_RemoveShare._ID, RemoveShareCallBack);
             EventMgr.RemoveListener(EventId.NotifyActivateDone, ActivateDoneCallBack);
             EventMgr.RemoveListener(EventId.NotifyRefreshDeviceShareWindow, RefreshDeviceShareCallBack);
         }
@@ -170,7 +170,7 @@ namespace CyveNo.Views.ShareTreeView.Vms
             {
                 this.LoadingVisiable = Visibility.Visible;
             }
-            HttpMgr.SendPost((int)S_GetShareDeviceList._ID, S_GetShareDeviceList._URL);
+            HttpMgr.SendPost(S_GetShareDeviceList._ID, S_GetShareDeviceList._URL);
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace CyveNo.Views.ShareTreeView.Vms
             // The list is requested again even after a failure. The overlay raised in
             // ViewOpeartorExcute is cleared by the refresh callback on success, or just above on
             // error.
-            HttpMgr.SendPost((int)S_GetShareDeviceList._ID, S_GetShareDeviceList._URL);
+            HttpMgr.SendPost(S_GetShareDeviceList._ID, S_GetShareDeviceList._URL);
         }
         /// <summary>
         /// 刷新分享管理界面回调
@@ -247,7 +247,7 @@ namespace CyveNo.Views.ShareTreeView.Vms
                         {"hostPhoneId",dataModel.HostPhoneId },
                         {"sharePhoneList",LoginUserModel.phone }
                     };
-                    HttpMgr.SendPost((int)S_RemoveShare._ID, S_RemoveShare._URL, dic);
+                    HttpMgr.SendPost(S_RemoveShare._ID, S_RemoveShare._URL, dic);
                 }
             }
         }
