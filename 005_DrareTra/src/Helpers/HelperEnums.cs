@@ -92,6 +92,9 @@ namespace DrareTra.Helpers
         ErrorPush = 42, // 推送错误
         FILE = 43, // 文件操作
         Call = 44, // 呼叫
+        用户操作 = OPERATION,
+        错误日志 = Error,
+        网络日志 = HttpInfo,
     }
 
     /// <summary>

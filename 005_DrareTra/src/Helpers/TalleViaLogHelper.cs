@@ -53,19 +53,19 @@ namespace DrareTra.Helpers
         /// <summary>
         /// 接口结果或页面动作的埋点
         /// </summary>
-        /// <param name="pNetData">接口返回对象，可为空</param>
+        /// <param name="snt">接口返回对象，可为空</param>
         /// <param name="pCode">埋点编码</param>
         /// <param name="pUrl">接口地址</param>
         /// <param name="pAction">动作名</param>
         /// <param name="pDeviceCode">设备编号</param>
         /// <param name="pEt">附加信息</param>
-        public static void AddTalleViaLog(object pNetData, string pCode, string pUrl, string pAction = "", string pDeviceCode = "", string pEt = null)
+        public static void AddTalleViaLog(object snt, string pCode, string pUrl, string pAction = "", string pDeviceCode = "", string pEt = null)
         {
             TalleViaLogModel _model = CreateModel(pCode, pAction, pDeviceCode, pEt);
             _model.url = pUrl ?? "";
-            if (pNetData != null)
+            if (snt != null)
             {
-                JObject _data = JObject.FromObject(pNetData);
+                JObject _data = JObject.FromObject(snt);
                 _model.ri = (string)_data["ri"] ?? "";
                 _model.msg = (string)_data["msg"] ?? "";
                 _model.at = (int?)_data["at"] ?? 0;

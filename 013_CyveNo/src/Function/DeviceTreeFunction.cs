@@ -266,7 +266,7 @@ namespace CyveNo.Function
             return objimgs;
         }
 
-        public static void SetGroupIsMult(ObservableCollection<CameraItemVM> input, bool enable, string filter = null)
+        public static void SetGroupIsMult(ObservableCollection<CameraItemVM> input, bool enable = false, string filter = null)
         {
             if (input == null || input.Count < 1)
             {
@@ -285,7 +285,7 @@ namespace CyveNo.Function
         /// <param name="input"></param>
         /// <param name="enable"></param>
         /// <param name="filter"></param>
-        public static void SetDeviceTreeCheckBoxEnable(ObservableCollection<CameraItemVM> input, bool enable, string filter = null)
+        public static void SetDeviceTreeCheckBoxEnable(ObservableCollection<CameraItemVM> input, bool enable = false, string filter = null)
         {
             if (input == null || input.Count < 1)
             {
@@ -313,7 +313,7 @@ namespace CyveNo.Function
             }
         }
 
-        public static void SetDeviceTreeCheckBoxCheck(ObservableCollection<CameraItemVM> input, bool enable, List<string> filter = null)
+        public static void SetDeviceTreeCheckBoxCheck(ObservableCollection<CameraItemVM> input, bool enable = false, List<string> filter = null)
         {
             if (input == null || input.Count < 1)
             {
@@ -790,7 +790,7 @@ namespace CyveNo.Function
         }
 
         //判断是否包含某此关键字，true包含，false不包含
-        public static bool IsContainsSpecailWord(string groupName)
+        public static bool IsContainsSpecailWord(this string groupName)
         {
             // Accepts only hyphens, CJK ideographs U+4E00 to U+9FA5, ASCII digits and ASCII
             // letters. Spaces, underscores and the empty string all return true. A null name
@@ -1157,7 +1157,7 @@ namespace CyveNo.Function
         /// </summary>
         /// <param name="Children"></param>
         /// <param name="isCheckBoxEnable"></param>
-        public static void LoadAgain(ObservableCollection<CameraItemVM> Children, bool isCheckBoxEnable = false)
+        public static void LoadAgain(this ObservableCollection<CameraItemVM> Children, bool isCheckBoxEnable = false)
         {
             if (Children == null || Children.Count < 1)
             {

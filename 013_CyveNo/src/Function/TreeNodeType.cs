@@ -80,6 +80,13 @@ namespace CyveNo
     public enum DeviceSource
     {
         IPC统一SDK = 12,
+        人脸球机 = 14,
+        测试人脸球机 = 15,
+        无人机 = 16,
+        海康汽车球机 = 17,
+        萤石 = 18,
+        微消防服务器 = 19,
+        级联服务器 = 21,
         /// <summary>
         /// GB35114 国密设备，只有 deviceSource 20 显示 35114 标识
         /// </summary>

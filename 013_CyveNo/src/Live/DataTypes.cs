@@ -12,7 +12,12 @@ namespace CyveNo.Live
         TurnLeft = 3,
         TurnRight = 4,
         TurnClose,//变近
-        TurnFar//变远
+        TurnFar,//变远
+        TurnLeftUp,//左上
+        TurnLeftDown,//左下
+        TurnRightUp,//右上
+        TurnRightDown,//右下
+        TurnStart//开始调整
     }
 
     /// <summary>

@@ -35,6 +35,10 @@ namespace CyveNo.SaveData
         /// </summary>
         public static int LocalFileMaxSize = 30;
         /// <summary>
+        /// 在线录音的最长时长(分钟)
+        /// </summary>
+        public static int AudioFileMaxLength = 5;
+        /// <summary>
         /// The order of the checks matters. SlowSpeed is checked against the FastSpeed already
         /// validated, and NormalSpeed against both. For example, Fast 100, Slow 200, Normal 150
         /// gives Slow -250 and Normal 0. A missing key reads as -1, which passes the speed range

@@ -27,6 +27,10 @@ namespace CyveNo.SaveData
         /// </summary>
         public static readonly Dictionary<string, NetDataMenuList> m_MenuListDict = new Dictionary<string, NetDataMenuList>();
         public static readonly Dictionary<string, AppService> m_AppListDict = new Dictionary<string, AppService>();
+        /// <summary>
+        /// 政企(行业)应用
+        /// </summary>
+        public static readonly Dictionary<string, AppService> m_IndustryAppListDict = new Dictionary<string, AppService>();
         public static readonly Dictionary<string, AiAbilityDto> m_AIListDict = new Dictionary<string, AiAbilityDto>();
         private static SaveMenuListData m_Instance = null;
         /// <summary>

@@ -1639,7 +1639,7 @@ namespace CyveNo.VM
                     IsLogoChianNet = Visibility.Collapsed;
                 }
             }
-            else if (input == LogoEnum.TelvoVio)
+            else if (input == LogoEnum.ChinaNet)
             {
                 if (IsLogoChianNet != Visibility.Visible)
                 {

@@ -25,6 +25,11 @@ namespace CyveNo.VM
         private IJavascriptCallback m_setLocationStateCallBack;
         private IJavascriptCallback m_setLocationCallBack;
 
+        /// <summary>
+        /// 网页是否已注册设置云图片的回调
+        /// </summary>
+        public bool m_IsLoadSetCloudImagesEvent;
+
         public static ScriptCallbackManager GetInstance()
         {
             if (m_Instance == null)

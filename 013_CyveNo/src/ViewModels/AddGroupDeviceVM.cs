@@ -274,7 +274,7 @@ namespace CyveNo.ViewModels
             CameraItemVM m_currentItem = null;
 
 #if(DEBUG)
-            LogHelper.SimpleLogHelper.Debug($"区域下设备个数：{organizationDeviceItem.deviceModelList.Count()}");
+            LogHelper.WriteLog($"区域下设备个数：{organizationDeviceItem.deviceModelList.Count()}", LogType.Debug);
 #endif
             TreeThreadHelper treeThreadHelper = new TreeThreadHelper();
             AsyncExecuteHelper.AsyncExecuteContinueWith("分组管理-设备列表-逐步清空设备树数据", () => {
@@ -563,7 +563,7 @@ namespace CyveNo.ViewModels
             CameraItemVM m_currentItem = null;
 
 #if(DEBUG)
-            LogHelper.SimpleLogHelper.Debug($"区域下设备个数：{organizationDeviceItem.deviceModelList.Count()}");
+            LogHelper.WriteLog($"区域下设备个数：{organizationDeviceItem.deviceModelList.Count()}", LogType.Debug);
 #endif
             TreeThreadHelper treeThreadHelper = new TreeThreadHelper();
             AsyncExecuteHelper.AsyncExecuteContinueWith("分组管理-设备列表-逐步清空业务树数据", () => {

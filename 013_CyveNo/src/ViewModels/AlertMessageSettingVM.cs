@@ -31,12 +31,28 @@ namespace CyveNo.ViewModels
         /// Items are copied field by field so that unsaved edits never touch
         /// AlertMessageModel.Instance.allAlertTypeList.
         /// </summary>
-        public AlertMessageSettingVM()
+        public AlertMessageSettingVM() : this(null, null)
         {
+        }
+
+        /// <summary>
+        /// 原始的警情类型列表所在的模型，默认 AlertMessageModel.Instance
+        /// </summary>
+        private readonly AlertMessageModel m_OriModel;
+
+        /// <summary>
+        /// 要保存设置的设备；为空时取云录像列表的第一台设备
+        /// </summary>
+        private readonly string m_DeviceCode;
+
+        public AlertMessageSettingVM(AlertMessageModel ori, string deviceCode)
+        {
+            m_OriModel = ori ?? AlertMessageModel.Instance;
+            m_DeviceCode = deviceCode;
             this.AlertTypeList = new ObservableCollection<AlertMessageTypeItem>();
 
             //记录原始的警情类型列表
-            foreach (var item in AlertMessageModel.Instance.allAlertTypeList)
+            foreach (var item in m_OriModel.allAlertTypeList)
             {
                 AlertMessageTypeItem alertMessageTypeItem = new AlertMessageTypeItem();
                 alertMessageTypeItem.ID = item.ID;
@@ -88,7 +104,7 @@ namespace CyveNo.ViewModels
                 param.Add("alertTypeList",str);
                 // Only the first device's code is sent. An empty list makes FirstOrDefault return
                 // null, and this line throws.
-                param.Add("deviceCode", videos.FirstOrDefault().deviceCode);
+                param.Add("deviceCode", m_DeviceCode ?? videos.FirstOrDefault().deviceCode);
                 // This listener is registered once per save and removed in the handler, so each
                 // response is handled a single time.
                 EventMgr.AddListener(S_SetAlertMessageConfig._ID, HandleSaveAlertConfig);
@@ -125,7 +141,7 @@ namespace CyveNo.ViewModels
                     //用选中类型更新原始的类型列表数据项
                     foreach (var item in this.AlertTypeList)
                     {
-                        var find = AlertMessageModel.Instance.allAlertTypeList.FirstOrDefault(p => { return p.ID == item.ID; });
+                        var find = m_OriModel.allAlertTypeList.FirstOrDefault(p => { return p.ID == item.ID; });
                         if (find!=null)
                         {
                             find.Selected = item.Selected;

@@ -1263,6 +1263,49 @@ namespace CyveNo.ViewModels
         /// </summary>
         public List<IModelDataHandle.ResponseModel.AI.PackageInfo> PackageInfos;
 
+        /// <summary>
+        /// 分享类型，"1" 为别人分享给我的设备
+        /// </summary>
+        public string shareType;
+
+        /// <summary>
+        /// 节点类型(TreeNodeType 的取值)
+        /// </summary>
+        public static class NodeType
+        {
+            public const int Group = ViewModels.NodeType.Group;
+            public const int SuperGroup = ViewModels.NodeType.SuperGroup;
+            public const int Device = ViewModels.NodeType.Device;
+        }
+
+        private Visibility _prePageVis = Visibility.Collapsed;
+        /// <summary>
+        /// 上一页按钮是否显示
+        /// </summary>
+        public Visibility PrePageVis
+        {
+            get { return _prePageVis; }
+            set
+            {
+                _prePageVis = value;
+                OnPropertyChanged(() => PrePageVis);
+            }
+        }
+
+        private Visibility _nextPageVis = Visibility.Collapsed;
+        /// <summary>
+        /// 下一页按钮是否显示
+        /// </summary>
+        public Visibility NextPageVis
+        {
+            get { return _nextPageVis; }
+            set
+            {
+                _nextPageVis = value;
+                OnPropertyChanged(() => NextPageVis);
+            }
+        }
+
         private bool _isAiBind;
         /// <summary>
         /// 是否绑定了 AI 套餐

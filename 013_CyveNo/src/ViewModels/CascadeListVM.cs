@@ -123,6 +123,21 @@ namespace CyveNo.ViewModels
 
         private SearchTreeModel m_searchTreeModel;
 
+
+        /// <summary>
+
+        /// 记录搜索框当前的搜索类型和内容
+
+        /// </summary>
+
+        public void UpdateCurrentSearchMadel(SearchTreeModel searchTreeModel)
+
+        {
+
+            m_searchTreeModel = searchTreeModel;
+
+        }
+
         /// <summary>
         /// 右侧按钮command，刷新整个树
         /// </summary>

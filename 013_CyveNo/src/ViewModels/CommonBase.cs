@@ -387,6 +387,39 @@ namespace CyveNo.ViewModels
         /// </summary>
         public int OldSelectedTab { get; private set; }
 
+        /// <summary>
+        /// 主导航页签(SelectedTab 的取值)
+        /// </summary>
+        public enum EWorkSpaceTab
+        {
+            WorkBenchWorkSpace = 0,
+            PreViewWorkSpace = 1,
+            PlayBackWorkSpace = 2,
+            ElectronicMapWorkSpace = 3,
+            MessagesCenterWorkSpace = 4,
+            /// <summary>
+            /// 更多应用(画面异常巡检、客流统计所在的页面)
+            /// </summary>
+            PatrolManagementWorkSpace = 5,
+            AICenterWorkSpace = 6,
+            ManagementCenterWorkSpace = 7,
+        }
+
+        /// <summary>
+        /// 巡检管理页签(SelectedPatrolTab 的取值)
+        /// </summary>
+        public enum EPatrolManagementWorkSpaceTab
+        {
+            PatrolDBManagementWorkSpaceTab = 0,
+            PatrolAlarmEventWorkSpaceTab = 1,
+            PassengerStatisticsWorkSpaceTab = 2,
+        }
+
+        /// <summary>
+        /// 是否由其他页面跳转到云回放(双击设备回看时清除)
+        /// </summary>
+        public bool JumpCloud { get; set; }
+
         private int _selectedTreeTab = 0;
 
         public int SelectedTreeTab

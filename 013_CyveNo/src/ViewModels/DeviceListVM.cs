@@ -25,6 +25,14 @@ namespace CyveNo.ViewModels
         static readonly object padlock = new object();
         private DispatcherOperation m_DispatcherOperation = null;   //用于线程优化
         private SearchTreeModel m_searchTreeModel;
+
+        /// <summary>
+        /// 记录搜索框当前的搜索类型和内容
+        /// </summary>
+        public void UpdateCurrentSearchMadel(SearchTreeModel searchTreeModel)
+        {
+            m_searchTreeModel = searchTreeModel;
+        }
         #endregion
 
         #region 瞬态对象

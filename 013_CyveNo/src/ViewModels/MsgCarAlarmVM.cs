@@ -562,7 +562,7 @@ namespace CyveNo.ViewModels
             }
 
             //清空
-            DrareTra.Helpers.AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("清空车牌告警消息列表", () =>
+            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("清空车牌告警消息列表", () =>
             {
                 PageCount = 0;
                 TotalPage = 0;
@@ -624,7 +624,7 @@ namespace CyveNo.ViewModels
                 }
 
                 //加载到MessageList界面集合
-                DrareTra.Helpers.AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载车牌告警消息列表", () =>
+                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载车牌告警消息列表", () =>
                 {
                     // The page total and item total come from the server reply, not from the size
                     // of the cache.
@@ -666,7 +666,7 @@ namespace CyveNo.ViewModels
 
             if (_msg.data != null)
             {
-                DrareTra.Helpers.AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新车牌告警设备路径信息", () =>
+                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新车牌告警设备路径信息", () =>
                 {
                     // Every row on the current page with the same device code gets the region
                     // name. The list is copied with ToList before it is iterated.
@@ -854,7 +854,7 @@ namespace CyveNo.ViewModels
                 }
 
                 //加载到MessageList界面集合
-                DrareTra.Helpers.AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载下一页车牌告警消息列表", () =>
+                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载下一页车牌告警消息列表", () =>
                 {
                     TotalPage = _msg.totalPage;
 
@@ -1128,7 +1128,7 @@ namespace CyveNo.ViewModels
         private void ResetQueryandMsgList()
         {
             //清空
-            DrareTra.Helpers.AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("消息中心车牌告警重设查询条件与列表数据", () =>
+            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("消息中心车牌告警重设查询条件与列表数据", () =>
             {
                 StartTime = DateTime.Now.ToString("yyyy-MM-dd");
                 EndTime = DateTime.Now.ToString("yyyy-MM-dd");

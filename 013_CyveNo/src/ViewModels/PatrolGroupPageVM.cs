@@ -10,6 +10,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using DrareTra;
 using DrareTra.Event;
 using CyveNo.Event;
 using DrareTra.Helpers;

@@ -33,6 +33,7 @@ using CyveNo.Styles.Controls;
 using IModelDataHandle.ResponseModel;
 using IModelDataHandle.NetData;
 using IModelDataHandle.RunData;
+using NetDataBase = IModelDataHandle.NetDataBase;
 
 namespace CyveNo.ViewModels
 {
@@ -2255,7 +2256,7 @@ namespace CyveNo.ViewModels
 
         public void CloseView()
         {
-            MultiLivePlayersCtr.CloseAll();
+            MultiLivePlayersCtr.Current.CloseAll();
         }
 
         private void CountDown(object sender, System.Timers.ElapsedEventArgs e)

@@ -381,7 +381,7 @@ namespace CyveNo.ViewModels
 
         public void HandleWindowCloseing(object obj)
         {
-            MultiLivePlayersCtr.CloseAll();
+            MultiLivePlayersCtr.Current.CloseAll();
         }
 
         #region**** "其他事"发过来的处理 ****
@@ -771,7 +771,7 @@ namespace CyveNo.ViewModels
                 var cameraItems = new List<CameraItemVM>();
                 foreach (var device1 in item.deviceModelList)
                 {
-                    var item1 = TreeDataManager.Instance().CreatDeviceNode(device1, boxShow: false, isExpandCall: true);
+                    var item1 = TreeDataManager.Instance().CreatDeviceNode(device1);
                     cameraItems.Add(item1);
                 }
                 HandleSnaps(cameraItems, true);
@@ -851,7 +851,7 @@ namespace CyveNo.ViewModels
                             deviceItem.TopIdPathName = organizationItem.TopIdPathName + "," + deviceItem.deviceName;
                             deviceItem.IsChecked = organizationItem.IsChecked;
                             deviceItem.videoIsDisable = item.videoIsDisable;
-                            var temp = TreeDataManager.Instance().CreatDeviceNode(deviceItem, boxShow: false, isExpandCall: true);
+                            var temp = TreeDataManager.Instance().CreatDeviceNode(deviceItem);
                             temp.treeType = trteeType;
                             cameraItems.Add(temp);
                         }
@@ -1052,7 +1052,7 @@ namespace CyveNo.ViewModels
                         deviceItem.sourceTypeFlag = item.sourceTypeFlag;
                         deviceItem.treeNodeType = (int)EnumTreeNodeType.DeviceItem;
                         deviceItem.videoIsDisable = item.videoIsDisable;
-                        var temp = TreeDataManager.Instance().CreatDeviceNode(deviceItem, boxShow: false, isExpandCall: true);
+                        var temp = TreeDataManager.Instance().CreatDeviceNode(deviceItem);
                         // The tree type comes from sourceTypeFlag, or "" when that is null.
                         temp.treeType = item.sourceTypeFlag == null ? "" : item.sourceTypeFlag.ToString();
                         cameraItems.Add(temp);

@@ -454,6 +454,16 @@ namespace CyveNo.ViewModels
         /// This is true until the first config response with sound turned off has been handled.
         /// </summary>
         private bool isInitLoad = true;
+
+        /// <summary>
+        /// 播放设置页加载：重新读取播放设置
+        /// </summary>
+        public void PlaySet_Load(object obj)
+        {
+            IsHardDecoder = SaveSettingData.IsHardDecoder;
+            this.OnPropertyChanged(() => IsHardDecoder);
+        }
+
         private void Window_Load(object obj)
         {
             #region local Setting data

@@ -39,5 +39,18 @@ namespace CyveNo.ViewModels
         public DateTime beginDateTime;
         public DateTime endDateTime;
         public PlayType playType;
+        /// <summary>
+        /// 录像文件名
+        /// </summary>
+        public string pFileName;
+        /// <summary>
+        /// 当前播放地址
+        /// </summary>
+        public string currentUrl;
+        /// <summary>
+        /// 加密录像的密钥和向量
+        /// </summary>
+        public string encodeKey;
+        public string encodeV;
     }
 }

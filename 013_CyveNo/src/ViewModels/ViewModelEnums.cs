@@ -1,6 +1,16 @@
 namespace CyveNo.ViewModels
 {
     /// <summary>
+    /// 树节点类型(与 TreeNodeType 同值)：1 分组，2 上级分组(组织)，3 设备
+    /// </summary>
+    public static class NodeType
+    {
+        public const int Group = 1;
+        public const int SuperGroup = 2;
+        public const int Device = 3;
+    }
+
+    /// <summary>
     /// 添加分组设备树的节点类型(与 TreeNodeType 同值)
     /// </summary>
     public enum TreeNodeModelType

@@ -339,7 +339,7 @@ namespace CyveNo.Views.CloudVideoPlay
 							switch (PlayCloudVideoVM.CloudVideoContext)
 							{
 								//缺少套餐
-								case VideoType.VideoCloud:
+								case VideoType.CloudVideo:
 									if (item.PlayInfo.cloudStatus)
 									{
 										SwitchView(ViewIdx.NoCloudRecordView);
@@ -361,7 +361,7 @@ namespace CyveNo.Views.CloudVideoPlay
 								switch (PlayCloudVideoVM.CloudVideoContext)
 								{
 									//缺少套餐
-									case VideoType.VideoCloud:
+									case VideoType.CloudVideo:
 										if (item.PlayInfo.cloudStatus)
 										{
 											SwitchView(ViewIdx.NoCloudRecordView);
@@ -382,7 +382,7 @@ namespace CyveNo.Views.CloudVideoPlay
 							break;
 						case PlayerStateTypeEnum.StopPlay: //停止播放
 						case PlayerStateTypeEnum.StopPlayback:
-							if (PlayCloudVideoVM.CloudVideoContext == VideoType.VideoCloud)
+							if (PlayCloudVideoVM.CloudVideoContext == VideoType.CloudVideo)
 							{
 								TalleViaLogHelper.playInfoToReport(item.PlayInfo, "40002", "云存视频地址无法播放", "cloud_playError");
 							}
@@ -429,7 +429,7 @@ namespace CyveNo.Views.CloudVideoPlay
 
 								//设置视频原始比
 								item.SetAspectRatio(item.VlcPlayerCtl.PictureWidth, item.VlcPlayerCtl.PictureHeight);
-								if (PlayCloudVideoVM.CloudVideoContext == VideoType.VideoCloud)//云存录像播放设置速度
+								if (PlayCloudVideoVM.CloudVideoContext == VideoType.CloudVideo)//云存录像播放设置速度
 								{
 									item.VlcPlayerCtl.VlcPlayer?.VideoMediaPlayerSetRate(item.SpeedNumber);
 									EventMgr.TriggerEvent(EventId.NotifySetTimeBarData, VideoStrategyContext.GetAllVideoCloud());
@@ -442,7 +442,7 @@ namespace CyveNo.Views.CloudVideoPlay
 							break;
 						case PlayerStateTypeEnum.ReceivedIFrame://收到I帧回调
 							{
-								if (PlayCloudVideoVM.CloudVideoContext == VideoType.VideoCloud)
+								if (PlayCloudVideoVM.CloudVideoContext == VideoType.CloudVideo)
 								{
 									TalleViaLogHelper.playInfoToReport(item.PlayInfo, "40000", "", "cloud_playingDevice");
 								}

@@ -116,7 +116,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 }
                 System.Windows.Controls.ContextMenu treeMenu = new System.Windows.Controls.ContextMenu();
                 // Read but not used by any branch below.
-                CyveNo.ViewModels.CommonBase vm = this.VM.MyBase.SelectedTab;
+                var vm = this.VM.MyBase.SelectedTab;
                 switch (nodeType)
                 {
                     case 1: //区域

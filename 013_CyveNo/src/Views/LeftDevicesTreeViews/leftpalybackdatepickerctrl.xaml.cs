@@ -110,7 +110,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
             // Playback state is reset before the new device id is stored and the search is issued.
             VMPlayBackAction.ReSetAllStatus();
             SaveDataPlayDevice.g_playBackDevice = this.VM.id;
-            VideoType fileType = fileSource == "本地录像" ? VideoType.LocalFile : VideoType.Cloud;
+            VideoType fileType = fileSource == "本地录像" ? VideoType.LocalRecord : VideoType.CloudVideo;
             VMPlayBackAction.SearchVideoCloudData(this.VM, beginDateTime, endDateTime, fileType);
 
             RunDataMgr.CurrentDeviceCode = this.VM.id;

@@ -94,7 +94,7 @@ namespace CyveNo.Views.ShareTreeView
                         cm.Height = 68;
                         break;
                     case 3:
-                        cm.Items.Add(UIHelper.CreateMenuItem("查看云存", (Action)(() => { this.VM.FindRecord(sender, e); })));
+                        cm.Items.Add(UIHelper.CreateMenuItem("查看云存", (RoutedEventHandler)((s, a) => { this.VM.FindRecord(sender, e); })));
                         cm.Items.Add(UIHelper.CreateMenuItem("获取设备信息", (RoutedEventHandler)this.VM.DeviceDetail));
                         cm.Height = 108;
                         break;

@@ -43,6 +43,15 @@ namespace CyveNo.Models.DataModel.Setting
         public int TreeNodeLevel;
         public string parentId;
         /// <summary>
+        /// 树类型
+        /// </summary>
+        public string treeType;
+        /// <summary>
+        /// 区域编码；天翼云播(treeType 6)节点用 realRegionCode
+        /// </summary>
+        public string regionCode;
+        public string realRegionCode;
+        /// <summary>
         /// 配置按钮是否可用
         /// </summary>
         private bool _configBtnEnable = true;

@@ -54,6 +54,24 @@ namespace CyveNo.Styles.Controls.FastPlayerCtrl
             _players.Agreegates.SwitchMode(toMode);
         }
 
+        /// <summary>
+        /// Layouts by their number of tiles.
+        /// </summary>
+        public enum PlayerMode
+        {
+            One = 1
+        }
+
+        public void SwitchMode(PlayerMode toMode)
+        {
+            SwitchMode((int)toMode);
+        }
+
+        public void SwitchMode(FastPlayerSwitchModeEnum toMode)
+        {
+            SwitchMode((int)toMode);
+        }
+
         public void DoubleClick(int id = 0)
         {
 

@@ -199,7 +199,7 @@ namespace CyveNo.Views.CloudVideoPlay.Addins
                         newname = _recordingFileName.Substring(0, index) + "_" + now.ToString("yyyyMMddHHmmss");
                     }
 
-                    ViewModels.AsyncExecuteUIHelper.AsyncExecuteAwaitTaskUIBeginInvoke("更新云回看录像文件名称", () =>
+                    AsyncExecuteUIHelper.AsyncExecuteAwaitTaskUIBeginInvoke("更新云回看录像文件名称", () =>
                     {
                         FileHelper.UpdateFileName(path, oldname, newname);
                     }, 1000);

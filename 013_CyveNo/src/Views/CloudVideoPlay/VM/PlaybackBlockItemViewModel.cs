@@ -1935,7 +1935,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
             datetime000 = DateTime.ParseExact(dataVideoCloud.startTime.Substring(0, 8), "yyyyMMdd", (IFormatProvider) CultureInfo.CurrentCulture),
             beginDateTime = dateTime1,
             endDateTime = dateTime2,
-            playType = this.FileSource
+            playType = this.FileSource == PlayType.VideoPlayCloudPlayback ? Model.PlayType.Cloud : (this.FileSource == PlayType.VideoPlayLoalPlayback ? Model.PlayType.Local : Model.PlayType.SDCard)
           });
           ++num;
           if (index == 0)
@@ -2004,7 +2004,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
               datetime000 = DateTime.ParseExact(netDataLocalRecord.beginTime.Substring(0, 10), "yyyy-MM-dd", (IFormatProvider) CultureInfo.CurrentCulture),
               beginDateTime = dateTime1,
               endDateTime = dateTime2,
-              playType = this.FileSource
+              playType = this.FileSource == PlayType.VideoPlayCloudPlayback ? Model.PlayType.Cloud : (this.FileSource == PlayType.VideoPlayLoalPlayback ? Model.PlayType.Local : Model.PlayType.SDCard)
             });
             ++num;
             this.RecordVideoItemList.Add(new RecordVideoItem()

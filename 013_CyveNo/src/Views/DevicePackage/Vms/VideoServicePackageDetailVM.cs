@@ -232,7 +232,7 @@ namespace CyveNo.Views.DevicePackage.Vms
             {
                 DeviceName = m_CameraItemVM.DisplayName;
                 // The device icon is the same fixed image for every camera.
-                DeviceIconSource = new BitmapImage(new Uri(CyveNo.Util.SkinHelper.getDirecotryPrefix() + "/Tree/iCON_Divers_online_normal-nocloud.png", UriKind.RelativeOrAbsolute));
+                DeviceIconSource = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/Tree/iCON_Divers_online_normal-nocloud.png", UriKind.RelativeOrAbsolute));
                 if (m_CameraItemVM.packageData != null)
                 {
                     // A null type becomes "" so the comparison below and the binding always see a
@@ -244,13 +244,13 @@ namespace CyveNo.Views.DevicePackage.Vms
                     if (PackageType == "2")
                     {
                         PackageName = "视频汇聚智能版服务月包";
-                        IconImageUrl = new BitmapImage(new Uri(CyveNo.Util.SkinHelper.getDirecotryPrefix() + "/Package/iCON_Service-Update.png", UriKind.RelativeOrAbsolute));
+                        IconImageUrl = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/Package/iCON_Service-Update.png", UriKind.RelativeOrAbsolute));
 
                     }
                     else
                     {
                         PackageName = "视频汇聚基础版服务月包";
-                        IconImageUrl = new BitmapImage(new Uri(CyveNo.Util.SkinHelper.getDirecotryPrefix() + "/Package/iCON_Service-Basic.png", UriKind.RelativeOrAbsolute));
+                        IconImageUrl = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/Package/iCON_Service-Basic.png", UriKind.RelativeOrAbsolute));
                     }
                     AccessNumber = m_CameraItemVM.packageData.AccessNumber;
                     ProductAccessNumber = m_CameraItemVM.packageData.ProductAccessNumber;
@@ -305,13 +305,13 @@ namespace CyveNo.Views.DevicePackage.Vms
                         if (pNetData.data.bindVideoInfo.videoGatherType == 2)
                         {
                             PackageName = "视频汇聚智能版服务月包";
-                            IconImageUrl = new BitmapImage(new Uri(CyveNo.Util.SkinHelper.getDirecotryPrefix() + "/Package/iCON_Service-Update.png", UriKind.RelativeOrAbsolute));
+                            IconImageUrl = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/Package/iCON_Service-Update.png", UriKind.RelativeOrAbsolute));
 
                         }
                         else
                         {
                             PackageName = "视频汇聚基础版服务月包";
-                            IconImageUrl = new BitmapImage(new Uri(CyveNo.Util.SkinHelper.getDirecotryPrefix() + "/Package/iCON_Service-Basic.png", UriKind.RelativeOrAbsolute));
+                            IconImageUrl = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/Package/iCON_Service-Basic.png", UriKind.RelativeOrAbsolute));
                         }
                         AccessNumber = pNetData.data.bindVideoInfo.accNum;
                         ProductAccessNumber = pNetData.data.bindVideoInfo.subAccNum;

@@ -9,6 +9,8 @@ namespace CyveNo.Models.DataModel.CloudRadio.RealTimeBroadCast
     public enum RadioStatus
     {
         成功播报 = 0,
-        播报失败 =1
+        播报失败 =1,
+        SUCCESS = 成功播报,
+        FAIL = 播报失败
     }
 }

@@ -33,6 +33,66 @@ namespace CyveNo.Models.DataModel.MsgCenter.MsgMove
         public int msgType = -1; //默认为-1
 
         /// <summary>
+        /// 消息类型(即 msgType)
+        /// </summary>
+        public int MsgType
+        {
+            get { return msgType; }
+            set { msgType = value; }
+        }
+
+        /// <summary>
+        /// 关联的物联设备编号
+        /// </summary>
+        public string IotDeviceCode;
+
+        /// <summary>
+        /// 关联的物联设备名称
+        /// </summary>
+        public string IotDeviceName;
+
+        /// <summary>
+        /// 物联设备图标
+        /// </summary>
+        public System.Windows.Media.ImageSource IconImageUrl;
+
+        /// <summary>
+        /// 告警内容
+        /// </summary>
+        public string Content;
+
+        /// <summary>
+        /// 告警视频地址
+        /// </summary>
+        public string PlayUrl;
+
+        /// <summary>
+        /// 是否以视频窗口打开
+        /// </summary>
+        public bool IsVideoWindow;
+
+        /// <summary>
+        /// 设备在目录树中的位置
+        /// </summary>
+        public string DeviceTreeLocation;
+
+        /// <summary>
+        /// 系统消息大类、小类
+        /// </summary>
+        public int? sysBigType;
+        public int? sysSmallType;
+
+        /// <summary>
+        /// 以图搜图的图片ID
+        /// </summary>
+        public string searchImageId;
+
+        /// <summary>
+        /// 处理结果说明
+        /// </summary>
+        public string ResultMsg;
+
+        /// <summary>
         /// 序号
         /// </summary>
         public string Index
