@@ -50,13 +50,13 @@ namespace DrareTra.Helpers
         LocalException = 15, // 守护进程(dorteRo)捕获的异常
         MAIN = 16, // 登录等主流程
         OPERATION = 17, // 用户操作
-        // TELNERIO.VLC / TY.VLCPlayerForm write these names: the upper-case forms are the types above
-        ERROR = Error,
-        INFO = Info,
-        DEBUG = Debug,
-        WARN = Warning,
-        Warn = Warning,
-        Operation = OPERATION,
+        // names TELNERIO.VLC / TY.VLCPlayerForm write
+        ERROR = 45,
+        INFO = 46,
+        DEBUG = 47,
+        WARN = 48,
+        Warn = 49,
+        Operation = 50,
         ErrorMsg = 18, // 播放器错误信息
         Normal = 19, // 播放器常规记录
         Trace = 20, // 播放器跟踪
@@ -65,8 +65,8 @@ namespace DrareTra.Helpers
         Config = 23, // 配置读取
         Banned = 24, // 禁用
         // CyveNo (013) writes these names too
-        Information = Info,
-        Web = WebInfo,
+        Information = 51,
+        Web = 52,
         DEFAULT = 25, // 默认
         DebugError = 26, // 调试错误
         FocusDebug = 27, // 聚焦调试
@@ -78,13 +78,13 @@ namespace DrareTra.Helpers
         // CyveNo (013) views write these names too
         Exception = 33, // 异常
         FATAL = 34, // 致命错误
-        Infomation = Info,
+        Infomation = 53,
         LogFile = 35, // 日志文件
         Result = 36, // 结果
         Server = 37, // 服务端
-        error = Error,
+        error = 54,
         unkown = 38, // 未知
-        warn = Warning,
+        warn = 55,
         // CyveNo (013) decoder/push/root files write these names too
         Ex = 39, // 扩展/初始化记录
         All = 40, // 全部
@@ -92,9 +92,9 @@ namespace DrareTra.Helpers
         ErrorPush = 42, // 推送错误
         FILE = 43, // 文件操作
         Call = 44, // 呼叫
-        用户操作 = OPERATION,
-        错误日志 = Error,
-        网络日志 = HttpInfo,
+        用户操作 = 56,
+        错误日志 = 57,
+        网络日志 = 58,
     }
 
     /// <summary>
