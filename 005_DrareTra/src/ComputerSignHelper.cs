@@ -598,6 +598,23 @@ namespace DrareTra
         }
 
         /// <summary>
+        /// 解析主机名得到的IPv4地址，解析失败返回空
+        /// </summary>
+        public static string GetHostIp(string host)
+        {
+            try
+            {
+                foreach (IPAddress item in Dns.GetHostAddresses(host))
+                {
+                    if (item.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
+                        return item.ToString();
+                }
+            }
+            catch { }
+            return "";
+        }
+
+        /// <summary>
         /// 判断IP地址是否有效的方法
         /// </summary>
         /// <param name="ip"></param>

@@ -389,6 +389,29 @@ namespace IModelDataHandle
             HttpMgr.BindDataType(NetData.CloudEyes.IOT.S_AddOrDelRelDevice._ID, typeof(NetData.CloudEyes.IOT.S_AddOrDelRelDevice));
             HttpMgr.BindDataType(NetData.CloudEyes.S_GetVideoGatherData._ID, typeof(NetData.CloudEyes.S_GetVideoGatherData));
             HttpMgr.BindDataType(NetData.CloudEyes.S_GetVideoGatherDetailData._ID, typeof(NetData.CloudEyes.S_GetVideoGatherDetailData));
+            HttpMgr.BindDataType(NetData.CloudEyes.IOT.S_QueryByIOTDevice._ID, typeof(NetData.CloudEyes.IOT.S_QueryByIOTDevice));
+            HttpMgr.BindDataType(NetData.CloudEyes.AlertInfo.S_GetIotAlertInfo._ID, typeof(NetData.CloudEyes.AlertInfo.S_GetIotAlertInfo));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetIotStatusLog._ID, typeof(NetData.CloudEyes.S_GetIotStatusLog));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_PropertyStatus._ID, typeof(NetData.CloudEyes.S_PropertyStatus));
+            HttpMgr.BindDataType(NetData.AlroRen.S_GetRegionConfiguration._ID, typeof(NetData.AlroRen.S_GetRegionConfiguration));
+            HttpMgr.BindDataType(NetData.AlroRen.S_UpdateRegionConfiguration._ID, typeof(NetData.AlroRen.S_UpdateRegionConfiguration));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_UpdateRegionAllDeviceSwitch._ID, typeof(NetData.CloudEyes.S_UpdateRegionAllDeviceSwitch));
+            HttpMgr.BindDataType(NetData.AlroRen.S_GetSysMessageList._ID, typeof(NetData.AlroRen.S_GetSysMessageList));
+            HttpMgr.BindDataType(NetData.AlroRen.S_SelectReportFileList._ID, typeof(NetData.AlroRen.S_SelectReportFileList));
+            HttpMgr.BindDataType(NetData.AlroRen.S_FileDownload._ID, typeof(NetData.AlroRen.S_FileDownload));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_SelectFileReportList._ID, typeof(NetData.CloudEyes.S_SelectFileReportList));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_DeviceFilterFileDownload._ID, typeof(NetData.CloudEyes.S_DeviceFilterFileDownload));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetBindVideoInfo._ID, typeof(NetData.CloudEyes.S_GetBindVideoInfo));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetVideoGatherList._ID, typeof(NetData.CloudEyes.S_GetVideoGatherList));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_BatchBindVideoGather._ID, typeof(NetData.CloudEyes.S_BatchBindVideoGather));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetAIByOrderOnlineWebUrl._ID, typeof(NetData.CloudEyes.S_GetAIByOrderOnlineWebUrl));
+            HttpMgr.BindDataType(NetData.AlroRen.S_ExportMsg._ID, typeof(NetData.AlroRen.S_ExportMsg));
+            HttpMgr.BindDataType(NetData.S_GetAssociatedbyDeviceCode._ID, typeof(NetData.S_GetAssociatedbyDeviceCode));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GatherStateInfoForUrgent._ID, typeof(NetData.CloudEyes.S_GatherStateInfoForUrgent));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetDeviceFullPathForLiveMessage._ID, typeof(NetData.CloudEyes.S_GetDeviceFullPathForLiveMessage));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetDeviceMediaUrlForMessagePopup._ID, typeof(NetData.CloudEyes.S_GetDeviceMediaUrlForMessagePopup));
+            HttpMgr.BindDataType(NetData.CloudEyes.AlertInfo.S_GetTabAlertTypeListForOutput._ID, typeof(NetData.CloudEyes.AlertInfo.S_GetTabAlertTypeListForOutput));
+            // The model icon request is bound by its caller under a per-request id (IOTUtils).
             // Live PTZ, low-power wake-up, cloud and local playback, and the AI-service search of the device lists.
             HttpMgr.BindDataType(NetData.CloudEyes.S_ExecutePTZ._ID, typeof(NetData.CloudEyes.S_ExecutePTZ));
             HttpMgr.BindDataType(NetData.CloudEyes.S_GetDeviceAbility2ForPlayback._ID, typeof(NetData.CloudEyes.S_GetDeviceAbility2ForPlayback));

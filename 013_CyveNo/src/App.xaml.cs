@@ -21,6 +21,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Threading;
+using TY.AudioLib;
 
 using DrareTra;
 
@@ -32,6 +33,7 @@ using DrareTra.Net;
 using TELNERIO.Jpush;
 using TELNERIO.VLCPlayerForm.VlcPlayers;
 
+using CyveNo.Event;
 using CyveNo.Device;
 using CyveNo.Function;
 using CyveNo.Models;

@@ -29,6 +29,7 @@ using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.Views.MultiLivePlay;
 using DrareTra.Event;
 using NetDataProc = IModelDataHandle.NetData;
+using NetData = IModelDataHandle.NetData;
 using EventMgr = DrareTra.Event.EventMgr;
 
 namespace CyveNo

@@ -9,7 +9,7 @@ namespace TalraLio.Shared
     /// Turns strings into null-terminated UTF-8 in unmanaged memory and reads them back, for native
     /// calls that take UTF-8 text.
     /// </summary>
-    internal class UTF8Marshaler : ICustomMarshaler
+    public class UTF8Marshaler : ICustomMarshaler
     {
         private static UTF8Marshaler instance = new UTF8Marshaler();
 

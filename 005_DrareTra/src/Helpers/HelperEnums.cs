@@ -95,6 +95,13 @@ namespace DrareTra.Helpers
         用户操作 = 56,
         错误日志 = 57,
         网络日志 = 58,
+        // CyveNo (013) message, radio and AI views write these names too
+        CHECK = 59,
+        DeBug = 60,
+        FatalError = 61,
+        RUNNING = 62,
+        Temp = 63,
+        检测异常 = 64,
     }
 
     /// <summary>

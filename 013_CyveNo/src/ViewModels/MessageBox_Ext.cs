@@ -229,7 +229,7 @@ namespace CyveNo.ViewModels
             return IsOK;
         }
         public static bool? Show(string msg, string title,
-            string cancelMsg, string okMsg, Action okCallBack)
+            string cancelMsg, string okMsg, Action okCallBack = null)
         {
 
             bool? IsOK = false;

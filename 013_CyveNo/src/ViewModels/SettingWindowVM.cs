@@ -905,7 +905,7 @@ namespace CyveNo.ViewModels
         /// <summary>
         /// 消息推送设置
         /// </summary>
-        private void MessagePush()
+        public void MessagePush()
         {
             Dictionary<string, string> pReq = new Dictionary<string, string>();
             // MsgPushId comes from the last GetMsgPushConfig response. It is null if that call has

@@ -101,7 +101,7 @@ namespace CyveNo.ViewModels
         /// <summary>
         ///AddListener
         /// </summary>
-        private void AddListener()
+        public void AddListener()
         {
             SquaredAction.NotifyLeftListToExpandTreeHandler += this.NotifyLeftListToExpandTree;
             EventMgr.AddListener(EventId.NotifyGetAllReginWithGroupListForShare, CallBackShowAllReginWithGroupData);//全部区域监听

@@ -21,6 +21,7 @@ using System.Threading;
 using DrareTra.Helpers;
 using Newtonsoft.Json;
 using CyveNo.Event;
+using IModelDataHandle.NetData.CloudEyes.IOT;
 
 namespace CyveNo.Views.IOT
 {

@@ -244,7 +244,7 @@ namespace CyveNo.Views.WorkBenchs
         /// task. Unlike cloud and AI, the available count comes from the server rather than being
         /// derived as total minus used.
         /// </summary>
-        private void UpdateDecoder(Decoder.OrderNum orderNum, TextBlock allTextBlock, TextBlock usedTextBlock, TextBlock aTextBlock)
+        private void UpdateDecoder(OrderNum orderNum, TextBlock allTextBlock, TextBlock usedTextBlock, TextBlock aTextBlock)
         {
             AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("解码器套餐展示", () =>
             {

@@ -34,6 +34,7 @@ using CyveNo.Device;
 using System.Windows.Media.Animation;
 using CyveNo.Models.DataModel.CloudRadio.MediaFile;
 using IModelDataHandle.ResponseModel;
+using IModelDataHandle.NetData;
 
 namespace CyveNo.Views.CloudRadio.VM
 {

@@ -447,6 +447,39 @@ namespace CyveNo.Views.FaceAI.VM
             }
         }
 
+        /// <summary>
+        /// 单个人脸取消下发回调
+        /// </summary>
+        /// <param name="pArg"></param>
+        private void CallBackCancelFace(object pArg)
+        {
+            if (pArg == null)
+            {
+                return;
+            }
+
+            var dataModel = pArg as S_CancelFace;
+            if (dataModel == null)
+            {
+                LogHelper.WriteLog("单个人脸取消下发回调转化数据类型失败", LogType.Error);
+                return;
+            }
+
+            if (LoadingVisiable != Visibility.Collapsed)
+            {
+                LoadingVisiable = Visibility.Collapsed;
+            }
+
+            if (dataModel.code != 0)
+            {
+                NetDataCommon.ShowNetMsg(dataModel);
+                return;
+            }
+
+            //刷新数据, 取消后的下发状态随列表重新加载
+            RefreshDataList();
+        }
+
         private void GetGetFaceControlStatusCallBack(object pArg)
         {
             if (pArg == null)

@@ -353,7 +353,7 @@ namespace CyveNo.Views.IOT.VM
             set { freDeviceCode = value; OnPropertyChanged(() => FreDeviceCode); }
         }
         string currentUrl = string.Empty;
-        FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl;
+        CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl;
 
         bool _useFP;
         public bool UseFP
@@ -872,7 +872,7 @@ namespace CyveNo.Views.IOT.VM
                     FreDeviceCode = detailModel.DeviceCode;
                     UseFP = true;
 
-                    m_fastPlayerCtrl = new FastPlayerCtrl<BlankLayer>();
+                    m_fastPlayerCtrl = new CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer>();
                     m_fastPlayerCtrl.GetPlayerFormCtl(0).PlayerStateChanged += PlayerStateChangedHandle;
                     m_fastPlayerCtrl.Width = m_window.grPlayer.ActualWidth;
                     m_fastPlayerCtrl.Height = m_window.grPlayer.ActualHeight;
@@ -1166,7 +1166,7 @@ namespace CyveNo.Views.IOT.VM
         {
             UseFP = true;
 
-            m_fastPlayerCtrl = new FastPlayerCtrl<BlankLayer>();
+            m_fastPlayerCtrl = new CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer>();
             m_fastPlayerCtrl.GetPlayerFormCtl(0).PlayerStateChanged += PlayerStateChangedHandle;
             m_fastPlayerCtrl.Width = m_window.grPlayer.ActualWidth;
             m_fastPlayerCtrl.Height = m_window.grPlayer.ActualHeight;

@@ -49,6 +49,7 @@ using CyveNo.Views.IOT.Model;
 using CyveNo.Views.IOT.Utils;
 using CyveNo.Views.MultiLivePlay;
 using CyveNo.Views.SettingPage;
+using IModelDataHandle.NetData.CloudEyes.IOT;
 
 namespace CyveNo.Views.IOT.VM
 {
@@ -457,7 +458,7 @@ namespace CyveNo.Views.IOT.VM
         IModelDataHandle.NetData.CloudEyes.AlertInfo.IOTAlertInfoDetailDto m_AlertInfo;
         IModelDataHandle.NetData.CloudEyes.IOT.IotDeviceDetailDto m_IotDeviceInfo;
         IoTLiveVideoWindow m_VideoWin;
-        FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl;
+        CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl;
 
         CameraItemVM cameraItem = new CameraItemVM();
         MsgMoveModel detailModel = new MsgMoveModel();
@@ -1126,7 +1127,7 @@ namespace CyveNo.Views.IOT.VM
             UseFP = true;
 
             //2.0播放器
-            m_fastPlayerCtrl = new FastPlayerCtrl<CyveNo.Styles.Controls.FastPlayerCtrl.BlankLayer>();
+            m_fastPlayerCtrl = new CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer>();
             (m_fastPlayerCtrl.GetPlayerFormCtl(0)).PlayerStateChanged += PlayerStateChangedHandle;
             // Sizing uses grPlayer's ActualWidth and ActualHeight, which are 0 before layout. This
             // is why Init runs from the load command rather than from the constructor.
@@ -1134,7 +1135,7 @@ namespace CyveNo.Views.IOT.VM
             m_fastPlayerCtrl.Height = m_VideoWin.grPlayer.ActualHeight;
             // Mode One gives a single player slot, so index 0 is the only player used anywhere in
             // this class.
-            m_fastPlayerCtrl.SwitchMode(FastPlayerCtrl<BlankLayer>.PlayerMode.One);
+            m_fastPlayerCtrl.SwitchMode(CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer>.PlayerMode.One);
             m_VideoWin.grPlayer.Child = m_fastPlayerCtrl;
         }
         /// <summary>

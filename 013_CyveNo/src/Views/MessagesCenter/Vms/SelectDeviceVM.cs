@@ -1171,10 +1171,10 @@ namespace CyveNo.Views.MessagesCenter.Vms
             switch (MyBase?.CurrentPage)
             {
                 case "PreViewCtl":
-                    isPlay = MiraVex.SaveData.SaveDataPlayDevice.Contains(item.deviceCode);
+                    isPlay = CyveNo.SaveData.SaveDataPlayDevice.Contains(item.deviceCode);
                     break;
                 case "PlayBackCtl":
-                    isPlay = item.deviceCode == MiraVex.SaveData.SaveDataPlayDevice.g_playBackDevice;
+                    isPlay = item.deviceCode == CyveNo.SaveData.SaveDataPlayDevice.g_playBackDevice;
                     break;
             }
             return isPlay;

@@ -185,7 +185,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
             // For a message-bar alert, closing the window tells listeners to drop this message.
             if (IsMsgBar == true)
             {
-                EventMgr.TriggerEvent(TYAppCommon.Event.EventId.NotifyMsgDeleteChange, detailModel, false);
+                EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyMsgDeleteChange, detailModel, false);
             }
 
             // Listeners are removed so that a closed window no longer reacts to device responses.

@@ -1,6 +1,7 @@
 #region
 
 using CyveNo.Sdk;
+using TalraLio.Shared;
 using IModelDataHandle.NetData.CloudEyes;
 using LumiSoft.Net.Media;
 using DrareTra.Event;

@@ -49,7 +49,7 @@ namespace CyveNo.Views.MoreAppPage.RegionalInvasion.Vm;
 /// </summary>
 public class VideoCapturePictureVM : ViewModelBase
 {
-	private FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl;
+	private CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl;
 
 	private System.Timers.Timer timer;
 
@@ -1474,7 +1474,7 @@ public class VideoCapturePictureVM : ViewModelBase
 	private void Init()
 	{
 		UseFP = true;
-		m_fastPlayerCtrl = new FastPlayerCtrl<BlankLayer>();
+		m_fastPlayerCtrl = new CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer>();
 		m_fastPlayerCtrl.GetPlayerFormCtl(0).PlayerStateChanged += PlayerStateChangedHandle;
 		m_fastPlayerCtrl.GetPlayerFormCtl(0).BusinessCallback += BusinessCallBack;
 		m_fastPlayerCtrl.Name = "fastPlayerCtrl";
