@@ -411,6 +411,7 @@ namespace IModelDataHandle
             HttpMgr.BindDataType(NetData.CloudEyes.S_GetDeviceFullPathForLiveMessage._ID, typeof(NetData.CloudEyes.S_GetDeviceFullPathForLiveMessage));
             HttpMgr.BindDataType(NetData.CloudEyes.S_GetDeviceMediaUrlForMessagePopup._ID, typeof(NetData.CloudEyes.S_GetDeviceMediaUrlForMessagePopup));
             HttpMgr.BindDataType(NetData.CloudEyes.AlertInfo.S_GetTabAlertTypeListForOutput._ID, typeof(NetData.CloudEyes.AlertInfo.S_GetTabAlertTypeListForOutput));
+            HttpMgr.BindDataType(NetData.CloudEyes.AIPackageSearch.S_GetPackageByDeviceCode._ID, typeof(NetData.CloudEyes.AIPackageSearch.S_GetPackageByDeviceCode));
             // The model icon request is bound by its caller under a per-request id (IOTUtils).
             // Live PTZ, low-power wake-up, cloud and local playback, and the AI-service search of the device lists.
             HttpMgr.BindDataType(NetData.CloudEyes.S_ExecutePTZ._ID, typeof(NetData.CloudEyes.S_ExecutePTZ));

@@ -376,6 +376,24 @@ namespace DrareTra.Enums
         disconnect,
         // The TV wall reports the start of a stream by this name
         PlayStart,
-        NotExists1
+        NotExists1,
+        // The message, IoT and region alarm video windows of CyveNo (013) react to these
+        BufferingStart,
+        ErrorConnConfrim,
+        PlayResume,
+        PlayerDestroy,
+        PlayerNoToken,
+        PlayerCameraNotOnline,
+        Open,
+        PlayDestroy,
+        PlayerOpen,
+        PlayerStop,
+        PlayRequestMediaUrl,
+        PlayerCreateError,
+        ReceivedUrlsFailed,
+        Playback,
+        UnInited,
+        MediaVideoError,
+        VideoWaiting,
     }
 }

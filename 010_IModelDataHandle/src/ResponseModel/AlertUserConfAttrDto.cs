@@ -43,6 +43,16 @@ namespace IModelDataHandle.ResponseModel
         /// </summary>
         public int alertVoiceStatus;
 
+        /// <summary>
+        /// 消息弹窗的关闭方式
+        /// </summary>
+        public int msgPopUp;
+
+        /// <summary>
+        /// 告警视频弹窗开关, 非0为开启
+        /// </summary>
+        public int videoPopUp;
+
     }
 
 

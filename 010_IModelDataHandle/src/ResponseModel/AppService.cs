@@ -19,6 +19,11 @@ namespace IModelDataHandle.ResponseModel
         public string appServiceName;
 
         /// <summary>
+        /// 服务标识, 如 "ytst"
+        /// </summary>
+        public string serviceName;
+
+        /// <summary>
         /// 提供商
         /// </summary>
         public string appServiceProvider;

@@ -21,6 +21,11 @@ namespace IModelDataHandle.RunData
         public static int convergeNum;
 
         /// <summary>
+        /// 视频集中监控的智能路数总数（视频集中监控统计应答中的总数）
+        /// </summary>
+        public static int smartNum;
+
+        /// <summary>
         /// 初始化
         /// </summary>
         public static void Init()

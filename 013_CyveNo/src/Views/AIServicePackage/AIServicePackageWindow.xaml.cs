@@ -8,6 +8,7 @@ using CyveNo.ViewModels;
 using CyveNo.Views.CascadeTreeView.Vms;
 using App = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
+using CyveNo.Event;
 
 namespace CyveNo.Views.AIServicePackage
 {

@@ -16,6 +16,8 @@ using DrareTra.Net;
 using CyveNo.Views.CascadeTreeView.Vms;
 using CyveNo.Views.WorkBenchs;
 using IModelDataHandle.ResponseModel.AI;
+using IModelDataHandle.NetData.CloudEyes.AIPackageSearch;
+using CyveNo.SaveData;
 
 namespace CyveNo.Views.AIServicePackage
 {

@@ -47,8 +47,9 @@ namespace CyveNo.Views.FaceAI
             // The tree's no-data tip is set after the view model is created and after
             // InitializeComponent has built MyDeviceTree.
             VM = new FaceAlarmEventVM();
-            // 左侧AI设备树: 树的VM按设备AI能力类型创建
+            // 左侧AI设备树: 树的VM按设备AI能力类型创建, 选中节点交给 AIDeviceListView_SelectedNodeChanged
             MyDeviceTree.DataContext = new AIDeviceListVM(CommonDefinePar.DeviceAbilityType.CEMARA_ABILITY_AI);
+            MyDeviceTree.SelectedItemChanged += (sender, e) => AIDeviceListView_SelectedNodeChanged(e.NewValue as CameraItemVM);
             this.SetDeviceTreeNoDataViewBinding();
         }
 

@@ -22,6 +22,7 @@ using DrareTra.Helpers;
 using Newtonsoft.Json;
 using CyveNo.Event;
 using IModelDataHandle.NetData.CloudEyes.IOT;
+using CyveNo.SaveData;
 
 namespace CyveNo.Views.IOT
 {

@@ -9,6 +9,7 @@ using CyveNo.Models.DataModel.MsgCenter.MsgMove;
 using CyveNo.SaveData;
 using CyveNo.ViewModels;
 using CyveNo.Views.IOT.VM;
+using CyveNo.Event;
 
 namespace CyveNo.Views.IOT
 {

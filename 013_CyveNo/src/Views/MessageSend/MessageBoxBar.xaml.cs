@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using DrareTra.Event;
 using CyveNo.Views.MessageSend.VM;
+using CyveNo.Event;
 namespace CyveNo.Views.MessageSend
 {
     public partial class MessageBoxBar

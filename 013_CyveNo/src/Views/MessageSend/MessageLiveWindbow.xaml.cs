@@ -15,6 +15,7 @@ using DrareTra.Event;
 
 using CyveNo.Function;
 using CyveNo.Views.MessageSend.VM;
+using CyveNo.Event;
 
 namespace CyveNo.Views.MessageSend
 {

@@ -423,7 +423,7 @@ namespace CyveNo.Views.SettingPage
         /// Loaded can answer. The path title starts collapsed and is shown only for tree types "1"
         /// and "2".
         /// </summary>
-        public DeviceDetailWindow(string deviceCode, string deviceName, string treeType = null)
+        public DeviceDetailWindow(string deviceCode, string deviceName, string treeType)
         {
             this.InitializeComponent();
             m_deviceName = deviceName;

@@ -25,7 +25,7 @@ namespace CyveNo.Views.WorkBenchs
         /// MinWidth equals the starting width, so the window can never be narrowed below it. Only a
         /// width of exactly 800 also locks resizing.
         /// </summary>
-        public WorkBenchAppWindow(string titleName,int widthWin = 1230)
+        public WorkBenchAppWindow(string titleName,double widthWin = 1230)
         {
             InitializeComponent();
             this.Title = titleName;

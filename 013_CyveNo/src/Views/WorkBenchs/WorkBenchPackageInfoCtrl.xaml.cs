@@ -12,6 +12,8 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using CyveNo.Views.DecodingOnWall;
 using CyveNo.Views.WorkBenchs;
+using IModelDataHandle.NetData.CloudEyes.Decoder;
+using IModelDataHandle;
 
 namespace CyveNo.Views.WorkBenchs
 {

@@ -7,6 +7,8 @@ namespace IModelDataHandle.NetData.CloudEyes.IOT
     {
         public string deviceCode;
 
+        public string deviceName;
+
         public string deviceModel;
 
         /// <summary>
@@ -27,5 +29,19 @@ namespace IModelDataHandle.NetData.CloudEyes.IOT
         /// 设备类型, "3" 为毫米波设备
         /// </summary>
         public string deviceType;
+
+        /// <summary>
+        /// 设备的CTEI码
+        /// </summary>
+        public string ctei;
+
+        public string imei;
+
+        /// <summary>
+        /// 设备的两个MAC地址
+        /// </summary>
+        public string MAC1;
+
+        public string MAC2;
     }
 }

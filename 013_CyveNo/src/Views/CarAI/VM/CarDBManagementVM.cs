@@ -376,6 +376,26 @@ namespace CyveNo.Views.CarAI.VM
             });
         }
 
+        /// <summary>
+        /// 删除车辆回调
+        /// </summary>
+        /// <param name="obj"></param>
+        private void CallBackDelCar(object obj)
+        {
+            S_DeleteCar dataModel = obj as S_DeleteCar;
+            if (dataModel == null)
+            {
+                return;
+            }
+            if (dataModel.code != 0)
+            {
+                NetDataCommon.ShowNetMsg(dataModel);
+                return;
+            }
+            // The deleted car leaves the list when the current page is loaded again.
+            GetAICarListByPage("");
+        }
+
         private void CallBackGetCarDetail(object obj)
         {
             if (obj == null)

@@ -525,7 +525,7 @@ namespace CyveNo.Views.DevicePackage.Vms
                             {
                                 return;
                             }
-                            Dictionary<string, List<OrganizationCusDeviceTreeItem>> dictLocationDeviceData = CusDeviceMgr.m_LocalDeviceTreeDict;
+                            var dictLocationDeviceData = CusDeviceMgr.m_LocalDeviceTreeDict;
                             // While a local device tree is held, the tree is left unrefreshed.
                             if (dictLocationDeviceData.Count > 0)
                             {
@@ -559,7 +559,7 @@ namespace CyveNo.Views.DevicePackage.Vms
                             {
                                 return;
                             }
-                            Dictionary<string, List<OrganizationCusDeviceTreeItem>> dictLocationDeviceData = CusDeviceMgr.m_LocalDeviceTreeDict;
+                            var dictLocationDeviceData = CusDeviceMgr.m_LocalDeviceTreeDict;
                             if (dictLocationDeviceData.Count > 0)
                             {
                                 return;

@@ -516,6 +516,26 @@ namespace CyveNo.Views.FaceAI.VM
         /// <summary>
         /// Runs on the event thread, so only the dialog itself is moved to the UI thread.
         /// </summary>
+        /// <summary>
+        /// 删除人脸回调
+        /// </summary>
+        /// <param name="obj"></param>
+        private void CallBackDelFace(object obj)
+        {
+            S_DeleteFace dataModel = obj as S_DeleteFace;
+            if (dataModel == null)
+            {
+                return;
+            }
+            if (dataModel.code != 0)
+            {
+                NetDataCommon.ShowNetMsg(dataModel);
+                return;
+            }
+            // The deleted face leaves the list when the current page is loaded again.
+            RefleshMsg();
+        }
+
         private void CallBackGetFaceDetail(object pArg)
         { 
             if (pArg is null)

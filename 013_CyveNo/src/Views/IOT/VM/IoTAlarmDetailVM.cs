@@ -24,6 +24,8 @@ using CyveNo.Styles.Controls.FastPlayerCtrl;
 using CyveNo.Views.IOT.Model;
 using CyveNo.Views.IOT.Utils;
 using CyveNo.Views.MultiLivePlay;
+using IModelDataHandle.NetData.CloudEyes.IOT;
+using CyveNo.Sdk;
 
 namespace CyveNo.Views.IOT.VM
 {
@@ -505,7 +507,7 @@ namespace CyveNo.Views.IOT.VM
                         // This client-side count is used only to log a mismatch against the SDK's
                         // own count. The limit below is enforced on the SDK count.
                         var count = MultiLivePlayersCtr.Current.GetAllPlayBlocks().Where(t => t.IsPlaying == true && t.m_lastPlayerState == PlayerStateTypeEnum.Playing).ToList().Where(p => p.PlayInfo?.deviceSource == 20.ToString()).ToList().Count;
-                        if (Media35114Mgr.m_UkeyStatus == UkeyStatus.Success && Media35114Mgr.GetInstance().GetSdkInfo() == (int)TYAppCommon.Sdk.StreamSdkResult.NOERR)
+                        if (Media35114Mgr.m_UkeyStatus == UkeyStatus.Success && Media35114Mgr.GetInstance().GetSdkInfo() == (int)CyveNo.Sdk.StreamSdkResult.NOERR)
                         {
                             if (count != Media35114Mgr.m_UkeyCurrentPlayCount)
                             {
@@ -1210,9 +1212,9 @@ namespace CyveNo.Views.IOT.VM
                 // security level, channel and Ukey token.
                 if (device?.DeviceSource == (int)DeviceSource.ThreeFiveOne14)
                 {
-                    m_fastPlayerCtrl.GetPlayer(0)?.SetTags("Media35114Init", new object[] { "fp/codec/security_level", TYAppCommon.Sdk.Media35114Mgr.m_S_UkeyAuth?.data?.securityLevel });
+                    m_fastPlayerCtrl.GetPlayer(0)?.SetTags("Media35114Init", new object[] { "fp/codec/security_level", CyveNo.Sdk.Media35114Mgr.m_S_UkeyAuth?.data?.securityLevel });
                     m_fastPlayerCtrl.GetPlayer(0)?.SetTags("Media35114Init", new object[] { "fp/codec/channel_id", DeviceCode });
-                    m_fastPlayerCtrl.GetPlayer(0)?.SetTags("Media35114Init", new object[] { "fp/codec/token", TYAppCommon.Sdk.Media35114Mgr.m_UkeyToken });
+                    m_fastPlayerCtrl.GetPlayer(0)?.SetTags("Media35114Init", new object[] { "fp/codec/token", CyveNo.Sdk.Media35114Mgr.m_UkeyToken });
                 }
                 m_fastPlayerCtrl.GetPlayer(0).Play(playUrl, DrareTra.Contracts.PlayType.STREAM, true);
             }

@@ -18,6 +18,7 @@ using CyveNo.Utils;
 using CyveNo.ViewModels;
 using CyveNo.Views.IOT.Model;
 using CyveNo.Views.IOT.Utils;
+using IModelDataHandle.NetData.CloudEyes.IOT;
 
 namespace CyveNo.Views.IOT.VM
 {

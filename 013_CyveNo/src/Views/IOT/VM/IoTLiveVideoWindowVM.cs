@@ -50,6 +50,8 @@ using CyveNo.Views.IOT.Utils;
 using CyveNo.Views.MultiLivePlay;
 using CyveNo.Views.SettingPage;
 using IModelDataHandle.NetData.CloudEyes.IOT;
+using CyveNo.Event;
+using CyveNo.Sdk;
 
 namespace CyveNo.Views.IOT.VM
 {
@@ -1179,7 +1181,7 @@ namespace CyveNo.Views.IOT.VM
                 #region GB35114再次播放相关
                 // These tags must be set before Play. They only apply once CallBackDeviceInfo has
                 // filled deviceSource.
-                if (cameraItem.deviceSource == (int)DeviceSourceEnum.GB35114)
+                if (cameraItem.deviceSource == (int)DeviceSource.GB35114)
                 {
                     m_fastPlayerCtrl.GetPlayer(0)?.SetTags("Media35114Init", new object[] { "fp/codec/security_level", Media35114Mgr.m_S_UkeyAuth?.data?.securityLevel });
                     m_fastPlayerCtrl.GetPlayer(0)?.SetTags("Media35114Init", new object[] { "fp/codec/channel_id", FreDeviceCode });
@@ -1236,7 +1238,7 @@ namespace CyveNo.Views.IOT.VM
             else if (!string.IsNullOrWhiteSpace(FreDeviceCode))
             {
                 #region 播放GB35114设备拦截
-                if (cameraItem.deviceSource == (int)DeviceSourceEnum.GB35114)
+                if (cameraItem.deviceSource == (int)DeviceSource.GB35114)
                 {
                     if (!MediaSdkHelper.GetInstance().MsgCheckMediaSdkInit(null))
                     {
@@ -1249,7 +1251,7 @@ namespace CyveNo.Views.IOT.VM
                     int pCount = MultiLivePlayersCtr.Current.GetAllPlayBlocks()
                         .Where(t => t.IsPlaying && t.m_lastPlayerState == PlayerStateTypeEnum.PlayResume)
                         .ToList()
-                        .Where(p => p.PlayInfo?.deviceSource == ((int)DeviceSourceEnum.GB35114).ToString()).Count();
+                        .Where(p => p.PlayInfo?.deviceSource == ((int)DeviceSource.GB35114).ToString()).Count();
                     if (Media35114Mgr.m_UkeyStatus == 0)
                     {
                         int count = Media35114Mgr.GetInstance().GetSdkInfo();

@@ -13,6 +13,7 @@ using DrareTra;
 using IModelDataHandle;
 using static CyveNo.Views.IOT.VM.IoTRelDeviceWindowVM;
 using NetData = IModelDataHandle.NetData;
+using IModelDataHandle.NetData.CloudEyes.IOT;
 
 namespace CyveNo.Views.IOT.VM
 {

@@ -217,6 +217,10 @@ namespace CyveNo.Views.MessageSend.VM
         public MessageBoxBarVM(object obj)
         {
             popup = obj as MessageBoxBar;
+            // The push SDK's callbacks are kept in fields so they stay reachable while native code
+            // holds them.
+            JpushMsgCallBack = MsgProcCallBackFunc;
+            JpushTagaliasCallBack = TagAliasCallBackFunc;
 
             EventMgr.AddListener(EventId.NotifySetMsgWindowsShowMsgBar, CallBackGetMsgPushWindowsBarVisiable);
             EventMgr.AddListener(EventId.NotifySetMsgWindowsShowMsg, CallBackGetMsgPushWindowsVisiable);

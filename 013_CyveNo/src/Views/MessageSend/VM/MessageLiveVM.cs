@@ -23,6 +23,8 @@ using CyveNo.ViewModels;
 using CyveNo.Views.MultiLivePlay;
 using CyveNo.Views.MultiLivePlay.Addins;
 using UserInfor = DrareTra.UserInfors.UserInfor;
+using CyveNo.Event;
+using CyveNo.Sdk;
 
 namespace CyveNo.Views.MessageSend.VM
 {
@@ -807,7 +809,7 @@ namespace CyveNo.Views.MessageSend.VM
 
             if (response.code == 0)
             {
-                VolumeEnable = (1 == response.data.voicePer || -1 == response.data.voicePer);
+                VolumeEnable = ("1" == response.data.voicePer || "-1" == response.data.voicePer);
                 DeviceCascadingPermissionSource = Convert.ToInt32(response.data.source);
             }
             else if (response.code == 10002)

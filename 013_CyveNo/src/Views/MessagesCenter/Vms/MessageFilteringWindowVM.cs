@@ -335,7 +335,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 bool isMsgSearch = Convert.ToBoolean(objs[1]);
             }
             // ShowNetMsg is marshalled to the UI thread.
-            CALVOTEC.AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载AI中心消息类型", () =>
+            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载AI中心消息类型", () =>
             {
 
                 if (dataModel.code != 0)

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using DrareTra.Event;
 using CyveNo.ViewModels;
+using IModelDataHandle;
 
 namespace CyveNo.Views.MessagesCenter.Vms
 {
@@ -72,7 +73,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
              new(() =>
              {
                  #region 展示网络状态
-                 if (dataModel.code != NetApiCommonMsgCode.S_OK)
+                 if (dataModel.code != NetState.Succeed)
                  {
                      // The first, automatic load suppresses the network error so opening the tab
                      // shows no message; later requests do show it.

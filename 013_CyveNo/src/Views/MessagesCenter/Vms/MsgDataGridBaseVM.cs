@@ -1291,7 +1291,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                         case 7: //人脸告警
                         case 18: //人脸平安告警
                             {
-                                FaceAIarmDetailWindow faceAIarmDetail = new FaceAIarmDetailWindow(dataModel.data.@params, dataModel.data.deviceCode, curRow);
+                                FaceAIarmDetailWindow faceAIarmDetail = new FaceAIarmDetailWindow(dataModel.data.@params, dataModel.data.deviceCode, curRow, MessageList);
                                 faceAIarmDetail.ShowDialog();
                                 break;
                             }

@@ -374,7 +374,7 @@ namespace CyveNo.Views.PassengerStatistics.VM
                 }
 
                 ObservableCollection<PassengerStatisticsSearchModel> passengerDBManagementData = new ObservableCollection<PassengerStatisticsSearchModel>();
-                foreach (DeviceBaseDto item in RetData.data.list)
+                foreach (IModelDataHandle.ResponseModel.AI.DeviceBaseDto item in RetData.data.list)
                 {
                     // Status columns start as the placeholder "查看". The real values are filled in
                     // per row by updateStatus when the user asks for them.

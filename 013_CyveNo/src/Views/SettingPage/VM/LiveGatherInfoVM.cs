@@ -273,6 +273,7 @@ namespace CyveNo.Views.SettingPage.VM
                 if (total != null)
                 {
                     Total.Smart = total.smartNum.ToString();
+                    RunDataMgr.smartNum = total.smartNum;
                     Total.Basic = total.baseNum.ToString();
                     Total.Total = total.totalNum.ToString();
                 }

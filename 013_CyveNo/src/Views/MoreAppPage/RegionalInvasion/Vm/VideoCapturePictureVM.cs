@@ -39,6 +39,7 @@ using CyveNo.Event;
 using System.Runtime.CompilerServices;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
+using CyveNo.Sdk;
 
 namespace CyveNo.Views.MoreAppPage.RegionalInvasion.Vm;
 
@@ -1839,7 +1840,8 @@ public class VideoCapturePictureVM : ViewModelBase
             win = window;
             sortArrStr = m_sortArrStr;
             code = m_code;
-            dataModel = m_dataModel;
+            // The 3.0 answer carries only the snapshot address; it is kept in the 4.0 form.
+            dataModel = new S_GetSnapImgV4 { code = m_dataModel.code, msg = m_dataModel.msg, data = new SnapImgV4Dto { catchPatImageUrl = m_dataModel.data } };
             detailModel = m_detailModel;
 
             // cameraItem is what playback and preview navigate to. It is keyed by the device code,
