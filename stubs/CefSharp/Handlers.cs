@@ -106,3 +106,13 @@ namespace CefSharp
     {
     }
 }
+
+namespace CefSharp.Handler
+{
+    /// <summary>
+    /// The default request handler: lets every request through.
+    /// </summary>
+    public class RequestHandler : IRequestHandler
+    {
+    }
+}

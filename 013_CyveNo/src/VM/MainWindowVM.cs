@@ -953,7 +953,7 @@ namespace CyveNo.VM
                 case "msgTabItem":
                     if (selectTabItem.Content == null)
                     {
-                        selectTabItem.Content = new Views.MessagesCenter.MsgCenterCtrl();
+                        selectTabItem.Content = new Views.MessagesCenter.MessagesCenterCtrl();
                     }
                     break;
                 case "moreTabItem":

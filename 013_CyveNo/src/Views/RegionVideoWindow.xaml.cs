@@ -1,6 +1,7 @@
 using CALVOTEC.Views.Controls;
 using System;
 using System.CodeDom;
+using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -28,6 +29,12 @@ namespace CyveNo.Views
         {
             InitializeComponent();
             this.VM = new RegionVideoVM(this, detailModel,sortArrStr,title);
+        }
+
+        public RegionVideoWindow(MsgMoveModel detailModel, string title, ObservableCollection<MsgMoveModel> objList)
+        {
+            InitializeComponent();
+            this.VM = new RegionVideoVM(this, detailModel, title, objList);
         }
 
 

@@ -12,14 +12,14 @@ namespace CyveNo.Views
         /// <summary>
         /// 收集 parent 下各分支遇到的第一层 T 类型元素（不再进入已找到元素的内部）
         /// </summary>
-        public static List<T> GetVisualChildCollection<T>(object parent) where T : Visual
+        public static List<T> GetVisualChildCollection<T>(this object parent) where T : Visual
         {
             List<T> visualCollection = new List<T>();
             GetVisualChildCollection(parent as DependencyObject, visualCollection);
             return visualCollection;
         }
 
-        private static void GetVisualChildCollection<T>(DependencyObject parent, List<T> visualCollection) where T : Visual
+        public static void GetVisualChildCollection<T>(this DependencyObject parent, List<T> visualCollection) where T : Visual
         {
             if (parent == null)
             {
@@ -43,7 +43,7 @@ namespace CyveNo.Views
         /// <summary>
         /// 按名称查找 parent 下的第一个元素，找不到返回 null
         /// </summary>
-        public static FrameworkElement GetVisualChildByName(DependencyObject parent, string name)
+        public static FrameworkElement GetVisualChildByName(this DependencyObject parent, string name)
         {
             if (parent == null)
             {
