@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using CyveNo;
+using CyveNo.Device;
+using DrareTra;
+using DrareTra.Helpers;
+using IModelDataHandle.NetData.Common;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CyveNo.Tests
+{
+    /// <summary>
+    /// The tables App.InitDataBase creates at start-up, each test in a database of its own.
+    /// </summary>
+    public class StartupDataTests
+    {
+        public StartupDataTests()
+        {
+            string _dir = Path.Combine(Path.GetTempPath(), "cyveno-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_dir);
+            AppDomain.CurrentDomain.SetData("DataDirectory", _dir);
+            App.db = SQLiteHelper.GetInstance();
+        }
+
+        private static List<string> Names(string pSql)
+        {
+            return App.db.GetDataTable(pSql).AsEnumerable().Select(r => r[0].ToString()).ToList();
+        }
+
+        [Fact]
+        public void StartTables_AreCreatedOnceAndHoldTheirRows()
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                LoginUserModel.CreateTable();
+                PatrolMgr.CreateTable();
+                DeviceBackGroundImageMgr.CreateTable();
+                DeviceBackGroundImageMgr.UpdateTable();
+            }
+            Assert.Subset(new HashSet<string>(Names("select name from sqlite_master where type='table'")),
+                new HashSet<string> { "UserTable", "PatrolTable", "PatrolDetailTable", "DeviceBackGroundImageTable" });
+            Assert.Contains("TotalPatrolTimes", Names("select name from pragma_table_info('PatrolTable')"));
+
+            App.db.Insert("PatrolTable", new Dictionary<string, string> { { "UserID", "7" }, { "StartTime", "2026-12-01 08:00:00" }, { "EndTime", "2026-12-01 09:00:00" }, { "PatrolMode", "2" } });
+            DataRow _row = App.db.GetDataTable("select UserID, PatrolMode from PatrolTable").Rows[0];
+            Assert.Equal(7L, _row[0]);
+            Assert.Equal(2L, _row[1]);
+        }
+
+        [Fact]
+        public void OverduePatrols_AreDeletedWithTheirDevices_RecentOnesStay()
+        {
+            PatrolMgr.CreateTable();
+            string _old = DateTime.Now.AddDays(-40).ToString("yyyy-MM-dd HH:mm:ss");
+            string _recent = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
+            App.db.Insert("PatrolTable", new Dictionary<string, string> { { "StartTime", _old }, { "EndTime", _old } });
+            App.db.Insert("PatrolTable", new Dictionary<string, string> { { "StartTime", _recent }, { "EndTime", _recent } });
+            App.db.Insert("PatrolDetailTable", new Dictionary<string, string> { { "PatrolTableID", "1" }, { "DeviceCode", "OLD" } });
+            App.db.Insert("PatrolDetailTable", new Dictionary<string, string> { { "PatrolTableID", "2" }, { "DeviceCode", "NEW" } });
+
+            PatrolMgr.DeleteOverdueMonthData();
+
+            Assert.Equal(new[] { "2" }, Names("select Id from PatrolTable"));
+            Assert.Equal(new[] { "NEW" }, Names("select DeviceCode from PatrolDetailTable"));
+        }
+
+        [Fact]
+        public void BackgroundImages_RepeatCountsUp_AndOnlyTheTop1000Stay()
+        {
+            DeviceBackGroundImageMgr.CreateTable();
+            LoginUserModel.phone = "13800000000";
+            DeviceBackGroundImageMgr.InsertTable("D1", "a.jpg", 3);
+            DeviceBackGroundImageMgr.InsertTable("D1", "a.jpg", 3);
+            Assert.Equal(new[] { "2" }, Names("select Frequent from DeviceBackGroundImageTable where Devicecode='D1'"));
+
+            string _picture = Path.GetTempFileName();
+            App.db.ExecuteNonQuery("WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i+1 FROM n WHERE i<1000) "
+                + "INSERT INTO DeviceBackGroundImageTable (Devicecode,Picture,Frequent,RecentDatetime) SELECT 'K'||i,'x',5,'2026-01-01 00:00:00' FROM n");
+            App.db.Insert("DeviceBackGroundImageTable", new Dictionary<string, string> { { "Devicecode", "RARE" }, { "Picture", _picture }, { "Frequent", "0" }, { "RecentDatetime", "2020-01-01 00:00:00" } });
+
+            DeviceBackGroundImageMgr.UpdateTable();
+
+            Assert.Equal(new[] { "1000" }, Names("select count(*) from DeviceBackGroundImageTable"));
+            Assert.Empty(Names("select Id from DeviceBackGroundImageTable where Devicecode in ('RARE','D1')"));
+            Assert.False(File.Exists(_picture));
+        }
+
+        [Fact]
+        public void SavedLogin_IsReadBackOnlyOnTheMachineThatSavedIt()
+        {
+            TalleViaCommon.appMacId = ComputerSignHelper.MacId() ?? "";
+            S_Login _login = new S_Login { accessToken = "token-1", mobileName = "用户138", loginMode = 1, saveNameType = "1", loginDateTime = DateTimeHelper.GetTimeStamp() };
+            string _saved = XXTeaHelper.Encrypt(JsonHelper.JsonSerializerByObj(_login), TalleViaCommon.appMacId);
+
+            S_Login _read = JsonHelper.JsonDeserializeByObj<S_Login>(XXTeaHelper.Decrypt(_saved, TalleViaCommon.appMacId));
+            Assert.Equal(new object[] { "token-1", "用户138", 1, "1" }, new object[] { _read.accessToken, _read.mobileName, _read.loginMode, _read.saveNameType });
+
+            string _other = XXTeaHelper.Decrypt(_saved, TalleViaCommon.appMacId + "-other");
+            Assert.True(_other == null || !_other.Contains("token-1"));
+        }
+    }
+}
