@@ -126,6 +126,22 @@ namespace CyveNo.ViewModels
             StartTime = patrolModeData.startTime.ToString("yyyy年MM月dd日 HH:mm");
             EndTime = patrolModeData.endTime.ToString("yyyy年MM月dd日 HH:mm");
         }
+
+        /// <summary>
+        /// For the detail page of a running patrol, where only the round limit and the current
+        /// round are known.
+        /// </summary>
+        public PatrolReportVM(int patrolTimes, int currentPatrolTimes)
+        {
+            AddListener();
+            Window_LoadedCommand = new CommandBase(Window_Loaded, null);
+            Window_ClosingCommand = new CommandBase(Window_Closing, null);
+
+            PatrolDataDetailCmd = new CommandBase(PatrolDataDetailExcute, null);
+
+            PatrolTimes = patrolTimes;
+            CurrentPatrolTimesStr = currentPatrolTimes.ToString();
+        }
         private void AddListener()
         {
             EventMgr.AddListener(EventId.NotifyMyGroupShowPatrolDetail, CallBacShowPatrolData);

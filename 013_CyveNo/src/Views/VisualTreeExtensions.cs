@@ -65,5 +65,18 @@ namespace CyveNo.Views
             }
             return null;
         }
+
+        /// <summary>
+        /// 向上查找 child 的第一个 T 类型父元素，找不到返回 null
+        /// </summary>
+        public static T GetVisualParent<T>(this DependencyObject child) where T : DependencyObject
+        {
+            DependencyObject parent = child == null ? null : VisualTreeHelper.GetParent(child);
+            while (parent != null && !(parent is T))
+            {
+                parent = VisualTreeHelper.GetParent(parent);
+            }
+            return parent as T;
+        }
     }
 }

@@ -144,7 +144,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 // On the TV wall page a url is not required; state depends only on control status,
                 // device source and header. Elsewhere, an empty url also shows the tip, disables
                 // both pads and hides the speed slider.
-                if (parent?.CommonBase?.CurrentPage == nameof(Views.TvWallCtrl))
+                if (parent?.CommonBase?.CurrentPage == "TvWallCtrl")
                 {
                     tTips.Visibility = playInfo.deviceControlStatus || getdeviceSource(playInfo) ? Visibility.Collapsed : Visibility.Visible;
                     tGBTips.Visibility = getdeviceSource(playInfo) ? Visibility.Visible : Visibility.Collapsed;

@@ -574,7 +574,7 @@ namespace CyveNo.Views.SearchTreeView
         {
             var vm = (sender as CALVOTEC.Views.Controls.IconButton)?.DataContext as CameraItemVM;
             // The sender must be an IconButton. GB NVR nodes do not open the channel window.
-            if (vm == null || vm.IsGbNvr)
+            if (vm == null || vm.IsGbNvr == Visibility.Visible)
             {
                 return;
             }

@@ -47,6 +47,10 @@ namespace CyveNo.Views.ShareTreeView
             // Null when nothing is selected or the item is not a CameraItemVM, and is still passed
             // on.
             var item = (sender as TreeView).SelectedValue as CameraItemVM;
+            if (item?.TreeNodeType == 3)
+            {
+                shareDatePickerCtrl.VM = item;
+            }
             this.VM.SelectNode(item);
             SelectedNodeChanged?.Invoke(item);
         }
@@ -94,7 +98,7 @@ namespace CyveNo.Views.ShareTreeView
                         cm.Height = 68;
                         break;
                     case 3:
-                        cm.Items.Add(UIHelper.CreateMenuItem("查看云存", (RoutedEventHandler)((s, a) => { this.VM.FindRecord(sender, e); })));
+                        cm.Items.Add(UIHelper.CreateMenuItem("查看云存", (RoutedEventHandler)((s, a) => { if (this.VM.FindRecord(sender, e)) { shareDatePickerCtrl.Visibility = Visibility.Visible; shareDatePickerCtrl.VM = this.VM.SelectItem; } })));
                         cm.Items.Add(UIHelper.CreateMenuItem("获取设备信息", (RoutedEventHandler)this.VM.DeviceDetail));
                         cm.Height = 108;
                         break;
