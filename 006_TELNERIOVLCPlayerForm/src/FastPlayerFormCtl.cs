@@ -122,6 +122,8 @@ namespace TELNERIO.VLCPlayerForm
 
         public event Action<object, object> CallBackTrigger;
 
+        public event Func<string, object, object> BusinessCallback;
+
         public UserInfor userInfor { get; set; }
 
         public FastPlayerFormCtl()
@@ -153,7 +155,7 @@ namespace TELNERIO.VLCPlayerForm
         {
             var start = DateTime.Now;
             //初始化vlc播放器
-            VlcPlayer = new SampeFastPalyerV1();
+            VlcPlayer = new SampeFastPalyerV1 { BusinessCallback = InvokeBusinessCallback };
 			VlcPlayer.InitVLCPlayer(Pb.Handle, -1, FastPlayer_PlayerStateChanged, FastPlayer_CallBackTrigger);
             var end = DateTime.Now;
             Console.WriteLine($"初始化FastPlayer播放器对象V1耗时：{end.Subtract(start).TotalSeconds}秒");
@@ -226,6 +228,28 @@ namespace TELNERIO.VLCPlayerForm
         public void InvokeCallBackTrigger(object arg1, object arg2)
         {
             CallBackTrigger?.Invoke(arg1, arg2);
+        }
+
+        /// <summary>
+        /// Raises BusinessCallback for the player's request and hands the player the first answer
+        /// a handler gives.
+        /// </summary>
+        private object InvokeBusinessCallback(string method, object args)
+        {
+            object answer = null;
+            var handlers = BusinessCallback;
+            if (handlers != null)
+            {
+                foreach (Func<string, object, object> handler in handlers.GetInvocationList())
+                {
+                    var ret = handler(method, args);
+                    if (answer == null)
+                    {
+                        answer = ret;
+                    }
+                }
+            }
+            return answer;
         }
 
         /// <summary>

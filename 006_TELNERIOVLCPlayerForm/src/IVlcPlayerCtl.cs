@@ -15,6 +15,12 @@ namespace TELNERIO.VLCPlayerForm
         event Action<object, object> CallBackTrigger;
 
         /// <summary>
+        /// Business requests the player hands up (method name, arguments); the answer goes back to
+        /// the player, e.g. "GetDeviceCode", "UserDelegate", "SecondPositionChanged", "PlayEnded".
+        /// </summary>
+        event Func<string, object, object> BusinessCallback;
+
+        /// <summary>
         /// Id is settable by the host and is separate from the counters that some players use
         /// internally.
         /// </summary>

@@ -68,6 +68,8 @@ namespace TELNERIO.VLCPlayerForm
         public event Action<PlayerStateTypeEnum> PlayerStateChanged;
         public event Action<object, object> CallBackTrigger;
 
+        public event Func<string, object, object> BusinessCallback;
+
         private static Image _default ;
         private static Image _loading ;
         readonly string Core;
@@ -311,12 +313,34 @@ namespace TELNERIO.VLCPlayerForm
             CallBackTrigger?.Invoke(arg1, arg2);
         }
 
+        /// <summary>
+        /// Raises BusinessCallback for the player's request and hands the player the first answer
+        /// a handler gives.
+        /// </summary>
+        private object InvokeBusinessCallback(string method, object args)
+        {
+            object answer = null;
+            var handlers = BusinessCallback;
+            if (handlers != null)
+            {
+                foreach (Func<string, object, object> handler in handlers.GetInvocationList())
+                {
+                    var ret = handler(method, args);
+                    if (answer == null)
+                    {
+                        answer = ret;
+                    }
+                }
+            }
+            return answer;
+        }
+
         #region VlcPlay
 
         private void InitVLCPlayer()
         {
             var b = DateTime.Now;
-            this.VlcPlayer = new SampeVlcPalyerV1();
+            this.VlcPlayer = new SampeVlcPalyerV1 { BusinessCallback = InvokeBusinessCallback };
 
             // The id is the dictionary count plus one, so it is unique only if each player adds
             // itself to that dictionary.
@@ -452,7 +476,7 @@ namespace TELNERIO.VLCPlayerForm
         private void InitFastPlayer()
         {
             var b = DateTime.Now;
-            this.VlcPlayer = new SampeFastPalyerV1();
+            this.VlcPlayer = new SampeFastPalyerV1 { BusinessCallback = InvokeBusinessCallback };
             // The fast engine takes -1 in place of the per-player dictionary id.
             this.VlcPlayer.InitVLCPlayer(Pb.Handle,
                -1,
@@ -589,6 +613,47 @@ namespace TELNERIO.VLCPlayerForm
             // A null param throws here before the add-in is called.
             this.Url = param.ToString();
             return this.VlcPlayer.PlayUrl(this.Url);
+        }
+
+        /// <summary>
+        /// The add-in plays every type from its url and opens it in place of the last one, so a
+        /// reset asks nothing more here.
+        /// </summary>
+        public bool Play(object param, PlayType type = PlayType.STREAM, bool reset = true, int isUpload = 0)
+        {
+            return PlayUrl(param, type == PlayType.SdCardPlayBack ? 1 : 0);
+        }
+
+        /// <summary>
+        /// The add-in has one player for every play type, so a reset stops it.
+        /// </summary>
+        public void Reset(PlayType type)
+        {
+            Stop();
+        }
+
+        /// <summary>
+        /// The add-in contract reports no media length: -1, the players' "unknown".
+        /// </summary>
+        public long GetDuration()
+        {
+            return -1;
+        }
+
+        /// <summary>
+        /// The protocol and the state the add-in reports; it gives no picture size.
+        /// </summary>
+        public string GetDebugInfo()
+        {
+            return PlayerDebugInfo.ToJson(this.Url, 0, 0, this.VlcPlayer.GetStatus()?.PlayState ?? PlayerStateTypeEnum.None);
+        }
+
+        /// <summary>
+        /// Sent to the add-in as a command, like its other commands from the host.
+        /// </summary>
+        public void VideoGaussianblur(int value)
+        {
+            this.VlcPlayer.Invoke(new PlayerBlockCmdModel { CmdType = PlayerBlockCmdEnum.Gaussianblur, Value = value == 1 });
         }
 
         public void SetVideoVolume(int value)

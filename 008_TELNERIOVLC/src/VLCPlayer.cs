@@ -142,6 +142,12 @@ namespace TELNERIO.VLC
         /// </summary>
         public event Action<object, object> CallBackTrigger;
 
+        /// <summary>
+        /// Video filter modules (libVLC's --video-filter, e.g. "gaussianblur") for the streams
+        /// opened after it is set; null or empty for none.
+        /// </summary>
+        public string VideoFilter { get; set; }
+
         #endregion
 
         #region VlcPlayer播放器
@@ -1682,6 +1688,10 @@ namespace TELNERIO.VLC
                 SafeNativeMethods.libvlc_media_add_option(this._media.pointer, Encoding.UTF8.GetBytes(option));
                 option = ":picture-buffers-per-thread=1";
                 SafeNativeMethods.libvlc_media_add_option(this._media.pointer, Encoding.UTF8.GetBytes(option));
+                if (!string.IsNullOrEmpty(VideoFilter))
+                {
+                    SafeNativeMethods.libvlc_media_add_option(this._media.pointer, Encoding.UTF8.GetBytes(":video-filter=" + VideoFilter));
+                }
                 // IsHardDecoder was refreshed by LoadSettingData at the start of playUrl.
                 if (IsHardDecoder)
                 {

@@ -57,6 +57,12 @@ namespace TELNERIO.VLC
         public event Action<object, object> CallBackTrigger;
 
         /// <summary>
+        /// Video filter modules (libVLC's --video-filter, e.g. "gaussianblur") for the streams
+        /// opened after it is set; null or empty for none.
+        /// </summary>
+        public string VideoFilter { get; set; }
+
+        /// <summary>
         /// Counts consecutive zero-count vout events across all players. Interlocked is used
         /// because events arrive on libVLC threads.
         /// </summary>
@@ -1611,6 +1617,10 @@ namespace TELNERIO.VLC
                 SafeNativeMethodsV1.libvlc_media_add_option(m_media, System.Text.Encoding.UTF8.GetBytes(option3));
                 String option4 = ":picture-buffers-per-thread=1";
                 SafeNativeMethodsV1.libvlc_media_add_option(m_media, System.Text.Encoding.UTF8.GetBytes(option4));
+                if (!string.IsNullOrEmpty(VideoFilter))
+                {
+                    SafeNativeMethodsV1.libvlc_media_add_option(m_media, System.Text.Encoding.UTF8.GetBytes(":video-filter=" + VideoFilter));
+                }
 
                 //播放内核---事件对象   //从media中获取事件模块；
                 IntPtr m_md_em = SafeNativeMethodsV1.libvlc_media_event_manager(m_media);

@@ -38,6 +38,32 @@ namespace TELNERIO.VLC.Tests
         }
 
         [Fact]
+        public void Play_ThroughTheContract_HandsPositionAndEndUpAndReadsTheStream()
+        {
+            _fixture.WithPlayer((ctl, states) =>
+            {
+                var requests = new ConcurrentQueue<Tuple<string, object>>();
+                ctl.BusinessCallback += (method, args) =>
+                {
+                    requests.Enqueue(Tuple.Create(method, args));
+                    return null;
+                };
+
+                Assert.True(ctl.VlcPlayer.Play(_fixture.ClipUrl, DrareTra.Contracts.PlayType.LocalFile));
+
+                Assert.True(PlayerFixture.WaitFor(() => requests.Any(r => r.Item1 == "SecondPositionChanged" && Convert.ToInt64(r.Item2) >= 1)));
+                Assert.InRange(ctl.VlcPlayer.GetDuration(), 9900, 10100);
+                var info = ctl.VlcPlayer.GetDebugInfo();
+                Assert.Contains("\"protocol\":\"file\"", info);
+                Assert.Contains("\"resW\":320", info);
+                Assert.Contains("\"resH\":240", info);
+
+                ctl.VlcPlayer.setVideoTime(9000);
+                Assert.True(PlayerFixture.WaitFor(() => requests.Any(r => r.Item1 == "PlayEnded")));
+            });
+        }
+
+        [Fact]
         public void PauseAndStop_ChangeTheState()
         {
             _fixture.WithPlayer((ctl, states) =>

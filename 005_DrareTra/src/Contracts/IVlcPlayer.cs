@@ -32,6 +32,32 @@ namespace DrareTra.Contracts
         bool PlayUrl(object param, int type = 0);
 
         /// <summary>
+        /// 按播放类型打开：param 为地址，SD卡回放时为日期；reset 为 true 时先按类型重置播放器；
+        /// isUpload 为本次播放是否已上报（0 未上报）
+        /// </summary>
+        bool Play(object param, PlayType type = PlayType.STREAM, bool reset = true, int isUpload = 0);
+
+        /// <summary>
+        /// 按播放类型重置播放器
+        /// </summary>
+        void Reset(PlayType type);
+
+        /// <summary>
+        /// 媒体总时长，单位毫秒，未知时为 -1
+        /// </summary>
+        long GetDuration();
+
+        /// <summary>
+        /// 调试信息（JSON：protocol、resW、resH、decodeFrameRate、playFrameRate、dropRate、videoCodcType、audioCodcType）
+        /// </summary>
+        string GetDebugInfo();
+
+        /// <summary>
+        /// 高斯模糊：1 开，0 关
+        /// </summary>
+        void VideoGaussianblur(int value);
+
+        /// <summary>
         /// 暂停
         /// </summary>
         void Pause();

@@ -35,5 +35,10 @@ namespace DrareTra.Contracts
         /// 宫格布局改变后重新绘制窗口
         /// </summary>
         UpdateRender,
+
+        /// <summary>
+        /// 高斯模糊开关（Value 为开）
+        /// </summary>
+        Gaussianblur,
     }
 }

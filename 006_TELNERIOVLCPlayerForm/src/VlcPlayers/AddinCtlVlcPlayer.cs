@@ -63,6 +63,51 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
                 return this._ctlAddin.PlayUrl(this.Url);
             });
         }
+
+        /// <summary>
+        /// The add-in plays every type from its url and opens it in place of the last one, so a
+        /// reset asks nothing more here.
+        /// </summary>
+        public bool Play(object param, PlayType type = PlayType.STREAM, bool reset = true, int isUpload = 0)
+        {
+            return PlayUrl(param, type == PlayType.SdCardPlayBack ? 1 : 0);
+        }
+
+        /// <summary>
+        /// The add-in has one player for every play type, so a reset stops it.
+        /// </summary>
+        public void Reset(PlayType type)
+        {
+            Stop();
+        }
+
+        /// <summary>
+        /// The add-in contract reports no media length: -1, the players' "unknown".
+        /// </summary>
+        public long GetDuration()
+        {
+            return -1;
+        }
+
+        /// <summary>
+        /// The protocol and the state the add-in reports; it gives no picture size.
+        /// </summary>
+        public string GetDebugInfo()
+        {
+            var status = this.InvokeSafe(() => this._ctlAddin.GetStatus());
+            return PlayerDebugInfo.ToJson(this.Url, 0, 0, status?.PlayState ?? PlayerStateTypeEnum.None);
+        }
+
+        /// <summary>
+        /// Sent to the add-in as a command, like its other commands from the host.
+        /// </summary>
+        public void VideoGaussianblur(int value)
+        {
+            this.InvokeSafe(() =>
+            {
+                this._ctlAddin?.Invoke(new PlayerBlockCmdModel { CmdType = PlayerBlockCmdEnum.Gaussianblur, Value = value == 1 });
+            });
+        }
  
         public void SetVideoVolume(int value)
         {

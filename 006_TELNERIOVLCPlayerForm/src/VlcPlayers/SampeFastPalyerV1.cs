@@ -32,6 +32,13 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         /// </summary>
         public UserInfor userInfor { get; set; }
 
+        /// <summary>
+        /// Where the player hands business requests up (the hosting control's BusinessCallback):
+        /// "SecondPositionChanged" with the position in seconds, "PlayEnded", "ErrorReport" with the
+        /// error code in an array, and for the SD-card player "GetDeviceCode" and "UserDelegate".
+        /// </summary>
+        public Func<string, object, object> BusinessCallback { get; set; }
+
         public void InitVLCPlayer(IntPtr handle, int id, Action<PlayerStateTypeEnum> stateChangedCallback, Action<object, object> callBackTriggerObj)
         {
             // FastPlayer.GetInstance() is called for every player, so each one subscribes its
@@ -47,6 +54,20 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             FastPlayer.PlayerStateChanged += VLCPlayer_PlayerStateChanged;
             this._callBackTriggerObj = callBackTriggerObj;
             FastPlayer.CallBackTrigger += VLCPlayer_CallBackTrigger;
+            // The FastPlayer reports position and end through VLCActions, like its states, for
+            // every player that listens.
+            VLCActions.SecondPositionChangedHandler += VLCActions_SecondPositionChanged;
+            VLCActions.PlayEndedHandler += VLCActions_PlayEnded;
+        }
+
+        private void VLCActions_SecondPositionChanged(int frame, long second)
+        {
+            BusinessCallback?.Invoke("SecondPositionChanged", second);
+        }
+
+        private void VLCActions_PlayEnded(int frame)
+        {
+            BusinessCallback?.Invoke("PlayEnded", null);
         }
         /// <summary>
         /// The state cached here drives the branch that Stop picks, so a state the FastPlayer never
@@ -62,9 +83,13 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         {
             FastPlayer.videoSetSize(w, h);
         }
+        /// <summary>
+        /// The FastPlayer triggers this with the error code of a failed play.
+        /// </summary>
         private void VLCPlayer_CallBackTrigger(object arg1, object arg2)
         {
             this._callBackTriggerObj?.Invoke(arg1, arg2);
+            BusinessCallback?.Invoke("ErrorReport", new object[] { arg1 });
         }
         public int GetVideoVolume()
         {
@@ -112,6 +137,64 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
                 Console.WriteLine("PlayUrl异常" + e.Message);
             }
             return false;
+        }
+
+        /// <summary>
+        /// SD-card playback plays the date in param on the SD-card player, made first when reset is
+        /// asked. Every other type is a url for the cloud player, which PlayUrl makes afresh for
+        /// each url.
+        /// </summary>
+        public bool Play(object param, PlayType type = PlayType.STREAM, bool reset = true, int isUpload = 0)
+        {
+            if (type == PlayType.SdCardPlayBack)
+            {
+                if (reset)
+                {
+                    Reset(type);
+                }
+                return PlayUrl(param, 1);
+            }
+            return PlayUrl(param, 0);
+        }
+
+        /// <summary>
+        /// Makes the player the type needs: for SD-card playback one for the device the business
+        /// names ("GetDeviceCode"), whose network requests go up as "UserDelegate"; else a cloud
+        /// player.
+        /// </summary>
+        public void Reset(PlayType type)
+        {
+            if (type == PlayType.SdCardPlayBack)
+            {
+                _devicecode = BusinessCallback?.Invoke("GetDeviceCode", null)?.ToString();
+                _request = null;
+                FastPlayer.CreateSDCardPlayer(_handle, ++_idCount, _devicecode, new NetworkCallback(NetworkRequest));
+            }
+            else
+            {
+                FastPlayer.createCloudPlayer(_handle, ++_idCount);
+            }
+        }
+
+        public long GetDuration()
+        {
+            return FastPlayer.getVideoDuration();
+        }
+
+        /// <summary>
+        /// The FastPlayer gives no picture size, so only the protocol and the state are read.
+        /// </summary>
+        public string GetDebugInfo()
+        {
+            return PlayerDebugInfo.ToJson(Url, 0, 0, _playerState);
+        }
+
+        /// <summary>
+        /// The FastPlayer has no video filter (see FastPlayer.videoFilter), like the other picture
+        /// effects of this player.
+        /// </summary>
+        public void VideoGaussianblur(int value)
+        {
         }
 
         public void SetVideoVolume(int value)
@@ -239,6 +322,8 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         {
             FastPlayer.PlayerStateChanged -= this.VLCPlayer_PlayerStateChanged;
             FastPlayer.CallBackTrigger -= VLCPlayer_CallBackTrigger;
+            VLCActions.SecondPositionChangedHandler -= VLCActions_SecondPositionChanged;
+            VLCActions.PlayEndedHandler -= VLCActions_PlayEnded;
         }
         //FastPlayer参数（1有效 0无效）
         public void SetMute(bool isMute)
@@ -361,13 +446,16 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         private Func<IntPtr, IntPtr, int, int, string, string> _request;
 
         /// <summary>
-        /// This forwards native network requests to the delegate supplied by the host. Before
-        /// CreateSDCardPlayer it returns an empty string.
+        /// This forwards native network requests to the delegate supplied by the host, or, for a
+        /// player made by Reset, to the business as "UserDelegate". With neither it returns an
+        /// empty string.
         /// </summary>
         public string NetworkRequest(IntPtr handle, IntPtr userdata, int what, int arg, string strarg)
         {
             if (_request != null)
                 return _request(handle, userdata, what, arg, strarg);
+            if (BusinessCallback != null)
+                return BusinessCallback("UserDelegate", new object[] { handle, userdata, what, arg, strarg }) as string ?? "";
             return "";
         }
     }

@@ -99,6 +99,42 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             return VLCPlayer.PlayUrl(Url);
         }
 
+        /// <summary>
+        /// libVLC plays every type from its url, and PlayUrl opens it in place of the last one, so
+        /// a reset asks nothing more here.
+        /// </summary>
+        public bool Play(object param, PlayType type = PlayType.STREAM, bool reset = true, int isUpload = 0)
+        {
+            return PlayUrl(param, type == PlayType.SdCardPlayBack ? 1 : 0);
+        }
+
+        /// <summary>
+        /// One libVLC player serves every play type, so a reset stops it.
+        /// </summary>
+        public void Reset(PlayType type)
+        {
+            Stop();
+        }
+
+        public long GetDuration()
+        {
+            return VLCPlayer.GetVideoDuration();
+        }
+
+        public string GetDebugInfo()
+        {
+            var size = VLCPlayer.MediaSize();
+            return PlayerDebugInfo.ToJson(Url, size.width, size.height, _playerState);
+        }
+
+        /// <summary>
+        /// libVLC's gaussianblur filter; it takes effect on the next stream opened.
+        /// </summary>
+        public void VideoGaussianblur(int value)
+        {
+            VLCPlayer.VideoFilter = value == 1 ? "gaussianblur" : null;
+        }
+
         public void SetVideoVolume(int value)
         {
             VLCPlayer?.SetVideoVolume(value);

@@ -20,6 +20,17 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
 
         private PlayerStateTypeEnum _playerState;
 
+        /// <summary>
+        /// The id this player was created with; libVLC's events name the player by it.
+        /// </summary>
+        private int _id;
+
+        /// <summary>
+        /// Where the player hands business requests up (the hosting control's BusinessCallback):
+        /// "SecondPositionChanged" with the position in seconds, "PlayEnded".
+        /// </summary>
+        public Func<string, object, object> BusinessCallback { get; set; }
+
         public void setWindowSize(int w, int h)
         {
         }
@@ -56,11 +67,21 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
                     "--high-priority",
                     pathStr
             };
-            VLCPlayer.createPlayer(handle, options, ++_idCount);
+            _id = ++_idCount;
+            VLCPlayer.createPlayer(handle, options, _id);
             this._stateChanged = stateChangedCallback;
             VLCPlayer.PlayerStateChanged += VLCPlayer_PlayerStateChanged;
             this._callBackTriggerObj = callBackTriggerObj;
             VLCPlayer.CallBackTrigger += VLCPlayer_CallBackTrigger;
+            VLCActions.PlayEndedHandler += VLCActions_PlayEnded;
+        }
+
+        private void VLCActions_PlayEnded(int id)
+        {
+            if (id == _id)
+            {
+                BusinessCallback?.Invoke("PlayEnded", null);
+            }
         }
 
         private void VLCPlayer_PlayerStateChanged(PlayerStateTypeEnum obj)
@@ -72,6 +93,11 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
 
         private void VLCPlayer_CallBackTrigger(object arg1, object arg2)
         {
+            // The position in seconds goes up to the business as well.
+            if ("PlayTimeChanged".Equals(arg1))
+            {
+                BusinessCallback?.Invoke("SecondPositionChanged", arg2);
+            }
             // There is no null check here, unlike in the FastPlayer version. If the callback
             // passed to InitVLCPlayer is null, a trigger throws.
             this._callBackTriggerObj.Invoke(arg1, arg2);
@@ -93,6 +119,42 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             _playerState = PlayerStateTypeEnum.Opening;
             Url = _openingUrl;
             return VLCPlayer.playUrl(Url);
+        }
+
+        /// <summary>
+        /// libVLC plays every type from its url. playUrl hands the player a new media, which drops
+        /// the old one, so a reset asks nothing more here.
+        /// </summary>
+        public bool Play(object param, PlayType type = PlayType.STREAM, bool reset = true, int isUpload = 0)
+        {
+            return PlayUrl(param, type == PlayType.SdCardPlayBack ? 1 : 0);
+        }
+
+        /// <summary>
+        /// One libVLC player serves every play type, so a reset stops it.
+        /// </summary>
+        public void Reset(PlayType type)
+        {
+            Stop();
+        }
+
+        public long GetDuration()
+        {
+            return VLCPlayer.getVideoDuration();
+        }
+
+        public string GetDebugInfo()
+        {
+            var size = VLCPlayer.mediaGetSize();
+            return PlayerDebugInfo.ToJson(Url, size.width, size.height, _playerState);
+        }
+
+        /// <summary>
+        /// libVLC's gaussianblur filter; it takes effect on the next stream opened.
+        /// </summary>
+        public void VideoGaussianblur(int value)
+        {
+            VLCPlayer.VideoFilter = value == 1 ? "gaussianblur" : null;
         }
 
         public void SetVideoVolume(int value)
@@ -233,6 +295,7 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         /// </summary>
         public void Dispose()
         {
+            VLCActions.PlayEndedHandler -= VLCActions_PlayEnded;
             // If no entry matches, FirstOrDefault returns a default pair whose Value is null. The
             // check below then passes only when VLCPlayer is also null, and the unsubscription on
             // the null player throws.

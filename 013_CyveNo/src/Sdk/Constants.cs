@@ -7,5 +7,14 @@ namespace CyveNo.Sdk
         /// binary.
         /// </summary>
         internal const string LibraryName = "libKJuni-pc-wrapper";
+
+        /// <summary>
+        /// The states a live tile's player rises through, in order; a tile below buffering has not
+        /// yet reached its stream (the patrol waits the same way for "below 3").
+        /// </summary>
+        internal enum PlayerState
+        {
+            buffering = 3
+        }
     }
 }

@@ -20,6 +20,7 @@ using DrareTra.Enums;
 using CyveNo.SaveData;
 using DrareTra.Event;
 using System.Runtime.Remoting;
+using CyveNo.Sdk;
 
 namespace CyveNo.Views.MultiLivePlay
 {
@@ -601,6 +602,15 @@ namespace CyveNo.Views.MultiLivePlay
 
         // members carried over from VlcPlayerPanelItem.xaml.cs, a repeat of this class left out of the build
         public event Func<string, object, object> BusinessCallBackTrigger;
+
+        /// <summary>
+        /// IVlcPlayerCtl's business requests are this panel's BusinessCallBackTrigger.
+        /// </summary>
+        public event Func<string, object, object> BusinessCallback
+        {
+            add { BusinessCallBackTrigger += value; }
+            remove { BusinessCallBackTrigger -= value; }
+        }
 
 
         /// <summary>

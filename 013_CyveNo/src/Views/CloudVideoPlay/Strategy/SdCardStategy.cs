@@ -324,8 +324,8 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                     // code 5, so this returns without raising OnGetMediaListResult.
                     case 0:
                         //重置播放控件
-                        _player.VlcPlayer.Reset(PlayType.SDCard);
-                        var ret = _player.VlcPlayer.UserAction("GetSDList", ((DateTime)args[3]).ToString("yyyy-MM-dd")).ToString();
+                        _player.VlcPlayer.Reset(DrareTra.Contracts.PlayType.SdCardPlayBack);
+                        var ret = _player.VlcPlayer.UserAction("GetSDCardPlayList", ((DateTime)args[3]).ToString("yyyy-MM-dd")).ToString();
                         return;
                     case 1:
                         MessageBox_Ext.Show("存储卡不可用!");

@@ -34,6 +34,7 @@ using TELNERIO.VLCPlayerForm;
 using CyveNo.Function;
 using CyveNo.SaveData;
 using CyveNo.Styles.Controls;
+using CyveNo.Sdk;
 using CyveNo.ViewModels;
 using CyveNo.Views.CloudVideoPlay.Addins;
 using CyveNo.Views.CloudVideoPlay.Factory;
