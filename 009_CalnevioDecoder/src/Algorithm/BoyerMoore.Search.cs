@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Calnevio.Decoder.Algorithm
 {
-    internal partial class BoyerMoore
+    public partial class BoyerMoore
     {
         /// <summary>
         /// Position of the first match at or after start, or -1 (Boyer-Moore-Horspool: on a

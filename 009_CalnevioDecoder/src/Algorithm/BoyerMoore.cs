@@ -1,6 +1,6 @@
 namespace Calnevio.Decoder.Algorithm
 {
-    internal partial class BoyerMoore
+    public partial class BoyerMoore
     {
         private int[] _jumpTable;
         private byte[] _pattern;

@@ -1,4 +1,5 @@
 using System;
+using Calnevio.Decoder.Algorithm;
 using System.Linq;
 
 namespace CyveNo.Sdk
