@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
+using DrareTra;
 using CyveNo.Function;
 using CyveNo.SaveData;
 using CyveNo.Sdk;
