@@ -43,7 +43,7 @@ namespace CyveNo.Function
                 int currentProcessId = process.Id;
                 string processName = process.ProcessName;
                 ProcessStartInfo psi = new ProcessStartInfo();
-                psi.FileName = AppDomain.CurrentDomain.BaseDirectory + @"\dorteRoer.exe";
+                psi.FileName = AppDomain.CurrentDomain.BaseDirectory + @"\dorteRo.exe";
                 // Passes the process id and process name as two space-separated arguments.
                 psi.Arguments = string.Join(" ", currentProcessId, processName);
                 // "runas" asks for elevation; if the user declines, Process.Start throws inside
