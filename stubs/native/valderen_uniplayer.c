@@ -1,10 +1,16 @@
 /*
  * Stand-in for the player library UniPCMediaPlayer.dll that the camera SDK ships with, which
- * can't be had. It decodes and draws nothing: it keeps the player state the calls imply
- * (data source, prepared/started/paused/stopped, position, volume, speed, options) and reports
- * it through the caller's event callback (what: 1 state changed with arg1 = old and arg2 = new
- * state, 3 seek completed, 4 record start, 5 snapshot, 9 first frame). States: 0 idle,
- * 1 initialized, 2 preparing, 3 prepared, 4 started, 5 paused, 7 stopped.
+ * can't be had. It draws nothing: it keeps the player state the calls imply (data source,
+ * prepared/started/paused/stopped, position, volume, speed, options) and reports it through the
+ * caller's event callback (what: 0 error with arg1 = FFmpeg error or -420 for a recording,
+ * 1 state changed with arg1 = old and arg2 = new state, 3 seek completed, 4 record start,
+ * 5 snapshot, 9 first frame). States: 0 idle, 1 initialized, 2 preparing, 3 prepared, 4 started,
+ * 5 paused, 7 stopped.
+ * The data source (URL or file) is read with FFmpeg's libraries (media_source.h): prepare opens
+ * it and takes its length, the first start reads a frame before the first frame event, a
+ * snapshot writes the frame at the position as an image (format by extension), a recording the
+ * source's video from UMPStartRecord to UMPStopRecord. When the source can't be read or there is
+ * none, or a file can't be written, an error event comes instead.
  * Players run in the calling process, so the "child processes" are slots counted here and every
  * child pid is the caller's own pid. Only the entry points the TalraLio wrapper methods call are
  * here.
@@ -16,6 +22,7 @@
 #include <string.h>
 #include <time.h>
 #include <unistd.h>
+#include "media_source.h"
 
 #define API __attribute__((visibility("default")))
 #define MAX_CHILDREN 8
@@ -32,7 +39,7 @@ typedef struct {
     int core, state, rendered, last_err, start_on_prepared, scaling, width, height;
     void *window;
     char url[1024], decode[16], record[512];
-    long long pos_ms, started_at_ms;
+    long long pos_ms, started_at_ms, duration_ms, record_from;
     float volume, speed;
     event_cb event; void *event_data;
 } player;
@@ -72,6 +79,12 @@ static void set_state(player *p, int state)
 }
 
 static int refuse(player *p) { p->last_err = -1; return -1; }
+
+static int fail(player *p, int err, const char *s1)
+{
+    emit(p, 0, err, 0, s1);
+    return p->last_err = err;
+}
 
 /* ---- process pool ---- */
 
@@ -144,6 +157,8 @@ API long long UMPGetLongProperty(player *p, int property, long long dflt) { retu
 API int UMPStart(player *p)
 {
     if (p->state != ST_PREPARED && p->state != ST_PAUSED && p->state != ST_COMPLETED) return refuse(p);
+    int ret = p->rendered ? 0 : frame_at(p->url, p->pos_ms, NULL);
+    if (ret < 0) return fail(p, ret, p->url);
     set_state(p, ST_STARTED);
     if (!p->rendered++) emit(p, 9, 0, 0, p->url);
     return 0;
@@ -151,7 +166,12 @@ API int UMPStart(player *p)
 API int UMPPrepareAsync(player *p)
 {
     if (p->state != ST_INITIALIZED && p->state != ST_STOPPED) return refuse(p);
+    AVFormatContext *fmt;
     set_state(p, ST_PREPARING);
+    int ret = open_source(p->url, &fmt);
+    if (ret < 0) return fail(p, ret, p->url);
+    p->duration_ms = fmt->duration == AV_NOPTS_VALUE ? 0 : fmt->duration / 1000;
+    avformat_close_input(&fmt);
     set_state(p, ST_PREPARED);
     return p->start_on_prepared ? UMPStart(p) : 0;
 }
@@ -169,7 +189,7 @@ API int UMPStop(player *p)
 }
 API int UMPReset(player *p)
 {
-    p->url[0] = 0; p->pos_ms = 0; p->rendered = 0;
+    p->url[0] = 0; p->pos_ms = 0; p->rendered = 0; p->duration_ms = 0;
     set_state(p, ST_IDLE);
     return 0;
 }
@@ -190,21 +210,30 @@ API long long UMPGetCurrentPosition(player *p)
 {
     return p->pos_ms + (p->state == ST_STARTED ? now_ms() - p->started_at_ms : 0);
 }
-API long long UMPGetDuration(player *p) { return 0; }   /* no media is read, so no length */
+API long long UMPGetDuration(player *p) { return p->duration_ms; }   /* read at prepare */
 API int UMPTakeSnapshot(player *p, const char *name)
 {
-    if (p->state != ST_STARTED && p->state != ST_PAUSED) return refuse(p);
+    if ((p->state != ST_STARTED && p->state != ST_PAUSED) || !name) return fail(p, AVERROR_STREAM_NOT_FOUND, name);
+    int ret = frame_at(p->url, UMPGetCurrentPosition(p), name);
+    if (ret < 0) return fail(p, ret, name);
     emit(p, 5, 0, 0, name);
     return 0;
 }
 API int UMPStartRecord(player *p, const char *file)
 {
-    if (p->state != ST_STARTED && p->state != ST_PAUSED) return refuse(p);
-    snprintf(p->record, sizeof p->record, "%s", file ? file : "");
+    if ((p->state != ST_STARTED && p->state != ST_PAUSED) || !file) return fail(p, RECORD_ERROR, file);
+    snprintf(p->record, sizeof p->record, "%s", file);
+    p->record_from = UMPGetCurrentPosition(p);
     emit(p, 4, 0, 0, p->record);
     return 0;
 }
-API int UMPStopRecord(player *p) { p->record[0] = 0; return 0; }
+API int UMPStopRecord(player *p)
+{
+    int ret = p->record[0] && copy_video(p->url, p->record_from, UMPGetCurrentPosition(p), p->record) < 0
+        ? fail(p, RECORD_ERROR, p->record) : 0;
+    p->record[0] = 0;
+    return ret;
+}
 API int UMPStepPlay(player *p)
 {
     if (p->state != ST_STARTED && p->state != ST_PAUSED) return refuse(p);

@@ -1,9 +1,10 @@
 /*
  * Stand-in for the camera device SDK libValdeRen-pc-wrapper (and, built from kjuni_wrapper.c,
- * its older name libKJuni-pc-wrapper), which can't be had. It holds no network or video code:
- * it keeps the state the calls imply (an initialised SDK, handles for live streams, PTZ
- * controls, SD cards and voice talks, started/paused/stopped players, recorded PTZ commands and
- * presets) and calls the caller's delegate and event callback with the caller's own data.
+ * its older name libKJuni-pc-wrapper), which can't be had. It holds no network code: it keeps
+ * the state the calls imply (an initialised SDK, handles for live streams, PTZ controls, SD cards
+ * and voice talks, started/paused/stopped players, recorded PTZ commands and presets) and calls
+ * the caller's delegate and event callback with the caller's own data. Pictures come from a
+ * recording, read with FFmpeg's libraries (media_source.h).
  *
  * Protocol kept from the callers: a start asks the user delegate for sign-in data with
  * what = -3 (requesting) and arg = 1 (require signal server) or 100001 (websocket mode, 8);
@@ -13,7 +14,13 @@
  * Player states: 0 idle, 3 prepared, 4 started, 5 paused, 7 stopped.
  *
  * The device's SD card is the folder $SDCARD_STUB_DIR/<deviceUid>/ holding recordings named
- * <yyyyMMddHHmmss>_<seconds>.<ext>. Strings returned to the caller stay owned by the handle.
+ * <yyyyMMddHHmmss>_<seconds>.<ext>; its live source is the recording live.<ext> there. A live
+ * stream or SD-card playback starts (first frame event) once a frame of its source is read, else
+ * reports event 0 with the FFmpeg error. A snapshot writes the frame at the player's position as
+ * an image (format by extension), a recording the source's video from start_record to
+ * stop_record; with no source or when writing fails, event 0 comes instead (arg1 = the FFmpeg
+ * error for a snapshot, -420 for a recording). Strings returned to the caller stay owned by the
+ * handle.
  *
  * Built by Directory.Build.targets as libvalderen_wrapper.so, mapped for Mono by TalraLio.dll.config.
  */
@@ -22,6 +29,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
+#include "media_source.h"
 
 #ifdef KJUNI
 #define FN(name) KJuni_##name
@@ -34,7 +42,6 @@ typedef void (*event_cb)(void *h, void *ud, int what, long long a1, long long a2
 typedef char *(*user_cb)(void *h, void *ud, int what, int arg, const char *s);
 
 enum { ST_IDLE = 0, ST_PREPARED = 3, ST_STARTED = 4, ST_PAUSED = 5, ST_STOPPED = 7 };
-#define AVERROR_HTTP_NOT_FOUND (-875574520LL)
 
 typedef struct {
     int defaultNum, maxNum, perNum;
@@ -55,6 +62,8 @@ typedef struct handle {
     long long record_start;     /* its start, seconds since the epoch (UTC) */
     int record_seconds;
     char record_path[512];
+    long long record_from;      /* player position when the recording started, ms */
+    char source[1200];          /* file the picture comes from: live.<ext> or the SD-card recording */
     int ptz_control, ptz_speed, ptz_step, ptz_count;
     char presets[16][64];
     int voice_device;
@@ -260,13 +269,26 @@ API void FN(Init)(sdk_config *config)
  * the handle knows what it is) ---- */
 
 API void FN(set_scaling_mode)(handle *h, int mode, int module) { h->scaling = mode; }
+API long long FN(get_current_position)(handle *h, int module);
 API void FN(start_record)(handle *h, const char *path, int module)
 {
-    snprintf(h->record_path, sizeof h->record_path, "%s", path ? path : "");
+    if (!h->source[0] || !path) { emit(h, 0, RECORD_ERROR, 0, h->uid, path); return; }
+    snprintf(h->record_path, sizeof h->record_path, "%s", path);
+    h->record_from = FN(get_current_position)(h, module);
     emit(h, 4, 0, 0, h->record_path, NULL);
 }
-API void FN(stop_record)(handle *h, int module) { h->record_path[0] = 0; }
-API void FN(take_snapshot)(handle *h, const char *path, int module) { emit(h, 5, 0, 0, path, NULL); }
+API void FN(stop_record)(handle *h, int module)
+{
+    if (h->record_path[0] && copy_video(h->source, h->record_from, FN(get_current_position)(h, module), h->record_path) < 0)
+        emit(h, 0, RECORD_ERROR, 0, h->uid, h->record_path);
+    h->record_path[0] = 0;
+}
+API void FN(take_snapshot)(handle *h, const char *path, int module)
+{
+    int ret = !h->source[0] || !path ? AVERROR_STREAM_NOT_FOUND : frame_at(h->source, FN(get_current_position)(h, module), path);
+    if (ret < 0) emit(h, 0, ret, 0, h->uid, path);
+    else emit(h, 5, 0, 0, path, NULL);
+}
 API void FN(set_volume)(handle *h, float volume, int module) { h->volume = volume; }
 API float FN(get_volume)(handle *h, int module) { return h->volume; }
 API int FN(get_player_states)(handle *h, int module) { return h->state; }
@@ -291,15 +313,42 @@ API int FN(step_play)(handle *h, int module)
     return 0;
 }
 
-/* ---- live stream ---- */
+/* Takes path as the handle's source once a frame of it at ms has been read; else reports the
+ * error (no path: not found). */
+static int take_source(handle *h, const char *path, long long ms)
+{
+    int ret = path ? frame_at(path, ms, NULL) : AVERROR_HTTP_NOT_FOUND;
+    if (ret < 0) { emit(h, 0, ret, 0, h->uid, path); return 0; }
+    snprintf(h->source, sizeof h->source, "%s", path);
+    return 1;
+}
+
+/* ---- live stream: the recording live.<ext> in the device's folder ---- */
+
+static const char *live_source(handle *h, char *out, size_t n)
+{
+    char dir[600];
+    const char *found = NULL;
+    if (!card_dir(h, dir, sizeof dir)) return NULL;
+    DIR *d = opendir(dir);
+    struct dirent *e;
+    while (!found && (e = readdir(d)))
+        if (!strncmp(e->d_name, "live.", 5)) {
+            snprintf(out, n, "%s/%s", dir, e->d_name);
+            found = out;
+        }
+    closedir(d);
+    return found;
+}
 
 API handle *FN(create_live_stream)(const char *uid, int mode, void *window, int decode) { return create(uid, mode, window, decode); }
 API void FN(live_stream_set_user_delagate)(handle *h, void *ud, user_cb cb) { h->user = cb; h->user_data = ud; }
 API void FN(live_stream_set_eventcallback)(handle *h, void *ud, event_cb cb) { h->event = cb; h->event_data = ud; }
 API void FN(start_live_stream)(handle *h, int definition)
 {
+    char path[1200];
     h->definition = definition;
-    if (!sign_in(h)) return;
+    if (!sign_in(h) || !take_source(h, live_source(h, path, sizeof path), 0)) return;
     h->pos_ms = 0;
     set_state(h, ST_STARTED);
     sdk_log(h, "live stream started");
@@ -308,6 +357,7 @@ API void FN(start_live_stream)(handle *h, int definition)
 API void FN(stop_live_stream)(handle *h)
 {
     sdk_log(h, "live stream stopped");
+    h->source[0] = 0;
     if (h->state != ST_IDLE && h->state != ST_STOPPED) set_state(h, ST_STOPPED);
 }
 API void FN(destory_live_stream)(handle *h) { destroy(h); }
@@ -347,7 +397,7 @@ API void FN(SDCard_set_eventcallback)(handle *h, void *ud, event_cb cb) { h->eve
 
 static void play_from(handle *h, const char *begin_time)
 {
-    char dir[600];
+    char dir[600], path[1200];
     long long offset;
     if (!card_dir(h, dir, sizeof dir)) { emit(h, -1, 404, 0, h->uid, NULL); return; }
     if (!sign_in(h)) return;
@@ -355,6 +405,8 @@ static void play_from(handle *h, const char *begin_time)
         emit(h, 0, AVERROR_HTTP_NOT_FOUND, 0, h->uid, begin_time);
         return;
     }
+    snprintf(path, sizeof path, "%s/%s", dir, h->record);
+    if (!take_source(h, path, offset * 1000)) return;
     h->state = ST_IDLE;
     h->pos_ms = offset * 1000;
     set_state(h, ST_PREPARED);
@@ -366,13 +418,17 @@ API void FN(start_continuous_SDCard_stream)(handle *h, const char *begin_time) {
 API void FN(stop_SDCard_stream)(handle *h)
 {
     h->record[0] = 0;
+    h->source[0] = 0;
     if (h->state != ST_IDLE && h->state != ST_STOPPED) set_state(h, ST_STOPPED);
 }
 API void FN(send_SDCard_vod_command)(handle *h, int vod, const char *time_pos)
 {
+    char dir[600];
     long long offset;
     if (vod & 16) {             /* seek */
         if (find_record(h, time_pos, h->record, sizeof h->record, &h->record_start, &h->record_seconds, &offset)) {
+            card_dir(h, dir, sizeof dir);
+            snprintf(h->source, sizeof h->source, "%s/%s", dir, h->record);
             h->pos_ms = offset * 1000;
             if (h->state == ST_STARTED) h->started_at_ms = now_ms();
             emit(h, 3, h->pos_ms, 0, h->uid, h->record);

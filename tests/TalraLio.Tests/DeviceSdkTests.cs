@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Threading;
 using TalraLio;
 using TalraLio.Shared;
 using Xunit;
@@ -40,8 +42,11 @@ namespace TalraLio.Tests
             return card;
         }
 
-        /// <summary>The SD card the stand-in device reads: $SDCARD_STUB_DIR/&lt;uid&gt;/.</summary>
+        /// <summary>The SD cards the stand-in devices read: $SDCARD_STUB_DIR/&lt;uid&gt;/, with
+        /// recordings of the length their names give, and cam-live's live source live.mp4.</summary>
         static readonly string CardRoot = MakeCardRoot();
+
+        static DeviceSdkTests() { }     // CardRoot (and the variable) is set before the first test
 
         static string MakeCardRoot()
         {
@@ -50,10 +55,56 @@ namespace TalraLio.Tests
             {
                 Directory.CreateDirectory(Path.Combine(root, uid));
                 foreach (var name in new[] { "20240315083000_60.mp4", "20240315100000_120.mp4", "20240316090000_30.mp4" })
-                    File.WriteAllText(Path.Combine(root, uid, name), "");
+                    File.Copy(Clip(root, int.Parse(name.Split('_', '.')[1])), Path.Combine(root, uid, name));
             }
+            Directory.CreateDirectory(Path.Combine(root, "cam-live"));
+            File.Copy(Clip(root, 10), Path.Combine(root, "cam-live", "live.mp4"));
             Environment.SetEnvironmentVariable("SDCARD_STUB_DIR", root);
             return root;
+        }
+
+        /// <summary>A recording made with ffmpeg: 160x120, 10 frames a second, a key frame each second.</summary>
+        static string Clip(string root, int seconds)
+        {
+            var file = Path.Combine(root, "clip-" + seconds + ".mp4");
+            if (!File.Exists(file))
+                Run("ffmpeg", $"-v error -y -f lavfi -i testsrc=duration={seconds}:size=160x120:rate=10 -c:v mpeg4 -g 10 \"{file}\"");
+            return file;
+        }
+
+        static string Run(string tool, string arguments)
+        {
+            var info = new ProcessStartInfo(tool, arguments) { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var process = Process.Start(info))
+            {
+                var output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                Assert.True(process.ExitCode == 0, tool + " " + arguments);
+                return output;
+            }
+        }
+
+        static string OutDir()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "talralio-out-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>The snapshot is a JPEG of the source's size.</summary>
+        static void AssertImage(string file)
+        {
+            Assert.Equal("codec_name=mjpeg\nwidth=160\nheight=120\n",
+                Run("ffprobe", $"-v error -show_entries stream=codec_name,width,height -of default=nw=1 \"{file}\""));
+        }
+
+        /// <summary>The recording plays: the source's MPEG-4 video, from the key frame before the
+        /// start (up to a second earlier) to the stop, not the whole source.</summary>
+        static void AssertClip(string file, int framesAsked)
+        {
+            var probe = Run("ffprobe", $"-v error -count_frames -show_entries stream=codec_name,nb_read_frames -of default=nw=1 \"{file}\"");
+            Assert.StartsWith("codec_name=mpeg4\nnb_read_frames=", probe);
+            Assert.InRange(int.Parse(probe.Split('=').Last()), framesAsked, framesAsked + 20);
         }
 
         [Fact]
@@ -214,7 +265,7 @@ namespace TalraLio.Tests
             using (var player = UnionVideoPlayerNode.newInstance())
             {
                 player.setEventCallback(IntPtr.Zero, onEvent);
-                Assert.Equal(0, player.setDataSource("http://127.0.0.1/record/index.m3u8"));
+                Assert.Equal(0, player.setDataSource(Clip(CardRoot, 10)));
                 player.prepareAsync();
                 player.start();
                 player.pause();
@@ -224,6 +275,89 @@ namespace TalraLio.Tests
                 Assert.Equal(-1, player.getLastErr());
             }
             Assert.Equal(new[] { "1:1", "1:2", "1:3", "1:4", "9:0", "1:5" }, states);
+            GC.KeepAlive(onEvent);
+        }
+
+        [Fact]
+        public void CloudPlayer_SnapshotAndRecording_AsTheClientTakesThem_WriteThePictureAndVideoOfTheSource()
+        {
+            var events = new List<string>();
+            UnionVideoPlayerNode.fastplayer_event_cb onEvent = (p, ud, what, a1, a2, s1, s2, extra) => events.Add($"{what}:{a1}");
+            var dir = OutDir();
+            using (var player = UnionVideoPlayerNode.newInstance())
+            {
+                // as FastPlayer.createCloudPlayer, playUrl (recordInit), videoTakeSnapShot and videoToggleRecord (twice)
+                player.setHwnd(IntPtr.Zero);
+                player.setIntOption("fp/player/start-on-prepared", 1);
+                player.setEventCallback(IntPtr.Zero, onEvent);
+                player.setDataSource(Clip(CardRoot, 10));
+                player.prepareAsync();
+                Assert.Contains("9:0", events);
+                Assert.Equal(0, player.takeSnapshot(Path.Combine(dir, "cam_20240315083000.jpg")));
+                Assert.Equal(0, player.startRecord(Path.Combine(dir, "cam_20240315083000.mp4")));
+                Thread.Sleep(1500);
+                Assert.Equal(0, player.stopRecord());
+            }
+            Assert.Equal(new[] { "5:0", "4:0" }, events.Where(e => !e.StartsWith("1:") && e != "9:0"));
+            AssertImage(Path.Combine(dir, "cam_20240315083000.jpg"));
+            AssertClip(Path.Combine(dir, "cam_20240315083000.mp4"), 15);
+            GC.KeepAlive(onEvent);
+        }
+
+        [Fact]
+        public void KJuniSdCard_SnapshotAndRecording_AsTheClientTakesThem_WriteThePictureAndVideoOfTheRecording()
+        {
+            var events = new List<string>();
+            KJUNI_EVENT_CALLBACK onEvent = (h, ud, what, a1, a2, s1, s2) => events.Add($"{what}:{a1}");
+            KJUNI_USER_DELEGATE ask = (h, ud, what, arg, str) => "{\"clientId\":\"c1\"}";
+            var dir = OutDir();
+            using (var card = new KJuniSDCard("cam-kj", KJUNI_GET_MODE.KJUNI_GET_TIME, IntPtr.Zero))
+            {
+                // as FastPlayer.CreateSDCardPlayer, PlaySDCard, videoTakeSnapShot and videoToggleRecord (twice)
+                card.setDelegate(IntPtr.Zero, ask);
+                card.setEventCallBack(IntPtr.Zero, onEvent);
+                card.start_single_SDCard_stream("2024-03-16 09:00:05");
+                card.takesnapshot(Path.Combine(dir, "cam.jpg"));
+                card.startRecord(Path.Combine(dir, "cam.mp4"));
+                Thread.Sleep(1500);
+                card.stopRecord();
+            }
+            Assert.Equal(new[] { "1:0", "1:3", "9:0", "5:0", "4:0" }, events);
+            AssertImage(Path.Combine(dir, "cam.jpg"));
+            AssertClip(Path.Combine(dir, "cam.mp4"), 15);
+            GC.KeepAlive(ask); GC.KeepAlive(onEvent);
+        }
+
+        [Fact]
+        public void WithoutASource_NoFirstFrame_SnapshotAndRecordingReportTheErrorEvent_AndWriteNoFile()
+        {
+            var dir = OutDir();
+            using (var stream = new ValdeRenLiveStream("cam-nolive", VALDEREN_GET_MODE.VALDEREN_P2P, IntPtr.Zero, VALDEREN_DECODE.VALDEREN_SW))
+            {
+                stream.setDelegate(IntPtr.Zero, _ask);
+                stream.setEventCallBack(IntPtr.Zero, _onEvent);
+                stream.start(VALDEREN_DEFINITON.VALDEREN_HD);
+                stream.takesnapshot(Path.Combine(dir, "live.jpg"));
+                stream.startRecord(Path.Combine(dir, "live.mp4"));
+                stream.stopRecord();
+            }
+            Assert.Equal(new[] { "0:FASTPLAYER_PROP_INT64_IMMEDIATE_ERROR_404NOTFOUND", "0:FASTPLAYER_PROP_INT64_IMMEDIATE_ERROR_STREAMNOTFOUND",
+                "0:FASTPLAYER_PROP_INT64_IMMEDIATE_ERROR_RECORDERROR" }, _events.Select(e => $"{e.What}:{(ErrorCodeC.ErrorCode)e.Arg1}"));
+
+            var errors = new List<long>();
+            UnionVideoPlayerNode.fastplayer_event_cb onEvent = (p, ud, what, a1, a2, s1, s2, extra) => { if (what == 0) errors.Add(a1); };
+            using (var player = UnionVideoPlayerNode.newInstance())
+            {
+                player.setEventCallback(IntPtr.Zero, onEvent);
+                player.setDataSource(Path.Combine(dir, "missing.mp4"));
+                player.prepareAsync();
+                Assert.NotEqual(0, player.takeSnapshot(Path.Combine(dir, "cloud.jpg")));
+                Assert.NotEqual(0, player.startRecord(Path.Combine(dir, "cloud.mp4")));
+                player.stopRecord();
+            }
+            Assert.Equal(new long[] { -2 /* AVERROR(ENOENT) */, (long)ErrorCodeC.ErrorCode.FASTPLAYER_PROP_INT64_IMMEDIATE_ERROR_STREAMNOTFOUND,
+                (long)ErrorCodeC.ErrorCode.FASTPLAYER_PROP_INT64_IMMEDIATE_ERROR_RECORDERROR }, errors);
+            Assert.Empty(Directory.GetFiles(dir));
             GC.KeepAlive(onEvent);
         }
     }
