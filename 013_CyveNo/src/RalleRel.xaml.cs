@@ -27,6 +27,7 @@ namespace CyveNo
         {
             InitializeComponent();
             Application.Current.MainWindow = this;
+            (DataContext as MainWindowVM).CommonBase.PropertyChanged += CommonBase_PropertyChanged;
             var attributes = System.Reflection.Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(System.Reflection.AssemblyTitleAttribute), false);
             if (attributes?.Length > 0)
             {
@@ -149,6 +150,27 @@ namespace CyveNo
             if (tvWallTabItem.IsSelected && tvWallTabItem.Content == null)
             {
                 tvWallTabItem.Content = new DecodingOnWallCtr();
+            }
+            // 选中的页签即导航页(CommonBase.SelectedTab)；电视墙页签是实时视频下的电视墙页面
+            if (e.OriginalSource == MyTabControl)
+            {
+                _isSelectingTab = true;
+                (DataContext as MainWindowVM)?.CommonBase.SelectMainTab(MyTabControl.SelectedIndex, tvWallTabItem.IsSelected);
+                _isSelectingTab = false;
+            }
+        }
+
+        private bool _isSelectingTab = false;
+
+        /// <summary>
+        /// 代码切换导航页(SelectedTab)时选中对应的页签，排在电视墙页签之前的页签序号即导航页
+        /// </summary>
+        private void CommonBase_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            var commonBase = sender as CommonBase;
+            if (!_isSelectingTab && e.PropertyName == "SelectedTab" && commonBase.SelectedTab < MyTabControl.Items.IndexOf(tvWallTabItem))
+            {
+                MyTabControl.SelectedIndex = commonBase.SelectedTab;
             }
         }
     }

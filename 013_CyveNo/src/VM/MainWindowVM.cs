@@ -883,11 +883,12 @@ namespace CyveNo.VM
 
         void TabControl_SelectionChanged(object sender)
         {
-            // Every tab except preview, playback and map hides the 260-wide left column and drops
-            // the content padding.
+            // Every tab except preview, playback, map and the TV wall hides the 260-wide left column
+            // and drops the content padding.
             var isWorkBenchAdd18Workspace = (ralleRel.MyTabControl.SelectedItem != ralleRel.previewTabItem)
                 && (ralleRel.MyTabControl.SelectedItem != ralleRel.playbackTabItem)
-                && (ralleRel.MyTabControl.SelectedItem != ralleRel.mapTabItem);
+                && (ralleRel.MyTabControl.SelectedItem != ralleRel.mapTabItem)
+                && (ralleRel.MyTabControl.SelectedItem != ralleRel.tvWallTabItem);
             var grContentLayout = ralleRel.MyTabControl.GetVisualChildByName("grContentLayout");
             // Before the template is applied, the layout grid cannot be found, and the method
             // leaves without lazily creating content.

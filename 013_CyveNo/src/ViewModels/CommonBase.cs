@@ -107,6 +107,23 @@ namespace CyveNo.ViewModels
             }
         }
 
+        /// <summary>
+        /// 主窗口选中导航页签：页签序号即 SelectedTab，电视墙页签是实时视频(1)下的电视墙页面 "TvWallCtrl"。
+        /// 导航页未变时不再重复切换。
+        /// </summary>
+        public void SelectMainTab(int tabIndex, bool isTvWall)
+        {
+            int tab = isTvWall ? (int)EWorkSpaceTab.PreViewWorkSpace : tabIndex;
+            if (tab != _selectedTab || isTvWall != (CurrentPage == "TvWallCtrl"))
+            {
+                SelectedTab = tab;
+            }
+            if (isTvWall)
+            {
+                CurrentPage = "TvWallCtrl";
+            }
+        }
+
         private int _selectedMsgCenterTab = 0;
         private string _currentMsgCenterPage = "MsgMoveAlarmCtrl";
 

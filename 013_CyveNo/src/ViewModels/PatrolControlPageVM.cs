@@ -532,10 +532,10 @@ namespace CyveNo.ViewModels
                 var baseobj = mainvm?.CommonBase;
                 if (baseobj != null)
                 {
-                    // Only tab 0 is moved to tab 2; any other selected tab stays.
+                    // Only tab 0 is moved to the live tab 1; any other selected tab stays.
                     if (baseobj.SelectedTab == 0)
                     {
-                        baseobj.SelectedTab = 2;
+                        baseobj.SelectedTab = 1;
                     }
                 }
             });

@@ -122,7 +122,9 @@ namespace CyveNo.Views
 
         private void AddListener()
         {
+            EventMgr.AddListener(EventId.NotifyCloudPageClick, HandleCloudPageClick);
             EventMgr.AddListener(EventId.NotifyLockPreViewControl, HandleNotifyLockPreViewControl);
+            EventMgr.AddListener(EventId.NotifyDoubleClickItemToCloudSearch, HandleCloudPageClick);
             EventMgr.AddListener(EventId.GetCurrentCamera, HandleGetCurrentCamera);
             EventMgr.AddListener(EventId.NotifyMyGroupShowPatrol, CallBacShowPatrolData);
             EventMgr.AddListener(EventId.NotifyHiddenPatrolControl, CallBackHiddenPatrolControl);
@@ -182,7 +184,7 @@ namespace CyveNo.Views
                     commonBase.SelectedTab = _sender.SelectedTab;
                     return;
                 }
-                if (commonBase.SelectedTab == 4)//如果在电子地图
+                if (commonBase.SelectedTab == 3)//如果在电子地图
                 {
                     if ((LeftPanelTabControl.SelectedItem as TabItem)?.Header.ToString() == "我的分组")
                     {
@@ -253,7 +255,7 @@ namespace CyveNo.Views
                 }
 
                 //响应电子地图界面
-                if (commonBase.SelectedTab == 4)
+                if (commonBase.SelectedTab == 3)
                 {
                     // Only tree indexes 0 and 1 feed the map. Any other value sends nothing.
                     switch (commonBase.SelectedTreeTab)
@@ -373,7 +375,9 @@ namespace CyveNo.Views
 
         private void RemoveListener()
         {
+            EventMgr.RemoveListener(EventId.NotifyCloudPageClick, HandleCloudPageClick);
             EventMgr.RemoveListener(EventId.NotifyLockPreViewControl, HandleNotifyLockPreViewControl);
+            EventMgr.RemoveListener(EventId.NotifyDoubleClickItemToCloudSearch, HandleCloudPageClick);
             EventMgr.RemoveListener(EventId.GetCurrentCamera, HandleGetCurrentCamera);
             EventMgr.RemoveListener(EventId.NotifyMyGroupShowPatrol, CallBacShowPatrolData);
             EventMgr.RemoveListener(EventId.NotifyHiddenPatrolControl, CallBackHiddenPatrolControl);
