@@ -7,6 +7,7 @@ using CyveNo;
 using CyveNo.Device;
 using DrareTra;
 using DrareTra.Helpers;
+using DrareTra.Net;
 using IModelDataHandle.NetData.Common;
 using Xunit;
 
@@ -88,6 +89,26 @@ namespace CyveNo.Tests
             Assert.Equal(new[] { "1000" }, Names("select count(*) from DeviceBackGroundImageTable"));
             Assert.Empty(Names("select Id from DeviceBackGroundImageTable where Devicecode in ('RARE','D1')"));
             Assert.False(File.Exists(_picture));
+        }
+
+        [Fact]
+        public void TvWallTables_CreatedAfterLogin_HoldTheWallsOfTheLoggedInUser()
+        {
+            LoginUserModel.phone = "13800000001";
+            NetConfig.appsecret = "test-secret";
+            for (int i = 0; i < 2; i++)
+            {
+                DecoderOnWallMgr.CreateTable();
+            }
+            Assert.Subset(new HashSet<string>(Names("select name from sqlite_master where type='table'")),
+                new HashSet<string> { "t_decoder", "t_tv", "t_tv_form" });
+
+            // A wall stored without a phone belongs to the user logged in when the table was made,
+            // which is how TvWallService.LoadFromDb reads the walls back.
+            App.db.ExecuteNonQuery("insert into t_tv (tvId, tvName, formCount, row, column) values ('W1', '默认电视墙', 4, 2, 2)");
+            App.db.ExecuteNonQuery("insert into t_tv_form (winNumber, tvId, decoderId, channel, squareCount, row, column) values (1, 'W1', -1, '1', 1, 0, 0)");
+            Assert.Equal(new[] { "W1" }, Names("select tvId from t_tv where phone='" + XXTeaHelper.Encrypt(LoginUserModel.phone, NetConfig.appsecret) + "'"));
+            Assert.Equal(new[] { "1" }, Names("select winNumber from t_tv_form where tvId='W1'"));
         }
 
         [Fact]

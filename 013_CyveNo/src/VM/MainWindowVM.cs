@@ -1790,6 +1790,8 @@ namespace CyveNo.VM
         /// </summary>
         private void BussinessInitAfterGetPhone()
         {
+            DecoderOnWallMgr.CreateTable();
+            JPush.JPushMgr.Instance().CallBackNotifyConnectJpushReleaseMsg();
             EventMgr.TriggerEvent(EventId.NotifyConnectJpushMsg, null);
         }
         #endregion
