@@ -21,6 +21,14 @@ namespace CyveNo.Views
         {
             Window.GetWindow(sender as Button).WindowState = WindowState.Minimized;
         }
+        /// <summary>
+        /// 立即更新：由页面的升级信息(vm_UpdateDeviceInfo)启动升级程序
+        /// </summary>
+        private void btnOK_Click(object sender, RoutedEventArgs e)
+        {
+            (DataContext as ViewModels.vm_UpdateDeviceInfo)?.btnOK_Click(sender, e);
+        }
+
         private void Close_Click(object sender, RoutedEventArgs e)
         {
             // Exact caption match: "暂不更新" only closes the host window; any other caption ends the
