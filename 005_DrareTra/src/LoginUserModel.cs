@@ -84,6 +84,19 @@ namespace DrareTra
             userTableId = 0;
         }
 
+        /// <summary>
+        /// 登录角色：之后的请求都带上该角色ID(NetConfig.roleId)，并记入 LoginInfo.ini 供下次启动读回
+        /// </summary>
+        public static void SaveRole(long pRoleId, string pRoleName)
+        {
+            roleId = pRoleId;
+            roleName = pRoleName;
+            Net.NetConfig.roleId = pRoleId.ToString();
+            IniHelper ini = new IniHelper(AppDomain.CurrentDomain.BaseDirectory + "LoginInfo.ini");
+            ini.IniWriteValue("RoleId", "roleId", Net.NetConfig.roleId);
+            ini.IniWriteValue("RoleName", "roleName", roleName);
+        }
+
         public static void CreateTable()
         {
 

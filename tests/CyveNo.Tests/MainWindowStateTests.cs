@@ -1,11 +1,15 @@
+using System;
+using System.IO;
 using CyveNo.ViewModels;
 using DrareTra;
+using DrareTra.Helpers;
+using DrareTra.Net;
 using Xunit;
 
 namespace CyveNo.Tests
 {
     /// <summary>
-    /// The main window's page state (which tab shows which page).
+    /// The main window's page state (which tab shows which page) and the login's role state.
     /// </summary>
     public class MainWindowStateTests
     {
@@ -27,6 +31,25 @@ namespace CyveNo.Tests
             _base.SelectedTab = 4;
             _base.SelectMainTab(4, false);
             Assert.Equal(new object[] { "MessagesCenterCtrl", 1 }, new object[] { _base.CurrentPage, _base.OldSelectedTab });
+        }
+
+        [Fact]
+        public void LoginRole_IsSentWithRequests_AndReadBackFromLoginInfoAsAppReadsIt()
+        {
+            string _ini = AppDomain.CurrentDomain.BaseDirectory + "LoginInfo.ini";
+            try
+            {
+                LoginUserModel.SaveRole(42, "店长");
+
+                Assert.Equal("42", NetConfig.roleId);
+                IniHelper _read = new IniHelper(_ini);
+                Assert.Equal(42L, Convert.ToInt64(_read.IniReadValue("RoleId", "roleId")));
+                Assert.Equal("店长", _read.IniReadValue("RoleName", "roleName"));
+            }
+            finally
+            {
+                File.Delete(_ini);
+            }
         }
     }
 }

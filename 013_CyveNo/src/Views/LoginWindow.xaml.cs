@@ -10,6 +10,8 @@ using IFactory;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.NetData.Common;
 using IModelDataHandle.RunData;
+using CyveNo.Device;
+using CyveNo.Views.MultiRole;
 
 namespace CyveNo.Views
 {
@@ -70,6 +72,14 @@ namespace CyveNo.Views
                     btnLogin.IsEnabled = true;
                     return;
                 }
+                BigScreenGateWay.SaveLogInUserInfo(login);
+                //多角色账号先选择登录角色，以选定的角色校验用户信息后进入主窗口
+                if (LoginUserModel.havMultiRoles == 1)
+                {
+                    new MultiRoleWindow(GotoLoginMainWindows, false) { IsShowTip = false }.ShowDialog();
+                    return;
+                }
+                LoginUserModel.SaveRole(LoginUserModel.roleId, string.Empty);
                 OpenMainWindow();
             }));
         }
