@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using DrareTra.Event;
 using DrareTra.Helpers;
@@ -78,6 +80,34 @@ namespace DrareTra.Tests
                 Assert.Equal(500, _answer.statusCode);
                 Assert.False(string.IsNullOrEmpty(_answer.msg));
                 Assert.Equal(2, _count);
+            }
+        }
+
+        [Fact]
+        public void UnreachableServer_ComesBackAsErrorObjectOfBoundType()
+        {
+            var _probe = new TcpListener(IPAddress.Loopback, 0);
+            _probe.Start();
+            string _url = "http://127.0.0.1:" + ((IPEndPoint)_probe.LocalEndpoint).Port + "/get";
+            _probe.Stop();
+            HttpMgr.BindDataType("T_Refused", typeof(T_Answer));
+            var _answer = Assert.IsType<T_Answer>(Await("T_Refused", () => HttpMgr.SendGet("T_Refused", _url)));
+
+            Assert.Equal(-1, _answer.code);
+            // SetErrMsg's answer for a request that got no response, not the one for an unreadable body.
+            Assert.DoesNotContain("json can not to object", _answer.msg);
+        }
+
+        [Fact]
+        public void NonJsonBody_ComesBackAsErrorObjectOfBoundType()
+        {
+            using (var _server = new LocalServer((req, body, resp) => LocalServer.Write(resp, 200, "<html>gateway</html>")))
+            {
+                HttpMgr.BindDataType("T_Html", typeof(T_Answer));
+                var _answer = Assert.IsType<T_Answer>(Await("T_Html", () => HttpMgr.SendGet("T_Html", _server.BaseUrl + "get")));
+
+                Assert.Equal(-1, _answer.code);
+                Assert.Equal(200, _answer.statusCode);
             }
         }
 

@@ -311,6 +311,7 @@ namespace DrareTra.Net
             {
                 Console.WriteLine("httpAsk error, json can not to object:" + _resMsg, LogType.Error);
                 LogHelper.WriteLog("httpAsk error, json can not to object:" + _resMsg, LogType.Error, "", "");
+                NoticeSendError("服务器不稳定，请稍后重试，具体原因：json can not to object");
             }
             else
             {
@@ -379,13 +380,13 @@ namespace DrareTra.Net
                             _sr = new StreamReader(responseStream, Encoding.UTF8);
                             _resText = _sr.ReadToEnd();
                             LogHelper.WriteLog("RequestUri：" + m_URL + " UUID：" + m_ResId + " \r\nRequestParams：" + m_ParamEncryption + " \r\nBody：" + "\r\n" + _resText, LogType.InterFace, "", "");
-                            _resText = ExceptionCallBack(e, m_TotalMilliseconds);
                         }
                     }
                     catch (Exception ex)
                     {
                         LogHelper.WriteLog("GetAsyncResultMsg 发生WebException异常获取服务器返回对象异常：" + ex.ToString(), LogType.Error, "", "");
                     }
+                    _resText = ExceptionCallBack(e, m_TotalMilliseconds);
 
                     PubPoliy("GetAsyncResultMsg", () =>
                     {
