@@ -424,6 +424,24 @@ namespace IModelDataHandle
             HttpMgr.BindDataType(NetData.CloudEyes.S_GatherStateInfoForCloudPlay._ID, typeof(NetData.CloudEyes.S_GatherStateInfoForCloudPlay));
             HttpMgr.BindDataType(NetData.CloudEyes.AIPackageSearch.S_GetDeviceAiAbilityList._ID, typeof(NetData.CloudEyes.AIPackageSearch.S_GetDeviceAiAbilityList));
             HttpMgr.BindDataType(NetData.CloudEyes.S_SetCameraVolume._ID, typeof(NetData.CloudEyes.S_SetCameraVolume));
+            // Free sign-on, device ability/config/network of the detail windows, cloud-radio regions, city list,
+            // alarm voices, live background images, group-call security code, device reboot and IoT snapshots.
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetDict._ID, typeof(NetData.CloudEyes.S_GetDict));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetTokenByTokenCode._ID, typeof(NetData.CloudEyes.S_GetTokenByTokenCode));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetDeviceConfig2._ID, typeof(NetData.CloudEyes.S_GetDeviceConfig2));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetNetInfo._ID, typeof(NetData.CloudEyes.S_GetNetInfo));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetDeviceAbility2._ID, typeof(NetData.CloudEyes.S_GetDeviceAbility2));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetAiProRegionDeviceCount._ID, typeof(NetData.CloudEyes.S_GetAiProRegionDeviceCount));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetAiProRegions._ID, typeof(NetData.CloudEyes.S_GetAiProRegions));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetAiProRegionDevices._ID, typeof(NetData.CloudEyes.S_GetAiProRegionDevices));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetAllCityList._ID, typeof(NetData.CloudEyes.S_GetAllCityList));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetCusVoiceAndCurVoice._ID, typeof(NetData.CloudEyes.S_GetCusVoiceAndCurVoice));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetCusVoiceUrl._ID, typeof(NetData.CloudEyes.S_GetCusVoiceUrl));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_UpdateCurVoice._ID, typeof(NetData.CloudEyes.S_UpdateCurVoice));
+            HttpMgr.BindDataType(NetData.CloudEyes.S_GetDevicemediaImg._ID, typeof(NetData.CloudEyes.S_GetDevicemediaImg));
+            HttpMgr.BindDataType(NetData.AlroRen.S_GetTroopVideoSecurityCode_Pro._ID, typeof(NetData.AlroRen.S_GetTroopVideoSecurityCode_Pro));
+            HttpMgr.BindDataType(NetData.S_RebootDevice._ID, typeof(NetData.S_RebootDevice));
+            HttpMgr.BindDataType(NetData.CloudEyes.IOT.S_GetIotSnapImg._ID, typeof(NetData.CloudEyes.IOT.S_GetIotSnapImg));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using DrareTra;
@@ -77,6 +78,21 @@ namespace IModelDataHandle.Tests
         }
 
         [Fact]
+        public void ListenedForAnswer_ArrivesAsItsModel()
+        {
+            Cloud.Run(a =>
+            {
+                LocalCloud.Answer(r => "{\"code\":0,\"data\":[{\"dictValue\":\"Cloud Eye\"}]}");
+
+                // As FreeSignOnManager.GetAppDict asks for the application name.
+                var _dict = Assert.IsType<S_GetDict>(LocalCloud.Await(S_GetDict._ID, () => HttpMgr.SendGet(S_GetDict._ID, S_GetDict._URL,
+                    new Dictionary<string, string> { { "dictField", "appName" }, { "dictKey", "pc" } })));
+
+                Assert.Equal("Cloud Eye", _dict.data[0].dictValue);
+            });
+        }
+
+        [Fact]
         public void Factories_GiveProClassOnlyForPro()
         {
             var _factories = typeof(LoginFactory).Assembly.GetTypes().Where(t => t.Name.EndsWith("Factory")).ToList();
@@ -102,6 +118,14 @@ namespace IModelDataHandle.Tests
                 Assert.Equal(typeof(S_GetUserRegister), HttpMgr.GetEventObjectType(S_GetUserRegister._ID));
                 Assert.Equal(typeof(S_GetAlarmMessage_Pro), HttpMgr.GetEventObjectType(S_GetAlarmMessage_Pro._ID));
                 Assert.Equal(typeof(NetDataBase), HttpMgr.GetEventObjectType("notBoundAnywhere"));
+                // The answers 013 listens for and casts.
+                foreach (Type _model in new[] { typeof(S_GetDict), typeof(S_GetTokenByTokenCode), typeof(S_GetDeviceConfig2), typeof(S_GetNetInfo),
+                    typeof(S_GetDeviceAbility2), typeof(S_GetAiProRegionDeviceCount), typeof(S_GetAiProRegions), typeof(S_GetAiProRegionDevices),
+                    typeof(S_GetAllCityList), typeof(S_GetCusVoiceAndCurVoice), typeof(S_GetCusVoiceUrl), typeof(S_UpdateCurVoice), typeof(S_GetDevicemediaImg),
+                    typeof(S_GetTroopVideoSecurityCode_Pro), typeof(NetData.S_RebootDevice), typeof(NetData.CloudEyes.IOT.S_GetIotSnapImg) })
+                {
+                    Assert.Equal(_model, HttpMgr.GetEventObjectType((string)_model.GetField("_ID").GetValue(null)));
+                }
             });
         }
     }
