@@ -21,7 +21,7 @@ namespace dorteRo
 
             HttpMgr.BindDataType(S_UploadFile._ID, typeof(S_UploadFile));
 
-            NetConfig.productId = "<PRODUCT_ID>";
+            NetConfig.productId = "YOUR_PRODUCT_ID";
             NetConfig.publicKey = "<PUBLIC_KEY>";
             NetConfig.phone = "<PHONE_KEY>";
         }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -8,6 +9,8 @@ using DrareTra;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
+using CyveNo.Function;
+using IModelDataHandle.RunData;
 using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.NetData.Common;
 using Xunit;
@@ -16,29 +19,42 @@ namespace dorteRo.Tests
 {
     /// <summary>
     /// The watchdog's log upload, through the steps of App.getUserInfo / getUserInfoAndUpload that
-    /// load without WPF: NetRegister.Init, the login the main program stores, and
-    /// HttpMgr.SendPostByLog answered by a listener on 127.0.0.1.
+    /// load without WPF: NetRegister.Init, the login the main program stores (with the client's own
+    /// NetRegister and ErrorReporterHelper, compiled in from 013), and HttpMgr.SendPostByLog
+    /// answered by a listener on 127.0.0.1.
     /// </summary>
     public class LogUploadTests
     {
         static LogUploadTests()
         {
-            // NetRegister is the watchdog's own (internal) registration, run as App.OnStartup runs it.
+            WatchdogInit();
+        }
+
+        // NetRegister is the watchdog's own (internal) registration, run as App.OnStartup runs it.
+        private static void WatchdogInit()
+        {
             typeof(EntryPoint).Assembly.GetType("dorteRo.NetRegister").GetMethod("Init").Invoke(null, null);
         }
 
         [Fact]
-        public void StoredLogin_DecryptsWithTheProductIdIntoPhoneAndToken()
+        public void LoginTheClientWrote_IsReadByTheWatchdog()
         {
-            // Stored as the main program's ErrorReporterHelper.WriteLoginMsg stores its S_Login.
-            var _signedIn = new S_Login { mobileName = "13800005678", accessToken = "tk" };
-            string _stored = XXTeaHelper.Encrypt(JsonHelper.JsonSerializerByObj(_signedIn, false), NetConfig.productId);
+            // The client after a login: its NetRegister, then ErrorReporterHelper.WriteLoginMsg.
+            CyveNo.Net.NetRegister.Init();
+            RunDataMgr.login = new S_Login { mobileName = "13800005678", accessToken = "tk" };
+            string _path = AppDomain.CurrentDomain.BaseDirectory + "IniConfig/UserInfo.ini";
+            Directory.CreateDirectory(Path.GetDirectoryName(_path));
+            File.Delete(_path);
+            ErrorReporterHelper.WriteLoginMsg();
+            var _ini = new IniHelper(_path);
+            for (int i = 0; i < 100 && string.IsNullOrEmpty(_ini.IniReadValue("UserInfo", "login")); i++) Thread.Sleep(100);
 
-            // Read back as the watchdog's getUserInfo reads it.
-            S_Login _login = JsonHelper.JsonDeserializeByObj<S_Login>(XXTeaHelper.Decrypt(_stored, NetConfig.productId));
+            // The watchdog after the crash: its NetRegister, then getUserInfo's reading.
+            WatchdogInit();
+            S_Login _login = JsonHelper.JsonDeserializeByObj<S_Login>(XXTeaHelper.Decrypt(_ini.IniReadValue("UserInfo", "login"), NetConfig.productId));
 
-            Assert.Equal("13800005678", _login.mobileName);
-            Assert.Equal("tk", _login.accessToken);
+            Assert.Equal("13800005678", _login?.mobileName);
+            Assert.Equal("tk", _login?.accessToken);
         }
 
         [Fact]
@@ -84,7 +100,7 @@ namespace dorteRo.Tests
             Assert.Equal(0, Assert.IsType<S_UploadFile>(_callBackArgs[0]).code);
             Assert.Equal(_zip, _callBackArgs[1]);
             Assert.Equal(4242, _callBackArgs[2]);
-            Assert.Equal("<PRODUCT_ID>", _productId);
+            Assert.Equal("YOUR_PRODUCT_ID", _productId);
             Assert.Contains("filename=\"" + Path.GetFileName(_zip) + "\"", _body);
             Assert.Contains("zipped-log", _body);
         }
