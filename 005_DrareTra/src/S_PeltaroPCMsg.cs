@@ -1,3 +1,4 @@
+using DrareTra.Helpers;
 using DrareTra.TalleViaLog;
 
 namespace DrareTra
@@ -8,7 +9,7 @@ namespace DrareTra
     public class S_PeltaroPCMsg : TalleViaLogNetDataBase
     {
         public static string _ID = "S_PeltaroPCMsg";
-        public static string _URL = "https://collect.example/collect/custom/v1.0/peltaroZyProPCMsg";
+        public static string _URL = ConfigHelper.GetAppSetting("PeltaroPCMsgURL");
 
     }
 }

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using DrareTra;
+using DrareTra.Helpers;
 using DrareTra.Net;
 using IFactory;
 using IModelDataHandle.NetData.AlroRen;
@@ -89,6 +91,24 @@ namespace IModelDataHandle.Tests
                     new Dictionary<string, string> { { "dictField", "appName" }, { "dictKey", "pc" } })));
 
                 Assert.Equal("Cloud Eye", _dict.data[0].dictValue);
+            });
+        }
+
+        [Fact]
+        public void UploadAndTelemetryAddresses_ComeFromTheSettings()
+        {
+            Cloud.Run(a =>
+            {
+                LocalCloud.Answer(r => "{\"code\":0}");
+                LoginUserModel.phone = "13800000000";
+                string _zip = Path.GetTempFileName();
+
+                TalleViaLogHelper.Init();
+                LocalCloud.Await(S_PeltaroPCMsg._ID, () => TalleViaLogHelper.AddTalleViaLogByAction("10001", "login"));
+                LocalCloud.Await(S_UploadFile._ID, () => HttpMgr.SendPostByLog(S_UploadFile._ID, S_UploadFile._URL, _zip));
+
+                File.Delete(_zip);
+                Assert.Equal(new[] { "/collect", "/upload" }, LocalCloud.Requests.Select(r => r.Path));
             });
         }
 

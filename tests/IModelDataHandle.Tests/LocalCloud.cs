@@ -29,8 +29,8 @@ namespace IModelDataHandle.Tests
     }
 
     /// <summary>
-    /// Runs test code in an application domain whose config file points BASEURL, BaseURLs and
-    /// BaseProURLs at 127.0.0.1 (Mono reads appSettings once per domain, so the test domain's own
+    /// Runs test code in an application domain whose config file points BASEURL, BaseURLs,
+    /// BaseProURLs, UploadFileURL and PeltaroPCMsgURL at 127.0.0.1 (Mono reads appSettings once per domain, so the test domain's own
     /// config can't be changed once xunit has read it).
     /// </summary>
     public static class Cloud
@@ -46,6 +46,7 @@ namespace IModelDataHandle.Tests
             string _config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "cloud-domain.config");
             File.WriteAllText(_config, "<?xml version=\"1.0\"?><configuration><appSettings>"
                 + string.Concat(new[] { "BASEURL", "BaseURLs", "BaseProURLs" }.Select(k => "<add key=\"" + k + "\" value=\"" + _host + "\"/>"))
+                + "<add key=\"UploadFileURL\" value=\"https://" + _host + "/upload\"/><add key=\"PeltaroPCMsgURL\" value=\"https://" + _host + "/collect\"/>"
                 + "</appSettings></configuration>");
             var _setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = _config };
             AppDomain _domain = AppDomain.CreateDomain("cloud", null, _setup);

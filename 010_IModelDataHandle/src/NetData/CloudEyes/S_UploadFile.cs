@@ -1,4 +1,5 @@
 using IModelDataHandle.ResponseModel;
+using System.Configuration;
 
 namespace IModelDataHandle.NetData.CloudEyes
 {
@@ -13,7 +14,7 @@ namespace IModelDataHandle.NetData.CloudEyes
         //cmd id
         public static string _ID = "uploadFile";
         //电信云眼的任务处理请求url
-        public static string _URL = "https://upload.example/diagnoseAnaly/logAnalysis/uploadFile";
+        public static string _URL = ConfigurationManager.AppSettings["UploadFileURL"];
         //测试地址
         public static string _testURL = "https://upload-test.example/diagnoseAnaly/logAnalysis/uploadFile";
     }
