@@ -121,9 +121,8 @@ namespace TELNERIO.Jpush
 
         byte[] StringToBytes(string str)
         {
-            // ASCII turns every non-ASCII character into '?', and no terminating zero is appended,
-            // so native code expecting a C string needs one added.
-            return ASCIIEncoding.ASCII.GetBytes(str);
+            // ASCII turns every non-ASCII character into '?'; the SDK takes C strings, so a zero ends them.
+            return ASCIIEncoding.ASCII.GetBytes(str + "\0");
         }
 
         string BytesToString(byte[] buff)

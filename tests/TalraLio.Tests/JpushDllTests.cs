@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using TELNERIO.Jpush;
@@ -37,6 +38,25 @@ namespace TalraLio.Tests
             var result = Assert.Single(results);
             Assert.Equal(0, BitConverter.ToInt32(result, 0));   // TagAliasResult.ErrCode
             GC.KeepAlive(onTagAlias);
+        }
+
+        [Fact]
+        public void StringToBytes_EndsTheText_SoA16CharacterKeyIsReadAsGiven()
+        {
+            var toBytes = typeof(JpushDll).GetMethod("StringToBytes", BindingFlags.Instance | BindingFlags.NonPublic);
+            var key = (byte[])toBytes.Invoke(new JpushDll(), new object[] { "0123456789abcdef" });
+            // An object allocated right after the key: where a C reader would go on without the zero.
+            var after = new byte[] { 0x41, 0x41, 0x41, 0x41, 0x41, 0x41, 0x41, 0x41 };
+            var viaWrapper = new byte[32];
+            var plain = new byte[32];
+
+            JpushDll.init(key, C("com.example.app.pro"), C("/tmp/jpush/"));
+            JpushDll.getRegistrationID(viaWrapper);
+            JpushDll.init(C("0123456789abcdef"), C("com.example.app.pro"), C("/tmp/jpush/"));
+            JpushDll.getRegistrationID(plain);
+
+            Assert.Equal(plain, viaWrapper);
+            GC.KeepAlive(after);
         }
 
         [Fact]
