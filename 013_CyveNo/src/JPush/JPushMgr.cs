@@ -127,7 +127,7 @@ namespace CyveNo.JPush
                 JpushAliasTalleVia jpushAliasTalleVia = new JpushAliasTalleVia();
                 jpushAliasTalleVia.behaviorId = "10002";
                 jpushAliasTalleVia.behaviorName = "设置极光别名";
-                int rt = JpushDll.setAlias(Encoding.UTF8.GetBytes("vcp_alert_" + LoginUserModel.userId));
+                int rt = JpushDll.setAlias(Encoding.UTF8.GetBytes("vcp_alert_" + LoginUserModel.userId + "\0"));
                 LogHelper.WriteLog("消息通知内容初次订阅的状态：" + rt, LogType.ErrorPush);
                 jpushAliasTalleVia.alias = "vcp_alert_" + LoginUserModel.userId;
                 jpushAliasTalleVia.aliasCode = rt;
@@ -143,7 +143,7 @@ namespace CyveNo.JPush
                         break;
                     errorCount--;
                     System.Threading.Thread.Sleep(1000);
-                    rt = JpushDll.setAlias(Encoding.UTF8.GetBytes("vcp_alert_" + LoginUserModel.userId));
+                    rt = JpushDll.setAlias(Encoding.UTF8.GetBytes("vcp_alert_" + LoginUserModel.userId + "\0"));
                     jpushAliasTalleVia.alias = "vcp_alert_" + LoginUserModel.userId;
                     jpushAliasTalleVia.aliasCode = rt;
                     TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpushAliasTalleVia));
@@ -195,18 +195,18 @@ namespace CyveNo.JPush
                     //J-PUSH初始化
                     if (System.Configuration.ConfigurationManager.AppSettings["BASEURL"].ToString() != "service.example")
                     {
-                        JpushDll.addConnectAddress(System.Text.Encoding.UTF8.GetBytes("push-test.example"), 3000);
+                        JpushDll.addConnectAddress(System.Text.Encoding.UTF8.GetBytes("push-test.example\0"), 3000);
                     }
                     else
                     {
-                        JpushDll.addConnectAddress(System.Text.Encoding.UTF8.GetBytes("push.example"), 3000);
+                        JpushDll.addConnectAddress(System.Text.Encoding.UTF8.GetBytes("push.example\0"), 3000);
                     }
                     string APPSECRET = NetConfig.jpushDecryptAppsecret;
-                    byte[] appKeyByte = System.Text.Encoding.UTF8.GetBytes(APPSECRET);
-                    byte[] packageName = System.Text.Encoding.UTF8.GetBytes("com.example.app.pro");
+                    byte[] appKeyByte = System.Text.Encoding.UTF8.GetBytes(APPSECRET + "\0");
+                    byte[] packageName = System.Text.Encoding.UTF8.GetBytes("com.example.app.pro\0");
                     String DirVcbDb = System.Windows.Forms.Application.StartupPath + "\\jpush\\";
                     Console.WriteLine(DirVcbDb);
-                    byte[] clientdb = System.Text.Encoding.UTF8.GetBytes(DirVcbDb);
+                    byte[] clientdb = System.Text.Encoding.UTF8.GetBytes(DirVcbDb + "\0");
 
                     JpushInitTalleVia jpushInit = new JpushInitTalleVia();
                     jpushInit.behaviorId = "10001";
@@ -292,7 +292,7 @@ namespace CyveNo.JPush
                 jpushAliasTalleVia.alias = "";
                 // An empty alias removes any alias left on this registration before the user's own
                 // is bound.
-                int rt = JpushDll.setAlias(Encoding.UTF8.GetBytes(""));
+                int rt = JpushDll.setAlias(Encoding.UTF8.GetBytes("\0"));
                 jpushAliasTalleVia.aliasCode = rt;
                 LogHelper.WriteLog("消息通知内容初次解订阅的状态：" + rt, LogType.ErrorPush);
                 TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpushAliasTalleVia));
@@ -306,7 +306,7 @@ namespace CyveNo.JPush
                     LogHelper.WriteLog("消息通知解订阅JpushDll.setAlias失败【" + rt + "】重试：" + count + "次", LogType.ErrorPush);
                     System.Threading.Thread.Sleep(1000);
 
-                    rt = JpushDll.setAlias(Encoding.UTF8.GetBytes(""));
+                    rt = JpushDll.setAlias(Encoding.UTF8.GetBytes("\0"));
                     jpushAliasTalleVia.aliasCode = rt;
                     TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpushAliasTalleVia));
 
