@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using DrareTra.Event;
 using CyveNo.Event;
 using CyveNo.ViewModels;
+using CyveNo.Views.MessagesCenter.Vms;
 
 namespace CyveNo.Views.MessagesCenter
 {
@@ -25,8 +26,18 @@ namespace CyveNo.Views.MessagesCenter
 
         private void BtnExportData_Click(object sender, RoutedEventArgs e)
         {
-            // The returned address is discarded here.
-            ExportDataSettingDialog.ShowDialogForEmail();
+            // The export of the day's messages is mailed to the address asked for.
+            string email = ExportDataSettingDialog.ShowDialogForEmail();
+            if (email == null)
+            {
+                return;
+            }
+            if (!ExportDataSettingDialog.IsEmail(email))
+            {
+                MessageBox_Ext.Show(email + "邮箱地址不合法！");
+                return;
+            }
+            OutputMessageVM.Instance.RequestOuput(DateTime.Now.Date, DateTime.Now.Date.AddDays(1).AddSeconds(-1), email);
         }
 
         private void TabMessageCenter_SelectionChanged(object sender, SelectionChangedEventArgs e)

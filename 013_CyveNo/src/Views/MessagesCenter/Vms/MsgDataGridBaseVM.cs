@@ -171,6 +171,16 @@ namespace CyveNo.Views.MessagesCenter.Vms
 
         public virtual CommandBase SelectCmd { get; set; }
 
+        /// <summary>
+        /// 行详情 (the row is the parameter)
+        /// </summary>
+        public virtual CommandBase DetailCmd { get; set; }
+
+        /// <summary>
+        /// 删除查询条件 (the parameter names the condition: "datetimeImg" or "deviceCodeImg")
+        /// </summary>
+        public virtual CommandBase DeleteItemCmd { get; set; }
+
         #endregion
 
 
@@ -492,6 +502,8 @@ namespace CyveNo.Views.MessagesCenter.Vms
             this.MsgSettingCmd = new CommandBase(MsgSettingExcute);
             this.UpdateCmd = new CommandBase(UpdateExcute);
             this.SelectCmd = new CommandBase(SelectExcute);
+            this.DetailCmd = new CommandBase(obj => this.DetailExcute(obj as MsgMoveModel));
+            this.DeleteItemCmd = new CommandBase(DeleteItemExcute);
             // Listeners are cleared before they are added. A second construction or a reload then
             // replaces the handlers instead of stacking a duplicate callback for every reply.
             this.ClearCurrentListener();
@@ -532,6 +544,9 @@ namespace CyveNo.Views.MessagesCenter.Vms
         /// <param name="obj">Window.</param>
         public virtual void WindowsLoad_Excute(object obj)
         {
+            // The message tabs share the answer listeners: the list whose tab loads takes them.
+            this.ClearCurrentListener();
+            this.AddCurrentListener();
             // When another page has preset a type, that type is loaded on every visit. Otherwise
             // the preset or default type is loaded only on the first visit.
             if (AlarmMessageMgr.IsSetType())

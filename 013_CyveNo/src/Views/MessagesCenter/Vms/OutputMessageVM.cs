@@ -274,7 +274,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
             EventMgr.TriggerEvent(EventId.MessageOutputSuccessed, null);
         }
 
-        public void RequestOuput(DateTime start, DateTime end)
+        public void RequestOuput(DateTime start, DateTime end, string email)
         {
             var content = DeviceContent;
             if (content.Length == 0)
@@ -295,6 +295,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
             nvc.Add("startDateTime", start.ToString("yyyy-MM-dd HH:mm:ss"));
             nvc.Add("endDateTime", end.ToString("yyyy-MM-dd HH:mm:ss"));
             nvc.Add("alertTypeList", messages);
+            nvc.Add("emails", email);
  
             // Register before sending so a fast response cannot arrive before its handler.
             EventMgr.AddListener(IModelDataHandle.NetData.AlroRen.S_ExportMsg._ID, RequestOuputCallback);
