@@ -239,6 +239,7 @@ namespace CyveNo.Views.MessageSend.VM
 
             AllReadCmd = new CommandBase(AllRead_Excute);
             SettingCmd = new CommandBase(Setting_Excute);
+            HideBarCmd = new CommandBase(HideBar_Excute);
 
             //请求消息关闭方式
             GetMessageMethod();
