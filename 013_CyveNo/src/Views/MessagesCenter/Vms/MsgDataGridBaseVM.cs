@@ -2225,6 +2225,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
             EventMgr.ClearListener(EventId.NotifyGetMsgCenterData);
             EventMgr.ClearListener(S_GetTabAlertTypeList._ID);//获取行为消息配置
             EventMgr.ClearListener(EventId.NotifyBindAlarmMsgPicture);
+            EventMgr.ClearListener(EventId.NotifyWarnListMsg);
         }
 
         /// <summary>  
