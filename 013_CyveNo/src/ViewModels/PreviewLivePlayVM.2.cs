@@ -342,6 +342,11 @@ namespace CyveNo.ViewModels
             EventMgr.AddListener(EventId.NotifyLiveToStopPatrol, HandleNotifyLiveToStopPatrol);
 
             EventMgr.AddListener(EventId.NotifyMainWindowEnableHDSD, HandleNotifyHDSDEnable);
+            EventMgr.AddListener(EventId.TreeNodeExpandNotify, HandleTreeNodeExpandNotify);
+            EventMgr.AddListener(S_GetDeviceList._ID, OnAllDeviceCallBack);
+            EventMgr.AddListener(S_GetDevicemediaImg._ID, OnGetDevicemediaImgCallBack);
+            EventMgr.AddListener(EventId.NotifyLiveListBackgroundChanged, CallBackLiveBackgroundChanged);
+            EventMgr.AddListener(S_MyGroupDeviceList._ID, QueryGroupDeviceInfoCallBack);
 
             //**** Action ****
             SquaredAction.UserToMultiPlayHandler = HandleOpenDevice;
@@ -364,6 +369,11 @@ namespace CyveNo.ViewModels
             EventMgr.RemoveListener(EventId.NotifyLivePage, OpenDevice);
             EventMgr.RemoveListener(EventId.NotifyLiveToStopPatrol, HandleNotifyLiveToStopPatrol);
             EventMgr.RemoveListener(EventId.NotifyMainWindowEnableHDSD, HandleNotifyHDSDEnable);
+            EventMgr.RemoveListener(EventId.TreeNodeExpandNotify, HandleTreeNodeExpandNotify);
+            EventMgr.RemoveListener(S_GetDeviceList._ID, OnAllDeviceCallBack);
+            EventMgr.RemoveListener(S_GetDevicemediaImg._ID, OnGetDevicemediaImgCallBack);
+            EventMgr.RemoveListener(EventId.NotifyLiveListBackgroundChanged, CallBackLiveBackgroundChanged);
+            EventMgr.RemoveListener(S_MyGroupDeviceList._ID, QueryGroupDeviceInfoCallBack);
 
             SquaredAction.NotifyDeviceControlHandler = null;
             SquaredAction.NotifyFocusControlHandler = null;
