@@ -197,9 +197,10 @@ namespace DrareTra.Enums
         Opening,
         ParsedChanged,
         ParsingError,
-        Pasued,
         Pause,
         Paused,
+        // libVLC's MediaPlayerPaused comes as Pasued (VLCPlayerV1): one state under two names
+        Pasued = Paused,
         PlayerError,
         Playing,
         Playing2,

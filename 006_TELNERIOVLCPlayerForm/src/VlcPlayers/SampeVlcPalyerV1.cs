@@ -173,6 +173,9 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             _openingUrl = null;
             this.Url = null;
             if (_playerState == PlayerStateTypeEnum.Playing ||
+                _playerState == PlayerStateTypeEnum.Playing2 ||
+                _playerState == PlayerStateTypeEnum.ReFlashSucess ||
+                _playerState == PlayerStateTypeEnum.ParsedChanged ||
                 _playerState == PlayerStateTypeEnum.Paused ||
                 _playerState == PlayerStateTypeEnum.Error ||
                 _playerState == PlayerStateTypeEnum.EndReached)
@@ -353,6 +356,10 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             _openingUrl = null;
             this.Url = null;
             if (_playerState == PlayerStateTypeEnum.Playing ||
+                _playerState == PlayerStateTypeEnum.Playing2 ||
+                _playerState == PlayerStateTypeEnum.ReFlashSucess ||
+                _playerState == PlayerStateTypeEnum.ParsedChanged ||
+                _playerState == PlayerStateTypeEnum.Paused ||
                 _playerState == PlayerStateTypeEnum.Error ||
                 _playerState == PlayerStateTypeEnum.EndReached)
             {
