@@ -12,6 +12,7 @@ namespace TELNERIO.VLC.Tests
     /// The Windows Forms player tile (VlcPlayerFromCtl → SampeVlcPalyerV1 → VLCPlayerV1) on
     /// Debian's libvlc under Mono.
     /// </summary>
+    [Collection("libVLC")]
     public class VlcPlayerFromCtlTests : IClassFixture<PlayerFixture>
     {
         private readonly PlayerFixture _fixture;
@@ -86,6 +87,32 @@ namespace TELNERIO.VLC.Tests
                 Assert.Equal(PlayerStateTypeEnum.Stoped, ctl.PlayerStateType);
                 Assert.False(engine.IsPlaying());
                 Thread.Sleep(300);
+            });
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Stop_WhileThePictureShowsOrPaused_StopsLibVlc(bool paused)
+        {
+            _fixture.WithPlayer((ctl, states) =>
+            {
+                ctl.PlayUrl(_fixture.ClipUrl);
+                var engine = PlayerFixture.Engine(ctl);
+                Assert.True(PlayerFixture.WaitFor(() => states.Contains(PlayerStateTypeEnum.ReFlashSucess) && engine.getVideoTime() > 1000));
+                if (paused)
+                {
+                    // libVLC's pause comes back as Pasued.
+                    ctl.VlcPlayer.Pause();
+                    Assert.True(PlayerFixture.WaitFor(() => engine.mediaGetState() == libvlc_state_t.PAUSED));
+                }
+
+                // As 013 stops a tile: the player's own Stop.
+                ctl.VlcPlayer.Stop();
+
+                Assert.True(PlayerFixture.WaitFor(() => states.Contains(PlayerStateTypeEnum.Stoped), 3000));
+                Assert.False(engine.IsPlaying());
+                Assert.NotEqual(libvlc_state_t.PAUSED, engine.mediaGetState());
             });
         }
 
