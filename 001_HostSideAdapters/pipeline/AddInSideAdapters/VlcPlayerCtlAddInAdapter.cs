@@ -28,8 +28,10 @@ namespace AddInSideAdapters
         public INativeHandleContract GetUI(int id)
         {
             // The WPF element can't cross the boundary; it goes as a native-handle contract that
-            // the host adapter turns back into an element.
-            return FrameworkElementAdapters.ViewToContractAdapter(_view.GetUI(id));
+            // the host adapter turns back into an element. The call comes on a remoting thread:
+            // the contract is made on the element's own thread.
+            var ui = _view.GetUI(id);
+            return ui.Dispatcher.Invoke(() => FrameworkElementAdapters.ViewToContractAdapter(ui));
         }
 
         public PlayerBlockStatusModel GetStatus()
