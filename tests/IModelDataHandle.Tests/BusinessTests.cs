@@ -42,13 +42,14 @@ namespace IModelDataHandle.Tests
         {
             Cloud.Run(a =>
             {
-                LocalCloud.Answer(r => "{\"code\":0,\"userId\":\"u-7\",\"userName\":\"Ann\",\"roleType\":2}");
+                LocalCloud.Answer(r => "{\"code\":0,\"userId\":\"u-7\",\"userName\":\"Ann\",\"roleType\":2,\"phone\":\"13800001234\"}");
                 HttpMgr.accessToken = "token-info";
 
                 var _info = Assert.IsType<S_GetUserInformation>(LocalCloud.Await("GetUserInformation", () => MainFactory.Create("Pro").getUserInformation()));
 
                 Assert.Equal("Ann", _info.userName);
                 Assert.Equal(2, _info.roleType);
+                Assert.Equal("13800001234", _info.phone); // LoginWindow.CheckUserInformation fills the login's phone from it
                 var _request = LocalCloud.Requests.Single();
                 Assert.Equal("GET", _request.Method);
                 Assert.Equal("/user/getUserInformation", _request.Path);

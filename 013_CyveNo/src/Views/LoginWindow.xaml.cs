@@ -11,6 +11,7 @@ using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.NetData.Common;
 using IModelDataHandle.RunData;
 using CyveNo.Device;
+using CyveNo.Function;
 using CyveNo.Views.MultiRole;
 
 namespace CyveNo.Views
@@ -116,6 +117,9 @@ namespace CyveNo.Views
             LoginUserModel.roleId = info.roleId;
             LoginUserModel.roleType = info.roleType;
             LoginUserModel.havMultiRoles = info.havMultiRoles;
+            //主窗口与异常报告程序读取的手机号：登录应答没有时取用户信息中的
+            RunDataMgr.login.mobileName = string.IsNullOrWhiteSpace(RunDataMgr.login.mobileName) ? info.phone : RunDataMgr.login.mobileName;
+            ErrorReporterHelper.WriteLoginMsg();
             return true;
         }
 
@@ -140,6 +144,8 @@ namespace CyveNo.Views
             }
             else
             {
+                txtMessage.Text = "获取用户信息失败，请重新登录";
+                btnLogin.IsEnabled = true;
                 Show();
             }
         }
