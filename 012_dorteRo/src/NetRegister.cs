@@ -22,8 +22,8 @@ namespace dorteRo
             HttpMgr.BindDataType(S_UploadFile._ID, typeof(S_UploadFile));
 
             NetConfig.productId = "YOUR_PRODUCT_ID";
-            NetConfig.publicKey = "<PUBLIC_KEY>";
-            NetConfig.phone = "<PHONE_KEY>";
+            NetConfig.publicKey = "YOUR_PUBLIC_KEY";
+            NetConfig.phone = "YOUR_PHONE_KEY";
         }
     }
 }

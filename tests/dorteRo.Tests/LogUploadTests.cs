@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using DrareTra;
@@ -60,6 +61,10 @@ namespace dorteRo.Tests
         [Fact]
         public void LogZip_IsPostedAndTheAnswerComesBackAsUploadFileWithPathAndProcessId()
         {
+            // The upload's sign and phone are checked with the client's keys (one product).
+            CyveNo.Net.NetRegister.Init();
+            string _publicKey = NetConfig.publicKey, _phoneKey = NetConfig.phone;
+            WatchdogInit();
             LoginUserModel.phone = "13800005678";
             HttpMgr.accessToken = "tk";
             string _zip = Path.Combine(Path.GetTempPath(), "PC_1.0_5678_" + Path.GetRandomFileName() + ".zip");
@@ -69,7 +74,7 @@ namespace dorteRo.Tests
             _probe.Start();
             string _url = "http://127.0.0.1:" + ((IPEndPoint)_probe.LocalEndpoint).Port + "/uploadFile/";
             _probe.Stop();
-            string _body = null, _productId = null;
+            string _body = null, _productId = null, _phone = null;
             object[] _callBackArgs = null;
             var _done = new ManualResetEventSlim();
             EventCallBack _callBack = arg => { _callBackArgs = arg as object[]; _done.Set(); };
@@ -82,6 +87,7 @@ namespace dorteRo.Tests
                 {
                     var _ctx = _listener.GetContext();
                     _productId = _ctx.Request.Headers["productId"];
+                    _phone = _ctx.Request.Headers["phone"];
                     _body = new StreamReader(_ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
                     byte[] _answer = Encoding.UTF8.GetBytes("{\"code\":0,\"msg\":\"ok\"}");
                     _ctx.Response.ContentLength64 = _answer.Length;
@@ -103,6 +109,9 @@ namespace dorteRo.Tests
             Assert.Equal("YOUR_PRODUCT_ID", _productId);
             Assert.Contains("filename=\"" + Path.GetFileName(_zip) + "\"", _body);
             Assert.Contains("zipped-log", _body);
+            Assert.Equal("13800005678", XXTeaHelper.Decrypt(_phone, _phoneKey));
+            string _t = Regex.Match(_body, "name=\"t\"\r\n\r\n(\\d+)").Groups[1].Value;
+            Assert.Contains("name=\"sign\"\r\n\r\n" + Md5Helper.Md5Hex(_t + _publicKey) + "\r\n", _body);
         }
     }
 }
