@@ -96,7 +96,7 @@ namespace CyveNo
             {
                 try
                 {
-                    App.db.Update("t_decoder", ToRow(decoderItem), "decoderId=" + decoderItem.DecoderId);
+                    App.db.Update("t_decoder", ToRow(decoderItem), "decoderId=@decoderId", new Dictionary<string, string> { { "@decoderId", decoderItem.DecoderId.ToString() } });
                 }
                 catch (Exception e)
                 {
@@ -120,7 +120,7 @@ namespace CyveNo
                 {
                     try
                     {
-                        App.db.ExecuteNonQuery("delete from t_decoder where decoderId=" + decoderItem.DecoderId + ";");
+                        App.db.ExecuteNonQuery("delete from t_decoder where decoderId=@decoderId;", new Dictionary<string, string> { { "@decoderId", decoderItem.DecoderId.ToString() } });
                     }
                     catch (Exception e)
                     {

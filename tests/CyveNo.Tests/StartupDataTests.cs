@@ -112,6 +112,21 @@ namespace CyveNo.Tests
         }
 
         [Fact]
+        public void Decoders_AddedUpdatedAndDeleted_ByTheirIds()
+        {
+            DecoderOnWallMgr.CreateTable();
+            DecoderItem _kept = new DecoderItem { DecoderName = "A" }, _gone = new DecoderItem { DecoderName = "B" };
+            DecoderService.Instance.AddDecoderItem(_kept);
+            DecoderService.Instance.AddDecoderItem(_gone);
+            _kept.DecoderName = "A2";
+            DecoderService.Instance.UpdateDecoderItem(_kept);
+            DecoderService.Instance.DeleteDecoderItems(new List<DecoderItem> { _gone });
+
+            Assert.Equal(new[] { _kept.DecoderId + ":A2" }, Names("select decoderId||':'||decoderName from t_decoder"));
+            Assert.Equal(new[] { _kept }, DecoderService.Instance.GetDecoderItemsSync());
+        }
+
+        [Fact]
         public void SavedLogin_IsReadBackOnlyOnTheMachineThatSavedIt()
         {
             TalleViaCommon.appMacId = ComputerSignHelper.MacId() ?? "";

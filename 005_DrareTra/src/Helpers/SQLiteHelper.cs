@@ -34,7 +34,10 @@ namespace DrareTra.Helpers
             return ExecuteNonQuery(pSql, null);
         }
 
-        private int ExecuteNonQuery(string pSql, Dictionary<string, string> pParams)
+        /// <summary>
+        /// 执行，值以参数传入（键为 SQL 中的参数名）
+        /// </summary>
+        public int ExecuteNonQuery(string pSql, Dictionary<string, string> pParams)
         {
             lock (m_Lock)
             {
@@ -93,12 +96,17 @@ namespace DrareTra.Helpers
         }
 
         /// <summary>
-        /// 按条件更新，值以参数传入
+        /// 按条件更新，值以参数传入（条件中的值在 pWhereParams，键为其参数名）
         /// </summary>
-        public int Update(string pTable, Dictionary<string, string> pValues, string pWhere)
+        public int Update(string pTable, Dictionary<string, string> pValues, string pWhere, Dictionary<string, string> pWhereParams = null)
         {
             string _sets = string.Join(",", pValues.Keys.Select((key, i) => key + "=@p" + i));
-            return ExecuteNonQuery("UPDATE " + pTable + " SET " + _sets + (string.IsNullOrWhiteSpace(pWhere) ? "" : " WHERE " + pWhere), ToParams(pValues));
+            Dictionary<string, string> _params = ToParams(pValues);
+            foreach (var item in pWhereParams ?? new Dictionary<string, string>())
+            {
+                _params.Add(item.Key, item.Value);
+            }
+            return ExecuteNonQuery("UPDATE " + pTable + " SET " + _sets + (string.IsNullOrWhiteSpace(pWhere) ? "" : " WHERE " + pWhere), _params);
         }
 
         private static Dictionary<string, string> ToParams(Dictionary<string, string> pValues)
