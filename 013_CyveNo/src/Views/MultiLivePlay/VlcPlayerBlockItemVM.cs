@@ -994,11 +994,11 @@ namespace CyveNo.Views.MultiLivePlay
 
         private object VlcPlayerCtl_BusinessCallBackTrigger(string method, object arg2)
         {
-            // Only "ErrorReport" is handled, with arg2 carrying the player's error id. It is
-            // reported and shown in the tile's tip. Every method name gets true back.
+            // Only "ErrorReport" is handled, with arg2 an array holding the player's error id. It
+            // is reported and shown in the tile's tip. Every method name gets true back.
             if ("ErrorReport" == method.ToString())
             {
-                string FastPlayerErrorID = arg2 as string;
+                string FastPlayerErrorID = (arg2 as object[])[0].ToString();
 
                 PlayInfo.actionType = 1;
                 TalleViaLogHelper.playInfoToReport(PlayInfo, "30041", FastPlayerErrorID, "live_PlayingToError", ModeFactory.CurrentMode(), "", 3);
