@@ -183,6 +183,11 @@ namespace CyveNo.Views.SettingPage
             });
         }
 
+        private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            this.VM.ListBox_SelectionChanged(sender, e);
+        }
+
         private void TabItem_Loaded(object sender, RoutedEventArgs e)
         {
             // PlaySet_Load is called with null whenever this tab raises Loaded.
