@@ -68,6 +68,9 @@ namespace CyveNo.Tests
             need("src/App.baml", "/Skins/TelecomBlueStyle.xaml");
             need("src/Views/MultiLivePlay/MultiVlcPlayersLayer.baml", "StoryboardEnter");
             need("Images/AshSettingStyle/CommonView/iCON_main_bottom.png", "");
+            // the timed broadcast's time-slot delete images (TimedbroadcastDetail), as AddBroadcastPlayTime's
+            need("src/Views/CloudRadio/TimedbroadcastDetail.baml", "/Images/delete.png");
+            need("Images/delete.png", "");
             foreach (string skin in Skins)
             {
                 foreach (string key in SkinKeys) need($"Skins/{skin}.baml", key);

@@ -49,6 +49,11 @@ namespace CyveNo.Views.CloudRadio
             Close();
         }
 
+        private void DatePicker_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (DataContext as TimedbroadcastDetailVM).DatePicker_SelectedDateChanged(sender, e);
+        }
+
         /// <summary>
         /// The window has no system title bar, so the label serves as the drag handle.
         /// </summary>
