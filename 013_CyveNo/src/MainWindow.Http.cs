@@ -686,7 +686,7 @@ namespace CyveNo
             if (vm != null)
             {
                 //去实况页
-                vm.SelectedTab = 2;
+                vm.SelectedTab = 1;
             }
 
             if (Views.MultiLivePlay.MultiLivePlayersCtr.Current.Mode != 1)

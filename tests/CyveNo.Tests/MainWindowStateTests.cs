@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using CyveNo.SaveData;
 using CyveNo.ViewModels;
 using DrareTra;
 using DrareTra.Helpers;
 using DrareTra.Net;
+using IModelDataHandle.NetData.Common;
+using IModelDataHandle.RunData;
 using Xunit;
 
 namespace CyveNo.Tests
@@ -31,6 +34,24 @@ namespace CyveNo.Tests
             _base.SelectedTab = 4;
             _base.SelectMainTab(4, false);
             Assert.Equal(new object[] { "MessagesCenterCtrl", 1 }, new object[] { _base.CurrentPage, _base.OldSelectedTab });
+        }
+
+        [Fact]
+        public void HomePage_NewUsersLoadedSettings_OpenLiveVideo()
+        {
+            // A user without a settings file yet; the main window hands the home page to its tab.
+            RunDataMgr.login = new S_Login { mobileName = "13800000000" };
+            try
+            {
+                SaveSettingData.LoadSettingData();
+                CommonBase _base = new CommonBase();
+                _base.SelectedTab = SaveSettingData.DefaultIndex;
+                Assert.Equal("PreViewCtl", _base.CurrentPage);
+            }
+            finally
+            {
+                RunDataMgr.login = null;
+            }
         }
 
         [Fact]

@@ -52,10 +52,10 @@ namespace CyveNo.SaveData
         public static bool IsOfflineReminder;
         public static string ChannelNumber;
         /// <summary>
-        /// Home page index. LoadSettingData turns a stored 1 into 2 unless the 2.6.3 guide flag is
-        /// present and unread.
+        /// Home page index, the main tab (CommonBase.SelectedTab) opened at load: 0 workbench,
+        /// 1 live video.
         /// </summary>
-        public static int DefaultIndex = 2;
+        public static int DefaultIndex = 1;
 
         public static string VideoMaxDurationMinute = "10";
         public static string VideoFilePath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\" + Assembly.GetExecutingAssembly().GetName().Name + "\\" + "Video";
@@ -358,21 +358,9 @@ namespace CyveNo.SaveData
             {
                 SaveSettingData.DefaultIndex = int.Parse(myIni.IniReadValue("VersionGuide", "HomeIndex"));
             }
-            // Must run after HomeIndex is read. Example: HomeIndex=1 with IsGuideRead263 absent
-            // gives 2, with "1" gives 2, and with "0" stays 1.
             if (!string.IsNullOrWhiteSpace(myIni.IniReadValue("VersionGuide", "IsGuideRead263")))
             {
                 SaveSettingData.IsGuideRead263 = myIni.IniReadValue("VersionGuide", "IsGuideRead263") == "1" ? true : false;
-            }
-            else
-            {
-                // The key is absent on a first run with this version, so the page with index 1 is
-                // not kept as home.
-                DefaultIndex = DefaultIndex == 1 ? 2 : DefaultIndex;
-            }
-            if (IsGuideRead263)
-            {
-                DefaultIndex = DefaultIndex == 1 ? 2 : DefaultIndex;
             }
             if (!string.IsNullOrWhiteSpace(myIni.IniReadValue("NetWorkSetting", "IsPublicNetType")))
             {

@@ -430,11 +430,11 @@ namespace CyveNo.Views
         private void TabPageChange(object obj)
         {
             // Convert.ToInt32 throws on a non-numeric argument. The patrol button shows only for
-            // pages 1 and 2.
+            // page 1 (live video, its TV wall included).
             int pageNum = Convert.ToInt32(obj);
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("开始轮巡回调", () =>
             {
-                if (pageNum == 1 || pageNum == 2)
+                if (pageNum == 1)
                 {
                     DevicePatrolBtn.Visibility = Visibility.Visible;
                 }

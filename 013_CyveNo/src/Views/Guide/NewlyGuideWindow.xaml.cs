@@ -10,12 +10,12 @@ namespace CyveNo.Views.Guide
     public partial class NewlyGuideWindow : Window
     {
         /// <summary>
-        /// WorkStation is 0 and LivePlay is 2; no member has the value 1.
+        /// The home page's tab (CommonBase.SelectedTab): WorkStation is 0 and LivePlay is 1.
         /// </summary>
         public enum SelectIndex
         {
             WorkStation,
-            LivePlay=2
+            LivePlay
         }
         /// <summary>
         /// Stays LivePlay unless the confirm button sets it, so closing through the close button

@@ -1096,7 +1096,7 @@ namespace CyveNo.Views.WorkBenchs
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("区分对应的应用操作", () =>
             {
                 // These SelectedTab numbers select tabs of the main window's CommonBase; the fixed
-                // mapping is 2 to 5 for the four built-in views.
+                // mapping is 1 to 4 for the four built-in views.
                 CommonBase mainGridCommonBase = ((Application.Current.MainWindow as RalleRel).DataContext as CyveNo.VM.MainWindowVM)?.CommonBase;
 
                 // Names with no case here, which covers AI and industry app names, go straight to
@@ -1105,7 +1105,7 @@ namespace CyveNo.Views.WorkBenchs
                 switch (tabIndex)
                 {
                     case "实时视频":
-                        mainGridCommonBase.SelectedTab = 2;
+                        mainGridCommonBase.SelectedTab = 1;
                         switch (TalleViaLogHelper.talleviaRolePrefix)
                         {
                             case "01":
@@ -1120,7 +1120,7 @@ namespace CyveNo.Views.WorkBenchs
                         }
                         break;
                     case "云回看":
-                        mainGridCommonBase.SelectedTab = 3;
+                        mainGridCommonBase.SelectedTab = 2;
                         switch (TalleViaLogHelper.talleviaRolePrefix)
                         {
                             case "01":
@@ -1135,7 +1135,7 @@ namespace CyveNo.Views.WorkBenchs
                         }
                         break;
                     case "电子地图":
-                        mainGridCommonBase.SelectedTab = 4;
+                        mainGridCommonBase.SelectedTab = 3;
 
                         switch (TalleViaLogHelper.talleviaRolePrefix)
                         {
@@ -1151,7 +1151,7 @@ namespace CyveNo.Views.WorkBenchs
                         }
                         break;
                     case "消息中心":
-                        mainGridCommonBase.SelectedTab = 5;
+                        mainGridCommonBase.SelectedTab = 4;
 
                         switch (TalleViaLogHelper.talleviaRolePrefix)
                         {
