@@ -212,8 +212,8 @@ namespace CyveNo.Views
                 {
                     if (VisualTreeExtensions.GetVisualChildByName(RalleRel.Instance.MyTabControl, "grContentLayout") is Grid grContentLayout)
                     {
-                        // SelectedTab 5 collapses the left column entirely.
-                        grContentLayout.ColumnDefinitions[0].Width = commonBase.SelectedTab == 5 ? new GridLength(0) : new GridLength(260);
+                        // The message center (SelectedTab 4) collapses the left column entirely.
+                        grContentLayout.ColumnDefinitions[0].Width = commonBase.SelectedTab == 4 ? new GridLength(0) : new GridLength(260);
                     }
                     // _lastSelectIndex is not updated here. It is set in Loaded and while the
                     // TV-wall page is shown.

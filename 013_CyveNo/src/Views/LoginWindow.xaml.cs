@@ -120,6 +120,8 @@ namespace CyveNo.Views
             //主窗口与异常报告程序读取的手机号：登录应答没有时取用户信息中的
             RunDataMgr.login.mobileName = string.IsNullOrWhiteSpace(RunDataMgr.login.mobileName) ? info.phone : RunDataMgr.login.mobileName;
             ErrorReporterHelper.WriteLoginMsg();
+            //该用户的设置（首页等），按手机号保存
+            SaveData.SaveSettingData.LoadSettingData();
             return true;
         }
 
