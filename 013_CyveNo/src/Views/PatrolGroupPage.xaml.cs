@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using CyveNo.Utils;
 using CyveNo.ViewModels;
 
@@ -26,6 +27,11 @@ namespace CyveNo.Views
             // Setting VM replaces DataContext, so bindings inside the page resolve against this
             // new view model.
             VM = new PatrolGroupPageVM();
+        }
+
+        private void TreeView_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            VM.TreeViemItem_MouseDoubleClick(sender, e);
         }
     }
 }
