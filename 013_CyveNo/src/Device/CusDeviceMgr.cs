@@ -481,10 +481,6 @@ namespace CyveNo.Device
                         }
                     }
 
-                    // Index 0 always carries the business tree. Index 1 tells
-                    // NotifyGetTopReginWithGroupListForCus whether the reply was type "2" or "6".
-                    object[] pTempArg = new object[2];
-                    pTempArg[0] = m_CusDeviceTreeDict;
                     switch (treeType)
                     {
                         case "1":
@@ -492,8 +488,7 @@ namespace CyveNo.Device
                             EventMgr.TriggerEvent(EventId.DeviceTreeLoading, false);
                             break;
                         case "2":
-                            pTempArg[1] = "2";
-                            EventMgr.TriggerEvent(EventId.NotifyGetTopReginWithGroupListForCus, pTempArg);
+                            EventMgr.TriggerEvent(EventId.NotifyGetTopReginWithGroupListForCus, m_CusDeviceTreeDict);
                             break;
                         case "6":
                             if (netData.reginWithGroupList != null)
@@ -525,8 +520,7 @@ namespace CyveNo.Device
                                     m_CusDeviceTreeDict.Add(topNetDataReginWithList.id, org);
                                 }
 
-                                pTempArg[1] = "6";
-                                EventMgr.TriggerEvent(EventId.NotifyGetTopReginWithGroupListForCus, pTempArg);
+                                EventMgr.TriggerEvent(EventId.NotifyGetTopReginWithGroupListForCus, m_CusDeviceTreeDict);
                             }
                             else
                             {
