@@ -493,7 +493,7 @@ namespace CyveNo.Device
             }
             else
             {
-                HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetShareDeviceList._ID, IModelDataHandle.NetData.CloudEyes.S_GetShareDeviceList._URL, "");
+                HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetShareDeviceList._ID, IModelDataHandle.NetData.CloudEyes.S_GetShareDeviceList._URL, "", ShareType.friendShare.ToString());
             }
         }
 

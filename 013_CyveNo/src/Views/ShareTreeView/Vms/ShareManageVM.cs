@@ -170,7 +170,7 @@ namespace CyveNo.Views.ShareTreeView.Vms
             {
                 this.LoadingVisiable = Visibility.Visible;
             }
-            HttpMgr.SendPost(S_GetShareDeviceList._ID, S_GetShareDeviceList._URL);
+            HttpMgr.SendPost(S_GetShareDeviceList._ID, S_GetShareDeviceList._URL, "", ShareDeviceMgr.ShareType.friendShare.ToString());
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace CyveNo.Views.ShareTreeView.Vms
             // The list is requested again even after a failure. The overlay raised in
             // ViewOpeartorExcute is cleared by the refresh callback on success, or just above on
             // error.
-            HttpMgr.SendPost(S_GetShareDeviceList._ID, S_GetShareDeviceList._URL);
+            HttpMgr.SendPost(S_GetShareDeviceList._ID, S_GetShareDeviceList._URL, "", ShareDeviceMgr.ShareType.friendShare.ToString());
         }
         /// <summary>
         /// 刷新分享管理界面回调
