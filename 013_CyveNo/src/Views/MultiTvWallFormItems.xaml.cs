@@ -47,9 +47,9 @@ namespace CyveNo.Views
             {
                 if (VM != null)
                 {
-                    // 60 by 60 equal star cells. The grid tool places and spans panes on this grid
+                    // 12 by 12 equal star cells. The grid tool places and spans panes on this grid
                     // through the handlers passed below.
-                    CreateDynamicLayout(grLayout, 60, 60);
+                    CreateDynamicLayout(grLayout, 12, 12);
 
                     MultiBlocksTool = new DrareTra.Utilities.MultiBlocksGridTool<TvWallItemView>(
                         CreateTHandler, SetPositionOfGridHandler, SetRowSpanHandler,

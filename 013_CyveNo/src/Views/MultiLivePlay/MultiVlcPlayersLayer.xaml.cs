@@ -52,9 +52,9 @@ namespace CyveNo.Views.MultiLivePlay
             InitializeComponent();
             brLayout.Visibility = Visibility.Hidden;
             brLayout.Opacity = 0;
-            // 60 equal star rows and columns divide evenly for splits of 1 to 6 per side; for
-            // example, a 5x5 split spans 12 cells per tile and a 6x6 split spans 10.
-            CreateDynamicLayout(grLayout, 60, 60);
+            // 12 equal star rows and columns, the units MultiBlocksGridTool places its tiles in; for
+            // example, a 4x4 split spans 3 cells per tile and a 6x6 split spans 2.
+            CreateDynamicLayout(grLayout, 12, 12);
             InitCameraPan();
             InitFocusZoonPan();
 

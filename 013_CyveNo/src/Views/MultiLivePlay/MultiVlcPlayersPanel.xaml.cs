@@ -19,7 +19,7 @@ namespace CyveNo.Views.MultiLivePlay
 
             // The grid is laid out before the block tool is built, because the tool's create
             // handler adds tiles straight into grLayout.
-            MultiVlcPlayersLayer.CreateDynamicLayout(grLayout, 60, 60);
+            MultiVlcPlayersLayer.CreateDynamicLayout(grLayout, 12, 12);
             MultiBlocksTool = new MultiBlocksGridTool<VlcPlayerPanelItem>(CreateTHandler,
                 SetPositionOfGridHandler, SetRowSpanHandler, SetColumnSpanHander, GetPositionOfGridHandler, GetRowSpanHandler, GetColumnSpanHander);
 
