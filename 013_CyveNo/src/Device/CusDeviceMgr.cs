@@ -38,7 +38,7 @@ namespace CyveNo.Device
         /// <summary>
         /// 监控设备树默认分页大小
         /// </summary>
-        public const int g_DevicePageSize = 30;
+        public const int g_DevicePageSize = 50;
         /// <summary>
         /// 设备树设备信息显示效果控制
         /// true：一个一个或一组一组显示；false：一次性全量显示所有组织树设备；
@@ -697,8 +697,8 @@ namespace CyveNo.Device
                     if (netData.deviceList.Count > 0)
                     {
                         // LastPageIndex counts only pages that returned at least one device, and a
-                        // reload does not reset it; ClearPage does. A reload of 30 followed by
-                        // load-more pages of 30 and 12 raises it by 3. A following empty page
+                        // reload does not reset it; ClearPage does. A reload of 50 followed by
+                        // load-more pages of 50 and 12 raises it by 3. A following empty page
                         // leaves it unchanged.
                         organizationDeviceItem.LastPageIndex++;
                     }
@@ -754,8 +754,8 @@ namespace CyveNo.Device
                         }
                     }
                 }
-                // "Load more" is shown only when the page was full. 30 devices show it; 29 do not.
-                // A null list compares as false. A final page of exactly 30 still shows it, and
+                // "Load more" is shown only when the page was full. 50 devices show it; 49 do not.
+                // A null list compares as false. A final page of exactly 50 still shows it, and
                 // the next request then comes back empty.
                 organizationDeviceItem.IsShowLoadMore = netData.deviceList?.Count() >= g_DevicePageSize;
                 organizationDeviceItem.PageIndex = netData.pageNo;

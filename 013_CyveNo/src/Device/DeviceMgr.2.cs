@@ -677,9 +677,9 @@ namespace CyveNo.Device {
             //组建树
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("添加设备弹窗-加载我的设备下级数据", () =>
             {
-                // A full page means more may follow: 30 entries show the load-more entry, 29 do
+                // A full page means more may follow: 50 entries show the load-more entry, 49 do
                 // not. A null list compares as false.
-                organizationDeviceItem.IsShowLoadMore = s_DeviceList?.data?.deviceList?.Count() >= 30;
+                organizationDeviceItem.IsShowLoadMore = s_DeviceList?.data?.deviceList?.Count() >= 50;
                 if (IsResetData)
                 {
                     // A reset starts a fresh list. In append mode the node keeps its earlier pages

@@ -1218,7 +1218,7 @@ namespace CyveNo.Views.SettingPage.VM
             param = new Dictionary<string, string>();
             param.Add("regionId", organizationDeviceItem.regionCode);
             param.Add("type", organizationDeviceItem.treeType);
-            param.Add("pageSize", 30.ToString());
+            param.Add("pageSize", 50.ToString());
             // The server page requested is always LastPageIndex. The row callbacks take
             // LastPageIndex - 1 as the page just shown.
             param.Add("pageNo", organizationDeviceItem.LastPageIndex.ToString());
@@ -1243,11 +1243,11 @@ namespace CyveNo.Views.SettingPage.VM
         private void TreeViemItemCache(OrganizationDeviceItem organizationDeviceItem)
         {
             int onlineCount = 0;
-            // Pages are 30 devices, matching the pageSize sent in TreeViemItemLoadMore. Page 3
-            // takes items 60 to 89. If the slice is empty, the method returns before PageIndex,
+            // Pages are 50 devices, matching the pageSize sent in TreeViemItemLoadMore. Page 3
+            // takes items 100 to 149. If the slice is empty, the method returns before PageIndex,
             // the rows or the buttons change.
-            List<DeviceItem> items = organizationDeviceItem.deviceModelList.Skip((m_PageIndex - 1) * 30)
-                  .Take(30).ToList();
+            List<DeviceItem> items = organizationDeviceItem.deviceModelList.Skip((m_PageIndex - 1) * 50)
+                  .Take(50).ToList();
 
             if (items == null || items.Count < 1)
             {
