@@ -2,25 +2,25 @@ namespace CyveNo
 {
     /// <summary>
     /// 树节点类型：CameraItemVM.TreeNodeType / OrganizationDeviceItem.treeNodeType 的取值。
-    /// 1 分组，2 直属父节点(组织/区域)，3 设备，99 区域或加载中占位，100 加载更多；
-    /// 同一取值有多个名字，是各处代码沿用的叫法。
+    /// 1 区域/分组，2 带设备的区域(CusDeviceMgr 按 havDevice 给 1 或 2)，3 设备，99 加载中占位，
+    /// 100 加载更多(TreeDataManager)；同一取值有多个名字，是各处代码沿用的叫法，各名字的取值
+    /// 与留在构建外的同名文件在同一处写的数字一致。
     /// </summary>
     public static class TreeNodeType
     {
-        /// <summary>
-        /// 分组节点
-        /// </summary>
-        public const int Group = 1;
-        public const int GROUP = Group;
-        public const int SUBGROUP = Group;
-        public const int MyGroup = Group;
+        public const int GROUP = 1;
+        public const int MyGroup = GROUP;
+        public const int JiTuanGongSi = GROUP;
+
+        public const int SUBGROUP = 2;
+        public const int WangGe = SUBGROUP;
+        public const int Region = WangGe;
+        public const int ReginBack = WangGe;
 
         /// <summary>
-        /// 直属父节点(集团公司/组织)
+        /// AI 设备树(AIDeviceMgr)的分组节点
         /// </summary>
-        public const int JiTuanGongSi = 2;
-        public const int Organization = JiTuanGongSi;
-        public const int OrganBackCtrl = JiTuanGongSi;
+        public const int Organization = 2;
 
         /// <summary>
         /// 设备节点
@@ -30,21 +30,7 @@ namespace CyveNo
         public const int Camera = Device;
         public const int camera = Device;
         public const int ComDevice = Device;
-
-        /// <summary>
-        /// 国标设备(NVR)节点及其通道
-        /// </summary>
-        public const int GD = 4;
-        public const int GDChannel = 5;
-        public const int Channel = GDChannel;
-
-        /// <summary>
-        /// 区域(网格)节点
-        /// </summary>
-        public const int WangGe = 99;
-        public const int Region = WangGe;
-        public const int ReginBack = WangGe;
-        public const int ReginBackCtrl = WangGe;
+        public const int Channel = Device;
 
         /// <summary>
         /// 加载中占位节点("正在获取列表数据...")
@@ -52,12 +38,17 @@ namespace CyveNo
         public const int LOADING = 99;
         public const int LoadingData = LOADING;
         public const int LOADINGLAST = LOADING;
+        public const int Group = LOADING;
+        public const int OrganBackCtrl = LOADING;
+        public const int GD = LOADING;
 
         /// <summary>
         /// 加载更多节点
         /// </summary>
         public const int LoadMore = 100;
         public const int LOADMORE = LoadMore;
+        public const int ReginBackCtrl = LoadMore;
+        public const int GDChannel = LoadMore;
     }
 
     /// <summary>
@@ -69,9 +60,9 @@ namespace CyveNo
         Root = 2,
         Device = 3,
         /// <summary>
-        /// 国标设备(deviceSource 6)
+        /// GB35114 国密设备(deviceSource 20)，播放要 Ukey，同 DeviceSource.GB35114
         /// </summary>
-        GBD = 6,
+        GBD = 20,
     }
 
     /// <summary>
