@@ -5,11 +5,11 @@ namespace CyveNo.Live
     /// </summary>
     public enum LiveStatus
     {
-        LIVE_SUCCESS = 0,
-        LIVE_ERROR,
-        LIVE_OTHER,
-        UNLIVE_ONLINE,
-        UNLIVE_USED,
+        LIVE_SUCCESS = 1,
+        LIVE_ERROR = -1,
+        LIVE_OTHER = 0,
+        UNLIVE_ONLINE = -2,
+        UNLIVE_USED = -3,
     }
 
     /// <summary>

@@ -15,15 +15,16 @@ namespace CyveNo.VM
     }
 
     /// <summary>
-    /// 告警抓拍取图的结果码
+    /// 告警抓拍取图的结果码，即 VideoCapturePictureVM 对同一回复(S_GetSnapImgV4)分开处理的
+    /// 0、10161、10162(可看)与 10163、20001(无权限或未开通云存)
     /// </summary>
     public enum SNAPSHOT_RESULT_CODE
     {
         REALTIME_SNAPSHOT_SUCCESS = 0,
-        REALTIME_SNAPSHOT_FAIL = 1,
-        REPLAY_EXIST_SNAPSHOT_SUCCESS = 2,
-        REPLAY_NOT_EXIST_SNAPSHOT_SUCCESS = 3,
-        REPLAY_NOT_EXIST_SNAPSHOT_FAIL = 4,
+        REALTIME_SNAPSHOT_FAIL = 10163,
+        REPLAY_EXIST_SNAPSHOT_SUCCESS = 10162,
+        REPLAY_NOT_EXIST_SNAPSHOT_SUCCESS = 10161,
+        REPLAY_NOT_EXIST_SNAPSHOT_FAIL = 20001,
     }
 
     /// <summary>
@@ -32,7 +33,7 @@ namespace CyveNo.VM
     public enum AlertDetailResultEnum
     {
         VIDEO_VIEW_SUCCESS = 0,
-        VIDEO_VIEW_NOT_MEET_CONDITION = 10160,
+        VIDEO_VIEW_NOT_MEET_CONDITION = 10162,
         VIDEO_VIEW_NOTFOUND_FILE = 10161,
     }
 
