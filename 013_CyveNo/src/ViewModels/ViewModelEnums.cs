@@ -101,12 +101,12 @@ namespace CyveNo.ViewModels
     }
 
     /// <summary>
-    /// 添加分组设备弹窗的页签
+    /// 添加分组设备弹窗的页签（AddGroupDeviceCtrl.LeftPanelTabControl 的序号：0 级联，1 我的设备）
     /// </summary>
     public enum AddGroupTab
     {
-        EquipmentList = 0,
-        CascadeDevice = 1,
+        EquipmentList = 1,
+        CascadeDevice = 0,
     }
 
     /// <summary>
@@ -114,7 +114,7 @@ namespace CyveNo.ViewModels
     /// </summary>
     public static class FindOption
     {
-        public const int FindLive = 1;
+        public const int FindLive = 0;
         public const int FindPlayBack = 2;
     }
 
