@@ -1621,6 +1621,10 @@ namespace CyveNo.VM
                 Params.Add("type", cameraItem.treeType);
             }
             HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_QryDevicePer._ID, IModelDataHandle.NetData.CloudEyes.S_QryDevicePer._URL, Params, new object[] { this });
+            // Carried over from RegionVideoVM.2.cs: the path is asked for once the device info has
+            // given the tree type; DeviceCode and this come back as param[1] and param[2].
+            if (pResult?.code == 0)
+                HttpMgr.SendGet(IModelDataHandle.NetData.CloudEyes.S_GetDeviceFullPath._ID, IModelDataHandle.NetData.CloudEyes.S_GetDeviceFullPath._URL, new Dictionary<string, string> { { "deviceCode", DeviceCode }, { "type", cameraItem.treeType } }, DeviceCode, this);
 
             // Video loading starts only after the device state reply for this window arrives.
             // Window load does not query the video directly.

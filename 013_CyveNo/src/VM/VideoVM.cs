@@ -716,6 +716,10 @@ namespace CyveNo.VM
             // constructor, after the device details are filled into cameraItem. A window whose
             // state request never returns stays in the loading state until the watchdog closes it.
             UIHelper.GetDeviceInfomation(cameraItem, dataModel, this, arg[2]);
+            // Carried over from VideoVM.2.cs: the path is asked for once the device info has given
+            // the tree type; DeviceCode and this come back as arg[1] and arg[2].
+            if (dataModel?.code == 0)
+                DrareTra.Net.HttpMgr.SendGet(IModelDataHandle.NetData.CloudEyes.S_GetDeviceFullPath._ID, IModelDataHandle.NetData.CloudEyes.S_GetDeviceFullPath._URL, new Dictionary<string, string> { { "deviceCode", DeviceCode }, { "type", cameraItem.treeType } }, DeviceCode, this);
             PlayUrl(currentUrl);
         }
         #endregion

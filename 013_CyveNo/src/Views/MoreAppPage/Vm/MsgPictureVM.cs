@@ -776,6 +776,10 @@ namespace CyveNo.Views.MoreAppPage.Vm
             if (objArg[2] as MsgPictureVM != this)
                 return;
             UIHelper.GetDeviceInfomation(cameraItem, netData, this, objArg[2]);
+            // Carried over from MsgPictureVM.2.cs: the path is asked for once the device info has
+            // given the tree type; DeviceCode and this come back as objArg[1] and objArg[2].
+            if (netData?.code == 0)
+                HttpMgr.SendGet(S_GetDeviceFullPath._ID, S_GetDeviceFullPath._URL, new Dictionary<string, string> { { "deviceCode", DeviceCode }, { "type", cameraItem.treeType } }, DeviceCode, this);
         }
         #endregion
 

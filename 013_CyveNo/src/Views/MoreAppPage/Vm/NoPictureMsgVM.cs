@@ -527,6 +527,10 @@ namespace CyveNo.Views.MoreAppPage.Vm
                 return;
             }
             UIHelper.GetDeviceInfomation(cameraItem, m_DataBase, this, args[2]);
+            // Carried over from NoPictureMsgVM.2.cs: the path is asked for once the device info
+            // has given the tree type; DeviceCode and this come back as args[1] and args[2].
+            if (m_DataBase?.code == 0)
+                DrareTra.Net.HttpMgr.SendGet(S_GetDeviceFullPath._ID, S_GetDeviceFullPath._URL, new Dictionary<string, string> { { "deviceCode", DeviceCode }, { "type", cameraItem.treeType } }, DeviceCode, this);
 
         }
 

@@ -1248,6 +1248,13 @@ public class VideoCapturePictureVM : ViewModelBase
 			if (!(array[1] as string != DeviceCode) && !(array[2] as VideoCapturePictureVM != this))
 			{
 				UIHelper.GetDeviceInfomation(cameraItem, s_GatherStateInfo, this, array[2]);
+				// Carried over from VideoCapturePictureVM.2.cs: the path is asked for once the
+				// device info has given the tree type; DeviceCode and this come back as array[1]
+				// and array[2].
+				if (s_GatherStateInfo?.code == 0)
+				{
+					HttpMgr.SendGet(S_GetDeviceFullPath._ID, S_GetDeviceFullPath._URL, new Dictionary<string, string> { { "deviceCode", DeviceCode }, { "type", cameraItem.treeType } }, DeviceCode, this);
+				}
 			}
 		}
 	}
