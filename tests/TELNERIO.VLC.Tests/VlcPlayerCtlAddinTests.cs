@@ -13,7 +13,8 @@ namespace TELNERIO.VLC.Tests
     /// <summary>
     /// The add-in a live tile activates, called as the add-in adapter calls it (System.AddIn and
     /// WPF are not under Mono, so without GetUI): its calls reach its tile's libVLC player and its
-    /// status is the tile's state. One libVLC player at a time: with VlcPlayerFromCtlTests.
+    /// status hands the tile's state over once, as the host's tiles name it. One libVLC player at
+    /// a time: with VlcPlayerFromCtlTests.
     /// </summary>
     [Collection("libVLC")]
     public class VlcPlayerCtlAddinTests : IClassFixture<PlayerFixture>
@@ -45,7 +46,10 @@ namespace TELNERIO.VLC.Tests
             {
                 Assert.True(addin.PlayUrl(_fixture.ClipUrl));
                 var engine = PlayerFixture.Engine(ctl);
-                Assert.True(PlayerFixture.WaitFor(() => engine.IsPlaying() && addin.GetStatus().PlayState == PlayerStateTypeEnum.ReFlashSucess));
+                // libVLC's picture state reaches the host as the Playing its tiles read, once.
+                Assert.True(PlayerFixture.WaitFor(() => engine.IsPlaying() && ctl.PlayerStateType == PlayerStateTypeEnum.ReFlashSucess));
+                Assert.Equal(PlayerStateTypeEnum.Playing, addin.GetStatus().PlayState);
+                Assert.Equal(PlayerStateTypeEnum.None, addin.GetStatus().PlayState);
 
                 addin.Invoke(new PlayerBlockCmdModel { CmdType = PlayerBlockCmdEnum.Gaussianblur, Value = true });
                 Assert.Equal("gaussianblur", engine.VideoFilter);
@@ -57,6 +61,8 @@ namespace TELNERIO.VLC.Tests
                 addin.Stop();
                 Assert.True(PlayerFixture.WaitFor(() => addin.GetStatus().PlayState == PlayerStateTypeEnum.Stoped, 3000));
                 Assert.False(engine.IsPlaying());
+                ctl.InvokePlayerStateChanged(PlayerStateTypeEnum.NormalErr);
+                Assert.Equal(PlayerStateTypeEnum.Error, addin.GetStatus().PlayState);
 
                 // A trigger of the tile reaches the host once: each poll gets a copy of the status.
                 ctl.InvokeCallBackTrigger("PlayTimeChanged", 3L);

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Forms.Integration;
 using AddinViews;
 using DrareTra.Contracts;
+using DrareTra.Enums;
 using TELNERIO.VLCPlayerForm;
 
 namespace VlcPlayerAddin
@@ -13,7 +14,7 @@ namespace VlcPlayerAddin
     /// <summary>
     /// The VLC player add-in a live tile activates (AddinControlsHandle, AddinVlcPlayer): one
     /// Windows Forms player tile (VlcPlayerFromCtl) shown to the host through GetUI; the calls go
-    /// to the tile and its player, and the status is the tile's state.
+    /// to the tile and its player, and the status is the tile's state as the host reads it.
     /// </summary>
     [AddIn("VlcPlayerAddin", Version = "1.0.0.0", Description = "VLC player tile")]
     public class VlcPlayerCtlAddin : IVlcPlayerCtlAddin
@@ -24,6 +25,11 @@ namespace VlcPlayerAddin
         /// The tile's last CallBackTrigger, not yet handed to the host.
         /// </summary>
         private List<object> _triggerObjList;
+
+        /// <summary>
+        /// The state last handed to the host.
+        /// </summary>
+        private PlayerStateTypeEnum _reportedState;
 
         /// <summary>
         /// The host's calls come on remoting threads, so the tile lives on a UI thread of its own
@@ -88,13 +94,25 @@ namespace VlcPlayerAddin
         /// <summary>
         /// The host polls this and raises a trigger each time the list it gets is another one; as
         /// every status crosses the process boundary as a copy, a trigger is handed over once.
+        /// The tile's state is handed over once too (None until it changes: the host neither
+        /// stores nor raises None), in the names the host's tiles read: libVLC's picture states
+        /// Playing2 and ReFlashSucess are Playing, its NormalErr (no picture output) is Error.
         /// </summary>
         public PlayerBlockStatusModel GetStatus()
         {
+            var state = _ctl.PlayerStateType;
+            if (state == PlayerStateTypeEnum.Playing2 || state == PlayerStateTypeEnum.ReFlashSucess)
+            {
+                state = PlayerStateTypeEnum.Playing;
+            }
+            else if (state == PlayerStateTypeEnum.NormalErr)
+            {
+                state = PlayerStateTypeEnum.Error;
+            }
             return new PlayerBlockStatusModel
             {
                 Id = _ctl.Id,
-                PlayState = _ctl.PlayerStateType,
+                PlayState = state == _reportedState ? PlayerStateTypeEnum.None : (_reportedState = state),
                 TriggerObjList = Interlocked.Exchange(ref _triggerObjList, null)
             };
         }

@@ -90,12 +90,12 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         }
 
         /// <summary>
-        /// The protocol and the state the add-in reports; it gives no picture size.
+        /// The protocol; the add-in gives no picture size, and hands its state over once to the
+        /// tile's own status poll, so it is not asked here.
         /// </summary>
         public string GetDebugInfo()
         {
-            var status = this.InvokeSafe(() => this._ctlAddin.GetStatus());
-            return PlayerDebugInfo.ToJson(this.Url, 0, 0, status?.PlayState ?? PlayerStateTypeEnum.None);
+            return PlayerDebugInfo.ToJson(this.Url, 0, 0, PlayerStateTypeEnum.None);
         }
 
         /// <summary>
