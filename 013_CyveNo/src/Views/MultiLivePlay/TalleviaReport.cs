@@ -37,7 +37,7 @@ namespace CyveNo.Views.MultiLivePlay
                         dtBegin[uid] = DateTime.Now;
                         dtEnd.Remove(uid);
                         return;
-                    case PlayerStateTypeEnum.PlayingSucceed:
+                    case PlayerStateTypeEnum.Playing:
                     case PlayerStateTypeEnum.PlayError:
                     case PlayerStateTypeEnum.TimeOut:
                         break;

@@ -1134,7 +1134,7 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 case PlayerStateTypeEnum.PW_BegineBufing:
                 case PlayerStateTypeEnum.PW_BufferingCompeleted:
-                case PlayerStateTypeEnum.PW_PlayingState:
+                case PlayerStateTypeEnum.Playing:
                     {
                         AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("播放中", () =>
                         {
@@ -1175,7 +1175,7 @@ namespace CyveNo.Views.MultiLivePlay
                 {
                     case PlayerStateTypeEnum.PW_BegineBufing:
                     case PlayerStateTypeEnum.PW_BufferingCompeleted:
-                    case PlayerStateTypeEnum.PW_PlayingState:
+                    case PlayerStateTypeEnum.Playing:
                     case PlayerStateTypeEnum.PW_CloseEnd:
                         {
                             LayerItem?.ReSetStatus(false);
@@ -1193,7 +1193,7 @@ namespace CyveNo.Views.MultiLivePlay
             // to true only on the last line, after the layer has been updated.
             m_IsStateKeepQuieq = false;
             // 状态为正常播放时启用为非关闭状态
-            if (playerStateType == PlayerStateTypeEnum.PW_PlayingState)
+            if (playerStateType == PlayerStateTypeEnum.Playing)
             {
                 // Reaching the playing state stops the reconnect timer. The backoff interval in
                 // TSIndex is left as it is.
@@ -1206,12 +1206,12 @@ namespace CyveNo.Views.MultiLivePlay
             // With sound off, this pushes false through the IsVolumeEnable setter, which sends
             // volume 0 to the newly started stream. Nothing happens if the device is not in the
             // tree.
-            if (!IsVolumeEnable && playerStateType == PlayerStateTypeEnum.PW_PlayingState)
+            if (!IsVolumeEnable && playerStateType == PlayerStateTypeEnum.Playing)
             {
                 IsVolumeEnable = _isVolumeEnable;
             }
             // A stream that ends while recording also ends the recording. The stop is not awaited.
-            if (LayerItem.IsRecording && playerStateType == PlayerStateTypeEnum.PW_StopEnd)
+            if (LayerItem.IsRecording && playerStateType == PlayerStateTypeEnum.Stoped)
             {
                 _videoToolAddin.StopRecord();
             }
@@ -1230,7 +1230,7 @@ namespace CyveNo.Views.MultiLivePlay
         {
             // Only allowed while playing or buffering. The result callback applies the cut
             // watermark, then either opens the image in Paint or shows the result dialog.
-            if (VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.PW_PlayingState
+            if (VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.Playing
                 && VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.PW_BegineBufing
                 && VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.PW_BufferingCompeleted)
             {
@@ -1311,7 +1311,7 @@ namespace CyveNo.Views.MultiLivePlay
             }
             else
             {
-                if (VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.PW_PlayingState
+                if (VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.Playing
                    && VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.PW_BegineBufing
                    && VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.PW_BufferingCompeleted)
                 {

@@ -305,7 +305,7 @@ using System.Windows.Threading;
 
                 // The spinner returns only for the loading states, outside patrol, and when the
                 // tile is taller than 170.
-                if (m_LastPlayType == PlayerStateTypeEnum.PlaySocketSuccess || m_LastPlayType == PlayerStateTypeEnum.PlayConnecting || m_LastPlayType == PlayerStateTypeEnum.OPENING || m_LastPlayType == PlayerStateTypeEnum.MediaPlayerBuffering)
+                if (m_LastPlayType == PlayerStateTypeEnum.PlaySocketSuccess || m_LastPlayType == PlayerStateTypeEnum.Connecting || m_LastPlayType == PlayerStateTypeEnum.OPENING || m_LastPlayType == PlayerStateTypeEnum.MediaPlayerBuffering)
                 {
                     if (!LivePatrol.IsPlayPatroling && ActualHeight > 170)
                         imgLoading.Visibility = Visibility.Visible;
@@ -710,7 +710,7 @@ using System.Windows.Threading;
             {
                 // The video surface is shown only for these three states. In every other state the
                 // tip panel covers it.
-                blockItem.VlcPlayerCtl.IsPictureShow = playerStateType == PlayerStateTypeEnum.PlayingSucceed || playerStateType == PlayerStateTypeEnum.Reconnecting || playerStateType == PlayerStateTypeEnum.MediaPlayerPausedCarry;
+                blockItem.VlcPlayerCtl.IsPictureShow = playerStateType == PlayerStateTypeEnum.Playing || playerStateType == PlayerStateTypeEnum.Reconnecting || playerStateType == PlayerStateTypeEnum.MediaPlayerPausedCarry;
                 spTips.Visibility = blockItem.VlcPlayerCtl.IsPictureShow ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible;
                 imgLoading.Visibility = Visibility.Collapsed;
                 tTips.Visibility = Visibility.Visible;
@@ -883,7 +883,7 @@ using System.Windows.Threading;
                     }
                     break;
                 case PlayerStateTypeEnum.PlaySocketSuccess: //拉流成功 (设备连通)
-                case PlayerStateTypeEnum.PlayConnecting:
+                case PlayerStateTypeEnum.Connecting:
                 case PlayerStateTypeEnum.MediaPlayerOpening:
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("设置提示文案", () =>
                     {
@@ -906,7 +906,7 @@ using System.Windows.Threading;
                         // LastUid records which device the counters belong to. A new or first uid
                         // resets them and marks the next socket success as the first. Example:
                         // device A connects (PlayFailTimes 0) and reconnects twice (PlayFailTimes
-                        // 2). Switching to device B resets it to 0, and PlayingSucceed also resets
+                        // 2). Switching to device B resets it to 0, and Playing also resets
                         // it to 0.
                         if (!string.IsNullOrWhiteSpace(blockItem.LastUid) && blockItem.LastUid != blockItem.PlayInfo?.uid)
                         {
@@ -933,7 +933,7 @@ using System.Windows.Threading;
                         }
                     }
                     break;
-                case PlayerStateTypeEnum.PlayingSucceed:
+                case PlayerStateTypeEnum.Playing:
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("隐藏唤醒按钮", () => blockItem.HideWakeupUi());
                     blockItem.FirstClick = false;
                     //界面值重置
@@ -965,7 +965,7 @@ using System.Windows.Threading;
 
                     #region 分屏截图部分
                     // The snapshot queue is shared by all tiles. A tile is queued only once, even
-                    // if it reaches PlayingSucceed repeatedly.
+                    // if it reaches Playing repeatedly.
                     if (!MultiLivePlayersCtr.Current.VlcPlayerBlockItemsForSnap.Contains(blockItem))
                     {
                         //这里放入的时候做拉取图片处理去重处理
@@ -994,10 +994,10 @@ using System.Windows.Threading;
                     break;
 
                 case PlayerStateTypeEnum.MediaPlayerPausedCarry:
-                    // From here on this counts as PlayingSucceed. The log below reports
-                    // PlayingSucceed, and the final menu update enables the live items.
+                    // From here on this counts as Playing. The log below reports
+                    // Playing, and the final menu update enables the live items.
                     // IsPictureShow above already treated this state as playing.
-                    playerStateType = PlayerStateTypeEnum.PlayingSucceed;
+                    playerStateType = PlayerStateTypeEnum.Playing;
                     break;
             }
 
@@ -1013,9 +1013,9 @@ using System.Windows.Threading;
             {
                 this.Dispatcher.Invoke(() =>
                 { //分屏重置时，把菜单项禁用
-                    // Outside patrol, the live-stream items are enabled only on PlayingSucceed.
+                    // Outside patrol, the live-stream items are enabled only on Playing.
                     // Every other state, including the loading states, disables them again.
-                    UpdateContextMenuEnable(playerStateType == PlayerStateTypeEnum.PlayingSucceed);
+                    UpdateContextMenuEnable(playerStateType == PlayerStateTypeEnum.Playing);
                 });
             }
         }
@@ -1394,9 +1394,9 @@ using System.Windows.Threading;
         {
             try
             {
-                // The item is re-enabled only when the last state was PlayingSucceed. Otherwise it
+                // The item is re-enabled only when the last state was Playing. Otherwise it
                 // is left as it is.
-                if (m_LastPlayType == PlayerStateTypeEnum.PlayingSucceed)
+                if (m_LastPlayType == PlayerStateTypeEnum.Playing)
                 {
                     int index = 0;
                     foreach (MenuItem items in this.ContextMenu.Items)
@@ -1733,7 +1733,7 @@ using System.Windows.Threading;
                 return;
             }
 
-            // FirstClick marks an open started by the user. PlayingSucceed clears it.
+            // FirstClick marks an open started by the user. Playing clears it.
             blockItem.FirstClick = true;
             LivePlayHelper.GetInstance().OpenDevice(cameraItemVM, false);
         }
