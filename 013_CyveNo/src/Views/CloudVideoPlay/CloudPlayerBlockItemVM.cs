@@ -233,7 +233,7 @@ namespace CyveNo.Views.CloudVideoPlay
         {
             get
             {
-                return this.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.PlayingVideo || this.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.CutSreen || this.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.Seeking || this.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.LocalSeeking;
+                return this.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.Playing || this.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.Playing2 || this.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.ReFlashSucess || this.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.CutSreen || this.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.Seeking || this.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.LocalSeeking;
             }
         }
 

@@ -228,7 +228,7 @@ namespace CyveNo.Views.CloudVideoPlay
 		{
 			var itemvm = MultiCloudPlayersCtr.Current.GetPlayBlockItem(this.Id);
 			itemvm.IsZoomEnable = false;
-			// The "1" flag marks the device as no longer playing; the Connect/Loading case sends
+			// The "1" flag marks the device as no longer playing; the Connecting/Loading case sends
 			// "0" for the same uid.
 			EventMgr.TriggerEvent(EventId.NotifyDeviceTreeDevicePlaying, new string[] { "1", itemvm.PlayInfo?.uid });
 			EventMgr.TriggerEvent(EventId.NotifyMyGroupDevicePlaying, new string[] { "1", itemvm.PlayInfo?.uid });
@@ -310,13 +310,13 @@ namespace CyveNo.Views.CloudVideoPlay
 					// one is needed.
 					SwitchView(ViewIdx.None);
 					var item = MultiCloudPlayersCtr.Current.GetPlayBlockItem(Id);
-					// Computed from the incoming state before the switch below, so I_Frame_In
+					// Computed from the incoming state before the switch below, so Playing2
 					// counts here even though the switch later rewrites it.
-					item.VlcPlayerCtl.IsPictureShow = playerStateType == PlayerStateTypeEnum.ReceivedIFrame
-														|| playerStateType == PlayerStateTypeEnum.I_Frame_In
+					item.VlcPlayerCtl.IsPictureShow = playerStateType == PlayerStateTypeEnum.ReFlashSucess
+														|| playerStateType == PlayerStateTypeEnum.Playing2
 														|| playerStateType == PlayerStateTypeEnum.ReceivedIFrameFaild
-														|| playerStateType == PlayerStateTypeEnum.PlayWeakNetWork
-													|| (m_isPauseToPlay && playerStateType == PlayerStateTypeEnum.OpenVideoSuccess);
+														|| playerStateType == PlayerStateTypeEnum.Buffering
+													|| (m_isPauseToPlay && playerStateType == PlayerStateTypeEnum.Playing);
 
 					switch (playerStateType)
 					{
@@ -327,7 +327,7 @@ namespace CyveNo.Views.CloudVideoPlay
 						case PlayerStateTypeEnum.Init:
 							ReSetStatus();
 							break;
-						case PlayerStateTypeEnum.EncounteredError: //播放出错	
+						case PlayerStateTypeEnum.Error: //播放出错	
 							// ReSetStatus switches to the default view first. The lines below then
 							// replace it with the error screen that matches the video source.
 							ReSetStatus();
@@ -400,7 +400,7 @@ namespace CyveNo.Views.CloudVideoPlay
 						case PlayerStateTypeEnum.PlayerReady:
 							SwitchView(ViewIdx.DefaultView);
 							break;
-						case PlayerStateTypeEnum.Connect:
+						case PlayerStateTypeEnum.Connecting:
 						case PlayerStateTypeEnum.Loading:
 							{
 								SwitchView(ViewIdx.LoadingView);
@@ -412,7 +412,7 @@ namespace CyveNo.Views.CloudVideoPlay
 								SaveDataPlayDevice.g_playBackDevice = item.PlayInfo?.uid;
 							}
 							break;
-						case PlayerStateTypeEnum.OpenVideoSuccess:
+						case PlayerStateTypeEnum.Playing:
 							{
 								//暂停播放状态时，云录像截到的图片显示不出来，做特殊处理
 								if (item.m_progress != 0 && item.m_CurrentRegionItem.playType == PlayType.Cloud)
@@ -440,7 +440,7 @@ namespace CyveNo.Views.CloudVideoPlay
 								}
 							}
 							break;
-						case PlayerStateTypeEnum.ReceivedIFrame://收到I帧回调
+						case PlayerStateTypeEnum.ReFlashSucess://收到I帧回调
 							{
 								if (PlayCloudVideoVM.CloudVideoContext == VideoType.CloudVideo)
 								{
@@ -465,17 +465,17 @@ namespace CyveNo.Views.CloudVideoPlay
 								item.SetAspectRatio(item.VlcPlayerCtl.PictureWidth, item.VlcPlayerCtl.PictureHeight);
 							}
 							break;
-						case PlayerStateTypeEnum.I_Frame_In:
+						case PlayerStateTypeEnum.Playing2:
 							Console.WriteLine($"视窗【{item.Id + 1}】{tDeviceName.Text}的i帧来啦");
 							LogHelper.WriteLog("设备码【" + item.PlayInfo?.uid + "】 回调状态：【" + playerStateType.ToString() + "】 Playurl:【" + LogHelper.RetEncrptMsg(item.PlayInfo?.url) + "】");
-							// Rewrites the state so the menu enabling below treats an I_Frame_In
+							// Rewrites the state so the menu enabling below treats a Playing2
 							// like a received I-frame.
-							playerStateType = PlayerStateTypeEnum.ReceivedIFrame;
+							playerStateType = PlayerStateTypeEnum.ReFlashSucess;
 							break;
-						case PlayerStateTypeEnum.PlayWeakNetWork://收到弱网状态回调
+						case PlayerStateTypeEnum.Buffering://收到弱网状态回调
 							tWeakNetTip.Visibility = Visibility.Visible;
 							break;
-						case PlayerStateTypeEnum.EndReached:
+						case PlayerStateTypeEnum.Ended:
 							item.m_progress = 0;
 							break;
 
@@ -483,10 +483,10 @@ namespace CyveNo.Views.CloudVideoPlay
 					}
 
 					//禁用播放菜单
-					UpdateContextMenuEnable(playerStateType == PlayerStateTypeEnum.ReceivedIFrame
-											|| playerStateType == PlayerStateTypeEnum.OpenVideoSuccess
+					UpdateContextMenuEnable(playerStateType == PlayerStateTypeEnum.ReFlashSucess
+											|| playerStateType == PlayerStateTypeEnum.Playing
 											|| playerStateType == PlayerStateTypeEnum.ReceivedIFrameFaild
-											|| playerStateType == PlayerStateTypeEnum.PlayWeakNetWork);
+											|| playerStateType == PlayerStateTypeEnum.Buffering);
 
 					//断网，弹出重连框，更新菜单
 					if (!InternetHelper.Status && playerStateType != PlayerStateTypeEnum.Init)
