@@ -328,6 +328,7 @@ namespace CyveNo.Views.CloudVideoPlay
 							ReSetStatus();
 							break;
 						case PlayerStateTypeEnum.Error: //播放出错	
+						case PlayerStateTypeEnum.NoVideoData:
 							// ReSetStatus switches to the default view first. The lines below then
 							// replace it with the error screen that matches the video source.
 							ReSetStatus();
@@ -402,6 +403,8 @@ namespace CyveNo.Views.CloudVideoPlay
 							break;
 						case PlayerStateTypeEnum.Connecting:
 						case PlayerStateTypeEnum.Loading:
+						case PlayerStateTypeEnum.LoadPlayUrl:
+						case PlayerStateTypeEnum.PLAY_LOADING:
 							{
 								SwitchView(ViewIdx.LoadingView);
 								//开始播放的时候 设置提过播放页 播放控件不可用
