@@ -96,12 +96,16 @@ namespace TalraLio.Shared
 
         public string getVoiceDevices()
         {
-            // This call has no zero-handle guard, unlike its neighbours. A null native result
-            // makes ToString throw NullReferenceException.
+            // Like its neighbours, this call does nothing without a handle. A null native result
+            // yields an empty string.
+            if (m_handle == IntPtr.Zero)
+            {
+                return string.Empty;
+            }
             IntPtr p = c_ValdeRen_get_voice_device(m_handle);
             // Returns the native device list as a string. The index used by setVoiceDevice refers
             // to entries in this list.
-            return Marshal.PtrToStringAnsi(p).ToString();
+            return Marshal.PtrToStringAnsi(p) ?? string.Empty;
         }
 
         /// <summary>

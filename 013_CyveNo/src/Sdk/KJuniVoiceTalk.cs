@@ -68,7 +68,11 @@ namespace CyveNo.Sdk
         }
         public string getVoiceDevices()
         {
-            return Marshal.PtrToStringAnsi(c_KJuni_get_voice_device(m_handle)).ToString();
+            if (IntPtr.Zero == m_handle)
+            {
+                return string.Empty;
+            }
+            return Marshal.PtrToStringAnsi(c_KJuni_get_voice_device(m_handle)) ?? string.Empty;
         }
         public void setVoiceDevice(int idx)
         {
