@@ -238,6 +238,7 @@ namespace DrareTra
                     {
                         try
                         {
+                            result = mo[wmiProperty].ToString();
                             break;
                         }
                         catch (Exception ex)
@@ -445,7 +446,7 @@ namespace DrareTra
         /// <returns></returns>
         public static int GetNetworkType()
         {
-            int LAN = 0x0;
+            int LAN = 0x1;
             int WWAN = 0x2;
             int Offline = 0x4;
             // 3 is returned whenever IsNetworkAlive reports no connection.
@@ -698,7 +699,7 @@ namespace DrareTra
                         break;
                 }
 
-                return Math.Round(val / Environment.ProcessorCount * 1, 2);
+                return Math.Round((double)val, 2);
             }
             catch
             {
