@@ -7,7 +7,7 @@ namespace DrareTra.Helpers
     {
 
 
-        static DateTime dt = DateTime.Now;
+        static DateTime dt { get { return DateTime.Now; } }
 
         /// <summary>
         /// 公共线程锁
@@ -96,7 +96,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string GetToLongTimeStr_DateTime()
         {
-            return dt.ToString("hh:mm:ss");
+            return dt.ToString("HH:mm:ss");
         }
 
         /// <summary>
@@ -140,7 +140,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string GetToShortTimeStr_DateTime()
         {
-            return dt.ToString("hh:mm");
+            return dt.ToString("HH:mm");
         }
 
         /// <summary>
