@@ -132,12 +132,13 @@ namespace DrareTra.Net
                                 {
                                     PubGetRequestStream(pParams);
                                 }, webEx);
+                                if (m_Request == null) return;
                             }
                             else
                             {
                                 PubErrorExcetionHandle("GetRequestStream", ex);
+                                return;
                             }
-                            return;
                         }
                     }
                 }
@@ -240,6 +241,10 @@ namespace DrareTra.Net
                         method();
                     });
                 }
+                else if (!isCallBackError)
+                {
+                    PubErrorExcetionHandle(errorMsg, webEx);
+                }
             }
             catch (Exception ex)
             {
@@ -309,7 +314,7 @@ namespace DrareTra.Net
 
             if (_eventObj == null)
             {
-                Console.WriteLine("httpAsk error, json can not to object:" + _resMsg, LogType.Error);
+                Console.WriteLine("httpAsk error, json can not to object:{0}", _resMsg);
                 LogHelper.WriteLog("httpAsk error, json can not to object:" + _resMsg, LogType.Error, "", "");
                 NoticeSendError("服务器不稳定，请稍后重试，具体原因：json can not to object");
             }
