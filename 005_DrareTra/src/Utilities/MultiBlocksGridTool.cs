@@ -228,6 +228,7 @@ namespace DrareTra.Utilities
                         this._setRowSpanAction(player, _lastBeforeViewingColRowSpan.Item2);
                         // Shows Ids 0 to Mode-1 again; in mode 6 that reshows Ids 0 to 5.
                         HideItems(Mode,true);
+                        InvokeViewingItemsChanged(Enumerable.Range(0, Mode).ToArray());
                     }
                     else 
                     {
