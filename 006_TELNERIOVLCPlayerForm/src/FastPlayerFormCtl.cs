@@ -194,6 +194,7 @@ namespace TELNERIO.VLCPlayerForm
                 Pb.VisibleChanged -= Pb_VisibleChanged;
 
                 Panel.Controls.Remove(Pb);
+                Pb.Dispose();
                 // A fresh surface is built on every play, so the player always binds to a new
                 // window handle.
                 Pb = CreatePb();
@@ -215,8 +216,8 @@ namespace TELNERIO.VLCPlayerForm
         public void Stop()
         {
             VlcPlayer.Stop();
-            PlayerStateType = PlayerStateTypeEnum.VideoUninitialized;
             FastPlayer_PlayerStateChanged(PlayerStateTypeEnum.VideoUninitialized);
+            PlayerStateType = PlayerStateTypeEnum.VideoUninitialized;
         }
 
         public void InvokePlayerStateChanged(PlayerStateTypeEnum stateType)
@@ -267,18 +268,20 @@ namespace TELNERIO.VLCPlayerForm
             var errronType = new[] { PlayerStateTypeEnum.VideoPlayFailed, PlayerStateTypeEnum.ConnError };
             if (errronType.Contains(stateType))
             {
-                // With MAX_RETRY_COUNT at 0 the count is never below it after a success, so every
-                // failure with a known URL replays at once, with no upper limit.
+                // A failure with a known URL replays at once while the count is not below
+                // MAX_RETRY_COUNT; the replay lowers the count, so one replay runs until Playing
+                // resets it.
                 if (_retryCount >= MAX_RETRY_COUNT && !String.IsNullOrWhiteSpace(_playingUrl))
                 {
+                    _retryCount--;
                     Console.WriteLine($"Block{Id}PlayError--播放失败重试");
                     this.PlayUrl(_playingUrl);
                     return;
                 }
                 else
                 {
-                    // Only reached while the count is below the limit; each such failure lowers it
-                    // further.
+                    // Reached once the replay has run or no URL is known; each such failure lowers
+                    // it further.
                     _retryCount--;
                 }
             }
