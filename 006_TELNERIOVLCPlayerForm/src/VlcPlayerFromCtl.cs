@@ -149,7 +149,9 @@ namespace TELNERIO.VLCPlayerForm
                 VlcPlayer.Stop();
                 VlcPlayer.Dispose(); 
                 Pb.SizeChanged -= Pb_SizeChanged;
+                Pb.VisibleChanged -= Pb_VisibleChanged;
                 _panel.Controls.Remove(Pb);  
+                Pb.Dispose();
             }
             Pb = CreatePb();
             // The name takes the child count after removal; it is used in the visibility log.
@@ -368,9 +370,10 @@ namespace TELNERIO.VLCPlayerForm
             if (stateType == PlayerStateTypeEnum.PlayError)
             {
                 // The decrement below runs only when no URL is stored or the count is negative.
-                // With a limit of 0 and a URL, errors retry without end.
+                // With a limit of 0 and a URL, one retry runs until Playing resets the count.
                 if (_retryCount >= MAX_RETRY_COUNT && !string.IsNullOrWhiteSpace(_playingUrl))
                 {
+                    _retryCount--;
                     Console.WriteLine($"Block{Id}PlayError--播放失败重试");
                     this.PlayUrl(_playingUrl);
                     return;
@@ -502,6 +505,7 @@ namespace TELNERIO.VLCPlayerForm
             {
                 if (_retryCount >= MAX_RETRY_COUNT && !string.IsNullOrWhiteSpace(_playingUrl))
                 {
+                    _retryCount--;
                     Console.WriteLine($"Block{Id}PlayError--播放失败重试");
                     this.PlayUrl(_playingUrl);
                     return;
