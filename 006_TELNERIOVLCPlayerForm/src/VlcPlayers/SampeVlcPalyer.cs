@@ -67,7 +67,7 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         {
             // This adds a media option to the player. It takes effect only for media opened after
             // it is set.
-            VLCPlayer.MediaAddOption($":rtsp-frame-buffer-size={time}");
+            VLCPlayer.MediaAddOption($":network-caching={time}");
         }
 
         private void VLCPlayer_PlayerStateChanged(PlayerStateTypeEnum obj)
@@ -146,6 +146,7 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         public void Stop()
         {
             if (_playerState == PlayerStateTypeEnum.Playing ||
+                _playerState == PlayerStateTypeEnum.Pause ||
                 _playerState == PlayerStateTypeEnum.Stopping ||
                 _playerState == PlayerStateTypeEnum.Error ||
                 _playerState == PlayerStateTypeEnum.EndReached ||
