@@ -165,7 +165,18 @@ namespace TELNERIO.AutoUpdate
                     fileStream.Write(bArr, 0, size);
                     size = responseStream.Read(bArr, 0, (int)bArr.Length);
 
-                    percent = Convert.ToInt32(((float)totalDownloadedByte / (float)totalBytes) * 100f);
+                    if (totalBytes > 0)
+                        percent = Convert.ToInt32(((float)totalDownloadedByte / (float)totalBytes) * 100f);
+                }
+
+                if (totalBytes < 0)
+                {
+                    totalBytes = totalDownloadedByte;
+                    percent = 100;
+                }
+                else if (totalDownloadedByte < totalBytes)
+                {
+                    throw new IOException("下载不完整");
                 }
             }
             catch (Exception ex)
@@ -352,11 +363,19 @@ namespace TELNERIO.AutoUpdate
             if (btn_sender.Content.ToString() == "立即安装")
             {
 
-                Process.Start(new ProcessStartInfo()
+                try
                 {
-                    FileName = AppDomain.CurrentDomain.BaseDirectory + "install.exe",//这个exe 包名可以自行何配置
-                    Verb = "runas",
-                });
+                    Process.Start(new ProcessStartInfo()
+                    {
+                        FileName = AppDomain.CurrentDomain.BaseDirectory + "install.exe",//这个exe 包名可以自行何配置
+                        Verb = "runas",
+                    });
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.WriteLog("启动安装程序异常：" + ex.ToString(), LogType.Error);
+                    return;
+                }
 
                 dExitThread d = new dExitThread(CloseProcess);
                 DoInvoke(d);
