@@ -119,7 +119,8 @@ namespace TELNERIO.AutoUpdate
                     fileStream.Write(bArr, 0, size);
                     size = responseStream.Read(bArr, 0, (int)bArr.Length);
 
-                    percent = Convert.ToInt32(((float)totalDownloadedByte / (float)totalBytes) * 100.0);
+                    if (totalBytes > 0)
+                        percent = Convert.ToInt32(((float)totalDownloadedByte / (float)totalBytes) * 100.0);
                 }
                 fileStream.Close();
                 responseStream.Close();
@@ -146,6 +147,16 @@ namespace TELNERIO.AutoUpdate
                     dExitThread d = new dExitThread(CloseProcess);
                     DoInvoke(d);
                 }
+            }
+            catch (IOException ex)
+            {
+                Application.Current.Dispatcher.Invoke(new Action(delegate
+                {
+                    frmMain.lblUpdateTips.Content = "升级下载出错！";
+                    frmMain.lblDownLoadPercent.Content = ex.Message.ToString();
+                }));
+
+                DrareTra.Helpers.LogHelper.WriteLog("CheckUpdate GetAsyncResultMsg IOException:" + ex.ToString());
             }
             catch (WebException ex)
             {
