@@ -120,7 +120,8 @@ namespace TELNERIO.AutoUpdate
                     fileStream.Write(bArr, 0, size);
                     size = responseStream.Read(bArr, 0, (int)bArr.Length);
 
-                    percent = Convert.ToInt32(((float)totalDownloadedByte / (float)totalBytes) * 100.0);
+                    if (totalBytes > 0)
+                        percent = Convert.ToInt32(((float)totalDownloadedByte / (float)totalBytes) * 100.0);
                 }
                 fileStream.Close();
                 responseStream.Close();
@@ -157,6 +158,16 @@ namespace TELNERIO.AutoUpdate
                 }));
 
                 DrareTra.Helpers.LogHelper.WriteLog($"CheckUpdate GetAsyncResultMsg 发生WebException异常获取服务器返回对象异常：" + ex.ToString());
+            }
+            catch (IOException ex)
+            {
+                Application.Current.Dispatcher.Invoke(new Action(delegate
+                {
+                    frmMain.lblUpdateTips.Content = "升级下载出错！";
+                    frmMain.lblDownLoadPercent.Content = ex.Message.ToString();
+                }));
+
+                DrareTra.Helpers.LogHelper.WriteLog($"CheckUpdate GetAsyncResultMsg 发生IOException异常：" + ex.ToString());
             }
         }
 
