@@ -541,6 +541,7 @@ namespace TELNERIO.VLC
                 // dictionary.
                 cloudPlayer = null;//sd卡也是如此
                 sdCardPlayerer = null;
+                isOpen = false;
                 // Raised synchronously on the caller's thread, unlike SDK events, which go through
                 // the dispatcher.
                 instance?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.StopFinish);//停止当前播放
@@ -564,6 +565,7 @@ namespace TELNERIO.VLC
                 StopMedia();
                 cloudPlayer = null;//sd卡也是如此
                 sdCardPlayerer = null;
+                isOpen = false;
                 instance?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.StopFinish);//停止当前播放
                 LogHelper.WriteLog("该播放器停止播放并界面重置", LogType.INFO);
                 return true;
@@ -641,7 +643,7 @@ namespace TELNERIO.VLC
             if (isOpen)
             {
                 // Reads the cloud player directly rather than going through Act.
-                return cloudPlayer.playerGetDuration();
+                return cloudPlayer?.playerGetDuration() ?? -1;
             }
 
             return -1;//获取失败返回-1
