@@ -179,7 +179,8 @@ namespace TELNERIO.VLC
                 // 5 × 60 × 1000 = 300 000 ms. This is the longest a start may go without a video
                 // output before it is reported as failed.
                 statsTimer.Interval = 5 * 60 * 1000;
-                // Elapsed is added on every createPlayer call, unlike PlayerTimeHandler above.
+                // Elapsed is removed before it is added, like PlayerTimeHandler above.
+                statsTimer.Elapsed -= Wait_I_Frame_Arrive;
                 statsTimer.Elapsed += Wait_I_Frame_Arrive;
                 // Registering under the id lets static native callbacks, which only carry the id
                 // string, find this instance. A later player with the same id replaces this one.
@@ -2142,9 +2143,9 @@ namespace TELNERIO.VLC
                     Thread.Sleep(600);
                     if (thisWb?.m_PlayerState != PlayerStateTypeEnum.openUrlError.ToString())
                     {
-                        thisWb.m_PlayerState = PlayerStateTypeEnum.PlayerError.ToString();
                         if (thisWb != null)
                         {
+                            thisWb.m_PlayerState = PlayerStateTypeEnum.PlayerError.ToString();
                             thisWb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.PlayerError);
                         }
                     }
@@ -3064,7 +3065,7 @@ namespace TELNERIO.VLC
         {
             try
             {
-                SafeNativeMethods.libvlc_media_add_option(_player.pointer, value);
+                SafeNativeMethods.libvlc_media_add_option(_media.pointer, value);
             }
             catch (Exception)
             {
