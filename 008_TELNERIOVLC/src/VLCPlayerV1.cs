@@ -118,7 +118,10 @@ namespace TELNERIO.VLC
             // allocated while the player exists.
             var ptr = Marshal.StringToHGlobalAnsi(eventPara.ToString());
             //注册日志回调
-            SafeNativeMethodsV1.libvlc_log_set(lit, LogCallbackHandle, ptr);
+            if (lit != IntPtr.Zero)
+            {
+                SafeNativeMethodsV1.libvlc_log_set(lit, LogCallbackHandle, ptr);
+            }
 
             // The player is created after the log callback is set, so messages logged while
             // creating it already carry this id.
@@ -371,7 +374,10 @@ namespace TELNERIO.VLC
                 new Action<int, PlayerTimeTypeEnum, DateTime, string>(OnPlayerTimeStats);
                 // The log callback is removed before teardown, so no message logged while stopping
                 // and releasing reaches LogCallback.
-                SafeNativeMethods.libvlc_log_unset(lit);
+                if (lit != IntPtr.Zero)
+                {
+                    SafeNativeMethods.libvlc_log_unset(lit);
+                }
                 if (lmpt != IntPtr.Zero && lit != IntPtr.Zero)
                 {
                     Console.WriteLine("vlcplayer-release");
