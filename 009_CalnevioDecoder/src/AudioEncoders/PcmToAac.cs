@@ -101,9 +101,10 @@ namespace Calnevio.Decoder.AudioEncoders
 
             byte* pSrcBytes = (byte*)pcmPtr;
             byte* pDestBytes = (byte*)(_buffer);
-            // Only the first plane pointer is given, so the output plane setup holds only for
-            // mono.
-            byte** destPlanes = &pDestBytes;
+            // One plane pointer per channel; the planes lie back to back in the sample buffer.
+            byte** destPlanes = stackalloc byte*[2];
+            destPlanes[0] = pDestBytes;
+            destPlanes[1] = pDestBytes + _bufferSize / _channels;
             byte** srcPlanes = &pSrcBytes;
             // The smaller of one float frame's capacity and the samples in the input: 4 bytes per
             // float sample, 2 bytes per S16 sample per channel.
