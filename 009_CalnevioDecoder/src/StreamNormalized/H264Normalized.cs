@@ -123,6 +123,10 @@ namespace Calnevio.Decoder.StreamNormalized
                                     Marshal.Copy(data, 0, pData, data.Length);
                                     result = data.Length;
                                 }
+                                else if (result == -1)
+                                {
+                                    result = length;
+                                }
 
                                 break;
                             default:
@@ -131,6 +135,10 @@ namespace Calnevio.Decoder.StreamNormalized
                                 _sps = null;
                                 _pps = null;
                                 _sei = null;
+                                if (result == -1)
+                                {
+                                    result = length;
+                                }
                                 break;
                         }
                     }

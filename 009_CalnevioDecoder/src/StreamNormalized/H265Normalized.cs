@@ -162,6 +162,10 @@ namespace Calnevio.Decoder.StreamNormalized
                             _sps = null;
                             _pps = null;
                             _sei = null;
+                            if (resultLength == -1)
+                            {
+                                resultLength = length;
+                            }
                         }
                         break;
                 }
