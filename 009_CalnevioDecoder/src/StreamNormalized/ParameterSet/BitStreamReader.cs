@@ -106,7 +106,7 @@ namespace Calnevio.Decoder.StreamNormalized.ParameterSet
             while (_pointer != 0)
             {
                 x[offset] = (byte)NextBits(8);
-                _pointer -= 8;
+                offset++;
             }
             _inputStream.Read(x, offset, n - offset);
             return x;
