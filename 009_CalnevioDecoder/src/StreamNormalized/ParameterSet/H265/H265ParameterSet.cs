@@ -65,10 +65,12 @@ namespace Calnevio.Decoder.StreamNormalized.ParameterSet.H265
             }
             if (sequenceParameterSet != null)
             {
+                long subWidthC = (sequenceParameterSet.ChromaFormatIdc == 1 || sequenceParameterSet.ChromaFormatIdc == 2) ? 2 : 1;
+                long subHeightC = sequenceParameterSet.ChromaFormatIdc == 1 ? 2 : 1;
                 _metrics = new H265Metrics
                 {
-                    PixelWidth = (int)sequenceParameterSet.PicWidthInLumaSamples,
-                    PixelHeight = (int)sequenceParameterSet.PicHeightInLumaSamples,
+                    PixelWidth = (int)(sequenceParameterSet.PicWidthInLumaSamples - subWidthC * (sequenceParameterSet.ConformanceWindowLeftOffset + sequenceParameterSet.ConformanceWindowRightOffset)),
+                    PixelHeight = (int)(sequenceParameterSet.PicHeightInLumaSamples - subHeightC * (sequenceParameterSet.ConformanceWindowTopOffset + sequenceParameterSet.ConformanceWindowBottomOffset)),
                     VideoParameterSet = videoParameterSet,
                     SequenceParameterSet = sequenceParameterSet,
                     Nals = nals
