@@ -149,10 +149,10 @@ namespace Calnevio.Decoder.Utils
                     int r4 = (r + r1 + r2 + r3) >> 2;
                     int g4 = (g + g1 + g2 + g3) >> 2;
                     int b4 = (b + b1 + b2 + b3) >> 2;
-                    // The first chroma plane gets the -38/-74/112 combination, the second the
+                    // The second chroma plane gets the -38/-74/112 combination, the first the
                     // 112/-94/-18 one; grey 128 input gives 128 in both.
-                    yv12bytes[yIndex] = CheckValue(((-38 * r4 - 74 * g4 + 112 * b4 + 128) >> 8) + 128);
-                    yv12bytes[vIndex] = CheckValue(((112 * r4 - 94 * g4 - 18 * b4 + 128) >> 8) + 128);
+                    yv12bytes[vIndex] = CheckValue(((-38 * r4 - 74 * g4 + 112 * b4 + 128) >> 8) + 128);
+                    yv12bytes[yIndex] = CheckValue(((112 * r4 - 94 * g4 - 18 * b4 + 128) >> 8) + 128);
 
                     yIndex++;
                     vIndex++;
@@ -285,8 +285,8 @@ namespace Calnevio.Decoder.Utils
                 {
                     // Chroma is read once per 2x2 block; t1 to t3 are its contributions, shared by
                     // all four luma samples.
-                    int r0 = buffer[vIndex] - 128;
-                    int g0 = buffer[uIndex] - 128;
+                    int r0 = buffer[uIndex] - 128;
+                    int g0 = buffer[vIndex] - 128;
                     // Fixed-point inverse of the studio-range conversion: 298/256 scales luma and
                     // +128 rounds. Y=16 with neutral chroma gives 0; Y=235 gives 255.
                     int t1 = 409 * r0 + 128;
