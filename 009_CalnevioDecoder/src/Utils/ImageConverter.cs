@@ -70,7 +70,13 @@ namespace Calnevio.Decoder.Utils
             Rectangle rgbData = new Rectangle(0, 0, rgbbitmap.Width, rgbbitmap.Height);
             BitmapData bitmapData = rgbbitmap.LockBits(rgbData, ImageLockMode.ReadWrite, rgbbitmap.PixelFormat);
             byte[] outPut = new byte[input.Length];
-            Marshal.Copy(bitmapData.Scan0, outPut, 0, outPut.Length);
+            // Bitmap rows are padded to the stride, so copy each row without its padding.
+            int rowBytes = rgbbitmap.Width * 3;
+            for (int y = 0; y < rgbbitmap.Height; y++)
+            {
+                IntPtr rowPtr = new IntPtr(bitmapData.Scan0.ToInt64() + (long)y * bitmapData.Stride);
+                Marshal.Copy(rowPtr, outPut, y * rowBytes, rowBytes);
+            }
             rgbbitmap.UnlockBits(bitmapData);
             // Only the byte copy is kept; the intermediate bitmap is released here.
             rgbbitmap?.Dispose();
