@@ -132,7 +132,10 @@ namespace Calnevio.Decoder.VideoDecoders.FFmpeg
                     ffmpeg.av_packet_unref(_pPacket);
                 }
 
-                ffmpeg.avcodec_receive_frame(_pCodecContext, _pFrame);
+                if (ffmpeg.avcodec_receive_frame(_pCodecContext, _pFrame) < 0)
+                {
+                    return;
+                }
 
                 if ((_hwnd == IntPtr.Zero) && !IsOnDecodeCompleteEventRegistered())
                 {
@@ -288,7 +291,14 @@ namespace Calnevio.Decoder.VideoDecoders.FFmpeg
                 ffmpeg.avcodec_close(_pCodecContext);
                 AVFormatContext* pAvFormatContext = _pFormatContext;
                 ffmpeg.avformat_close_input(&pAvFormatContext);
+                _pCodecParserCtx = null;
+                _pFrame = null;
+                _pCodecContext = null;
+                _pFormatContext = null;
+                _pFrameYuv = null;
+                IsInit = false;
                 _frameConverter?.Dispose();
+                _frameConverter = null;
                 if (_drawer != null)
                 {
                     _drawer.Dispose();
