@@ -37,7 +37,7 @@ namespace Calnevio.Decoder.VideoDrawer
         /// </summary>
         public void Dispose()
         {
-            if (_isInit)
+            if (_isInit || _render != null)
             {
                 lock (_drawerLocker)
                 {
@@ -58,6 +58,10 @@ namespace Calnevio.Decoder.VideoDrawer
 
                 // If the device or YV12 is unavailable, _isInit stays false and a new renderer is
                 // tried on the next frame.
+                if (_render != null)
+                {
+                    _render.Dispose();
+                }
                 _render = new D3D9Renderer(_handle);
                 if (_render.IsDeviceAvailable && _render.CheckFormatConversion(PixelFormat.YV12))
                 {
