@@ -63,6 +63,16 @@ namespace Calnevio.Decoder.VideoDrawer
         private IntPtr _sdlTexture;
 
         /// <summary>
+        /// 纹理宽
+        /// </summary>
+        private int _textureWidth;
+
+        /// <summary>
+        /// 纹理高
+        /// </summary>
+        private int _textureHeight;
+
+        /// <summary>
         /// SDL实例列表
         /// </summary>
         private static List<uint> _instanceList = new List<uint>();
@@ -187,12 +197,20 @@ namespace Calnevio.Decoder.VideoDrawer
                         return;
                     }
 
-                    if (_sdlTexture == IntPtr.Zero)
+                    if (_sdlTexture == IntPtr.Zero || _textureWidth != imgWidth || _textureHeight != imgHeight)
                     {
-                        // The texture is created once with the first frame's size; later frames of
-                        // another resolution are still uploaded into that same texture.
+                        // The texture is created with the frame's size and created again whenever
+                        // the frame resolution changes.
+                        if (_sdlTexture != IntPtr.Zero)
+                        {
+                            SDL_DestroyTexture(_sdlTexture);
+                            _windowWidth = 0;
+                        }
+
                         _sdlTexture = SDL_CreateTexture(_sdlRender, _pixelFormat,
                             (int) SDL_TextureAccess.SDL_TEXTUREACCESS_STREAMING, imgWidth, imgHeight);
+                        _textureWidth = imgWidth;
+                        _textureHeight = imgHeight;
                     }
 
                     // The pitch is the image width because IYUV stores one byte per pixel in the Y
