@@ -70,6 +70,7 @@ namespace Calnevio.Decoder.VideoWriter
             if (_paramSet != IntPtr.Zero)
             {
                 Marshal.FreeHGlobal(_paramSet);
+                _paramSet = IntPtr.Zero;
             }
 
             if (_videoCodecType == VideoCodecType.H264)
@@ -111,6 +112,7 @@ namespace Calnevio.Decoder.VideoWriter
             }
             else
             {
+                Marshal.FreeHGlobal(pUnManagedBytes);
                 return;
             }
 
