@@ -207,6 +207,10 @@ namespace dorteRo
             {
                 // Runs on success and on failure, so failing to track the only process ends the
                 // watchdog.
+                if (mProcessesDict == null)
+                {
+                    mProcessesDict = new Dictionary<int, MainProcessMsg>();
+                }
                 JudgeProCountAndExit();
             }
         }
@@ -221,6 +225,8 @@ namespace dorteRo
             // Counts handlers in progress. Process_Exited waits for this to reach 0 before reading
             // hasErrorLog, so the increment and decrement must stay paired.
             Interlocked.Increment(ref EventLogWrittingNum);
+            try
+            {
             //e.Entry的数据结构参考：https://learn.microsoft.com/en-us/dotnet/api/system.diagnostics.eventlogentry?view=net-6.0
             switch (e.Entry.Source)
             {
@@ -241,7 +247,11 @@ namespace dorteRo
                     JudgeErrorLogProcessID(e.Entry, 2);
                     break;
             }
-            Interlocked.Decrement(ref EventLogWrittingNum);
+            }
+            finally
+            {
+                Interlocked.Decrement(ref EventLogWrittingNum);
+            }
         }
 
         /// <summary>
@@ -389,6 +399,7 @@ namespace dorteRo
                         LogHelper.WriteLog($"dorteRo({processId})：采集日志{logFilePath}完成，开始上传日志", LogType.Record);
                         // The array order must match CallBackUploadFile. It reads the response at
                         // index 0, the path at index 1 and the id at index 2.
+                        mmsg.hasSendLog = -1;
                         EventMgr.AddListener(S_UploadFile._ID, CallBackUploadFile);
                         HttpMgr.SendPostByLog(S_UploadFile._ID,
                         S_UploadFile._URL,
