@@ -29,7 +29,10 @@ namespace Airhack
                 back = value;
                 // Clearing first keeps a single background child; assigning null empties the grid.
                 contentGrid.Children.Clear();
-                contentGrid.Children.Add(back);
+                if (back != null)
+                {
+                    contentGrid.Children.Add(back);
+                }
             }
         }
 
