@@ -303,9 +303,9 @@ namespace CyveNo
             NetData.CloudEyes.AlertInfo.S_GetAlertInfoCountV3 netData = pArg as NetData.CloudEyes.AlertInfo.S_GetAlertInfoCountV3;
             if (netData != null && netData.code == 0 && null != netData.data)
             {
-                // The argument is true only when the unread count is exactly 1. Null, 0, or any
-                // count above 1 all give false.
-                EventMgr.TriggerEvent(EventId.NotifyMainTabAlarmMessageMsg, (netData.data.notReadTotalCount != null && netData.data.notReadTotalCount == 1));
+                // The argument is true when the unread count is 1 or more. Null or 0
+                // gives false.
+                EventMgr.TriggerEvent(EventId.NotifyMainTabAlarmMessageMsg, (netData.data.notReadTotalCount != null && netData.data.notReadTotalCount >= 1));
             }
         }
 
