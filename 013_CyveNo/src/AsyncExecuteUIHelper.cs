@@ -27,7 +27,7 @@ namespace CyveNo
             {
                 // The Task is neither awaited nor returned, so this method returns at once.
                 // Exceptions thrown inside the task, including ones from contentMethod, never
-                // reach the catch blocks below; they stay unobserved on the task.
+                // reach the catch blocks below; the continuation after the task logs them.
                 Task timeoutTask = Task.Run(() => //使用异步任务，为了不阻塞线程
                 {
                     DateTime dtBegin = DateTime.Now;
@@ -45,6 +45,12 @@ namespace CyveNo
 
 
                 });
+                timeoutTask.ContinueWith(t =>
+                {
+                    string strEx = taskName + " 任务报错！" + t.Exception.ToString();
+                    Console.WriteLine(strEx);
+                    LogHelper.WriteLog(strEx, LogType.Ex);
+                }, TaskContinuationOptions.OnlyOnFaulted);
 
             }
             catch (NotImplementedException ex)
@@ -356,10 +362,10 @@ namespace CyveNo
 
             {
 
-                // pArg is passed to BeginInvoke as the delegate argument, but the Action takes no
-                // parameter. The call chosen is BeginInvoke(Delegate, DispatcherPriority,
+                // pArg is passed to BeginInvoke as the delegate argument, and the Action takes it
+                // as its one parameter. The call chosen is BeginInvoke(Delegate, DispatcherPriority,
                 // object[]), with pArg as a one-element array.
-                Application.Current.Dispatcher.BeginInvoke(new Action(() =>//Application.Current.Dispatcher.Invoke 或BeginInvoke同步和异步的调用未释放方法（UI线程）
+                Application.Current.Dispatcher.BeginInvoke(new Action<object>((arg) =>//Application.Current.Dispatcher.Invoke 或BeginInvoke同步和异步的调用未释放方法（UI线程）
                 {
                     DateTime dtBegin = DateTime.Now;
 
