@@ -42,9 +42,8 @@ namespace CyveNo.Converters
             else if (p.StartsWith("color_"))
             {
                 var b = (bool)value;
-                // Substring(5) skips only "color", so the first option still begins with the
-                // underscore that follows the prefix.
-                var ss = p.Substring(5).Split('-');
+                // Substring(6) skips the whole "color_" prefix, underscore included.
+                var ss = p.Substring(6).Split('-');
                 return new System.Windows.Media.SolidColorBrush(UIHelper.ConvertFrom0x16(b ? ss[0] : ss[1]));
             }
             switch (p)
