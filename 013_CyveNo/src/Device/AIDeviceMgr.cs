@@ -229,7 +229,7 @@ namespace CyveNo.Device
             _info = objList[0] as S_GetAIRegions;
             m_AIAbilityType = Convert.ToInt32(objList[1]);
 
-            if (_info.code != 0)
+            if (_info != null && _info.code != 0)
             {
                 NetDataCommon.ShowNetMsg(_info);
                 EventMgr.TriggerEvent(Event.EventId.DeviceTreeLoading, false);
@@ -440,9 +440,9 @@ namespace CyveNo.Device
                     item.treeNodeLevel = _organizationDeviceItem.treeNodeLevel + 1;
                     item.parentId = _organizationDeviceItem.id;
                     // Paths are comma-joined from the root. For a region "A" at level 1 with
-                    // TopIdPath "A", a device gets level 2, TopIdPath "A,A" and TopIdPathName made
-                    // of the region name and the device name.
-                    item.TopIdPath = _organizationDeviceItem.TopIdPath + "," + _organizationDeviceItem.id;
+                    // TopIdPath "A", a device "C" gets level 2, TopIdPath "A,C" and TopIdPathName
+                    // made of the region name and the device name.
+                    item.TopIdPath = _organizationDeviceItem.TopIdPath + "," + item.deviceCode;
                     item.TopIdPathName = _organizationDeviceItem.TopIdPathName + "," + item.deviceName;
                     // A new device inherits the region's check state, so a region that is already
                     // checked shows its loaded devices as checked.

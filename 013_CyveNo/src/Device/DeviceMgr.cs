@@ -268,7 +268,7 @@ namespace CyveNo.Device
             pEvent = objectArray[0] as NetData.CloudEyes.S_GetAIRegions;
             treeType = Convert.ToInt32(objectArray[1]);
 
-            if (pEvent.code != 0)
+            if (pEvent != null && pEvent.code != 0)
             {
                 NetDataCommon.ShowNetMsg(pEvent);
                 DrareTra.Event.EventMgr.TriggerEvent(EventId.DeviceTreeLoading, false);
@@ -464,7 +464,7 @@ namespace CyveNo.Device
                     tempOrganizationDevice.treeNodeType = 3;
                     tempOrganizationDevice.treeNodeLevel = pGroup.treeNodeLevel + 1;
                     tempOrganizationDevice.parentId = pGroup.id;
-                    tempOrganizationDevice.TopIdPath = pGroup.TopIdPath + "," + pGroup.id;
+                    tempOrganizationDevice.TopIdPath = pGroup.TopIdPath + "," + tempOrganizationDevice.deviceCode;
                     // The path holds names, e.g. region "East" and device "Cam 01" give "East,Cam
                     // 01".
                     tempOrganizationDevice.TopIdPathName = pGroup.TopIdPathName + "," + tempOrganizationDevice.deviceName;
