@@ -325,6 +325,11 @@ namespace CyveNo.Device
                         }
 
                     }
+                    else if (tmpMyGroupItem != null)
+                    {
+                        tmpMyGroupItem.hasChildren = false;
+                        tmpMyGroupItem.myGroupDeviceModelList = new List<DeviceModel>();
+                    }
                     // Screens are told even when the group has no devices or is not found, in
                     // which case they receive null.
                     EventMgr.TriggerEvent(EventId.NotifyCloudRadioGroupDeviceDataToCtl, tmpMyGroupItem);

@@ -266,7 +266,7 @@ namespace CyveNo.Device
             {
                 AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("获取分组设备列表数据回调", () =>
                 {
-                    // An empty device list leaves the previous list and hasChildren unchanged.
+                    // An empty device list clears the previous list and hasChildren.
                     if (s_MyGroupDeviceList.data != null && s_MyGroupDeviceList.data.deviceList != null && s_MyGroupDeviceList.data.deviceList.Count > 0)
                     {
                         if(myGroupItem != null)
@@ -280,6 +280,11 @@ namespace CyveNo.Device
                                 myGroupItem.myGroupDeviceModelList.Add(device);
                             }
                         }
+                    }
+                    else if (myGroupItem != null)
+                    {
+                        myGroupItem.hasChildren = false;
+                        myGroupItem.myGroupDeviceModelList = new List<DeviceModel>();
                     }
                     EventMgr.TriggerEvent(EventId.NotifyCloudRadioGroupDeviceDataToCtl, myGroupItem);
                 });
