@@ -523,7 +523,7 @@ namespace CyveNo.Device
                         itemDevice.treeNodeType = (int)NodeTreeType.Device;
                         itemDevice.treeNodeLevel = organizationDeviceItem.treeNodeLevel + 1;
                         itemDevice.parentId = organizationDeviceItem.id;
-                        itemDevice.TopIdPath = organizationDeviceItem.TopIdPath + "," + organizationDeviceItem.id;
+                        itemDevice.TopIdPath = organizationDeviceItem.TopIdPath + "," + itemDevice.deviceCode;
                         itemDevice.TopIdPathName = organizationDeviceItem.TopIdPathName + "," + itemDevice.deviceName;
                         itemDevice.IsChecked = organizationDeviceItem.IsChecked;
                         itemDevice.isDisable = item.isDisable;
