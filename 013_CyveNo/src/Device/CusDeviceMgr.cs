@@ -723,7 +723,7 @@ namespace CyveNo.Device
                         // check state.
                         devItem.treeNodeLevel = organizationDeviceItem.treeNodeLevel + 1;
                         devItem.parentId = organizationDeviceItem.id;
-                        devItem.TopIdPath = organizationDeviceItem.TopIdPath + "," + organizationDeviceItem.id;
+                        devItem.TopIdPath = organizationDeviceItem.TopIdPath + "," + devItem.deviceCode;
                         devItem.TopIdPathName = organizationDeviceItem.TopIdPathName + "," + devItem.deviceName;
                         devItem.IsChecked = organizationDeviceItem.IsChecked;
                         devItem.videoIsDisable = item.videoIsDisable;

@@ -700,11 +700,11 @@ namespace CyveNo.ViewModels
                             deviceItem.sourceTypeFlag = item.sourceTypeFlag;
                             deviceItem.treeNodeType = (int)EnumTreeNodeType.DeviceItem;
                             // The node sits one level below its organization. For example,
-                            // TopIdPath "1,5" with id "9" gives "1,5,9", and the name path gains
-                            // the device name the same way.
+                            // TopIdPath "1,5" with device code "9" gives "1,5,9", and the name
+                            // path gains the device name the same way.
                             deviceItem.treeNodeLevel = organizationItem.treeNodeLevel + 1;
                             deviceItem.parentId = organizationItem.id;
-                            deviceItem.TopIdPath = organizationItem.TopIdPath + "," + organizationItem.id;
+                            deviceItem.TopIdPath = organizationItem.TopIdPath + "," + deviceItem.deviceCode;
                             deviceItem.TopIdPathName = organizationItem.TopIdPathName + "," + deviceItem.deviceName;
                             deviceItem.IsChecked = organizationItem.IsChecked;
                             deviceItem.videoIsDisable = item.videoIsDisable;
