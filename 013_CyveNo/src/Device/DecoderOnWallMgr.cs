@@ -123,7 +123,7 @@ namespace CyveNo.Device
             {
                 List<object> newCol = new List<object>();
                 newCol.Add(new { name = "isUsing", type = "INTEGER", dv = 0 });
-                newCol.Add(new { name = "phone", type = "TEXT(64)", dv = $"{DrareTra.Helpers.XXTeaHelper.Encrypt(DrareTra.LoginUserModel.phone, DrareTra.Net.NetConfig.appsecret)},CONSTRAINT phone UNIQUE (phone)" });
+                newCol.Add(new { name = "phone", type = "TEXT(64)", dv = $"'{DrareTra.Helpers.XXTeaHelper.Encrypt(DrareTra.LoginUserModel.phone, DrareTra.Net.NetConfig.appsecret)}'" });
 
                 // Each column is checked and added on its own. A failed ALTER is logged and the
                 // next column is still tried.
@@ -168,7 +168,7 @@ namespace CyveNo.Device
                       "row  INTEGER," +
                       "column  INTEGER," +
                       "isUsing INTEGER default 0," +
-                      $"phone TEXT(64) DeFault {DrareTra.Helpers.XXTeaHelper.Encrypt(DrareTra.LoginUserModel.phone, DrareTra.Net.NetConfig.appsecret)}" +
+                      $"phone TEXT(64) DeFault '{DrareTra.Helpers.XXTeaHelper.Encrypt(DrareTra.LoginUserModel.phone, DrareTra.Net.NetConfig.appsecret)}'" +
                       ");";
                     App.db.ExecuteNonQuery(newCreateTable);
                     // Columns are listed by name, so the copy does not depend on their order in
