@@ -76,7 +76,16 @@ namespace CyveNo.Device
                 {
                     // An exception here ends the file loop. The row delete below runs in its own
                     // try and still happens.
-                    System.IO.File.Delete(dr[0].ToString());
+                    // InsertTable writes the path encrypted; older rows hold it as is.
+                    string picture = dr[0].ToString();
+                    try
+                    {
+                        picture = XXTeaHelper.Decrypt(picture, DrareTra.Net.NetConfig.appsecret) ?? picture;
+                    }
+                    catch (FormatException)
+                    {
+                    }
+                    System.IO.File.Delete(picture);
                 }
             }
             catch (Exception ex)
@@ -150,8 +159,8 @@ namespace CyveNo.Device
                     // Each repeat adds one to the use count. For example, 4 becomes 5.
                     listT.Add("Frequent", (oldFrequent + 1).ToString());
                     listT.Add("RecentDatetime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-                    string where = $"Devicecode = '{EscapeSqlValue(deviceCode)}'";
-                    App.db.Update("DeviceBackGroundImageTable", listT, where);
+                    string where = $"Devicecode = '{EscapeSqlValue(deviceCode)}' and (Phone=@phone or Phone=@plainPhone)";
+                    App.db.Update("DeviceBackGroundImageTable", listT, where, new Dictionary<string, string> { { "@phone", DrareTra.Helpers.XXTeaHelper.Encrypt(DrareTra.LoginUserModel.phone, DrareTra.Net.NetConfig.appsecret) }, { "@plainPhone", DrareTra.LoginUserModel.phone } });
                 }
             }
             catch
