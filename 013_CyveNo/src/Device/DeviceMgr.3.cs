@@ -482,6 +482,11 @@ namespace CyveNo.Device
                 Id = objects[1] as string;
                 newItem = objects[2] as OrganizationDeviceItem;
             }
+            if (deviceTree == null)
+            {
+                m_InRefreshAllDevice = false;
+                return;
+            }
             NetDataCommon.ShowNetMsg(deviceTree);
 
             deviceTree.at = NetDataPurpose.BackCall;
@@ -621,6 +626,14 @@ namespace CyveNo.Device
                 {
                     IsResetData = (bool)objects[2];
                 }
+            }
+            if (s_DeviceList == null)
+            {
+                m_InRefreshAllDevice = false;
+                //通知上层取消loading效果
+                EventMgr.TriggerEvent(EventId.DeviceTreeLoading, false);
+                EventMgr.TriggerEvent(EventId.NotifyNetErrorWhenGetDeviceListForRadioCloud, organizationDeviceItem?.id);
+                return;
             }
             if (s_DeviceList.code != 0)
             {
