@@ -300,7 +300,7 @@ namespace CyveNo.Device
             DeviceItem oDeviceItem = null;
             if (pDeviceCode != null)
             {
-                DeviceItem oDevice = new DeviceItem();
+                DeviceItem oDevice = null;
                 // Friend shares are checked first, so a code present in both lists yields the
                 // friend-share entry.
                 DeviceItem friendShare = m_ShareDevice.deviceModelList.FirstOrDefault(p => p.deviceCode == pDeviceCode);
