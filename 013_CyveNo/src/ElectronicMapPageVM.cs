@@ -199,6 +199,7 @@ namespace CyveNo
                 // deviceItem.
                 tuple.Item1.Location.Longitude = MapStringHelper.ParseToDouble(deviceItem.longitude);
                 tuple.Item1.Location.Latitude = MapStringHelper.ParseToDouble(deviceItem.latitude);
+                tuple.Item1.UpdateUILocation();
                 MapVm.Latitude = MapStringHelper.ParseToDouble(deviceItem.latitude);
                 MapVm.Longitude = MapStringHelper.ParseToDouble(deviceItem.longitude);
             }
