@@ -62,7 +62,9 @@ namespace CyveNo.Function
         {
             try
             {
+                var oldAudioIn = _audioIn;
                 _audioIn = new AudioIn(AudioIn.Devices[0], 8000, 16, 1);
+                oldAudioIn?.Dispose();
                 return true;
             }
             catch (Exception exp)
@@ -156,7 +158,9 @@ namespace CyveNo.Function
                 if (AudioIn.Devices.Length > 0)
                 {
                     System.Threading.Thread.Sleep(1000);
+                    var oldAudioIn = _audioIn;
                     _audioIn = new AudioIn(AudioIn.Devices[0], 8000, 16, 1);
+                    oldAudioIn?.Dispose();
                 }
             });
         }

@@ -77,7 +77,9 @@ namespace CyveNo.Function
             try
             {
                 // With no devices, Devices[0] throws; the catch returns false.
+                var oldAudioIn = _audioIn;
                 _audioIn = new AudioIn(AudioIn.Devices[0], 8000, 16, 1);
+                oldAudioIn?.Dispose();
                 return true;
             }
             catch(Exception ex)
@@ -197,7 +199,9 @@ namespace CyveNo.Function
                 {
                     //延时重建录音设备
                     System.Threading.Thread.Sleep(1000);
+                    var oldAudioIn = _audioIn;
                     _audioIn = new LumiSoft.Net.Media.AudioIn(LumiSoft.Net.Media.AudioIn.Devices[0], 8000, 16, 1);
+                    oldAudioIn?.Dispose();
                 }
             });
         }
