@@ -158,7 +158,7 @@ namespace CyveNo.Function
         {
             // The code is stored before the flag is raised, so the waiting loop reads the new
             // value.
-            m_tokenCode = ((IModelDataHandle.NetData.CloudEyes.S_GetTokenCodeByToken)pArg).data;
+            m_tokenCode = (pArg as IModelDataHandle.NetData.CloudEyes.S_GetTokenCodeByToken)?.data;
             m_IsCallBackTokenCode = true;
         }
 
