@@ -264,7 +264,7 @@ namespace CyveNo.Function
                                 }
                             }
                             //读取节点层级统计
-                            requestReginDeviceCountByAI(aiAbilityType.ToString(), cusCodes, DTTreeList, "2");
+                            requestReginDeviceCountByAI(aiAbilityType.ToString(), cusRegionCodes, DTTreeList, "2");
                             //读取政企节点层级统计
                             requestReginDeviceCountByAI(aiAbilityType.ToString(), gdRegionCodes, GDTreeList, "6");
                         }
