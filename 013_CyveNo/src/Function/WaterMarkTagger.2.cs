@@ -97,6 +97,8 @@ namespace CyveNo.Function
                     target.DrawImage(bmpStringBlack, new PointF(x * createSizeW, i * createSizeH));
 
                     target.DrawImage(bmpStringColor, new PointF(x * createSizeW, i * createSizeH));
+                    bmpStringBlack.Dispose();
+                    bmpStringColor.Dispose();
                     x++;
                 }
             }

@@ -98,6 +98,8 @@ namespace CyveNo.Function
                     // text lies on top.
                     gBm.DrawImage(image2, new PointF(j * textWidth, i * textHeight));
                     gBm.DrawImage(image, new PointF(j * textWidth, i * textHeight));
+                    image2.Dispose();
+                    image.Dispose();
                     j++;
                 }
             }
