@@ -39,7 +39,7 @@ namespace CyveNo
             // A MaxGroupCount value that fails to parse or overflows int falls back to 32.
             try
             {
-                g_MaxGroupCount = Convert.ToInt32(ConfigurationManager.AppSettings["MaxGroupCount"]);
+                g_MaxGroupCount = Convert.ToInt32(ConfigurationManager.AppSettings["MaxGroupCount"] ?? "32");
             }
             catch 
             {

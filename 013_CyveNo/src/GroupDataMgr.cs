@@ -34,10 +34,9 @@ namespace CyveNo
 
             try
             {
-                // A missing key gives null, and Convert.ToInt32(null) returns 0, so the limit
-                // becomes 0 without going to the catch. Only text that is not an integer or that
-                // overflows falls back to 32.
-                g_MaxGroupCount = Convert.ToInt32(ConfigurationManager.AppSettings["MaxGroupCount"]);
+                // A missing key keeps the default of 32. Text that is not an integer or that
+                // overflows also falls back to 32 through the catch.
+                g_MaxGroupCount = Convert.ToInt32(ConfigurationManager.AppSettings["MaxGroupCount"] ?? "32");
             }
             catch
             {
