@@ -802,9 +802,9 @@ namespace CyveNo.Live
                         }
                     }
 
-                    // Stops once the list grows past unlockNum. Groups after that point get no
+                    // Stops once the list reaches unlockNum. Groups after that point get no
                     // device this round.
-                    if (listData.Count > unlockNum)
+                    if (listData.Count >= unlockNum)
                     {
                         break;
                     }
