@@ -391,7 +391,7 @@ namespace CyveNo
             NetDataProc.CloudEyes.AlertInfo.S_GetAlertInfoCountV3 data = pArg as NetDataProc.CloudEyes.AlertInfo.S_GetAlertInfoCountV3;
             if (data != null && data.code == (int)NetDataCode.Success && data.data != null)
             {
-                EventMgr.TriggerEvent(EventId.NotifyMainTabAlarmMessageMsg,(data.data.notReadTotalCount==1)?true:false);
+                EventMgr.TriggerEvent(EventId.NotifyMainTabAlarmMessageMsg,(data.data.notReadTotalCount>0)?true:false);
             }
         }
         #endregion
