@@ -267,14 +267,15 @@ namespace CyveNo.Net
             backgroundWorker.DoWork += BackgroundWorker_DoWork;
         }
         static System.ComponentModel.BackgroundWorker backgroundWorker = new System.ComponentModel.BackgroundWorker();
+        static int _autoCheckLoopStarted = 0;
         /// <summary>
         /// 检查版本更新
         /// </summary>
         public static void CheckUpdateStatusNew(bool AutoCheck)
         {
-            // Starts the loop only when AutoCheck is true and the worker is not already running,
+            // Starts the loop only when AutoCheck is true and the loop has not been started before,
             // so repeated calls never start a second loop.
-            if (AutoCheck && !backgroundWorker.IsBusy)
+            if (AutoCheck && !backgroundWorker.IsBusy && Interlocked.CompareExchange(ref _autoCheckLoopStarted, 1, 0) == 0)
             {
                 backgroundWorker.RunWorkerAsync();
             }
