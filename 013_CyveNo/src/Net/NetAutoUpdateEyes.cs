@@ -271,6 +271,7 @@ namespace CyveNo.Net
         /// 后台定时线程比较特殊
         /// </summary>
         private static BackgroundWorker backgroundWorker = new BackgroundWorker();
+        private static int _autoCheckLoopStarted = 0;
         private static string _cacheUrlKey
         {
             get
@@ -299,7 +300,7 @@ namespace CyveNo.Net
         {
             if (AutoCheck)
             {
-                if (!backgroundWorker.IsBusy)
+                if (!backgroundWorker.IsBusy && System.Threading.Interlocked.CompareExchange(ref _autoCheckLoopStarted, 1, 0) == 0)
                 {
                     backgroundWorker.RunWorkerAsync();
                 }
@@ -308,8 +309,8 @@ namespace CyveNo.Net
 
         /// <summary>
         /// DoWork returns to the BackgroundWorker at the first await below, so IsBusy turns false
-        /// from then on while this loop keeps running by itself. The IsBusy check in
-        /// CheckUpdateStatusNew only guards the time before that first await.
+        /// from then on while this loop keeps running by itself. CheckUpdateStatusNew therefore
+        /// also keeps a flag, so the loop is started only once.
         /// </summary>
         private static async void BackgroundWorker_DoWork(object sender, DoWorkEventArgs e)
         {
