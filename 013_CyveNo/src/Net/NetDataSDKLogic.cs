@@ -39,6 +39,12 @@ namespace CyveNo.Net
         private static int m_ValdelioLoginNoResponTimes = 0;
 
         /// <summary>
+        /// Numbers each login started by CallBackGetP2PCode or retried after a 34001 result, so a
+        /// wait can tell whether a newer login has begun since it started.
+        /// </summary>
+        private static int m_LoginAttempt = 0;
+
+        /// <summary>
         /// Retry cap for both counters. The post-increment is compared with &lt; 3, so retries
         /// happen at counts 0, 1 and 2: at most 3 each.
         /// </summary>
@@ -75,6 +81,7 @@ namespace CyveNo.Net
                 // Each retry fetches a fresh code rather than reusing the old one.
                 if (m_P2PLoginFailTimes++ < m_MaxFailTimes)
                 {
+                    m_LoginAttempt++;
                     P2PCodeLogin();
                 }
             }
@@ -141,6 +148,7 @@ namespace CyveNo.Net
                 byte[] uuid = System.Text.Encoding.Default.GetBytes(openId); //App侧约定UID
                 byte[] pwd = System.Text.Encoding.Default.GetBytes(checkCode); //App侧约定登陆密码
 
+                int attempt = ++m_LoginAttempt;
                 //P2P登录注册回调
                 ValdelioSdk.setP2PLoginResultCallBackFunc(P2PLoginCallbackHandle);
                 // Up to 3 immediate attempts with no delay between them; the loop stops at the
@@ -160,7 +168,7 @@ namespace CyveNo.Net
                 await Task.Delay(2500);
                 //对接过程中总是在开始登陆时就报回调失败
 
-                if (!SaveSDKConfig._isLoginP2P)
+                if (!SaveSDKConfig._isLoginP2P && attempt == m_LoginAttempt)
                 {
                     // This counter is separate from the 34001 one, so the two paths together can
                     // request up to 6 extra codes.
