@@ -20,7 +20,7 @@ namespace CyveNo
         private string m_AccessToken = "";
         private string m_tokenCode = "";
 
-        SemaphoreSlim semaphoreSlim = new SemaphoreSlim(1);
+        SemaphoreSlim semaphoreSlim = new SemaphoreSlim(0);
         /// <summary>
         /// Posts the token lookup and waits for its callback for at most 5000 ms. On timeout,
         /// whatever m_tokenCode then holds is encrypted.
