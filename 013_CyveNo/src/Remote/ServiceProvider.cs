@@ -92,13 +92,13 @@ namespace CyveNo.Remote
              _client.Stop(blockId);
         }
         /// <summary>
-        /// Handlers added before start-up has set _client are not attached and are not retried
-        /// later.
+        /// Adding a handler waits for start-up to finish before attaching it to _client.
         /// </summary>
         public event Action  OnActivateHandler
         {
             add
             {
+                _intiTask?.Wait();
                 if(_client!=null)
                 _client.OnActivateHandler += value;
             }
@@ -113,6 +113,7 @@ namespace CyveNo.Remote
         {
             add
             {
+                _intiTask?.Wait();
                 if (_client != null)
                     _client.OnExited += value;
             }
