@@ -366,9 +366,9 @@ namespace CyveNo.SaveData
             {
                 SaveSettingData.IsPublicNetType = myIni.IniReadValue("NetWorkSetting", "IsPublicNetType") == "0" ? true : false;
             }
-            if (!string.IsNullOrWhiteSpace(mySetting.IniReadValue("PlayerSetting", "IsDeviceNameVis")))
+            if (!string.IsNullOrWhiteSpace(myIni.IniReadValue("PlayerSetting", "IsDeviceNameVis")))
             {
-                SaveSettingData.IsDeviceNameVis = mySetting.IniReadValue("PlayerSetting", "IsDeviceNameVis") == "1" ? true : false;
+                SaveSettingData.IsDeviceNameVis = myIni.IniReadValue("PlayerSetting", "IsDeviceNameVis") == "1" ? true : false;
             }
             if (!string.IsNullOrWhiteSpace(myIni.IniReadValue("PlayerSetting", "IsLiveSensitive")))
             {
