@@ -10,7 +10,7 @@ namespace CyveNo.SaveData
     public class SaveMgr : AsyncBase
     {
         static SaveMgr m_Instance;
-        bool m_NeedSave = false;
+        volatile bool m_NeedSave = false;
         //保存的数据
         SaveData m_SaveData = null;
         //保存路径
@@ -91,6 +91,8 @@ namespace CyveNo.SaveData
         public override void DoWork()
         {
             if (!m_NeedSave) return;
+            // Cleared before serializing, so a Save made during this pass leaves the flag set.
+            m_NeedSave = false;
 
             //变成Json
             string temp = string.Empty;
@@ -104,7 +106,11 @@ namespace CyveNo.SaveData
             }
             // If serialization fails nothing is written and the flag stays set, so the next DoWork
             // tries again.
-            if (string.IsNullOrEmpty(temp)) return;
+            if (string.IsNullOrEmpty(temp))
+            {
+                m_NeedSave = true;
+                return;
+            }
             
 
             //保存
@@ -120,8 +126,7 @@ namespace CyveNo.SaveData
                 LogHelper.WriteLog("savemgrdowork1:" + ex.ToString(), DrareTra.Helpers.LogType.Error);
             }
 
-            // Cleared even when the write threw, so a failed write is logged but not retried.
-            m_NeedSave = false;
+            // The flag was cleared before the write, so a failed write is logged but not retried.
         }
 
         private void ReadData()
