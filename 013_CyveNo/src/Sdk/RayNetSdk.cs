@@ -384,10 +384,11 @@ namespace CyveNo.Sdk
         public static extern int COM_AVD_DEV_Get_ModifyPwd_Result(int lDeviceHandle);
 
         /// <summary>
-        /// The string return is converted by the default marshaler rather than the custom one used
-        /// for search and Wi-Fi data.
+        /// The string return is converted by the same custom marshaler used for search and Wi-Fi
+        /// data.
         /// </summary>
         [DllImport("AddIns\\VlcPlayerAddin\\RayNetSdk.dll", CallingConvention = CallingConvention.StdCall)]
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "CyveNo.Sdk.ConstCharPtrMarshaler")]
         public static extern String COM_AVD_DEV_Get_DevList();
 
         [DllImport("AddIns\\VlcPlayerAddin\\RayNetSdk.dll", CallingConvention = CallingConvention.StdCall)]

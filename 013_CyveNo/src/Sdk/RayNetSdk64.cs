@@ -304,11 +304,10 @@ namespace CyveNo.Sdk
         public static extern int COM_AVD_DEV_Get_ModifyPwd_Result(Int64 lDeviceHandle);
 
         /// <summary>
-        /// The result is marshaled as a string that the runtime takes ownership of, unlike the
-        /// calls above that use ConstCharPtrMarshaler.
+        /// The string return is converted by the same ConstCharPtrMarshaler as the calls above.
         /// </summary>
         [DllImport(@"AddIns\VlcPlayerAddin\RayNetSdk.dll", CallingConvention = CallingConvention.StdCall)]
-        [return: MarshalAs(UnmanagedType.LPStr)]
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "CyveNo.Sdk.ConstCharPtrMarshaler")]
         public static extern string COM_AVD_DEV_Get_DevList();
 
         [DllImport(@"AddIns\VlcPlayerAddin\RayNetSdk.dll", CallingConvention = CallingConvention.StdCall)]
