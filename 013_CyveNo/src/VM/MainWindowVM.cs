@@ -2427,7 +2427,7 @@ namespace CyveNo.VM
 
         private void SwitchNormalMaxSize()
         {
-            // Custom maximize: sizes the window to the primary work area at 0,0 and saves the
+            // Custom maximize: sizes the window to the work area of its monitor and saves the
             // normal bounds for restore. Restore puts back the saved Rect.
             if (_isNormalSize)
             {
@@ -2457,9 +2457,18 @@ namespace CyveNo.VM
             // The bounds are saved first, so that restore returns to the exact spot. Before the
             // first maximize, _rcnormal is all zeros.
             _rcnormal = new Rect(ralleRel.Left, ralleRel.Top, ralleRel.ActualWidth, ralleRel.ActualHeight);
-            ralleRel.Left = 0;
-            ralleRel.Top = 0;
             var rc = SystemParameters.WorkArea;
+            IntPtr monitor = MonitorFromWindow(new WindowInteropHelper(ralleRel).Handle, 0x00000002);
+            MONITORINFO monitorInfo = new MONITORINFO();
+            var source = PresentationSource.FromVisual(ralleRel);
+            if (monitor != IntPtr.Zero && source != null && GetMonitorInfo(monitor, monitorInfo))
+            {
+                Matrix m = source.CompositionTarget.TransformFromDevice;
+                rc = new Rect(m.Transform(new Point(monitorInfo.rcWork.left, monitorInfo.rcWork.top)),
+                    m.Transform(new Point(monitorInfo.rcWork.right, monitorInfo.rcWork.bottom)));
+            }
+            ralleRel.Left = rc.Left;
+            ralleRel.Top = rc.Top;
             ralleRel.Width = rc.Width;
             ralleRel.Height = rc.Height;
         }
