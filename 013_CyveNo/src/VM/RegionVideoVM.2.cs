@@ -1057,6 +1057,7 @@ namespace CyveNo.VM
                 EventMgr.RemoveListener(NetData.CloudEyes.S_GetDeviceInfoInMessage._ID, CallBackDeviceInfo);
                 EventMgr.RemoveListener(NetData.CloudEyes.S_GetDeviceFullPath._ID, OnDeviceFullPath);
                 EventMgr.RemoveListener(NetData.CloudEyes.S_GetDeviceAbility._ID, OnDeviceAbility);
+                VLCActions.SecondPositionChangedHandler -= PositionChangedCallBack;
                 this.Dispose();
                 //关闭播放器超时定时器
                 if (timer != null)
