@@ -111,10 +111,10 @@ namespace CyveNo.VM
 
         public void gotoSetPageStyleEventArgs(IJavascriptCallback javascriptCallback)
         {
-            // Only the first registered callback is kept, and later registrations are ignored. It
-            // immediately receives the current skin so the page matches the app theme from the
-            // start.
-            if (m_setPageStyleCallBack == null)
+            // A registered callback is kept until it can no longer execute, and then a later
+            // registration replaces it. It immediately receives the current skin so the page
+            // matches the app theme from the start.
+            if (m_setPageStyleCallBack == null || !m_setPageStyleCallBack.CanExecute)
             {
                 m_setPageStyleCallBack = javascriptCallback;
                 // CanExecute turns false once the page's JavaScript context releases the callback.
@@ -216,9 +216,9 @@ namespace CyveNo.VM
 
         public void gotoSetMapDataEventArgs(IJavascriptCallback javascriptCallback)
         {
-            // First registration wins, and the same holds for the other map and location
-            // callbacks.
-            if (m_mapListDataCallBack == null)
+            // The stored callback wins until it can no longer execute, and the same holds for the
+            // other map and location callbacks.
+            if (m_mapListDataCallBack == null || !m_mapListDataCallBack.CanExecute)
             {
                 m_mapListDataCallBack = javascriptCallback;
             }
@@ -243,7 +243,7 @@ namespace CyveNo.VM
 
         public void gotoSetMapSingleDataEventArgs(IJavascriptCallback javascriptCallback)
         {
-            if (m_singleMapDataCallBack == null)
+            if (m_singleMapDataCallBack == null || !m_singleMapDataCallBack.CanExecute)
             {
                 m_singleMapDataCallBack = javascriptCallback;
             }
@@ -291,7 +291,7 @@ namespace CyveNo.VM
 
         public void gotoSetLocationStateEventArgs(IJavascriptCallback javascriptCallback)
         {
-            if (m_setLocationStateCallBack == null)
+            if (m_setLocationStateCallBack == null || !m_setLocationStateCallBack.CanExecute)
             {
                 m_setLocationStateCallBack = javascriptCallback;
             }
@@ -318,7 +318,7 @@ namespace CyveNo.VM
 
         public void gotoSetLocationEventArgs(IJavascriptCallback javascriptCallback)
         {
-            if (m_setLocationCallBack == null)
+            if (m_setLocationCallBack == null || !m_setLocationCallBack.CanExecute)
             {
                 m_setLocationCallBack = javascriptCallback;
             }
