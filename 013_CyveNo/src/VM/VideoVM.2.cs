@@ -299,6 +299,8 @@ namespace CyveNo.VM
             EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GetDeviceInfoInMessage._ID, CallBackDeviceInfo);
             EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GetDeviceFullPath._ID, OnDeviceFullPath);
             EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility._ID, OnDeviceAbility);
+            EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, CallBackGetMsgDataDetail);
+            VLCActions.SecondPositionChangedHandler -= PositionChangedCallBack;
             try
             {
                 Dispose();
@@ -767,7 +769,7 @@ namespace CyveNo.VM
         private FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl;
         /// <summary>
         /// Subscribes only to the first block player's state events and to the static position
-        /// event. The static subscription is not removed in Dispose.
+        /// event. The static subscription is removed when the window closes.
         /// </summary>
         private void Init()
         {
@@ -843,8 +845,8 @@ namespace CyveNo.VM
 
         /// <summary>
         /// Replay and refresh ask for the alarm detail again rather than reusing currentUrl, so a
-        /// fresh download URL is used. The listener is added on every call and is never removed in
-        /// the code shown.
+        /// fresh download URL is used. The listener is added on every call (EventMgr keeps one
+        /// copy) and is removed when the window closes.
         /// </summary>
         private void QueryVideo()
         {
@@ -928,11 +930,11 @@ namespace CyveNo.VM
                     case PlayerStateTypeEnum.RequestError:
                         LogHelper.WriteLog(TitleStr + "当前" + DeviceCode + "播放视频" + LogHelper.RetEncrptMsg(currentUrl) + "出错：RequestError", LogType.EVENT);
                         break;
+                    // Buffering is a normal state and needs no action here.
+                    case PlayerStateTypeEnum.Buffering:
+                        break;
                     //播放状态:错误
                     case PlayerStateTypeEnum.PlayError:
-                    // Buffering is treated the same as a playback error: it shows the error tip
-                    // and closes the window.
-                    case PlayerStateTypeEnum.Buffering:
                         SetPlayUI(VideoUIType.Replay);
                         CheckNetWork();
                         ShowPlayErrorTip();
