@@ -247,7 +247,7 @@ namespace CyveNo.ViewModels
                         {
                             var playStatus = SetIsPlaying(item);
                             var cItem = TreeDataManager.Instance().CreatDeviceNode(item, playStatus, false);
-                            m_currentItem.Children.Add(cItem);
+                            m_currentItem?.Children.Add(cItem);
                         }, DispatcherPriority.ContextIdle);
                     }
                 }
