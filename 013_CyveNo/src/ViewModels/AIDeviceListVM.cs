@@ -341,7 +341,7 @@ namespace CyveNo.ViewModels
                             var isPlayable = SetIsPlaying(item);
                             CameraItemVM cameraItemVM = TreeDataManager.Instance().CreatDeviceNode(item, isPlayable, false);
 
-                            m_currentItem.Children.Add(cameraItemVM);
+                            m_currentItem?.Children.Add(cameraItemVM);
                         }, DispatcherPriority.ContextIdle);
                     }
                 }
