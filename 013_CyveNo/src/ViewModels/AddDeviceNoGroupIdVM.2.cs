@@ -316,14 +316,18 @@ namespace CyveNo.ViewModels
         /// <param name="pArgs"></param>
         private void CallBackDeviceList(object pArgs)
         {
-            // This lookup is not null-checked, unlike the one in the network-error handler.
+            // This lookup is null-checked, like the one in the network-error handler.
             if (pArgs is string)
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("获取设备列表数据回调", () =>
                 {
                     // 异常，将请求中的加载改为重试
                     string reginId = pArgs.ToString();
-                    DeviceTreeFunction.RemoveLoadingItem(DeviceTreeFunction.GetCurrentCameraItem(CameraList_1, reginId).Children);
+                    CameraItemVM currentCameraItem = DeviceTreeFunction.GetCurrentCameraItem(CameraList_1, reginId);
+                    if (currentCameraItem != null)
+                    {
+                        DeviceTreeFunction.RemoveLoadingItem(currentCameraItem.Children);
+                    }
                 });
 
                 m_watingDeviceData = false;
@@ -363,20 +367,33 @@ namespace CyveNo.ViewModels
                 return true;
             }, () =>
             {
+                if (pItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
+
                 int i = 0;
+                int queued = 0;
                 foreach (Device.DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载天翼云播-业务树设备列表数据", () =>
                     {
-                        CameraItemVM cameraItemTemp = TreeDataManager.Instance().CreatDeviceNode(item, false);
-                        cameraItemTemp.aiAbilityType = 5;
-                        cameraItemTemp.IsCheckBoxEnable = true;
-                        // Each new device takes the parent's checked state, so a ticked region
-                        // stays fully ticked as pages are added.
-                        cameraItemTemp.IsChecked = pItem.IsChecked;
-                        cameraItemTemp.treeViewArea = TreeViewArea.AddDeviceLeft;
-                        CameraList_1 = DeviceTreeFunction.BindDeviceDataList(CameraList_1, cameraItemTemp);
-                        i++;
+                        try
+                        {
+                            CameraItemVM cameraItemTemp = TreeDataManager.Instance().CreatDeviceNode(item, false);
+                            cameraItemTemp.aiAbilityType = 5;
+                            cameraItemTemp.IsCheckBoxEnable = true;
+                            // Each new device takes the parent's checked state, so a ticked region
+                            // stays fully ticked as pages are added.
+                            cameraItemTemp.IsChecked = pItem.IsChecked;
+                            cameraItemTemp.treeViewArea = TreeViewArea.AddDeviceLeft;
+                            CameraList_1 = DeviceTreeFunction.BindDeviceDataList(CameraList_1, cameraItemTemp);
+                        }
+                        finally
+                        {
+                            i++;
+                        }
                     }, DispatcherPriority.ContextIdle);
 
                     // Stops queuing once the dispatcher reports the last operation as aborted.
@@ -384,10 +401,12 @@ namespace CyveNo.ViewModels
                     {
                         break;
                     }
+
+                    queued++;
                 }
 
                 // 异步加载数据
-                while (i != organizationDeviceItem.deviceModelList.Count)
+                while (System.Threading.Volatile.Read(ref i) != queued && m_DispatcherOperation != null && m_DispatcherOperation.Status != DispatcherOperationStatus.Aborted)
                 {
                 }
 
