@@ -291,7 +291,10 @@ namespace CyveNo.ViewModels
                 {
                     string currentId = pArgs.ToString();
                     var Item = DeviceTreeFunction.GetCurrentCameraItem(CameraList_1, currentId);
-                    DeviceTreeFunction.RemoveLoadingItem(Item.Children);
+                    if (Item != null)
+                    {
+                        DeviceTreeFunction.RemoveLoadingItem(Item.Children);
+                    }
                 });
                 m_watingDeviceData = false;
                 return;
@@ -331,36 +334,43 @@ namespace CyveNo.ViewModels
             }, () =>
             {
                 var i = 0;
+                var queued = 0;
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
                     // Each device is queued separately at ContextIdle priority so the tree stays
-                    // responsive while a long page loads. i counts only the devices that have
-                    // actually been added, and queuing stops once the last operation reports
-                    // Aborted.
+                    // responsive while a long page loads. i counts the queued callbacks that have
+                    // finished, and queuing stops once the last operation reports Aborted.
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载天翼云播-业务树设备列表数据", () =>
                     {
-                        var cameraItem = TreeDataManager.Instance().CreatDeviceNode(item, false, false);
-                        cameraItem.aiAbilityType = (int)AbilityTypeEnum.IchboxAbility;
-                        cameraItem.IsCheckBoxEnable = true;
-                        // A new device takes its parent's check state, so every device on a later
-                        // page of a checked region arrives already checked.
-                        cameraItem.IsChecked = pItem.IsChecked;
-                        cameraItem.treeViewArea = TreeViewArea.AddDeviceLeft;
-                        CameraList_1 = DeviceTreeFunction.BindDeviceDataList(CameraList_1, cameraItem,true);
-                        i++;
+                        try
+                        {
+                            var cameraItem = TreeDataManager.Instance().CreatDeviceNode(item, false, false);
+                            cameraItem.aiAbilityType = (int)AbilityTypeEnum.IchboxAbility;
+                            cameraItem.IsCheckBoxEnable = true;
+                            // A new device takes its parent's check state, so every device on a later
+                            // page of a checked region arrives already checked.
+                            cameraItem.IsChecked = pItem.IsChecked;
+                            cameraItem.treeViewArea = TreeViewArea.AddDeviceLeft;
+                            CameraList_1 = DeviceTreeFunction.BindDeviceDataList(CameraList_1, cameraItem,true);
+                        }
+                        finally
+                        {
+                            i++;
+                        }
                     }, System.Windows.Threading.DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null && m_DispatcherOperation.Status is DispatcherOperationStatus.Aborted)
                     {
                         break;
                     }
+                    queued++;
                 }
-                // This wait polls every 10 ms and ends only when i equals the page size, that is,
-                // when every queued device has been added. Only then is the loading entry updated
-                // and the paging flag released. For a page of 50 devices it keeps polling until
-                // the 50th UI callback has run.
+                // This wait polls every 10 ms and ends only when i equals the number of queued
+                // callbacks, that is, when every queued device callback has finished. Only then is
+                // the loading entry updated and the paging flag released. For a page of 50 devices
+                // it keeps polling until the 50th UI callback has run.
                 while (true)
                 {
-                    if (i == organizationDeviceItem.deviceModelList.Count)
+                    if (i == queued)
                     {
                         AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取天翼云播-设备列表数据回调", () =>
                         {
