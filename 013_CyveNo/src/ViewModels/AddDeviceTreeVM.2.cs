@@ -248,7 +248,10 @@ namespace CyveNo.ViewModels
                 {
                     string id = pArgs.ToString();
                     CameraItemVM currentItem = DeviceTreeFunction.GetCurrentCameraItem(CameraList_1, id);
-                    DeviceTreeFunction.RemoveLoadingItem(currentItem.Children);
+                    if (currentItem != null)
+                    {
+                        DeviceTreeFunction.RemoveLoadingItem(currentItem.Children);
+                    }
                 });
                 // A string payload carries only the node id and means no devices came back, so
                 // only the loading placeholder is removed.
@@ -287,6 +290,11 @@ namespace CyveNo.ViewModels
                 return true;
             }, () =>
             {
+                if (pItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
                 int i = 0;
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
@@ -312,7 +320,7 @@ namespace CyveNo.ViewModels
                         }
                     }
                 }
-                while (i != organizationDeviceItem.deviceModelList.Count) ;
+                while (System.Threading.Volatile.Read(ref i) != organizationDeviceItem.deviceModelList.Count && (m_DispatcherOperation == null || m_DispatcherOperation.Status != DispatcherOperationStatus.Aborted)) ;
 
                 // Background priority sits below ContextIdle, so this runs only after all queued
                 // device nodes have been added, and the "load more" item ends up last.
