@@ -373,7 +373,10 @@ namespace CyveNo.ViewModels
                     {
                         var pid = pArgs.ToString();
                         CameraItemVM pItem = DeviceTreeFunction.GetCurrentCameraItem(CameraList_1, pid);
-                        DeviceTreeFunction.RemoveLoadingItem(pItem.Children);
+                        if (pItem != null)
+                        {
+                            DeviceTreeFunction.RemoveLoadingItem(pItem.Children);
+                        }
                     }));
 
                 m_watingDeviceData = false;
@@ -449,7 +452,10 @@ namespace CyveNo.ViewModels
                         cItem.treeViewArea = TreeViewArea.AddDeviceLeft;
 
                         //父节点未禁用视频时，子节点也启用
-                        cItem.videoIsDisable = pItem1.videoIsDisable;
+                        if (pItem1 != null)
+                        {
+                            cItem.videoIsDisable = pItem1.videoIsDisable;
+                        }
 
                         CameraList_1 = DeviceTreeFunction.BindDeviceDataList(CameraList_1, cItem, true);
 
@@ -473,6 +479,10 @@ namespace CyveNo.ViewModels
                         // item after the last device.
                         DispatcherOperation d = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取天翼云播-设备列表数据回调", new Action(() =>
                             {
+                                if (pItem1 == null)
+                                {
+                                    return;
+                                }
                                 if (organizationDeviceItem.IsShowLoadMore)
                                 {
                                     DeviceTreeFunction.SetLoadingLast(pItem1.Children, true);
