@@ -340,8 +340,8 @@ namespace CyveNo.ViewModels
                             // New sub-organisation nodes inherit the parent's checkbox state.
                             // Ticking a parent before its children arrive therefore still ticks
                             // them.
-                            cItem.IsCheckBoxEnable = currentItem.IsCheckBoxEnable;
-                            cItem.IsChecked = currentItem.IsChecked;
+                            cItem.IsCheckBoxEnable = currentItem != null && currentItem.IsCheckBoxEnable;
+                            cItem.IsChecked = currentItem != null && currentItem.IsChecked;
                             regionChildList.Add(cItem);
 
                             // BindReginWithGroupDataList returns the collection, which is
@@ -373,7 +373,10 @@ namespace CyveNo.ViewModels
                      {
                          string parentId = pArgs.ToString();
                          CameraItemVM currentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, parentId);
-                         DeviceTreeFunction.RemoveLoadingItem(currentItem.Children);
+                         if (currentItem != null)
+                         {
+                             DeviceTreeFunction.RemoveLoadingItem(currentItem.Children);
+                         }
                      });
 
                 // The flag is cleared straight away rather than inside the UI task, so the next
@@ -415,17 +418,23 @@ namespace CyveNo.ViewModels
                    },
                    () =>
                    {
+                       if (m_currentItem == null)
+                       {
+                           m_watingDeviceData = false;
+                           return;
+                       }
                        int i = 0;
+                       DispatcherOperation lastOperation = null;
                        foreach (CyveNo.Device.DeviceItem item in organizationDeviceItem.deviceModelList)
                        {
-                           m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据",
+                           m_DispatcherOperation = lastOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据",
                            () =>
                            {
                                bool isPlaying = SetIsPlaying(item);
                                CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, isPlaying, false);
                                cItem.IsChecked = m_currentItem.IsChecked;
                                cItem.IsCheckBoxEnable = true;
-                               cItem.treeViewArea = TreeViewArea.AddDeviceToLeftCascadeList;
+                               cItem.treeViewArea = TreeViewArea.AddDeviceToLeftDeviceList;
 
                                m_currentItem.Children.Add(cItem);
                                i++;
@@ -439,9 +448,9 @@ namespace CyveNo.ViewModels
                        }
 
                        // 循环做完了数据，主线程失去了继续异步,才会到这一步。进入循环判断IsCheckBoxEnable
-                       while (i != organizationDeviceItem.deviceModelList.Count)
+                       if (lastOperation != null)
                        {
-
+                           lastOperation.Wait();
                        }
 
                        // This runs at Background priority, which is lower than the ContextIdle
@@ -806,7 +815,10 @@ namespace CyveNo.ViewModels
                      {
                          string parentId = pArgs.ToString();
                          CameraItemVM currentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, parentId);
-                         DeviceTreeFunction.RemoveLoadingItem(currentItem.Children);
+                         if (currentItem != null)
+                         {
+                             DeviceTreeFunction.RemoveLoadingItem(currentItem.Children);
+                         }
                      });
 
                 m_watingDeviceData = false;
@@ -847,9 +859,10 @@ namespace CyveNo.ViewModels
                    () =>
                    {
                        int i = 0;
+                       DispatcherOperation lastOperation = null;
                        foreach (CyveNo.Device.DeviceItem item in organizationDeviceItem.deviceModelList)
                        {
-                           m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据",
+                           m_DispatcherOperation = lastOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据",
                            () =>
                            {
                                bool isPlaying = SetIsPlaying(item);
@@ -871,9 +884,9 @@ namespace CyveNo.ViewModels
                        }
 
                        // 循环做完了数据，主线程失去了继续异步,才会到这一步。进入循环判断IsCheckBoxEnable
-                       while (i != organizationDeviceItem.deviceModelList.Count)
+                       if (lastOperation != null)
                        {
-
+                           lastOperation.Wait();
                        }
 
                        AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke(
