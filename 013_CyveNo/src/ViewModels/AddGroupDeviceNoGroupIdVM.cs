@@ -314,8 +314,8 @@ namespace CyveNo.ViewModels
                         CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(resData, false, TreeViewArea.AddDeviceToLeftDeviceList);
                         // New child regions take their checkbox state and enable state from the
                         // parent node.
-                        cItem.IsCheckBoxEnable = m_currentItem.IsCheckBoxEnable;
-                        cItem.IsChecked = m_currentItem.IsChecked;
+                        cItem.IsCheckBoxEnable = m_currentItem?.IsCheckBoxEnable ?? cItem.IsCheckBoxEnable;
+                        cItem.IsChecked = m_currentItem?.IsChecked ?? cItem.IsChecked;
 
                         _ChildrenRegionList.Add(cItem);
                         //非叶子区域数量创建
@@ -342,7 +342,10 @@ namespace CyveNo.ViewModels
                     CameraItemVM items = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, newResData);
 
                     //获取设备失败后移除加载图片
-                    DeviceTreeFunction.RemoveLoadingItem(items.Children);
+                    if (items != null)
+                    {
+                        DeviceTreeFunction.RemoveLoadingItem(items.Children);
+                    }
 
                 });
 
@@ -386,6 +389,12 @@ namespace CyveNo.ViewModels
                     // i is only incremented inside the UI-thread delegates, so it counts rows
                     // actually added to the tree, not rows queued.
                     int i = 0;
+                    bool aborted = false;
+                    if (m_currentItem == null)
+                    {
+                        m_watingDeviceData = false;
+                        return;
+                    }
                     // 分批增加新数据行，过程分批回应用主线程，避免出现主线程卡顿的视觉效果
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                     {
@@ -401,6 +410,7 @@ namespace CyveNo.ViewModels
                         }, DispatcherPriority.ContextIdle);
                         if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                         {
+                            aborted = true;
                             break;
                         }
                         else
@@ -412,10 +422,11 @@ namespace CyveNo.ViewModels
                    //加载完数据后再显示去加载图片        
                     while(true)
                     {
-                        // The polling thread waits for every queued add before it fixes the
+                        // Unless an add is aborted, the polling thread waits for every queued add
+                        // before it fixes the
                         // placeholder, so the "load more" item ends up after the new rows. For a
                         // page of 20 devices, it checks every 10 ms until i reaches 20.
-                        if (i == organizationDeviceItem.deviceModelList.Count)
+                        if (aborted || i == organizationDeviceItem.deviceModelList.Count)
                         {
                             AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
                             {
@@ -812,7 +823,10 @@ namespace CyveNo.ViewModels
                     var newResData = pArgs as string;
                     CameraItemVM items = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, newResData);
 
-                    DeviceTreeFunction.RemoveLoadingItem(items.Children);
+                    if (items != null)
+                    {
+                        DeviceTreeFunction.RemoveLoadingItem(items.Children);
+                    }
 
                 });
 
@@ -852,6 +866,12 @@ namespace CyveNo.ViewModels
             }, () =>
             {
                 int i = 0;
+                bool aborted = false;
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
 
                 // 分批增加新数据行，过程分批回应用主线程，避免出现主线程卡顿的视觉效果
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
@@ -870,6 +890,7 @@ namespace CyveNo.ViewModels
                     }, DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                     {
+                        aborted = true;
                         break;
                     }
                     else
@@ -881,7 +902,7 @@ namespace CyveNo.ViewModels
                 //加载完数据后再显示去加载图片        
                 while (true)
                 {
-                    if (i == organizationDeviceItem.deviceModelList.Count)
+                    if (aborted || i == organizationDeviceItem.deviceModelList.Count)
                     {
                         AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
                         {
@@ -1090,6 +1111,11 @@ namespace CyveNo.ViewModels
                             }
 
                             CameraItemVM pItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, data.parendId);
+
+                            if (pItem == null)
+                            {
+                                return;
+                            }
 
                             if (m_LeftCheckedDic.ContainsKey(parentId) && m_LeftCheckedDic[parentId].Count > 0)
                             {
