@@ -247,8 +247,8 @@ namespace CyveNo.ViewModels
                     {
                         OrganizationDeviceItem od = item.Value;
                         CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(od, false, TreeViewArea.AddDeviceToLeftDeviceList);
-                        cItem.IsCheckBoxEnable = matchItem.IsCheckBoxEnable;
-                        cItem.IsChecked = matchItem.IsChecked;
+                        cItem.IsCheckBoxEnable = matchItem != null && matchItem.IsCheckBoxEnable;
+                        cItem.IsChecked = matchItem != null && matchItem.IsChecked;
                         childList.Add(cItem);
                         DeviceListCameraList = CyveNo.Function.DeviceTreeFunction.BindReginWithGroupDataList(DeviceListCameraList, cItem);
                     }
@@ -265,7 +265,8 @@ namespace CyveNo.ViewModels
                 {
                     string regionCode = pArgs.ToString();
                     CameraItemVM matchItem = CyveNo.Function.DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, regionCode);
-                    DeviceTreeFunction.RemoveLoadingItem(matchItem.Children);
+                    if (matchItem != null)
+                        DeviceTreeFunction.RemoveLoadingItem(matchItem.Children);
                 });
                 m_watingDeviceData = false;
                 return;
@@ -297,18 +298,24 @@ namespace CyveNo.ViewModels
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据", () => {
-                        bool isPlaying = SetIsPlaying(item);
-                        CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, isPlaying);
-                        cItem.IsChecked = m_currentItem.IsChecked;
-                        cItem.IsCheckBoxEnable = true;
-                        cItem.treeViewArea = TreeViewArea.AddDeviceToLeftDeviceList;
-                        m_currentItem.Children.Add(cItem);
-                        i++;
+                        try
+                        {
+                            bool isPlaying = SetIsPlaying(item);
+                            CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, isPlaying);
+                            cItem.IsChecked = m_currentItem.IsChecked;
+                            cItem.IsCheckBoxEnable = true;
+                            cItem.treeViewArea = TreeViewArea.AddDeviceToLeftDeviceList;
+                            m_currentItem.Children.Add(cItem);
+                        }
+                        finally
+                        {
+                            i++;
+                        }
                     }, System.Windows.Threading.DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                         break;
                 }
-                while (i != organizationDeviceItem.deviceModelList.Count) { };
+                while (System.Threading.Volatile.Read(ref i) != organizationDeviceItem.deviceModelList.Count && (m_DispatcherOperation == null || m_DispatcherOperation.Status != DispatcherOperationStatus.Aborted)) { };
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () => {
                     m_currentItem.IsCheckBoxEnable = true;
                     if (organizationDeviceItem.IsShowLoadMore)
@@ -553,7 +560,8 @@ namespace CyveNo.ViewModels
                 {
                     string regionCode = pArgs.ToString();
                     CameraItemVM matchItem = CyveNo.Function.DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, regionCode);
-                    DeviceTreeFunction.RemoveLoadingItem(matchItem.Children);
+                    if (matchItem != null)
+                        DeviceTreeFunction.RemoveLoadingItem(matchItem.Children);
                 });
                 m_watingDeviceData = false;
                 return;
@@ -585,18 +593,24 @@ namespace CyveNo.ViewModels
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据", () => {
-                        bool isPlaying = SetIsPlaying(item);
-                        CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, isPlaying);
-                        cItem.IsChecked = m_currentItem.IsChecked;
-                        cItem.IsCheckBoxEnable = true;
-                        cItem.treeViewArea = TreeViewArea.AddDeviceToLeftCascadeList;
-                        m_currentItem.Children.Add(cItem);
-                        i++;
+                        try
+                        {
+                            bool isPlaying = SetIsPlaying(item);
+                            CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, isPlaying);
+                            cItem.IsChecked = m_currentItem.IsChecked;
+                            cItem.IsCheckBoxEnable = true;
+                            cItem.treeViewArea = TreeViewArea.AddDeviceToLeftCascadeList;
+                            m_currentItem.Children.Add(cItem);
+                        }
+                        finally
+                        {
+                            i++;
+                        }
                     }, System.Windows.Threading.DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                         break;
                 }
-                while (i != organizationDeviceItem.deviceModelList.Count) { };
+                while (System.Threading.Volatile.Read(ref i) != organizationDeviceItem.deviceModelList.Count && (m_DispatcherOperation == null || m_DispatcherOperation.Status != DispatcherOperationStatus.Aborted)) { };
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () => {
                     m_currentItem.IsCheckBoxEnable = true;
                     if (organizationDeviceItem.IsShowLoadMore)
