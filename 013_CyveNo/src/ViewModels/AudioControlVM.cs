@@ -376,7 +376,7 @@ namespace CyveNo.ViewModels
             try
             {
                 _player.Close();
-                _player.Open(new Uri(path,UriKind.Relative));
+                _player.Open(new Uri(path,UriKind.RelativeOrAbsolute));
                 _player.Play();
                 return true;
             }
