@@ -918,7 +918,7 @@ namespace CyveNo.ViewModels
                         }
                     }
                     //区域下的设备
-                    if (haveDevice == 1)
+                    if (haveDevice == 1 && Current != null)
                     {
 
                         if (aiAbilityType == (int)DATA.NetModel.Types.AIAbilityType.AioT)
@@ -1013,9 +1013,10 @@ namespace CyveNo.ViewModels
                     break;
                 default:
                     Current = CusDeviceMgr.GetOrganizationDeviceItem(Id, TreeNodeLevel, CusDeviceMgr.GetAllOrganizationDevice());
+                    if (Current == null) break;
                     CusDeviceMgr.dtDeviceListBegin = System.DateTime.Now;//记录请求前的时间  
-                    // regionId is null-guarded, but the next line still reads
-                    // Current.LastPageIndex, so a missing item throws there.
+                    // regionId is null-guarded, though a missing item has already ended the
+                    // load above.
                     Param.Add("regionId", Current != null ? Current.regionCode : null);
                     Param.Add("type", TreeType.Personal);
                     Param.Add("pageSize", 50.ToString());
@@ -1151,7 +1152,11 @@ namespace CyveNo.ViewModels
         public void AddIsLoadingChildren()
         {
             // Clear raises a Reset, which Children_CollectionChanged does not dispose, so the old
-            // children are dropped here without being disposed.
+            // children are disposed here before being dropped.
+            foreach (var child in Children)
+            {
+                child.Dispose();
+            }
             Children.Clear();
             var nd = TreeDataManager.Instance().CreatIsLoadingNode(id, treeType);
             Children.Add(nd);
