@@ -97,7 +97,7 @@ namespace CyveNo.ViewModels
                 dExitThread d = new dExitThread(CloseProcess);
                 // Running updater instances are asked to close, and killed if no close message
                 // could be posted, before a fresh one starts.
-                Process[] processes = Process.GetProcessesByName("TY.AutoUpdate.exe");
+                Process[] processes = Process.GetProcessesByName("TY.AutoUpdate");
                 if (processes.Length > 0)
                 {
                     for (int i = 0; i < processes.Length; i++)
