@@ -266,12 +266,15 @@ namespace CyveNo.ViewModels
         private void NotifyLeftListToExpandTree(string deviceCode)
         {
             CameraItemVM preItem = SearchDeviceTree(CameraItemCollection, deviceCode);
-            preItem.IsHighlight = true;  //高亮选中状态
-            preItem.IsSelected = true;
-            ScrollToItemActions?.ForEach(a =>
+            if (preItem != null)
             {
-                a.Invoke(preItem);
-            });
+                preItem.IsHighlight = true;  //高亮选中状态
+                preItem.IsSelected = true;
+                ScrollToItemActions?.ForEach(a =>
+                {
+                    a.Invoke(preItem);
+                });
+            }
             ExpandTree(deviceCode, "1");
         }
 
@@ -366,7 +369,10 @@ namespace CyveNo.ViewModels
                 {
                     string parentId = pArgs.ToString();
                     CameraItemVM item = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, parentId);
-                    DeviceTreeFunction.RemoveLoadingItem(item.Children);
+                    if (item != null)
+                    {
+                        DeviceTreeFunction.RemoveLoadingItem(item.Children);
+                    }
                 });
                 return;
             }
@@ -403,8 +409,14 @@ namespace CyveNo.ViewModels
                 return true;
             }, () =>
             {
-                // Counts items actually added on the UI thread; read by the wait loop below.
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
+                // Counts items actually added on the UI thread.
                 int i = 0;  //所有的线程执行完
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke($"异步加载业务树设备列表数据（{item.deviceName}）", () =>
@@ -418,16 +430,19 @@ namespace CyveNo.ViewModels
                     }, DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null)
                     {
+                        operations.Add(m_DispatcherOperation);
                         if (m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                         {
                             break;
                         }
                     }
                 }
-                // Blocks this worker thread until every queued UI add has run and raised i; if one
-                // is aborted before running, i never reaches the list count and the loop does not
-                // end.
-                while (i != organizationDeviceItem.deviceModelList.Count) { }
+                // Blocks this worker thread until every queued UI add has run, failed or been
+                // aborted.
+                foreach (DispatcherOperation operation in operations)
+                {
+                    operation.Wait();
+                }
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
                 {
                     if (organizationDeviceItem.IsShowLoadMore)
@@ -540,7 +555,7 @@ namespace CyveNo.ViewModels
                 }
 
                 CameraItemVM tempCameraItem = SearchDeviceTree(CameraItemCollection, deviceCode);
-                if (!string.IsNullOrEmpty(tempCameraItem.DisplayName))
+                if (tempCameraItem != null && !string.IsNullOrEmpty(tempCameraItem.DisplayName))
                 {
                     tempCameraItem.IsPlaying = isAdd;
                 }
