@@ -291,7 +291,7 @@ namespace CyveNo.ViewModels
                         {
                             bool isPlaying = SetIsPlaying(item);
                             var cameraItem = Function.TreeDataManager.Instance().CreatDeviceNode(item, isPlaying);
-                            currentItem.Children.Add(cameraItem);
+                            currentItem?.Children.Add(cameraItem);
                         }, DispatcherPriority.ContextIdle);
                     }
                 }
