@@ -158,10 +158,11 @@ namespace CyveNo.ViewModels
 
             if (mapItem != null)
             {
-                // On failure the marker is reset to the device's stored coordinates. Unlike the
-                // success path, no UI refresh or view update is triggered here.
+                // On failure the marker is reset to the device's stored coordinates and the UI
+                // update is forced. Unlike the success path, no view update is triggered here.
                 mapItem.Item1.Location.Longitude = MapStringHelper.ParseToDouble(vm.longitude);
                 mapItem.Item1.Location.Latitude = MapStringHelper.ParseToDouble(vm.latitude);
+                mapItem.Item1.UpdateUILocation();
 
                 MapVm.Latitude = MapStringHelper.ParseToDouble(vm.latitude);
                 MapVm.Longitude = MapStringHelper.ParseToDouble(vm.longitude);
