@@ -1069,6 +1069,7 @@ namespace CyveNo.ViewModels
             {
                 this.CloudStartTime = ConvertLongToTimeStr(seconds);
                 Seek(seconds);
+                m_IsDraggingVideoSilder = false;
             }
             else
             {
