@@ -258,8 +258,8 @@ namespace CyveNo.ViewModels
                         {
                             bool isPlaying = SetIsPlaying(item);
                             var cameraItem = Function.TreeDataManager.Instance().CreatDeviceNode(item, isPlaying);
-                            // Adds directly to the node captured above.
-                            currentItem.Children.Add(cameraItem);
+                            // Adds directly to the node captured above, if it was found.
+                            currentItem?.Children.Add(cameraItem);
                         }, System.Windows.Threading.DispatcherPriority.ContextIdle);
                     }
                 }
