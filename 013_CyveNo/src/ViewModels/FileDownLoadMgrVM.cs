@@ -1451,15 +1451,17 @@ namespace CyveNo.ViewModels
                     }
                     try
                     {
-                        // The lock only guards against other code that also locks
-                        // SumFileModelList. The static queues are read and changed from UI
-                        // handlers and batch tasks without any lock.
+                        // The outer lock guards the waiting list against batch tasks that add
+                        // to it. The inner lock only guards against other code that also locks
+                        // SumFileModelList.
+                        lock (m_QueChooseFileList)
                         lock (this.SumFileModelList)
                         {
-                            // The head of the waiting list is taken first. It is removed only
-                            // after GetFileUrlById has been sent, so an id missing from
-                            // SumFileModelList is logged and stays at the head on every pass.
-                            string fileId = m_QueChooseFileList.First();
+                            // The first waiting id that SumFileModelList holds is taken, so an
+                            // id queued by another instance is left for that instance's worker
+                            // and does not block the ids after it. It is removed only after
+                            // GetFileUrlById has been sent.
+                            string fileId = m_QueChooseFileList.FirstOrDefault(id => SumFileModelList.Any(p => p.ID == id)) ?? m_QueChooseFileList.First();
                             FileDownLoadMgrVMModel model = SumFileModelList.FirstOrDefault(p => p.ID == fileId);
                             if (model != null)
                             {
@@ -1583,7 +1585,8 @@ namespace CyveNo.ViewModels
                 if (!this.IsShownWaitingGif)
                 {
                     // This runs on a background task but reads IsItemChecked and the static
-                    // queues, and calls SetLabelWaiting, without any lock against GotoDownload.
+                    // queues, and calls SetLabelWaiting, without any lock against GotoDownload
+                    // except when adding to the waiting list.
                     if (this.SumFileModelList.Count == 0) return;
                     bool tipsShown = false;
                     for (int i = 0; i < this.SumFileModelList.Count; i++)
@@ -1620,7 +1623,10 @@ namespace CyveNo.ViewModels
                             }
                             else
                             {
-                                m_QueChooseFileList.Add(item.ID);
+                                lock (m_QueChooseFileList)
+                                {
+                                    m_QueChooseFileList.Add(item.ID);
+                                }
                                 this.SetLabelWaiting(item);
                             }
                         }
@@ -1757,6 +1763,7 @@ namespace CyveNo.ViewModels
             DrareTra.Helpers.LogHelper.WriteLog(vm_cloudviewModel.DeviceCode + "-" + vm_cloudviewModel.StartTime + "-" + vm_cloudviewModel.EndTime + "回调获取文件下载URL时间：" + DateTime.Now.TimeOfDay.ToString(), LogType.Warn);
             if (string.IsNullOrWhiteSpace(s_GetFileUrlById.url))
             {
+                FileDownLoadMgrVM.m_QueDowningFileList.Remove(m_QueDowningFileList.FirstOrDefault(p => p.FileID == vm_cloudviewModel.ID));
                 DrareTra.Helpers.LogHelper.WriteLog(vm_cloudviewModel.DeviceCode + "-" + vm_cloudviewModel.StartTime + "-" + vm_cloudviewModel.EndTime + "获取文件下载链接失败！" + "\r\n" + s_GetFileUrlById.code.ToString() + " " + s_GetFileUrlById.msg, LogType.Warn);
                 this.SetImageDownLoadVisable(vm_cloudviewModel, "获取链接失败，请稍后再试！");
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("隐藏LOADING等待", () =>
@@ -1798,10 +1805,11 @@ namespace CyveNo.ViewModels
                 {
                     model.HandleID = handleId;
                 }
-                // When creation fails, the row is reset but the entry stays in
-                // m_QueDowningFileList. This path does not release the slot.
+                // When creation fails, the row is reset and the entry is removed from
+                // m_QueDowningFileList, releasing the slot.
                 if (handleId == 0)
                 {
+                    m_QueDowningFileList.Remove(model);
                     this.SetImageDownLoadVisable(downLoadModel, "创建下载任务失败！");
                 }
                 else
@@ -2051,7 +2059,10 @@ namespace CyveNo.ViewModels
             {
                 // Transcoding runs one file at a time on _bwTalk. The queue is static, so every
                 // instance of this view model shares it.
-                m_QueCompletedFileList.Enqueue(fileDownLoadMgrVMModel);
+                lock (m_QueCompletedFileList)
+                {
+                    m_QueCompletedFileList.Enqueue(fileDownLoadMgrVMModel);
+                }
                 if (!this._bwTalk.IsBusy)
                 {
                     this._bwTalk.RunWorkerAsync();
@@ -2084,7 +2095,11 @@ namespace CyveNo.ViewModels
                         continue;
                     }
                     FileDownLoadMgrVM.m_IsTranCodeCompleted = true;
-                    FileDownLoadMgrVMModel fileDownLoadMgrVMModel = FileDownLoadMgrVM.m_QueCompletedFileList.Dequeue();
+                    FileDownLoadMgrVMModel fileDownLoadMgrVMModel;
+                    lock (FileDownLoadMgrVM.m_QueCompletedFileList)
+                    {
+                        fileDownLoadMgrVMModel = FileDownLoadMgrVM.m_QueCompletedFileList.Dequeue();
+                    }
                     if (fileDownLoadMgrVMModel != null)
                     {
                         string tempFilePath = fileDownLoadMgrVMModel.FilePath + "~" + fileDownLoadMgrVMModel.ID + this.mFileExten;
