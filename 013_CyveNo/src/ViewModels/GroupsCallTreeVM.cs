@@ -426,6 +426,11 @@ namespace CyveNo.ViewModels
             // With a device row selected, this deletes the device's whole group, as the prompt
             // text warns.
             CameraItemVM selectGroup = this.SelectGroup;
+            if (selectGroup == null)
+            {
+                return;
+            }
+
             var input = new Dictionary<string, string>
                             {
                                 { "groupId", string.Join(",", new[] { selectGroup.id }) }
