@@ -757,6 +757,10 @@ namespace CyveNo.ViewModels
         public void UpdateGroup_Click(object sender, RoutedEventArgs e)
         {
             var pItem = SelectItem;
+            if (pItem == null)
+            {
+                return;
+            }
 
             // The dialog gets a copy of the node. If a device is selected, the copy is taken from
             // the group that contains it, so the group name and id are edited.
@@ -805,10 +809,10 @@ namespace CyveNo.ViewModels
         {
             m_haveDelData = false;
             var result = MessageBox_Ext.ShowDelGroupOKCancel("确认删除分组信息？", "删除该分组，将同时删除该分组下的摄像头");
-            if (result != false)
+            var pItem = SelectGroup;
+            if (result != false && pItem != null)
             {
                 m_haveDelData = true;
-                var pItem = SelectGroup;
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 // With a single id, Join returns just that id, in the same comma-list field the
                 // batch delete uses.

@@ -185,6 +185,10 @@ namespace CyveNo.ViewModels
             TalleViaLogHelper.AddTalleViaLogByAction("02030402", "实时视频_我的分组_目录右键_更改签名");
 
             CameraItemVM selectItem = SelectItem;
+            if (selectItem == null)
+            {
+                return;
+            }
             // The default is the selected node itself. If a device is selected, this is replaced
             // by the group whose Children contain it. The dialog gets a clone, so edits there do
             // not touch the tree nodes.
@@ -253,8 +257,12 @@ namespace CyveNo.ViewModels
             {
                 return;
             }
-            m_haveDelData = true;
             var item = SelectGroup;
+            if (item == null)
+            {
+                return;
+            }
+            m_haveDelData = true;
 
             Dictionary<string, string> prm = new Dictionary<string, string>();
             // item.id is a single string, so this sends just that one group id.
