@@ -73,8 +73,8 @@ namespace CyveNo.ViewModels
             double x = gg_lon, y = gg_lat;
             // Treats the coordinate as a polar radius and angle and adds small sinusoidal nudges
             // to each; the 0.0065 and 0.006 shifts are added only after converting back.
-            double z = Math.Sqrt(x * x + y * y) + 0.00002 * Math.Sin(y * pi);
-            double theta = Math.Atan2(y, x) + 0.000003 * Math.Cos(x * pi);
+            double z = Math.Sqrt(x * x + y * y) + 0.00002 * Math.Sin(y * xPi);
+            double theta = Math.Atan2(y, x) + 0.000003 * Math.Cos(x * xPi);
             double bd_lon = z * Math.Cos(theta) + 0.0065;
             double bd_lat = z * Math.Sin(theta) + 0.006;
             return new Location(bd_lat, bd_lon);
@@ -88,11 +88,11 @@ namespace CyveNo.ViewModels
         public static Location bd09_To_Gcj02(double bd_lat, double bd_lon)
         {
             // Undoes gcj02_To_Bd09 step by step: the constant shift comes out first, then the
-            // nudges are subtracted. This uses the same pi as the forward direction, so keep both
+            // nudges are subtracted. This uses the same xPi as the forward direction, so keep both
             // in step.
             double x = bd_lon - 0.0065, y = bd_lat - 0.006;
-            double z = Math.Sqrt(x * x + y * y) - 0.00002 * Math.Sin(y * pi);
-            double theta = Math.Atan2(y, x) - 0.000003 * Math.Cos(x * pi);
+            double z = Math.Sqrt(x * x + y * y) - 0.00002 * Math.Sin(y * xPi);
+            double theta = Math.Atan2(y, x) - 0.000003 * Math.Cos(x * xPi);
             double gg_lon = z * Math.Cos(theta);
             double gg_lat = z * Math.Sin(theta);
             return new Location(gg_lat, gg_lon);
@@ -193,7 +193,7 @@ namespace CyveNo.ViewModels
             Location gcj02_2 = bd09_To_Gcj02(bd09.Latitude, bd09.Longitude);
         }
         /// <summary>
-        /// Used by all the public conversions, including the BD-09 ones. These are mutable public
+        /// Used by the GPS and GCJ-02 offset conversions. These are mutable public
         /// statics, so any assignment changes every result.
         /// </summary>
         public static double pi = 3.1415926535897932384626;
@@ -205,9 +205,8 @@ namespace CyveNo.ViewModels
 
         public const string BAIDU_LBS_TYPE = "bd09ll";
         /// <summary>
-        /// Equals pi*3000/180. This is the angle multiplier used by BD09ToGCJ02, bd_convent_gd and
-        /// gd_convent_bd, and it differs from the plain pi used by bd09_To_Gcj02, so the two BD-09
-        /// paths give different results.
+        /// Equals pi*3000/180. This is the angle multiplier used by BD09ToGCJ02, bd09_To_Gcj02 and
+        /// gcj02_To_Bd09, matching the x_pi used by bd_convent_gd and gd_convent_bd.
         /// </summary>
         private static double xPi = 52.35987755982988;
         private static Location BD09ToGCJ02(Location bdp)
