@@ -262,9 +262,10 @@ namespace CyveNo.ViewModels
                         DeviceMapItems.Remove(d);
                 }
 
-                // When vm came from the top level it is already in devices, so it is removed at
-                // line 484 and then added here, leaving it in the list twice.
-                devices.Add(vm);
+                // When vm came from the top level it is already in devices, so it is added here
+                // only when missing.
+                if (!devices.Contains(vm))
+                    devices.Add(vm);
                 var group = new DevicesGroupMapItemVM();
                 group.Location = new Location(vm.Location.Latitude, vm.Location.Longitude);
                 group.Title = devices.Count.ToString();
