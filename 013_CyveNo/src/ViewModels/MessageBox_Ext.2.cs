@@ -44,14 +44,13 @@ namespace CyveNo.ViewModels
             {
                 frmTipPro frm = new frmTipPro(msg);//创建弹出窗口实例
                 // The close timer is queued before ShowDialog, because ShowDialog blocks until the
-                // window closes. The delay is fixed at 3000 ms and the seconds argument is not
-                // used.
+                // window closes. The delay is taken from the seconds argument.
                 AsyncExecuteUIHelper.AsyncExecuteAwaitTaskUIInvoke($"统一弹窗提示延时自动关闭", () =>
                 {
                     // The null-conditional guards the captured reference; the window may already
                     // have been closed by the user before the timer fires.
                     frm?.Close();
-                }, 3000);//根据窗口标记设置延时关闭
+                }, seconds * 1000);//根据窗口标记设置延时关闭
                 frm.Topmost = true;
                 IsOK = frm.ShowDialog();
             });
