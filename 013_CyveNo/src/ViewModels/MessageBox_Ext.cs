@@ -58,7 +58,7 @@ namespace CyveNo.ViewModels
         /// 显示统一提示,x秒后自动关闭
         /// </summary>
         /// <param name="msg">msg</param>
-        /// <param name="seconds">毫秒</param>
+        /// <param name="seconds">秒</param>
         /// <returns></returns>
         public static bool? Show(string msg, int seconds)
         {
@@ -69,7 +69,7 @@ namespace CyveNo.ViewModels
               {
                   frmTipPro _frmTipPro = new frmTipPro(msg);
 
-                  // Schedules Close 3000 ms out, whatever value is passed in. The null check
+                  // Schedules Close after the given number of seconds. The null check
                   // covers the reference only, not a window the user has already closed.
                   AsyncExecuteUIHelper.AsyncExecuteAwaitTaskUIInvoke
                   (
@@ -79,7 +79,7 @@ namespace CyveNo.ViewModels
                      {
                          _frmTipPro?.Close();
                      }
-                     , 3000
+                     , seconds * 1000
                   );
 
                   _frmTipPro.Topmost = true;
