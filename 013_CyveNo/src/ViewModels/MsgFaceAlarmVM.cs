@@ -359,11 +359,14 @@ namespace CyveNo.ViewModels
             }
             if (pData.code == 0)
             {
-                TotalPage = pData.data.totalPage;
-                PageCount = pData.data.totalCount;
-                // PageSize is overwritten with the server's value, and every later Skip/Take slice
-                // depends on it.
-                PageSize = pData.data.pageSize;
+                if (pData.data != null)
+                {
+                    TotalPage = pData.data.totalPage;
+                    PageCount = pData.data.totalCount;
+                    // PageSize is overwritten with the server's value, and every later Skip/Take
+                    // slice depends on it.
+                    PageSize = pData.data.pageSize;
+                }
                 if (pData.data != null && pData.data.Alarms != null && pData.data.Alarms.Count > 0)
                 {
                     updateFaceList(pData);
@@ -389,7 +392,7 @@ namespace CyveNo.ViewModels
             // Number of pages the cached list now covers, rounded up. For example, 45 cached items
             // with PageSize 20 give 45/20 = 2, plus 1 for the remainder of 5, so 3 pages.
             // NextPageExcute serves pages from the cache while PageIndex is below this number.
-            _numPageByStored = (pData.data.Alarms.Count / PageSize) + (pData.data.Alarms.Count % PageSize > 0 ? 1 : 0);
+            _numPageByStored = ((mSum_MessageList.Count + pData.data.Alarms.Count) / PageSize) + ((mSum_MessageList.Count + pData.data.Alarms.Count) % PageSize > 0 ? 1 : 0);
             foreach (NetDataFaceAIAlarmMessageDto item in pData.data.Alarms)
             {
                 MsgCenterDataItemVM mf = new MsgCenterDataItemVM()
@@ -517,15 +520,19 @@ namespace CyveNo.ViewModels
             S_GetAlarmMsg pData = pArg as S_GetAlarmMsg;
             if (pData.code != 0)
             {
+                m_isCompletedNextSearch = true;
                 EventMgr.TriggerEvent(CyveNo.Event.EventId.MainWindowLoading, false);
                 NetDataCommon.ShowNetMsg(pData);
                 return;
             }
             if (pData.code == 0)
             {
-                TotalPage = pData.data.totalPage;
-                PageCount = pData.data.totalCount;
-                PageSize = pData.data.pageSize;
+                if (pData.data != null)
+                {
+                    TotalPage = pData.data.totalPage;
+                    PageCount = pData.data.totalCount;
+                    PageSize = pData.data.pageSize;
+                }
                 if (pData.data != null && pData.data.Alarms != null && pData.data.Alarms.Count > 0)
                 {
                     updateFaceList(pData);
