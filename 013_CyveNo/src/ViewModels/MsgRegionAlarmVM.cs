@@ -377,8 +377,11 @@ namespace CyveNo.ViewModels
                 {
                     // Server totals drive the pager. Only the first PageSize rows are bound here,
                     // and the rest stay in mSum_MessageList for local paging.
-                    PageCount = json.data.totalCount;
-                    TotalPage = json.data.totalPage;
+                    if (json.data != null)
+                    {
+                        PageCount = json.data.totalCount;
+                        TotalPage = json.data.totalPage;
+                    }
                     BindPageData(mSum_MessageList.Take(PageSize).ToList());
                 });
             }
@@ -492,6 +495,7 @@ namespace CyveNo.ViewModels
             S_GetMsgCenterRegionalMsg json = pArg as S_GetMsgCenterRegionalMsg;
             if (json.code != 0)
             {
+                m_isCompletedNextSearch = true;
                 EventMgr.TriggerEvent(EventId.MainWindowLoading, false);
                 NetDataCommon.ShowNetMsg(json);
                 return;
@@ -517,8 +521,11 @@ namespace CyveNo.ViewModels
                 }
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载下一页区域告警消息列表", () =>
                 {
-                    TotalPage = json.data.totalPage;
-                    PageCount = json.data.totalCount;
+                    if (json.data != null)
+                    {
+                        TotalPage = json.data.totalPage;
+                        PageCount = json.data.totalCount;
+                    }
                     if (json.data != null && json.data.msgList != null && json.data.msgList.Count > 0)
                     {
                         // PageIndex has not advanced yet, so this skip selects the first rows of
@@ -529,7 +536,7 @@ namespace CyveNo.ViewModels
                 });
             }
             // Re-enables next-page requests once any reply has been handled, including an empty
-            // one. The early return on a non-zero code skips this line.
+            // one. The early return on a non-zero code re-enables them before returning.
             m_isCompletedNextSearch = true;
             EventMgr.TriggerEvent(EventId.MainWindowLoading, false);
         }
