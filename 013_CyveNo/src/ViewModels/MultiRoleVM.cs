@@ -102,6 +102,7 @@ namespace CyveNo.ViewModels
             {
                 return;
             }
+            EventMgr.RemoveListener(S_GetUserRoles._ID, MultiRoleVM.instance.CallBackRoleList);
             MultiRoleVM.instance.Dispose();
             MultiRoleVM.instance = null;
         }
