@@ -168,6 +168,7 @@ namespace CyveNo.ViewModels
         private void PatrolGroupPage_Closing(object obj)
         {
             EventMgr.RemoveListener(EventId.NotifyPatrolMyGroupData, BindMyGroupData);
+            EventMgr.RemoveListener(EventId.NotifyMyGroupDataToCtl, RefreshMyGroupData);
             MyGroupDataList.CollectionChanged -= CameraItemCollection_CollectionChanged;
         }
 
@@ -548,6 +549,8 @@ namespace CyveNo.ViewModels
                             IsHighDefinition = true;
                             if (SquaredNum == "16分屏")
                             {
+                                IsStandardDefinition = true;
+                                IsHighDefinition = false;
                                 IsTipChooseDefinition = true;
                             }
                             else
