@@ -520,12 +520,13 @@ namespace CyveNo.ViewModels
         }
 
         /// <summary>
-        /// Removes only the group-data listener and the collection handler. The other two listeners
-        /// added in the constructor stay registered.
+        /// Removes the group-data and group-refresh listeners and the collection handler. The
+        /// patrol-device listener added in the constructor stays registered.
         /// </summary>
         private void PatrolGroupPage_Closing(object obj)
         {
             EventMgr.RemoveListener(EventId.NotifyPatrolMyGroupData, BindMyGroupData);
+            EventMgr.RemoveListener(EventId.NotifyMyGroupDataToCtl, RefreshMyGroupData);
 
             MyGroupDataList.CollectionChanged -= CameraItemCollection_CollectionChanged;
         }
@@ -974,7 +975,8 @@ namespace CyveNo.ViewModels
         {
             CheckBox select = obj as CheckBox;
             string content = select.Content as string;
-            // The two checkboxes act as an exclusive pair: unchecking one selects the other. Only
+            // The two checkboxes act as an exclusive pair: unchecking one selects the other, except
+            // that the 12 and 16 split counts keep standard definition selected. Only
             // "标清" and "高清" contents are handled.
             switch (content)
             {
@@ -993,6 +995,8 @@ namespace CyveNo.ViewModels
                             IsHighDefinition = true;
                             if (SquaredNum == "16分屏" || SquaredNum == "12分屏")
                             {
+                                IsStandardDefinition = true;
+                                IsHighDefinition = false;
                                 IsTipChooseDefinition = true;
                             }
                             else
