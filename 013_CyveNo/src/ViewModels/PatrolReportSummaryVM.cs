@@ -153,6 +153,7 @@ namespace CyveNo.ViewModels
                 // per page give 2 + 1 = 3 pages.
                 int _restAddPage = (PatrolMgr.PatrolLists.Count % win.pagination.PageSize) == 0 ? 0 : 1;
                 TotalPage = PatrolMgr.PatrolLists.Count / win.pagination.PageSize + _restAddPage;
+                PageIndex = 1;
             }
             else
             {
