@@ -502,8 +502,9 @@ namespace CyveNo.ViewModels
                     System.Threading.Tasks.Task.Run(async () =>
                     {
                         var result = await GetRegionDevicesStatus(regionalInvasionItem.DeviceCode);
-                        // result is null when the wait times out, and this line does not check for
-                        // it.
+                        // result is null when the wait times out.
+                        if (result == null)
+                            return;
                         if (result.code != 0)
                         {
                             NetDataCommon.ShowNetMsg(result);
@@ -579,6 +580,8 @@ namespace CyveNo.ViewModels
                             // Blocking on Result is done on a worker task created by CreateTask,
                             // so the UI thread is not held.
                             var result = GetRegionDevicesStatus(regionalInvasionItem.DeviceCode).Result;
+                            if (result == null)
+                                return;
                             if (result.code != 0)
                             {
                                 NetDataCommon.ShowNetMsg(result);
@@ -650,7 +653,8 @@ namespace CyveNo.ViewModels
         {
             // Clearing the key must happen before the request is sent. If it came after, a fast
             // response could be wiped out and the wait below would run until its timeout.
-            CodingHelper.SetCache(_cacheQueryStatusKey, null);
+            string cacheKey = _cacheQueryStatusKey + deviceCode;
+            CodingHelper.SetCache(cacheKey, null);
             Dictionary<string, string> pNetParam = new Dictionary<string, string>();
             pNetParam.Add("deviceCode", deviceCode);
             pNetParam.Add("treeType", Type + "");
@@ -663,10 +667,10 @@ namespace CyveNo.ViewModels
             // Waits until the response handler stores something under the cache key. The cache was
             // cleared first, so an answer left over from an earlier query cannot end the wait. The
             // result is null if nothing arrives within the wait limit.
-            await CodingHelper.WaitForTrue(() => { return CodingHelper.GetCache(_cacheQueryStatusKey) != null; }, 20);
+            await CodingHelper.WaitForTrue(() => { return CodingHelper.GetCache(cacheKey) != null; }, 20);
             // Pop reads the entry and removes it, so the next status query starts from an empty
             // key.
-            return CodingHelper.PopCache(_cacheQueryStatusKey) as S_GetDeviceRelevantState;
+            return CodingHelper.PopCache(cacheKey) as S_GetDeviceRelevantState;
         }
 
         private void OnGetDevicesStatusCallBack(object pArg)
@@ -694,6 +698,7 @@ namespace CyveNo.ViewModels
             {
                 return;
             }
+            string queryCode = null;
             try
             {
                 object[] objList = pArg as object[];
@@ -706,16 +711,16 @@ namespace CyveNo.ViewModels
                 {
                     return;
                 }
-                string queryCode = objList[1].ToString();
+                queryCode = objList[1].ToString();
                 // Storing the result here is what releases the wait in GetRegionDevicesStatus.
-                CodingHelper.SetCache(_cacheQueryStatusKey, result);
+                CodingHelper.SetCache(_cacheQueryStatusKey + queryCode, result);
             }
             catch (Exception er)
             {
                 // On any failure a non-null placeholder is stored so the waiting task stops at
                 // once instead of running to its timeout. The as-cast in GetRegionDevicesStatus
                 // gives null for this type.
-                CodingHelper.SetCache(_cacheQueryStatusKey, new S_GetDeviceStatus());
+                CodingHelper.SetCache(_cacheQueryStatusKey + queryCode, new S_GetDeviceStatus());
             }
         }
 
@@ -812,7 +817,7 @@ namespace CyveNo.ViewModels
         /// <summary>
         /// The cache key is the same string as the event ID used in BindListener and
         /// GetRegionDevicesStatus. The request, the handler and the waiting task all meet on this
-        /// one key.
+        /// key followed by the device code.
         /// </summary>
         private string _cacheQueryStatusKey { get { return S_GetDeviceRelevantState._ID + "EpitomeTimeSearchVM"; } }
 

@@ -459,7 +459,8 @@ namespace CyveNo.ViewModels
         {
             // Clear the slot before sending so the wait below only ends on this request's reply,
             // not a leftover from an earlier one.
-            CodingHelper.SetCache(_cacheQueryStatusKey, null);
+            string cacheKey = _cacheQueryStatusKey + deviceCode;
+            CodingHelper.SetCache(cacheKey, null);
             var sources = new Dictionary<string, string>();
 
             sources.Add("deviceCode", deviceCode);//设备id/国标意
@@ -471,14 +472,15 @@ namespace CyveNo.ViewModels
             HttpMgr.SendPost(S_GetDeviceRelevantState._ID + nameof(RegionSearchVM), S_GetDeviceRelevantState._URL, sources, new object[] { deviceCode });
             // Polls until the callback fills the slot, giving up after the limit of 20. After
             // that, PopCache returns whatever is there and empties the slot for the next query.
-            await DrareTra.Helpers.CodingHelper.WaitForTrue(() => CodingHelper.GetCache(_cacheQueryStatusKey) != null, 20);
-            return CodingHelper.PopCache(_cacheQueryStatusKey) as S_GetDeviceRelevantState;
+            await DrareTra.Helpers.CodingHelper.WaitForTrue(() => CodingHelper.GetCache(cacheKey) != null, 20);
+            return CodingHelper.PopCache(cacheKey) as S_GetDeviceRelevantState;
         }
 
         private void OnGetRegionDevicesStatusCallBack(object pArg)
         {
             if (pArg == null)
                 return;
+            string deviceCode = null;
             try
             {
                 object[] objects = pArg as object[];
@@ -490,15 +492,15 @@ namespace CyveNo.ViewModels
                 S_GetDeviceRelevantState jsonModel = objects[0] as S_GetDeviceRelevantState;
                 if (jsonModel == null)
                     return;
-                string deviceCode = objects[1].ToString();
+                deviceCode = objects[1].ToString();
                 // Setting the slot is what releases the WaitForTrue in GetRegionDevicesStatus.
-                CodingHelper.SetCache(_cacheQueryStatusKey, jsonModel);
+                CodingHelper.SetCache(_cacheQueryStatusKey + deviceCode, jsonModel);
             }
             catch (Exception e)
             {
                 // A non-null value is stored even on failure so the waiting task stops polling
                 // instead of running to the limit.
-                CodingHelper.SetCache(_cacheQueryStatusKey, new S_GetDeviceStatus());
+                CodingHelper.SetCache(_cacheQueryStatusKey + deviceCode, new S_GetDeviceStatus());
 
             }
         }
@@ -517,6 +519,8 @@ namespace CyveNo.ViewModels
                         // Blocking on Result is done inside Task.Run, so the wait doesn't run on
                         // the UI thread.
                         var s_GetDeviceState = GetRegionDevicesStatus(item.DeviceCode).Result;
+                        if (s_GetDeviceState == null)
+                            return;
                         //检查查询设备列表异步调用栈处理结果
                         if (s_GetDeviceState.code != 0)
                         {
@@ -595,6 +599,8 @@ namespace CyveNo.ViewModels
                         AsyncExecuteHelper.CreateTask("时光缩影列表网络回调", () =>
                         {
                             var s_GetDeviceState = GetRegionDevicesStatus(item.DeviceCode).Result;
+                            if (s_GetDeviceState == null)
+                                return;
                             //检查查询设备列表异步调用栈处理结果
                             if (s_GetDeviceState.code != 0)
                             {
@@ -678,8 +684,8 @@ namespace CyveNo.ViewModels
                     Task.Run(() =>
                     {
 
-                        // Convert.ToInt32 on a bool yields 1 for true and 0 for false.
-                        var s_SetNewsSubscription = SetNewsSubscription(item.DeviceCode, Convert.ToInt32(item.IsMsgOrder)).Result;
+                        // The server expects 1 to subscribe and 2 to unsubscribe.
+                        var s_SetNewsSubscription = SetNewsSubscription(item.DeviceCode, item.IsMsgOrder ? 1 : 2).Result;
                         //检查查询设备列表异步调用栈处理结果
                         if (s_SetNewsSubscription.code != 0)
                         {
