@@ -451,6 +451,10 @@ namespace CyveNo.ViewModels
             if (btn != null && btn.DataContext != null)
             {
                 RegionalSettingItem regionSetting = btn.DataContext as RegionalSettingItem;
+                if (m_CurrentRegion != null && m_CurrentRegion.IsShowCanelOKToolBtn && m_CurrentRegion != regionSetting)
+                {
+                    return;
+                }
                 regionSetting.IsShowCanelOKToolBtn = true;
                 regionSetting.IsShowEditDelToolBtn = false;
                 m_CurrentRegion = regionSetting;
