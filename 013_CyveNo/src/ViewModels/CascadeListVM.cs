@@ -318,13 +318,15 @@ namespace CyveNo.ViewModels
         /// <param name="deviceCode"></param>
         void NotifyLeftListToExpandTree(string deviceCode)
         {
-            // The result is used without a null check, so deviceCode is expected to be present in
-            // the tree.
+            // A deviceCode absent from the tree is only expanded, not highlighted or scrolled to.
             CameraItemVM preItem = SearchDeviceTree(CameraItemCusDeviceTree, deviceCode);
-            preItem.IsHighlight = true;
-            preItem.IsSelected = true;
+            if (preItem != null)
+            {
+                preItem.IsHighlight = true;
+                preItem.IsSelected = true;
 
-            ScrollToItemActions?.ForEach(a => a.Invoke(preItem));
+                ScrollToItemActions?.ForEach(a => a.Invoke(preItem));
+            }
 
             // "2" is the tree type used throughout this class for this tree. It also appears in
             // the region requests and in the location filter.
@@ -535,7 +537,7 @@ namespace CyveNo.ViewModels
 
                 // Shows the count as "(online/total)", for example 12 online of 30 gives
                 // "(12/30)". It is set only when both counts are present.
-                if (organizationDeviceItem.onlineDeviceCount != null
+                if (m_currentItem != null && organizationDeviceItem.onlineDeviceCount != null
                     && organizationDeviceItem.deviceCount != null)
                 {
                     m_currentItem.DeviceCountFormat = string.Format("({0}/{1})", organizationDeviceItem.onlineDeviceCount, organizationDeviceItem.deviceCount);
@@ -545,7 +547,13 @@ namespace CyveNo.ViewModels
             },
             () =>
             { 
+                if (m_currentItem == null)
+                {
+                    this.m_watingDeviceData = false;
+                    return;
+                }
                 int i = 0;
+                int queued = 0;
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
                     // Each device is queued as its own ContextIdle dispatcher operation, so the UI
@@ -572,12 +580,12 @@ namespace CyveNo.ViewModels
                             break;
                         }
                     }
+                    queued++;
                 }
 
                 // Blocks this worker thread until every queued UI insertion has run and
-                // incremented i. If the loop above broke on an aborted operation, or an insertion
-                // threw, i never reaches the count and this loop does not end.
-                while (i != organizationDeviceItem.deviceModelList.Count)
+                // incremented i. An aborted operation is not counted in queued.
+                while (i != queued)
                 {
 
                 }
@@ -776,9 +784,9 @@ namespace CyveNo.ViewModels
 
                 var treeItem = SearchDeviceTree(CameraItemCusDeviceTree, deviceCode);
 
-                // SearchDeviceTree's result is dereferenced directly, so deviceCode is assumed to
-                // be in the tree. An item with an empty name is left unchanged.
-                if (!string.IsNullOrEmpty(treeItem.DisplayName))
+                // A deviceCode absent from the tree, or an item with an empty name, is left
+                // unchanged.
+                if (treeItem != null && !string.IsNullOrEmpty(treeItem.DisplayName))
                 {
                     treeItem.IsPlaying = isAdd;
                 }

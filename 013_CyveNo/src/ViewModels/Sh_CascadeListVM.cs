@@ -285,9 +285,12 @@ namespace CyveNo.ViewModels
             // Highlight and select the node, scroll it into view, and then expand the path to it
             // in the tree of type "2".
             var preItem = SearchDeviceTree(CameraItemCusDeviceTree, deviceCode);
-            preItem.IsHighlight = true;
-            preItem.IsSelected = true;
-            ScrollToItemActions?.ForEach(a => a.Invoke(preItem));
+            if (preItem != null)
+            {
+                preItem.IsHighlight = true;
+                preItem.IsSelected = true;
+                ScrollToItemActions?.ForEach(a => a.Invoke(preItem));
+            }
             ExpandTree(deviceCode, "2");
         }
 
@@ -414,14 +417,20 @@ namespace CyveNo.ViewModels
                 {
                     m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCusDeviceTree, mOrganizationDeviceItem.deviceModelList.FirstOrDefault().parentId);
                 }
-                if (mOrganizationDeviceItem.onlineDeviceCount != null && mOrganizationDeviceItem.deviceCount != null)
+                if (m_currentItem != null && mOrganizationDeviceItem.onlineDeviceCount != null && mOrganizationDeviceItem.deviceCount != null)
                 {
                     m_currentItem.DeviceCountFormat = $"({mOrganizationDeviceItem.onlineDeviceCount}/{mOrganizationDeviceItem.deviceCount})";
                 }
                 return true;
             }, () =>
             {
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
                 var count = 0;
+                var queued = 0;
                 foreach (var temp in mOrganizationDeviceItem.deviceModelList)
                 {
                     // Nodes are added one at a time at ContextIdle priority, so the UI keeps
@@ -439,11 +448,12 @@ namespace CyveNo.ViewModels
                     {
                         break;
                     }
+                    queued++;
                 }
                 do
                 {
 
-                } while (count != mOrganizationDeviceItem.deviceModelList.Count);
+                } while (count != queued);
                 // After the page is added, the load-more item is kept at the end if the server
                 // reports more devices. Otherwise it is removed.
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
@@ -618,7 +628,7 @@ namespace CyveNo.ViewModels
                 }
                 var itemdata = SearchDeviceTree(this.CameraItemCusDeviceTree, deviceCode);
                 // The flag is only set on a node that has a display name.
-                if (!string.IsNullOrEmpty(itemdata.DisplayName))
+                if (itemdata != null && !string.IsNullOrEmpty(itemdata.DisplayName))
                 {
                     itemdata.IsPlaying = isAdd;
                 }
@@ -702,14 +712,14 @@ namespace CyveNo.ViewModels
                 switch (searchTreeModel.searchType)
                 {
                     case "目录":
-                        netDataRegionList = GetQueryRegionList(searchTreeModel.searchContent, sortArr).Result;
+                        netDataRegionList = GetQueryRegionList(searchTreeModel.searchContent, sortArr).Result ?? new NetData.CloudEyes.S_QueryRegionList();
                         if (netDataRegionList.data != null && netDataRegionList.data.Count > 0)
                         {
                             isBothNull = false;
                         }
                         break;
                     case "设备":
-                        netDataDeviceList = GetQueryDeviceList(searchTreeModel.searchContent, sortArr).Result;
+                        netDataDeviceList = GetQueryDeviceList(searchTreeModel.searchContent, sortArr).Result ?? new NetData.CloudEyes.S_QueryDeviceList();
 
                         if (netDataDeviceList.data != null && netDataDeviceList.data.Count > 0)
                         {
@@ -717,7 +727,7 @@ namespace CyveNo.ViewModels
                         }
                         break;
                     case "设备码":
-                        netDataSingleDevice = GetQuerySingleDevice(searchTreeModel.searchContent).Result;
+                        netDataSingleDevice = GetQuerySingleDevice(searchTreeModel.searchContent).Result ?? new NetData.CloudEyes.S_QuerySingleDevice();
                         if (netDataSingleDevice.data != null)
                         {
                             isBothNull = false;
