@@ -242,13 +242,16 @@ namespace CyveNo.ViewModels
         /// </summary>
         private void NotifyLeftListToExpandTree(string deviceCode)
         {
-            // The device is assumed to be present in the tree, since preItem is used without a
-            // null check.
+            // The device may be absent from the current tree; it is then only expanded, not
+            // highlighted or scrolled to.
             var preItem = SearchDeviceTree(CameraItemCollection, deviceCode);
 
-            preItem.IsHighlight = true;
-            preItem.IsSelected = true;
-            ScrollToItemActions?.ForEach(a => {a(preItem);});
+            if (preItem != null)
+            {
+                preItem.IsHighlight = true;
+                preItem.IsSelected = true;
+                ScrollToItemActions?.ForEach(a => {a(preItem);});
+            }
             ExpandTree(deviceCode, "1"); //展开树
         }
 
@@ -267,6 +270,11 @@ namespace CyveNo.ViewModels
                 pItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, organizationDeviceItem);
                 pItem?.Children.Clear();
             }));
+
+            if (pItem == null)
+            {
+                return;
+            }
 
             if (organizationDeviceItem?.organizationDeviceModelListDict != null &&
                 organizationDeviceItem.organizationDeviceModelListDict.Count > 0)
@@ -337,7 +345,13 @@ namespace CyveNo.ViewModels
                 return true;
             }, () =>
             {
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
                 var count = 0;
+                var queued = 0;
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
                     mDispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据", () =>
@@ -356,6 +370,7 @@ namespace CyveNo.ViewModels
                     {
                         break;
                     }
+                    queued++;
                 }
 
                 // Waits until every queued UI add has run, because count is only incremented on
@@ -364,7 +379,7 @@ namespace CyveNo.ViewModels
                 do
                 {
                     //wait
-                } while (count != organizationDeviceItem.deviceModelList.Count);
+                } while (count != queued);
 
                 // Either the trailing load-more item is kept for the next page, or it is removed
                 // when the server reports no more.
@@ -583,7 +598,7 @@ namespace CyveNo.ViewModels
                 switch (searchTreeModel.searchType)
                 {
                     case "目录":
-                        regionList = GetQueryRegionList(searchTreeModel.searchContent, sortArr).Result;
+                        regionList = GetQueryRegionList(searchTreeModel.searchContent, sortArr).Result ?? new NetData.CloudEyes.S_QueryRegionList();
                         if (regionList.data != null && regionList.data.Count > 0)
                         {
                             isBothNull = false;
@@ -591,7 +606,7 @@ namespace CyveNo.ViewModels
 
                         break;
                     case "设备":
-                        deviceList = GetQueryDeviceList(searchTreeModel.searchContent, sortArr).Result;
+                        deviceList = GetQueryDeviceList(searchTreeModel.searchContent, sortArr).Result ?? new NetData.CloudEyes.S_QueryDeviceList();
                         if (deviceList.data != null && deviceList.data.Count > 0)
                         {
                             isBothNull = false;
@@ -599,7 +614,7 @@ namespace CyveNo.ViewModels
 
                         break;
                     case "设备码":
-                        device = GetQuerySingleDevice(searchTreeModel.searchContent).Result;
+                        device = GetQuerySingleDevice(searchTreeModel.searchContent).Result ?? new NetData.CloudEyes.S_QuerySingleDevice();
                         if (device.data != null)
                         {
                             isBothNull = false;

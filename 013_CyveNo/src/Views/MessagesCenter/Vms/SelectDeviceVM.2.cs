@@ -348,6 +348,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
             Action actionWait = () =>
             {
                 int i = 0;
+                int queued = 0;
                 //获取分组下设备,一个个显示在业务树上
 
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
@@ -381,12 +382,12 @@ namespace CyveNo.Views.MessagesCenter.Vms
                             break;
                         }
                     }
+                    queued++;
                 }
                 // This loop holds the background thread until every queued addition has run on the
                 // UI thread, so the loading marker is placed only after the last device of this
-                // page is in the tree; if a dispatch was aborted and the loop broke early, i never
-                // reaches the count.
-                while (i != organizationDeviceItem.deviceModelList.Count)
+                // page is in the tree; an aborted dispatch is not counted in queued.
+                while (i != queued)
                 {
 
                 }
@@ -606,6 +607,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
             Action actionWait = () =>
             {
                 int i = 0;
+                int queued = 0;
                 //获取分组下设备,一个个显示在业务树上
 
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
@@ -632,11 +634,12 @@ namespace CyveNo.Views.MessagesCenter.Vms
                             break;
                         }
                     }
+                    queued++;
                 }
                 // Holds the background thread until every queued addition has run, so the loading
                 // marker is handled only after the whole page of devices is bound into the cascade
                 // tree.
-                while (i != organizationDeviceItem.deviceModelList.Count)
+                while (i != queued)
                 {
 
                 }

@@ -554,6 +554,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
            {
                // 开启独立的线程逐步修改树节点项
                int i = 0;
+               int queued = 0;
                foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                {
                    // Each device is queued as its own ContextIdle operation, so the UI can render
@@ -584,10 +585,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
                    {
                        break;
                    }
+                   queued++;
                }
 
                // 等待异步执行结束
-               while (i != organizationDeviceItem.deviceModelList.Count)
+               while (i != queued)
                {
                    Thread.Sleep(10);
                }
@@ -1044,6 +1046,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
             {
                 // 开启独立的线程逐步修改树节点项
                 int i = 0;
+                int queued = 0;
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据", () =>
@@ -1069,10 +1072,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     {
                         break;
                     }
+                    queued++;
                 }
 
                 // 等待异步执行结束
-                while (i != organizationDeviceItem.deviceModelList.Count)
+                while (i != queued)
                 {
                     Thread.Sleep(10);
                 }

@@ -634,6 +634,7 @@ namespace CyveNo.Views.SettingPage.VM
                 //增加几个节点展示后Action才能结束
 
                 int i = 0;
+                int queued = 0;
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载设备树设备列表数据", () =>
@@ -648,9 +649,10 @@ namespace CyveNo.Views.SettingPage.VM
                     {
                         break;
                     }
+                    queued++;
                 }
 
-                while (i != organizationDeviceItem.deviceModelList.Count) ;
+                while (i != queued) ;
 
                 
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
@@ -844,6 +846,7 @@ namespace CyveNo.Views.SettingPage.VM
                 //增加几个节点展示后Action才能结束
                 
                 int i = 0;
+                int queued = 0;
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载组织树设备列表数据", () =>
@@ -856,9 +859,10 @@ namespace CyveNo.Views.SettingPage.VM
                     {
                         break;
                     }
+                    queued++;
                 }
 
-                while (i != organizationDeviceItem.deviceModelList.Count) ;
+                while (i != queued) ;
 
 
 

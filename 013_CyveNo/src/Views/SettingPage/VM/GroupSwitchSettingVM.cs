@@ -745,6 +745,7 @@ namespace CyveNo.Views.SettingPage.VM
                 () =>
                 {
                     int temp = 0;
+                    int queued = 0;
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                     {
                         // Queues one UI operation per device instead of adding all of them at
@@ -765,10 +766,11 @@ namespace CyveNo.Views.SettingPage.VM
                         {
                             break;
                         }
+                        queued++;
                     }
 
                     //防止异步数据填充没有完成
-                    while (temp != organizationDeviceItem.deviceModelList.Count)
+                    while (temp != queued)
                     {
                         Thread.Sleep(10);
                     }
@@ -978,6 +980,7 @@ namespace CyveNo.Views.SettingPage.VM
                 () =>
                 {
                     int temp = 0;
+                    int queued = 0;
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                     {
                         this.m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载组织树设备列表数据", () =>
@@ -995,10 +998,11 @@ namespace CyveNo.Views.SettingPage.VM
                         {
                             break;
                         }
+                        queued++;
                     }
 
                     //防止异步数据填充没有完成
-                    while (temp != organizationDeviceItem.deviceModelList.Count)
+                    while (temp != queued)
                     {
                         Thread.Sleep(10);
                     }
