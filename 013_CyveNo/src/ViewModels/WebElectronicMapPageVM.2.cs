@@ -89,8 +89,7 @@ namespace CyveNo.ViewModels
         /// <param name="obj"></param>
         private void LoadExcute(object obj)
         {
-            // These subscriptions are added on every load. UnloadedExcute removes three of them
-            // but not the NotifyLocateToMapSelectedNode listener.
+            // These subscriptions are added on every load. UnloadedExcute removes all four of them.
             EventMgr.AddListener(EventId.NotifyLocateToMapSelectedNode, LocateTo);
             EventMgr.AddListener(EventId.NotifyElectronicMapPageDeviceDataChanged, ShowDeviceInfoToMap);
             EventMgr.AddListener(EventId.NotifyElectronicMapPageModifyPoint, BeginModifyPointToMap);
@@ -130,6 +129,7 @@ namespace CyveNo.ViewModels
         /// </summary>
         private void UnloadedExcute(object obj)
         {
+            EventMgr.RemoveListener(EventId.NotifyLocateToMapSelectedNode, LocateTo);
             EventMgr.RemoveListener(EventId.NotifyElectronicMapPageDeviceDataChanged, ShowDeviceInfoToMap);
             EventMgr.RemoveListener(EventId.NotifyElectronicMapPageModifyPoint, BeginModifyPointToMap);
             EventMgr.RemoveListener(EventId.CompleteElectronicMapPageModifyPoint, FinishModifyPointToMap);
