@@ -73,6 +73,7 @@ namespace CyveNo.ViewModels
 
         private void UnloadedExcute(object obj)
         {
+            EventMgr.RemoveListener(EventId.NotifyLocateToMapSelectedNode, LocateTo);
             EventMgr.RemoveListener(EventId.NotifyElectronicMapPageDeviceDataChanged, ShowDeviceInfoToMap);
             EventMgr.RemoveListener(EventId.NotifyElectronicMapPageModifyPoint, BeginModifyPointToMap);
             EventMgr.RemoveListener(EventId.CompleteElectronicMapPageModifyPoint, FinishModifyPointToMap);
