@@ -92,6 +92,7 @@ namespace CyveNo.Views.AIServicePackage
                     return;
                 }
 
+                bool loadedAny = false;
                 foreach (var dataItem in res.data)
                 {
                     if (dataItem.Value == null || dataItem.Value.Count == 0)
@@ -101,8 +102,19 @@ namespace CyveNo.Views.AIServicePackage
 
                     // Each non-empty package list is loaded through the UI dispatcher because
                     // LoadPackages adds to the bound collection and sets the indicator.
+                    loadedAny = true;
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("AI列表",
                         async () => { await LoadPackages(dataItem.Value); });
+                }
+
+                if (!loadedAny)
+                {
+                    // No package list had entries, so LoadPackages never runs and the indicator
+                    // is hidden here.
+                    AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("AI列表", () =>
+                    {
+                        IsLoadingVisibility = Visibility.Collapsed;
+                    });
                 }
             }
         }
