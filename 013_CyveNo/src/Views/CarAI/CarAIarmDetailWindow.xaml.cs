@@ -39,6 +39,7 @@ namespace CyveNo.Views.CarAI
        
         private int zoomfactor;
         string m_msgId;             //报警消息
+        bool m_detailPending;
         public CarAlarmDetailWindow(string msgId)
         {
             InitializeComponent();
@@ -99,13 +100,13 @@ namespace CyveNo.Views.CarAI
             if (!string.IsNullOrEmpty(m_msgId))
             {
                 EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_GetCarAlarmMsgDetail._ID, CallBackGetAlarmMsgDetail);
-                EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, CallBackGetMsgDataDetail);
 
                 Dictionary<string, string> dicpara = new Dictionary<string, string>();
                 dicpara.Add("msgId", m_msgId);
                 HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetCarAlarmMsgDetail._ID, IModelDataHandle.NetData.CloudEyes.S_GetCarAlarmMsgDetail._URL, dicpara);
             }
 
+            EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, CallBackGetMsgDataDetail);
             EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo._ID, CallBackDeviceInfo);
         }
 
@@ -125,13 +126,14 @@ namespace CyveNo.Views.CarAI
         #endregion
 
         /// <summary>
-        /// Every listener added in Load is removed here, so a closed window no longer receives
-        /// replies.
+        /// Every listener added in Load is removed here, except the detail-reply listener while a
+        /// paging request is pending; that one is removed when its reply arrives.
         /// </summary>
         private void CarAIarmDetailWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GetCarAlarmMsgDetail._ID, CallBackGetAlarmMsgDetail);
-            EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, CallBackGetMsgDataDetail);
+            if (!m_detailPending)
+                EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, CallBackGetMsgDataDetail);
 
             EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo._ID, CallBackDeviceInfo);
         }
@@ -257,6 +259,7 @@ namespace CyveNo.Views.CarAI
             if (dataModel == null) return;
             // Replies requested by other windows are ignored.
             if ((args[3] as CarAlarmDetailWindow) != this) return;
+            EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, CallBackGetMsgDataDetail);
             MsgMoveModel curRow = args[1] as MsgMoveModel;
             string sortArrStr = args[2] as string;
             int alertType = curRow.MsgType;
@@ -423,6 +426,7 @@ namespace CyveNo.Views.CarAI
                 currrent.featureId = nextData.featureId.ToString();
                 currrent.msg_req_no = nextData.msgReqNo;
                 sortArrStr = BuildSortArrStr(currrent);
+                m_detailPending = true;
                 // Close runs before the request is sent. The reply names this window as its last
                 // argument, and the callback opens the next window from it.
                 Close();
@@ -537,6 +541,7 @@ namespace CyveNo.Views.CarAI
                 currrent.featureId = preData.featureId.ToString();
                 currrent.msg_req_no = preData.msgReqNo;
                 sortArrStr = BuildSortArrStr(currrent);
+                m_detailPending = true;
                 Close();
             }
             else
@@ -563,7 +568,7 @@ namespace CyveNo.Views.CarAI
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             Dictionary<string, string> d = new Dictionary<string, string>();
-            d.Add("id", detailModel.msgId);
+            d.Add("id", detailModel != null ? detailModel.msgId : m_msgId);
             DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.AlroRen.S_SubmitErrorAlert._ID, SubmitErrorAlertCallback);
             DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.AlroRen.S_SubmitErrorAlert._ID, IModelDataHandle.NetData.AlroRen.S_SubmitErrorAlert._URL, d);
         }
