@@ -145,9 +145,12 @@ namespace CyveNo.Views.CarAI
 					this.txtDeviceNameToopTip.Content = alarmDetail.deviceName;
 					this.txtRemark.Text = alarmDetail.remark;
 					this.txtUserName.Text = alarmDetail.userName;
-					// The plate gets a space after its second character; this throws if carNum is
-					// null or shorter than two characters, unlike the length check in Init.
-					this.txtCarNumber.Text = alarmDetail.carNum.Insert(2, " ");
+					// The plate gets a space after its second character; it is skipped when carNum
+					// is null or shorter than two characters.
+					if (alarmDetail.carNum != null && alarmDetail.carNum.Length >= 2)
+					{
+						this.txtCarNumber.Text = alarmDetail.carNum.Insert(2, " ");
+					}
 					// Type 1 is a deny-list alarm; any other value is shown as an unknown vehicle,
 					// and owner and remark are hidden.
 					this.txtType.Text = alarmDetail.type == 1 ? "黑名单告警" : "陌生车辆告警";
