@@ -220,13 +220,13 @@ namespace CyveNo.Views.CarAI.VM
         {
             string text = string.Empty;//提示文本
             int carkeyIndex = -1;
-            if (!string.IsNullOrEmpty(addCarInfo.addCarInfoCarKey.SelectedValue))
+            if (CarNumberVisibility && !string.IsNullOrEmpty(addCarInfo.addCarInfoCarKey.SelectedValue))
             {
                 // The index of the first space in the picked value; -1 means there was no space.
                 carkeyIndex = addCarInfo.addCarInfoCarKey.SelectedValue.IndexOf(" ");
                 CarNumber = addCarInfo.addCarInfoCarKey.SelectedValue.Trim();
             }
-            else
+            else if (CarNumberVisibility)
             {
                 CarNumber = addCarInfo.addCarInfoCarKey.SelectedValue;
             }
