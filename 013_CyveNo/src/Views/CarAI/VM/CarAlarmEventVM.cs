@@ -411,6 +411,7 @@ namespace CyveNo.Views.CarAI.VM
             // paging send empty startTime and endTime values for that device.
             SelectStartTime = "";
             SelectEndTime = "";
+            m_SelectType = 0;
 
             PageIndex = 1;
             // obj must be non-null here; ToString on null throws before any request is sent.
@@ -464,7 +465,7 @@ namespace CyveNo.Views.CarAI.VM
                             var car = new CarAlarmDetailModel
                             {
                                 msgId = item.msgId,
-                                CarNumber = item.carNum.Insert(2, " "),
+                                CarNumber = item.carNum != null && item.carNum.Length >= 2 ? item.carNum.Insert(2, " ") : item.carNum,
                                 DeviceName = item.deviceName,
                                 DeviceCode = item.deviceCode,
                                 AlarmTime = DrareTra.Helpers.DateTimeHelper.ConvertStringToDateTime(item.time).ToString("yyyy-MM-dd HH:mm:ss"),
