@@ -80,6 +80,8 @@ namespace CyveNo.Views.CarAI.VM
             if (mGrid == null)
                 return;
             var item = mGrid.SelectedItem as CarSettingModel;
+            if (item == null)
+                return;
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("deviceCode", item.UID);
             param.Add("type", "1");
@@ -96,6 +98,8 @@ namespace CyveNo.Views.CarAI.VM
             if (mGrid == null)
                 return;
             var item = mGrid.SelectedItem as CarSettingModel;
+            if (item == null)
+                return;
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("deviceCode", item.UID);
             // The device code is passed with the request so CallBackGetCarSwitch can find the

@@ -170,9 +170,10 @@ namespace CyveNo.Views.FaceAI.VM
             if (dataGrid != null)
             {
                 FaceSettingModel model = dataGrid.SelectedItem as FaceSettingModel;
+                if (model == null)
+                    return;
                 //获取设备在线状态
                 Dictionary<string, string> paras = new Dictionary<string, string>();
-                // SelectedItem is not checked for null, so this needs a selected row.
                 paras.Add("deviceCode", model.UID);
                 paras.Add("type", "1");
                 // The "FaceSettingVM" suffix on the id and the trailing "2" tag this request;
@@ -187,6 +188,8 @@ namespace CyveNo.Views.FaceAI.VM
             if (dataGrid != null)
             {
                 FaceSettingModel model = dataGrid.SelectedItem as FaceSettingModel;
+                if (model == null)
+                    return;
                 // Loading is hidden again in CallBackGetFaceControlList when the reply arrives.
                 LoadingVisiable = Visibility.Visible;
                 //配置设置按钮 人脸布控设置配置数据
