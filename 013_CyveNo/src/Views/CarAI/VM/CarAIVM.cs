@@ -21,14 +21,15 @@ namespace CyveNo.Views.CarAI.VM
                 {
 
                     // The main window's shared state is looked up on first use; if the cast or
-                    // DataContext gives null, the next line throws.
+                    // DataContext gives null, the tab is not copied.
                     MyBase = ((Application.Current.MainWindow as RalleRel).DataContext as MainWindowVM)
                         ?.CommonBase;
                 }
 
 
                 // The tab is copied to shared state so other screens can read which tab is open.
-                MyBase.SelectedCarAITab = _selectedTab;
+                if (MyBase != null)
+                    MyBase.SelectedCarAITab = _selectedTab;
                 OnPropertyChanged(() => SelectedTab);
             }
         }

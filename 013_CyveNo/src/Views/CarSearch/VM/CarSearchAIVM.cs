@@ -38,7 +38,8 @@ namespace CyveNo.Views.CarSearch.VM
                     MyBase = (((RalleRel)System.Windows.Application.Current.MainWindow).DataContext as CyveNo.VM.MainWindowVM)?.CommonBase;
                 }
                 // Stores the tab in the main window state so it outlives this view model.
-                MyBase.SelectedCarSearchTab = _selectedTab;
+                if (MyBase != null)
+                    MyBase.SelectedCarSearchTab = _selectedTab;
                 OnPropertyChanged(() => SelectedTab);
             }
         }

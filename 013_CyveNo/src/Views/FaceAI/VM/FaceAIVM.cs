@@ -22,11 +22,12 @@ namespace CyveNo.Views.FaceAI.VM
                 // with a MainWindowVM DataContext, otherwise the cast throws or yields null.
                 if (MyBase == null)
                 {
-                    MyBase = (((RalleRel)System.Windows.Application.Current.MainWindow).DataContext as CyveNo.VM.MainWindowVM).CommonBase;
+                    MyBase = (((RalleRel)System.Windows.Application.Current.MainWindow).DataContext as CyveNo.VM.MainWindowVM)?.CommonBase;
                 }
                 // Mirrors the tab index into the shared base so other screens see the current face
                 // tab.
-                MyBase.SelectedFaceAITab = _selectedTab;
+                if (MyBase != null)
+                    MyBase.SelectedFaceAITab = _selectedTab;
                 this.OnPropertyChanged(() => this.SelectedFaceTab);
             }
         }

@@ -28,7 +28,8 @@ namespace CyveNo.Views.PassengerStatistics.VM
                     MyBase = mainWindowVM?.CommonBase;
                 }
 
-                MyBase.SelectedPatrolTab = _selectedTab;
+                if (MyBase != null)
+                    MyBase.SelectedPatrolTab = _selectedTab;
                 OnPropertyChanged(() => SelectedTab);
             }
             get { return _selectedTab; }

@@ -43,7 +43,8 @@ namespace CyveNo.Views.Patrol.VM
 
                 // Mirroring the tab to CommonBase lets ShowAlarmMessageCallBack read the current
                 // patrol tab.
-                MyBase.SelectedPatrolTab = _selectedTab;
+                if (MyBase != null)
+                    MyBase.SelectedPatrolTab = _selectedTab;
                 this.OnPropertyChanged(() => SelectedTab);
             }
 

@@ -27,7 +27,8 @@ namespace CyveNo.Views.RegionalInvasion.VM
                 }
                 // The selected tab is also stored on the shared common base for other screens to
                 // read.
-                MyBase.SelectedCarAITab = _selectedTab;
+                if (MyBase != null)
+                    MyBase.SelectedCarAITab = _selectedTab;
                 OnPropertyChanged(() => SelectedTab);
             }
         }
