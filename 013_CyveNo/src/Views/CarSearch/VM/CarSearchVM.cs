@@ -215,9 +215,8 @@ namespace CyveNo.Views.CarSearch.VM
             }                
             else return;
             // The cursor is cleared once it has been read, so a second scroll notification before
-            // the reply arrives finds an empty list and sends an empty sortArr instead of the same
-            // cursor twice.
-            SortArr.Clear();
+            // the reply arrives finds no cursor and sends nothing instead of the same cursor twice.
+            SortArr = null;
             dictionary.Add("sortArr",sortArry);
             // m_SelectDeviceCode is set only after a camera search has been sent. While it is null
             // or empty, scrolling sends no request.
