@@ -101,6 +101,10 @@ namespace CyveNo.Views.CascadeTreeView
         private void TreeViewReginWithGroup_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             CameraItemVM item = (sender as System.Windows.Controls.TreeView).SelectedValue as CameraItemVM;
+            if (item == null)
+            {
+                return;
+            }
             // A camera node (type 3) plays only while convergeNum is not negative. Otherwise the
             // count tip is shown and the node is neither expanded nor played.
             if (item.TreeNodeType == 3 && IModelDataHandle.RunData.RunDataMgr.convergeNum < 0)
@@ -134,6 +138,7 @@ namespace CyveNo.Views.CascadeTreeView
                 // A disabled node gets the count tip instead of a menu.
                 if (selectTemp != null && selectTemp.isDisable == 1)
                 {
+                    tempTemp.ContextMenu = null;
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("检查视频汇聚路数提示", () =>
                     {
                         TipWindow.CheckDeviceCountTip checkDeviceCount = new TipWindow.CheckDeviceCountTip(IModelDataHandle.RunData.RunDataMgr.convergeNum);
