@@ -118,6 +118,7 @@ namespace CyveNo.Views.CascadeTreeView
                 // A disabled node shows the count tip instead of a menu.
                 if (selectTemp != null && selectTemp.isDisable == 1)
                 {
+                    tempTemp.ContextMenu = null;
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("检查视频汇聚路数提示", () =>
                     {
                         TipWindow.CheckDeviceCountTip checkDeviceCount = new TipWindow.CheckDeviceCountTip(IModelDataHandle.RunData.RunDataMgr.convergeNum);

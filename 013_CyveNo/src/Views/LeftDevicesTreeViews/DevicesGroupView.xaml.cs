@@ -137,6 +137,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
 
                 //判断是否超过汇聚路数
                 if (this.VM.SelectItem?.isDisable == 1) {
+                    node.ContextMenu = null;
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("检查视频汇聚路数提示", () => {
                         TipWindow.CheckDeviceCountTip delWindow = new TipWindow.CheckDeviceCountTip(IModelDataHandle.RunData.RunDataMgr.convergeNum);
                         delWindow.ShowDialog();
