@@ -2304,7 +2304,9 @@ namespace CyveNo.Views.MultiLivePlay
                 PrePageVis(true);
                 #endregion
             }
-            // The new source is stored on the controller and also passed to RunLoadLive below.
+            // The running batch is cancelled; the new source is stored on the controller and also
+            // passed to RunLoadLive below.
+            MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay?.Cancel();
             MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay = new CancellationTokenSource();
             CancellationTokenSource cancellationTokenSource = MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay;
 

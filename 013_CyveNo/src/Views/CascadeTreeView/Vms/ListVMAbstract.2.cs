@@ -328,6 +328,7 @@ namespace CyveNo.Views.CascadeTreeView.Vms
             int capcity = MultiLivePlayersCtr.Current.Mode;
             // A fresh token source replaces the shared one; the loop captures this instance
             // locally, so cancelling an older one no longer affects this batch.
+            MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay?.Cancel();
             MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay = new CancellationTokenSource();
             var cancellationTokenSourceByFastPlay = MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay;
 
