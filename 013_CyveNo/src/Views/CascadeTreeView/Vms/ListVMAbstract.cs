@@ -280,7 +280,7 @@ namespace CyveNo.Views.CascadeTreeView.Vms
                     nextItem.FirstClick = true;
 
                     //判断视频窗口是否已经打开了播放
-                    VlcPlayerBlockItemVM OldVlcItem = MultiLivePlayersCtr.VlcPlayerBlockItems.SingleOrDefault(p => p.PlayInfo?.uid == SelectedValue.id); ;
+                    VlcPlayerBlockItemVM OldVlcItem = MultiLivePlayersCtr.VlcPlayerBlockItems.FirstOrDefault(p => p.PlayInfo?.uid == SelectedValue.id); ;
                     if (OldVlcItem != null)
                     {
                         MessageBox_Ext.Show($"设备【{OldVlcItem.PlayInfo?.currentDevice}】已在第{OldVlcItem.Id + 1}视窗中打开");
@@ -1127,9 +1127,9 @@ namespace CyveNo.Views.CascadeTreeView.Vms
             }
 
 
-            // Each fast play puts a fresh token source on the shared controller. RunLoadLive and
-            // the loop below hold this local reference, so they are not affected if a later fast
-            // play replaces it.
+            // Each fast play cancels the batch still running and puts a fresh token source on the
+            // shared controller. RunLoadLive and the loop below hold this local reference.
+            MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay?.Cancel();
             MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay = new CancellationTokenSource();
 
             var cancellationTokenSourceByFastPlay =
@@ -1306,6 +1306,7 @@ namespace CyveNo.Views.CascadeTreeView.Vms
             int blockNum = MultiTvWallManager<IBlockGridItemSelector>.Instance.AvailableBlockCount();
 
             //播放视频
+            MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay?.Cancel();
             MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay = new CancellationTokenSource();
             var cancellationTokenSourceByFastPlay =
                 MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay;

@@ -136,9 +136,8 @@ namespace CyveNo.Views.ShareTreeView.Vms
                     return;
                 }
             }
-            // SingleOrDefault throws InvalidOperationException if more than one player window
-            // holds this uid.
-            var device = MultiLivePlay.MultiLivePlayersCtr.VlcPlayerBlockItems.SingleOrDefault((p) => p.PlayInfo?.uid == SelectedValue.id);
+            // The first player window that holds this uid is reported.
+            var device = MultiLivePlay.MultiLivePlayersCtr.VlcPlayerBlockItems.FirstOrDefault((p) => p.PlayInfo?.uid == SelectedValue.id);
             if (device != null)
             {
                 // Window Id is zero-based and shown one-based, so Id 0 reads as window 1.
