@@ -277,7 +277,7 @@ namespace CyveNo.Views.CascadeTreeView
                     nodeType = selectItem.TreeNodeType;
                 ContextMenu contextMenu = new ContextMenu();
 
-                string currentPage = VM.MyBase.CurrentPage;
+                string currentPage = VM.MyBase?.CurrentPage;
                 switch (nodeType)
                 {
                     // Directory nodes get only the two refresh items. The logged action code

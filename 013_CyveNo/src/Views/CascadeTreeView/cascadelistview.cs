@@ -275,9 +275,9 @@ namespace CyveNo.Views.CascadeTreeView
                     type_flag = cameraItemVM.TreeNodeType;
                 }
                 ContextMenu contextMenu = new ContextMenu();
-                // This is read before the VM.MyBase null checks below. A null MyBase throws here,
-                // the catch logs it, and no new menu is set.
-                string FuncPageName = VM.MyBase.CurrentPage;
+                // This is read before the VM.MyBase null checks below, and is null when MyBase
+                // is null.
+                string FuncPageName = VM.MyBase?.CurrentPage;
                 switch (type_flag)
                 {
                     case (int)DeviceTypeEnum.Root:

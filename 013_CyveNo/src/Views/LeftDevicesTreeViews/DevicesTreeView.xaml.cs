@@ -144,7 +144,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 // A fresh menu is built on every right click and replaces the tree's ContextMenu,
                 // so entries never pile up.
                 ContextMenu cmSearch = new ContextMenu();
-                string currenPage = VM.MyBase.CurrentPage;
+                string currenPage = VM.MyBase?.CurrentPage;
 
                 switch (TreeNodeType)
                 {
