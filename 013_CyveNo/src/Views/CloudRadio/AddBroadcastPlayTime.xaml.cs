@@ -265,7 +265,7 @@ namespace CyveNo.Views.CloudRadio
         /// <param name="e"></param>
         private void add_Click(object sender, RoutedEventArgs e)
         {
-            if (startTime == DateTime.MinValue || endTime == DateTime.MinValue)
+            if (startTime == DateTime.MinValue || endTime == DateTime.MinValue || clicktimes == 1)
             {
                 MessageBox_Ext.Show("时间范围选择错误");
                 DetermineBtn.IsEnabled = true;
