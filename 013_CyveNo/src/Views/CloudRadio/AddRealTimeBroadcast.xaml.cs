@@ -37,6 +37,8 @@ namespace CyveNo.Views.CloudRadio
             // Must be assigned before the next line, because VM is read back from DataContext.
             this.VM = new AddRealTimeBroadcastVM(this);
             this.VM.WindowLoad_Excute(null);
+            // Closing is handled by UserControl_Unloaded on the UI thread.
+            System.GC.SuppressFinalize(this);
         }
 
         ~AddRealTimeBroadcast()
