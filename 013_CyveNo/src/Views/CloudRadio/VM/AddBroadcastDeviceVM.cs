@@ -511,9 +511,11 @@ namespace CyveNo.Views.CloudRadio.VM
                             m_LeftCheckedDic[id].Add(paras);
 
                             // gNode is looked up in the top level of CameraList only, so parendId
-                            // must be a top-level group id. It is dereferenced without a null
-                            // check here.
+                            // must be a top-level group id. When no such group is found, nothing
+                            // more is done here.
                             CameraItemVM gNode = CameraList.Where(t => t.id == paras.parendId).FirstOrDefault();
+                            if (gNode == null)
+                                return;
                             if (m_LeftCheckedDic[id].Count > 0)
                             {
                                 if (!gNode.IsChecked)
