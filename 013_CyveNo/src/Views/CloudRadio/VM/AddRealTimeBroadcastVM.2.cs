@@ -375,6 +375,15 @@ namespace CyveNo.Views.CloudRadio.VM
             // Cancelling only sets the pending flag. The worker notices it on its next loop pass.
             if (_bwTalk.IsBusy)
                 _bwTalk.CancelAsync();
+
+            m_LoaclRecordTimer.Change(Timeout.Infinite, m_TimerSpan);
+
+            if (!string.IsNullOrEmpty(m_sid))
+            {
+                int v = AudioCloudClientSDK.stop_current_live_sesssion(m_sid);
+                LogHelper.WriteLog($"stop_current_live_sesssion 返回：{v}", LogType.DEBUG);
+                m_sid = "";
+            }
         }
 
         private void AddListener()
@@ -614,6 +623,11 @@ namespace CyveNo.Views.CloudRadio.VM
         {
             try
             {
+                if (_audioIn != null)
+                {
+                    _audioIn.Dispose();
+                    _audioIn = null;
+                }
                 _audioIn = new AudioIn(AudioIn.Devices[0], 8000, 16, 1);
                 return true;
             }
@@ -892,9 +906,9 @@ namespace CyveNo.Views.CloudRadio.VM
             }
 
             S_GetBcList dataModel = pArg as S_GetBcList;
-            // A null data or bcList returns before the error code is checked, so no error message
-            // is shown in that case.
-            if(dataModel.data == null || dataModel.data.bcList==null)
+            // A successful reply with no data or bcList returns here; an error code goes on to
+            // its message below.
+            if(dataModel.code == 0 && (dataModel.data == null || dataModel.data.bcList==null))
             {
                 return ;
             }
@@ -936,7 +950,10 @@ namespace CyveNo.Views.CloudRadio.VM
                     // before the first device is opened again. The upload worker picks up the
                     // replaced _audioIn on its next pass.
                     Thread.Sleep(1000);
+                    var oldAudioIn = _audioIn;
                     _audioIn = new AudioIn(AudioIn.Devices[0], 8000, 16, 1);
+                    if (oldAudioIn != null)
+                        oldAudioIn.Dispose();
                 }
             });
         }
@@ -944,7 +961,7 @@ namespace CyveNo.Views.CloudRadio.VM
         #region  查询在线设备列表
         private void GetDeviceList(string sid)
         {
-            if (deviceQueryCallback == null)
+            if (deviceQueryCallback == null || deviceQueryCallback.Target != this)
             {
                 deviceQueryCallback = new AudioCloudClientSDK.cb_session_device_data(QueryCallback);
             }
