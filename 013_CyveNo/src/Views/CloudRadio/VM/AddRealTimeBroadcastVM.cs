@@ -445,6 +445,15 @@ namespace CyveNo.Views.CloudRadio.VM
             // Listeners are removed first so late server replies do not refill the lists being
             // cleared.
             RemoveListener();
+            m_LoaclRecordTimer.Change(-1, m_TimerSpan);
+            if (!string.IsNullOrEmpty(m_sid))
+            {
+                CloseGourpCallExcute(null);
+                int err = AudioCloudClientSDK.stop_current_live_sesssion(m_sid);
+                LogHelper.WriteLog(string.Format("stop_current_live_sesssion 返回：{0}", err));
+                m_sid = "";
+                EventMgr.TriggerEvent(EventId.NotifyLockPreViewControl, true);//解锁实时预览界面
+            }
             RealTimeBroadcastModelList.Clear();
             TalkingDevice.Clear();
 
@@ -689,11 +698,21 @@ namespace CyveNo.Views.CloudRadio.VM
             return 1;
         }
 
+        private void ReplaceAudioIn()
+        {
+            AudioIn old = _audioIn;
+            _audioIn = new AudioIn(AudioIn.Devices[0], 8000, 16, 1);
+            if (old != null)
+            {
+                old.Dispose();
+            }
+        }
+
         private bool IsSuccessSetAudio()
         {
             try
             {
-                _audioIn = new AudioIn(AudioIn.Devices[0], 8000, 16, 1);
+                ReplaceAudioIn();
                 return true;
             }
             catch (Exception ex)
@@ -1029,11 +1048,10 @@ namespace CyveNo.Views.CloudRadio.VM
                         {
                             if (item != null)
                             {
-                                // Devices with sendStatus 3 and occupyStatus not 1 are skipped.
-                                // Every other entry marks its device as not talking. For example,
-                                // occupyStatus 1 gets the message "已占用", and sendStatus 4 with
-                                // occupyStatus 2 gets an empty message.
-                                if (!(item.sendStatus == 3 && item.occupyStatus != 1))
+                                // Devices with sendStatus 3 or occupyStatus 1 are marked as not
+                                // talking; other entries are skipped. occupyStatus 1 gets the
+                                // message "已占用", otherwise sendStatus 3 gets "下发失败".
+                                if (item.sendStatus == 3 || item.occupyStatus == 1)
                                 {
                                     SetTalkStatus(1, item.deviceCode, item.occupyStatus == 1 ? "已占用" : (item.sendStatus == 3 ? "下发失败" : ""));
                                 }
@@ -1179,7 +1197,7 @@ namespace CyveNo.Views.CloudRadio.VM
             }
             var dataModel = pArg as S_GetBcList;
 
-            if (dataModel.data == null || dataModel.data.bcList == null)
+            if (dataModel.code == 0 && (dataModel.data == null || dataModel.data.bcList == null))
             {
                 return;
             }
@@ -1215,7 +1233,7 @@ namespace CyveNo.Views.CloudRadio.VM
                 if (AudioIn.Devices.Length > 0)
                 {
                     Thread.Sleep(1000);
-                    _audioIn = new AudioIn(AudioIn.Devices[0], 8000, 16, 1);
+                    ReplaceAudioIn();
                 }
             });
         }
@@ -1224,9 +1242,9 @@ namespace CyveNo.Views.CloudRadio.VM
 
         private void GetDeviceList(string sid)
         {
-            // The query delegate is created once and kept in a static field so it stays alive
-            // while the SDK can still call it.
-            if (deviceQueryCallback == null)
+            // The query delegate is kept in a static field so it stays alive while the SDK can
+            // still call it; it is made again when it targets an earlier instance.
+            if (deviceQueryCallback == null || deviceQueryCallback.Target != this)
             {
                 deviceQueryCallback = QueryCallback;
             }
