@@ -389,10 +389,11 @@ namespace CyveNo.Views.CloudRadio.VM
             }
 
             S_GetMediaList dataModel = pArg as S_GetMediaList;
-            if (dataModel.data == null || dataModel.data.mediaList == null)
+            if (dataModel.code == 0 && (dataModel.data == null || dataModel.data.mediaList == null))
             {
-                // A response without data or mediaList empties the current list.
-                MediaFileAudit.Clear();
+                // A successful response without data or mediaList empties the current list.
+                MediaFileAudit = new List<Models.DataModel.CloudRadio.MediaFile.MediaFileListModel>();
+                OnPropertyChanged(() => MediaFileAudit);
                 return;
             }
 

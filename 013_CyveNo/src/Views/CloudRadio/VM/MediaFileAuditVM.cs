@@ -403,11 +403,12 @@ namespace CyveNo.Views.CloudRadio.VM
                
                 var dataModel = pArg as S_GetMediaList;
 
-                // A payload with no data or no list clears the rows and returns before the result
-                // code is checked. In that case no message is shown.
-                if(dataModel.data == null || dataModel.data.mediaList == null)
+                // A successful payload with no data or no list clears the rows; an error code goes
+                // on to its message below.
+                if(dataModel.code == 0 && (dataModel.data == null || dataModel.data.mediaList == null))
                 {
-                    MediaFileAudit.Clear();
+                    MediaFileAudit = new List<MediaFileListModel>();
+                    OnPropertyChanged(() => MediaFileAudit);
                     return; 
                 }
 
