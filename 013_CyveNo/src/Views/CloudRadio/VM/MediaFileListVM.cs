@@ -193,9 +193,8 @@ namespace CyveNo.Views.CloudRadio.VM
             bool? bconfirm = MessageBox_Ext.ShowDelGroupOKCancel(
                 "确认删除该媒体文件",
                 "确认删除该媒体文件后将无法恢复，请谨慎操作。");
-            // Only an explicit false cancels. A null result from the dialog still sends the
-            // request.
-            if (bconfirm is false)
+            // Only an explicit true sends the request. A null result from the dialog cancels.
+            if (bconfirm != true)
                 return;
             MediaFileListModel selectItem = obj as MediaFileListModel;
             Dictionary<string, string> mediaAuditPoraData = new Dictionary<string, string>();
@@ -397,11 +396,6 @@ namespace CyveNo.Views.CloudRadio.VM
             if (pArg == null)
                 return;
             S_GetMediaList dataModel = pArg as S_GetMediaList;
-            if (dataModel.data == null || dataModel.data.mediaList == null)
-            {
-                MediaFileList.Clear();
-                return;
-            }
             AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("获取媒体文件列表回调", () =>
             {
                 if (dataModel.code != 0)
@@ -414,6 +408,12 @@ namespace CyveNo.Views.CloudRadio.VM
                     {
                         NetDataCommon.ShowNetMsg(pArg);
                     }
+                    return;
+                }
+                if (dataModel.data == null || dataModel.data.mediaList == null)
+                {
+                    MediaFileList = new List<MediaFileListModel>();
+                    OnPropertyChanged(() => MediaFileList);
                     return;
                 }
                 List<MediaFileListModel> meList = new List<MediaFileListModel>();
