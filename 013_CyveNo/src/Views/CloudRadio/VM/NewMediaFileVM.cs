@@ -816,6 +816,13 @@ namespace CyveNo.Views.CloudRadio.VM
             {
                 m_cloudRadioPlayer.player.stop();
             }
+            m_LoaclRecordTimer?.Change(Timeout.Infinite, m_TimerSpan);
+            m_LoaclRecordTimer?.Dispose();
+            if (IsCloudRadioLocalRecordEnable)
+            {
+                CloudRadioWaveInHelper.StopGetAudioData();
+                IsCloudRadioLocalRecordEnable = false;
+            }
             EventMgr.RemoveListener(EventId.WindowCloing, WindowCloing);
             EventMgr.RemoveListener(S_GetMediaInfo._ID, CallBackGetMediaFileDetail);
             EventMgr.RemoveListener(S_CloudRadioGetUrl._ID, CallBackGetUrl);
@@ -1138,11 +1145,11 @@ namespace CyveNo.Views.CloudRadio.VM
             }
             else if (ischecked == false)
             {
-                // The player is stopped only if it is actually playing. This avoids a stop call on
-                // an idle player.
-                if (!m_IsPlayerStop)
+                // The player is stopped only if it is actually playing or paused. This avoids a stop
+                // call on an idle player.
+                m_LoaclRecordTimer.Change(Timeout.Infinite, m_TimerSpan);
+                if (!m_IsPlayerStop || m_cloudRadioPlayer.player.playState == WMPPlayState.wmppsPaused)
                 {
-                    m_LoaclRecordTimer.Change(Timeout.Infinite, m_TimerSpan);
                     m_cloudRadioPlayer.player.stop();
                 }
                 if (IsLocalRecordPlaying)
