@@ -397,7 +397,7 @@ namespace CyveNo.Views.CloudRadio.VM
             }
             var dataModel = pArg as IModelDataHandle.NetData.CloudEyes.S_GetMediaList;
 
-            if (dataModel.data == null || dataModel.data.mediaList == null )
+            if (dataModel.code == 0 && (dataModel.data == null || dataModel.data.mediaList == null ))
             {
                 return;
             }

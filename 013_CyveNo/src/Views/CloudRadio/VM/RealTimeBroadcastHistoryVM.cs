@@ -184,9 +184,15 @@ namespace CyveNo.Views.CloudRadio.VM
             TalleViaLogHelper.AddTalleViaLog(null, "157000", "", "pc_AIcenter_cloudAudio_liveList_details");
             if (dataGrid != null)
             {
-                // The loading indicator stays visible until CallBackGetRealBCDetail runs.
+                // The loading indicator stays visible until CallBackGetRealBCDetail runs, or is
+                // hidden at once when no row is selected.
                 LoadingVisiable = Visibility.Visible;
                 RealTimeBroadcastHistoryModel realTimeBroadcastHistoryModel = dataGrid.SelectedItem as RealTimeBroadcastHistoryModel;
+                if (realTimeBroadcastHistoryModel == null)
+                {
+                    LoadingVisiable = Visibility.Collapsed;
+                    return;
+                }
 
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("taskId", realTimeBroadcastHistoryModel.TaskId);
@@ -201,6 +207,11 @@ namespace CyveNo.Views.CloudRadio.VM
             {
                 LoadingVisiable = Visibility.Visible;
                 RealTimeBroadcastHistoryModel realTimeBroadcastHistoryModel = dataGrid.SelectedItem as RealTimeBroadcastHistoryModel;
+                if (realTimeBroadcastHistoryModel == null)
+                {
+                    LoadingVisiable = Visibility.Collapsed;
+                    return;
+                }
 
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("taskId", realTimeBroadcastHistoryModel.TaskId);
@@ -238,7 +249,7 @@ namespace CyveNo.Views.CloudRadio.VM
             S_GetBcList dataModel = pArg as S_GetBcList;
             // A response with no data or no list leaves the current rows and page count as they
             // are.
-            if (dataModel.data == null || dataModel.data.bcList == null)
+            if (dataModel.code == 0 && (dataModel.data == null || dataModel.data.bcList == null))
                 return;
 
             AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("获取列表回调", () =>
