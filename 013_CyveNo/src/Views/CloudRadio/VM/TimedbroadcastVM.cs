@@ -188,15 +188,20 @@ namespace CyveNo.Views.CloudRadio.VM
         /// <param name="dataGrid"></param>
         public void DetailExcute(DataGrid dataGrid)
         {
-            // The loading indicator is only cleared in CallBackGetTimedbroadcastDetail, so it
-            // stays visible until a detail reply arrives.
+            // The loading indicator is cleared in CallBackGetTimedbroadcastDetail, or right away
+            // when no row is selected.
             LoadingVisiable = Visibility.Visible;
             TalleViaLogHelper.AddTalleViaLog(null, "130000", "", "pc_cloudBroadcast_fixedTimeBroadcast_detail");
             if (dataGrid != null)
             {
                 var item = dataGrid.SelectedItem as TimedbroadcastModel;
+                if (item == null)
+                {
+                    LoadingVisiable = Visibility.Collapsed;
+                    return;
+                }
                 Dictionary<string, string> dic = new Dictionary<string, string>();
-                // Assumes a row is selected; the result of the cast is used without a null check.
+                // Only reached when a row is selected.
                 dic.Add("taskId", item.TaskId);
                 HttpMgr.SendPost(S_GetBcFixedDetail._ID, S_GetBcFixedDetail._URL, dic);
             }
@@ -213,7 +218,7 @@ namespace CyveNo.Views.CloudRadio.VM
                 var item = dataGrid.SelectedItem as TimedbroadcastModel;
                 // A row already marked as cancelling is ignored so the cancel request is not sent
                 // twice.
-                if (item.OpearType == OpearType.取消中 )
+                if (item == null || item.OpearType == OpearType.取消中 )
                 {
                     return;
                 }
