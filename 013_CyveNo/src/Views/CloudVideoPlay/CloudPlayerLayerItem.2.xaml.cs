@@ -117,6 +117,7 @@ namespace CyveNo.Views.CloudVideoPlay
 
 		private void CloudPlayerLayerItem_Unloaded(object sender, RoutedEventArgs e)
 		{
+			CloudPlayerBlockItemVM.PropertyChanged -= CloudPlayerBlockItemVM_PropertyChanged;
 			EventMgr.RemoveListener(EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
 			EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleVideoStateChanged);
 			EventMgr.RemoveListener(EventId.PlaybackTypeNotSupportNotify, CallBackPlaybackTypeNotSupportNotify);
@@ -126,6 +127,8 @@ namespace CyveNo.Views.CloudVideoPlay
 
 		private void CloudPlayerLayerItem_Loaded(object sender, RoutedEventArgs e)
 		{
+			CloudPlayerBlockItemVM.PropertyChanged -= CloudPlayerBlockItemVM_PropertyChanged;
+			CloudPlayerBlockItemVM.PropertyChanged += CloudPlayerBlockItemVM_PropertyChanged;
 			EventMgr.AddListener(EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
 			EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleVideoStateChanged);
 			EventMgr.AddListener(EventId.PlaybackTypeNotSupportNotify, CallBackPlaybackTypeNotSupportNotify);
@@ -259,6 +262,10 @@ namespace CyveNo.Views.CloudVideoPlay
 			this.Dispatcher.Invoke(() =>
 			{
 				if (ContextMenu == null)
+				{
+					return;
+				}
+				if (!ReferenceEquals(itemVm.LayerItem, this))
 				{
 					return;
 				}
