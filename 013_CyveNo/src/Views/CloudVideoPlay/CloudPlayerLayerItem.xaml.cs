@@ -149,6 +149,8 @@ namespace CyveNo.Views.CloudVideoPlay
         {
             EventMgr.RemoveListener(EventId.ToMulitLivingFullScreen, HandleToMulitLivingFullScreen);
             EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleVideoStateChanged);
+            if (VM != null)
+                VM.PropertyChanged -= PropertyChanged;
         }
 
         private void CloudPlayerLayerItemLoaded(object sender, RoutedEventArgs e)
