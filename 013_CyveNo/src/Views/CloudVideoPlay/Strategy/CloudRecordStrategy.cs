@@ -266,9 +266,9 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
 
             var item = paramObj[2] as RegionItem;
             var respReg = paramObj[0] as S_GetFileUrlById;
-            string errmsg = respReg.msg;
-            int code = respReg.code;
-            if (0 == respReg.code)
+            string errmsg = respReg?.msg;
+            int code = respReg?.code ?? -1;
+            if (null != respReg && 0 == respReg.code)
             {
                 // The top-level url is preferred, with data.url as the fallback.
                 item.currentUrl = respReg.url ?? respReg.data?.url;
