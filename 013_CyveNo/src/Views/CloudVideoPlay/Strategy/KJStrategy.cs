@@ -29,6 +29,10 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
         /// Clips kept across both day listings; de-duplicated by file name.
         /// </summary>
         private List<NetDataVideoCloud> m_Videolist = new List<NetDataVideoCloud>();
+        /// <summary>
+        /// Guards the two lists above while day responses are handled.
+        /// </summary>
+        private readonly object m_Lock = new object();
 
         public KJStrategy() { }
 
@@ -89,6 +93,15 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
 
         public override void HandleNetDataVideoList(string deviceCode, DateTime BeginDateTime, DateTime EndDateTime, DateTime RealDate, int EventId, object obj)
         {
+            // Day responses may arrive on different threads; they are handled one at a time.
+            lock (m_Lock)
+            {
+                HandleNetDataVideoListCore(deviceCode, BeginDateTime, EndDateTime, RealDate, EventId, obj);
+            }
+        }
+
+        private void HandleNetDataVideoListCore(string deviceCode, DateTime BeginDateTime, DateTime EndDateTime, DateTime RealDate, int EventId, object obj)
+        {
             // Both bounds are turned into 14-digit numbers so they can be compared with the clip
             // start times as integers.
             string IssueTq_Begin = Convert.ToDateTime(BeginDateTime).ToString("yyyyMMddHHmmss");
@@ -96,10 +109,11 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
 
             if (obj == null)
             {
-                // A failed day still counts as handled, otherwise the wait below would never end.
+                // A failed day still counts as handled and goes on to the merge check, otherwise
+                // the list would never be delivered.
                 m_SearchDateTime.Add(BeginDateTime);
                 LogHelper.WriteLog("KJStrategy处理网络视频列表对象为空！");
-                return;
+                goto MergeDays;
             }
 
             S_GetCloudFileList xCloudFileList = obj as S_GetCloudFileList;
@@ -107,16 +121,16 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
             {
                 m_SearchDateTime.Add(BeginDateTime);
                 LogHelper.WriteLog("KJStrategy处理网络视频列表转型S_GetCloudFileList为空！");
-                return;
+                goto MergeDays;
             }
 
-            // Code 10002 returns without marking the day handled, so the other day's handler keeps
-            // waiting.
+            // Code 10002 marks the day handled without adding clips and goes on to the merge check.
             if (xCloudFileList.code == 10002)
             {
                 NetDataCommon.ShowNetMsg(xCloudFileList);
                 LogHelper.WriteLog("S_GetCloudFileList接口请求异常！" + JsonHelper.JsonSerializerByObj(xCloudFileList, false), LogType.Warn);
-                return;
+                m_SearchDateTime.Add(BeginDateTime);
+                goto MergeDays;
             }
 
             TalleViaLogHelper.AddTalleViaLog(xCloudFileList, "40000", S_GetCloudFileList._URL, "", deviceCode, null);
@@ -188,17 +202,18 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                 m_SearchDateTime.Add(BeginDateTime);
             }
 
+        MergeDays:
             // The first day to finish returns here; the second handler does the merge.
             if (m_SearchDateTime.Count == 1)
             {
                 return;
             }
 
-            // Blocks the calling thread until the RealDate day and the day before are both
-            // recorded. It never ends if either day is never recorded.
-            while (!m_SearchDateTime.Contains(RealDate) || !m_SearchDateTime.Contains(RealDate.AddDays(-1)))
+            // Returns until the RealDate day and the day before are both recorded; a later
+            // handler then does the merge.
+            if (!m_SearchDateTime.Contains(RealDate) || !m_SearchDateTime.Contains(RealDate.AddDays(-1)))
             {
-                Thread.Sleep(50);
+                return;
             }
             // A concurrent handler may already have cleared the list, so this stops a second
             // merge.
@@ -212,6 +227,7 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
             EventMgr.ClearListener(S_GetCloudFileList._ID);
             // The 14-digit start strings sort by time because they are fixed width.
             List<NetDataVideoCloud> iSortRecordList = m_Videolist.OrderBy(x => x.startTime).ToList();
+            m_Videolist.Clear();
 
             EventMgr.TriggerEvent(EventId, iSortRecordList);
 
