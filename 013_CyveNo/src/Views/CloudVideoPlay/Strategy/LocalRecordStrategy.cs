@@ -136,14 +136,18 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
             //注销事件
             EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GetTimeRecordUrl._ID, this.OnGetTimeRecordUrl);
             var item = args[2] as RegionItem;
-            int ret = 0;
+            int ret = -1;
             string msg = "";
             //声明响应数据类
             IModelDataHandle.NetData.CloudEyes.S_GetTimeRecordUrl response = args[0] as IModelDataHandle.NetData.CloudEyes.S_GetTimeRecordUrl;
-            ret = response.code;
-            msg = response.msg;
-            // When data is missing, the url is null while code and msg are still passed on.
-            item.currentUrl = response.data?.url;
+            if (null != response)
+            {
+                ret = response.code;
+                msg = response.msg;
+            }
+            // When data is missing, the url is null while code and msg are still passed on; a
+            // reply that is not of this type passes -1.
+            item.currentUrl = response?.data?.url;
             this.OnGetMediaAddressResult?.Invoke(item, ret, msg);
         }
 
