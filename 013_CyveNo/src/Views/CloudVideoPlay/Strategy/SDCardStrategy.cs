@@ -24,10 +24,10 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
         private Random _rand = new Random();
         private string _sdkHead = "";
         /// <summary>
-        /// These are static, so every instance shares the P2P handshake state.
+        /// These belong to each instance, so every instance keeps its own P2P handshake state.
         /// </summary>
-        private static string _clientId;
-        private static string _sdkResp;
+        private string _clientId;
+        private string _sdkResp;
         /// <summary>
         /// Sequence number of the latest list request; an older request whose number no longer
         /// matches drops its result.
@@ -334,7 +334,7 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                 }
                 if (resp.code != 0)
                 {
-                    _abilityResp = resp.msg;
+                    _abilityResp = string.IsNullOrEmpty(resp.msg) ? "存储卡信息获取失败:" + resp.code : resp.msg;
                     return;
                 }
                 // An unlisted nonzero cardStatus leaves the value "true".
