@@ -136,6 +136,8 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                         if (!_RegisterEvent.WaitOne(_WaitTimeout))
                         {
                             LogHelper.WriteLog(typeof(IModelDataHandle.NetData.CloudEyes.S_GetP2PDeviceRegister).ToString() + "请求超时！", DrareTra.Helpers.LogType.Error);
+                            EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GetP2PDeviceRegister._ID, HandleGetP2PDeviceRegister);
+                            _RegisterEvent.Reset();
                         }
 
                         return _sdkResp;
@@ -156,6 +158,8 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                         if (!_InfoEvent.WaitOne(_WaitTimeout))
                         {
                             LogHelper.WriteLog(typeof(IModelDataHandle.NetData.CloudEyes.S_GetP2PDevice).ToString() + "请求超时！", DrareTra.Helpers.LogType.Error);
+                            EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GetP2PDevice._ID, HandleGetP2PDevice);
+                            _InfoEvent.Reset();
                         }
                         return _sdkResp;
                     case 3://SDK检查token
@@ -200,7 +204,10 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
             // A non-zero code only shows a message, and the list below is still built from data.
             if (int.Parse(record.code) != 0)
             {
-                MessageBox_Ext.Show("SDK报错:"+record.code);
+                AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("SDK报错提示", () =>
+                {
+                    MessageBox_Ext.Show("SDK报错:"+record.code);
+                }, DispatcherPriority.Background);
             }
             List<NetDataLocalRecord> records = new List<NetDataLocalRecord>();
             foreach (var i in record.data)
@@ -220,7 +227,10 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
             // All the times share the yyyy-MM-dd HH:mm:ss format, so sorting the strings in
             // descending order puts the newest first.
             records = records.OrderByDescending(x => x.beginTime).ToList();
-            OnGetMediaListResult?.Invoke(records);
+            AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步刷新录像列表", () =>
+            {
+                OnGetMediaListResult?.Invoke(records);
+            }, DispatcherPriority.Background);
         }
         private void HandleGetP2PDeviceRegister(object obj)
         {
