@@ -101,7 +101,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   private int _ApprenceIndex;
   private PlayType _FileSource = PlayType.VideoPlayCloudPlayback;
   private DateTime _BeginDateTime = DateTime.Parse(DateTime.Now.ToString("yyyy-MM-dd"));
-  private DateTime _EndDateTime = DateTime.Parse(DateTime.Now.AddDays(1.0).AddSeconds(-1.0).ToString("yyyy-MM-dd"));
+  private DateTime _EndDateTime = DateTime.Parse(DateTime.Now.ToString("yyyy-MM-dd")).AddDays(1.0).AddSeconds(-1.0);
   private string _SelectedDate = DateTime.Now.ToString("yyyy-MM-dd");
   private DateTime _TimeBarDate = Convert.ToDateTime(DateTime.Now.ToString("yyyy-MM-dd ") + "00:00:00");
   private DateTime _SelectedTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 0, 0, 0);
