@@ -388,11 +388,12 @@ namespace CyveNo.Views
             {
                 return Task.CompletedTask;
             }
+            var tasks = new List<Task>();
             foreach (var decoderItem in decoderItems)
             {
-                return this.RefleshDecoder(decoderItem);
+                tasks.Add(this.RefleshDecoder(decoderItem));
             }
-            return Task.CompletedTask;
+            return Task.WhenAll(tasks);
         }
         /// <summary>
         /// 切换分屏
