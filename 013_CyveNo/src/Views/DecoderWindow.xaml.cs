@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
@@ -289,7 +290,7 @@ namespace CyveNo.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void AllRebootClick(object sender, RoutedEventArgs e)
+        private async void AllRebootClick(object sender, RoutedEventArgs e)
         {
             var ret = MessageBox_Ext.Show($"将对全部解码器进行重启操作，是否继续？", "提示", "取消", "全部重启");
             if (ret == true)
@@ -300,7 +301,7 @@ namespace CyveNo.Views
                     if (decoderItem.IsOnline)
                     {
                         // Playing channels are released before the power command is sent.
-                        _ReleaseDecoder(decoderItem);
+                        await _ReleaseDecoder(decoderItem);
                         var decConnecter = new DecoderController();
                         decConnecter.Reboot(decoderItem);
                     }
@@ -313,7 +314,7 @@ namespace CyveNo.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void AllShutdownClick(object sender, RoutedEventArgs e)
+        private async void AllShutdownClick(object sender, RoutedEventArgs e)
         {
             var ret = MessageBox_Ext.Show($"将对全部解码器进行关机操作，是否继续？", "提示", "取消", "全部关机");
             if (ret == true)
@@ -322,7 +323,7 @@ namespace CyveNo.Views
                 {
                     if (decoderItem.IsOnline)
                     {
-                        _ReleaseDecoder(decoderItem);
+                        await _ReleaseDecoder(decoderItem);
                         var decConnecter = new DecoderController();
                         decConnecter.ShutDown(decoderItem);
                     }
@@ -330,7 +331,7 @@ namespace CyveNo.Views
             }
         }
 
-        private async void _ReleaseDecoder(DecoderItem decoderItem)
+        private async Task _ReleaseDecoder(DecoderItem decoderItem)
         {
             _ = TvWallManage.Instance.CurrentSelectItem;
             // Same release sequence as the per-row menu action, without closing a popup. The bulk
