@@ -310,6 +310,7 @@ namespace CyveNo.Views.DecodingOnWall
                     timeout++;
                 }
             });
+            CodingHelper.PopCache(UpperWallConsume._ID);
             _semaphoreSlim.Release();
         }
 
@@ -336,10 +337,11 @@ namespace CyveNo.Views.DecodingOnWall
                         timeout++;
                     }
                 });
-                var upperRes = (CodingHelper.PopCache(UpperWallConsume._ID) as UpperWallConsume) ?? new UpperWallConsume();
+                var poppedRes = CodingHelper.PopCache(UpperWallConsume._ID) as UpperWallConsume;
+                var upperRes = poppedRes ?? new UpperWallConsume();
 
                 Console.WriteLine(upperRes.code);
-                return true;
+                return poppedRes != null && upperRes.code == 0;
             }
             catch (Exception e)
             {
