@@ -57,6 +57,25 @@ namespace Calnevio.Decoder.Tests
             }
         }
 
+        [Theory]
+        [InlineData("h264")]
+        [InlineData("hevc")]
+        public void ParameterSetsSentAsTheirOwnPackets_GiveNoPicture(string codec)
+        {
+            var units = Media.NalUnits(codec, _dir);
+            var frames = new List<OnDecodeCompleteEventArgs>();
+            using (var decoder = Open(codec, frames))
+            {
+                foreach (var unit in units)
+                {
+                    decoder.DecodeFrame(unit);
+                }
+            }
+
+            // Five pictures, one per slice; the parameter sets and SEI give none.
+            Assert.Equal(5, frames.Count);
+        }
+
         [Fact]
         public void KeyFrameWithoutItsParameterSets_IsRefusedAndNothingIsDrawn()
         {

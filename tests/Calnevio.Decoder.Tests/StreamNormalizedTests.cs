@@ -83,6 +83,28 @@ namespace Calnevio.Decoder.Tests
             Marshal.FreeHGlobal(p);
         }
 
+        [Theory]
+        [InlineData("h264")]
+        [InlineData("hevc")]
+        public void SeiAndASliceInOneBuffer_TheSlicePassesAsItIs(string codec)
+        {
+            var units = Media.NalUnits(codec, _dir);
+            int keyIndex = units.FindIndex(u => NalType(codec, u) == (codec == "h264" ? 5 : 19));
+            var sei = units.First(u => NalType(codec, u) == (codec == "h264" ? 6 : 39));
+            var buffer = Media.Join(new[] { sei, units[keyIndex + 1] });
+            IStreamNormalized normalized = codec == "h264" ? (IStreamNormalized)new H264Normalized() : new H265Normalized();
+
+            IntPtr p = Marshal.AllocHGlobal(buffer.Length);
+            Marshal.Copy(buffer, 0, p, buffer.Length);
+            int result = normalized.IsNeedDecode(ref p, buffer.Length);
+            var passed = new byte[buffer.Length];
+            Marshal.Copy(p, passed, 0, passed.Length);
+            Marshal.FreeHGlobal(p);
+
+            Assert.Equal(buffer.Length, result);
+            Assert.Equal(buffer, passed);
+        }
+
         [Fact]
         public void BoyerMoore_FindsEveryStartCode()
         {

@@ -55,6 +55,31 @@ namespace CyveNo.Tests
         }
 
         [Fact]
+        public void DeviceNameSetting_SavedForTheUser_IsLoadedBackAfterLogin()
+        {
+            // The user hides device names; the setting goes to the user's file and is read back
+            // from it when the settings load after login.
+            RunDataMgr.login = new S_Login { mobileName = "13900000000" };
+            string _ini = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\"
+                + typeof(SaveSettingData).Assembly.GetName().Name + "\\13900000000.ini";
+            try
+            {
+                SaveSettingData.IsDeviceNameVis = false;
+                SaveSettingData.SaveSetting();
+                SaveSettingData.IsDeviceNameVis = true;
+
+                SaveSettingData.LoadSettingData();
+                Assert.False(SaveSettingData.IsDeviceNameVis);
+            }
+            finally
+            {
+                SaveSettingData.IsDeviceNameVis = true;
+                RunDataMgr.login = null;
+                File.Delete(_ini);
+            }
+        }
+
+        [Fact]
         public void LoginRole_IsSentWithRequests_AndReadBackFromLoginInfoAsAppReadsIt()
         {
             string _ini = AppDomain.CurrentDomain.BaseDirectory + "LoginInfo.ini";

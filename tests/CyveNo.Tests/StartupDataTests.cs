@@ -92,6 +92,41 @@ namespace CyveNo.Tests
         }
 
         [Fact]
+        public void BackgroundImages_PushedOutOfTheTop1000_LoseTheirPictureFiles()
+        {
+            DeviceBackGroundImageMgr.CreateTable();
+            LoginUserModel.phone = "13800000000";
+            NetConfig.appsecret = "test-secret";
+            string _picture = Path.GetTempFileName();
+            DeviceBackGroundImageMgr.InsertTable("RARE", _picture, 3);
+            App.db.ExecuteNonQuery("WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i+1 FROM n WHERE i<1000) "
+                + "INSERT INTO DeviceBackGroundImageTable (Devicecode,Picture,Frequent,RecentDatetime) SELECT 'K'||i,'x',5,'2026-01-01 00:00:00' FROM n");
+
+            DeviceBackGroundImageMgr.UpdateTable();
+
+            Assert.Empty(Names("select Id from DeviceBackGroundImageTable where Devicecode='RARE'"));
+            Assert.False(File.Exists(_picture));
+        }
+
+        [Fact]
+        public void BackgroundImages_OfOneUser_LeaveTheOtherUsersPictureForTheDevice()
+        {
+            DeviceBackGroundImageMgr.CreateTable();
+            NetConfig.appsecret = "test-secret";
+            LoginUserModel.phone = "13800000001";
+            DeviceBackGroundImageMgr.InsertTable("D1", "a.jpg", 3);
+            LoginUserModel.phone = "13800000002";
+            DeviceBackGroundImageMgr.InsertTable("D1", "b.jpg", 3);
+            DeviceBackGroundImageMgr.InsertTable("D1", "b.jpg", 3);
+
+            Func<string, string> _pictureOf = phone => XXTeaHelper.Decrypt(Names("select Picture from DeviceBackGroundImageTable where Phone='"
+                + XXTeaHelper.Encrypt(phone, NetConfig.appsecret) + "'").Single(), NetConfig.appsecret);
+            Assert.Equal("a.jpg", _pictureOf("13800000001"));
+            Assert.Equal("b.jpg", _pictureOf("13800000002"));
+            Assert.Equal(new[] { "1", "2" }, Names("select Frequent from DeviceBackGroundImageTable order by Id"));
+        }
+
+        [Fact]
         public void TvWallTables_CreatedAfterLogin_HoldTheWallsOfTheLoggedInUser()
         {
             LoginUserModel.phone = "13800000001";
@@ -109,6 +144,35 @@ namespace CyveNo.Tests
             App.db.ExecuteNonQuery("insert into t_tv_form (winNumber, tvId, decoderId, channel, squareCount, row, column) values (1, 'W1', -1, '1', 1, 0, 0)");
             Assert.Equal(new[] { "W1" }, Names("select tvId from t_tv where phone='" + XXTeaHelper.Encrypt(LoginUserModel.phone, NetConfig.appsecret) + "'"));
             Assert.Equal(new[] { "1" }, Names("select winNumber from t_tv_form where tvId='W1'"));
+        }
+
+        [Fact]
+        public void TvWallTables_OlderWallTableWithoutPhone_GainsItForTheLoggedInUser()
+        {
+            LoginUserModel.phone = "13800000001";
+            NetConfig.appsecret = "test-secret";
+            App.db.ExecuteNonQuery("CREATE TABLE t_tv (tvId TEXT(64) PRIMARY KEY NOT NULL, tvName TEXT(64), formCount INTEGER, row INTEGER, column INTEGER)");
+            App.db.ExecuteNonQuery("insert into t_tv (tvId, tvName, formCount, row, column) values ('W0', '默认电视墙', 4, 2, 2)");
+
+            DecoderOnWallMgr.CreateTable();
+
+            Assert.Equal(new[] { "W0" }, Names("select tvId from t_tv where phone='" + XXTeaHelper.Encrypt(LoginUserModel.phone, NetConfig.appsecret) + "'"));
+        }
+
+        [Fact]
+        public void TvWallTables_OlderWallTableWithUniquePhone_IsRebuiltSoTheUserCanHoldMoreWalls()
+        {
+            LoginUserModel.phone = "13800000001";
+            NetConfig.appsecret = "test-secret";
+            string _phone = XXTeaHelper.Encrypt(LoginUserModel.phone, NetConfig.appsecret);
+            App.db.ExecuteNonQuery("CREATE TABLE t_tv (tvId TEXT(64) PRIMARY KEY NOT NULL, tvName TEXT(64), formCount INTEGER, row INTEGER, column INTEGER, "
+                + "isUsing INTEGER default 0, phone TEXT(64), CONSTRAINT phone UNIQUE (phone))");
+            App.db.ExecuteNonQuery("insert into t_tv (tvId, tvName, formCount, row, column, phone) values ('W1', '默认电视墙', 4, 2, 2, '" + _phone + "')");
+
+            DecoderOnWallMgr.CreateTable();
+            App.db.ExecuteNonQuery("insert into t_tv (tvId, tvName, formCount, row, column) values ('W2', '电视墙2', 4, 2, 2)");
+
+            Assert.Equal(new[] { "W1", "W2" }, Names("select tvId from t_tv where phone='" + _phone + "' order by tvId"));
         }
 
         [Fact]

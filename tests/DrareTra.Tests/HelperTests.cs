@@ -47,6 +47,18 @@ namespace DrareTra.Tests
         }
 
         [Fact]
+        public void FileHelper_HashesAFileThatAnotherStreamHoldsOpenForReading()
+        {
+            string _path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".exe");
+            File.WriteAllText(_path, "abc");
+            using (new FileStream(_path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal("900150983cd24fb0d6963f7d28e17f72", FileHelper.GetMD5HashFromFile(_path));
+            }
+            File.Delete(_path);
+        }
+
+        [Fact]
         public void TripleDes_MatchesKnownVectorsAndDecrypts()
         {
             const string key = "0123456789abcdefghijklmn";

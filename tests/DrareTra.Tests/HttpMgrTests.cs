@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
@@ -109,6 +111,58 @@ namespace DrareTra.Tests
                 Assert.Equal(-1, _answer.code);
                 Assert.Equal(200, _answer.statusCode);
             }
+        }
+
+        [Fact]
+        public void NonJsonBodyWithBraces_ComesBackAsErrorObjectOfBoundType()
+        {
+            using (var _server = new LocalServer((req, body, resp) => LocalServer.Write(resp, 200, "<html><style>body{color:red}</style></html>")))
+            {
+                HttpMgr.BindDataType("T_Braces", typeof(T_Answer));
+                var _answer = Assert.IsType<T_Answer>(Await("T_Braces", () => HttpMgr.SendGet("T_Braces", _server.BaseUrl + "get")));
+
+                Assert.Equal(-1, _answer.code);
+                Assert.Equal(200, _answer.statusCode);
+            }
+        }
+
+        [Fact]
+        public void PostRetriedAfterServerStopped_ComesBackAsErrorObjectOfBoundType()
+        {
+            var _listener = new TcpListener(IPAddress.Loopback, 0);
+            _listener.Start();
+            string _url = "http://127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port + "/post";
+            Task.Run(() =>
+            {
+                using (var _client = _listener.AcceptTcpClient())
+                {
+                    var _stream = _client.GetStream();
+                    string _request = "";
+                    var _buffer = new byte[4096];
+                    while (!_request.Contains("\r\n\r\n") || _request.Length - _request.IndexOf("\r\n\r\n") - 4 < ContentLength(_request))
+                    {
+                        int _read = _stream.Read(_buffer, 0, _buffer.Length);
+                        if (_read == 0) break;
+                        _request += Encoding.ASCII.GetString(_buffer, 0, _read);
+                    }
+                    // The first answer fails; the retry then finds no server.
+                    _listener.Stop();
+                    byte[] _answer = Encoding.ASCII.GetBytes("HTTP/1.1 500 Internal Server Error\r\nContent-Length: 11\r\nConnection: close\r\n\r\nserver down");
+                    _stream.Write(_answer, 0, _answer.Length);
+                }
+            });
+            HttpMgr.BindDataType("T_Stopped", typeof(T_Answer));
+            var _result = Assert.IsType<T_Answer>(Await("T_Stopped", () =>
+                HttpMgr.SendPost("T_Stopped", _url, new Dictionary<string, string> { { "deviceCode", "D1" } })));
+
+            Assert.Equal(-1, _result.code);
+        }
+
+        private static int ContentLength(string pRequest)
+        {
+            var _line = pRequest.Split(new[] { "\r\n" }, System.StringSplitOptions.None)
+                .FirstOrDefault(l => l.StartsWith("Content-Length:", System.StringComparison.OrdinalIgnoreCase));
+            return _line == null ? 0 : int.Parse(_line.Substring(15).Trim());
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DrareTra.Contracts;
+using DrareTra.Enums;
 using TELNERIO.VLCPlayerForm;
 using Xunit;
 
@@ -50,6 +51,24 @@ namespace TELNERIO.VLC.Tests
             {
                 Environment.SetEnvironmentVariable("SDCARD_STUB_DIR", null);
                 Directory.Delete(card, true);
+            }
+        }
+
+        [Fact]
+        public void Stop_TellsListenersTheTileIsUninitialized()
+        {
+            using (var form = new Form())
+            {
+                var ctl = new FastPlayerFormCtl { Dock = DockStyle.Fill };
+                form.Controls.Add(ctl);
+                form.Show();
+                var states = new ConcurrentQueue<PlayerStateTypeEnum>();
+                ctl.PlayerStateChanged += states.Enqueue;
+
+                ctl.Stop();
+
+                Assert.Contains(PlayerStateTypeEnum.VideoUninitialized, states);
+                Assert.Equal(PlayerStateTypeEnum.VideoUninitialized, ctl.PlayerStateType);
             }
         }
     }

@@ -161,6 +161,20 @@ namespace TELNERIO.VLC.Tests
         }
 
         [Fact]
+        public void CreatePlayer_WithNoArguments_MakesNoPlayerAndReleasesNothing()
+        {
+            var timeHandler = VLCActions.PlayerTimeHandler;
+            var engine = new VLCPlayerV1();
+            // Without arguments libVLC makes no instance; no native call may get the zero handle.
+            engine.createPlayer(IntPtr.Zero, new string[0], 9001);
+
+            Assert.False(engine.VideoIsOpen());
+            Assert.Null(engine.release());
+            VLCPlayerV1._vlcPlayerDict.Remove(9001);
+            VLCActions.PlayerTimeHandler = timeHandler;
+        }
+
+        [Fact]
         public void PlayUrl_OfAMissingFile_ReportsTheOpenFailure()
         {
             var errors = new ConcurrentQueue<PlayerStateTypeEnum>();
