@@ -14,6 +14,7 @@ namespace TELNERIO.VLC.Tests
     /// The fast-player tile (FastPlayerFormCtl → SampeFastPalyerV1 → FastPlayer) on the camera
     /// SDK stand-in, whose SD card is a folder.
     /// </summary>
+    [Collection("libVLC")]
     public class FastPlayerFormCtlTests
     {
         [Fact]
