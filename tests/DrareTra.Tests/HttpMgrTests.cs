@@ -100,26 +100,16 @@ namespace DrareTra.Tests
             Assert.DoesNotContain("json can not to object", _answer.msg);
         }
 
-        [Fact]
-        public void NonJsonBody_ComesBackAsErrorObjectOfBoundType()
+        [Theory]
+        [InlineData("<html>gateway</html>")]
+        // Braces in the body once broke the log line that quotes it.
+        [InlineData("<html><style>body{color:red}</style></html>")]
+        public void NonJsonBody_ComesBackAsErrorObjectOfBoundType(string pBody)
         {
-            using (var _server = new LocalServer((req, body, resp) => LocalServer.Write(resp, 200, "<html>gateway</html>")))
+            using (var _server = new LocalServer((req, body, resp) => LocalServer.Write(resp, 200, pBody)))
             {
                 HttpMgr.BindDataType("T_Html", typeof(T_Answer));
                 var _answer = Assert.IsType<T_Answer>(Await("T_Html", () => HttpMgr.SendGet("T_Html", _server.BaseUrl + "get")));
-
-                Assert.Equal(-1, _answer.code);
-                Assert.Equal(200, _answer.statusCode);
-            }
-        }
-
-        [Fact]
-        public void NonJsonBodyWithBraces_ComesBackAsErrorObjectOfBoundType()
-        {
-            using (var _server = new LocalServer((req, body, resp) => LocalServer.Write(resp, 200, "<html><style>body{color:red}</style></html>")))
-            {
-                HttpMgr.BindDataType("T_Braces", typeof(T_Answer));
-                var _answer = Assert.IsType<T_Answer>(Await("T_Braces", () => HttpMgr.SendGet("T_Braces", _server.BaseUrl + "get")));
 
                 Assert.Equal(-1, _answer.code);
                 Assert.Equal(200, _answer.statusCode);
