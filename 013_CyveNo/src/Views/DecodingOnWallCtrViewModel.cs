@@ -45,7 +45,7 @@ namespace CyveNo.Views
         {
             // No-op when no pane is selected. The value is written into the pane's user info so
             // the pane carries it when passed on.
-            if (CurrentBlockGrid == null)
+            if (CurrentBlockGrid == null || CurrentBlockGrid.UserInfo == null)
                 return;
             CurrentBlockGrid.UserInfo.resolution = (int)resolution;
             multiTvWallFormsViewModel.SetResolution(CurrentBlockGrid);
@@ -118,7 +118,6 @@ namespace CyveNo.Views
         /// </summary>
         private void Instance_OnBlockGridItemSeletorChanged(IBlockGridItemSelector blockGrid)
         {
-            IsLiving = blockGrid.IsLiving;
             if (CurrentBlockGrid != null)
             {
                 CurrentBlockGrid.OnUserInforChanged -= CurrentBlockGrid_OnUserInforChanged;
@@ -129,6 +128,7 @@ namespace CyveNo.Views
                 }
             }
             CurrentBlockGrid = blockGrid;
+            IsLiving = blockGrid.IsLiving;
             CurrentBlockGrid.OnUserInforChanged += CurrentBlockGrid_OnUserInforChanged;
             if (CurrentBlockGrid.UserInfo != null)
             {
@@ -395,7 +395,7 @@ namespace CyveNo.Views
                 userInfo.IsSupportYuntaiSpeed = CyveNo.Function.DeviceTreeFunction.CanSpeedControlNew(userInfo.uid, userInfo.treeType, userInfo.deviceSource);
             }
             //调整lable显示数据
-            if (userInfo.deviceControlStatus)
+            if (userInfo != null && userInfo.deviceControlStatus)
             {
                 if (userInfo.zoomControlStatus || userInfo.focusControlStatus)
                 {
@@ -421,7 +421,7 @@ namespace CyveNo.Views
             }
             else
             {
-                if (userInfo.zoomControlStatus || userInfo.focusControlStatus)
+                if (userInfo != null && (userInfo.zoomControlStatus || userInfo.focusControlStatus))
                 {
                     EventMgr.TriggerEvent(EventId.LeftZoomAndPtzBarSpeedSwitchShow, false);
                     EventMgr.TriggerEvent(EventId.LeftFocusZoomPanBarSwitchShow, true);
