@@ -326,7 +326,8 @@ namespace CyveNo.Views.DeviceFilter
             {
                 return new ActionCommand(p =>
                 {
-
+                    EventMgr.RemoveListener(S_DeviceFilterFileDownload._ID, OnDeviceFilterFileDownloadCallBack);
+                    EventMgr.RemoveListener(S_SelectFileReportList._ID, OnSelectFileReportListCallBack);
                 });
             }
         }
