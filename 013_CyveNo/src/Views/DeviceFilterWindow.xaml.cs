@@ -243,6 +243,7 @@ namespace CyveNo.Views
         }
 
         private double _labelExpandHeight;
+        private double _subLabelExpandHeight;
         private void FrameworkElement_OnSizeChanged(object sender, SizeChangedEventArgs e)
         {
             var element6 = sender as WrapPanel;
@@ -304,15 +305,14 @@ namespace CyveNo.Views
                 Console.WriteLine();
                 if (Desc.ActualHeight > 30)
                 {
-                    // Writes the same field as the category handler above, so whichever panel
-                    // measured last sets the expanded height for both.
-                    _labelExpandHeight = Desc.ActualHeight;
+                    // The stored height is read back when sublabelExpandCheckBox is checked.
+                    _subLabelExpandHeight = Desc.ActualHeight;
                     Desc.Height = 30;
                     //添加分类标签展开菜单按钮
                     var elementLabelExpandCheckBox = ControlsSearchHelper.GetChildObject<CheckBox>(Desc.Parent, "sublabelExpandCheckBox");
                     elementLabelExpandCheckBox.Visibility = Visibility.Visible;
                     elementLabelExpandCheckBox.Unchecked += (s, args) => { Desc.Height = 30; };
-                    elementLabelExpandCheckBox.Checked += (s, args) => { Desc.Height = _labelExpandHeight; };
+                    elementLabelExpandCheckBox.Checked += (s, args) => { Desc.Height = _subLabelExpandHeight; };
                     elementLabelExpandCheckBox.IsChecked = false;
                 }
             }
