@@ -593,7 +593,7 @@ namespace CyveNo.Views
                     }
 
                     TabItem threeTabItem = itemSource.SelectedItem as TabItem;
-                    if (threeTabItem.Content != null)
+                    if (threeTabItem != null && threeTabItem.Content != null)
                     {
                         ListBox listBox = threeTabItem.Content as ListBox;
                         try
@@ -727,10 +727,10 @@ namespace CyveNo.Views
                             }
                             else if (label.Children.Count == 0)
                             {
-                                ThreeSelectItem = item;
+                                ThreeSelectItem = threeListBox.SelectedItem as MenuItemInfo;
                                 label.Desc = ThreeSelectItem.Parent.Parent.AlternativeDesc + "/" + ThreeSelectItem.Parent.AlternativeDesc + "/" + ThreeSelectItem.Desc;
                                 label.Children.Clear();
-                                label.Children.Add(item);
+                                label.Children.Add(ThreeSelectItem);
                                 break;
                             }
                             else
