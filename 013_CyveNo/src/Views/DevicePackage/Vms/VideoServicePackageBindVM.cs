@@ -169,6 +169,10 @@ namespace CyveNo.Views.DevicePackage.Vms
         /// becomes 1 before the request is sent.
         /// </summary>
         private int m_LastPageIndex = 0;
+        /// <summary>
+        /// 当前查询的接入号
+        /// </summary>
+        private string m_AccNum = "";
 
         private int _pageSize = 20;
         /// <summary>
@@ -262,7 +266,7 @@ namespace CyveNo.Views.DevicePackage.Vms
             // before PackageDetailLoadExcute.
             PageSize = videoServicePackageBindWindow.pagination.PageSize;
             PageSizeText = videoServicePackageBindWindow.pagination.PageSizeText;
-            GetVideoGatherList();
+            GetVideoGatherList(m_AccNum);
         }
         #endregion
 
@@ -280,6 +284,8 @@ namespace CyveNo.Views.DevicePackage.Vms
             // The page size goes back to 20 on every opening, because the instance is shared.
             PageSizeText = "每页20条";
             PageSize = 20;
+            this.m_LastPageIndex = 0;
+            m_AccNum = "";
             videoServicePackageBindWindow.pagination.PageSizeText = "每页20条";
             // Hides the 100-per-page choice and the total-page display. A response carries only
             // one page of rows, so the end is found by a short page.
@@ -502,6 +508,7 @@ namespace CyveNo.Views.DevicePackage.Vms
         {
             if (null != pArg)
             {
+                EventMgr.RemoveListener(S_BatchBindVideoGather._ID, CallBackBatchBindVideoGather);
                 S_BatchBindVideoGather packageList = pArg as S_BatchBindVideoGather;
                 if (packageList.code == 0)
                 {
@@ -600,8 +607,10 @@ namespace CyveNo.Views.DevicePackage.Vms
                 // A new search starts from page 1 and drops the old rows at once. The text is sent
                 // as accNum.
                 PageIndex = 1;
+                this.m_LastPageIndex = 1;
                 this.PackageList.Clear();
-                GetVideoGatherList(obj.ToString());
+                m_AccNum = obj.ToString();
+                GetVideoGatherList(m_AccNum);
             }
         }
         #region 下一页 上一页
@@ -616,14 +625,14 @@ namespace CyveNo.Views.DevicePackage.Vms
         public void GetFirstPageDataList()
         {
             this.PageIndex = 1;
-            GetVideoGatherList();
+            GetVideoGatherList(m_AccNum);
         }
         public void NextPageExcute(object obj)
         {
             // Only the requested page moves here. PageIndex follows when rows arrive.
             this.m_LastPageIndex++;
             m_IsPageLarger = false;
-            GetVideoGatherList();
+            GetVideoGatherList(m_AccNum);
         }
 
         private void PrePageExcute(object obj)
@@ -637,7 +646,7 @@ namespace CyveNo.Views.DevicePackage.Vms
             // Unlike Next, the displayed page moves before the response arrives.
             this.PageIndex = m_LastPageIndex;
             m_IsPageLarger = false;
-            GetVideoGatherList();
+            GetVideoGatherList(m_AccNum);
         }
         #endregion
         private void GetVideoGatherList(string accNum="")
