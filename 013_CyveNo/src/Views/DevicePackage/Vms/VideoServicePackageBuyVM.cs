@@ -9,6 +9,7 @@ using System.Windows.Media.Imaging;
 using CyveNo.Function;
 using System.Drawing;
 using System.Windows.Interop;
+using System.Runtime.InteropServices;
 using DrareTra.Helpers;
 
 namespace CyveNo.Views.DevicePackage.Vms
@@ -90,6 +91,9 @@ namespace CyveNo.Views.DevicePackage.Vms
         }
         #endregion
         private DispatcherTimer ShowTimer;
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
         public void GetAIByOrderOnlineWebUrl(object sender, EventArgs e)
         {
             // A listener is added per request, and the callback removes it.
@@ -135,11 +139,20 @@ namespace CyveNo.Views.DevicePackage.Vms
                     Bitmap bmp = QRCodeHelper.BuildCode(url, 15, 2, null, 0, 5, false);
                     AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("生成订购二维码", () =>
                     {
-                        QRcode = Imaging.CreateBitmapSourceFromHBitmap(
-                bmp.GetHbitmap(),
+                        IntPtr hBitmap = bmp.GetHbitmap();
+                        try
+                        {
+                            QRcode = Imaging.CreateBitmapSourceFromHBitmap(
+                hBitmap,
                 IntPtr.Zero,
                 Int32Rect.Empty,
                 BitmapSizeOptions.FromEmptyOptions());
+                        }
+                        finally
+                        {
+                            DeleteObject(hBitmap);
+                            bmp.Dispose();
+                        }
                     }, DispatcherPriority.Background);
 
                 }
