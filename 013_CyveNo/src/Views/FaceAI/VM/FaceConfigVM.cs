@@ -250,9 +250,14 @@ namespace CyveNo.Views.FaceAI.VM
         public void ViewOpeartor(string objectId)
         {
             LoadingVisiable = Visibility.Visible;
-            // Find returns null for an id not on the current page, and the status checks below
-            // assume the item exists.
+            // Find returns null for an id not on the current page; the overlay is then hidden
+            // and nothing is sent.
             var item = FaceConfigDataList.Find(p => p.Id == objectId);
+            if (item == null)
+            {
+                LoadingVisiable = Visibility.Collapsed;
+                return;
+            }
             // Failed, not-sent and still-sending items are all pushed (again); only Success leads
             // to a withdraw. Any other status does nothing, yet the loading overlay stays visible.
             if (item.SettingStatus == FaceSettingStatus.Failed || item.SettingStatus == FaceSettingStatus.NotSent || item.SettingStatus == FaceSettingStatus.Sending)
@@ -365,8 +370,8 @@ namespace CyveNo.Views.FaceAI.VM
             Dictionary<string, string> args = new Dictionary<string, string>();
             args.Add("deviceCode", m_DeviceCode);
             args.Add("id", ids);
-            // Passes only the device code, so CallBackSendFace gets two arguments and its Length >
-            // 2 test skips the reply. The bulk path therefore gets no per-item status refresh.
+            // Passes only the device code, so CallBackSendFace gets two arguments and treats the
+            // reply as a bulk push. The bulk path gets a list refresh, not a per-item status query.
             HttpMgr.SendPost(S_SendFace._ID, S_SendFace._URL, args, m_DeviceCode);
         }
 
@@ -443,6 +448,30 @@ namespace CyveNo.Views.FaceAI.VM
                 {
                     //获取下发状态
                     GetFaceControlStatus(deviceCode, id);
+                }
+            }
+            else if (objList != null && objList.Length == 2)
+            {
+                if (LoadingVisiable != Visibility.Collapsed)
+                {
+                    LoadingVisiable = Visibility.Collapsed;
+                }
+
+                var dataModel = objList[0] as S_SendFace;
+                if (dataModel == null)
+                {
+                    LogHelper.WriteLog("批量人脸下发回调转化数据类型失败", LogType.Error);
+                    return;
+                }
+
+                if (dataModel.code != 0)
+                {
+                    NetDataCommon.ShowNetMsg(dataModel);
+                }
+                else
+                {
+                    //刷新数据
+                    RefreshDataList();
                 }
             }
         }
