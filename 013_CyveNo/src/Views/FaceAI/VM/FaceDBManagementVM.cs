@@ -260,10 +260,10 @@ namespace CyveNo.Views.FaceAI.VM
             }
             try
             {
-                // Only an explicit false cancels. A null result, for example when the dialog
-                // closes without a choice, still sends the delete.
+                // Only an explicit true sends the delete. A null result, for example when the dialog
+                // closes without a choice, cancels.
                 bool? isDlgOK = MessageBox_Ext.ShowDelGroupOKCancel("删除该人脸", "删除该人脸图，则原先使用该人脸图的AI摄像头，也将同时删除底库，请慎重操作");
-                if (isDlgOK.HasValue && isDlgOK == false)
+                if (isDlgOK != true)
                 {
                     return;
                 }
