@@ -550,8 +550,8 @@ namespace CyveNo.Views
                 alertInfoDtonext.featureId = nextMoveModel.featureId.ToString();
                 alertInfoDtonext.msg_req_no = nextMoveModel.msgReqNo;
                 array = this.BuildSortArrStr(alertInfoDtonext);
-                // The window is closed before the post. The reply opens a fresh
-                // FaceAIarmDetailWindow for the new row.
+                // The window is closed before the post. The message list's reply listener
+                // (MsgDataGridBaseVM) opens a fresh FaceAIarmDetailWindow for the new row.
                 Close();
             }
             else
@@ -674,7 +674,7 @@ namespace CyveNo.Views
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             var paramsDict = new Dictionary<string, string>();
-            paramsDict.Add("id", this.detailModel.msgId);
+            paramsDict.Add("id", this.detailModel != null ? this.detailModel.msgId : this.m_msgId);
             // The listener is added per click, just before the post, and removed by the callback.
             EventMgr.AddListener(S_SubmitErrorAlert._ID, this.SubmitErrorAlertCallback);
             HttpMgr.SendPost(S_SubmitErrorAlert._ID, S_SubmitErrorAlert._URL, paramsDict);
@@ -730,6 +730,10 @@ namespace CyveNo.Views
 
         private void Playback_Click(object sender, RoutedEventArgs e)
         {
+            if (this.detailModel == null)
+            {
+                return;
+            }
             AlarmMessageMgr.GotoPlayBack(this.detailModel, this.detailModel.MsgTypeName, msgMoveModelList);
             this.Close();
         }
