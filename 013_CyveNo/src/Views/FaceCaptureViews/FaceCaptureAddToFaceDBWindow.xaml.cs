@@ -19,12 +19,13 @@ namespace CyveNo.Views.FaceCaptureViews
 
         /// <summary>
         /// Registers for the add-face reply before the view model exists; the listener is removed
-        /// only after a successful reply, so a closed or failed window stays subscribed.
+        /// after a successful reply or when the window closes.
         /// </summary>
         public FaceCaptureAddToFaceDBWindow(ImageSource source)
         {
             InitializeComponent();
             DrareTra.Event.EventMgr.AddListener(S_AddFace._ID, AddFaceCallBack);
+            Closed += (s, e) => DrareTra.Event.EventMgr.RemoveListener(S_AddFace._ID, AddFaceCallBack);
             VM = new FaceCaptureAddToFaceDBVM();
             VM.IconSource = source;
         }
