@@ -107,9 +107,9 @@ namespace CyveNo.Views.FaceCaptureViews
             // load-more button.
             if (offset != 0)
             {
-                // Exact equality means the bottom must be reached precisely; a fractional offset
-                // short of the extent hides the button instead.
-                if (offset + height == Extentheight)
+                // The bottom counts as reached when within one pixel of the extent, so fractional
+                // layout values still show the button.
+                if (Extentheight - (offset + height) < 1)
                 {
                     // At the bottom the button is only shown, never hidden, so it stays hidden
                     // once the view model reports no more data.
