@@ -35,9 +35,9 @@ namespace CyveNo.Views.FaceCaptureViews
         private void PressedButtonEx_Click(object sender, RoutedEventArgs e)
         {
             Grid grid = (sender as ToggleButton).Parent as Grid;
-            // The expanded width is 150, but only exactly 45 expands; any other width, including
-            // the collapsed 42, collapses to 42.
-            if (45 == grid.Width)
+            // The expanded width is 150; the collapsed width 42 expands, and any other width
+            // collapses to 42.
+            if (42 == grid.Width)
             {
                 grid.Width = 150;
             }
