@@ -192,7 +192,7 @@ namespace CyveNo.Views.GroupCallPage.Add
                 }, 5);
 
                 // The callback stores the handle, 0 or -1, in the cache; a wait that times out
-                // leaves null, which Convert.ToInt64 turns into 0 and the int cast below rejects.
+                // leaves null, which Convert.ToInt64 and Convert.ToInt32 turn into 0.
                 if (Environment.Is64BitProcess)
                 {
                     m_DeviceHandle64 = Convert.ToInt64(CodingHelper.GetCache(_cacheUrlKey));
@@ -200,7 +200,7 @@ namespace CyveNo.Views.GroupCallPage.Add
                 }
                 else
                 {
-                    m_DeviceHandle = (int)CodingHelper.GetCache(_cacheUrlKey);
+                    m_DeviceHandle = Convert.ToInt32(CodingHelper.GetCache(_cacheUrlKey));
                     IsOpened = m_DeviceHandle > 0;
                 }
             }
@@ -481,11 +481,11 @@ namespace CyveNo.Views.GroupCallPage.Add
 
                 LogHelper.WriteLog($"COM_AVD_DEV_StopVoice：{CloseRes}", LogType.Debug);
                 Console.WriteLine($"COM_AVD_DEV_StopVoice：{CloseRes}");
-                // A StopVoice result of 0 returns false straight away, which leaves _audioIn and
-                // the camera handle open.
+                // A StopVoice result of 0 is logged; _audioIn and the camera handle are still
+                // released below and Close returns false.
                 if (Convert.ToBoolean(CloseRes) == false)
                 {
-                    return false;
+                    LogHelper.WriteLog($"COM_AVD_DEV_StopVoice 失败：{CloseRes}", LogType.Warn);
                 }
 
                 if (_audioIn != null)
@@ -590,6 +590,10 @@ namespace CyveNo.Views.GroupCallPage.Add
                 return;
             }
 
+            if ((_paramsObjs[2] as string) != m_GroupCallDeviceModel.DeviceCode)
+            {
+                return;
+            }
             EventMgr.RemoveListener(S_GetTroopVideoSecurityCode_Pro._ID, CallBackGetSecurityCode);
 
             // Expects the array to have at least three items: the response first, then the values
@@ -625,6 +629,10 @@ namespace CyveNo.Views.GroupCallPage.Add
 
             var cacheUrlParam = _paramsObjs[1];
             var sn = _paramsObjs[2] as string;
+            if (sn != m_GroupCallDeviceModel.DeviceCode)
+            {
+                return;
+            }
 
             EventMgr.RemoveListener(S_GetTroopVideoSecurityCode_Pro._ID, CallBackSecurityCode);
 
