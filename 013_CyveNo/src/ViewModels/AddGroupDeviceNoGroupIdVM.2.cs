@@ -219,7 +219,7 @@ namespace CyveNo.ViewModels
             DeviceTreeFunction.SetDeviceTreeCheckBoxEnable(GroupData, true);
 
             DeviceTreeFunction.SetDeviceTreeCheckBoxEnable(DeviceListCameraList, true, "3");
-            DeviceTreeFunction.SetDeviceTreeCheckBoxEnable(DeviceListCameraList, true, "3");
+            DeviceTreeFunction.SetDeviceTreeCheckBoxEnable(CascadeListCameraList, true, "3");
         }
         /// <summary>
         /// The checkboxes are disabled again on unload so that items shared with the caller's
@@ -1262,7 +1262,7 @@ namespace CyveNo.ViewModels
                 // the left-tree nodes unchanged.
                 item.treeViewArea = TreeViewArea.AddDeviceToRightGroupList;
                 item.parentId = parentId;
-                if (!(cameraItems.Select(t => t.id)).Contains(item.id))
+                if (!(cameraItems.Select(t => t.id)).Contains(item.id) && !newDataList.Any(t => t.id == item.id))
                 {
                     newDataList.Add(item);
                 }

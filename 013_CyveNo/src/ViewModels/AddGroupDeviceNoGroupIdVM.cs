@@ -1275,7 +1275,7 @@ namespace CyveNo.ViewModels
                 mItem.parentId = parentId;
 
                 // Devices already in the target list, compared by id, are skipped.
-                if (!cameraItems.Select(t => t.id).Contains(mItem.id))
+                if (!cameraItems.Select(t => t.id).Contains(mItem.id) && !newDataList.Any(t => t.id == mItem.id))
                 {
                     newDataList.Add(mItem);
                 }

@@ -981,7 +981,7 @@ namespace CyveNo.ViewModels
             {
                 item.treeViewArea = TreeViewArea.AddDeviceToRightGroupList;
                 item.parentId = GroupData.FirstOrDefault().id;
-                if (!GroupData[0].Children.Select(t => t.id).Contains(item.id))
+                if (!GroupData[0].Children.Select(t => t.id).Contains(item.id) && !newDataList.Any(t => t.id == item.id))
                 {
                     newDataList.Add(item);
                 }

@@ -309,7 +309,7 @@ namespace CyveNo.Views.IOT
 
             DeviceTreeFunction.SetDeviceTreeCheckBoxEnable(GroupData, true);
             DeviceTreeFunction.SetDeviceTreeCheckBoxEnable(DeviceListCameraList, true, "3");
-            DeviceTreeFunction.SetDeviceTreeCheckBoxEnable(DeviceListCameraList, true, "3");
+            DeviceTreeFunction.SetDeviceTreeCheckBoxEnable(CascadeListCameraList, true, "3");
         }
 
         /// <summary>
@@ -478,6 +478,11 @@ namespace CyveNo.Views.IOT
                 return true;
             }, () =>
             {
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
                 int i = 0;
                 int addCount = 0;
                 foreach (var item in organizationDeviceItem.deviceModelList)
@@ -628,6 +633,10 @@ namespace CyveNo.Views.IOT
                     {
                         m_LeftCheckedDic[pId].Add(checkBoxParas);
                         CameraItemVM cItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, pId);
+                        if (cItem == null)
+                        {
+                            return;
+                        }
                         if (!cItem.IsChecked)
                         {
                             cItem.IsChildMultCheck = true;
@@ -683,6 +692,10 @@ namespace CyveNo.Views.IOT
                             }
 
                             CameraItemVM cItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, checkBoxParas.parendId);
+                            if (cItem == null)
+                            {
+                                return;
+                            }
 
                             if (m_LeftCheckedDic.ContainsKey(pId) && m_LeftCheckedDic[pId].Count > 0)
                             {
@@ -907,6 +920,11 @@ namespace CyveNo.Views.IOT
                 return true;
             }, () =>
             {
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
                 int i = 0;
                 int addCount = 0;
                 // Same paging flow as CallBackDeviceList, applied to the business tree. Devices
@@ -1401,7 +1419,7 @@ namespace CyveNo.Views.IOT
                 // and parentId here targets those objects, not the nodes shown in the left trees.
                 item.treeViewArea = TreeViewArea.AddDeviceToRightGroupList;
                 item.parentId = parentId;
-                if (!cameraItems.Select(t => t.id).Contains(item.id))
+                if (!cameraItems.Select(t => t.id).Contains(item.id) && !newDataList.Any(t => t.id == item.id))
                 {
                     newDataList.Add(item);
                 }
@@ -1427,8 +1445,8 @@ namespace CyveNo.Views.IOT
             int i = 0;
             foreach (var newData in newDataList)
             {
-                // The id check is repeated per item, so two selected nodes with the same id are
-                // not both queued.
+                // Selected nodes with the same id were already dropped above, so each camera is
+                // queued once.
                 if (!cameraItems.Select(t => t.id).Contains(newData.id))
                 {
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据", () =>
