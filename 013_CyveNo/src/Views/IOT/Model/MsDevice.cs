@@ -58,7 +58,7 @@ namespace CyveNo.Views.IOT.Model
             }
         }
 
-        private string _SoundFileUrl = "E:\\work\\example\\code\\main_branch\\project\\fight\\PC_CloudEyeClient\\CyveNo\\bin\\Debug\\x64\\Music\\warning.mp3";
+        private string _SoundFileUrl = "";
 
         public string BullyTime
         {
