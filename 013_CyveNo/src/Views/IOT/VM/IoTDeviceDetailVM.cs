@@ -463,7 +463,7 @@ namespace CyveNo.Views.IOT.VM
             {
                 NetDataCommon.ShowNetMsg(pNetData);
                 LogHelper.WriteLog("获取iot状态日志失败", DrareTra.Helpers.LogType.ERROR);
-                StatuLogs = null;
+                StatuLogs = new ObservableCollection<IoTDeviceLogs>();
 
                 return;
             }
