@@ -231,6 +231,12 @@ namespace CyveNo.Views.IOT.VM
             // listeners must build the key the same way. A null code contributes nothing to the
             // key.
             EventMgr.TriggerEvent(EventId.NotifyCloseMsgLiveBox, IotDeviceCode + FreDeviceCode);
+            DrareTra.Event.EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo._ID, CallBackDeviceInfo);
+            if (m_fastPlayerCtrl != null)
+            {
+                (m_fastPlayerCtrl.GetPlayerFormCtl(0)).PlayerStateChanged -= PlayerStateChangedHandle;
+            }
+            Dispose();
         }
 
         private void RalleRel_Deactivated(object sender)
@@ -739,7 +745,7 @@ namespace CyveNo.Views.IOT.VM
 
                     if (backInfo.data != null && backInfo.data.Count > 0)
                     {
-                        InfoList = new List<RelDeviceDetailVM>();
+                        var relList = new List<RelDeviceDetailVM>();
                         foreach (var item in backInfo.data)
                         {
                             // A null openVideoPopUp counts as off. Only 1 counts as on for both
@@ -763,9 +769,10 @@ namespace CyveNo.Views.IOT.VM
                             }
                             else
                             {
-                                InfoList.Add(vm);
+                                relList.Add(vm);
                             }
                         }
+                        InfoList = relList;
                         // Setting RelCount also updates IsReleatedIOT. Zero other cameras hides
                         // the related list.
                         RelCount = InfoList.Count;
@@ -845,13 +852,17 @@ namespace CyveNo.Views.IOT.VM
         {
             DrareTra.Event.EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GetDeviceMediaUrl._ID, CallBackGetLiveUrl);
             var backInfo = obj as IModelDataHandle.NetData.CloudEyes.S_GetDeviceMediaUrl;
+            if (backInfo == null)
+            {
+                return;
+            }
             if (backInfo.code != 0)
             {
                 NetDataCommon.ShowNetMsg(backInfo);
             }
             else
             {
-                currentUrl = backInfo.data.url;
+                currentUrl = backInfo.data?.url;
                 // An empty URL is logged and the UI reset. The URL is still passed to PlayUrl
                 // afterwards.
                 if (string.IsNullOrWhiteSpace(currentUrl))
@@ -912,7 +923,7 @@ namespace CyveNo.Views.IOT.VM
 
             if (m_AlertInfo.friendDeviceInfoList != null && m_AlertInfo.friendDeviceInfoList.Count > 0)
             {
-                InfoList.Clear();
+                var relList = new List<RelDeviceDetailVM>();
                 foreach (var item in m_AlertInfo.friendDeviceInfoList)
                 {
                     RelDeviceDetailVM vm = new RelDeviceDetailVM();
@@ -929,9 +940,10 @@ namespace CyveNo.Views.IOT.VM
                     }
                     else
                     {
-                        InfoList.Add(vm);
+                        relList.Add(vm);
                     }
                 }
+                InfoList = relList;
                 RelCount = InfoList.Count;
             }
         }
@@ -946,6 +958,10 @@ namespace CyveNo.Views.IOT.VM
             // registered.
             object[] objArgs = pArg as object[];
             if (objArgs == null || objArgs.Count() != 2)
+            {
+                return;
+            }
+            if (objArgs[1] as string != FreDeviceCode)
             {
                 return;
             }
@@ -1224,6 +1240,7 @@ namespace CyveNo.Views.IOT.VM
             IoTLiveVideoWindowVM win = objArg[2] as IoTLiveVideoWindowVM;
             if (win != this)
                 return;
+            DrareTra.Event.EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo._ID, CallBackDeviceInfo);
             // This fills cameraItem from the response, including deviceSource. The GB35114 checks
             // below and in PlayUrl depend on that field, so it must run before playback starts.
             UIHelper.GetDeviceInfomation(cameraItem, backInfo, this, objArg[2]);
