@@ -544,6 +544,7 @@ namespace CyveNo.Views.IOT.VM
                         };
                         InfoList.Add(vm);
                     }
+                    InfoList = new List<RelDeviceDetailVM>(InfoList);
                     // RelCount follows the filled list, and IsReleatedIOT is true only when it is
                     // above zero.
                     RelCount = InfoList.Count;
