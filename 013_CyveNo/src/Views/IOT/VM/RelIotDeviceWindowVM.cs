@@ -142,9 +142,9 @@ namespace CyveNo.Views.IOT.VM
                     // first load.
                     if (s_GetAssociatedbyDeviceCode.data != null && s_GetAssociatedbyDeviceCode.data.Count > 0)
                     {
-                        // A new list replaces the old one, so the property change is raised once
-                        // here, before the items are added.
-                        this.InfoList = new List<RelIotDetailVM>();
+                        // A new list is filled and then replaces the old one, so the property
+                        // change is raised once, after the items are added.
+                        List<RelIotDetailVM> list = new List<RelIotDetailVM>();
 
                         foreach (var item in s_GetAssociatedbyDeviceCode.data)
                         {
@@ -170,8 +170,10 @@ namespace CyveNo.Views.IOT.VM
 
                             });
 
-                            this.InfoList.Add(model);
+                            list.Add(model);
                         }
+
+                        this.InfoList = list;
                     }
 
                 }
