@@ -262,7 +262,10 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                                 {
                                     if (FanShapedButton.IsCameraPanControl || EightFanShapedButton.IsCameraPanControl)
                                     {
-                                        cmdList.Add(Convert.ToInt32(type));
+                                        lock (cmdList)
+                                        {
+                                            cmdList.Add(Convert.ToInt32(type));
+                                        }
                                         DeviceControlPolicyFactory.GetPolicy(fwVersion, deviceSource).DeviceControl(type, uid, treeType, speed, fwVersion, deviceSource);
                                     }
                                 }, 250);

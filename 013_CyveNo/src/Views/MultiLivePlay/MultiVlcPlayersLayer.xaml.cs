@@ -462,7 +462,10 @@ namespace CyveNo.Views.MultiLivePlay
                                     {
                                         if (FullScreenFanShapedButton.IsCameraPanControl || FullScreenEightFanShapedButton.IsCameraPanControl)
                                         {
-                                            cmdList.Add(Convert.ToInt32(type));
+                                            lock (cmdList)
+                                            {
+                                                cmdList.Add(Convert.ToInt32(type));
+                                            }
                                             Addins.DeviceControlPolicyFactory.GetPolicy(fwVersion, deviceSource).DeviceControl(type, uid, treeType, speed, fwVersion, deviceSource);
                                         }
                                     }, 250);
