@@ -84,7 +84,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
 
         private void TreeView_Expanded(object sender, RoutedEventArgs e)
         {
-            var source = (sender as TreeView).SelectedValue as ViewModels.CameraItemVM;
+            var source = (e.OriginalSource as TreeViewItem)?.DataContext as ViewModels.CameraItemVM;
 
 
             // Children are loaded lazily, only on the first expand while the node has none.

@@ -78,9 +78,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
 
         private void TreeView_Expanded(object sender, RoutedEventArgs e)
         {
-            // Expanded bubbles from the item, but sender is the tree, so the selected node is used
-            // rather than the expanded one.
-            var item = (sender as TreeView).SelectedValue as CameraItemVM;
+            var item = (e.OriginalSource as TreeViewItem)?.DataContext as CameraItemVM;
             VM.ExpandOrPlayNode(item);
         }
 

@@ -74,7 +74,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
 
         private void TreeView_Expanded(object sender, RoutedEventArgs e)
         {
-            var vm = (sender as TreeView).SelectedValue as ViewModels.CameraItemVM;
+            var vm = (e.OriginalSource as TreeViewItem)?.DataContext as ViewModels.CameraItemVM;
             this.VM.ExpandOrPlayNode(vm);
         }
 
