@@ -115,6 +115,9 @@ namespace CyveNo.Views.LeftDevicesTreeViews
             {
                 this.EndDate = value.ToString("yyyy年MM月dd日");
                 this.EndLongTime = value.ToString("HH:mm:ss");
+                this.EndLongTimeForHour = value.ToString("HH");
+                this.EndLongTimeForMinute = value.ToString("mm");
+                this.EndLongTimeForSecond = value.ToString("ss");
             }
         }
 
@@ -196,6 +199,8 @@ namespace CyveNo.Views.LeftDevicesTreeViews
         public void ListBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             ListBox ListBoxItem = sender as ListBox;
+            if (ListBoxItem.SelectedItem == null)
+                return;
             switch (ListBoxItem.Name)
             {
                 case "endHour":

@@ -22,6 +22,9 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 // "HH" gives a 24-hour clock, e.g. 2:05:09 PM becomes "14:05:09", matching the 00
                 // to 23 hour list.
                 EndLongTime = value.ToString("HH:mm:ss");
+                EndLongTimeForHour = value.ToString("HH");
+                EndLongTimeForMinute = value.ToString("mm");
+                EndLongTimeForSecond = value.ToString("ss");
             }
         }
 
@@ -104,6 +107,8 @@ namespace CyveNo.Views.LeftDevicesTreeViews
         public void ListBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             ListBox lb = sender as ListBox;
+            if (lb.SelectedItem == null)
+                return;
             // The part to update is picked by the ListBox's Name; any other name changes no part
             // but still rebuilds EndLongTime.
             switch (lb.Name)

@@ -157,6 +157,9 @@ namespace CyveNo.Views.MessagesCenter
                 // own change notification.
                 this.EndDate = value.ToString(DateFormat);
                 this.EndLongTime= value.ToString("HH:mm:ss");
+                this.EndLongTimeForHour = value.ToString("HH");
+                this.EndLongTimeForMinute = value.ToString("mm");
+                this.EndLongTimeForSecond = value.ToString("ss");
             }
         }
 
@@ -212,12 +215,12 @@ namespace CyveNo.Views.MessagesCenter
             // This handler is shared by the three list boxes, and it tells them apart by their
             // XAML Name. Renaming a ListBox silently stops its updates.
             ListBox tt = sender as ListBox;
+            if (tt.SelectedItem == null)
+                return;
 
             switch (tt.Name)
             {
                 case "endHour":
-                    // The selected item must be a ChooseDateTimeModel. If the selection is
-                    // cleared, SelectedItem is null and this line throws.
                     this.EndLongTimeForHour = (tt.SelectedItem as ChooseDateTimeModel).TimeName;
                     break;
                 case "endMinute":
