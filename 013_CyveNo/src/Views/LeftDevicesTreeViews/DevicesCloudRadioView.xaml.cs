@@ -99,7 +99,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
 
         private void TreeView_Expanded(object sender, RoutedEventArgs e)
         {
-            CameraItemVM selectItem = (sender as TreeView).SelectedValue as CameraItemVM;
+            CameraItemVM selectItem = (e.OriginalSource as TreeViewItem)?.DataContext as CameraItemVM;
             if (selectItem == null) return;
             // The tree type is stamped before expanding so downstream handling sees this node as a
             // cloud-broadcast node.
