@@ -88,9 +88,13 @@ namespace CyveNo.Views.LeftDevicesTreeViews
             // is built from VM.SelectItem.
             if (e.ChangedButton == MouseButton.Right)
             {
+                myGroupTree.ContextMenu = null;
                 ContextMenu_MouseRight(sender, e);
-                // A new menu is attached to the tree on each right click and opened here directly.
-                myGroupTree.ContextMenu.IsOpen = true;
+                // A new menu is attached to the tree on each right click and, when one was built, opened here directly.
+                if (myGroupTree.ContextMenu != null)
+                {
+                    myGroupTree.ContextMenu.IsOpen = true;
+                }
             }
             // Marking the event handled stops it bubbling to ancestor TreeViewItems, whose
             // handlers would otherwise select the parent group and rebuild the menu for it.

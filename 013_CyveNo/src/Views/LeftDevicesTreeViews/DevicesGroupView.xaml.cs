@@ -103,8 +103,9 @@ namespace CyveNo.Views.LeftDevicesTreeViews
             {
                 ContextMenu_MouseRight(sender, e);
                 // The menu is opened by hand because it is swapped in after the tree's own
-                // right-click handling.
-                myGroupTree.ContextMenu.IsOpen = true;
+                // right-click handling; none is left when the device is over the converge limit.
+                if (myGroupTree.ContextMenu != null)
+                    myGroupTree.ContextMenu.IsOpen = true;
             }
             // Handled stops the event bubbling to parent items, which would otherwise reselect
             // ancestors.
