@@ -63,6 +63,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             {
                 return;
             }
+            instance.RemoveListener();
             instance.Dispose();
             instance = null;
         }
@@ -70,7 +71,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 
         /// <summary>
         /// Listeners are registered in the constructor, so every new instance subscribes once; they
-        /// are removed only when the WindowCloing event arrives.
+        /// are removed when the WindowCloing event arrives or the instance is disposed.
         /// </summary>
         public CarAIDevicesTreeVM() : base()
         {
@@ -291,8 +292,8 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                         {
                             var isPlaying = SetIsPlaying(item);
                             CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, isPlaying, false);
-                            // In this path, a null currentItem makes each queued delegate throw.
-                            currentItem.Children.Add(cItem);
+                            // In this path, nothing is added when currentItem is null.
+                            currentItem?.Children.Add(cItem);
                         }));
                     }
                 }
@@ -350,6 +351,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                     {
                         OrganizationDeviceItem value = item.Value;
                         CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(value, false, TreeViewArea.MainWindowLeft);
+                        cItem.aiAbilityType = 6;
                         // A region whose id is already in the list is not added again, but its
                         // children are still processed.
                         if (CameraItemCollection.Where(t => t.id == cItem.id).ToList().Count == 0)

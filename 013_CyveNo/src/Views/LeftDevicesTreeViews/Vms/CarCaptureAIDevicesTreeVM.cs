@@ -63,13 +63,15 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             {
                 return;
             }
+            instance.RemoveListener();
             instance.Dispose();
             instance = null;
         }
 
 
         /// <summary>
-        /// Listeners are added here and removed only when the WindowCloing event arrives.
+        /// Listeners are added here and removed when the WindowCloing event arrives or the instance
+        /// is disposed.
         /// </summary>
         public CarCaptureAIDevicesTreeVM() : base()
         {
@@ -254,7 +256,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             {
 
                 // More than 100 devices are added one by one at ContextIdle priority to keep the
-                // UI responsive. A null currentItem makes each of those delegates throw.
+                // UI responsive. Nothing is added when currentItem is null.
                 if (organizationDeviceItem.deviceModelList.Count() > 100)
                 {
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
@@ -263,7 +265,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                         {
                             var isPlaying = SetIsPlaying(item);
                             CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, isPlaying, false);
-                            currentItem.Children.Add(cItem);
+                            currentItem?.Children.Add(cItem);
                         }));
                     }
                 }
