@@ -188,15 +188,21 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             }
         }
 
+        private bool _carSwitchListenerAdded;
+
         /// <summary>
-        /// A new listener is added on every call without being removed, so repeated clicks stack
-        /// the callbacks and each reply can show several message boxes.
+        /// The listener is added only once per instance, so repeated clicks do not stack the
+        /// callbacks.
         /// </summary>
         public void DeviceSwitchState(object sender, System.Windows.RoutedEventArgs e)
         {
             if (SelectItem != null)
             {
-                EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_GetCarSwitch._ID, CallBackGetCarSwitch);
+                if (!_carSwitchListenerAdded)
+                {
+                    EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_GetCarSwitch._ID, CallBackGetCarSwitch);
+                    _carSwitchListenerAdded = true;
+                }
                 Dictionary<string, string> paramDic = new Dictionary<string, string>();
                 paramDic.Add("deviceCode", SelectItem.id);
                 // The trailing object array carries the device code and the "treeEvent" tag; the
