@@ -119,7 +119,7 @@ namespace CyveNo.ViewModels
         {
             // Device nodes (type 3) have no children to reload. Only region and group nodes are
             // expanded again.
-            if (SelectItem.TreeNodeType == 3)   // 如果是设备节点，不刷新
+            if (SelectItem == null || SelectItem.TreeNodeType == 3)   // 如果是设备节点，不刷新
             {
                 return;
             }

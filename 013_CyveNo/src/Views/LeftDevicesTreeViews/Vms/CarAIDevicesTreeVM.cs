@@ -133,9 +133,9 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 
         public void RefreshCurrentNode(object sender, System.Windows.RoutedEventArgs e)
         {
-            // Throws if nothing has been selected yet, because SelectItem is null. Type 3 nodes
-            // are devices, which have no children to expand.
-            if (SelectItem.TreeNodeType != 3)
+            // Nothing happens if nothing has been selected yet. Type 3 nodes are devices, which
+            // have no children to expand.
+            if (SelectItem != null && SelectItem.TreeNodeType != 3)
             {
                 LogHelper.WriteLog(string.Format("请求展开节点：{0}", SelectItem.DisplayName), LogType.Debug);
                 SelectItem.IsExpand = true;
