@@ -207,6 +207,10 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
         public void UpdateGroup_Click(object sender, RoutedEventArgs e)
         {
             var group = this.SelectItem;
+            if (group == null)
+            {
+                return;
+            }
 
             var treeObj = group.Clone() as CameraItemVM;
             // For a device node, the dialog is filled from the group that contains it. It is
@@ -269,6 +273,10 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             // Cleared first so that a cancelled dialog leaves no pending-delete state. It is set
             // again only once the request is actually sent.
             m_haveDelData = false;
+            if (SelectGroup == null)
+            {
+                return;
+            }
             var dialogResult = MessageBox_Ext.ShowDelGroupOKCancel("确认删除分组信息？", "删除该分组，将同时删除该分组下的摄像头");
             if (dialogResult != null && dialogResult != true)
             {
@@ -328,11 +336,14 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             m_IsAddListen = false;
             EventMgr.RemoveListener(EventId.SendCloudRadioGroupUpdateToMyGroup, UpdateMyGroupDevice);
             EventMgr.RemoveListener(EventId.NotifyCloudRadioGroupDataToCtl, CallBackLoadMyGroupData);
+            EventMgr.RemoveListener(S_QueryGroupDeviceCount._ID, CallBackLoadMyGroupDeviceListData);
             EventMgr.RemoveListener(EventId.NotifyCloudRadioGroupDeviceDataToCtl, CallBackLoadMyGroupDeviceData);
             EventMgr.RemoveListener(EventId.NotifyGetAllCloudRadioGroupData, CallBackGetAllMyGroupData);
             EventMgr.RemoveListener(S_CloudRadioDeleteGroupInfo._ID, CallBackCheckDataDel);
 
             EventMgr.RemoveListener(S_MoveGroupDeviceInfo._ID, OnUpdateMyGroupCallBack);  //添加推流设备
+            EventMgr.RemoveListener(EventId.NotifyCloudRadioDataChekBoxUpdate, CallBackCheckBoxUpdate);
+            CameraItemCollection.CollectionChanged -= CameraItemCollection_CollectionChanged;
         }
         #endregion        
 
