@@ -377,6 +377,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             if (orgItem!=null)
             {
                 var cameraItem = CyveNo.Function.DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, orgItem);
+                if (cameraItem == null) return;
                 cameraItem.IsExpand = true;
                 Console.WriteLine(cameraItem.DisplayName);
                 if (cameraItem.id != "0")

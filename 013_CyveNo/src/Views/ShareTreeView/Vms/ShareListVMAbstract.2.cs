@@ -301,8 +301,7 @@ namespace CyveNo.Views.ShareTreeView.Vms
             if (data != null)
             {
                 var parentItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, data);
-                // GetCurrentCameraItem's result is used without a null check; if the item is not
-                // in the tree this throws.
+                if (parentItem == null) return;
                 parentItem.IsExpand = true;
                 Console.WriteLine(parentItem.DisplayName);
                 if (parentItem.id != "0")
