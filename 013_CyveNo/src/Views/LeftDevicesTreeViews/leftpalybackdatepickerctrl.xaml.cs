@@ -157,10 +157,12 @@ namespace CyveNo.Views.LeftDevicesTreeViews
 
         private void CloudLeftPanel_UnLoaded(object sender, RoutedEventArgs e)
         {
-            // Removes only some of the listeners added in Loaded; the same instance may be loaded
+            // Removes the listeners added in Loaded; the same instance may be loaded
             // and unloaded more than once.
             EventMgr.RemoveListener(EventId.NotifyCloudDateTimeChanged, NotifyCloudDateTimeChangedCallBack);
             EventMgr.RemoveListener(EventId.NotifyCloudPage, FindRecordExcute);
+            EventMgr.RemoveListener(EventId.NotifyShareDeviceToCloudPage, FindRecordExcute);
+            EventMgr.RemoveListener(EventId.NotifyGBDeviceLocalRecordToCloudPage, FindLocalRecordExcute);
             EventMgr.RemoveListener(EventId.NotifyDoubleClickItemToCloudPlay, HandleCloudPageClick);
         }
 
