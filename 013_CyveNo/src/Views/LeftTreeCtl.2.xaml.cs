@@ -128,11 +128,11 @@ namespace CyveNo.Views
                 else if(currentMyBase.SelectedTab == 3)
                 {
                     // "我的分组" is hidden on tab 3, so if it is selected, move to the first tab the
-                    // role can see. Role 4 has the device tree collapsed but keeps the cascade
-                    // tab, while the other roles land on index 0.
+                    // role can see: the cascade tab at index 0 when it is shown (role 4 has the
+                    // device tree collapsed), otherwise the device tree at index 1.
                     if ((LeftPanelTabControl.SelectedItem as TabItem)?.Header.ToString() == "我的分组")
                     {
-                        LeftPanelTabControl.SelectedIndex = LoginUserModel.roleType == 4 ? 1 : 0;
+                        LeftPanelTabControl.SelectedIndex = CascadeTabItem.Visibility == Visibility.Visible ? 0 : 1;
                     }
                 }
                 // This is a name lookup against x:Name in the XAML. Renaming GroupTabItem there

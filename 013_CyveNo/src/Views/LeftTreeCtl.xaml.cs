@@ -191,7 +191,7 @@ namespace CyveNo.Views
 
                         // Move the selection off the group tab before it is collapsed below, so a
                         // hidden tab is not left selected.
-                        LeftPanelTabControl.SelectedIndex = LoginUserModel.roleType == 4 ? 1 : 0;
+                        LeftPanelTabControl.SelectedIndex = CascadeTabItem.Visibility == Visibility.Visible ? 0 : 1;
                     }
                 }
                 //电子地图页面隐藏我的分组
