@@ -654,8 +654,7 @@ namespace CyveNo.Views.MessageSend.VM
 				// and Remove(null) changes nothing.
 				MsgMoveModel item = MessageModelList.SingleOrDefault((MsgMoveModel t) => t.msgId == model.msgId);
 				MessageModelList.Remove(item);
-				// Here BigerThan999 turns true once 5 or more entries remain, not by the 999 cap.
-				if (MessageModelList.Count >= 5)
+				if (MessageModelList.Count >= 999)
 				{
 					BigerThan999 = true;
 				}

@@ -593,7 +593,7 @@ namespace CyveNo.Views.MessageSend.VM
                 // changes nothing.
                 MsgMoveModel singelMsg = MessageModelList.SingleOrDefault(t => t.msgId == msgMoveModel.msgId);
                 MessageModelList.Remove(singelMsg);
-                if (MessageModelList.Count >= 5)
+                if (MessageModelList.Count >= 999)
                 {
                     BigerThan999 = true;
                 }
