@@ -542,8 +542,8 @@ namespace CyveNo.Views.MessageSend.VM
         /// <param name="obj"></param>
         private void OnLoadedCommand(object obj)
         {
-            // Paired with the removal in OnCloseCommand; both must stay, or a closed popup still
-            // reacts.
+            // Paired with the removal in OnCloseCommand and OnTimeout; all must stay, or a closed
+            // popup still reacts.
             EventMgr.AddListener("MessageLiveSwitchAudioUI", SwitchIntercom);
 
             this.CopyTips = "复制";
@@ -581,7 +581,8 @@ namespace CyveNo.Views.MessageSend.VM
             VlcPlayerCtl.PlayerStateChanged += this.PlayerStateChanged;
             // The layer's tabMain and grIntercom bind to this view model.
             mv.DataContext = this;
-            // A refresh reruns the whole device info chain. It is removed in OnCloseCommand.
+            // A refresh reruns the whole device info chain. It is removed in OnCloseCommand and
+            // OnTimeout.
             EventMgr.AddListener(EventId.VideoRefreshEvent, OnVideoRefresh);
         }
 
@@ -700,6 +701,7 @@ namespace CyveNo.Views.MessageSend.VM
             // Stops the one-shot timer so it doesn't later call ClosePlayer on the nulled _player.
             _closeTimer.Enabled = false;
             _player.Visibility = Visibility.Hidden;
+            _audioIntercomAddin?.Close();
             this.ClosePlayer();
             _player = null;
             // Clearing _attach makes IsDevicePlaying false, so the next PlayDevice can open a new
@@ -722,7 +724,7 @@ namespace CyveNo.Views.MessageSend.VM
         /// <returns></returns>
         private bool IsDevicePlaying()
         {
-            // A popup counts as playing while _attach is set. Only OnCloseCommand clears it.
+            // A popup counts as playing while _attach is set. OnCloseCommand and OnTimeout clear it.
             return _attach != null;
         }
         /// <summary>
@@ -834,7 +836,8 @@ namespace CyveNo.Views.MessageSend.VM
 
             // Unsubscribe first so repeated opens don't stack handlers. It is subscribed again
             // only after a successful open.
-            _audioIntercomAddin.IntercomProgress -= _audioIntercomAddin_IntercomProgress;
+            if (_audioIntercomAddin != null)
+                _audioIntercomAddin.IntercomProgress -= _audioIntercomAddin_IntercomProgress;
 
             if (isOpen)
             {
@@ -872,7 +875,7 @@ namespace CyveNo.Views.MessageSend.VM
 
                 AsyncExecuteHelper.CreateTask("", () =>
                 {
-                    _audioIntercomAddin.Close();
+                    _audioIntercomAddin?.Close();
                 });
             }
         }
@@ -969,8 +972,13 @@ namespace CyveNo.Views.MessageSend.VM
                 });
                 return;
             }
+            EventMgr.RemoveListener("MessageLiveSwitchAudioUI", SwitchIntercom);
+            EventMgr.RemoveListener(EventId.VideoRefreshEvent, OnVideoRefresh);
+            _audioIntercomAddin?.Close();
             this.ClosePlayer();
+            _player = null;
             _attach?.Close();
+            _attach = null;
             // The full-path listener is removed only here.
             EventMgr.RemoveListener(S_GetDeviceFullPath._ID, OnDeviceFullPath);
         }
