@@ -42,7 +42,7 @@ namespace CyveNo.Views.MessagesCenter
         }
         public static bool IsEmail(string inputData)
         {
-            Regex RegEmail = new Regex(@"^[\w-]+@[\w-]+\.(com|net|org|edu|mil|tv|biz|info)$");  //w : 英文字母或数字的字符串
+            Regex RegEmail = new Regex(@"^[\w-]+(\.[\w-]+)*@([\w-]+\.)+[A-Za-z]{2,}$");  //w : 英文字母或数字的字符串
             Match m = RegEmail.Match(inputData);
             return m.Success;
         }
