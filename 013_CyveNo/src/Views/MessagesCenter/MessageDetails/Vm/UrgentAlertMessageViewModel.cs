@@ -188,10 +188,10 @@ public class UrgentAlertMessageViewModel : ViewModelBase
         dic.Add("deviceCodeList", deviceCode);
         dic.Add("infoType", "2");
 
-        // The listener is added before sending so an early reply is not missed. No sender is
-        // passed, so the reply arrives as the bare response object.
+        // The listener is added before sending so an early reply is not missed. this is sent as
+        // the sender, so the reply arrives as [response, sender].
         EventMgr.AddListener(S_GatherStateInfoForUrgent._ID, OnGetDeviceInfo);
-        HttpMgr.SendPost(S_GatherStateInfoForUrgent._ID, S_GatherStateInfoForUrgent._URL, dic);
+        HttpMgr.SendPost(S_GatherStateInfoForUrgent._ID, S_GatherStateInfoForUrgent._URL, dic, this);
     }
     
     private void OnGetDeviceInfo(object obj)
@@ -207,10 +207,16 @@ public class UrgentAlertMessageViewModel : ViewModelBase
 
         try
         {
-            // Removed on the first reply, whatever its code.
+            object[] paras = obj as object[];
+            if (paras == null || paras.Length != 2 || paras[1] != (object)this)
+            {
+                return;
+            }
+
+            // Removed on the first reply for this instance, whatever its code.
             EventMgr.RemoveListener(S_GatherStateInfoForUrgent._ID, OnGetDeviceInfo);
 
-            S_GatherStateInfoForUrgent response = obj as S_GatherStateInfoForUrgent;
+            S_GatherStateInfoForUrgent response = paras[0] as S_GatherStateInfoForUrgent;
             if (response is { code: 0 })
             {
                 if (response.data.Length > 0)
@@ -415,6 +421,11 @@ public class UrgentAlertMessageViewModel : ViewModelBase
         EventMgr.RemoveListener(S_GetAlertInfoDetailV3._ID, OnGetAlertInfoDetailV3);
 
         S_GetAlertInfoDetailV3 response = paras[0] as S_GetAlertInfoDetailV3;
+
+        if (response is null)
+        {
+            return;
+        }
 
         if (response.code != 0)
         {
