@@ -104,9 +104,9 @@ namespace CyveNo.Views.MessagesCenter
 
         private void WarmDetail_Click(object sender, RoutedEventArgs e)
         {
-            // This uses the grid's selected row, not necessarily the row whose button was clicked.
-            // With no selection, a null msgId is passed to the window.
-            var item = (this.dgMessages.SelectedItem as MsgCenterDataItemVM);
+            // This uses the row whose button was clicked, taken from the button's DataContext.
+            // With no such row, a null msgId is passed to the window.
+            var item = ((sender as FrameworkElement)?.DataContext as MsgCenterDataItemVM);
             var carAlarmDetailWin = new CarAlarmDetailWindow(item?.msgId);
             carAlarmDetailWin.ShowDialog();
         }
