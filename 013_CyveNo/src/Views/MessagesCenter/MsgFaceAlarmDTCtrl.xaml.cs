@@ -95,9 +95,8 @@ namespace CyveNo.Views.MessagesCenter
 
         private void WarmDetail_Click(object sender, RoutedEventArgs e)
         {
-            // The selected row is used, not the row of the clicked button. With nothing selected,
-            // both msgId and id are passed as null.
-            MsgCenterDataItemVM item = this.dgMessages.SelectedItem as MsgCenterDataItemVM;
+            // The row of the clicked button is used, taken from the button's DataContext.
+            MsgCenterDataItemVM item = (sender as FrameworkElement)?.DataContext as MsgCenterDataItemVM;
             FaceAIarmDetailWindow faceCaptureWindow = new FaceAIarmDetailWindow(item?.msgId,item?.id);
             faceCaptureWindow.ShowDialog();
         }
