@@ -220,9 +220,10 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 return;
             }
             List<ViewModels.CameraItemVM> cameras = pArgs as List<ViewModels.CameraItemVM>;
-            // Each id is appended with a trailing comma, and the last comma is then stripped. From
-            // an empty box, ids 101 and 102 give "101,102," and then "101,102". An empty list
-            // leaves the text unchanged.
+            // The box is emptied, each id is appended with a trailing comma, and the last comma is
+            // then stripped. Ids 101 and 102 give "101,102," and then "101,102". An empty list
+            // leaves the box empty.
+            deviceCodeBox.Text = "";
             foreach (ViewModels.CameraItemVM item in cameras)
             {
                 deviceCodeBox.Text += item.id + ",";
