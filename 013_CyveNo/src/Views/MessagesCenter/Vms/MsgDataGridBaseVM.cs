@@ -745,6 +745,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
             {
                 this.MessageList.Clear();
                 this.PageIndex = this.m_LastPageIndex;
+                this.IsNextPageEnable = true;
 
                 m_IsPageLarger = false;
                 // Row numbers carry on across pages. With PageSize 20, page 3 is numbered 41 to
@@ -967,9 +968,6 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     return;
                 }
 
-                // The list is cleared only after a successful reply.
-                this.MessageList.Clear();
-
                 // An empty reply on next-page means the user went past the last page. The counter
                 // is stepped back and the button is disabled. On a fresh load it means there are
                 // no results, and the page number is kept.
@@ -982,6 +980,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     }
                     else
                     {
+                        this.MessageList.Clear();
                         this.PageIndex = m_LastPageIndex;
                     }
 
@@ -989,6 +988,9 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     EventMgr.TriggerEvent(EventId.MainWindowLoading, false);
                     return;
                 }
+
+                // The list is cleared only after a successful reply.
+                this.MessageList.Clear();
 
                 if (dataModel?.data?.Count > 0)
                 {
@@ -1099,8 +1101,6 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     return;
                 }
 
-                this.MessageList.Clear();
-
                 if (dataModel?.data?.Count == 0)
                 {
                     if (m_IsPageLarger)
@@ -1110,6 +1110,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     }
                     else
                     {
+                        this.MessageList.Clear();
                         this.PageIndex = m_LastPageIndex;
                     }
 
@@ -1117,6 +1118,8 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     EventMgr.TriggerEvent(EventId.MainWindowLoading, false);
                     return;
                 }
+
+                this.MessageList.Clear();
 
                 if (dataModel?.data?.Count > 0)
                 {
@@ -1526,6 +1529,9 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 this.msgTypeDicionary.Clear();
                 this.msgTypeTabDicionary.Clear();
                 this.msgTypeInit = null;
+                this.buttons.Clear();
+                window.leftColumn.Children.Clear();
+                window.leftColumn.RowDefinitions.Clear();
                 // Every label and tab takes its own grid row. The counter is advanced before each
                 // new row definition, so the rows start at 0.
                 int row = -1;
