@@ -278,6 +278,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
             // The row is looked up by id for the StorePath chosen in the save dialog. The file is
             // downloaded to that path.
             MessageOutputDownloadStatusItem item = OuputItemList.FirstOrDefault(temp => temp.Id == (objs[1] as string));
+            if (null == item) { return; }
             DownLoadMgr.StartDownLoad(DownLoadMgr.CreateDownLoad(dataModel.data, item.StorePath, item.Id, CallBackDownLoadProgress, CallBackDownLoadCompleted));  //创建并开始下载
         }
         /// <summary>
