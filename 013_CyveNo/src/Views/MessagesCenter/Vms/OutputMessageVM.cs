@@ -283,7 +283,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 return;
             }
             string messages = "";
-            GetSelectedMessages(ref messages);
+            if (!GetSelectedMessages(ref messages))
+            {
+                MessageBox_Ext.Show("所选消息类型存在冲突,不能同时导出!");
+                return;
+            }
             if (messages.Length == 0)
             {
                 MessageBox_Ext.Show("请选择消息类型!");
