@@ -303,6 +303,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
 
         private void Download(object obj)
         {
+            if (VideoImage == null) return;
             System.Windows.Forms.SaveFileDialog saveFileDialog = new System.Windows.Forms.SaveFileDialog();
             saveFileDialog.Filter = "（*.jpg）|*.jpg";
             saveFileDialog.FilterIndex = 1;

@@ -626,6 +626,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
         }
         private void Download(object obj)
         {
+            if (VideoImage == null) return;
             ImageFileManager.DownLoadMsgImage(VideoImage);
         }
 

@@ -345,6 +345,7 @@ namespace CyveNo.Views.MoreAppPage.RegionalInvasion.Vm
 
         private void Download(object obj)
         {
+            if (VideoImage == null) return;
             SaveFileDialog save = new SaveFileDialog();
             save.Filter = "（*.jpg）|*.jpg";//设置格式
             save.FilterIndex = 1;

@@ -995,6 +995,7 @@ public class VideoCapturePictureVM : ViewModelBase
 
 	private void Download(object obj)
 	{
+		if (VideoImage == null) return;
 		ImageFileManager.DownLoadMsgImage(VideoImage);
 	}
 
