@@ -796,6 +796,7 @@ public class VideoCapturePictureVM : ViewModelBase
 
 	public void CallBackGetRegionalInvasionSnapImg(object pArg)
 	{
+		EventMgr.RemoveListener(S_GetSnapImgV4._ID, CallBackGetRegionalInvasionSnapImg);
 		// The array is [response, row, sort string], in the order Next and Pre pass them to
 		// SendPost.
 		if (pArg != null && (pArg as object[]).Count() >= 3)
@@ -820,8 +821,8 @@ public class VideoCapturePictureVM : ViewModelBase
 					}
 					else
 					{
-						// The new window receives this window's code field, not the response code.
-						new VideoCapturePictureWindow(curRow, sortArrStr, code, dataModel, msgMoveModelList).Show();
+						// The new window receives the response code.
+						new VideoCapturePictureWindow(curRow, sortArrStr, dataModel.code, dataModel, msgMoveModelList).Show();
 					}
 					break;
 				case 0:
@@ -833,7 +834,7 @@ public class VideoCapturePictureVM : ViewModelBase
 					}
 					else
 					{
-						new VideoCapturePictureWindow(curRow, sortArrStr, code, dataModel, msgMoveModelList).Show();
+						new VideoCapturePictureWindow(curRow, sortArrStr, dataModel.code, dataModel, msgMoveModelList).Show();
 					}
 					break;
 				default:
