@@ -82,8 +82,8 @@ namespace CyveNo.Views
             webBrowser.DownloadHandler = new DownloadFileHandle();
             webBrowser.MenuHandler = new MenuHandler();
 
-            // Each listener is registered in the constructor. Only the S_GetAiWebUrl listener
-            // removes itself, after its first response.
+            // Each listener is registered in the constructor, released on unload and added again on
+            // load. The S_GetAiWebUrl listener only removes itself, after its response.
             EventMgr.AddListener(EventId.NotifyBackToMenu, CallBackNotifyBackToMenu);
             EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
             EventMgr.AddListener(EventId.NotifyMoreAppLoadUrl, CallBackMoreAppLoadUrl);
@@ -105,14 +105,29 @@ namespace CyveNo.Views
             GetAiWebUrl();
         }
 
+        private bool m_listenersRemoved = false;
+
         private void uc_MoreAppWeb_Loaded(object sender, RoutedEventArgs e)
         {
-          
+            if (m_listenersRemoved)
+            {
+                m_listenersRemoved = false;
+                EventMgr.AddListener(EventId.NotifyBackToMenu, CallBackNotifyBackToMenu);
+                EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+                EventMgr.AddListener(EventId.NotifyMoreAppLoadUrl, CallBackMoreAppLoadUrl);
+                EventMgr.AddListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
+                EventMgr.AddListener(EventId.NotifyRefreshWebToLogin, HandleRefreshWebToLogin);
+            }
         }
 
         private void uc_MoreAppWeb_Unloaded(object sender, RoutedEventArgs e)
         {
-           
+            m_listenersRemoved = true;
+            EventMgr.RemoveListener(EventId.NotifyBackToMenu, CallBackNotifyBackToMenu);
+            EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+            EventMgr.RemoveListener(EventId.NotifyMoreAppLoadUrl, CallBackMoreAppLoadUrl);
+            EventMgr.RemoveListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
+            EventMgr.RemoveListener(EventId.NotifyRefreshWebToLogin, HandleRefreshWebToLogin);
         }
 
         #region=====================================================打开网页页面======================================================
@@ -167,8 +182,8 @@ namespace CyveNo.Views
         }
 
         /// <summary>
-        /// This handler unregisters itself first, so it only handles one response. A later
-        /// GetAiWebUrl call sends a request, but it does not register the listener again.
+        /// This handler unregisters itself first, so it only handles one response. A refresh
+        /// registers it again before sending its request.
         /// </summary>
         private void CallBackGetAiWebUrl(object pArg)
         {
@@ -303,6 +318,7 @@ namespace CyveNo.Views
             // and never matches.
             if (aitype == m_aiType)
             {
+                EventMgr.AddListener(S_GetAiWebUrl._ID, CallBackGetAiWebUrl);
                 GetAiWebUrl();
                 LogHelper.WriteLog("通知ai应用" + aitype + "页面进行刷新", LogType.INFO);
             }
