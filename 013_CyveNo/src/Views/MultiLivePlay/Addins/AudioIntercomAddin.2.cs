@@ -93,6 +93,8 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 
         private Int32 m_FwVersion = -1;
 
+        private int m_deviceSource = -1;
+
         private BackgroundWorker _bwTalk = new BackgroundWorker(); //发送语音数据
 
         //对讲相关参数
@@ -168,6 +170,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             m_intercomSeconds = 0;
 
             m_FwVersion = PBlock.PlayInfo.fwVersion;
+            m_deviceSource = deviceItem.deviceSource;
 
             if (deviceItem.deviceSource == (int)TYDeviceSource.SecurityNVRLocal || deviceItem.deviceSource == (int)TYDeviceSource.SecurityIPCLocal || deviceItem.deviceSource == (int)TYDeviceSource.ServerPlatform || deviceItem.deviceSource == (int)TYDeviceSource.ESeeBoxLocal)
             {
@@ -225,7 +228,8 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                 await Task.Delay(1000);
 
                 bool bResult = false;
-                if (deviceItem.deviceSource == (int)TYDeviceSource.SecurityNVRLocal || deviceItem.deviceSource == (int)TYDeviceSource.SecurityIPCLocal || deviceItem.deviceSource == (int)TYDeviceSource.ServerPlatform || deviceItem.deviceSource == (int)TYDeviceSource.ESeeBoxLocal)
+                int deviceSource = deviceItem == null ? m_deviceSource : deviceItem.deviceSource;
+                if (deviceSource == (int)TYDeviceSource.SecurityNVRLocal || deviceSource == (int)TYDeviceSource.SecurityIPCLocal || deviceSource == (int)TYDeviceSource.ServerPlatform || deviceSource == (int)TYDeviceSource.ESeeBoxLocal)
                 {
                     bResult = CloseTalkingGBSB_PCSDK();
                 }
@@ -693,6 +697,11 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             }
                 
             
+            if (devicePtr == IntPtr.Zero)
+            {
+                MessageBox_Ext.Show("开启语音对讲失败，请稍后再试！");
+                return false;
+            }
 			string deviceId = Marshal.PtrToStringAnsi(devicePtr);
 			byte[] byteDeviceId = Encoding.Default.GetBytes(deviceId);
 
@@ -871,6 +880,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             };
             HttpMgr.SendPost(S_GetMediaInfoService._ID, S_GetMediaInfoService._URL, parameters);
 
+            m_CallBackStatus_PCSDK = KjPCSdk.VOICE_TALK_STATUS.VOICE_TALK_STATUS_CONNECTED;
             m_StartTalkPtr_PCSDK = KjPCSdk.createVoiceTalk(PBlock.PlayInfo.uid, LoginUserModel.roleId.ToString(), KjPCSdk.VOICE_TALK_MODE.VT_MODE_SERVER, voiceStatusCallbackHandle);
             KjPCSdk.CALL_TALK_API_REPONSE res = KjPCSdk.startVoiceTalk(m_StartTalkPtr_PCSDK, m_StartTalkPtr_PCSDK, S_GetMediaInfoService._URL);
 
@@ -1076,6 +1086,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             while (true)
             {
                  
+                await Task.Delay(10);
                 if (_isFinish)
                 {
                     break;
