@@ -143,6 +143,10 @@ namespace CyveNo.Views.GroupCallPage.Add
                     devicePtr = CyveNo.Sdk.ValdelioSdk.api_user_device_get_deviceId_by_CTEI(uidByteArr);
                     LogHelper.WriteLog(string.Format("补偿结果 SDK方法：api_user_device_get_deviceId_by_CTEI 指针地址{0}：", devicePtr.ToString()));
                 }
+                if (devicePtr == IntPtr.Zero)
+                {
+                    return false;
+                }
                 byte[] byteDeviceId = System.Text.Encoding.Default.GetBytes(Marshal.PtrToStringAnsi(devicePtr));
                 //获取设备状态
                 int res = -1;

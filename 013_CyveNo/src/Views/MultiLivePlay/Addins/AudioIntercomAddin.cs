@@ -718,6 +718,11 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 					}
 				}
 				string deviceIdStr = Marshal.PtrToStringAnsi(devicePtr);
+				if (deviceIdStr == null)
+				{
+					CyveNo.ViewModels.MessageBox_Ext.Show("开启语音对讲失败，请稍后再试！");
+					return false;
+				}
 				byte[] byteDeviceId = Encoding.Default.GetBytes(deviceIdStr);
 				bool isCanuse = false;
 				// Up to 3 status checks are made, 1 s apart. Only status 5 allows talk, so the
