@@ -232,8 +232,8 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                     DateTime dt1 = DateTime.Now;
                     this.m_IsBeginRecordVideo = false;
                     // Busy-waits in 20 ms steps, with no timeout, until the player reports
-                    // RECORDSEARCHIFRAMESTART or RECORDSTART.
-                    while (this.PBlock.VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.RECORDSEARCHIFRAMESTART)
+                    // RECORDSEARCHIFRAMESTART or RECORDSTART, or StopRecord clears the file name.
+                    while (_recordingFileName != null && this.PBlock.VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.RECORDSEARCHIFRAMESTART)
                     {
                         await Task.Delay(20);
                         if (this.PBlock.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.RECORDSTART)
@@ -246,7 +246,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                     // The timer starts and the recording counts as begun only on
                     // RECORDSEARCHIFRAMESTART. Ending on RECORDSTART leaves m_IsBeginRecordVideo
                     // false, and StopRecord then treats the recording as failed.
-                    if (this.PBlock.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.RECORDSEARCHIFRAMESTART)
+                    if (_recordingFileName != null && this.PBlock.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.RECORDSEARCHIFRAMESTART)
                     {
                         _recordTimer.Start();
                         this.m_IsBeginRecordVideo = true;
@@ -262,6 +262,11 @@ namespace CyveNo.Views.MultiLivePlay.Addins
         /// </summary>
         public async Task StopRecord()
         {
+            if (_recordingFileName == null)
+            {
+                _recordTimer.Stop();
+                return;
+            }
             this.m_IsStopRecordVideo = true;
             _recordTimer.Stop();
             // Path and old name are captured before the fields are cleared, since the rename and

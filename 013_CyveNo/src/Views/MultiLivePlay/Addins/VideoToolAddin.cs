@@ -232,10 +232,10 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                     // choose between a failed recording and a kept one.
                     m_IsBeginRecordVideo = false;
                     //等待recordStateChanged回调
-                    while (this.PBlock.VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.PlayerKeyframeSynced)
+                    while (this._recordingFileName != null && this.PBlock.VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.PlayerKeyframeSynced)
                     {
-                        // The loop polls every 20 ms and leaves only on key frame sync or a player
-                        // error.
+                        // The loop polls every 20 ms and leaves on key frame sync, a player
+                        // error, or StopRecord clearing the file name.
                         await Task.Delay(20);
                         if (this.PBlock.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.PlayerError)
                         {
@@ -244,7 +244,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                     }
                     LogHelper.WriteLog(string.Format("{0} {1} 等待I帧到来耗时：{2} 秒", DateTime.Now, this._recordingFileName, DateTime.Now.Subtract(dt1).TotalSeconds), LogType.Debug);
 
-                    if (this.PBlock.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.PlayerKeyframeSynced)
+                    if (this._recordingFileName != null && this.PBlock.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.PlayerKeyframeSynced)
                     {
                         // The timer starts only after sync, so the wait for the key frame counts
                         // toward neither the progress nor the maximum length.
