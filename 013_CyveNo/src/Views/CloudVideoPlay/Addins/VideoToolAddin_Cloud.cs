@@ -125,6 +125,7 @@ namespace CyveNo.Views.CloudVideoPlay.Addins
                     if (!System.IO.File.Exists(path))
                     {
                         ok = false;
+                        callback?.Invoke(ok, snapshotCurrentFileDirPath, filename);
                         return;
                     }
                     callback?.Invoke(ok, snapshotCurrentFileDirPath, filename);

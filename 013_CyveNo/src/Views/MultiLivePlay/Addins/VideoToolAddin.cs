@@ -37,6 +37,8 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 
         private bool m_IsStopRecordVideo;
 
+        private int _stopRequested;
+
         private Timer _recordTimer = new Timer();
 
         public VideoToolAddin(VlcPlayerBlockItemVM block)
@@ -53,7 +55,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 
         /// <summary>
         /// async void, so the callback is the only way to learn the result. If the file never
-        /// appears after a successful capture, the method returns without calling the callback.
+        /// appears after a successful capture, the callback is called with false.
         /// </summary>
         public async void SnapShot(Action<bool, string, string> callback)
         {
@@ -109,6 +111,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             if (!File.Exists(image_name))
             {
                 ok = false;
+                callback?.Invoke(ok, snapshotCurrentFileDirPath, filename);
                 return;
             }
 
@@ -199,6 +202,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
         public async void StartRecord()
         {
             this._recordedSeconds = 0;
+            System.Threading.Interlocked.Exchange(ref this._stopRequested, 0);
             DateTime dtRecordBegin = DateTime.Now;
 
             if (IModelDataHandle.RunData.RunDataMgr.CurrentCloudVideoDate == null)
@@ -259,7 +263,11 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 
         public async Task StopRecord()
         {
-            // This is set first so that a StartRecord task that has not yet toggled the player
+            if (System.Threading.Interlocked.Exchange(ref this._stopRequested, 1) == 1)
+            {
+                return;
+            }
+            // This is set next so that a StartRecord task that has not yet toggled the player
             // skips its start.
             m_IsStopRecordVideo = true;
             // The timer stops before anything else, so no further tick can call StopRecord again.
