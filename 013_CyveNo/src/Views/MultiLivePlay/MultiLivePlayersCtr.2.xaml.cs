@@ -135,10 +135,13 @@ namespace CyveNo.Views.MultiLivePlay
         {
             if (!(obj is DrareTra.UserInfors.UserInfor user))
             {
-                _multiVlcPlayersLayer.multFocusZoomPan.IsEnabled = false;
-                _multiVlcPlayersLayer.grFocusZoomPanToolTip.Visibility = Visibility.Visible; ;
-                _multiVlcPlayersLayer.multCameraPan.IsEnabled = false;
-                _multiVlcPlayersLayer.grCameraPanToolTip.Visibility = Visibility.Visible; ;
+                Dispatcher.Invoke(() =>
+                {
+                    _multiVlcPlayersLayer.multFocusZoomPan.IsEnabled = false;
+                    _multiVlcPlayersLayer.grFocusZoomPanToolTip.Visibility = Visibility.Visible; ;
+                    _multiVlcPlayersLayer.multCameraPan.IsEnabled = false;
+                    _multiVlcPlayersLayer.grCameraPanToolTip.Visibility = Visibility.Visible; ;
+                });
                 return;
             }
 
