@@ -135,7 +135,7 @@ namespace CyveNo.Views.MultiLivePlay
         private void volumeSilder_DragStarted(object sender, DragStartedEventArgs e)
         {
             // A drag is only tracked while the selected block has volume enabled.
-            if (VM.SelectedBlockItem.VolumeEnable)
+            if (VM.SelectedBlockItem != null && VM.SelectedBlockItem.VolumeEnable)
             {
                 m_IsDraggingVolumeSilder = true;
             }
@@ -149,7 +149,7 @@ namespace CyveNo.Views.MultiLivePlay
         private void volumeSilder_DragCompleted(object sender, DragCompletedEventArgs e)
         {
             //当禁用了声音时不做任何调节
-            if (!VM.SelectedBlockItem.VolumeEnable)
+            if (VM.SelectedBlockItem == null || !VM.SelectedBlockItem.VolumeEnable)
             {
                 return;
             }
