@@ -49,11 +49,11 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 if (!ScreenTalleViaLog)
                 {
-                    // Permission is read from the device tree entry on every change. The entry is
-                    // used without a null check.
+                    // Permission is read from the device tree entry on every change. An entry that
+                    // is not found skips the check.
                     DeviceItem dItem = DeviceTreeFunction.GetCurrentDeviceItem(PlayInfo?.uid, PlayInfo?.treeType);
-                    VolumeEnable = dItem.VolumeEnable;
-                    if (!dItem.VolumeEnable)
+                    VolumeEnable = dItem?.VolumeEnable ?? VolumeEnable;
+                    if (dItem != null && !dItem.VolumeEnable)
                     {
                         // During an intercom click with no sound permission, the value is dropped
                         // once without a message, and the flag is cleared so the next change is
@@ -93,8 +93,8 @@ namespace CyveNo.Views.MultiLivePlay
                 if (!ScreenTalleViaLog)
                 {
                     DeviceItem dItem = DeviceTreeFunction.GetCurrentDeviceItem(PlayInfo?.uid, PlayInfo?.treeType);
-                    VolumeEnable = dItem.VolumeEnable;
-                    if (!dItem.VolumeEnable)
+                    VolumeEnable = dItem?.VolumeEnable ?? VolumeEnable;
+                    if (dItem != null && !dItem.VolumeEnable)
                     {
                         // Unlike the VideoVolume setter, the flag is left set here, so every
                         // IsVolumeEnable change during an intercom click is dropped silently.
