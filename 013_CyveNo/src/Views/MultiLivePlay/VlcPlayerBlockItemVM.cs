@@ -3373,7 +3373,7 @@ namespace CyveNo.Views.MultiLivePlay
             try
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取信号",()=>{
-                    if (_deviceInfo.data.getNetInfo[0] != null && _deviceInfo.data.getNetInfo.Count > 0)
+                    if (_deviceInfo.data.getNetInfo.Count > 0 && _deviceInfo.data.getNetInfo[0] != null)
                     {
                         // Signal 0 shows one bar, 1 to 29 two, 30 to 69 three, and 70 or more
                         // full. Example: 45 shows three bars.
