@@ -227,6 +227,8 @@ using System.Windows.Threading;
             EventMgr.RemoveListener(EventId.NotifyLiveBackgroundChanged, CallBackLiveBackgroundChanged);
             EventMgr.RemoveListener(EventId.SwitchIntercomTalkOpen, CallBackSwitchIntercomTalkOpen);
             EventMgr.RemoveListener(IModelDataHandle.Remote.RemoteEventId.BigScreenNotifyToActived, OnClientActivateHandler);
+            EventMgr.RemoveListener(EventId.NotifyDeviceNameDisplay, OnDeviceNameVisHandler);
+            VlcPlayerBlockItemVM.PropertyChanged -= VlcPlayerBlockItemVM_PropertyChanged;
 
         }
 
