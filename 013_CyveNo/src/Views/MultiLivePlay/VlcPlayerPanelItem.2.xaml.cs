@@ -402,8 +402,8 @@ namespace CyveNo.Views.MultiLivePlay
                         try
                         {
                             // Waits up to about 500 × 20 ms, roughly 10 s, for the dispatcher to
-                            // set m_PlayerCtl. After that it retries the UI setup once instead of
-                            // starting polling.
+                            // set m_PlayerCtl. After that it retries the UI setup once and then
+                            // starts polling.
                             var t = 1;
                             while (m_PlayerCtl == null)
                             {
@@ -419,6 +419,7 @@ namespace CyveNo.Views.MultiLivePlay
                             {
                                 _addInProcess = addInProcess;
                                 this.initVlcPlayerAddInUI();
+                                BlocksManagerTask(_cancellationTokenSource.Token);
                                 return true;
                             }
 
