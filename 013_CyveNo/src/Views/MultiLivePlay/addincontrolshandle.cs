@@ -300,10 +300,18 @@ namespace CyveNo.Views.MultiLivePlay
                     {
                         ClearAddinProcessCache(); // 如果达到附加最大进程数 则清除Dic里无效的进程
                         addInProcess = CheckBlockItemInAddProcess(0); // 循环子进程分屏数是否够用,是否超出，如果没有分屏项，则用同个进程，进行重新分屏
-                        if (addInProcess == null)
+                        if (addInProcess == null && m_MaxAddInProcessNumber > m_AddInProcessList.Count)
                         {
-                            // ClearAddinProcessCache shrank the list, so this recursive call takes
-                            // the below-limit branch.
+                            // The recursive call is made only when ClearAddinProcessCache shrank
+                            // the list, so it takes the below-limit branch.
+                            addInProcess = RunAddInProcess(vlcPlayerPanelItem);
+                        }
+                    }
+                    else if (m_AddInProcessDic[vlcPlayerPanelItem.Id] == null || GetProcByID(m_AddInProcessDic[vlcPlayerPanelItem.Id].ProcessId) == null)
+                    {
+                        ClearAddinProcessCache(); // 清除无效的进程后重新启动并连接
+                        if (m_MaxAddInProcessNumber > m_AddInProcessList.Count)
+                        {
                             addInProcess = RunAddInProcess(vlcPlayerPanelItem);
                         }
                     }
