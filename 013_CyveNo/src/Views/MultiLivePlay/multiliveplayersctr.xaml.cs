@@ -173,7 +173,7 @@ namespace CyveNo.Views.MultiLivePlay
                         var fileSaveFullPath = picDir + "\\" + fileName;
                         if (!File.Exists(fileSaveFullPath))
                         {
-                            return ;
+                            continue;
                         }
                         LogHelper.WriteLog(string.Format("设备码【{0}】 分屏位置：【{1}】 背景截图：【{2}】", vlcPlayerBlockItemForSnap.PlayInfo?.uid, vlcPlayerBlockItemForSnap.Id, isShan), LogType.DEBUG);
 
