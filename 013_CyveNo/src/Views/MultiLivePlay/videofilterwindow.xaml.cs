@@ -82,7 +82,9 @@ namespace CyveNo.Views.MultiLivePlay
         {
             if (e.Key == System.Windows.Input.Key.Enter)
             {
-                this.contrastSlider.Value = Convert.ToDouble(this.contrastText.Text);
+                double value;
+                if (double.TryParse(this.contrastText.Text, out value))
+                    this.contrastSlider.Value = value;
             }
         }
 
@@ -90,7 +92,9 @@ namespace CyveNo.Views.MultiLivePlay
         {
             if (e.Key == System.Windows.Input.Key.Enter)
             {
-                this.brightnessSlider.Value = Convert.ToDouble(this.brightnessText.Text);
+                double value;
+                if (double.TryParse(this.brightnessText.Text, out value))
+                    this.brightnessSlider.Value = value;
             }
         }
 
@@ -98,7 +102,9 @@ namespace CyveNo.Views.MultiLivePlay
         {
             if (e.Key == System.Windows.Input.Key.Enter)
             {
-                this.hueSlider.Value = Convert.ToDouble(this.hueText.Text);
+                double value;
+                if (double.TryParse(this.hueText.Text, out value))
+                    this.hueSlider.Value = value;
             }
         }
 
@@ -106,7 +112,9 @@ namespace CyveNo.Views.MultiLivePlay
         {
             if (e.Key == System.Windows.Input.Key.Enter)
             {
-                this.saturationSlider.Value = Convert.ToDouble(this.saturationText.Text);
+                double value;
+                if (double.TryParse(this.saturationText.Text, out value))
+                    this.saturationSlider.Value = value;
             }
         }
 
