@@ -76,6 +76,7 @@ namespace CyveNo.Views
             {
                 foreach (TvWallItemView item in grLayout.Children)
                 {
+                    item.zoom = false;
                     item.hasZoom = false;
                     item.myToolTip.Visibility = Visibility.Collapsed;
                 }
