@@ -66,6 +66,7 @@ namespace CyveNo.Views
                 {
                     // This can run before the Loaded handler's await completes, so it may
                     // initialise before the wall data is loaded.
+                    view._tvWallTreeItem = tvWallTreeItem;
                     view.VM.Init(tvWallTreeItem);
                 }
             }
