@@ -332,13 +332,13 @@ namespace CyveNo.Views
         {
             var livePlayData = pArg;
             var deviceItem = livePlayData.deviceItem;
-            var squaredIndex = deviceItem.blockIndex = livePlayData.squaredIndex;
-            int playCode = livePlayData.playCode;
             if (deviceItem == null)
             {
                 LogHelper.WriteLog("轮巡播放信息对象为空");
                 return;
             }
+            var squaredIndex = deviceItem.blockIndex = livePlayData.squaredIndex;
+            int playCode = livePlayData.playCode;
             UserInfor user = LivePlayHelper.GetInstance().InitPlayInfo(deviceItem);
             await HandleFastPlayDevice(user, squaredIndex);
             await Task.CompletedTask;
@@ -432,14 +432,14 @@ namespace CyveNo.Views
                         blockGridItemSelector.IsPreUsed = true;
                         var livePlayData = livePlayDatas[loop];
                         var deviceItem = livePlayData.deviceItem;
-                        var squaredIndex = deviceItem.blockIndex = livePlayData.squaredIndex;
-                        int playCode = livePlayData.playCode;
                         if (deviceItem == null)
                         {
                             LogHelper.WriteLog("轮巡播放信息对象为空");
                             // A missing device item ends the whole batch.
                             return;
                         }
+                        var squaredIndex = deviceItem.blockIndex = livePlayData.squaredIndex;
+                        int playCode = livePlayData.playCode;
                         if (loop % 5 == 0 && loop != 0)
                         {
                             if (isCancelOnWall)//取消一键上墙
@@ -1194,14 +1194,14 @@ namespace CyveNo.Views
 
             // During patrol, only requests whose PatrolOrigin is 1 are handled.
             if (LivePatrol.IsPlayPatroling && LivePatrol.PatrolOrigin != 1) return;
-            var deviceItem = livePlayData.deviceItem;
-            var squaredIndex = deviceItem.blockIndex = livePlayData.squaredIndex;
-            int playCode = livePlayData.playCode;
+            var deviceItem = livePlayData?.deviceItem;
             if (deviceItem == null)
             {
                 LogHelper.WriteLog("Error:轮巡播放信息为空");
                 return;
             }
+            var squaredIndex = deviceItem.blockIndex = livePlayData.squaredIndex;
+            int playCode = livePlayData.playCode;
             UserInfor user = LivePlayHelper.GetInstance().InitPlayInfo(deviceItem);
             Console.WriteLine("轮询播放====================：" + user.currentDevice);
             // Only play code 1 opens the device. Codes -1 and 0, and any other value, do nothing.
