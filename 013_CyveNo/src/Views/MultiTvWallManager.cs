@@ -184,7 +184,7 @@ namespace CyveNo.Views
                     }
                     if (Views.LeftDevicesTreeViews.Widgets.ZoomAndPtzCtrl.Instance().IsShow || Views.LeftDevicesTreeViews.CameraPanCtrl.Instance().IsShow || Views.LeftDevicesTreeViews.FocusZoomPanCtrl.Instance().IsShow)
                     {
-                        EventMgr.TriggerEvent(EventId.LeftCameraPanBarSwitchShow, true, false);
+                        EventMgr.TriggerEvent(EventId.LeftZoomAndPtzBarSwitchShow, true, false);
                     }
                     EventMgr.TriggerEvent(EventId.LeftCameraPanBarSwitchShow, false, false);
                     EventMgr.TriggerEvent(EventId.LeftFocusZoomPanBarSwitchShow, false, false);
@@ -586,7 +586,7 @@ namespace CyveNo.Views
 
         public void StopDecoder(DecoderItem item)
         {
-            foreach (T b in GetAllVisibleBlockGrids())
+            foreach (T b in GetAllVisibleBlockGrids().Where(obj => obj.DecoderItem == item))
             {
                 IDecoderPlayer player = b as IDecoderPlayer;
                 if (player != null)
