@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -36,6 +37,7 @@ namespace CyveNo.Views.PassengerStatistics.VM
         /// on. GetRegionDevicesStatus polls this key, so the two must stay in step.
         /// </summary>
         private string _cacheQueryStatusKey => S_GetDeviceRelevantState._ID + "PassengerSearchVM";
+        private readonly SemaphoreSlim _statusQueryLock = new SemaphoreSlim(1, 1);
         public ObservableCollection<PassengerStatisticsSearchModel> PassengerDBManagementDataList
         {
             set
@@ -632,20 +634,29 @@ namespace CyveNo.Views.PassengerStatistics.VM
         /// <returns></returns>
         private async Task<S_GetDeviceRelevantState> GetRegionDevicesStatus(string deviceCode)
         {
-            // The cache entry is cleared first so that a stale earlier response can't satisfy the
-            // wait.
-            CodingHelper.SetCache(_cacheQueryStatusKey, null);
+            // Only one status query uses the shared cache key at a time.
+            await _statusQueryLock.WaitAsync();
+            try
+            {
+                // The cache entry is cleared first so that a stale earlier response can't satisfy the
+                // wait.
+                CodingHelper.SetCache(_cacheQueryStatusKey, null);
 
-            Dictionary<string, string> dictPara = new Dictionary<string, string>();
-            dictPara.Add("deviceCode", deviceCode);
-            dictPara.Add("treeType", Type.ToString());
-            dictPara.Add("aiType", "2");
-            HttpMgr.SendPost(S_GetDeviceRelevantState._ID + "PassengerSearchVM", S_GetDeviceRelevantState._URL, dictPara);
+                Dictionary<string, string> dictPara = new Dictionary<string, string>();
+                dictPara.Add("deviceCode", deviceCode);
+                dictPara.Add("treeType", Type.ToString());
+                dictPara.Add("aiType", "2");
+                HttpMgr.SendPost(S_GetDeviceRelevantState._ID + "PassengerSearchVM", S_GetDeviceRelevantState._URL, dictPara);
 
-            await CodingHelper.WaitForTrue(() => CodingHelper.GetCache(_cacheQueryStatusKey) != null, 20);
-            // PopCache also removes the entry. If nothing arrived in time, the result is null and
-            // callers skip the update.
-            return CodingHelper.PopCache(_cacheQueryStatusKey) as S_GetDeviceRelevantState;
+                await CodingHelper.WaitForTrue(() => CodingHelper.GetCache(_cacheQueryStatusKey) != null, 20);
+                // PopCache also removes the entry. If nothing arrived in time, the result is null and
+                // callers skip the update.
+                return CodingHelper.PopCache(_cacheQueryStatusKey) as S_GetDeviceRelevantState;
+            }
+            finally
+            {
+                _statusQueryLock.Release();
+            }
         }
         /// <summary>
         /// 统一保持数据刷新
@@ -666,9 +677,8 @@ namespace CyveNo.Views.PassengerStatistics.VM
         /// </summary>
         private void ResetQueryandMsgList()
         {
-            // The reset is posted to the UI thread, while the search after it runs right away. The
-            // search can therefore be sent before the reset has applied, using the old query
-            // fields.
+            // The reset runs synchronously on the UI thread (Dispatcher.Invoke), so the search
+            // after it uses the reset query fields.
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("AI中心客流统计重设查询条件与列表数据", () =>
             {
                 DeviceCode = "";

@@ -20,6 +20,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -52,6 +53,7 @@ namespace CyveNo.Views.Patrol.VM
         string _cacheQueryStatusKey =>
         NetData.CloudEyes.S_GetDeviceRelevantState._ID
             + "PatrolSearchVM";
+        private readonly SemaphoreSlim _statusQueryLock = new SemaphoreSlim(1, 1);
 
         /// <summary>
         /// 数据列表
@@ -781,23 +783,32 @@ namespace CyveNo.Views.Patrol.VM
         /// <returns></returns>
         private async Task<NetData.CloudEyes.S_GetDeviceRelevantState> GetRegionDevicesStatus(string deviceCode)
         {
-            // Clearing the slot first keeps a reply from an earlier click from being taken as this
-            // one.
-            CodingHelper.SetCache(_cacheQueryStatusKey, 
-                null);
-            Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add("deviceCode", deviceCode);
-            dic.Add("treeType", Type.ToString());
-            // aiType 11 is sent fixed with every state query from this screen.
-            dic.Add("aiType", "11");
+            // Only one status query uses the shared cache slot at a time.
+            await _statusQueryLock.WaitAsync();
+            try
+            {
+                // Clearing the slot first keeps a reply from an earlier click from being taken as this
+                // one.
+                CodingHelper.SetCache(_cacheQueryStatusKey, 
+                    null);
+                Dictionary<string, string> dic = new Dictionary<string, string>();
+                dic.Add("deviceCode", deviceCode);
+                dic.Add("treeType", Type.ToString());
+                // aiType 11 is sent fixed with every state query from this screen.
+                dic.Add("aiType", "11");
 
-            HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceRelevantState._ID
-                    + "PatrolSearchVM", NetData.CloudEyes.S_GetDeviceRelevantState._URL, dic);
-            await CodingHelper.WaitForTrue(
-                () => CodingHelper.GetCache(_cacheQueryStatusKey) != null, waittimeoutms: 20);
-            // Pop empties the slot, so each reply is used only once.
-            return CodingHelper.PopCache(_cacheQueryStatusKey)
-                as NetData.CloudEyes.S_GetDeviceRelevantState;
+                HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceRelevantState._ID
+                        + "PatrolSearchVM", NetData.CloudEyes.S_GetDeviceRelevantState._URL, dic);
+                await CodingHelper.WaitForTrue(
+                    () => CodingHelper.GetCache(_cacheQueryStatusKey) != null, waittimeoutms: 20);
+                // Pop empties the slot, so each reply is used only once.
+                return CodingHelper.PopCache(_cacheQueryStatusKey)
+                    as NetData.CloudEyes.S_GetDeviceRelevantState;
+            }
+            finally
+            {
+                _statusQueryLock.Release();
+            }
         }
 
         /// <summary>
