@@ -485,6 +485,7 @@ namespace CyveNo.Views.Patrol.VM
             {
                 DailyModelDataList.Clear();
                 PageIndex = m_LastPageIndex;
+                IsNextPageEnable = true;
                 // The pending forward step is cancelled, so an empty reply handled later is not
                 // treated as a page past the end.
                 m_IsPageLarger = false;
@@ -675,7 +676,8 @@ namespace CyveNo.Views.Patrol.VM
                     TotalExceptionNum = dataModel.data.totalExceptionNum.ToString();
                     LastDaysExceptionNum = dataModel.data.lastSevenDayExceptionNum.ToString();
 
-                DailyModelDataList.Clear();
+                if (dataModel.data.data.Count > 0 || !m_IsPageLarger)
+                    DailyModelDataList.Clear();
 
                     //如果是最后一页
                     if (dataModel?.data?.data?.Count == 0)
