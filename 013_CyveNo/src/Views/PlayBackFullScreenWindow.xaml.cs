@@ -79,11 +79,11 @@ namespace CyveNo.Views
         {
             System.Console.WriteLine(itemsVLCCtl.Children.Count);
             // The shared playback control is moved here, not copied. An element can have only one
-            // parent, so it is removed from its grid first, and RemoveAt(0) assumes it is that
-            // grid's first child.
+            // parent, so it is removed from its grid first, wherever it sits among that grid's
+            // children.
             m_PreViewCtlGrid = (VLCPlayerCtl.playbackCtlSquared.Parent as UniformGrid);
             VLCPlayerCtl.playbackCtlSquared.lockNoChange = true;
-            m_PreViewCtlGrid.Children.RemoveAt(0);
+            m_PreViewCtlGrid.Children.Remove(VLCPlayerCtl.playbackCtlSquared);
             itemsVLCCtl.Children.Add(VLCPlayerCtl.playbackCtlSquared);
 
             IsPopUp = true;
