@@ -73,8 +73,8 @@ namespace CyveNo.Views
         ScrollViewer scroll;
         private void ScrollViewer_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
-            // Only the first ScrollViewer to raise ScrollChanged is kept. Dragging in
-            // ListBox_MouseMove always moves that one.
+            // Only the first ScrollViewer to raise ScrollChanged is kept. Pressing a list then
+            // replaces it with the viewer of that list's own item.
             if (scroll == null)
             {
                 scroll = e.OriginalSource as ScrollViewer;
@@ -88,12 +88,13 @@ namespace CyveNo.Views
             // Positions are taken relative to the whole control, so the drag delta is not skewed
             // by the list scrolling under the pointer.
             lastPointX = e.GetPosition(this).X;
+            scroll = GetTargetInTheSameContainerByName((sender as FrameworkElement).DataContext, "RecordScrollView") as ScrollViewer;
         }
 
         private void ListBox_MouseMove(object sender, MouseEventArgs e)
         {
-            // Requires scroll to have been captured by a ScrollChanged event first. It is null
-            // until then.
+            // Requires scroll to have been set by a ScrollChanged event or a press first. It is
+            // null until then.
             if (e.LeftButton == MouseButtonState.Pressed)
             {
                 distance = e.GetPosition(this).X - lastPointX;
