@@ -267,8 +267,12 @@ namespace CyveNo.Views.CascadeTreeView
                 var selectItem = VM.SelectItem;
 
                 // A selected item builds a menu only when CheckIsDisable returns true for it.
-                // Otherwise the tree keeps whatever ContextMenu it already had.
-                if (selectItem != null && !TreeDataManager.Instance().CheckIsDisable(selectItem)) return;
+                // Otherwise the tree's ContextMenu is cleared.
+                if (selectItem != null && !TreeDataManager.Instance().CheckIsDisable(selectItem))
+                {
+                    tree.ContextMenu = null;
+                    return;
+                }
 
                 // With nothing selected, nodeType stays 0 and the default branch adds only the
                 // refresh-tree item.
@@ -399,6 +403,7 @@ namespace CyveNo.Views.CascadeTreeView
                         //播放状态是轮巡的时候，屏蔽右键菜单
                         if (LivePatrol.IsPlayPatroling)
                         {
+                            tree.ContextMenu = null;
                             MessageBox_Ext.Show("轮巡模式下，不支持右键菜单.");
                             return;
                         }

@@ -265,10 +265,11 @@ namespace CyveNo.Views.CascadeTreeView
                 int type_flag = 0;
                 if (cameraItemVM != null)
                 {
-                    // When CheckIsDisable returns false, no menu is built and the tree keeps
-                    // whatever ContextMenu it was last given.
+                    // When CheckIsDisable returns false, no menu is built and the tree's
+                    // ContextMenu is cleared.
                     if (!TreeDataManager.Instance().CheckIsDisable(cameraItemVM))//如果禁用则不弹出右击菜单
                     {
+                        treeView.ContextMenu = null;
                         return;
                     }
 
@@ -332,10 +333,11 @@ namespace CyveNo.Views.CascadeTreeView
                         }
                         break;
                     case (int)DeviceTypeEnum.Device:
-                        // The check happens before any logging or menu building, so in patrol mode
-                        // the previous menu stays on the tree.
+                        // The check happens before any logging or menu building; in patrol mode
+                        // the tree's menu is cleared.
                         if (LivePatrol.IsPlayPatroling)//轮巡模式下不可再点击右键菜单，否则容易崩溃
                         {
+                            treeView.ContextMenu = null;
                             MessageBox_Ext.Show("轮巡模式下，不支持右键菜单.");
                             return;
                         }

@@ -157,9 +157,10 @@ namespace CyveNo.Views.SearchTreeView
                 {
                     sourceType = item.TreeNodeType;
 
-                    // Nodes for which CheckIsDisable returns false get no new menu.
+                    // Nodes for which CheckIsDisable returns false get no menu.
                     if (!TreeDataManager.Instance().CheckIsDisable(item))
                     {
+                        dgTree.ContextMenu = null;
                         return;
                     }
                 }
@@ -190,8 +191,9 @@ namespace CyveNo.Views.SearchTreeView
                     case 3:
                         if (LivePatrol.IsPlayPatroling)
                         {
+                            dgTree.ContextMenu = null;
                             MessageBox.Show("轮巡模式下，不支持右键菜单.");
-                            // Under patrol no new menu is assigned.
+                            // Under patrol no menu is shown.
                             return;
                         }
                         //套餐服务详情
@@ -365,6 +367,7 @@ namespace CyveNo.Views.SearchTreeView
 
                         if (LivePatrol.IsPlayPatroling)
                         {
+                            dgTree.ContextMenu = null;
                             MessageBox.Show("轮巡模式下，不支持右键菜单.");
                             return;
                         }

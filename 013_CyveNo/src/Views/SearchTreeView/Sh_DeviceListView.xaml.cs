@@ -138,10 +138,11 @@ namespace CyveNo.Views.SearchTreeView
                 if (selectItem != null)
                 {
                     treeNodeType = selectItem.TreeNodeType;
-                    // When CheckIsDisable returns false, no menu is built and the tree keeps
-                    // whatever ContextMenu it was last given.
+                    // When CheckIsDisable returns false, no menu is built and the tree's
+                    // ContextMenu is cleared.
                     if (!TreeDataManager.Instance().CheckIsDisable(selectItem))
                     {
+                        my_treeview.ContextMenu = null;
                         return;
                     }
                 }
@@ -171,9 +172,10 @@ namespace CyveNo.Views.SearchTreeView
                     case 3:
                         {
                             // In patrol mode a message is shown and the existing ContextMenu is
-                            // left unchanged.
+                            // cleared.
                             if (CyveNo.Live.LivePatrol.IsPlayPatroling)
                             {
+                                my_treeview.ContextMenu = null;
                                 CyveNo.ViewModels.MessageBox_Ext.Show("轮巡模式下，不支持右键菜单.");
                                 return;
                             }
