@@ -250,7 +250,7 @@ namespace CyveNo.Views.SettingPage
                 });
                 NetDataCommon.ShowNetMsg(_deviceAbilityS);
             }
-            if (_deviceAbilityS.data.getDeviceAbility2 != null)
+            if (_deviceAbilityS.data?.getDeviceAbility2 != null && _deviceAbilityS.data.getDeviceAbility2.Any())
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新固件版本", () =>
                 {
@@ -513,7 +513,7 @@ namespace CyveNo.Views.SettingPage
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载", () =>
                     {
-                        if (_deviceInfo.data.getNetInfo != null)
+                        if (_deviceInfo.data.getNetInfo != null && _deviceInfo.data.getNetInfo.Count > 0)
                         {
                             this.Dispatcher.Invoke(new Action(() =>
                             {
