@@ -35,10 +35,10 @@ namespace CyveNo.Views
         private SemaphoreSlim _semaphoreSlim = new SemaphoreSlim(1);
 
         /// <summary>
-        /// Midnight of the day the adapter was created. Because IsNextDay compares against it, the
-        /// first daily record is sent only after the date changes.
+        /// Midnight of the last day checked. It starts at the minimum value, so the first
+        /// routine tick already counts as a new day.
         /// </summary>
-        private DateTime _last = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 0, 0, 0);
+        private DateTime _last = DateTime.MinValue;
 
         private TvWallDecoderAdapter()
         {
@@ -75,10 +75,9 @@ namespace CyveNo.Views
 
                     // DecoderConnencted completes only when the first connect callback signals. If
                     // the connection never succeeds, the task never completes.
-                    var wait = new AutoResetEvent(false);
-                    decoderItem.DecoderConnencted = Task.Run(() =>
+                    var wait = new TaskCompletionSource<bool>();
+                    decoderItem.DecoderConnencted = wait.Task.ContinueWith(t =>
                     {
-                        wait.WaitOne();
                         Console.WriteLine("完成");
                     });
 
@@ -105,7 +104,7 @@ namespace CyveNo.Views
                         }
                         // Signalled even when the decoder is no longer mapped, so code waiting on
                         // DecoderConnencted is always released.
-                        wait.Set();
+                        wait.TrySetResult(true);
 
                         if (decoder != null)
                         {
@@ -411,12 +410,13 @@ namespace CyveNo.Views
         /// </summary>
         public void StopAll()
         {
-            // Only empties the map. Stop is not called on the connectors here.
+            // Stops every connector, then empties the map.
             lock (_connectors)
             {
                 foreach (var it in _connectors)
                 {
                     _connectors.TryGetValue(it.Key, out var cc);
+                    cc?.Stop();
                     cc = null;
                 }
                 _connectors.Clear();
