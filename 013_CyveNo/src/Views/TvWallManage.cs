@@ -59,7 +59,8 @@ namespace CyveNo.Views
 
         private void _service_OnDeleteCompleted(TvWallTreeItem obj, List<TvWallTreeItem> sourItems)
         {
-            if (obj == TvWallTreeSelectItem)
+            var wasSelected = TvWallTreeSelectItem != null && obj.TvId == TvWallTreeSelectItem.TvId;
+            if (wasSelected)
             {
                 OnWallOff(obj);
             }
@@ -79,7 +80,7 @@ namespace CyveNo.Views
             // the user while walls are playing.
             if (TvWallTreeItems.Count > 0 )
             {
-                if (obj == TvWallTreeSelectItem || TvWallTreeSelectItem == null)
+                if (wasSelected || TvWallTreeSelectItem == null)
                 {
                     TvWallTreeSelectItem = TvWallTreeItems.First();
                 }
