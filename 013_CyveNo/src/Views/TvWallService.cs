@@ -78,6 +78,7 @@ namespace CyveNo.Views
                 bool isEnable = await TvOnWallEnableProvider.IsEnableAsync();
                 if (isEnable)
                 {
+                    await global::CyveNo.Views.DecodingOnWall.TvManagerRemoteService.Instance.TryAddOrUpdateWall(tvWallTreeItem);
                     if (string.IsNullOrWhiteSpace(tvWallTreeItem.TvId))
                     {
                         LogHelper.WriteLog("添加电视墙2，数据库错误：" + tvWallTreeItem.TvName + " 后台无法返回id", LogType.All);
@@ -450,6 +451,10 @@ namespace CyveNo.Views
             if (UpdateDb(tvWallTreeItem))
             {
                 var item = _tvWallTreeItems.FirstOrDefault(obj => obj.TvId == tvWallTreeItem.TvId);
+                if (item != null && !ReferenceEquals(item, tvWallTreeItem))
+                {
+                    _tvWallTreeItems[_tvWallTreeItems.IndexOf(item)] = tvWallTreeItem;
+                }
 
                 OnUpdateCompleted?.Invoke(tvWallTreeItem);
             }
