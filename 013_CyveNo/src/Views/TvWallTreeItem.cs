@@ -78,6 +78,7 @@ public class TvWallTreeItem : ViewModelBase
         {
             _isUsing = value;
             OnPropertyChanged(() => IsUsing);
+            OnPropertyChanged(() => UsingIntValue);
         }
     }
     /// <summary>
