@@ -55,11 +55,8 @@ public class TvWallTreeViewModel : ViewModelBase
             {
                 if (obj is TvWallTreeItem tvWallTreeItem)
                 {
-                    if (tvWallTreeItem == this.TvWallTreeSelectItem)
+                    if (tvWallTreeItem == TvWallManage.TvWallTreeSelectItem)
                     {
-                        // Runs before any prompt, so the batch release for the current selection
-                        // happens even when the user later cancels.
-                        await Views.DecodingOnWall.TvManagerRemoteService.Instance.BatchReleaseAbilityAsync(TvWallManage.CurrentSelectItem.TvId);
                         // While any block grid is live, warn that deleting stops playback; on
                         // confirmation free each window that still holds an ability, then remove.
                         if (MultiTvWallManager<IBlockGridItemSelector>.Instance.GetAllLivingBlockGrids().Count > 0)
@@ -69,6 +66,7 @@ public class TvWallTreeViewModel : ViewModelBase
                             {
                                 return;
                             }
+                            await Views.DecodingOnWall.TvManagerRemoteService.Instance.BatchReleaseAbilityAsync(TvWallManage.CurrentSelectItem.TvId);
                             foreach (DeviceFormItem deviceFormItem in tvWallTreeItem.DeviceFormItems)
                             {
                                 if (deviceFormItem.HasAbility)
