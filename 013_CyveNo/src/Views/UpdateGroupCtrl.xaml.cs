@@ -29,6 +29,8 @@ namespace CyveNo.Views
         private static string m_inputGroupId = string.Empty;
 
         private SourceWindows m_SourceWindows;
+
+        private string m_pendingCloudGroupName = string.Empty;
         /// <summary>
         /// Without a source, m_SourceWindows keeps its default value, so a rename from here takes
         /// the ordinary group branch unless that default is 天翼云播.
@@ -83,6 +85,7 @@ namespace CyveNo.Views
             if (m_SourceWindows == SourceWindows.天翼云播)
             {
                 mDicUrlArgs.Add("id", m_inputGroupId);
+                m_pendingCloudGroupName = inputGroupName;
                 HttpMgr.SendPost(S_CloudRadioUpdateGroupInfo._ID, S_CloudRadioUpdateGroupInfo._URL, mDicUrlArgs);
 
             }
@@ -203,6 +206,7 @@ namespace CyveNo.Views
                 return;
             }
 
+            m_inputGroupName = m_pendingCloudGroupName;
             if (_data.data == null)
             {
                 return;
@@ -214,8 +218,7 @@ namespace CyveNo.Views
             var dicMyGroupItem = CloudRadioGroupDataMgr.GetAllMyGroupDataList();
             if (dicMyGroupItem.ContainsKey(_data.data.groupId.ToString()))
             {
-                // Uses m_inputGroupName, which this path never updates, so the cache gets the name
-                // held when the window opened.
+                // Uses m_inputGroupName, set above to the name sent with this request.
                 dicMyGroupItem[_data.data.groupId.ToString()].groupName = m_inputGroupName;
             }
             //发送通知改变
