@@ -710,6 +710,7 @@ namespace CyveNo.Views
         {
             // After release, vlc is null, and the handlers that check for null do nothing until
             // OnCreateCloudVideo_VLC builds a new player.
+            _hadInit = false;
             vlc.release();
             vlc.Dispose();
             vlc = null;
