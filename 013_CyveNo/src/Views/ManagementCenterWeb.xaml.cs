@@ -89,12 +89,16 @@ namespace CyveNo.Views
 
         private void uc_MoreAppWeb_Loaded(object sender, RoutedEventArgs e)
         {
+            EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+            EventMgr.AddListener(EventId.NotifyRefreshWebToLogin, HandleRefreshWebToLogin);
             CommonBase commonUserBase = (((RalleRel)System.Windows.Application.Current.MainWindow).DataContext as MainWindowVM)?.CommonBase;
             InitLoad();
         }
 
         private void uc_MoreAppWeb_Unloaded(object sender, RoutedEventArgs e)
         {
+            EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+            EventMgr.RemoveListener(EventId.NotifyRefreshWebToLogin, HandleRefreshWebToLogin);
         }
 
         public void InitLoad()

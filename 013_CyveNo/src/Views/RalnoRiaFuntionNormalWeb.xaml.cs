@@ -66,11 +66,13 @@ namespace CyveNo.Views
 
         private void uc_MoreAppWeb_Loaded(object sender, RoutedEventArgs e)
         {
+            EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
             InitLoad();
         }
 
         private void uc_MoreAppWeb_Unloaded(object sender, RoutedEventArgs e)
         {
+            EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
         }
 
         public void InitLoad()

@@ -49,10 +49,13 @@ namespace CyveNo.Views
 
         private void uc_MoreAppWeb_Loaded(object sender, RoutedEventArgs e)
         {
+            EventMgr.RemoveListener(EventId.WindowMaxOrNormal, new EventCallBack(this.HandleWindowMaxOrNormal));
+            EventMgr.AddListener(EventId.WindowMaxOrNormal, new EventCallBack(this.HandleWindowMaxOrNormal));
             this.InitLoad();
         }
         private void uc_MoreAppWeb_Unloaded(object sender, RoutedEventArgs e)
         {
+            EventMgr.RemoveListener(EventId.WindowMaxOrNormal, new EventCallBack(this.HandleWindowMaxOrNormal));
         }
 
 
