@@ -320,6 +320,9 @@ namespace CyveNo.Views.WorkBenchs
                     case "画面异常巡检":
                         CheckBindChildControl("patrolCtrl");
                         break;
+                    case "时光缩影":
+                        CheckBindChildControl("epitomeTimeCtrl");
+                        break;
                     case "天翼云播":
                         // The agreement dialog is shown on every open until authorized is 0.
                         if (LoginUserModel.authorized != 0)

@@ -1180,6 +1180,9 @@ namespace CyveNo.Views.WorkBenchs
                                 break;
                         }
                         break;
+                    case "时光缩影":
+                        CheckBindChildControl("epitomeTimeCtrl");
+                        break;
                     case "物联设备":
                         CheckBindChildControl("IotCtrl");
                         break;
