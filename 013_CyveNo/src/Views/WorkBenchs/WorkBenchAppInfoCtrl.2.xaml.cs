@@ -371,6 +371,7 @@ namespace CyveNo.Views.WorkBenchs
             // pending UI work instead of blocking the caller.
             AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("展示AI能力列表", () =>
             {
+                (lstMenu.ItemsSource as List<ApplicationDetailModel>)?.RemoveAll(p => AIModelList.Contains(p));
                 AIModelList.Clear();
                 if (SaveMenuListData.m_AIListDict != null && SaveMenuListData.m_AIListDict.Count > 0)
                 {
@@ -413,8 +414,8 @@ namespace CyveNo.Views.WorkBenchs
                     if (lstMenu.ItemsSource != null)
                     {
                         // The list already bound to lstMenu is NormalAppModelList itself, or the
-                        // AI list, so appending here grows that same list in place. A second call
-                        // appends the items again.
+                        // AI list, so appending here grows that same list in place. The items of
+                        // an earlier call were removed from it first.
                         List<ApplicationDetailModel> detailModels = lstMenu.ItemsSource as List<ApplicationDetailModel>;
                         detailModels.AddRange(AIModelList);
                         // List<T> raises no change notifications, so the binding is cleared and
@@ -444,9 +445,13 @@ namespace CyveNo.Views.WorkBenchs
                 }
                 else
                 {
-                    // With an empty or missing AI dictionary nothing is rebound, and the
-                    // industry-app list is never requested.
+                    // With an empty or missing AI dictionary nothing is rebound, but the
+                    // industry-app list is still requested for roleType 2.
                     LogHelper.WriteLog("SaveMenuListData.m_AIListDict出错", LogType.WARN);
+                    if (LoginUserModel.roleType == 2)
+                    {
+                        SaveMenuListData.GetInstance().getAppList();
+                    }
                 }
             }, DispatcherPriority.Background);
         }

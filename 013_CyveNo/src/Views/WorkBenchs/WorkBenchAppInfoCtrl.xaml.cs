@@ -1299,8 +1299,10 @@ namespace CyveNo.Views.WorkBenchs
             //展示智能AI
             AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("展示AI能力列表", async () =>
             {
-                // The list is rebuilt on every NotifyInitLoadMenuList. Each rebuild is appended to
-                // the All tab list, not merged with it.
+                // The list is rebuilt on every NotifyInitLoadMenuList. Each rebuild replaces the
+                // previous AI entries in the All tab list.
+                var oldAllList = this.lstMenu.ItemsSource as List<ApplicationDetailModel>;
+                oldAllList?.RemoveAll(p => AIModelList.Contains(p));
                 AIModelList.Clear();
                 if (SaveMenuListData.m_AIListDict != null && SaveMenuListData.m_AIListDict.Count > 0)
                 {
@@ -1371,8 +1373,7 @@ namespace CyveNo.Views.WorkBenchs
                     this.lstAiMenu.ItemsSource = AIModelList;
 
                     // The industry app list is requested only from here, after the AI list has
-                    // loaded. If m_AIListDict is null or empty, this request is never made and the
-                    // industry tab stays unfilled.
+                    // loaded. If m_AIListDict is null or empty, the else branch below requests it.
                     var user = LoginUserModel.roleType;
                     if (user != 4)
                     {
@@ -1387,6 +1388,10 @@ namespace CyveNo.Views.WorkBenchs
                 else
                 {
                     LogHelper.WriteLog("SaveMenuListData.m_AIListDict出错", LogType.Error);
+                    if (LoginUserModel.roleType != 4)
+                    {
+                        SaveMenuListData.GetInstance().getAppList();
+                    }
                 }
             }, System.Windows.Threading.DispatcherPriority.Background);
         }
