@@ -306,8 +306,8 @@ namespace CyveNo.Views.WorkBenchs
                                      tem.TreeType = cusDeviceTree.treeType;
                                      tem.Key = cusDeviceTree.regionCode;
                                      deviceNameCombBoxList.Add(index, tem);
-                                     index++;
                                  }
+                                 index = TypeComboBox.Items.IndexOf(cusDeviceTree.rootName);
                                  if (deviceCombBoxList.ContainsKey(index))
                                  {
                                      string tempValue = deviceCombBoxList[index];
@@ -504,7 +504,21 @@ namespace CyveNo.Views.WorkBenchs
 
         private void btnRefreshData_Click(object sender, RoutedEventArgs e)
         {
-            UserControl_Loaded(null, null);
+            if (!isInit)
+            {
+                UserControl_Loaded(null, null);
+                return;
+            }
+            // A root entry shows the counts cached for it; only the two fixed entries are refetched.
+            if (TypeComboBox.SelectedItem != null && TypeComboBox.Text != "我的设备" && TypeComboBox.Text != "自定义监控目录")
+            {
+                return;
+            }
+            string treeType = (LoginUserModel.roleType == 2 || LoginUserModel.roleType == 4) && TypeComboBox.Text != "我的设备" ? "2" : "1";
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            parameters.Add("treeType", treeType);
+            parameters.Add("isClearCache", "1");
+            HttpMgr.SendGet(S_GetUserDeviceCount._ID, S_GetUserDeviceCount._URL, parameters, treeType);
         }
 
 
