@@ -241,10 +241,13 @@ namespace CyveNo.Views.WorkBenchs
             VideoPatrolModelItem videoPatrolModelItem = Border.DataContext as VideoPatrolModelItem;
 
             PatrolModeData modeData = new PatrolModeData();
-            // StartTime and EndTime must be parseable date strings. Otherwise DateTime.Parse
-            // throws.
+            // StartTime must be a parseable date string. Otherwise DateTime.Parse
+            // throws. EndTime is parsed only when it is present.
             modeData.startTime = DateTime.Parse(videoPatrolModelItem.StartTime);
-            modeData.endTime = DateTime.Parse(videoPatrolModelItem.EndTime);
+            if (!string.IsNullOrWhiteSpace(videoPatrolModelItem.EndTime))
+            {
+                modeData.endTime = DateTime.Parse(videoPatrolModelItem.EndTime);
+            }
             modeData.m_SquaredNum = videoPatrolModelItem.squareNum;
 
             // The indexer throws KeyNotFoundException if the record Id has no detail entry.
