@@ -43,7 +43,8 @@ namespace CyveNo.Views.VideoPatrolPage
 
             PatrolModeData modeData = new PatrolModeData();
             modeData.startTime = DateTime.Parse(pItem.StartTime);
-            modeData.endTime = DateTime.Parse(pItem.EndTime);
+            if (!string.IsNullOrWhiteSpace(pItem.EndTime))
+                modeData.endTime = DateTime.Parse(pItem.EndTime);
             modeData.m_SquaredNum = pItem.SquareCount;
 
             // A record Id without a detail entry throws here.

@@ -271,7 +271,8 @@ namespace CyveNo.Views.WorkBenchs
             VideoPatrolModelItem item = border.DataContext as VideoPatrolModelItem;
             ViewModels.PatrolModeData data = new ViewModels.PatrolModeData();
             data.startTime = DateTime.Parse(item.StartTime);
-            data.endTime = DateTime.Parse(item.EndTime);
+            if (!string.IsNullOrWhiteSpace(item.EndTime))
+                data.endTime = DateTime.Parse(item.EndTime);
             data.m_SquaredNum = item.squareNum;
 
             // Detail rows are looked up by the record Id and numbered from 1.
