@@ -105,12 +105,15 @@ namespace CyveNo.Views
         #region 控件事件
         private void uc_AppCenterWeb_Loaded(object sender, RoutedEventArgs e)
         {
-
-
+            EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+            EventMgr.AddListener(EventId.NotifyAppCenterLoadUrl, CallBackAppCenterLoadUrl);
+            EventMgr.AddListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
         }
         private void uc_AppCenterWeb_Unloaded(object sender, RoutedEventArgs e)
         {
-
+            EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+            EventMgr.RemoveListener(EventId.NotifyAppCenterLoadUrl, CallBackAppCenterLoadUrl);
+            EventMgr.RemoveListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
         }        
         #endregion
         #region 自定义回调函数

@@ -76,6 +76,7 @@ namespace CyveNo.Views
 
         object obj;
         string base64Str="";
+        bool m_IsListenerAdded = true;
         public AppCenterWeb(string strBase64="")
         {
             this.InitializeComponent();
@@ -101,6 +102,14 @@ namespace CyveNo.Views
 
         private void uc_AppCenterWeb_Loaded(object sender, RoutedEventArgs e)
         {
+            if (!m_IsListenerAdded)
+            {
+                EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+                EventMgr.AddListener(EventId.NotifyAppCenterLoadUrl, CallBackAppCenterLoadUrl);
+                EventMgr.AddListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
+                EventMgr.AddListener(EventId.NotifySendCloudImagesDataToWebWiew, CallBackSendCloudImagesDataToWebWiew);
+                m_IsListenerAdded = true;
+            }
         }
 
         //加载完毕后事件
@@ -129,6 +138,14 @@ namespace CyveNo.Views
 
         private void uc_AppCenterWeb_Unloaded(object sender, RoutedEventArgs e)
         {
+            if (m_IsListenerAdded)
+            {
+                EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+                EventMgr.RemoveListener(EventId.NotifyAppCenterLoadUrl, CallBackAppCenterLoadUrl);
+                EventMgr.RemoveListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
+                EventMgr.RemoveListener(EventId.NotifySendCloudImagesDataToWebWiew, CallBackSendCloudImagesDataToWebWiew);
+                m_IsListenerAdded = false;
+            }
         }
 
         private void CallBackAppCenterLoadUrl(object pArg)
@@ -407,7 +424,7 @@ namespace CyveNo.Views
                     if (dragData.FileNames.Any(f => f.EndsWith(".png") || f.EndsWith(".jpg") || f.EndsWith(".bmp")))
                      {
                          // 进行拖拽操作
-                         return true;
+                         return false;
                      }
                 }
                     return false;
