@@ -486,8 +486,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
                         CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(organizationItem, false, TreeViewArea.AddDeviceToLeftDeviceList);
                         // A new sub-region takes its parent's checkbox-enabled and ticked state,
                         // so a parent ticked before it expanded shows its new children ticked.
-                        cItem.IsCheckBoxEnable = citem.IsCheckBoxEnable;
-                        cItem.IsChecked = citem.IsChecked;
+                        if (citem != null)
+                        {
+                            cItem.IsCheckBoxEnable = citem.IsCheckBoxEnable;
+                            cItem.IsChecked = citem.IsChecked;
+                        }
                         SubRegionWithStatisticList.Add(cItem);
                         // The returned collection is assigned back through the property so that a
                         // change notification is raised.
@@ -513,7 +516,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("获取设备列表数据回调", () =>
                 {
                     string regionCode = pArgs.ToString();
-                    DeviceTreeFunction.RemoveLoadingItem(DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, regionCode).Children);
+                    var cvm = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, regionCode);
+                    if (cvm != null)
+                    {
+                        DeviceTreeFunction.RemoveLoadingItem(cvm.Children);
+                    }
                 });
 
                 // 允许执行发送下一轮请求
@@ -553,6 +560,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
            () =>
            {
                // 开启独立的线程逐步修改树节点项
+               if (m_currentItem == null)
+               {
+                   m_watingDeviceData = false;
+                   return;
+               }
                int i = 0;
                int queued = 0;
                foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
@@ -800,6 +812,10 @@ namespace CyveNo.Views.MessagesCenter.Vms
 
                             //查找父节点
                             CameraItemVM parentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, checkBoxParas.parendId);
+                            if (parentItem == null)
+                            {
+                                return;
+                            }
 
                             //移除子节点后父节点应选中状态变更
                             //字典中存在父节点，则为复选框
@@ -1004,7 +1020,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("获取设备列表数据回调", () =>
                 {
                     string regionCode = pArgs.ToString();
-                    DeviceTreeFunction.RemoveLoadingItem(DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, regionCode).Children);
+                    var cvm = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, regionCode);
+                    if (cvm != null)
+                    {
+                        DeviceTreeFunction.RemoveLoadingItem(cvm.Children);
+                    }
                 });
 
                 // 允许执行发送下一轮请求
@@ -1045,6 +1065,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
             () =>
             {
                 // 开启独立的线程逐步修改树节点项
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
                 int i = 0;
                 int queued = 0;
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
@@ -1297,6 +1322,10 @@ namespace CyveNo.Views.MessagesCenter.Vms
 
                             //查找父节点
                             CameraItemVM parentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, checkBoxParas.parendId);
+                            if (parentItem == null)
+                            {
+                                return;
+                            }
 
                             //移除子节点后父节点应选中状态变更
                             //字典中存在父节点，则为复选框
