@@ -288,8 +288,8 @@ namespace CyveNo.Views.MessagesCenter.Vms
                         CameraItemVM camerItem = TreeDataManager.Instance().CreatRegionNode(item, false, TreeViewArea.AddDeviceToLeftDeviceList);
 
                         //下级节点属性继承
-                        camerItem.IsRadioBoxEnable = currentCameraItem.IsRadioBoxEnable;
-                        camerItem.IsChecked = currentCameraItem.IsChecked;
+                        camerItem.IsRadioBoxEnable = currentCameraItem?.IsRadioBoxEnable ?? camerItem.IsRadioBoxEnable;
+                        camerItem.IsChecked = currentCameraItem?.IsChecked ?? camerItem.IsChecked;
                         if (camerItem.id == DeviceCode)
                         {
                             camerItem.IsRadioBtnChecked = true;
@@ -319,7 +319,9 @@ namespace CyveNo.Views.MessagesCenter.Vms
             {
                 AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("获取设备列表数据回调", () => {
                     string regionCode = pArgs.ToString();
-                    DeviceTreeFunction.RemoveLoadingItem(DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, regionCode).Children);
+                    CameraItemVM regionItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, regionCode);
+                    if (regionItem != null)
+                        DeviceTreeFunction.RemoveLoadingItem(regionItem.Children);
                 });
                 //数据为空不对数据进行任何操作
                 m_watingDeviceData = false;
@@ -347,6 +349,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
             };
             Action actionWait = () =>
             {
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
                 int i = 0;
                 int queued = 0;
                 //获取分组下设备,一个个显示在业务树上
@@ -577,7 +584,9 @@ namespace CyveNo.Views.MessagesCenter.Vms
             {
                 AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("获取设备列表数据回调", () => {
                     string regionCode = pArgs.ToString();
-                    DeviceTreeFunction.RemoveLoadingItem(DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, regionCode).Children);
+                    CameraItemVM regionItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, regionCode);
+                    if (regionItem != null)
+                        DeviceTreeFunction.RemoveLoadingItem(regionItem.Children);
                 });
                 //数据为空不对数据进行任何操作
                 m_watingDeviceData = false;
@@ -606,6 +615,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
             };
             Action actionWait = () =>
             {
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
                 int i = 0;
                 int queued = 0;
                 //获取分组下设备,一个个显示在业务树上
