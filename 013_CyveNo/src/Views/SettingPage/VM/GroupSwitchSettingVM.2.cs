@@ -1097,7 +1097,7 @@ namespace CyveNo.Views.SettingPage.VM
             //获取 "我的设备" 还是 “级联管理”页面
             OrganizationDeviceItem organizationDeviceItem = null;
 
-            if (treeType == "2")
+            if (treeType == "2" || treeType == "6")
             {
                 //级联管理
                 organizationDeviceItem = CusDeviceMgr.GetOrganizationDeviceItem(Id, -1, CusDeviceMgr.GetAllOrganizationCusDevice());

@@ -744,6 +744,11 @@ namespace CyveNo.Views.SettingPage.VM
                 },
                 () =>
                 {
+                    if (currentItem == null)
+                    {
+                        m_watingDeviceData = false;
+                        return;
+                    }
                     int temp = 0;
                     int queued = 0;
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
@@ -971,7 +976,7 @@ namespace CyveNo.Views.SettingPage.VM
                     }
                     // Shown as "(online/total)", for example "(3/10)". It is set only when the
                     // server sent both counts.
-                    if (organizationDeviceItem.onlineDeviceCount != null && organizationDeviceItem.deviceCount != null)
+                    if (currentItem != null && organizationDeviceItem.onlineDeviceCount != null && organizationDeviceItem.deviceCount != null)
                     {
                         currentItem.DeviceCountFormat = string.Format("({0}/{1})", organizationDeviceItem.onlineDeviceCount, organizationDeviceItem.deviceCount);
                     }
@@ -979,6 +984,11 @@ namespace CyveNo.Views.SettingPage.VM
                 },
                 () =>
                 {
+                    if (currentItem == null)
+                    {
+                        m_watingDeviceData = false;
+                        return;
+                    }
                     int temp = 0;
                     int queued = 0;
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
@@ -1165,11 +1175,11 @@ namespace CyveNo.Views.SettingPage.VM
         {
             if (List != null && List.Count > 0)
             {
-                visibility = Visibility.Collapsed;
+                NoDataViewVisiable = Visibility.Collapsed;
             }
             else
             {
-                visibility = Visibility.Visible;
+                NoDataViewVisiable = Visibility.Visible;
             }
         }
         /// <summary>
@@ -1181,9 +1191,9 @@ namespace CyveNo.Views.SettingPage.VM
         {
             OrganizationDeviceItem userInfo = null;
 
-            // Tree type "2" reads the cascade cache and stamps the cascade start time. Every other
-            // type reads the my-device cache.
-            if (treeType == "2")
+            // Tree types "2" and "6" read the cascade cache and stamp the cascade start time. Every
+            // other type reads the my-device cache.
+            if (treeType == "2" || treeType == "6")
             {
                 userInfo =  CusDeviceMgr.GetOrganizationDeviceItem(Id, -1, CusDeviceMgr.GetAllOrganizationCusDevice());
                 CusDeviceMgr.dtCascadeListBegin = DateTime.Now;
