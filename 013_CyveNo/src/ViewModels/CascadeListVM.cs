@@ -587,7 +587,7 @@ namespace CyveNo.ViewModels
                 // incremented i. An aborted operation is not counted in queued.
                 while (i != queued)
                 {
-
+                    System.Threading.Thread.Sleep(10);
                 }
 
                 // Queued at Background priority, which is lower than ContextIdle, so the load-more

@@ -452,7 +452,7 @@ namespace CyveNo.ViewModels
                 }
                 do
                 {
-
+                    System.Threading.Thread.Sleep(10);
                 } while (count != queued);
                 // After the page is added, the load-more item is kept at the end if the server
                 // reports more devices. Otherwise it is removed.

@@ -379,6 +379,7 @@ namespace CyveNo.ViewModels
                 do
                 {
                     //wait
+                    System.Threading.Thread.Sleep(10);
                 } while (count != queued);
 
                 // Either the trailing load-more item is kept for the next page, or it is removed

@@ -396,7 +396,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 // page is in the tree; an aborted dispatch is not counted in queued.
                 while (i != queued)
                 {
-
+                    System.Threading.Thread.Sleep(10);
                 }
                 // Background priority is lower than ContextIdle is not, so this runs after the
                 // queued device additions; it either moves the load-more marker to the end or
@@ -655,7 +655,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 // tree.
                 while (i != queued)
                 {
-
+                    System.Threading.Thread.Sleep(10);
                 }
                 //对延迟标记进行处理
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", changeUIAction ?? (changeUIAction = () =>

@@ -532,6 +532,10 @@ namespace CyveNo.Views.SettingPage.VM
             {
                 return;
             }
+            if (this.LoadingVisiable != Visibility.Collapsed)
+            {
+                this.LoadingVisiable = Visibility.Collapsed;
+            }
             // A non-zero code shows the server message and skips the success box.
             S_UpdateDeviceSwitch model = pArg as S_UpdateDeviceSwitch;
             if (model.code != 0)
@@ -540,10 +544,6 @@ namespace CyveNo.Views.SettingPage.VM
                 return;
             }
 
-            if (this.LoadingVisiable != Visibility.Collapsed)
-            {
-                this.LoadingVisiable = Visibility.Collapsed;
-            }
             MessageBox_Ext.Show("设置成功");
         }
 
@@ -632,6 +632,11 @@ namespace CyveNo.Views.SettingPage.VM
             Action act = () =>
             {
                 //增加几个节点展示后Action才能结束
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
 
                 int i = 0;
                 int queued = 0;
@@ -652,7 +657,10 @@ namespace CyveNo.Views.SettingPage.VM
                     queued++;
                 }
 
-                while (i != queued) ;
+                while (i != queued)
+                {
+                    System.Threading.Thread.Sleep(10);
+                }
 
                 
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
@@ -844,6 +852,11 @@ namespace CyveNo.Views.SettingPage.VM
             Action act = () =>
             {
                 //增加几个节点展示后Action才能结束
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
                 
                 int i = 0;
                 int queued = 0;
@@ -862,7 +875,10 @@ namespace CyveNo.Views.SettingPage.VM
                     queued++;
                 }
 
-                while (i != queued) ;
+                while (i != queued)
+                {
+                    System.Threading.Thread.Sleep(10);
+                }
 
 
 
@@ -902,7 +918,7 @@ namespace CyveNo.Views.SettingPage.VM
                 }
 
                 //这个是为了状态的更新，当添加删除设备时
-                if (organizationDeviceItem.onlineDeviceCount != null && organizationDeviceItem.deviceCount != null)
+                if (m_currentItem != null && organizationDeviceItem.onlineDeviceCount != null && organizationDeviceItem.deviceCount != null)
                 {
                     m_currentItem.DeviceCountFormat = string.Format("({0}/{1})", organizationDeviceItem.onlineDeviceCount, organizationDeviceItem.deviceCount);
                 }
