@@ -63,6 +63,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             {
                 return;
             }
+            instance.RemoveListener();
             instance.Dispose();
             instance = null;
         }
@@ -70,7 +71,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 
         /// <summary>
         /// Listeners are registered in the constructor, so every new instance subscribes once; they
-        /// are removed only when the WindowCloing event arrives.
+        /// are removed when the WindowCloing event arrives or the instance is disposed.
         /// </summary>
         public CarAIDevicesTreeVM() : base()
         {
@@ -132,9 +133,9 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 
         public void RefreshCurrentNode(object sender, System.Windows.RoutedEventArgs e)
         {
-            // Throws if nothing has been selected yet, because SelectItem is null. Type 3 nodes
-            // are devices, which have no children to expand.
-            if (SelectItem.TreeNodeType != 3)
+            // Nothing happens if nothing has been selected yet. Type 3 nodes are devices, which
+            // have no children to expand.
+            if (SelectItem != null && SelectItem.TreeNodeType != 3)
             {
                 LogHelper.WriteLog(string.Format("请求展开节点：{0}", SelectItem.DisplayName), LogType.Debug);
                 SelectItem.IsExpand = true;
@@ -291,8 +292,8 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                         {
                             var isPlaying = SetIsPlaying(item);
                             CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, isPlaying, false);
-                            // In this path, a null currentItem makes each queued delegate throw.
-                            currentItem.Children.Add(cItem);
+                            // In this path, nothing is added when currentItem is null.
+                            currentItem?.Children.Add(cItem);
                         }));
                     }
                 }
@@ -350,6 +351,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                     {
                         OrganizationDeviceItem value = item.Value;
                         CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(value, false, TreeViewArea.MainWindowLeft);
+                        cItem.aiAbilityType = 6;
                         // A region whose id is already in the list is not added again, but its
                         // children are still processed.
                         if (CameraItemCollection.Where(t => t.id == cItem.id).ToList().Count == 0)

@@ -288,8 +288,8 @@ namespace CyveNo.Views.MessagesCenter.Vms
                         CameraItemVM camerItem = TreeDataManager.Instance().CreatRegionNode(item, false, TreeViewArea.AddDeviceToLeftDeviceList);
 
                         //下级节点属性继承
-                        camerItem.IsRadioBoxEnable = currentCameraItem.IsRadioBoxEnable;
-                        camerItem.IsChecked = currentCameraItem.IsChecked;
+                        camerItem.IsRadioBoxEnable = currentCameraItem?.IsRadioBoxEnable ?? camerItem.IsRadioBoxEnable;
+                        camerItem.IsChecked = currentCameraItem?.IsChecked ?? camerItem.IsChecked;
                         if (camerItem.id == DeviceCode)
                         {
                             camerItem.IsRadioBtnChecked = true;
@@ -319,7 +319,9 @@ namespace CyveNo.Views.MessagesCenter.Vms
             {
                 AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("获取设备列表数据回调", () => {
                     string regionCode = pArgs.ToString();
-                    DeviceTreeFunction.RemoveLoadingItem(DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, regionCode).Children);
+                    CameraItemVM regionItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, regionCode);
+                    if (regionItem != null)
+                        DeviceTreeFunction.RemoveLoadingItem(regionItem.Children);
                 });
                 //数据为空不对数据进行任何操作
                 m_watingDeviceData = false;
@@ -347,6 +349,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
             };
             Action actionWait = () =>
             {
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
                 int i = 0;
                 int queued = 0;
                 //获取分组下设备,一个个显示在业务树上
@@ -389,7 +396,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 // page is in the tree; an aborted dispatch is not counted in queued.
                 while (i != queued)
                 {
-
+                    System.Threading.Thread.Sleep(10);
                 }
                 // Background priority is lower than ContextIdle is not, so this runs after the
                 // queued device additions; it either moves the load-more marker to the end or
@@ -577,7 +584,9 @@ namespace CyveNo.Views.MessagesCenter.Vms
             {
                 AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("获取设备列表数据回调", () => {
                     string regionCode = pArgs.ToString();
-                    DeviceTreeFunction.RemoveLoadingItem(DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, regionCode).Children);
+                    CameraItemVM regionItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, regionCode);
+                    if (regionItem != null)
+                        DeviceTreeFunction.RemoveLoadingItem(regionItem.Children);
                 });
                 //数据为空不对数据进行任何操作
                 m_watingDeviceData = false;
@@ -606,6 +615,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
             };
             Action actionWait = () =>
             {
+                if (m_currentItem == null)
+                {
+                    m_watingDeviceData = false;
+                    return;
+                }
                 int i = 0;
                 int queued = 0;
                 //获取分组下设备,一个个显示在业务树上
@@ -641,7 +655,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 // tree.
                 while (i != queued)
                 {
-
+                    System.Threading.Thread.Sleep(10);
                 }
                 //对延迟标记进行处理
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", changeUIAction ?? (changeUIAction = () =>

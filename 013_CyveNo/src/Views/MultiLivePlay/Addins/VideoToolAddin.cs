@@ -37,6 +37,8 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 
         private bool m_IsStopRecordVideo;
 
+        private int _stopRequested;
+
         private Timer _recordTimer = new Timer();
 
         public VideoToolAddin(VlcPlayerBlockItemVM block)
@@ -53,7 +55,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 
         /// <summary>
         /// async void, so the callback is the only way to learn the result. If the file never
-        /// appears after a successful capture, the method returns without calling the callback.
+        /// appears after a successful capture, the callback is called with false.
         /// </summary>
         public async void SnapShot(Action<bool, string, string> callback)
         {
@@ -109,6 +111,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             if (!File.Exists(image_name))
             {
                 ok = false;
+                callback?.Invoke(ok, snapshotCurrentFileDirPath, filename);
                 return;
             }
 
@@ -199,6 +202,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
         public async void StartRecord()
         {
             this._recordedSeconds = 0;
+            System.Threading.Interlocked.Exchange(ref this._stopRequested, 0);
             DateTime dtRecordBegin = DateTime.Now;
 
             if (IModelDataHandle.RunData.RunDataMgr.CurrentCloudVideoDate == null)
@@ -232,10 +236,10 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                     // choose between a failed recording and a kept one.
                     m_IsBeginRecordVideo = false;
                     //等待recordStateChanged回调
-                    while (this.PBlock.VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.PlayerKeyframeSynced)
+                    while (this._recordingFileName != null && this.PBlock.VlcPlayerCtl.PlayerStateType != PlayerStateTypeEnum.PlayerKeyframeSynced)
                     {
-                        // The loop polls every 20 ms and leaves only on key frame sync or a player
-                        // error.
+                        // The loop polls every 20 ms and leaves on key frame sync, a player
+                        // error, or StopRecord clearing the file name.
                         await Task.Delay(20);
                         if (this.PBlock.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.PlayerError)
                         {
@@ -244,7 +248,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                     }
                     LogHelper.WriteLog(string.Format("{0} {1} 等待I帧到来耗时：{2} 秒", DateTime.Now, this._recordingFileName, DateTime.Now.Subtract(dt1).TotalSeconds), LogType.Debug);
 
-                    if (this.PBlock.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.PlayerKeyframeSynced)
+                    if (this._recordingFileName != null && this.PBlock.VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.PlayerKeyframeSynced)
                     {
                         // The timer starts only after sync, so the wait for the key frame counts
                         // toward neither the progress nor the maximum length.
@@ -259,7 +263,11 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 
         public async Task StopRecord()
         {
-            // This is set first so that a StartRecord task that has not yet toggled the player
+            if (System.Threading.Interlocked.Exchange(ref this._stopRequested, 1) == 1)
+            {
+                return;
+            }
+            // This is set next so that a StartRecord task that has not yet toggled the player
             // skips its start.
             m_IsStopRecordVideo = true;
             // The timer stops before anything else, so no further tick can call StopRecord again.
