@@ -1800,61 +1800,9 @@ namespace CyveNo.Views.WorkBenchs
                     epitometimeWindow.contentControl.Children.Add(epitometimeCtrl);
                     epitometimeWindow.ShowDialog();
                     break;
-                case "cloudRadioPage":
-                    // The role check is repeated here because this case can be reached through the
-                    // event bus, not only from the menu.
-                    if (LoginUserModel.roleType != 2)
-                        return;
-                    var cloudRadioPage = new CyveNo.Views.CloudRadio.CloudRadioPage();
-                    cloudRadioPage.Name = "cloudRadioPage";
-                    var cloudRadioWindow = new WorkBenchAppWindow("天翼云播", 1230);
-                    cloudRadioWindow.contentControl.Children.Add(cloudRadioPage);
-                    cloudRadioWindow.ShowDialog();
-                    break;
-                case "managerCenterCtrl":
-                    ManagementCenterWeb managementCenterCtrl = new ManagementCenterWeb("");
-                    var managerCenterWindow = new WorkBenchAppWindow("管理中心", 1230);
-                    managerCenterWindow.contentControl.Children.Add(managementCenterCtrl);
-                    managerCenterWindow.ShowDialog();
-                    break;
-                case "VirtualExperienceCtrl":
-                    // The virtual-experience page is built on the shared base URL rather than
-                    // taken from a server item.
-                    WorkBenchNormalWeb wbVirtualExperienceControl = new WorkBenchNormalWeb(NetDataBase._BaseURLs + "/eh5/virtually-web/#/virtuals");
-                    var virtualExperienceCtrlWindow = new WorkBenchAppWindow("虚拟体验", 1230);
-                    virtualExperienceCtrlWindow.contentControl.Children.Add(wbVirtualExperienceControl);
-                    virtualExperienceCtrlWindow.ShowDialog();
-                    break;
                 default:
-                    // Unknown names are looked up first by display name among the AI items and
-                    // then among the industry apps. A name shared by both lists always opens the
-                    // AI item.
-                    ApplicationDetailModel aiMenu = AIModelList.Find(t => t.appName == ctName);
-                    if (aiMenu != null && aiMenu.appType != null && aiMenu.appId != null)
-                    {
-                        var wb = new MoreAppWeb(aiMenu.appType, aiMenu.appId);
-                        wb.Name = aiMenu.appName;
-                        var window = new WorkBenchAppWindow(aiMenu.appName, 1230);
-                        window.contentControl.Children.Add(wb);
-                        window.ShowDialog();
-                    }
-                    else
-                    {
-                        ApplicationDetailModel appMenu = ProAppModelList.Find(t => t.appName == ctName);
-
-                        // Industry apps open through GrantMenuWindow, which receives the whole
-                        // model. An app with a blank appId is only logged.
-                        if (appMenu != null && !string.IsNullOrWhiteSpace(appMenu.appId))
-                        {
-                            GrantMenuWindow grantMenuWindow = new GrantMenuWindow(appMenu);
-                            grantMenuWindow.ShowDialog();
-                        }
-                        else
-                        {
-                            LogHelper.WriteLog("绑定" + ctName + "控件失败", LogType.WARN);
-                        }
-                    }
-
+                    // Every other name goes to the built router, which holds the other apps.
+                    CheckBindChildControl(ctName, null);
                     break;
             }
         }
