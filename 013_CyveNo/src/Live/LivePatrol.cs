@@ -1408,22 +1408,5 @@ namespace CyveNo.Live
                 item.CloseView();
             }
         }
-        /// <summary>
-        /// 请求设备播放
-        /// </summary>
-        /// <param name="deviceItem">直播设备</param>
-        /// <param name="squaredIndex">设备对应的分屏索引</param>
-        /// <param name="videoType">播放视频的类型码  -1直接关闭，1直接开启，0走平常逻辑（开启或关闭）</param>
-        private static void LiveControl(ViewModels.CameraItemVM deviceItem, int squaredIndex, int videoType)
-        {
-            // Cleared before each request; CallBackPlayingStatus sets it again.
-            IsCallBackLivePlay = false; // 重设回调标志
-            LivePlayData data = new LivePlayData();
-            data.deviceItem = deviceItem;
-            data.squaredIndex = squaredIndex;
-            data.playCode = videoType;
-            data.isPatrol = true;
-            DrareTra.Event.EventMgr.TriggerEvent(Event.EventId.NotifyLiveToPlayDevice, data);
-        }
     }
 }
