@@ -105,24 +105,18 @@ namespace CyveNo.Views
             GetAiWebUrl();
         }
 
-        private bool m_listenersRemoved = false;
-
         private void uc_MoreAppWeb_Loaded(object sender, RoutedEventArgs e)
         {
-            if (m_listenersRemoved)
-            {
-                m_listenersRemoved = false;
-                EventMgr.AddListener(EventId.NotifyBackToMenu, CallBackNotifyBackToMenu);
-                EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
-                EventMgr.AddListener(EventId.NotifyMoreAppLoadUrl, CallBackMoreAppLoadUrl);
-                EventMgr.AddListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
-                EventMgr.AddListener(EventId.NotifyRefreshWebToLogin, HandleRefreshWebToLogin);
-            }
+            // EventMgr ignores a listener that is already registered, so the first load adds none.
+            EventMgr.AddListener(EventId.NotifyBackToMenu, CallBackNotifyBackToMenu);
+            EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+            EventMgr.AddListener(EventId.NotifyMoreAppLoadUrl, CallBackMoreAppLoadUrl);
+            EventMgr.AddListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
+            EventMgr.AddListener(EventId.NotifyRefreshWebToLogin, HandleRefreshWebToLogin);
         }
 
         private void uc_MoreAppWeb_Unloaded(object sender, RoutedEventArgs e)
         {
-            m_listenersRemoved = true;
             EventMgr.RemoveListener(EventId.NotifyBackToMenu, CallBackNotifyBackToMenu);
             EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
             EventMgr.RemoveListener(EventId.NotifyMoreAppLoadUrl, CallBackMoreAppLoadUrl);

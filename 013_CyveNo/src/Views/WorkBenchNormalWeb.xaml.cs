@@ -49,7 +49,6 @@ namespace CyveNo.Views
 
         private void uc_MoreAppWeb_Loaded(object sender, RoutedEventArgs e)
         {
-            EventMgr.RemoveListener(EventId.WindowMaxOrNormal, new EventCallBack(this.HandleWindowMaxOrNormal));
             EventMgr.AddListener(EventId.WindowMaxOrNormal, new EventCallBack(this.HandleWindowMaxOrNormal));
             this.InitLoad();
         }

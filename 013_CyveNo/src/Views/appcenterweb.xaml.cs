@@ -76,7 +76,6 @@ namespace CyveNo.Views
 
         object obj;
         string base64Str="";
-        bool m_IsListenerAdded = true;
         public AppCenterWeb(string strBase64="")
         {
             this.InitializeComponent();
@@ -102,14 +101,11 @@ namespace CyveNo.Views
 
         private void uc_AppCenterWeb_Loaded(object sender, RoutedEventArgs e)
         {
-            if (!m_IsListenerAdded)
-            {
-                EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
-                EventMgr.AddListener(EventId.NotifyAppCenterLoadUrl, CallBackAppCenterLoadUrl);
-                EventMgr.AddListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
-                EventMgr.AddListener(EventId.NotifySendCloudImagesDataToWebWiew, CallBackSendCloudImagesDataToWebWiew);
-                m_IsListenerAdded = true;
-            }
+            // EventMgr ignores a listener that is already registered, so the first load adds none.
+            EventMgr.AddListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+            EventMgr.AddListener(EventId.NotifyAppCenterLoadUrl, CallBackAppCenterLoadUrl);
+            EventMgr.AddListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
+            EventMgr.AddListener(EventId.NotifySendCloudImagesDataToWebWiew, CallBackSendCloudImagesDataToWebWiew);
         }
 
         //加载完毕后事件
@@ -138,14 +134,10 @@ namespace CyveNo.Views
 
         private void uc_AppCenterWeb_Unloaded(object sender, RoutedEventArgs e)
         {
-            if (m_IsListenerAdded)
-            {
-                EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
-                EventMgr.RemoveListener(EventId.NotifyAppCenterLoadUrl, CallBackAppCenterLoadUrl);
-                EventMgr.RemoveListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
-                EventMgr.RemoveListener(EventId.NotifySendCloudImagesDataToWebWiew, CallBackSendCloudImagesDataToWebWiew);
-                m_IsListenerAdded = false;
-            }
+            EventMgr.RemoveListener(EventId.WindowMaxOrNormal, HandleWindowMaxOrNormal);
+            EventMgr.RemoveListener(EventId.NotifyAppCenterLoadUrl, CallBackAppCenterLoadUrl);
+            EventMgr.RemoveListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
+            EventMgr.RemoveListener(EventId.NotifySendCloudImagesDataToWebWiew, CallBackSendCloudImagesDataToWebWiew);
         }
 
         private void CallBackAppCenterLoadUrl(object pArg)
