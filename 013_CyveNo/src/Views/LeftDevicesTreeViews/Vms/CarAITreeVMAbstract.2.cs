@@ -188,21 +188,15 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             }
         }
 
-        private bool _carSwitchListenerAdded;
-
         /// <summary>
-        /// The listener is added only once per instance, so repeated clicks do not stack the
-        /// callbacks.
+        /// EventMgr ignores a listener that is already registered, so repeated clicks do not stack
+        /// the callbacks.
         /// </summary>
         public void DeviceSwitchState(object sender, System.Windows.RoutedEventArgs e)
         {
             if (SelectItem != null)
             {
-                if (!_carSwitchListenerAdded)
-                {
-                    EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_GetCarSwitch._ID, CallBackGetCarSwitch);
-                    _carSwitchListenerAdded = true;
-                }
+                EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_GetCarSwitch._ID, CallBackGetCarSwitch);
                 Dictionary<string, string> paramDic = new Dictionary<string, string>();
                 paramDic.Add("deviceCode", SelectItem.id);
                 // The trailing object array carries the device code and the "treeEvent" tag; the

@@ -60,8 +60,6 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 
         public List<Action<CameraItemVM>> ScrollToItemActions { get; set; } = new List<Action<CameraItemVM>>();
 
-        private bool _carSwitchListenerAdded;
-
         #region 按车辆逻辑树
         private ObservableCollection<CameraItemVM> _cameraItemCollection =
              new ObservableCollection<CameraItemVM>();
@@ -190,11 +188,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
         {
             if (SelectItem != null)
             {
-                if (!_carSwitchListenerAdded)
-                {
-                    EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_GetCarSwitch._ID, CallBackGetCarSwitch);
-                    _carSwitchListenerAdded = true;
-                }
+                EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_GetCarSwitch._ID, CallBackGetCarSwitch);
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("deviceCode", SelectItem.id);
                 // The callback reads the parsed response at index 0, then this array's values at
