@@ -19,11 +19,11 @@ namespace TELNERIO.VLC
     public class VLCPlayerV1 : IDisposable
     {
         /// 实例的句柄,一般用于客户端
-        IntPtr lit = IntPtr.Zero;
+        IntPtr libvlcInstanceHandle = IntPtr.Zero;
         /// 视频输出的控件的句柄
-        IntPtr lmpt = IntPtr.Zero;
+        IntPtr mediaPlayerHandle = IntPtr.Zero;
         /// 当前视频的句柄
-        IntPtr lmt = IntPtr.Zero;
+        IntPtr mediaHandle = IntPtr.Zero;
 
         /// <summary>
         /// Callbacks look players up here by the id parsed from their user data. Entries are added
@@ -107,9 +107,9 @@ namespace TELNERIO.VLC
 
             // An existing instance is reused. The log callback below is registered again on it
             // with this player's user data, which replaces the earlier registration.
-            if (lit == IntPtr.Zero)
+            if (libvlcInstanceHandle == IntPtr.Zero)
             {
-                lit = Create_Media_Instance(arg);
+                libvlcInstanceHandle = Create_Media_Instance(arg);
             }
             eventPara.id = id;
             eventPara.DeviceCode = id.ToString();
@@ -118,52 +118,52 @@ namespace TELNERIO.VLC
             // allocated while the player exists.
             var ptr = Marshal.StringToHGlobalAnsi(eventPara.ToString());
             //注册日志回调
-            if (lit != IntPtr.Zero)
+            if (libvlcInstanceHandle != IntPtr.Zero)
             {
-                SafeNativeMethodsV1.libvlc_log_set(lit, LogCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_log_set(libvlcInstanceHandle, LogCallbackHandle, ptr);
             }
 
             // The player is created after the log callback is set, so messages logged while
             // creating it already carry this id.
-            lmpt = Create_MediaPlayer(lit, handle);  //创建一个MediaPlayer 用于控制媒体的播放
-            if (lit == IntPtr.Zero || lmpt == IntPtr.Zero)
+            mediaPlayerHandle = Create_MediaPlayer(libvlcInstanceHandle, handle);  //创建一个MediaPlayer 用于控制媒体的播放
+            if (libvlcInstanceHandle == IntPtr.Zero || mediaPlayerHandle == IntPtr.Zero)
             {
                 return;
             }
             //libvlc_event_manager.media_player_event_manager 包含了 media_player_playing、media_player_stopped 以及 event_media_media_changed 等事件
-            IntPtr hmpem = SafeNativeMethodsV1.libvlc_media_player_event_manager(lmpt);
+            IntPtr eventManager = SafeNativeMethodsV1.libvlc_media_player_event_manager(mediaPlayerHandle);
 
             //attach 这些事件
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerMediaChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerNothingSpecial, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerOpening, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerBuffering, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerPlaying, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerPaused, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerStopped, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerForward, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerBackward, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerEndReached, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerEncounteredError, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerTimeChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerPositionChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerSeekableChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerPausableChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerTitleChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerSnapshotTaken, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerLengthChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerVout, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerScrambledChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerESAdded, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerESDeleted, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerESSelected, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerCorked, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerUncorked, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerMuted, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerUnmuted, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerAudioVolume, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerAudioDevice, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerChapterChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerMediaChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerNothingSpecial, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerOpening, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerBuffering, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerPlaying, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerPaused, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerStopped, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerForward, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerBackward, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerEndReached, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerEncounteredError, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerTimeChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerPositionChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerSeekableChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerPausableChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerTitleChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerSnapshotTaken, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerLengthChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerVout, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerScrambledChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerESAdded, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerESDeleted, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerESSelected, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerCorked, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerUncorked, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerMuted, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerUnmuted, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerAudioVolume, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerAudioDevice, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerChapterChanged, EventCallbackHandle, ptr);
         }
         /// <summary>
         /// Handles timing marks raised from the log callback. Marks for other ids are dropped.
@@ -257,10 +257,10 @@ namespace TELNERIO.VLC
             // neither adds the player to _vlcPlayerDict nor sets DeviceCode in the user data, so
             // events for its id find a player only if the id was registered elsewhere.
             arguments = arg;
-            lit = Create_Media_Instance(arg);  //创建一个libvlc例
+            libvlcInstanceHandle = Create_Media_Instance(arg);  //创建一个libvlc例
 
-            lmpt = Create_MediaPlayer(lit);  //创建一个MediaPlayer 用于控制媒体的播放
-            if (lit == IntPtr.Zero || lmpt == IntPtr.Zero)
+            mediaPlayerHandle = Create_MediaPlayer(libvlcInstanceHandle);  //创建一个MediaPlayer 用于控制媒体的播放
+            if (libvlcInstanceHandle == IntPtr.Zero || mediaPlayerHandle == IntPtr.Zero)
             {
                 return;
             }
@@ -269,39 +269,39 @@ namespace TELNERIO.VLC
             var ptr = Marshal.StringToHGlobalAnsi(eventPara.ToString());
 
             //libvlc_event_manager.media_player_event_manager 包含了 media_player_playing、media_player_stopped 以及 event_media_media_changed 等事件
-            IntPtr hmpem = SafeNativeMethodsV1.libvlc_media_player_event_manager(lmpt);
+            IntPtr eventManager = SafeNativeMethodsV1.libvlc_media_player_event_manager(mediaPlayerHandle);
 
             //attach 这些事件
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerMediaChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerNothingSpecial, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerOpening, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerBuffering, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerPlaying, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerPaused, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerStopped, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerForward, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerBackward, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerEndReached, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerEncounteredError, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerTimeChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerPositionChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerSeekableChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerPausableChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerTitleChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerSnapshotTaken, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerLengthChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerVout, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerScrambledChanged, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerESAdded, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerESDeleted, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerESSelected, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerCorked, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerUncorked, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerMuted, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerUnmuted, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerAudioVolume, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerAudioDevice, EventCallbackHandle, ptr);
-            SafeNativeMethodsV1.libvlc_event_attach(hmpem, EventType.MediaPlayerChapterChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerMediaChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerNothingSpecial, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerOpening, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerBuffering, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerPlaying, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerPaused, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerStopped, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerForward, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerBackward, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerEndReached, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerEncounteredError, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerTimeChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerPositionChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerSeekableChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerPausableChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerTitleChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerSnapshotTaken, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerLengthChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerVout, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerScrambledChanged, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerESAdded, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerESDeleted, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerESSelected, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerCorked, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerUncorked, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerMuted, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerUnmuted, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerAudioVolume, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerAudioDevice, EventCallbackHandle, ptr);
+            SafeNativeMethodsV1.libvlc_event_attach(eventManager, EventType.MediaPlayerChapterChanged, EventCallbackHandle, ptr);
         }
 
 
@@ -331,21 +331,21 @@ namespace TELNERIO.VLC
             // play call return false.
             if (handle != null)
             {
-                if (lit == IntPtr.Zero)
+                if (libvlcInstanceHandle == IntPtr.Zero)
                 {
-                    lit = Create_Media_Instance(arguments);
+                    libvlcInstanceHandle = Create_Media_Instance(arguments);
                 }
 
-                if (lmpt == IntPtr.Zero)
+                if (mediaPlayerHandle == IntPtr.Zero)
                 {
-                    lmpt = Create_MediaPlayer(lit, handle.Value);
+                    mediaPlayerHandle = Create_MediaPlayer(libvlcInstanceHandle, handle.Value);
                 }
             }
             initTime = DateTime.Now;
 
             // isOpen follows only the result of the last play call. A false result also marks the
             // player as not open.
-            isOpen = NetWork_Media_Play(lit, lmpt, url);
+            isOpen = NetWork_Media_Play(libvlcInstanceHandle, mediaPlayerHandle, url);
 
             return isOpen;
         }
@@ -357,7 +357,7 @@ namespace TELNERIO.VLC
         /// <returns></returns>
         public bool playLocalVideo(string path)
         {
-            isOpen = Local_Media_Play(lit, lmpt, path);
+            isOpen = Local_Media_Play(libvlcInstanceHandle, mediaPlayerHandle, path);
             return isOpen;
         }
         /// <summary>
@@ -374,23 +374,23 @@ namespace TELNERIO.VLC
                 new Action<int, PlayerTimeTypeEnum, DateTime, string>(OnPlayerTimeStats);
                 // The log callback is removed before teardown, so no message logged while stopping
                 // and releasing reaches LogCallback.
-                if (lit != IntPtr.Zero)
+                if (libvlcInstanceHandle != IntPtr.Zero)
                 {
-                    SafeNativeMethods.libvlc_log_unset(lit);
+                    SafeNativeMethods.libvlc_log_unset(libvlcInstanceHandle);
                 }
-                if (lmpt != IntPtr.Zero && lit != IntPtr.Zero)
+                if (mediaPlayerHandle != IntPtr.Zero && libvlcInstanceHandle != IntPtr.Zero)
                 {
                     Console.WriteLine("vlcplayer-release");
                     LogHelper.WriteLog("vlcplayer-release", LogType.Normal);
                     //停止播放
                     //此处为什么不能通过判断videocanplay为1来终止播放，因为停了4个后再停第一个，这时要释放会报错
-                    MediaPlayer_Stop(lmpt);
+                    MediaPlayer_Stop(mediaPlayerHandle);
                     //字符串参数一个使用完是否不需要释放，内存不会泄露，暂不去处理
                     //媒体实例释放
-                    Release_Media_Instance(lit);
-                    Release_MediaPlayer(lmpt);
-                    lit = IntPtr.Zero;
-                    lmpt = IntPtr.Zero;
+                    Release_Media_Instance(libvlcInstanceHandle);
+                    Release_MediaPlayer(mediaPlayerHandle);
+                    libvlcInstanceHandle = IntPtr.Zero;
+                    mediaPlayerHandle = IntPtr.Zero;
                     //视频是否打开
                     isOpen = false;
                     return true;
@@ -414,20 +414,20 @@ namespace TELNERIO.VLC
         {
             // Does nothing when either handle is zero. Unlike release, this pauses instead of
             // stopping, and it returns no status.
-            if (lmpt == IntPtr.Zero || lit == IntPtr.Zero)
+            if (mediaPlayerHandle == IntPtr.Zero || libvlcInstanceHandle == IntPtr.Zero)
             {
                 return;
             }
             //暂停播放
-            SafeNativeMethodsV1.libvlc_media_player_pause(lmpt);
+            SafeNativeMethodsV1.libvlc_media_player_pause(mediaPlayerHandle);
             //释放动态链接库资源
-            Release_Media_Instance(lit);
-            Release_MediaPlayer(lmpt);
+            Release_Media_Instance(libvlcInstanceHandle);
+            Release_MediaPlayer(mediaPlayerHandle);
 
             Console.WriteLine("vlcplayer-Close");
             LogHelper.WriteLog("Close", LogType.Normal);
-            lit = IntPtr.Zero;
-            lmpt = IntPtr.Zero;
+            libvlcInstanceHandle = IntPtr.Zero;
+            mediaPlayerHandle = IntPtr.Zero;
             //视频是否打开
             isOpen = false;
         }
@@ -441,7 +441,7 @@ namespace TELNERIO.VLC
             {
                 return false;
             }
-            return MediaPlayer_IsPlaying(lmpt);
+            return MediaPlayer_IsPlaying(mediaPlayerHandle);
         }
         /// <summary>
         /// 释放，停止当前媒体播放
@@ -452,7 +452,7 @@ namespace TELNERIO.VLC
             if (isOpen)
             {
                 LogHelper.WriteLog("VlcPlayer--Stop 标识：" + squareNumber, LogType.Info);
-                return MediaPlayer_Stop(lmpt);
+                return MediaPlayer_Stop(mediaPlayerHandle);
             }
             else
             {
@@ -467,7 +467,7 @@ namespace TELNERIO.VLC
                 LogHelper.WriteLog("VlcPlayer--OtherStop 标识：" + DeviceCode, LogType.Info);
                 // Sent without checking isOpen. Any exception is swallowed, and only the log line
                 // shows that it was attempted.
-                SafeNativeMethods.libvlc_media_player_stop(lmpt);
+                SafeNativeMethods.libvlc_media_player_stop(mediaPlayerHandle);
             }
             catch (Exception e)
             {
@@ -483,13 +483,13 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                if (lmpt != IntPtr.Zero && lit != IntPtr.Zero)
+                if (mediaPlayerHandle != IntPtr.Zero && libvlcInstanceHandle != IntPtr.Zero)
                 {
                     Console.WriteLine("暂停播放");
                     LogHelper.WriteLog("暂停播放", LogType.Normal);
                     // libvlc_media_player_pause toggles the pause state, and it is sent only when
                     // the stream reports that it can pause.
-                    return MediaPlayer_Pause(lmpt);
+                    return MediaPlayer_Pause(mediaPlayerHandle);
                 }
             }
             else
@@ -507,7 +507,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                SafeNativeMethodsV1.libvlc_audio_set_mute(lmpt, status);
+                SafeNativeMethodsV1.libvlc_audio_set_mute(mediaPlayerHandle, status);
                 return true;
             }
             return false;
@@ -521,8 +521,8 @@ namespace TELNERIO.VLC
             {
                 // Parses the media synchronously before reading the duration. The value is in
                 // milliseconds, and -1 is returned when the player is not open.
-                SafeNativeMethodsV1.libvlc_media_parse(lmt);
-                return SafeNativeMethodsV1.libvlc_media_get_duration(lmt);
+                SafeNativeMethodsV1.libvlc_media_parse(mediaHandle);
+                return SafeNativeMethodsV1.libvlc_media_get_duration(mediaHandle);
             }
             return -1;
         }
@@ -531,7 +531,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                return SafeNativeMethodsV1.libvlc_media_player_get_time(lmpt);
+                return SafeNativeMethodsV1.libvlc_media_player_get_time(mediaPlayerHandle);
             }
             return -1;
         }
@@ -540,7 +540,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                SafeNativeMethodsV1.libvlc_media_player_set_time(lmpt, time);
+                SafeNativeMethodsV1.libvlc_media_player_set_time(mediaPlayerHandle, time);
                 return true;
             }
             return false;
@@ -549,10 +549,10 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                long tt = SafeNativeMethodsV1.libvlc_media_player_get_time(lmpt);
+                long currentTime = SafeNativeMethodsV1.libvlc_media_player_get_time(mediaPlayerHandle);
                 // New time equals current time plus the step, in milliseconds. For example, 30000
                 // + 5000 = 35000.
-                SafeNativeMethodsV1.libvlc_media_player_set_time(lmpt, tt + time);
+                SafeNativeMethodsV1.libvlc_media_player_set_time(mediaPlayerHandle, currentTime + time);
                 return true;
             }
             return false;
@@ -561,9 +561,9 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                long tt = SafeNativeMethodsV1.libvlc_media_player_get_time(lmpt);
+                long currentTime = SafeNativeMethodsV1.libvlc_media_player_get_time(mediaPlayerHandle);
                 // No clamp is applied here. At 3000 ms, a step of 5000 requests -2000.
-                SafeNativeMethodsV1.libvlc_media_player_set_time(lmpt, tt - time);
+                SafeNativeMethodsV1.libvlc_media_player_set_time(mediaPlayerHandle, currentTime - time);
                 return true;
             }
             return false;
@@ -577,7 +577,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                return SafeNativeMethodsV1.libvlc_audio_get_volume(lmpt);
+                return SafeNativeMethodsV1.libvlc_audio_get_volume(mediaPlayerHandle);
             }
             return -1;
         }
@@ -590,7 +590,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                SafeNativeMethodsV1.libvlc_audio_set_volume(lmpt, volumn);
+                SafeNativeMethodsV1.libvlc_audio_set_volume(mediaPlayerHandle, volumn);
                 return true;
             }
             return false;
@@ -607,7 +607,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                return SafeNativeMethodsV1.libvlc_media_player_will_play(lmpt);
+                return SafeNativeMethodsV1.libvlc_media_player_will_play(mediaPlayerHandle);
             }
             return -1;
         }
@@ -620,7 +620,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                return SafeNativeMethodsV1.libvlc_media_get_state(lmt);
+                return SafeNativeMethodsV1.libvlc_media_get_state(mediaHandle);
             }
             return libvlc_state_t.ERROR;
         }
@@ -634,7 +634,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                return TakeSnapShot(lmpt, path, name);
+                return TakeSnapShot(mediaPlayerHandle, path, name);
             }
             return false;
         }
@@ -648,7 +648,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                return SetFullScreen(lmpt, isFullScreen);
+                return SetFullScreen(mediaPlayerHandle, isFullScreen);
             }
             return false;
         }
@@ -661,7 +661,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                return media_player_next_frame(lmpt);
+                return media_player_next_frame(mediaPlayerHandle);
             }
             return false;
         }
@@ -678,7 +678,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                return video_toggle_record(lmpt, path, name);
+                return video_toggle_record(mediaPlayerHandle, path, name);
             }
             return false;
         }
@@ -705,20 +705,20 @@ namespace TELNERIO.VLC
             try
             {
                 //开启叠加标签
-                media_player_set_marquee_Enable(lmpt, 1);
+                media_player_set_marquee_Enable(mediaPlayerHandle, 1);
                 //叠加文字内容
-                media_player_set_marquee_Text(lmpt, System.Text.Encoding.UTF8.GetBytes(name));
+                media_player_set_marquee_Text(mediaPlayerHandle, System.Text.Encoding.UTF8.GetBytes(name));
                 //字体颜色 white
-                media_player_set_marquee_Color(lmpt, 0xffffff);
+                media_player_set_marquee_Color(mediaPlayerHandle, 0xffffff);
                 //文字位置
-                media_player_set_marquee_Position(lmpt, position);
+                media_player_set_marquee_Position(mediaPlayerHandle, position);
                 //透明度
-                media_player_set_marquee_Opacity(lmpt, 255);
+                media_player_set_marquee_Opacity(mediaPlayerHandle, 255);
                 // The offset is 20 pixels on each axis, and the refresh interval is 10 ms.
-                media_player_set_marquee_X(lmpt, 20);
-                media_player_set_marquee_Y(lmpt, 20);
-                media_player_set_marquee_Size(lmpt, size);
-                media_player_set_marquee_Refresh(lmpt, 10);
+                media_player_set_marquee_X(mediaPlayerHandle, 20);
+                media_player_set_marquee_Y(mediaPlayerHandle, 20);
+                media_player_set_marquee_Size(mediaPlayerHandle, size);
+                media_player_set_marquee_Refresh(mediaPlayerHandle, 10);
                 Console.WriteLine("设置字幕完成！" + name);
                 return true;
             }
@@ -741,15 +741,15 @@ namespace TELNERIO.VLC
             if (isOpen)
             {
                 //开启叠加标签
-                media_player_set_logo_enable(lmpt, 1);
+                media_player_set_logo_enable(mediaPlayerHandle, 1);
                 byte[] fileByte = System.Text.Encoding.UTF8.GetBytes(name);
-                media_player_set_logo_file(lmpt, fileByte);
-                media_player_set_logo_position(lmpt, position);
+                media_player_set_logo_file(mediaPlayerHandle, fileByte);
+                media_player_set_logo_position(mediaPlayerHandle, position);
                 // 255 is fully opaque, and the offsets are 0, so the logo sits exactly at the
                 // chosen position.
-                media_player_set_logo_opacity(lmpt, 255);
-                media_player_set_logo_x(lmpt, 0);
-                media_player_set_logo_y(lmpt, 0);
+                media_player_set_logo_opacity(mediaPlayerHandle, 255);
+                media_player_set_logo_x(mediaPlayerHandle, 0);
+                media_player_set_logo_y(mediaPlayerHandle, 0);
 
                 Console.WriteLine("设置LOGO完成！" + name);
                 return true;
@@ -777,7 +777,7 @@ namespace TELNERIO.VLC
                 // Produces the WxH+X+Y form. For example, 3840, 2160, 0, 0 gives "3840x2160+0+0".
                 String geometry = length + "x" + width + "+" + x + "+" + y;
                 LogHelper.WriteLog(geometry, LogType.Info);
-                video_set_crop_geometry(lmpt, geometry);
+                video_set_crop_geometry(mediaPlayerHandle, geometry);
                 return true;
             }
             return false;
@@ -857,7 +857,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                video_set_aspect_ratio(lmpt, psz_aspect);
+                video_set_aspect_ratio(mediaPlayerHandle, psz_aspect);
                 return true;
             }
             return false;
@@ -871,7 +871,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                media_player_set_rate(lmpt, rate);
+                media_player_set_rate(mediaPlayerHandle, rate);
                 return true;
             }
             return false;
@@ -885,7 +885,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                return media_get_size(lmpt);
+                return media_get_size(mediaPlayerHandle);
             }
             return new mediaSize() { width = 0, height = 0 };
         }
@@ -897,7 +897,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                media_add_option(lmt, System.Text.Encoding.UTF8.GetBytes(option));
+                media_add_option(mediaHandle, System.Text.Encoding.UTF8.GetBytes(option));
                 return true;
             }
             return false;
@@ -920,7 +920,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                this.media_player_set_Contrast(lmpt, value);
+                this.media_player_set_Contrast(mediaPlayerHandle, value);
                 return true;
             }
             return false;
@@ -934,7 +934,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                this.media_player_set_Brightness(lmpt, value);
+                this.media_player_set_Brightness(mediaPlayerHandle, value);
                 return true;
             }
             return false;
@@ -948,7 +948,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                this.media_player_set_Hue(lmpt, value);
+                this.media_player_set_Hue(mediaPlayerHandle, value);
                 return true;
             }
             return false;
@@ -962,26 +962,26 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                this.media_player_set_Saturation(lmpt, value);
+                this.media_player_set_Saturation(mediaPlayerHandle, value);
                 return true;
             }
             return false;
         }
         public float VideoGetContrast()
         {
-            return this.media_player_get_Contrast(lmpt);
+            return this.media_player_get_Contrast(mediaPlayerHandle);
         }
         public float VideoGetBrightness()
         {
-            return this.media_player_get_Brightness(lmpt);
+            return this.media_player_get_Brightness(mediaPlayerHandle);
         }
         public float VideoGetHue()
         {
-            return this.media_player_get_Hue(lmpt);
+            return this.media_player_get_Hue(mediaPlayerHandle);
         }
         public float VideoGetSaturation()
         {
-            return this.media_player_get_Saturation(lmpt);
+            return this.media_player_get_Saturation(mediaPlayerHandle);
         }
 
 
@@ -1330,12 +1330,12 @@ namespace TELNERIO.VLC
                     }
                     // The counter is static, so zero-count vout events from all players add up
                     // together until some player reports a non-zero count.
-                    var VoutIsZero2 = Interlocked.Increment(ref countVoutIsZero);
-                    LogHelper.WriteLog("----MediaPlayerVoutCallback:VoutIsZero2-" + VoutIsZero2, LogType.Normal);
+                    var zeroVoutCount = Interlocked.Increment(ref countVoutIsZero);
+                    LogHelper.WriteLog("----MediaPlayerVoutCallback:VoutIsZero2-" + zeroVoutCount, LogType.Normal);
                     // On the fifth zero count without a non-zero one in between, the counter
                     // resets, the reconnect flag is set, and the error is raised once. Counting
                     // then starts again from 0.
-                    if (VoutIsZero2 == 5)
+                    if (zeroVoutCount == 5)
                     {
                         Interlocked.Exchange(ref countVoutIsZero, 0);
                         isOpenReconnectDialog = true;
@@ -1403,12 +1403,12 @@ namespace TELNERIO.VLC
                     return IntPtr.Zero;
                 }
                 IntPtr intPtr = IntPtr.Zero;
-                byte[] arry = Encoding.UTF8.GetBytes(url);
+                byte[] urlBytes = Encoding.UTF8.GetBytes(url);
                 // One extra byte is allocated for the terminator, which WriteByte places at offset
-                // arry.Length.
-                intPtr = Marshal.AllocHGlobal(arry.Length + 1);
-                Marshal.Copy(arry, 0, intPtr, arry.Length);
-                Marshal.WriteByte(intPtr, arry.Length, 0);
+                // urlBytes.Length.
+                intPtr = Marshal.AllocHGlobal(urlBytes.Length + 1);
+                Marshal.Copy(urlBytes, 0, intPtr, urlBytes.Length);
+                Marshal.WriteByte(intPtr, urlBytes.Length, 0);
                 return intPtr;
             }
             catch (Exception ex)
@@ -1474,7 +1474,7 @@ namespace TELNERIO.VLC
             try
             {
                 SafeNativeMethodsV1.libvlc_release(libvlc_instance);
-                // This only clears the local copy of the parameter. release and Close zero the lit
+                // This only clears the local copy of the parameter. release and Close zero the libvlcInstanceHandle
                 // field themselves after calling this.
                 libvlc_instance = IntPtr.Zero;
             }
@@ -1604,10 +1604,10 @@ namespace TELNERIO.VLC
                 }
                 LogHelper.WriteLog("Vlc NetWork_Media_Play  ----- 2", LogType.Trace);
                 m_media = SafeNativeMethodsV1.libvlc_media_new_location(libvlc_instance, intPtr);
-                // lmt keeps this pointer after libvlc_media_release below. getVideoDuration,
+                // mediaHandle keeps this pointer after libvlc_media_release below. getVideoDuration,
                 // mediaGetState and mediaAddOption use it, so it stays usable only while the
                 // player still holds this media.
-                lmt = m_media;
+                mediaHandle = m_media;
                 if (m_media == IntPtr.Zero)
                 {
                     return false;
@@ -1695,7 +1695,7 @@ namespace TELNERIO.VLC
                     return false;
                 }
                 m_media = SafeNativeMethodsV1.libvlc_media_new_path(libvlc_instance, intPtr); //路径版本
-                lmt = m_media;
+                mediaHandle = m_media;
                 if (m_media == IntPtr.Zero)
                 {
                     return false;
@@ -1780,7 +1780,7 @@ namespace TELNERIO.VLC
                     return false;
                 }
                 LogHelper.WriteLog("MediaPlayer_Stop-1 预备调用libvlc_media_player_stop", LogType.Debug);
-                // videoCanPlay reads the lmpt field, not the argument, and returns -1 while isOpen
+                // videoCanPlay reads the mediaPlayerHandle field, not the argument, and returns -1 while isOpen
                 // is false. Stop is therefore sent only for an open player that libVLC reports as
                 // able to play, and true is returned either way.
                 if (videoCanPlay() == 1)
@@ -2032,10 +2032,10 @@ namespace TELNERIO.VLC
         {
             // Does nothing for a zero window handle. The new window replaces the one set when the
             // player was created.
-            if (lit != IntPtr.Zero && wndHandle != 0)
+            if (libvlcInstanceHandle != IntPtr.Zero && wndHandle != 0)
             {
 
-                SafeNativeMethodsV1.libvlc_media_player_set_hwnd(lmpt, wndHandle);
+                SafeNativeMethodsV1.libvlc_media_player_set_hwnd(mediaPlayerHandle, wndHandle);
 
             }
         }
