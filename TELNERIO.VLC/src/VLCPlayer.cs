@@ -271,15 +271,15 @@ namespace TELNERIO.VLC
                     rtspEndTime = System.DateTime.Now;
                     // This is the time from the RTSP OPTIONS request to the PLAY request. It is
                     // only meaningful if rtspStartTime was set in this session.
-                    var diff4 = rtspEndTime.Subtract(rtspStartTime);
-                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "sendOptionsCommand to sendPlayCommand:" + diff4.TotalSeconds.ToString());
+                    var optionsToPlay = rtspEndTime.Subtract(rtspStartTime);
+                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "sendOptionsCommand to sendPlayCommand:" + optionsToPlay.TotalSeconds.ToString());
                     break;
                 case VLCActions.PlayerTimeTypeEnum.firstFrameTime:
                     firstFrameTime = System.DateTime.Now;
-                    var diff = firstFrameTime.Subtract(rtspEndTime);
-                    var diff2 = firstFrameTime.Subtract(rtspStartTime);
-                    var diff3 = firstFrameTime.Subtract(logstartTime);
-                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "sendPlayCommand to first i frame:" + diff.TotalSeconds.ToString() + ",sendOptionsCommand to first i frame: " + diff2.TotalSeconds.ToString() + ",init to first i frame:" + diff3.TotalSeconds.ToString());
+                    var playToFirstFrame = firstFrameTime.Subtract(rtspEndTime);
+                    var optionsToFirstFrame = firstFrameTime.Subtract(rtspStartTime);
+                    var initToFirstFrame = firstFrameTime.Subtract(logstartTime);
+                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "sendPlayCommand to first i frame:" + playToFirstFrame.TotalSeconds.ToString() + ",sendOptionsCommand to first i frame: " + optionsToFirstFrame.TotalSeconds.ToString() + ",init to first i frame:" + initToFirstFrame.TotalSeconds.ToString());
                     break;
                 case VLCActions.PlayerTimeTypeEnum.IFrameArrive:
                     VLCPlayer player = GetVLCPlayer(frame);
@@ -295,46 +295,46 @@ namespace TELNERIO.VLC
                     break;
                 case VLCActions.PlayerTimeTypeEnum.vpsFrameTime:
                     time2 = DateTime.Now;
-                    var diff6 = time2.Subtract(firstFrameTime);
-                    var diff7 = time2.Subtract(rtspEndTime);
-                    var diff8 = time2.Subtract(logstartTime);
-                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to VPS arrive:" + diff6.TotalSeconds.ToString() + ",sendOptionsCommand to VPS arrive: " + diff7.TotalSeconds.ToString() + ",init to VPS arrive:" + diff8.TotalSeconds.ToString());
+                    var firstFrameToVps = time2.Subtract(firstFrameTime);
+                    var playToVps = time2.Subtract(rtspEndTime);
+                    var initToVps = time2.Subtract(logstartTime);
+                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to VPS arrive:" + firstFrameToVps.TotalSeconds.ToString() + ",sendOptionsCommand to VPS arrive: " + playToVps.TotalSeconds.ToString() + ",init to VPS arrive:" + initToVps.TotalSeconds.ToString());
                     break;
                 case VLCActions.PlayerTimeTypeEnum.ppsFrameTime:
                     time2 = DateTime.Now;
-                    var diff9 = time2.Subtract(firstFrameTime);
-                    var diff10 = time2.Subtract(rtspEndTime);
-                    var diff11 = time2.Subtract(logstartTime);
-                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to PPS arrive:" + diff9.TotalSeconds.ToString() + ",sendOptionsCommand to PPS arrive: " + diff10.TotalSeconds.ToString() + ",init to PPS arrive:" + diff11.TotalSeconds.ToString());
+                    var firstFrameToPps = time2.Subtract(firstFrameTime);
+                    var playToPps = time2.Subtract(rtspEndTime);
+                    var initToPps = time2.Subtract(logstartTime);
+                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to PPS arrive:" + firstFrameToPps.TotalSeconds.ToString() + ",sendOptionsCommand to PPS arrive: " + playToPps.TotalSeconds.ToString() + ",init to PPS arrive:" + initToPps.TotalSeconds.ToString());
                     break;
                 case VLCActions.PlayerTimeTypeEnum.spsFrameTime:
                     time2 = DateTime.Now;
-                    var diff12 = time2.Subtract(firstFrameTime);
-                    var diff13 = time2.Subtract(rtspEndTime);
-                    var diff14 = time2.Subtract(logstartTime);
-                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to SPS arrive:" + diff12.TotalSeconds.ToString() + ",sendOptionsCommand to SPS arrive: " + diff13.TotalSeconds.ToString() + ",init to SPS arrive:" + diff14.TotalSeconds.ToString());
+                    var firstFrameToSps = time2.Subtract(firstFrameTime);
+                    var playToSps = time2.Subtract(rtspEndTime);
+                    var initToSps = time2.Subtract(logstartTime);
+                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to SPS arrive:" + firstFrameToSps.TotalSeconds.ToString() + ",sendOptionsCommand to SPS arrive: " + playToSps.TotalSeconds.ToString() + ",init to SPS arrive:" + initToSps.TotalSeconds.ToString());
                     break;
                 case VLCActions.PlayerTimeTypeEnum.logstartTime:
                     logstartTime = System.DateTime.Now;
                     break;
                 case VLCActions.PlayerTimeTypeEnum.VoutTime:
                     time2 = System.DateTime.Now;
-                    var diff15 = time2.Subtract(logstartTime);
-                    LogHelper.WriteLog("[" + deviceCodestr + "]--------打开播放器到画面输出的耗时::" + diff15);
+                    var initToVout = time2.Subtract(logstartTime);
+                    LogHelper.WriteLog("[" + deviceCodestr + "]--------打开播放器到画面输出的耗时::" + initToVout);
                     break;
                 case VLCActions.PlayerTimeTypeEnum.FrameLostALotTimes:
-                    var player2 = GetVLCPlayer(frame);
+                    var lostFramesPlayer = GetVLCPlayer(frame);
                     // Losses are not counted while the player is in the exception state.
-                    if (player2?.m_PlayerState != PlayerStateTypeEnum.exception.ToString())
+                    if (lostFramesPlayer?.m_PlayerState != PlayerStateTypeEnum.exception.ToString())
                     {
                         FrameLostALotTimes = FrameLostALotTimes + 1;
                         // It takes a sixth consecutive late-frame notice to raise
                         // FrameLostALotTimes. The count then starts over from zero.
                         if (FrameLostALotTimes > 5 && !latePictureReconnect && !earlyPictureReconnect)
                         {
-                            if (player2 != null)
+                            if (lostFramesPlayer != null)
                             {
-                                player2.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.FrameLostALotTimes);
+                                lostFramesPlayer.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.FrameLostALotTimes);
                             }
                             LogHelper.WriteLog("[" + deviceCodestr + "]:" + "丢帧过多");
                             FrameLostALotTimes = 0;
@@ -368,13 +368,13 @@ namespace TELNERIO.VLC
                         if (ealyPictureTimes == 1800)
                         {
                             ealyPictureTimes = 0;
-                            var diff16 = DateTime.Now.Subtract(ealyPictureStartTime);
-                            LogHelper.WriteLog("[" + deviceCodestr + "]:" + "DateTime.Now.Subtract( ealyPictureStartTime)" + diff16.TotalMinutes.ToString());
+                            var earlyPictureSpan = DateTime.Now.Subtract(ealyPictureStartTime);
+                            LogHelper.WriteLog("[" + deviceCodestr + "]:" + "DateTime.Now.Subtract( ealyPictureStartTime)" + earlyPictureSpan.TotalMinutes.ToString());
                             // PlayError is raised only if 1800 early pictures arrived within 10
                             // minutes. That is at least 3 per second on average.
-                            if (diff16.TotalMinutes <= 10)
+                            if (earlyPictureSpan.TotalMinutes <= 10)
                             {
-                                var player3 = GetVLCPlayer(frame);
+                                var earlyPicturePlayer = GetVLCPlayer(frame);
 
                                 FrameLostALotTimes = 0;
                                 // earlyPictureReconnect is reset only by playUrl, so this fires at
@@ -383,10 +383,10 @@ namespace TELNERIO.VLC
                                 {
                                     earlyPictureReconnect = true;
                                     LogHelper.WriteLog("[" + deviceCodestr + "]:" + "ealyPictureTimes PlayError");
-                                    player3.m_PlayerState = PlayerStateTypeEnum.PlayError.ToString();
-                                    if (player3 != null)
+                                    earlyPicturePlayer.m_PlayerState = PlayerStateTypeEnum.PlayError.ToString();
+                                    if (earlyPicturePlayer != null)
                                     {
-                                        player3.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.PlayError);
+                                        earlyPicturePlayer.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.PlayError);
                                     }
                                 }
                             }
@@ -395,7 +395,7 @@ namespace TELNERIO.VLC
 
                     break;
                 case VLCActions.PlayerTimeTypeEnum.latePicture:
-                    var player4 = GetVLCPlayer(frame);
+                    var latePicturePlayer = GetVLCPlayer(frame);
                     LogHelper.WriteLog("[" + deviceCodestr + "]:" + "latePicture");
 
                     FrameLostALotTimes = 0;
@@ -404,10 +404,10 @@ namespace TELNERIO.VLC
                     {
                         latePictureReconnect = true;
                         LogHelper.WriteLog("[" + deviceCodestr + "]:" + "latePicture PlayError");
-                        player4.m_PlayerState = PlayerStateTypeEnum.latePicture.ToString();
-                        if (player4 != null)
+                        latePicturePlayer.m_PlayerState = PlayerStateTypeEnum.latePicture.ToString();
+                        if (latePicturePlayer != null)
                         {
-                            player4.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.latePicture);
+                            latePicturePlayer.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.latePicture);
                         }
                         Thread.Sleep(400);
                         LogHelper.WriteLog("[" + deviceCodestr + "]:" + "latePicture Invoke PlayError");
@@ -2166,13 +2166,13 @@ namespace TELNERIO.VLC
                     break;
 
                 case EventType.MediaPlayerVout:
-                    var count1 = evt.MediaDescriptor.media_player_vout_changed.new_count;
+                    var voutCount = evt.MediaDescriptor.media_player_vout_changed.new_count;
                     VLCActions.PlayerTime(intId, VLCActions.PlayerTimeTypeEnum.VoutTime, System.DateTime.Now, deviceCode);
 
 
                     // A non-zero video-output count means a picture is being shown. The load timer
                     // is then stopped so Wait_I_Frame_Arrive never fires for this start.
-                    if (count1 != 0)
+                    if (voutCount != 0)
                     {
                         VLCActions.PlayerTime(intId, VLCActions.PlayerTimeTypeEnum.statsTimerStop, System.DateTime.Now, deviceCode);
                         thisWb?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.Living);
@@ -3043,9 +3043,9 @@ namespace TELNERIO.VLC
             {
                 uint vWidth = 0;
                 uint vHeight = 0;
-                uint austrum = 0;
-                // austrum is 0, so the size of the first video track is read.
-                SafeNativeMethods.libvlc_video_get_size(_player.pointer, austrum, &vWidth, &vHeight);
+                uint videoNumber = 0;
+                // videoNumber is 0, so the size of the first video track is read.
+                SafeNativeMethods.libvlc_video_get_size(_player.pointer, videoNumber, &vWidth, &vHeight);
 
                 return new mediaSize() { width = vWidth, height = vHeight };
             }

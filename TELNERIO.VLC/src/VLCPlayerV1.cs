@@ -194,38 +194,38 @@ namespace TELNERIO.VLC
                     break;
                 case PlayerTimeTypeEnum.rtspEndTime:
                     rtspEndTime = DateTime.Now;
-                    TimeSpan diff = rtspEndTime.Subtract(rtspStartTime);
-                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "sendOptionsCommand to sendPlayCommand:" + (diff).TotalSeconds, LogType.Normal);
+                    TimeSpan optionsToPlay = rtspEndTime.Subtract(rtspStartTime);
+                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "sendOptionsCommand to sendPlayCommand:" + (optionsToPlay).TotalSeconds, LogType.Normal);
                     break;
                 case PlayerTimeTypeEnum.firstFrameTime:
                     firstFrameTime = DateTime.Now;
                     // Each difference assumes its earlier mark came in this order: logstartTime,
                     // then rtspStartTime, then rtspEndTime, then firstFrameTime.
-                    TimeSpan diff1 = firstFrameTime.Subtract(rtspEndTime);
-                    TimeSpan diff2 = firstFrameTime.Subtract(rtspStartTime);
-                    TimeSpan diff3 = firstFrameTime.Subtract(logstartTime);
-                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "sendPlayCommand to first i frame:" + (diff1).TotalSeconds + ",sendOptionsCommand to first i frame: " + (diff2).TotalSeconds + ",init to first i frame:" + (diff3).TotalSeconds, LogType.Normal);
+                    TimeSpan playToFirstFrame = firstFrameTime.Subtract(rtspEndTime);
+                    TimeSpan optionsToFirstFrame = firstFrameTime.Subtract(rtspStartTime);
+                    TimeSpan initToFirstFrame = firstFrameTime.Subtract(logstartTime);
+                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "sendPlayCommand to first i frame:" + (playToFirstFrame).TotalSeconds + ",sendOptionsCommand to first i frame: " + (optionsToFirstFrame).TotalSeconds + ",init to first i frame:" + (initToFirstFrame).TotalSeconds, LogType.Normal);
                     break;
                 case PlayerTimeTypeEnum.vpsFrameTime:
-                    DateTime endTime = DateTime.Now;
-                    TimeSpan diff4 = endTime.Subtract(firstFrameTime);
-                    TimeSpan diff5 = endTime.Subtract(rtspEndTime);
-                    TimeSpan diff6 = endTime.Subtract(logstartTime);
-                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to VPS arrive:" + (diff4).TotalSeconds + ",sendOptionsCommand to VPS arrive: " + (diff5).TotalSeconds + ",init to VPS arrive:" + (diff6).TotalSeconds, LogType.Normal);
+                    DateTime vpsTime = DateTime.Now;
+                    TimeSpan firstFrameToVps = vpsTime.Subtract(firstFrameTime);
+                    TimeSpan playToVps = vpsTime.Subtract(rtspEndTime);
+                    TimeSpan initToVps = vpsTime.Subtract(logstartTime);
+                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to VPS arrive:" + (firstFrameToVps).TotalSeconds + ",sendOptionsCommand to VPS arrive: " + (playToVps).TotalSeconds + ",init to VPS arrive:" + (initToVps).TotalSeconds, LogType.Normal);
                     break;
                 case PlayerTimeTypeEnum.ppsFrameTime:
-                    DateTime endTime1 = DateTime.Now;
-                    TimeSpan diff7 = endTime1.Subtract(firstFrameTime);
-                    TimeSpan diff8 = endTime1.Subtract(rtspEndTime);
-                    TimeSpan diff9 = endTime1.Subtract(logstartTime);
-                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to PPS arrive:" + (diff7).TotalSeconds + ",sendOptionsCommand to PPS arrive: " + (diff8).TotalSeconds + ",init to PPS arrive:" + (diff9).TotalSeconds, LogType.Normal);
+                    DateTime ppsTime = DateTime.Now;
+                    TimeSpan firstFrameToPps = ppsTime.Subtract(firstFrameTime);
+                    TimeSpan playToPps = ppsTime.Subtract(rtspEndTime);
+                    TimeSpan initToPps = ppsTime.Subtract(logstartTime);
+                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to PPS arrive:" + (firstFrameToPps).TotalSeconds + ",sendOptionsCommand to PPS arrive: " + (playToPps).TotalSeconds + ",init to PPS arrive:" + (initToPps).TotalSeconds, LogType.Normal);
                     break;
                 case PlayerTimeTypeEnum.spsFrameTime:
-                    DateTime endTime2 = DateTime.Now;
-                    TimeSpan diff10 = endTime2.Subtract(firstFrameTime);
-                    TimeSpan diff11 = endTime2.Subtract(rtspEndTime);
-                    TimeSpan diff12 = endTime2.Subtract(logstartTime);
-                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to SPS arrive:" + (diff10).TotalSeconds + ",sendOptionsCommand to SPS arrive: " + (diff11).TotalSeconds + ",init to SPS arrive:" + (diff12).TotalSeconds, LogType.Normal);
+                    DateTime spsTime = DateTime.Now;
+                    TimeSpan firstFrameToSps = spsTime.Subtract(firstFrameTime);
+                    TimeSpan playToSps = spsTime.Subtract(rtspEndTime);
+                    TimeSpan initToSps = spsTime.Subtract(logstartTime);
+                    LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to SPS arrive:" + (firstFrameToSps).TotalSeconds + ",sendOptionsCommand to SPS arrive: " + (playToSps).TotalSeconds + ",init to SPS arrive:" + (initToSps).TotalSeconds, LogType.Normal);
                     break;
                 case PlayerTimeTypeEnum.IFrameArrive:
                     VLCPlayerV1 vLCPlayer = GetVLCPlayer(frame);
