@@ -2154,7 +2154,7 @@ namespace TELNERIO.VLC
                 case EventType.MediaPlayerTimeChanged://播放时间变化回调
                     // The event time is in milliseconds and is truncated to whole seconds. For
                     // example, 65 900 ms is reported as 65.
-                    var time = TimeSpan.FromMilliseconds((double)evt.MediaDescriptor.media_player_time_changed.new_time);
+                    var time = TimeSpan.FromMilliseconds(evt.MediaDescriptor.media_player_time_changed.new_time);
                     var TotalSeconds = (long)time.TotalSeconds;
                     thisWb?.CallBackTrigger?.Invoke("PlayTimeChanged", TotalSeconds);
                     break;
@@ -2330,12 +2330,11 @@ namespace TELNERIO.VLC
 
                 vpath = path + "\\" + name;
 
-                string filename1 = vpath; //转义utf8  
-                byte[] strUtf81 = Encoding.UTF8.GetBytes(filename1);
+                byte[] pathUtf8 = Encoding.UTF8.GetBytes(vpath); //转义utf8  
                 // A zero return from LibVLC means the snapshot request was accepted. Width and
                 // height of 0 keep the source size.
-                int filename = SafeNativeMethods.libvlc_video_take_snapshot(_player.pointer, 0, strUtf81, 0, 0);
-                if (filename == 0)
+                int result = SafeNativeMethods.libvlc_video_take_snapshot(_player.pointer, 0, pathUtf8, 0, 0);
+                if (result == 0)
                 {
                     return true;
                 }
