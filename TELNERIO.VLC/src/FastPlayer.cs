@@ -354,13 +354,13 @@ namespace TELNERIO.VLC
                 sdCardPlayerer.setScalingMode((int)KJUNI_VIDEO_SCALING_MODE.KJUNI_VIDEO_SCALING_MODE_SCALE_TO_FIT_WITH_CROP);
             }
 
-            IntPtr testntp = IntPtr.Zero;
+            IntPtr eventParaPtr = IntPtr.Zero;
             try
             {
                 // Copies eventPara into a new unmanaged block at this moment. The id and
                 // DeviceCode assigned further down are not part of this copy. If the copy throws,
                 // the callbacks receive IntPtr.Zero as userdata.
-                testntp = StructToIntPtr(eventPara);
+                eventParaPtr = StructToIntPtr(eventPara);
             }
             catch (Exception ex)
             {
@@ -370,7 +370,7 @@ namespace TELNERIO.VLC
             // Held in a field, not a local, so the delegate stays reachable for as long as the
             // player may call it. A collected delegate cannot be called back.
             sdCardPlayerNetworkCallback = new KJUNI_USER_DELEGATE(callback);
-            sdCardPlayerer.setDelegate(testntp, sdCardPlayerNetworkCallback);
+            sdCardPlayerer.setDelegate(eventParaPtr, sdCardPlayerNetworkCallback);
 
             // Adapts the seven-argument SD card callback to the shared static handler, passing
             // IntPtr.Zero as extra. It is kept in a field for the same lifetime reason.
@@ -378,7 +378,7 @@ namespace TELNERIO.VLC
             {
                 FastPlayerEventCallback(hwnd, userdata, what, arg1, arg2, strarg1, strarg2, IntPtr.Zero);
             });
-            sdCardPlayerer.setEventCallBack(testntp, sdCardPlayerEventCallback);
+            sdCardPlayerer.setEventCallBack(eventParaPtr, sdCardPlayerEventCallback);
             eventPara.id = (int)id;
             eventPara.DeviceCode = id.ToString();
             LogHelper.WriteLog($"绑定窗口句柄：{handle}", LogType.INFO);
@@ -487,13 +487,13 @@ namespace TELNERIO.VLC
                     cloudPlayer.setScalingMode((int)KJUNI_VIDEO_SCALING_MODE.KJUNI_VIDEO_SCALING_MODE_SCALE_TO_FIT_WITH_CROP);
                 }
 
-                IntPtr testntp = IntPtr.Zero;
+                IntPtr eventParaPtr = IntPtr.Zero;
                 try
                 {
                     // The copy carries the DeviceCode and playInfo set above. If it throws,
-                    // testntp stays IntPtr.Zero and playInfo cannot be read back in the event
+                    // eventParaPtr stays IntPtr.Zero and playInfo cannot be read back in the event
                     // callback.
-                    testntp = StructToIntPtr(eventPara);
+                    eventParaPtr = StructToIntPtr(eventPara);
                 }
                 catch(Exception ex)
                 {
@@ -504,7 +504,7 @@ namespace TELNERIO.VLC
                 cloudPlayer.event_cb = new UnionVideoPlayerNode.fastplayer_event_cb(FastPlayerEventCallback);//修改播放事件的监听函数
                 // The event callback is registered before setDataSource and prepareAsync, so early
                 // PREPARED or ERROR events are delivered.
-                cloudPlayer.setEventCallback(testntp, cloudPlayer.event_cb);
+                cloudPlayer.setEventCallback(eventParaPtr, cloudPlayer.event_cb);
                 cloudPlayer.setDataSource(url);
                 cloudPlayer.prepareAsync();
                 // prepareAsync returns before preparation finishes. isOpen means the request was
