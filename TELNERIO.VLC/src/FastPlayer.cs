@@ -304,7 +304,7 @@ namespace TELNERIO.VLC
             // The window handle is rebound on every call, including when an existing player is
             // reused.
             cloudPlayer.setHwnd(handle);
-            eventPara.id = (int)id;
+            eventPara.id = id;
             eventPara.DeviceCode = id.ToString();
 
             LogHelper.WriteLog($"绑定窗口句柄：{handle}", LogType.INFO);
@@ -379,7 +379,7 @@ namespace TELNERIO.VLC
                 FastPlayerEventCallback(hwnd, userdata, what, arg1, arg2, strarg1, strarg2, IntPtr.Zero);
             });
             sdCardPlayerer.setEventCallBack(eventParaPtr, sdCardPlayerEventCallback);
-            eventPara.id = (int)id;
+            eventPara.id = id;
             eventPara.DeviceCode = id.ToString();
             LogHelper.WriteLog($"绑定窗口句柄：{handle}", LogType.INFO);
         }
