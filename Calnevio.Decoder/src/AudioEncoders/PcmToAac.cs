@@ -116,10 +116,10 @@ namespace Calnevio.Decoder.AudioEncoders
                 // Every frame gets pts 0, so the output packets carry no usable timestamps.
                 _avFrame->pts = 0;
                 var receivePackage = 0;
-                var ret2 = ffmpeg.avcodec_encode_audio2(_pCodecCtx, &pkt, _avFrame, &receivePackage);
+                var encodeResult = ffmpeg.avcodec_encode_audio2(_pCodecCtx, &pkt, _avFrame, &receivePackage);
                 // Null is returned while the encoder is still buffering input and no packet has
                 // come out.
-                if (ret2 == 0 && receivePackage == 1)
+                if (encodeResult == 0 && receivePackage == 1)
                 {
                     data = new byte[pkt.size];
                     System.Runtime.InteropServices.Marshal.Copy((IntPtr)pkt.data, data, 0, pkt.size);

@@ -213,10 +213,10 @@ namespace Calnevio.Decoder.VideoDecoders.FFmpeg
             Marshal.Copy(bytes, 9, normalizedDataPtr, length - 9);
             if (_streamNormalized != null)
             {
-                int index2 = _streamNormalized.IsNeedDecode(ref normalizedDataPtr, length - 9);
-                if (index2 >= 0)
+                int outLength = _streamNormalized.IsNeedDecode(ref normalizedDataPtr, length - 9);
+                if (outLength >= 0)
                 {
-                    DecodeFrame(normalizedDataPtr, index2);
+                    DecodeFrame(normalizedDataPtr, outLength);
                 }
             }
             Marshal.FreeHGlobal(normalizedDataPtr);
