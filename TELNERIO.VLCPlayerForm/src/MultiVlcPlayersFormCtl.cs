@@ -83,7 +83,7 @@ namespace TELNERIO.VLCPlayerForm
 
         private void Pb_Click(object sender, EventArgs e)
         {
-            var item = (sender as Control) as VlcPlayerFromCtl;
+            var item = sender as VlcPlayerFromCtl;
             // The tool is told before the highlight changes on the tiles.
             MultiBlocksGridTool.InvokeSelectedItemChanged(item.Id);
             _lastMouseIsClick = true;
@@ -96,7 +96,7 @@ namespace TELNERIO.VLCPlayerForm
 
         private void Pb_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            var item = (sender as Control) as VlcPlayerFromCtl;
+            var item = sender as VlcPlayerFromCtl;
             MultiBlocksGridTool.InvokeItemDoubleClicked(item, item.Id);
             _lastMouseIsClick = true;
         }
@@ -105,7 +105,7 @@ namespace TELNERIO.VLCPlayerForm
 
         private void Pb_MouseUp(object sender, MouseEventArgs e)
         {
-            var item = (sender as Control) as VlcPlayerFromCtl;
+            var item = sender as VlcPlayerFromCtl;
             // The flag is true only when Click or DoubleClick ran after the last MouseDown;
             // otherwise the release is treated as a drop.
             if (_lastMouseIsClick)

@@ -90,7 +90,7 @@ namespace TELNERIO.VLCPlayerForm
 
         private void Pb_MouseUp(object sender, MouseEventArgs e)
         {
-            var item = (sender as Control) as VlcPlayerFromCtl;
+            var item = sender as VlcPlayerFromCtl;
             // Only a right button release raises the context menu request; this control has no
             // selection or drag handling.
             if (e.Button == MouseButtons.Right)
