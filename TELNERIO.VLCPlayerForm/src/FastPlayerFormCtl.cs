@@ -328,18 +328,18 @@ namespace TELNERIO.VLCPlayerForm
         /// <param name="e"></param>
         private void Pb_VisibleChanged(object sender, EventArgs e)
         {
-            var snd = sender as Panel;
-            if (snd.Visible)
+            var pb = sender as Panel;
+            if (pb.Visible)
             {
-                snd.Show();
+                pb.Show();
             }
             else
             {
-                snd.Hide();
+                pb.Hide();
             }
 
-            Console.WriteLine(snd.Name + " 宫格窗口发生变化：" + snd.Visible.ToString());
-            LogHelper.WriteLog(snd.Name + " 宫格窗口发生变化：" + snd.Visible.ToString(), LogType.Info);
+            Console.WriteLine(pb.Name + " 宫格窗口发生变化：" + pb.Visible.ToString());
+            LogHelper.WriteLog(pb.Name + " 宫格窗口发生变化：" + pb.Visible.ToString(), LogType.Info);
         }
 
         /// <summary>

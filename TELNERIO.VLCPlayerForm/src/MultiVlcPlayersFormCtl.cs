@@ -120,9 +120,9 @@ namespace TELNERIO.VLCPlayerForm
             {
                 // e.Location is relative to the source tile, so it is mapped to screen and then
                 // into the table to find the tile under the cursor.
-                Point p = item.PointToScreen(e.Location);
-                Point p2 = _table.PointToClient(p);
-                var targetItem = _table.GetChildAtPoint(p2) as VlcPlayerFromCtl;
+                Point screenPoint = item.PointToScreen(e.Location);
+                Point tablePoint = _table.PointToClient(screenPoint);
+                var targetItem = _table.GetChildAtPoint(tablePoint) as VlcPlayerFromCtl;
                 // A drop on the same tile or on empty space is ignored.
                 if (item == targetItem || targetItem == null)
                 {

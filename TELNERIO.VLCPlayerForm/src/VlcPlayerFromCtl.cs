@@ -341,7 +341,7 @@ namespace TELNERIO.VLCPlayerForm
 
         private void InitVLCPlayer()
         {
-            var b = DateTime.Now;
+            var start = DateTime.Now;
             this.VlcPlayer = new SampeVlcPalyerV1 { BusinessCallback = InvokeBusinessCallback };
 
             // The id is the dictionary count plus one, so it is unique only if each player adds
@@ -350,9 +350,9 @@ namespace TELNERIO.VLCPlayerForm
                 VLCPlayer._vlcPlayerDict.Count + 1,
                 VLCPlayer_PlayerStateChanged,
                 VLCPlayer_CallBackTrigger);
-            var a = DateTime.Now;
-            Console.WriteLine($"初始化播放器对象V1耗时：{a.Subtract(b).TotalSeconds}秒 id：{VLCPlayer._vlcPlayerDict.Count + 1}");
-            LogHelper.WriteLog($"初始化播放器对象V1耗时：{a.Subtract(b).TotalSeconds}秒 id：{VLCPlayer._vlcPlayerDict.Count + 1}", LogType.Info);
+            var end = DateTime.Now;
+            Console.WriteLine($"初始化播放器对象V1耗时：{end.Subtract(start).TotalSeconds}秒 id：{VLCPlayer._vlcPlayerDict.Count + 1}");
+            LogHelper.WriteLog($"初始化播放器对象V1耗时：{end.Subtract(start).TotalSeconds}秒 id：{VLCPlayer._vlcPlayerDict.Count + 1}", LogType.Info);
         }
 
         /// <summary>
@@ -478,16 +478,16 @@ namespace TELNERIO.VLCPlayerForm
         #region FastPlay
         private void InitFastPlayer()
         {
-            var b = DateTime.Now;
+            var start = DateTime.Now;
             this.VlcPlayer = new SampeFastPalyerV1 { BusinessCallback = InvokeBusinessCallback };
             // The fast engine takes -1 in place of the per-player dictionary id.
             this.VlcPlayer.InitVLCPlayer(Pb.Handle,
                -1,
                FastPlayer_PlayerStateChanged,
                FastPlayer_CallBackTrigger);
-            var a = DateTime.Now;
-            Console.WriteLine($"初始化FastPlayer播放器对象V1耗时：{a.Subtract(b).TotalSeconds}秒");
-            LogHelper.WriteLog($"初始化FastPlayer播放器对象V1耗时：{a.Subtract(b).TotalSeconds}秒", LogType.Info);
+            var end = DateTime.Now;
+            Console.WriteLine($"初始化FastPlayer播放器对象V1耗时：{end.Subtract(start).TotalSeconds}秒");
+            LogHelper.WriteLog($"初始化FastPlayer播放器对象V1耗时：{end.Subtract(start).TotalSeconds}秒", LogType.Info);
         }
 
         /// <summary>
@@ -580,7 +580,7 @@ namespace TELNERIO.VLCPlayerForm
             VlcPlayer = addinDownloader;
         }
 
-        private void VlcPlayer_StateChanged(PlayerStateTypeEnum obj)
+        private void VlcPlayer_StateChanged(PlayerStateTypeEnum state)
         {
 
         }

@@ -73,11 +73,11 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         /// The state cached here drives the branch that Stop picks, so a state the FastPlayer never
         /// reports leaves Stop on its last branch.
         /// </summary>
-        private void VLCPlayer_PlayerStateChanged(PlayerStateTypeEnum obj)
+        private void VLCPlayer_PlayerStateChanged(PlayerStateTypeEnum state)
         {
-            Console.WriteLine($"VLCPlayer_PlayerStateChanged：{obj}");
-            _playerState = obj;
-            this._stateChanged?.Invoke(obj);
+            Console.WriteLine($"VLCPlayer_PlayerStateChanged：{state}");
+            _playerState = state;
+            this._stateChanged?.Invoke(state);
         }
         public void setWindowSize(int w, int h)
         {

@@ -70,11 +70,11 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             VLCPlayer.MediaAddOption($":network-caching={time}");
         }
 
-        private void VLCPlayer_PlayerStateChanged(PlayerStateTypeEnum obj)
+        private void VLCPlayer_PlayerStateChanged(PlayerStateTypeEnum state)
         {
-            Console.WriteLine($"VLCPlayer_PlayerStateChanged：{obj}");
-            _playerState = obj;
-            this._stateChanged?.Invoke(obj);
+            Console.WriteLine($"VLCPlayer_PlayerStateChanged：{state}");
+            _playerState = state;
+            this._stateChanged?.Invoke(state);
         }
 
         private void VLCPlayer_CallBackTrigger(object arg1, object arg2)
