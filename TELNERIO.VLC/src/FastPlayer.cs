@@ -115,8 +115,7 @@ namespace TELNERIO.VLC
                 var t = Marshal.PtrToStructure(info, typeof(T));
                 if (t is T)
                 {
-                    T str = (T)t;
-                    return str;
+                    return (T)t;
                 }
                 else
                 {

@@ -730,8 +730,7 @@ namespace TELNERIO.VLC
                 // Parsing is done before reading the duration. A media whose length is not yet
                 // known would otherwise return -1 or 0.
                 SafeNativeMethods.libvlc_media_parse(_media.pointer);
-                long playerTime = SafeNativeMethods.libvlc_media_get_duration(_media.pointer);
-                return playerTime;
+                return SafeNativeMethods.libvlc_media_get_duration(_media.pointer);
             }
             else
             {
@@ -756,8 +755,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                long playerTime = SafeNativeMethods.libvlc_media_player_get_time(_player.pointer);
-                return playerTime;
+                return SafeNativeMethods.libvlc_media_player_get_time(_player.pointer);
             }
             else
             {
@@ -914,8 +912,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                libvlc_state_t state = SafeNativeMethods.libvlc_media_get_state(_media.pointer);
-                return state;
+                return SafeNativeMethods.libvlc_media_get_state(_media.pointer);
             }
             else
             {
@@ -986,8 +983,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                bool flag = SetFullScreen(isFullScreen);
-                return flag;
+                return SetFullScreen(isFullScreen);
             }
             else
             {
@@ -1039,8 +1035,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                bool flag = video_toggle_record(path, name);
-                return flag;
+                return video_toggle_record(path, name);
             }
             else
             {
@@ -2691,8 +2686,7 @@ namespace TELNERIO.VLC
         {
             try
             {
-                var x = SafeNativeMethods.libvlc_video_get_adjust_float(_player.pointer, libvlc_video_adjust_option_t.libvlc_adjust_Contrast);
-                return x;
+                return SafeNativeMethods.libvlc_video_get_adjust_float(_player.pointer, libvlc_video_adjust_option_t.libvlc_adjust_Contrast);
             }
             catch (Exception ex)
             {
@@ -2707,8 +2701,7 @@ namespace TELNERIO.VLC
         {
             try
             {
-                var x = SafeNativeMethods.libvlc_video_get_adjust_float(_player.pointer, libvlc_video_adjust_option_t.libvlc_adjust_Brightness);
-                return x;
+                return SafeNativeMethods.libvlc_video_get_adjust_float(_player.pointer, libvlc_video_adjust_option_t.libvlc_adjust_Brightness);
             }
             catch (Exception ex)
             {
@@ -2723,8 +2716,7 @@ namespace TELNERIO.VLC
         {
             try
             {
-                var x = SafeNativeMethods.libvlc_video_get_adjust_float(_player.pointer, libvlc_video_adjust_option_t.libvlc_adjust_Hue);
-                return x;
+                return SafeNativeMethods.libvlc_video_get_adjust_float(_player.pointer, libvlc_video_adjust_option_t.libvlc_adjust_Hue);
             }
             catch (Exception ex)
             {
@@ -2739,8 +2731,7 @@ namespace TELNERIO.VLC
         {
             try
             {
-                var x = SafeNativeMethods.libvlc_video_get_adjust_float(_player.pointer, libvlc_video_adjust_option_t.libvlc_adjust_Saturation);
-                return x;
+                return SafeNativeMethods.libvlc_video_get_adjust_float(_player.pointer, libvlc_video_adjust_option_t.libvlc_adjust_Saturation);
             }
             catch (Exception ex)
             {
@@ -2755,8 +2746,7 @@ namespace TELNERIO.VLC
         {
             try
             {
-                var x = SafeNativeMethods.libvlc_video_get_adjust_float(_player.pointer, libvlc_video_adjust_option_t.libvlc_adjust_Gamma);
-                return x;
+                return SafeNativeMethods.libvlc_video_get_adjust_float(_player.pointer, libvlc_video_adjust_option_t.libvlc_adjust_Gamma);
             }
             catch (Exception ex)
             {
