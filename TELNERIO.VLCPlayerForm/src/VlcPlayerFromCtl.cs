@@ -576,8 +576,7 @@ namespace TELNERIO.VLCPlayerForm
             var hosting = new System.AddIn.Hosting.AddInProcess();
             hosting.Start();
             // Full trust runs the add-in without sandbox restrictions in the separate process.
-            var addinDownloader = tocken.Activate<AddinViews.IVlcPlayerCtlAddin>(hosting, System.AddIn.Hosting.AddInSecurityLevel.FullTrust);
-            VlcPlayer = addinDownloader;
+            VlcPlayer = tocken.Activate<AddinViews.IVlcPlayerCtlAddin>(hosting, System.AddIn.Hosting.AddInSecurityLevel.FullTrust);
         }
 
         private void VlcPlayer_StateChanged(PlayerStateTypeEnum state)
