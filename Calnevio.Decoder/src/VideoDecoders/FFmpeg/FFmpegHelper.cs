@@ -11,8 +11,7 @@ namespace Calnevio.Decoder.VideoDecoders.FFmpeg
             var bufferSize = 1024;
             var buffer = stackalloc byte[bufferSize];
             ffmpeg.av_strerror(error, buffer, (ulong)bufferSize);
-            var message = Marshal.PtrToStringAnsi((IntPtr)buffer);
-            return message;
+            return Marshal.PtrToStringAnsi((IntPtr)buffer);
         }
 
         public static int ThrowExceptionIfError(this int error)

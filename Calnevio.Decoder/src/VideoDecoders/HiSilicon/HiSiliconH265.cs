@@ -92,8 +92,7 @@ namespace Calnevio.Decoder.VideoDecoders.HiSilicon
 
         private IntPtr MallocFxn(uint channelId, uint size)
         {
-            IntPtr mem = Marshal.AllocHGlobal((int)size);
-            return mem;
+            return Marshal.AllocHGlobal((int)size);
         }
 
         public override void DecodeFrame(IntPtr data, int length, long timeStamp = 0)
