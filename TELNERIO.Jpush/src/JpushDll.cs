@@ -127,8 +127,7 @@ namespace TELNERIO.Jpush
 
         string BytesToString(byte[] buff)
         {
-            var str = ASCIIEncoding.ASCII.GetString(buff);
-            return str;
+            return ASCIIEncoding.ASCII.GetString(buff);
         }
 
 
