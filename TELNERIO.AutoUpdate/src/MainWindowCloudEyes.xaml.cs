@@ -140,8 +140,8 @@ namespace TELNERIO.AutoUpdate
                 fileStream = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "install.exe", FileMode.Create);//这个exe 包名可以自行何配置
 
                 /// BUFFER大小，可自行配置
-                byte[] bArr = new byte[1024];
-                int size = responseStream.Read(bArr, 0, (int)bArr.Length);
+                byte[] buffer = new byte[1024];
+                int size = responseStream.Read(buffer, 0, (int)buffer.Length);
                 long totalDownloadedByte = 0;
 
                 System.Timers.Timer timView = new System.Timers.Timer(1000);
@@ -162,8 +162,8 @@ namespace TELNERIO.AutoUpdate
                 while (size > 0)
                 {
                     totalDownloadedByte = size + totalDownloadedByte;
-                    fileStream.Write(bArr, 0, size);
-                    size = responseStream.Read(bArr, 0, (int)bArr.Length);
+                    fileStream.Write(buffer, 0, size);
+                    size = responseStream.Read(buffer, 0, (int)buffer.Length);
 
                     if (totalBytes > 0)
                         percent = Convert.ToInt32(((float)totalDownloadedByte / (float)totalBytes) * 100f);
