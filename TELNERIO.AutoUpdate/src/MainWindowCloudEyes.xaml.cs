@@ -141,7 +141,7 @@ namespace TELNERIO.AutoUpdate
 
                 /// BUFFER大小，可自行配置
                 byte[] buffer = new byte[1024];
-                int size = responseStream.Read(buffer, 0, (int)buffer.Length);
+                int size = responseStream.Read(buffer, 0, buffer.Length);
                 long totalDownloadedByte = 0;
 
                 System.Timers.Timer timView = new System.Timers.Timer(1000);
@@ -163,7 +163,7 @@ namespace TELNERIO.AutoUpdate
                 {
                     totalDownloadedByte = size + totalDownloadedByte;
                     fileStream.Write(buffer, 0, size);
-                    size = responseStream.Read(buffer, 0, (int)buffer.Length);
+                    size = responseStream.Read(buffer, 0, buffer.Length);
 
                     if (totalBytes > 0)
                         percent = Convert.ToInt32(((float)totalDownloadedByte / (float)totalBytes) * 100f);

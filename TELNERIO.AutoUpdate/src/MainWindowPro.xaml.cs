@@ -97,7 +97,7 @@ namespace TELNERIO.AutoUpdate
                 Stream responseStream = httpResponse.GetResponseStream();
                 Stream fileStream = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "install.exe", FileMode.Create);//这个exe 包名可以自行何配置
                 byte[] buffer = new byte[1024];
-                int size = responseStream.Read(buffer, 0, (int)buffer.Length);
+                int size = responseStream.Read(buffer, 0, buffer.Length);
                 long totalDownloadedByte = 0;
                 int percent = 0;
                 System.Timers.Timer timView = new System.Timers.Timer(1000);
@@ -118,7 +118,7 @@ namespace TELNERIO.AutoUpdate
                 {
                     totalDownloadedByte = size + totalDownloadedByte;
                     fileStream.Write(buffer, 0, size);
-                    size = responseStream.Read(buffer, 0, (int)buffer.Length);
+                    size = responseStream.Read(buffer, 0, buffer.Length);
 
                     if (totalBytes > 0)
                         percent = Convert.ToInt32(((float)totalDownloadedByte / (float)totalBytes) * 100.0);
