@@ -359,8 +359,8 @@ namespace TELNERIO.AutoUpdate
 
         public void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            var btn_sender = sender as Button;
-            if (btn_sender.Content.ToString() == "立即安装")
+            var button = sender as Button;
+            if (button.Content.ToString() == "立即安装")
             {
 
                 try
@@ -382,7 +382,7 @@ namespace TELNERIO.AutoUpdate
 
                 return;
             }
-            else if (btn_sender.Content.ToString() == "重新下载")
+            else if (button.Content.ToString() == "重新下载")
             {
                 try
                 {
@@ -485,12 +485,12 @@ namespace TELNERIO.AutoUpdate
 
         public void btnLabel_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            var lbtn = sender as TextBlock;
-            if (lbtn.Text.ToString() == "取消")
+            var label = sender as TextBlock;
+            if (label.Text.ToString() == "取消")
             {
                 this.btnCanel_Click(null, null);
             }
-            else if (lbtn.Text.ToString() == "打开所在文件夹")
+            else if (label.Text.ToString() == "打开所在文件夹")
             {
                 try
                 {
