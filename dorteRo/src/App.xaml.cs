@@ -165,7 +165,7 @@ namespace dorteRo
             {
                 LogHelper.WriteLog($"dorteRo({mainId})：正在通过进程ID获取主进程{mainId}组件", LogType.Record);
                 mainProcess = Process.GetProcessById(mainId);
-                var mmsg = new MainProcessMsg()
+                var processMsg = new MainProcessMsg()
                 {
                     processId = mainId,
                     currentProcess = mainProcess,
@@ -181,7 +181,7 @@ namespace dorteRo
                 }
                 // A duplicate id throws ArgumentException here and is handled by the first catch,
                 // leaving the existing entry as it was.
-                mProcessesDict.Add(mainId, mmsg);
+                mProcessesDict.Add(mainId, processMsg);
                 LogHelper.WriteLog($"dorteRo({mainId})：注册主进程{mainId}关闭事件监听完成。 时间为：" + DateTime.Now.ToString(), LogType.Record);
             }
             catch (ArgumentException e)
@@ -275,13 +275,13 @@ namespace dorteRo
                 // The id is stored as hex. Base 16 conversion also accepts a 0x prefix, so
                 // "0x1a2c" gives 6700.
                 int processid = Convert.ToInt32(entry.ReplacementStrings[proIndex], 16);
-                MainProcessMsg mmsg = null;//mmsg用于记录该程序
+                MainProcessMsg processMsg = null;//mmsg用于记录该程序
                 // Entries for processes not in the dictionary are ignored.
-                if (mProcessesDict.TryGetValue(processid, out mmsg))
+                if (mProcessesDict.TryGetValue(processid, out processMsg))
                 {
-                    if (mmsg != null)
+                    if (processMsg != null)
                     {
-                        mmsg.hasErrorLog = true;
+                        processMsg.hasErrorLog = true;
                         LogHelper.WriteLog($"dorteRo({processid}),LogID({entry.Index})：程序{processid}触发{entry.Source}异常信息{entry.Index}", LogType.Record);
                     }
                 }
@@ -297,7 +297,7 @@ namespace dorteRo
         {
             Process mainProcess = (Process)sender;
             LogHelper.WriteLog($"dorteRo({mainProcess.Id})：程序{mainProcess.Id}已退出，时间：{DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff")}，开始判断是否异常退出。", LogType.Record);
-            MainProcessMsg mmsg = null;
+            MainProcessMsg processMsg = null;
             // Gives the event log time to raise the crash or hang entry for this exit, then waits
             // for running EntryWritten handlers, so hasErrorLog is set before it is read.
             Thread.Sleep(1000);
@@ -305,9 +305,9 @@ namespace dorteRo
             {
                 Thread.Sleep(200);
             }
-            if (mProcessesDict.TryGetValue(mainProcess.Id, out mmsg))
+            if (mProcessesDict.TryGetValue(mainProcess.Id, out processMsg))
             {
-                if (mmsg.hasErrorLog)
+                if (processMsg.hasErrorLog)
                 {
                     LogHelper.WriteLog($"dorteRo({mainProcess.Id})：程序{mainProcess.Id}是异常退出，开始收集日志。", LogType.Record);
                     int logTryTimes = 0;
@@ -387,8 +387,8 @@ namespace dorteRo
         /// <param name="processId"></param>
         private async Task<bool> getUserInfoAndUpload(int processId)
         {
-            MainProcessMsg mmsg = null;
-            if (mProcessesDict.TryGetValue(processId, out mmsg))
+            MainProcessMsg processMsg = null;
+            if (mProcessesDict.TryGetValue(processId, out processMsg))
             {
                 if (getUserInfo(processId))
                 {
@@ -399,7 +399,7 @@ namespace dorteRo
                         LogHelper.WriteLog($"dorteRo({processId})：采集日志{logFilePath}完成，开始上传日志", LogType.Record);
                         // The array order must match CallBackUploadFile. It reads the response at
                         // index 0, the path at index 1 and the id at index 2.
-                        mmsg.hasSendLog = -1;
+                        processMsg.hasSendLog = -1;
                         EventMgr.AddListener(S_UploadFile._ID, CallBackUploadFile);
                         HttpMgr.SendPostByLog(S_UploadFile._ID,
                         S_UploadFile._URL,
@@ -409,8 +409,8 @@ namespace dorteRo
                         // hasSendLog is -1 while pending, 0 when uploaded, and 1 when the server
                         // returned a nonzero code. Only 0 counts as success, and a timeout leaves
                         // -1 and returns false.
-                        await CodingHelper.WaitForTrue(() => mmsg.hasSendLog != -1, 5);
-                        return mmsg.hasSendLog == 0;
+                        await CodingHelper.WaitForTrue(() => processMsg.hasSendLog != -1, 5);
+                        return processMsg.hasSendLog == 0;
                     }
                     else
                     {
@@ -487,12 +487,12 @@ namespace dorteRo
         /// <param name="processId"></param>
         public string getZipFile(int processId)
         {
-            MainProcessMsg mmsg = null;
-            if (mProcessesDict.TryGetValue(processId, out mmsg) && mmsg != null)
+            MainProcessMsg processMsg = null;
+            if (mProcessesDict.TryGetValue(processId, out processMsg) && processMsg != null)
             {
                 // A retry reuses the zip from an earlier attempt instead of zipping again. The
                 // path is cleared below when the file is gone.
-                string zipFilePath = mmsg.zipFilePath;
+                string zipFilePath = processMsg.zipFilePath;
                 try
                 {
                     if (string.IsNullOrWhiteSpace(zipFilePath))
@@ -534,10 +534,10 @@ namespace dorteRo
                 finally
                 {
                     // An empty path means the next call tries to create the zip again.
-                    mmsg.zipFilePath = zipFilePath;
+                    processMsg.zipFilePath = zipFilePath;
                 }
             }
-            return mmsg.zipFilePath;
+            return processMsg.zipFilePath;
         }
 
         /// <summary>
@@ -555,11 +555,11 @@ namespace dorteRo
             // with the response placed at index 0.
             if (objs.Length >= 3)
             {
-                MainProcessMsg mmsg = null;
+                MainProcessMsg processMsg = null;
                 S_UploadFile pData = objs[0] as S_UploadFile;
                 string logFilePath = objs[1] as string;
                 int procesessId = Convert.ToInt32(objs[2]);
-                if (mProcessesDict.TryGetValue(procesessId, out mmsg))
+                if (mProcessesDict.TryGetValue(procesessId, out processMsg))
                 {
                     if (pData.code == 0)
                     {
@@ -578,11 +578,11 @@ namespace dorteRo
                             }
                         }
                         // Set last, because getUserInfoAndUpload is polling for this change.
-                        mmsg.hasSendLog = 0;
+                        processMsg.hasSendLog = 0;
                     }
                     else
                     {
-                        mmsg.hasSendLog = 1;
+                        processMsg.hasSendLog = 1;
                     }
                 }
             }
