@@ -345,7 +345,7 @@ namespace TalraLio.Shared
 
                 // Core 1 matches UMP_CORE_FASTPLAYER in PLAYER_CORE; every instance asks for that
                 // core.
-                m_uvpn = c_create(1, p, m_optHandle);
+                m_uvpn = c_create((int)PLAYER_CORE.UMP_CORE_FASTPLAYER, p, m_optHandle);
                 // The block is freed right after c_create returns, so the native side may read the
                 // pid only during that call.
                 Marshal.FreeHGlobal(p);
@@ -354,7 +354,7 @@ namespace TalraLio.Shared
             {
                 // If c_create fails, m_uvpn may be IntPtr.Zero and every later wrapper call passes
                 // that value on unchecked.
-                m_uvpn = c_create(1, System.IntPtr.Zero, m_optHandle);
+                m_uvpn = c_create((int)PLAYER_CORE.UMP_CORE_FASTPLAYER, System.IntPtr.Zero, m_optHandle);
             }
         }
 
