@@ -113,8 +113,8 @@ namespace TalraLio.Shared
         // JSON list of the recordings of the given day; the native buffer stays the library's.
         public string request_SDCard_day_list(string date)
         {
-            IntPtr ss = c_KJuni_request_SDCard_day_list(m_handle, date);
-            return Marshal.PtrToStringAnsi(ss).ToString();
+            IntPtr jsonPtr = c_KJuni_request_SDCard_day_list(m_handle, date);
+            return Marshal.PtrToStringAnsi(jsonPtr).ToString();
         }
 
         public void setScalingMode(int mode)

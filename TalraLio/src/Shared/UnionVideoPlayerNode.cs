@@ -339,16 +339,16 @@ namespace TalraLio.Shared
             {
                 // The pid goes to native code by pointer, so it is copied into an 8-byte unmanaged
                 // block in the machine's byte order, as BitConverter produces it.
-                IntPtr p = Marshal.AllocHGlobal(8);
-                byte[] b = System.BitConverter.GetBytes(pid);
-                Marshal.Copy(b, 0, p, b.Length);
+                IntPtr pidPtr = Marshal.AllocHGlobal(8);
+                byte[] pidBytes = System.BitConverter.GetBytes(pid);
+                Marshal.Copy(pidBytes, 0, pidPtr, pidBytes.Length);
 
                 // Core 1 matches UMP_CORE_FASTPLAYER in PLAYER_CORE; every instance asks for that
                 // core.
-                m_uvpn = c_create((int)PLAYER_CORE.UMP_CORE_FASTPLAYER, p, m_optHandle);
+                m_uvpn = c_create((int)PLAYER_CORE.UMP_CORE_FASTPLAYER, pidPtr, m_optHandle);
                 // The block is freed right after c_create returns, so the native side may read the
                 // pid only during that call.
-                Marshal.FreeHGlobal(p);
+                Marshal.FreeHGlobal(pidPtr);
             }
             else
             {

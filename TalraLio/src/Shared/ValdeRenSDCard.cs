@@ -172,10 +172,10 @@ namespace TalraLio.Shared
         {
             // Marshal.PtrToStringAnsi returns null for IntPtr.Zero, so the following ToString
             // throws NullReferenceException when the native call returns no data.
-            IntPtr ss = c_ValdeRen_request_SDCard_Info(m_handle);
+            IntPtr jsonPtr = c_ValdeRen_request_SDCard_Info(m_handle);
             // Copies the native buffer into a managed string. Ownership of the native memory stays
             // with the library, and nothing is freed here.
-            return Marshal.PtrToStringAnsi(ss).ToString();
+            return Marshal.PtrToStringAnsi(jsonPtr).ToString();
         }
 
         public void format_SDCard()
@@ -191,16 +191,16 @@ namespace TalraLio.Shared
         {
             // Calls the native "list" entry point. Per the comment above, this returns the dates
             // in the given month that have recordings.
-            IntPtr ss = c_ValdeRen_request_SDCard_list(m_handle, date);
-            return Marshal.PtrToStringAnsi(ss).ToString();
+            IntPtr jsonPtr = c_ValdeRen_request_SDCard_list(m_handle, date);
+            return Marshal.PtrToStringAnsi(jsonPtr).ToString();
         }
 
         //返回SD卡指定日期的视频列表信息 JSON格式;
         public string request_SDCard_video_list(string date, UInt32 page_size)
         {
             // page_size is passed through unchanged, and any limits on it are enforced natively.
-            IntPtr ss = c_ValdeRen_request_SDCard_video_list(m_handle, date, page_size);
-            return Marshal.PtrToStringAnsi(ss).ToString();
+            IntPtr jsonPtr = c_ValdeRen_request_SDCard_video_list(m_handle, date, page_size);
+            return Marshal.PtrToStringAnsi(jsonPtr).ToString();
         }
 
         /// <summary>
@@ -209,8 +209,8 @@ namespace TalraLio.Shared
         /// </summary>
         public string request_SDCard_day_list(string date)
         {
-            IntPtr ss = c_ValdeRen_request_SDCard_day_list(m_handle, date);
-            return Marshal.PtrToStringAnsi(ss).ToString();
+            IntPtr jsonPtr = c_ValdeRen_request_SDCard_day_list(m_handle, date);
+            return Marshal.PtrToStringAnsi(jsonPtr).ToString();
         }
 
         public void setScalingMode(int mode)

@@ -102,10 +102,10 @@ namespace TalraLio.Shared
             {
                 return string.Empty;
             }
-            IntPtr p = c_ValdeRen_get_voice_device(m_handle);
+            IntPtr deviceListPtr = c_ValdeRen_get_voice_device(m_handle);
             // Returns the native device list as a string. The index used by setVoiceDevice refers
             // to entries in this list.
-            return Marshal.PtrToStringAnsi(p) ?? string.Empty;
+            return Marshal.PtrToStringAnsi(deviceListPtr) ?? string.Empty;
         }
 
         /// <summary>
