@@ -1125,9 +1125,9 @@ namespace TELNERIO.VLC
             if (isOpen)
             {
                 // Example: length 640, width 480, x 10, y 20 gives "640x480+10+20".
-                string vs = length.ToString() + "x" + width.ToString() + "+" + x.ToString() + "+" + y.ToString();
-                LogHelper.WriteLog(vs);
-                video_set_crop_geometry(vs);
+                string geometry = length.ToString() + "x" + width.ToString() + "+" + x.ToString() + "+" + y.ToString();
+                LogHelper.WriteLog(geometry);
+                video_set_crop_geometry(geometry);
                 return true;
             }
             else
@@ -1527,11 +1527,11 @@ namespace TELNERIO.VLC
         /// <returns></returns>
         public static IntPtr StructToIntPtr<T>(T info)
         {
-            IntPtr pam = System.Runtime.InteropServices.Marshal.AllocHGlobal(Marshal.SizeOf<T>(info));
+            IntPtr structPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(Marshal.SizeOf<T>(info));
             // fDeleteOld is true, so Marshal destroys what it believes is an old structure in the
             // fresh, uninitialised block before writing.
-            Marshal.StructureToPtr(info, pam, true);
-            return pam;
+            Marshal.StructureToPtr(info, structPtr, true);
+            return structPtr;
         }
         /// <summary>
         /// 指针转结构体
@@ -1724,8 +1724,8 @@ namespace TELNERIO.VLC
                 LogHelper.WriteLog("[" + DeviceCode + "]" + "SafeNativeMethods.libvlc_media_player_play :" + "Thread.id" + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + "ProcessId" + System.Diagnostics.Process.GetCurrentProcess().Id.ToString());
                 // A non-zero return means play could not start. The exception propagates, and
                 // playUrl reports false.
-                int n = SafeNativeMethods.libvlc_media_player_play(_player.pointer);
-                if (n != 0)
+                int playResult = SafeNativeMethods.libvlc_media_player_play(_player.pointer);
+                if (playResult != 0)
                 {
                     throw new ArgumentException("媒体播放失败!");
                 }
@@ -1792,7 +1792,7 @@ namespace TELNERIO.VLC
                         }
                         // The player is looked up from the parsed id. If the pointer names no
                         // registered player, intId stays 0 and that key is looked up instead.
-                        var wb = GetVLCPlayer(intId);
+                        var player = GetVLCPlayer(intId);
                         // The first chain turns known error text into state events. Every message
                         // that matches none of them lands in the final else, which resets the
                         // frame-loss counter.
@@ -1807,54 +1807,54 @@ namespace TELNERIO.VLC
                         else if (LogMsg.Contains("VLC is unable to open the MRL"))
                         {
                             LogHelper.WriteLog("[" + deviceCode + "]:" + "打开url失败，需进一步排查原因");
-                            wb.m_PlayerState = PlayerStateTypeEnum.openUrlError.ToString();
-                            if (wb != null)
+                            player.m_PlayerState = PlayerStateTypeEnum.openUrlError.ToString();
+                            if (player != null)
                             {
-                                wb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.openUrlError);
+                                player.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.openUrlError);
                             }
                         }
                         else if (LogMsg.Contains("connection error"))
                         {
                             LogHelper.WriteLog("[" + deviceCode + "]:" + "无法与rtsp服务端建立连接，请检查服务端地址是否正常");
-                            wb.m_PlayerState = PlayerStateTypeEnum.RemoteClosed.ToString();
-                            if (wb != null)
+                            player.m_PlayerState = PlayerStateTypeEnum.RemoteClosed.ToString();
+                            if (player != null)
                             {
-                                wb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.RemoteClosed);
+                                player.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.RemoteClosed);
                             }
                         }
                         else if (LogMsg.Contains("connection timeout"))
                         {
                             LogHelper.WriteLog("[" + deviceCode + "]:" + "服务端连接超时，请检查服务端地址是否正常");
-                            wb.m_PlayerState = PlayerStateTypeEnum.RemoteClosed.ToString();
-                            if (wb != null)
+                            player.m_PlayerState = PlayerStateTypeEnum.RemoteClosed.ToString();
+                            if (player != null)
                             {
-                                wb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.RemoteClosed);
+                                player.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.RemoteClosed);
                             }
                         }
                         else if (LogMsg.Contains("authentication failed"))
                         {
-                            wb.m_PlayerState = PlayerStateTypeEnum.Authentication.ToString();
-                            if (wb != null)
+                            player.m_PlayerState = PlayerStateTypeEnum.Authentication.ToString();
+                            if (player != null)
                             {
-                                wb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.Authentication);
+                                player.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.Authentication);
                             }
                             LogHelper.WriteLog("[" + deviceCode + "]:" + "鉴权失败,可能是地址过期导致");
                         }
                         else if (LogMsg.Contains("no data received in 10s"))
                         {
-                            wb.m_PlayerState = PlayerStateTypeEnum.noRecvStream.ToString();
-                            if (wb != null)
+                            player.m_PlayerState = PlayerStateTypeEnum.noRecvStream.ToString();
+                            if (player != null)
                             {
-                                wb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.noRecvStream);
+                                player.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.noRecvStream);
                             }
                             LogHelper.WriteLog("[" + deviceCode + "]:" + "没收到新数据");
                         }
                         else if (LogMsg.Contains("could not create decoder"))
                         {
-                            wb.m_PlayerState = PlayerStateTypeEnum.CreateDecoderFail.ToString();
-                            if (wb != null)
+                            player.m_PlayerState = PlayerStateTypeEnum.CreateDecoderFail.ToString();
+                            if (player != null)
                             {
-                                wb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.CreateDecoderFail);
+                                player.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.CreateDecoderFail);
                             }
                             LogHelper.WriteLog("[" + deviceCode + "]:" + "无法打开解码器");
                         }
@@ -1970,10 +1970,10 @@ namespace TELNERIO.VLC
                         {
                             LogHelper.WriteLog("[" + deviceCode + "]:" + "d3d11的SwapChain更新画面失败");
                             Thread.Sleep(600);
-                            wb.m_PlayerState = PlayerStateTypeEnum.PresentFail.ToString();
-                            if (wb != null)
+                            player.m_PlayerState = PlayerStateTypeEnum.PresentFail.ToString();
+                            if (player != null)
                             {
-                                wb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.PresentFail);
+                                player.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.PresentFail);
                             }
                         }
                         else if (LogMsg.Contains("avcodec_send_packet critical error"))
@@ -1985,10 +1985,10 @@ namespace TELNERIO.VLC
                             if (isUpdateMemoryError)
                             {
                                 LogHelper.WriteLog("[" + deviceCode + "]:" + "内存不足");
-                                wb.m_PlayerState = PlayerStateTypeEnum.InsufficientMemory.ToString();
-                                if (wb != null)
+                                player.m_PlayerState = PlayerStateTypeEnum.InsufficientMemory.ToString();
+                                if (player != null)
                                 {
-                                    wb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.InsufficientMemory);
+                                    player.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.InsufficientMemory);
                                 }
                             }
                         }
@@ -2077,17 +2077,17 @@ namespace TELNERIO.VLC
                 LogHelper.WriteLog("EventCallback" + ex.Message + ex.StackTrace);
             }
 
-            // thisWb can be null when the id has no registered player. The null-conditional
+            // player can be null when the id has no registered player. The null-conditional
             // invokes below then do nothing.
-            var thisWb = GetVLCPlayer(intId);
+            var player = GetVLCPlayer(intId);
             switch (evt.type)
             {
                 case EventType.MediaParsedChanged:
                     LogHelper.WriteLog("[" + deviceCode + "]" + "----MediaParsedChangedCallback:");
                     VLCActions.MediaParsedChangedEnd(intId);
-                    if (thisWb != null)
+                    if (player != null)
                     {
-                        thisWb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.End);
+                        player.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.End);
                     }
                     // This blocks the native event thread for 350 ms after reporting End.
                     Thread.Sleep(350);
@@ -2105,12 +2105,12 @@ namespace TELNERIO.VLC
                 case EventType.MediaPlayerPlaying://视频播放状态回调（开始播放回调）                                  
                     LogHelper.WriteLog("[" + deviceCode + "]" + "----MediaPlayerPlayingCallback::");
                     Console.WriteLine("PlayingEventCallback");
-                    thisWb?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.Playing);
+                    player?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.Playing);
                     break;
 
                 case EventType.MediaPlayerPaused://视频暂停状态回调
                     LogHelper.WriteLog("[" + deviceCode + "]" + "----MediaPlayerPaused");
-                    thisWb?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.Pause);
+                    player?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.Pause);
                     break;
 
                 case EventType.MediaPlayerStopped://视频停止状态回调
@@ -2120,15 +2120,15 @@ namespace TELNERIO.VLC
                     // A Stop event is not forwarded when the player already reported exception or
                     // openUrlError. This keeps the host from replacing the more specific failure
                     // with a plain stop.
-                    if (thisWb?.m_PlayerState != PlayerStateTypeEnum.exception.ToString() && thisWb?.m_PlayerState != PlayerStateTypeEnum.openUrlError.ToString())
+                    if (player?.m_PlayerState != PlayerStateTypeEnum.exception.ToString() && player?.m_PlayerState != PlayerStateTypeEnum.openUrlError.ToString())
                     {
-                        thisWb?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.Stop);
+                        player?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.Stop);
                     }
                     break;
 
                 case EventType.MediaPlayerEndReached://视频播放终止回调（播放结束回调）
                     LogHelper.WriteLog("[" + deviceCode + "]" + "----MediaPlayerEndReached");
-                    thisWb?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.PlayEnd);
+                    player?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.PlayEnd);
                     break;
 
                 case EventType.MediaPlayerEncounteredError://播放出错
@@ -2136,12 +2136,12 @@ namespace TELNERIO.VLC
                     // The 600 ms wait comes before the state check. It gives the log callback time
                     // to set openUrlError first, and in that case PlayerError is suppressed.
                     Thread.Sleep(600);
-                    if (thisWb?.m_PlayerState != PlayerStateTypeEnum.openUrlError.ToString())
+                    if (player?.m_PlayerState != PlayerStateTypeEnum.openUrlError.ToString())
                     {
-                        if (thisWb != null)
+                        if (player != null)
                         {
-                            thisWb.m_PlayerState = PlayerStateTypeEnum.PlayerError.ToString();
-                            thisWb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.PlayerError);
+                            player.m_PlayerState = PlayerStateTypeEnum.PlayerError.ToString();
+                            player.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.PlayerError);
                         }
                     }
                     break;
@@ -2151,13 +2151,13 @@ namespace TELNERIO.VLC
                     // example, 65 900 ms is reported as 65.
                     var time = TimeSpan.FromMilliseconds(evt.MediaDescriptor.media_player_time_changed.new_time);
                     var TotalSeconds = (long)time.TotalSeconds;
-                    thisWb?.CallBackTrigger?.Invoke("PlayTimeChanged", TotalSeconds);
+                    player?.CallBackTrigger?.Invoke("PlayTimeChanged", TotalSeconds);
                     break;
 
                 case EventType.MediaPlayerPositionChanged://视频播放进度变化回调
                     // new_position is a fraction between 0 and 1. The cast to long makes it 0
                     // until the end, where it becomes 1.
-                    thisWb?.CallBackTrigger?.Invoke("PositionChanged", (long)evt.MediaDescriptor.media_player_position_changed.new_position);
+                    player?.CallBackTrigger?.Invoke("PositionChanged", (long)evt.MediaDescriptor.media_player_position_changed.new_position);
                     break;
 
                 case EventType.MediaPlayerVout:
@@ -2170,7 +2170,7 @@ namespace TELNERIO.VLC
                     if (voutCount != 0)
                     {
                         VLCActions.PlayerTime(intId, VLCActions.PlayerTimeTypeEnum.statsTimerStop, System.DateTime.Now, deviceCode);
-                        thisWb?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.Living);
+                        player?.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.Living);
                         LogHelper.WriteLog("[" + deviceCode + "]" + "--------MediaPlayerVout-:Living:");
                     }
                     else
@@ -2181,15 +2181,15 @@ namespace TELNERIO.VLC
                     break;
 
                 case EventType.MediaPlayerMuted://视频静音回调
-                    thisWb?.MuteStateChanged?.Invoke(true);
+                    player?.MuteStateChanged?.Invoke(true);
                     break;
 
                 case EventType.MediaPlayerUnmuted://视频非静音回调
-                    thisWb?.MuteStateChanged?.Invoke(false);
+                    player?.MuteStateChanged?.Invoke(false);
                     break;
                 case EventType.MediaPlayerAudioVolume://视频音量变化回调
                     Console.WriteLine(string.Format("MediaPlayerAudioVolumeCallback--newcount:{0}", evt.MediaDescriptor.media_player_audio_volume.volume));
-                    thisWb?.VolumeStateChanged?.Invoke(evt.MediaDescriptor.media_player_audio_volume.volume);
+                    player?.VolumeStateChanged?.Invoke(evt.MediaDescriptor.media_player_audio_volume.volume);
                     break;
 
                 default:
@@ -2438,13 +2438,13 @@ namespace TELNERIO.VLC
             // minutes.
             statsTimer.Stop();
             Thread.Sleep(600);
-            VLCPlayer wb = GetVLCPlayer(squareNumber);
+            VLCPlayer player = GetVLCPlayer(squareNumber);
 
             LogHelper.WriteLog("[" + squareNumber.ToString() + "]:" + "Video Frame can't arrvie2");
-            wb.m_PlayerState = PlayerStateTypeEnum.NotIFrameArriveFail.ToString();
-            if (wb != null)
+            player.m_PlayerState = PlayerStateTypeEnum.NotIFrameArriveFail.ToString();
+            if (player != null)
             {
-                wb.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.NotIFrameArriveFail);
+                player.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.NotIFrameArriveFail);
             }
         }
 
