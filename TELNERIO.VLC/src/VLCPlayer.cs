@@ -1139,16 +1139,16 @@ namespace TELNERIO.VLC
         /// <summary>
         /// //文件格式转换
         /// </summary>
-        /// <param name="ipf"></param>
-        /// <param name="opf"></param>
-        public void ConvertVideo(string ipf, string opf)
+        /// <param name="inputFile"></param>
+        /// <param name="outputFile"></param>
+        public void ConvertVideo(string inputFile, string outputFile)
         {
             System.Diagnostics.Process P = new System.Diagnostics.Process();
             try
             {
                 P.StartInfo.UseShellExecute = false;
                 P.StartInfo.FileName = "ffmpeg";
-                P.StartInfo.Arguments = "-i " + QuoteArgument(ipf) + " " + QuoteArgument(opf);
+                P.StartInfo.Arguments = "-i " + QuoteArgument(inputFile) + " " + QuoteArgument(outputFile);
                 P.StartInfo.CreateNoWindow = true;
                 P.Start();
                 P.WaitForExit();

@@ -785,13 +785,10 @@ namespace TELNERIO.VLC
         /// <summary>
         /// 原视频代码转码至兼容代码
         /// </summary>
-        /// @param ipf
-        /// @param opf
-        public void ConvertVideo(String ipf, String opf)
+        /// @param inputFile
+        /// @param outputFile
+        public void ConvertVideo(String inputFile, String outputFile)
         {
-            String inputfile = ipf;
-            String outputfile = opf;
-
             Process pc = new Process();
             try
             {
@@ -799,7 +796,7 @@ namespace TELNERIO.VLC
                 pc.StartInfo.FileName = "ffmpeg";
                 // ffmpeg is resolved through the search path. Each path is quoted so that spaces
                 // and quotes survive the command line.
-                pc.StartInfo.Arguments = "-i " + QuoteArgument(inputfile) + " " + QuoteArgument(outputfile);
+                pc.StartInfo.Arguments = "-i " + QuoteArgument(inputFile) + " " + QuoteArgument(outputFile);
                 pc.StartInfo.CreateNoWindow = true;
                 pc.StartInfo.RedirectStandardOutput = true;
                 pc.StartInfo.RedirectStandardInput = true;
