@@ -262,8 +262,8 @@ namespace TELNERIO.VLC
                 // Position is in milliseconds and is reported as whole seconds, for example 12345
                 // ms becomes 12. This runs on a thread-pool thread because the timer has no
                 // synchronizing object.
-                long t = long.Parse(Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)).ToString());
-                VLCActions.SecondPositionChanged(-1, t / 1000);
+                long positionMs = long.Parse(Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)).ToString());
+                VLCActions.SecondPositionChanged(-1, positionMs / 1000);
             }
         }
 
@@ -276,8 +276,8 @@ namespace TELNERIO.VLC
             squareNumber = id;
             // If no child process is running, one is requested, and the player is created after a
             // fixed 350 ms pause with no readiness check.
-            Process[] p = Process.GetProcessesByName(fastPlayerChildProcessName);
-            if (p.Length == 0)
+            Process[] childProcesses = Process.GetProcessesByName(fastPlayerChildProcessName);
+            if (childProcesses.Length == 0)
             {
                 KJuniSdk.instance.addProcess(1);
                 System.Threading.Thread.Sleep(350);
@@ -330,8 +330,8 @@ namespace TELNERIO.VLC
         public void CreateSDCardPlayer(IntPtr handle, int id, string devicecode, NetworkCallback callback)
         {
             squareNumber = id;
-            Process[] p = Process.GetProcessesByName(fastPlayerChildProcessName);
-            if (p.Length == 0)
+            Process[] childProcesses = Process.GetProcessesByName(fastPlayerChildProcessName);
+            if (childProcesses.Length == 0)
             {
                 KJuniSdk.instance.addProcess(1);
                 System.Threading.Thread.Sleep(350);
@@ -834,8 +834,8 @@ namespace TELNERIO.VLC
             {
                 Act(nameof(UnionVideoPlayerNode.stepPlay), nameof(KJuniSDCard.stepPlay));
                 //获取播放状态，如果播放完成，就显示按钮
-                int i = int.Parse(Act(nameof(UnionVideoPlayerNode.getState), nameof(KJuniSDCard.getPlayerState)).ToString());
-                LogHelper.WriteLog($"播放下一帧时，当前播放器状态{i}", LogType.INFO);
+                int state = int.Parse(Act(nameof(UnionVideoPlayerNode.getState), nameof(KJuniSDCard.getPlayerState)).ToString());
+                LogHelper.WriteLog($"播放下一帧时，当前播放器状态{state}", LogType.INFO);
                 // Marks frame-step mode so the next Pause call resumes instead of pausing. The
                 // state read above is only logged.
                 isEachFrame = true;
