@@ -365,41 +365,41 @@ namespace TELNERIO.VLC
         /// <summary>
         /// OnStopPlay
         /// </summary>
-        /// <param name="l">stop</param>
-        public static void OnStopPlay(bool l)
+        /// <param name="stop">stop</param>
+        public static void OnStopPlay(bool stop)
         {
             // OnStopPlay and PlayStoped are likewise separate. OnStopPlay reaches
             // OnStopPlayHandler with a bool, while PlayStoped reaches StopedHandler with an int.
             if (OnStopPlayHandler != null)
             {
-                OnStopPlayHandler(l);
+                OnStopPlayHandler(stop);
             }
         }
 
         /// <summary>
         /// OnReleasePlay
         /// </summary>
-        /// <param name="l">release</param>
-        public static void OnReleasePlay(bool l)
+        /// <param name="release">release</param>
+        public static void OnReleasePlay(bool release)
         {
             if (OnReleasePlayHandler != null)
             {
-                OnReleasePlayHandler(l);
+                OnReleasePlayHandler(release);
             }
         }
 
         /// <summary>
         /// 2019年6月24日17:21:45 修改：详情说明见：DrareTra.Enums.PlayerStateTypeEnum
         /// </summary>
-        /// <param name="l">create</param>
-        public static void OnCreatePlayer(bool l)
+        /// <param name="create">create</param>
+        public static void OnCreatePlayer(bool create)
         {
             // This bool overload of OnCreatePlayer fires OnCreaterHandler, not
             // OnCreatePlayerHandler. The two overloads reach separate subscriber lists, and the
             // argument type decides which one a call hits.
             if (OnCreaterHandler != null)
             {
-                OnCreaterHandler(l);
+                OnCreaterHandler(create);
             }
         }
 
@@ -419,12 +419,12 @@ namespace TELNERIO.VLC
         /// <summary>
         /// 位置
         /// </summary>
-        /// <param name="t">t</param>
-        public static void PositionChanged(long t)
+        /// <param name="position">position</param>
+        public static void PositionChanged(long position)
         {
             if (PositionChangedHandler != null)
             {
-                PositionChangedHandler(t);
+                PositionChangedHandler(position);
             }
         }
 
@@ -566,40 +566,40 @@ namespace TELNERIO.VLC
         /// <summary>
         /// 设置音量
         /// </summary>
-        /// <param name="i">i</param>
-        public static void SetVolume(int i)
+        /// <param name="volume">volume</param>
+        public static void SetVolume(int volume)
         {
             if (SetVolumeHandler != null)
             {
                 // The value is forwarded as given. Any range check on the volume is left to the
                 // handler.
-                SetVolumeHandler(i);
+                SetVolumeHandler(volume);
             }
         }
 
         /// <summary>
         /// 静音
         /// </summary>
-        /// <param name="i">i</param>
-        public static void Mute(int i)
+        /// <param name="mute">mute</param>
+        public static void Mute(int mute)
         {
             if (MuteHandler != null)
             {
                 // The int is passed through as is. Any meaning it carries for mute on or off is
                 // decided by the handler.
-                MuteHandler(i);
+                MuteHandler(mute);
             }
         }
 
         /// <summary>
         /// 发送视频数量
         /// </summary>
-        /// <param name="i">i</param>
-        public static void SendVideoCount(int i)
+        /// <param name="count">count</param>
+        public static void SendVideoCount(int count)
         {
             if (SendVideoCountHandler != null)
             {
-                SendVideoCountHandler(i);
+                SendVideoCountHandler(count);
             }
         }
 
