@@ -182,8 +182,8 @@ namespace Calnevio.Decoder.VideoWriter
                         // becomes 5940 in a 1/90000 stream time base.
                         mPkt.pts = mPkt.dts = timeMillisecond - _firstVieoFrameTimestamp;
 
-                        var rat = new AVRational() { num = 1, den = 1000 };
-                        ffmpeg.av_packet_rescale_ts(&mPkt, rat, _pVideoStream->time_base);
+                        var millisecondTimeBase = new AVRational() { num = 1, den = 1000 };
+                        ffmpeg.av_packet_rescale_ts(&mPkt, millisecondTimeBase, _pVideoStream->time_base);
 
                         ffmpeg.av_interleaved_write_frame(_pFormatContext, &mPkt);
 
@@ -238,12 +238,12 @@ namespace Calnevio.Decoder.VideoWriter
                             _prevAudioFrameTime = time;
 
                             //空白静音 保证能填补到开头 同时为视频帧留下足够的时间差
-                            var d = time.ToUnixTimeMilliseconds() - _firstVieoFrameTimestamp;
+                            var leadMs = time.ToUnixTimeMilliseconds() - _firstVieoFrameTimestamp;
                             // Only a lead of more than 1000 ms from the first keyframe is padded
                             // with silence.
-                            if(d > 1000)
+                            if(leadMs > 1000)
                             {
-                                WriteSlienceDtaToFile(d, ref _audioFrameTimestamp);
+                                WriteSlienceDtaToFile(leadMs, ref _audioFrameTimestamp);
                             }
                         }
                         else
@@ -323,8 +323,8 @@ namespace Calnevio.Decoder.VideoWriter
                 mAudioPkt.stream_index = streamIndex;
                 // Timestamps are in milliseconds and are rescaled to the stream's time base below.
                 mAudioPkt.pts = mAudioPkt.dts = timeStamp;
-                var rat = new AVRational() { num = 1, den = 1000 };
-                ffmpeg.av_packet_rescale_ts(&mAudioPkt, rat, _pAudioStream->time_base);
+                var millisecondTimeBase = new AVRational() { num = 1, den = 1000 };
+                ffmpeg.av_packet_rescale_ts(&mAudioPkt, millisecondTimeBase, _pAudioStream->time_base);
 
                 ffmpeg.av_interleaved_write_frame(_pFormatContext, &mAudioPkt);
 
@@ -398,8 +398,8 @@ namespace Calnevio.Decoder.VideoWriter
                     mAudioPkt.size = (int)pcmaBytes.Length;
                     mAudioPkt.stream_index = streamIndex;
                     mAudioPkt.pts = mAudioPkt.dts = _audioFrameTimestamp;
-                    var rat = new AVRational() { num = 1, den = 1000 };
-                    ffmpeg.av_packet_rescale_ts(&mAudioPkt, rat, _pAudioStream->time_base);
+                    var millisecondTimeBase = new AVRational() { num = 1, den = 1000 };
+                    ffmpeg.av_packet_rescale_ts(&mAudioPkt, millisecondTimeBase, _pAudioStream->time_base);
 
                     ffmpeg.av_interleaved_write_frame(_pFormatContext, &mAudioPkt);
 
