@@ -161,7 +161,7 @@ namespace Calnevio.Decoder.VideoWriter
                         mPkt.flags |= (isKeyFrame ? 1 : 0);
                         mPkt.stream_index = streamIndex;
                         mPkt.data = (byte*)pUnManagedBytes;
-                        mPkt.size = (int)outLength;
+                        mPkt.size = outLength;
 
                         // Frames are dropped until a keyframe arrives, and that keyframe's time
                         // becomes zero on the output timeline.
@@ -319,7 +319,7 @@ namespace Calnevio.Decoder.VideoWriter
                 AVPacket mAudioPkt;
                 ffmpeg.av_init_packet(&mAudioPkt);
                 mAudioPkt.data = (byte*)pAudioDataBuffer;
-                mAudioPkt.size = (int)aac.Length;
+                mAudioPkt.size = aac.Length;
                 mAudioPkt.stream_index = streamIndex;
                 // Timestamps are in milliseconds and are rescaled to the stream's time base below.
                 mAudioPkt.pts = mAudioPkt.dts = timeStamp;
@@ -395,7 +395,7 @@ namespace Calnevio.Decoder.VideoWriter
                     AVPacket mAudioPkt;
                     ffmpeg.av_init_packet(&mAudioPkt);
                     mAudioPkt.data = (byte*)pAudioDataBuffer;
-                    mAudioPkt.size = (int)pcmaBytes.Length;
+                    mAudioPkt.size = pcmaBytes.Length;
                     mAudioPkt.stream_index = streamIndex;
                     mAudioPkt.pts = mAudioPkt.dts = _audioFrameTimestamp;
                     var millisecondTimeBase = new AVRational() { num = 1, den = 1000 };
