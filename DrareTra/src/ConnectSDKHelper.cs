@@ -53,7 +53,7 @@ namespace DrareTra
             {
                 // The IV is the 16 characters at offset 16 of appKey. A key shorter than 32
                 // characters throws, is logged, and "" is returned.
-                string key16Tmp = appKey.Substring(16, 16);
+                string vector = appKey.Substring(16, 16);
                 // Placeholders are replaced by plain substring matching, so every occurrence in
                 // dataStr is substituted.
                 dataStr = dataStr.Replace("tokenStr", Net.HttpMgr.accessToken).Replace("SeqIdSTR", seqId.ToString());
@@ -61,7 +61,7 @@ namespace DrareTra
                 {
                     dataStr = dataStr.Replace("userDid", did);
                 }
-                response = AESEncrypt(string.Format("accessToken={0}&data={1}", Net.HttpMgr.accessToken, dataStr), appKey, key16Tmp);
+                response = AESEncrypt(string.Format("accessToken={0}&data={1}", Net.HttpMgr.accessToken, dataStr), appKey, vector);
             }
             catch (Exception ex)
             {
@@ -114,8 +114,8 @@ namespace DrareTra
                 Padding = PaddingMode.PKCS7,
                 IV = Encoding.UTF8.GetBytes(Vector)
             };
-            var eencrpt = aesProvider.CreateEncryptor();
-            byte[] byteResult = eencrpt.TransformFinalBlock(byteEncode, 0, byteEncode.Length);
+            var encryptor = aesProvider.CreateEncryptor();
+            byte[] byteResult = encryptor.TransformFinalBlock(byteEncode, 0, byteEncode.Length);
             StringBuilder sb = new StringBuilder();
             foreach (byte b in byteResult)
             {
@@ -135,10 +135,10 @@ namespace DrareTra
             string result = string.Empty;
             using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(key)))
             {
-                byte[] stream = hmac.ComputeHash(Encoding.UTF8.GetBytes(text));
+                byte[] hash = hmac.ComputeHash(Encoding.UTF8.GetBytes(text));
 
                 StringBuilder strB = new StringBuilder();
-                foreach (byte b in stream)
+                foreach (byte b in hash)
                 {
                     // Always 64 lowercase hex characters for the 32-byte digest.
                     strB.AppendFormat("{0:x2}", b);

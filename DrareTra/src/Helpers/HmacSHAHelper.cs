@@ -29,10 +29,10 @@ namespace DrareTra.Helpers
 
         public static string HMACSHA1TextToBase64(string text, string key)
         {
-            var sha256 = new HMACSHA1();
-            sha256.Key = Encoding.UTF8.GetBytes(key);
+            var hmac = new HMACSHA1();
+            hmac.Key = Encoding.UTF8.GetBytes(key);
             byte[] buffer = Encoding.UTF8.GetBytes(text);
-            return Convert.ToBase64String(sha256.ComputeHash(buffer));
+            return Convert.ToBase64String(hmac.ComputeHash(buffer));
         }
 
         public static string HmacSHA256ToBase64(string text, string key)
