@@ -11,7 +11,7 @@ namespace DrareTra.Helpers
         /// <summary>
         /// 日志写入锁
         /// </summary>
-        private static object _obj = new object();
+        private static object _writeLock = new object();
 
         /// <summary>
         /// 是否写程序调试日志文件
@@ -86,7 +86,7 @@ namespace DrareTra.Helpers
                 // Every background write takes this one static lock, so entries from all
                 // categories are written one at a time; the order tasks get the lock is not
                 // guaranteed, so entries may not land in call order.
-                lock (_obj)
+                lock (_writeLock)
                 {
                     try
                     {
@@ -234,8 +234,8 @@ namespace DrareTra.Helpers
                     {
                         foreach (JToken innerObj in (JArray)logContentObj["data"])
                         {
-                            var phone = (string)innerObj["subAccount"];
-                            innerObj["subAccount"] = RetEncrptMsg(phone);
+                            var subAccount = (string)innerObj["subAccount"];
+                            innerObj["subAccount"] = RetEncrptMsg(subAccount);
                         }
                         logContent = logContentObj.ToString();
                     }
@@ -298,8 +298,8 @@ namespace DrareTra.Helpers
                     {
                         foreach (JToken innerObj in (JArray)logContentObj["data"]["FaceGroups"])
                         {
-                            var phone = (string)innerObj["imageUrl"];
-                            innerObj["imageUrl"] = RetEncrptMsg(phone);
+                            var imageUrl = (string)innerObj["imageUrl"];
+                            innerObj["imageUrl"] = RetEncrptMsg(imageUrl);
                         }
                         logContent = logContentObj.ToString();
                     }
