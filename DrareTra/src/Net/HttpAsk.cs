@@ -326,7 +326,7 @@ namespace DrareTra.Net
             Release();
         }
 
-        private string GetAsyncResultMsg(IAsyncResult asyncResult, long m_TotalMilliseconds)
+        private string GetAsyncResultMsg(IAsyncResult asyncResult, long pTotalMilliseconds)
         {
             string _resText = string.Empty;
             Stream responseStream = null;
@@ -367,7 +367,7 @@ namespace DrareTra.Net
 
                     int _firstKuohao = _resText.IndexOf("{");
                     _resText = _resText.Insert(_firstKuohao + 1, "\"ri\":\""
-                        + m_ResId + "\",\"requestTime\":" + m_TotalMilliseconds + ",\"statusCode\":" + Convert.ToInt32(_tempWebResponse.StatusCode) + ",\"requestTimeOut\":" + _tempWebRequest.Timeout + ",");
+                        + m_ResId + "\",\"requestTime\":" + pTotalMilliseconds + ",\"statusCode\":" + Convert.ToInt32(_tempWebResponse.StatusCode) + ",\"requestTimeOut\":" + _tempWebRequest.Timeout + ",");
                 }
             }
             catch (Exception e)
@@ -391,7 +391,7 @@ namespace DrareTra.Net
                     {
                         LogHelper.WriteLog("GetAsyncResultMsg 发生WebException异常获取服务器返回对象异常：" + ex.ToString(), LogType.Error, "", "");
                     }
-                    _resText = ExceptionCallBack(e, m_TotalMilliseconds);
+                    _resText = ExceptionCallBack(e, pTotalMilliseconds);
 
                     PubPoliy("GetAsyncResultMsg", () =>
                     {
@@ -402,7 +402,7 @@ namespace DrareTra.Net
                 }
                 else
                 {
-                    _resText = ExceptionCallBack(e, m_TotalMilliseconds);
+                    _resText = ExceptionCallBack(e, pTotalMilliseconds);
                 }
             }
 
@@ -418,11 +418,11 @@ namespace DrareTra.Net
             return _resText;
         }
 
-        private string ExceptionCallBack(Exception ex, long m_TotalMilliseconds)
+        private string ExceptionCallBack(Exception ex, long pTotalMilliseconds)
         {
             string _content;
             string errMsg = SetErrMsg(ex);
-            _content = JsonHelper.JsonSerializerByObj(new ResponseModel { code = -1, ri = m_ResId, msg = errMsg, statusCode = m_StatusCode, requestTimeOut = m_RequestTimeOut, requestTime = m_TotalMilliseconds }, false);
+            _content = JsonHelper.JsonSerializerByObj(new ResponseModel { code = -1, ri = m_ResId, msg = errMsg, statusCode = m_StatusCode, requestTimeOut = m_RequestTimeOut, requestTime = pTotalMilliseconds }, false);
             return _content;
         }
 
