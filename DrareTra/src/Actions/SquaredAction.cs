@@ -28,9 +28,9 @@ namespace DrareTra.Actions
         /// <summary>
         /// isSetResolution defaults to false, so callers not passing it get false in every handler.
         /// </summary>
-        public static void UserToMultiPlay(UserInfor r, int frame, bool isSetResolution = false)
+        public static void UserToMultiPlay(UserInfor userInfor, int frame, bool isSetResolution = false)
         {
-            if (UserToMultiPlayHandler != null) UserToMultiPlayHandler(r, frame, isSetResolution);
+            if (UserToMultiPlayHandler != null) UserToMultiPlayHandler(userInfor, frame, isSetResolution);
         }
 
         /// <summary>
@@ -38,9 +38,9 @@ namespace DrareTra.Actions
         /// </summary>
         public static Action<UserInfor, int> UserToMultiFastPlayHandler;
 
-        public static void UserToMultiFastPlay(UserInfor r, int frame)
+        public static void UserToMultiFastPlay(UserInfor userInfor, int frame)
         {
-            if (UserToMultiFastPlayHandler != null) UserToMultiFastPlayHandler(r, frame);
+            if (UserToMultiFastPlayHandler != null) UserToMultiFastPlayHandler(userInfor, frame);
         }
 
         /// <summary>
@@ -51,9 +51,9 @@ namespace DrareTra.Actions
         /// Raises RevCloseCameraHandler, whose name differs from this method's; trace it by the
         /// field.
         /// </summary>
-        public static void CloseCamera(UserInfor r)
+        public static void CloseCamera(UserInfor userInfor)
         {
-            if (RevCloseCameraHandler != null) RevCloseCameraHandler(r);
+            if (RevCloseCameraHandler != null) RevCloseCameraHandler(userInfor);
         }
 
         /// <summary>
@@ -63,9 +63,9 @@ namespace DrareTra.Actions
         /// <summary>
         /// Pausing keeps the camera in its window, unlike CloseCamera.
         /// </summary>
-        public static void PauseCamera(UserInfor r)
+        public static void PauseCamera(UserInfor userInfor)
         {
-            if (PauseCameraHandler != null) PauseCameraHandler(r);
+            if (PauseCameraHandler != null) PauseCameraHandler(userInfor);
         }
 
 
@@ -98,9 +98,9 @@ namespace DrareTra.Actions
         /// <summary>
         /// Tells subscribers whether the single window is now full screen.
         /// </summary>
-        public static void NotifySquared1Full(bool r)
+        public static void NotifySquared1Full(bool isFull)
         { 
-            if (NotifySquared1FullHandler != null) NotifySquared1FullHandler(r);
+            if (NotifySquared1FullHandler != null) NotifySquared1FullHandler(isFull);
         }
 
         //截屏
@@ -129,8 +129,8 @@ namespace DrareTra.Actions
         /// <summary>
         /// The flag is the checked state of the sound control, passed through unchanged.
         /// </summary>
-        public static void NotifyIsSoundChecked(bool r) {
-            if (NotifyIsSoundCheckedHandler != null) NotifyIsSoundCheckedHandler(r);
+        public static void NotifyIsSoundChecked(bool isChecked) {
+            if (NotifyIsSoundCheckedHandler != null) NotifyIsSoundCheckedHandler(isChecked);
         }
 
         //设置音量
@@ -211,17 +211,17 @@ namespace DrareTra.Actions
         /// 通知扩展树节点
         /// </summary>
         public static Action<string> NotifyLeftListToExpandTreeHandler;
-        public static void NotifyLeftListToExpandTree(string r)
+        public static void NotifyLeftListToExpandTree(string deviceCode)
         { 
-            if (NotifyLeftListToExpandTreeHandler != null) NotifyLeftListToExpandTreeHandler(r);
+            if (NotifyLeftListToExpandTreeHandler != null) NotifyLeftListToExpandTreeHandler(deviceCode);
         }
 
         /// <summary>
         /// 注意针对搜索条件的正对性
         /// </summary>
         public static Action<string> NotifyLeftListToExpandTreeBySearchNameHandler;
-        public static void NotifyLeftListToExpandTreeBySearchName(string r) {
-            if (NotifyLeftListToExpandTreeBySearchNameHandler != null) NotifyLeftListToExpandTreeBySearchNameHandler(r);
+        public static void NotifyLeftListToExpandTreeBySearchName(string searchName) {
+            if (NotifyLeftListToExpandTreeBySearchNameHandler != null) NotifyLeftListToExpandTreeBySearchNameHandler(searchName);
         }
 
         public static Action<bool> Squared4LoadedNoticeHandler;
@@ -319,9 +319,9 @@ namespace DrareTra.Actions
         /// <summary>
         /// Status is a bare int; its meaning is set by sender and subscribers.
         /// </summary>
-        public static void NotifyPlayingStatus(string deviceCode, int r)
+        public static void NotifyPlayingStatus(string deviceCode, int status)
         { 
-            if (NotifyPlayingStatusHandler != null)NotifyPlayingStatusHandler(deviceCode, r);
+            if (NotifyPlayingStatusHandler != null)NotifyPlayingStatusHandler(deviceCode, status);
         }
 
 
