@@ -269,8 +269,7 @@ namespace DrareTra.Helpers
         {
             DateTime nowdate = DateTime.ParseExact(time, "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
             DateTime dtime = DateTime.Parse(nowdate.ToString("yyyy-MM-dd"));
-            int seconds = (int)(nowdate - dtime).TotalSeconds;
-            return seconds;
+            return (int)(nowdate - dtime).TotalSeconds;
         }
         /// <summary>
         /// 将时间：20150605072223 的  072223转换成对应的秒数
@@ -281,8 +280,7 @@ namespace DrareTra.Helpers
         {
             DateTime nowdate = DateTime.ParseExact(time.ToString("yyyyMMddHHmmss"), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
             DateTime dtime = DateTime.Parse(nowdate.ToString("yyyy-MM-dd"));
-            int seconds = (int)(nowdate - dtime).TotalSeconds;
-            return seconds;
+            return (int)(nowdate - dtime).TotalSeconds;
         }
 
 

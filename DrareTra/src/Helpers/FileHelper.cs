@@ -80,9 +80,7 @@ namespace DrareTra.Helpers
             fileStream.Read(bytes, 0, bytes.Length);
             fileStream.Close();
             // 把byte[]转换成Stream
-            Stream stream = new MemoryStream(bytes);
-
-            return stream;
+            return new MemoryStream(bytes);
         }
 
 

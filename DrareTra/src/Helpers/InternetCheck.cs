@@ -22,8 +22,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static bool IsConnectInternet()
         {
-            int i = 0;
-            return InternetGetConnectedState(i, 0);
+            return InternetGetConnectedState(0, 0);
         }
 
         /// <summary>

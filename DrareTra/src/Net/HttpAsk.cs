@@ -420,10 +420,8 @@ namespace DrareTra.Net
 
         private string ExceptionCallBack(Exception ex, long pTotalMilliseconds)
         {
-            string _content;
             string errMsg = SetErrMsg(ex);
-            _content = JsonHelper.JsonSerializerByObj(new ResponseModel { code = -1, ri = m_ResId, msg = errMsg, statusCode = m_StatusCode, requestTimeOut = m_RequestTimeOut, requestTime = pTotalMilliseconds }, false);
-            return _content;
+            return JsonHelper.JsonSerializerByObj(new ResponseModel { code = -1, ri = m_ResId, msg = errMsg, statusCode = m_StatusCode, requestTimeOut = m_RequestTimeOut, requestTime = pTotalMilliseconds }, false);
         }
 
         /// <summary>

@@ -290,8 +290,7 @@ namespace DrareTra.Utilities
         /// </summary>
         private void InitMode_1()
         {
-            var id = 0;
-            this.InitViewBlock(id);
+            this.InitViewBlock(0);
         }
 
         /// <summary>
@@ -301,8 +300,7 @@ namespace DrareTra.Utilities
         {
             for (int i = 0; i < 4; i++)
             {
-                var k = i;
-                var player = this.GetVlcPlayerCtl(k);
+                var player = this.GetVlcPlayerCtl(i);
                 player.Visible = true;
                 if (i < 2)
                 {
@@ -334,8 +332,7 @@ namespace DrareTra.Utilities
         {
             for (int i = 0; i < 5; i++)
             {
-                var k = i;
-                var player = this.GetVlcPlayerCtl(k);
+                var player = this.GetVlcPlayerCtl(i);
                 player.Visible = true;
                 if (i == 0)
                 {
@@ -369,8 +366,7 @@ namespace DrareTra.Utilities
         {
             for (int i = 0; i < 6; i++)
             {
-                var k = i;
-                var player = this.GetVlcPlayerCtl(k);
+                var player = this.GetVlcPlayerCtl(i);
                 player.Visible = true;
                 if (i == 0)
                 {
@@ -409,8 +405,7 @@ namespace DrareTra.Utilities
         {
             for (int i = 0; i < 6; i++)
             {
-                var k = i;
-                var player = this.GetVlcPlayerCtl(k);
+                var player = this.GetVlcPlayerCtl(i);
                 player.Visible = true;
                 if (i < 3)
                 {
@@ -431,8 +426,7 @@ namespace DrareTra.Utilities
         {
             for (int i = 0; i < 8; i++)
             {
-                var k = i;
-                var player = this.GetVlcPlayerCtl(k);
+                var player = this.GetVlcPlayerCtl(i);
                 player.Visible = true;
                 if (i == 0)
                 {
