@@ -41,10 +41,10 @@ namespace IModelDataHandle.RunData
                 string _vector = (string)_type.GetField(_arrKeyAndVector[1]).GetValue(pObject);
 
                 //字段解密
-                string strField = string.Empty;
+                string _encryptedValue = string.Empty;
                 // The key and vector read above are not passed to AESHelper, which decrypts on its
                 // own terms.
-                string _strField = string.Empty;
+                string _decryptedValue = string.Empty;
                 foreach (string field in _arrFields)
                 {
                     // Empty entries, for example from a trailing comma, are skipped.
@@ -52,14 +52,14 @@ namespace IModelDataHandle.RunData
                         continue;
 
                     // A null or empty field value is left unchanged rather than decrypted.
-                    strField = (string)_type.GetField(field).GetValue(pObject);
-                    if (string.IsNullOrEmpty(strField))
+                    _encryptedValue = (string)_type.GetField(field).GetValue(pObject);
+                    if (string.IsNullOrEmpty(_encryptedValue))
                         continue;
 
-                    _strField = AESHelper.AESDecrypt(strField);
+                    _decryptedValue = AESHelper.AESDecrypt(_encryptedValue);
                     // The decrypted text overwrites the encrypted value, so calling this twice on
                     // one object decrypts twice.
-                    _type.GetField(field).SetValue(pObject, _strField);
+                    _type.GetField(field).SetValue(pObject, _decryptedValue);
                 }
             }
             catch (Exception _ex)
