@@ -20,8 +20,7 @@ namespace IModelDataHandle.NetData
         {
             get
             {
-                string url = "https://" + ConfigHelper.GetAppSetting("BaseURLs");
-                return url;
+                return "https://" + ConfigHelper.GetAppSetting("BaseURLs");
             }
         }
 
@@ -33,8 +32,7 @@ namespace IModelDataHandle.NetData
             get
             {
                 // The open-edition base comes from "BaseProURLs" and gets the same https prefix.
-                string url = "https://" + ConfigHelper.GetAppSetting("BaseProURLs");
-                return url;
+                return "https://" + ConfigHelper.GetAppSetting("BaseProURLs");
             }
         }
     }
