@@ -267,9 +267,9 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static long GetTimeOfDayForSecond(string time)
         {
-            DateTime nowdate = DateTime.ParseExact(time, "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
-            DateTime dtime = DateTime.Parse(nowdate.ToString("yyyy-MM-dd"));
-            return (int)(nowdate - dtime).TotalSeconds;
+            DateTime parsedTime = DateTime.ParseExact(time, "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
+            DateTime dayStart = DateTime.Parse(parsedTime.ToString("yyyy-MM-dd"));
+            return (int)(parsedTime - dayStart).TotalSeconds;
         }
         /// <summary>
         /// 将时间：20150605072223 的  072223转换成对应的秒数
@@ -278,9 +278,9 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static long GetTimeOfDayForSecond(DateTime time)
         {
-            DateTime nowdate = DateTime.ParseExact(time.ToString("yyyyMMddHHmmss"), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
-            DateTime dtime = DateTime.Parse(nowdate.ToString("yyyy-MM-dd"));
-            return (int)(nowdate - dtime).TotalSeconds;
+            DateTime parsedTime = DateTime.ParseExact(time.ToString("yyyyMMddHHmmss"), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
+            DateTime dayStart = DateTime.Parse(parsedTime.ToString("yyyy-MM-dd"));
+            return (int)(parsedTime - dayStart).TotalSeconds;
         }
 
 

@@ -117,9 +117,9 @@ namespace DrareTra.Helpers
                         break;
                     i++;
                 }
-                FileInfo Efi = new FileInfo(folderPath + "\\" + name);
-                string entname = name.Replace(oldname, newname);
-                Efi.MoveTo(folderPath + "\\" + entname);
+                FileInfo foundFile = new FileInfo(folderPath + "\\" + name);
+                string renamedName = name.Replace(oldname, newname);
+                foundFile.MoveTo(folderPath + "\\" + renamedName);
             }
             catch (Exception ex)
             {

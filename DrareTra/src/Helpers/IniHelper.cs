@@ -40,12 +40,12 @@ namespace DrareTra.Helpers
             string _FilePath = "";
             //这里获得的是登陆用户的文件目录
             //（不会存在权限问题）
-            string tmp = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal)+ @"\TYClient";
-            _FilePath = tmp + "\\" + this._FileName;
+            string _FolderPath = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal)+ @"\TYClient";
+            _FilePath = _FolderPath + "\\" + this._FileName;
             try
             {
-                if (!Directory.Exists(tmp))
-                    Directory.CreateDirectory(tmp);
+                if (!Directory.Exists(_FolderPath))
+                    Directory.CreateDirectory(_FolderPath);
                 if (!System.IO.File.Exists(_FilePath))
                     File.Create(_FilePath).Close();
             }
@@ -75,9 +75,9 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public string IniReadValue(string Section, string Key)
         {
-            StringBuilder temp = new StringBuilder(99999);
-            GetPrivateProfileString(Section, Key, "", temp, 99999, path);
-            return temp.ToString();
+            StringBuilder value = new StringBuilder(99999);
+            GetPrivateProfileString(Section, Key, "", value, 99999, path);
+            return value.ToString();
         }
 
     }
