@@ -311,7 +311,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static DateTime GetTimeof000(string timeStr)
         {
-            return Convert.ToDateTime(DateTime.ParseExact(timeStr, "yyyyMMddHHmmss", CultureInfo.InvariantCulture).ToString("D").ToString());
+            return Convert.ToDateTime(DateTime.ParseExact(timeStr, "yyyyMMddHHmmss", CultureInfo.InvariantCulture).ToString("D"));
         }
 
 
@@ -503,7 +503,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('s')[0].ToString();
+                return dt.GetDateTimeFormats('s')[0];
             }
             catch (Exception)
             {
@@ -520,7 +520,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('t')[0].ToString();
+                return dt.GetDateTimeFormats('t')[0];
             }
             catch (Exception)
             {
@@ -537,7 +537,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('y')[0].ToString();
+                return dt.GetDateTimeFormats('y')[0];
             }
             catch (Exception)
             {
@@ -554,7 +554,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('D')[0].ToString();
+                return dt.GetDateTimeFormats('D')[0];
             }
             catch (Exception)
             {
@@ -571,7 +571,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('D')[1].ToString();
+                return dt.GetDateTimeFormats('D')[1];
             }
             catch (Exception)
             {
@@ -588,7 +588,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('D')[2].ToString();
+                return dt.GetDateTimeFormats('D')[2];
             }
             catch (Exception)
             {
@@ -605,7 +605,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('D')[3].ToString();
+                return dt.GetDateTimeFormats('D')[3];
             }
             catch (Exception)
             {
@@ -622,7 +622,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('M')[0].ToString();
+                return dt.GetDateTimeFormats('M')[0];
             }
             catch (Exception)
             {
@@ -639,7 +639,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('f')[0].ToString();
+                return dt.GetDateTimeFormats('f')[0];
             }
             catch (Exception)
             {
@@ -656,7 +656,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('g')[0].ToString();
+                return dt.GetDateTimeFormats('g')[0];
             }
             catch (Exception)
             {
@@ -674,7 +674,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('r')[0].ToString();
+                return dt.GetDateTimeFormats('r')[0];
             }
             catch (Exception)
             {
