@@ -757,12 +757,12 @@ namespace DrareTra
                     {
                         // FreePhysicalMemory is in KB. For example, 4194304 KB becomes 4294967296
                         // bytes.
-                        Availablebytes = 1024 * long.Parse(mo["FreePhysicalMemory"].ToString());
+                        Availablebytes = KB_DIV * long.Parse(mo["FreePhysicalMemory"].ToString());
                     }
 
                 }
                 // Bytes to MB. 4294967296 / 1048576 gives 4096.
-                return Availablebytes / 1048576;
+                return Availablebytes / MB_DIV;
             }
             catch (Exception ex)
             {
@@ -817,7 +817,7 @@ namespace DrareTra
                     }
                 }
                 // Bytes to MB, truncated by integer division.
-                return physicalbytes / 1048576;
+                return physicalbytes / MB_DIV;
             }
             catch (Exception ex)
             {
@@ -841,7 +841,7 @@ namespace DrareTra
 
                 // Only the private working set is returned, in MB, and the other two counters are
                 // not read. The instance is found by process name.
-                return Convert.ToInt64(privatepc.NextValue() / (1024 * 1024));
+                return Convert.ToInt64(privatepc.NextValue() / MB_DIV);
             }
             catch
             {
