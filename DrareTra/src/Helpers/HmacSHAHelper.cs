@@ -17,13 +17,13 @@ namespace DrareTra.Helpers
                 byte[] hash = hmac.ComputeHash(buffer);
 
                 // result 
-                StringBuilder sec = new StringBuilder();
+                StringBuilder result = new StringBuilder();
                 foreach (byte i in hash)
                 {
-                    sec.AppendFormat("{0:x2}", i);
+                    result.AppendFormat("{0:x2}", i);
                 }
 
-                return sec.ToString();
+                return result.ToString();
             }
         }
 

@@ -121,7 +121,7 @@ namespace DrareTra.Helpers
                             SecurityControllHelper.AddSecurityControll2Folder(logPath);
                         }
                         var logFile = logPath + logFileName;
-                        var str = string.Format("{0}\t{1}\t: {2}\r\n", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), type, msg);
+                        var entry = string.Format("{0}\t{1}\t: {2}\r\n", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), type, msg);
                         // The response body is only appended when both the URL and the result are
                         // non-blank; otherwise an HttpInfo entry holds only the message.
                         if (type == LogType.HttpInfo && !string.IsNullOrWhiteSpace(httpUrl) && !string.IsNullOrWhiteSpace(httpResult))
@@ -129,9 +129,9 @@ namespace DrareTra.Helpers
                             // Encryption runs inside the lock on the background task, so a slow
                             // parse delays every other queued entry.
                             var logContent = EncrptLogContent(httpUrl, httpResult);
-                            str = string.Format("{0}\t{1}\t: {2}\r\n{3}\r\n", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), type, msg, logContent);
+                            entry = string.Format("{0}\t{1}\t: {2}\r\n{3}\r\n", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), type, msg, logContent);
                         }
-                        var buff = Encoding.UTF8.GetBytes(str);
+                        var buff = Encoding.UTF8.GetBytes(entry);
 
                         // FileShare.ReadWrite lets other readers and writers keep the file open
                         // while an entry is added; within this process the lock above is what

@@ -968,10 +968,10 @@ namespace DrareTra.Net
                             Dictionary<string, object> oDictionary = JsonHelper.JObject2Dictionary(oJsonArray.ElementAt(0));
                             if (oDictionary != null && oDictionary.ContainsKey("et") && !string.IsNullOrEmpty(oDictionary["et"].ToString()))
                             {
-                                JObject oResJsonArray = JObject.Parse(oDictionary["et"].ToString());
-                                if (oResJsonArray.ContainsKey("reqId") && oResJsonArray["reqId"] != null)
+                                JObject oEtObject = JObject.Parse(oDictionary["et"].ToString());
+                                if (oEtObject.ContainsKey("reqId") && oEtObject["reqId"] != null)
                                 {
-                                    _resId = oResJsonArray["reqId"].ToString();
+                                    _resId = oEtObject["reqId"].ToString();
                                 }
                             }
                         }
