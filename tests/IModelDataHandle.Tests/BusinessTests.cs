@@ -139,7 +139,7 @@ namespace IModelDataHandle.Tests
                 Assert.Equal(typeof(S_GetUserRegister), HttpMgr.GetEventObjectType(S_GetUserRegister._ID));
                 Assert.Equal(typeof(S_GetAlarmMessage_Pro), HttpMgr.GetEventObjectType(S_GetAlarmMessage_Pro._ID));
                 Assert.Equal(typeof(NetDataBase), HttpMgr.GetEventObjectType("notBoundAnywhere"));
-                // The answers 013 listens for and casts.
+                // The answers CyveNo listens for and casts.
                 foreach (Type _model in new[] { typeof(S_GetDict), typeof(S_GetTokenByTokenCode), typeof(S_GetDeviceConfig2), typeof(S_GetNetInfo),
                     typeof(S_GetDeviceAbility2), typeof(S_GetAiProRegionDeviceCount), typeof(S_GetAiProRegions), typeof(S_GetAiProRegionDevices),
                     typeof(S_GetAllCityList), typeof(S_GetCusVoiceAndCurVoice), typeof(S_GetCusVoiceUrl), typeof(S_UpdateCurVoice), typeof(S_GetDevicemediaImg),

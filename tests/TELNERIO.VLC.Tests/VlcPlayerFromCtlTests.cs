@@ -107,7 +107,7 @@ namespace TELNERIO.VLC.Tests
                     Assert.True(PlayerFixture.WaitFor(() => engine.mediaGetState() == libvlc_state_t.PAUSED));
                 }
 
-                // As 013 stops a tile: the player's own Stop.
+                // As CyveNo stops a tile: the player's own Stop.
                 ctl.VlcPlayer.Stop();
 
                 Assert.True(PlayerFixture.WaitFor(() => states.Contains(PlayerStateTypeEnum.Stoped), 3000));

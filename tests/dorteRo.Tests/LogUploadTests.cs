@@ -21,7 +21,7 @@ namespace dorteRo.Tests
     /// <summary>
     /// The watchdog's log upload, through the steps of App.getUserInfo / getUserInfoAndUpload that
     /// load without WPF: NetRegister.Init, the login the main program stores (with the client's own
-    /// NetRegister and ErrorReporterHelper, compiled in from 013), and HttpMgr.SendPostByLog
+    /// NetRegister and ErrorReporterHelper, compiled in from CyveNo), and HttpMgr.SendPostByLog
     /// answered by a listener on 127.0.0.1.
     /// </summary>
     public class LogUploadTests

@@ -224,7 +224,7 @@ namespace DrareTra.Enums
         noRecvStream,
         openUrlError,
         startIFrame,
-        // States the CyveNo (013) live and playback views report and test by these names
+        // States the CyveNo live and playback views report and test by these names
         AccessLimited,
         CameraIsDormant,
         CanAddDevice,
@@ -354,7 +354,7 @@ namespace DrareTra.Enums
         UnOpen,
         Unauthorized,
         VideoOutput,
-        // States the CyveNo (013) device managers and video view models report and test by these names
+        // States the CyveNo device managers and video view models report and test by these names
         DecodeMediaError,
         HostDisConnectPlayError,
         MediaEnded,
@@ -378,7 +378,7 @@ namespace DrareTra.Enums
         // The TV wall reports the start of a stream by this name
         PlayStart,
         NotExists1,
-        // The message, IoT and region alarm video windows of CyveNo (013) react to these
+        // The message, IoT and region alarm video windows of CyveNo react to these
         BufferingStart,
         ErrorConnConfrim,
         PlayResume,

@@ -64,7 +64,7 @@ namespace DrareTra.Helpers
         MediaMsg = 22, // 媒体操作消息
         Config = 23, // 配置读取
         Banned = 24, // 禁用
-        // CyveNo (013) writes these names too
+        // CyveNo writes these names too
         Information = 51,
         Web = 52,
         DEFAULT = 25, // 默认
@@ -75,7 +75,7 @@ namespace DrareTra.Helpers
         HANDLE_API = 30, // 接口处理
         HANDLE_TREE = 31, // 设备树处理
         Preview_RealTimePlay = 32, // 实时预览
-        // CyveNo (013) views write these names too
+        // CyveNo views write these names too
         Exception = 33, // 异常
         FATAL = 34, // 致命错误
         Infomation = 53,
@@ -85,7 +85,7 @@ namespace DrareTra.Helpers
         error = 54,
         unkown = 38, // 未知
         warn = 55,
-        // CyveNo (013) decoder/push/root files write these names too
+        // CyveNo decoder/push/root files write these names too
         Ex = 39, // 扩展/初始化记录
         All = 40, // 全部
         WatchWall = 41, // 电视墙(解码器)操作
@@ -95,7 +95,7 @@ namespace DrareTra.Helpers
         用户操作 = 56,
         错误日志 = 57,
         网络日志 = 58,
-        // CyveNo (013) message, radio and AI views write these names too
+        // CyveNo message, radio and AI views write these names too
         CHECK = 59,
         DeBug = 60,
         FatalError = 61,
