@@ -246,27 +246,27 @@ namespace CyveNo.Views
         private double _subLabelExpandHeight;
         private void FrameworkElement_OnSizeChanged(object sender, SizeChangedEventArgs e)
         {
-            var element6 = sender as WrapPanel;
-            if (null != element6)
+            var menuPanel = sender as WrapPanel;
+            if (null != menuPanel)
             {
                 // Detached before Height is changed, since setting Height raises SizeChanged
                 // again; the collapse check runs only for the first layout.
-                element6.SizeChanged -= FrameworkElement_OnSizeChanged;
+                menuPanel.SizeChanged -= FrameworkElement_OnSizeChanged;
                 Console.WriteLine();
                 // A panel taller than one 30 px row is clipped to 30 and its full height kept for
                 // the expand check box, e.g. a 95 px panel shows 30 px and goes back to 95 when
                 // checked.
-                if (element6.ActualHeight > 30)
+                if (menuPanel.ActualHeight > 30)
                 {
-                    _menuExpandHeight = element6.ActualHeight;
-                    element6.Height = 30;
+                    _menuExpandHeight = menuPanel.ActualHeight;
+                    menuPanel.Height = 30;
                     //添加展开菜单按钮
-                    var elementMenuExpandCheckBox = ControlsSearchHelper.GetChildObject<CheckBox>(element6.Parent, "menuExpandCheckBox");
+                    var elementMenuExpandCheckBox = ControlsSearchHelper.GetChildObject<CheckBox>(menuPanel.Parent, "menuExpandCheckBox");
                     elementMenuExpandCheckBox.Visibility = Visibility.Visible;
                     // The handlers capture this panel and the height measured at first layout;
                     // later growth of the panel is not picked up.
-                    elementMenuExpandCheckBox.Unchecked += (s, args) => { element6.Height = 30; };
-                    elementMenuExpandCheckBox.Checked += (s, args) => { element6.Height = _menuExpandHeight; };
+                    elementMenuExpandCheckBox.Unchecked += (s, args) => { menuPanel.Height = 30; };
+                    elementMenuExpandCheckBox.Checked += (s, args) => { menuPanel.Height = _menuExpandHeight; };
                     // Set after the handlers are attached, so the check box starts in the
                     // collapsed state that matches Height = 30.
                     elementMenuExpandCheckBox.IsChecked = false;
@@ -276,21 +276,21 @@ namespace CyveNo.Views
 
         private void LablesFrameworkElement_OnSizeChanged(object sender, SizeChangedEventArgs e)
         {
-            var Desc = sender as WrapPanel;
-            if (null != Desc)
+            var labelPanel = sender as WrapPanel;
+            if (null != labelPanel)
             {
-                Desc.SizeChanged -= LablesFrameworkElement_OnSizeChanged;
+                labelPanel.SizeChanged -= LablesFrameworkElement_OnSizeChanged;
                 Console.WriteLine();
-                if (Desc.ActualHeight > 30)
+                if (labelPanel.ActualHeight > 30)
                 {
                     // The stored height is read back when labelExpandCheckBox is checked.
-                    _labelExpandHeight = Desc.ActualHeight;
-                    Desc.Height = 30;
+                    _labelExpandHeight = labelPanel.ActualHeight;
+                    labelPanel.Height = 30;
                     //添加分类标签展开菜单按钮
-                    var elementLabelExpandCheckBox = ControlsSearchHelper.GetChildObject<CheckBox>(Desc.Parent, "labelExpandCheckBox");
+                    var elementLabelExpandCheckBox = ControlsSearchHelper.GetChildObject<CheckBox>(labelPanel.Parent, "labelExpandCheckBox");
                     elementLabelExpandCheckBox.Visibility = Visibility.Visible;
-                    elementLabelExpandCheckBox.Unchecked += (s, args) => { Desc.Height = 30; };
-                    elementLabelExpandCheckBox.Checked += (s, args) => { Desc.Height = _labelExpandHeight; };
+                    elementLabelExpandCheckBox.Unchecked += (s, args) => { labelPanel.Height = 30; };
+                    elementLabelExpandCheckBox.Checked += (s, args) => { labelPanel.Height = _labelExpandHeight; };
                     elementLabelExpandCheckBox.IsChecked = false;
                 }
             }
@@ -298,21 +298,21 @@ namespace CyveNo.Views
 
         private void subLablesFrameworkElement_OnSizeChanged(object sender, SizeChangedEventArgs e)
         {
-            var Desc = sender as WrapPanel;
-            if (null != Desc)
+            var labelPanel = sender as WrapPanel;
+            if (null != labelPanel)
             {
-                Desc.SizeChanged -= subLablesFrameworkElement_OnSizeChanged;
+                labelPanel.SizeChanged -= subLablesFrameworkElement_OnSizeChanged;
                 Console.WriteLine();
-                if (Desc.ActualHeight > 30)
+                if (labelPanel.ActualHeight > 30)
                 {
                     // The stored height is read back when sublabelExpandCheckBox is checked.
-                    _subLabelExpandHeight = Desc.ActualHeight;
-                    Desc.Height = 30;
+                    _subLabelExpandHeight = labelPanel.ActualHeight;
+                    labelPanel.Height = 30;
                     //添加分类标签展开菜单按钮
-                    var elementLabelExpandCheckBox = ControlsSearchHelper.GetChildObject<CheckBox>(Desc.Parent, "sublabelExpandCheckBox");
+                    var elementLabelExpandCheckBox = ControlsSearchHelper.GetChildObject<CheckBox>(labelPanel.Parent, "sublabelExpandCheckBox");
                     elementLabelExpandCheckBox.Visibility = Visibility.Visible;
-                    elementLabelExpandCheckBox.Unchecked += (s, args) => { Desc.Height = 30; };
-                    elementLabelExpandCheckBox.Checked += (s, args) => { Desc.Height = _subLabelExpandHeight; };
+                    elementLabelExpandCheckBox.Unchecked += (s, args) => { labelPanel.Height = 30; };
+                    elementLabelExpandCheckBox.Checked += (s, args) => { labelPanel.Height = _subLabelExpandHeight; };
                     elementLabelExpandCheckBox.IsChecked = false;
                 }
             }
