@@ -75,13 +75,13 @@ namespace CyveNo.Views
             if (e.PropertyName == "SelectedTab")
             {
                 var commonBase = (((RalleRel)Application.Current.MainWindow).DataContext as MainWindowVM)?.CommonBase;
-                var sender1 = sender as CommonBase;
+                var senderBase = sender as CommonBase;
                 // A change raised by another CommonBase is copied onto the main window's one and
                 // the handler returns; that assignment raises SelectedTab again, and the second
                 // pass does the real work.
-                if(sender1 != null && sender1.SelectedTab != commonBase.SelectedTab)
+                if(senderBase != null && senderBase.SelectedTab != commonBase.SelectedTab)
                 {
-                    commonBase.SelectedTab = sender1.SelectedTab;
+                    commonBase.SelectedTab = senderBase.SelectedTab;
                     return;
                 }
                 if(commonBase.SelectedTab == 3)
@@ -109,10 +109,10 @@ namespace CyveNo.Views
                 var value = SaveDataPlayDevice.g_playBackDevice;
                 if (!string.IsNullOrEmpty(value))
                 {
-                    var re = new string[] { "1", value };
+                    var playingArgs = new string[] { "1", value };
 
-                    EventMgr.TriggerEvent(EventId.NotifyMyGroupDevicePlaying, re);
-                    EventMgr.TriggerEvent(EventId.NotifyDeviceTreeDevicePlaying, re);
+                    EventMgr.TriggerEvent(EventId.NotifyMyGroupDevicePlaying, playingArgs);
+                    EventMgr.TriggerEvent(EventId.NotifyDeviceTreeDevicePlaying, playingArgs);
                 }
             }
         }
