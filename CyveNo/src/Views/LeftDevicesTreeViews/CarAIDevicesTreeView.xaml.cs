@@ -133,11 +133,11 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                         contextMenu.Height = 78;
                         break;
                     case 3:
-                        MenuItem keyb6_1 = CyveNo.Function.UIHelper.CreateMenuItem("刷新组织树", this.VM.RefreshTreeView);
-                        MenuItem mm3_1 = CyveNo.Function.UIHelper.CreateMenuItem("获取设备信息", this.VM.DeviceDetail);
+                        MenuItem mm3_1 = CyveNo.Function.UIHelper.CreateMenuItem("刷新组织树", this.VM.RefreshTreeView);
+                        MenuItem mm3_2 = CyveNo.Function.UIHelper.CreateMenuItem("获取设备信息", this.VM.DeviceDetail);
 
-                        contextMenu.Items.Add(keyb6_1);
                         contextMenu.Items.Add(mm3_1);
+                        contextMenu.Items.Add(mm3_2);
                         contextMenu.Height = 78;
                         break;
 

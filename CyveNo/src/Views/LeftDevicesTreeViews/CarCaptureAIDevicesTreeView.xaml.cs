@@ -189,9 +189,9 @@ namespace CyveNo.Views.LeftDevicesTreeViews
         public void LocateTo(CameraItemVM itemVM)
         {
             //1、获取当前控件下所有游览树子项的  TreeViewItem 集合
-            List<TreeViewItem> girds = this.GetVisualChildCollection<TreeViewItem>();
+            List<TreeViewItem> treeViewItems = this.GetVisualChildCollection<TreeViewItem>();
             //2、筛选出是 StackControl对应的终点  TreeViewItem 对象
-            foreach (var rootItem in girds)
+            foreach (var rootItem in treeViewItems)
             {
                 //3、递归方式查找 与  StackControl 绑定的游览树子项
                 System.Windows.FrameworkElement ViewItem = this.GetViewItem(rootItem, itemVM);

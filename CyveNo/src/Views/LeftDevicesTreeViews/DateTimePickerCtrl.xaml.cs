@@ -68,17 +68,17 @@ namespace CyveNo.Views.LeftDevicesTreeViews
 
         private void Grid_MouseLeave(object sender, MouseEventArgs e)
         {
-            Point pp = e.GetPosition(grEndTime);
-            Console.WriteLine(pp.X.ToString() + "+" + pp.Y.ToString());
+            Point position = e.GetPosition(grEndTime);
+            Console.WriteLine(position.X.ToString() + "+" + position.Y.ToString());
             
             // The popup stays open only when the pointer leaves across the top edge with X between
             // 0 and 85. Leaving at (90, -2) or (40, 5) closes it; leaving at (40, -2) keeps it
             // open.
-            if (pp.X < 0|| pp.X > 85 )
+            if (position.X < 0|| position.X > 85 )
             {
                 endTime_Popup.IsOpen = false;
             }
-            if (pp.Y > 0)
+            if (position.Y > 0)
             {
                 endTime_Popup.IsOpen = false;
             }
