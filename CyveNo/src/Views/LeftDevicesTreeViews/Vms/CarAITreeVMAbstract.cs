@@ -209,10 +209,10 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
         {
             if (pArg == null)
                 return;
-            var tmp = pArg as object[];
-            NetData.CloudEyes.S_GetCarSwitch stateResponData = tmp[0] as NetData.CloudEyes.S_GetCarSwitch;
-            var devID = tmp[1];
-            var type = tmp[2] as string;
+            var args = pArg as object[];
+            NetData.CloudEyes.S_GetCarSwitch stateResponData = args[0] as NetData.CloudEyes.S_GetCarSwitch;
+            var devID = args[1];
+            var type = args[2] as string;
             var status = stateResponData.status;
             if (type == "treeEvent")
             {

@@ -193,13 +193,13 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 
             AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("天翼云播新增分组", () =>
             {
-                AddGroupCtrl ag = new AddGroupCtrl(AddGroupModel.SourceWindows.天翼云播)
+                AddGroupCtrl addGroupCtrl = new AddGroupCtrl(AddGroupModel.SourceWindows.天翼云播)
                 {
                     Width = 580,
                     Height = 260,
                     WindowStartupLocation = WindowStartupLocation.CenterScreen
                 };
-                ag.ShowDialog();
+                addGroupCtrl.ShowDialog();
             });
         }
 
@@ -228,13 +228,13 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 
             AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("天翼云播更新分组", () =>
             {
-                UpdateGroupCtrl ac = new UpdateGroupCtrl(treeObj.DisplayName, treeObj.id, AddGroupModel.SourceWindows.天翼云播)
+                UpdateGroupCtrl updateGroupCtrl = new UpdateGroupCtrl(treeObj.DisplayName, treeObj.id, AddGroupModel.SourceWindows.天翼云播)
                 {
                     Width = 520,
                     Height = 260,
                     WindowStartupLocation = WindowStartupLocation.CenterScreen
                 };
-                ac.ShowDialog();
+                updateGroupCtrl.ShowDialog();
             });
         }
 
@@ -255,13 +255,13 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                 return;
             }          
 
-            AddDeviceCtrl ac = new AddDeviceCtrl(tempDatas.id)
+            AddDeviceCtrl addDeviceCtrl = new AddDeviceCtrl(tempDatas.id)
             {
                 Width = 800,
                 Height = 480,
                 WindowStartupLocation = WindowStartupLocation.CenterScreen
             };
-            ac.ShowDialog();
+            addDeviceCtrl.ShowDialog();
         }
 
         #region 分组删除
