@@ -105,10 +105,10 @@ namespace CyveNo.Views.DecodingOnWall
                     return;
                 }
                 EventMgr.RemoveListener(UpperWallConsume._ID, CallBackUpperWallConsume);
-                UpperWallConsume res1 = pArgs as UpperWallConsume;
+                UpperWallConsume reply = pArgs as UpperWallConsume;
                 // The reply is cached under the message ID, and the poller removes it with
                 // PopCache, so the next request starts from an empty slot.
-                CodingHelper.SetCache(UpperWallConsume._ID, res1);
+                CodingHelper.SetCache(UpperWallConsume._ID, reply);
             }
             catch (Exception)
             {
@@ -122,8 +122,8 @@ namespace CyveNo.Views.DecodingOnWall
                 return;
             }
             EventMgr.RemoveListener(S_SetLayoutInfo._ID, CallBackSetLayoutInfo);
-            S_SetLayoutInfo res1 = pArgs as S_SetLayoutInfo;
-            CodingHelper.SetCache(S_SetLayoutInfo._ID, res1);
+            S_SetLayoutInfo reply = pArgs as S_SetLayoutInfo;
+            CodingHelper.SetCache(S_SetLayoutInfo._ID, reply);
         }
 
         public Task<OrderNum> GetOrderNum()

@@ -712,13 +712,13 @@ namespace CyveNo.Views.IOT
                             // The parent is recomputed from its children's actual states. No
                             // checked child means unchecked. Some, but not all, while the parent
                             // is checked means partly checked.
-                            int bInClickedList = cItem.Children.Where(t => t.IsChecked).Count();
+                            int checkedChildCount = cItem.Children.Where(t => t.IsChecked).Count();
 
-                            if (bInClickedList < 1)
+                            if (checkedChildCount < 1)
                             {
                                 cItem.IsChecked = false;
                             }
-                            else if (bInClickedList < cItem.Children.Count && cItem.IsChecked)
+                            else if (checkedChildCount < cItem.Children.Count && cItem.IsChecked)
                             {
                                 cItem.IsChildMultCheck = true;
                             }
@@ -741,8 +741,8 @@ namespace CyveNo.Views.IOT
                 if (deviceModelList.ContainsKey("jiankongRoot"))
                 {
                     //添加监控区域根节点
-                    OrganizationDeviceItem tmodel1 = deviceModelList["jiankongRoot"];
-                    CameraItemVM chiItem = CyveNo.Function.TreeDataManager.Instance().CreatRegionNode(tmodel1, false, TreeViewArea.AddDeviceToLeftCascadeList);
+                    OrganizationDeviceItem rootModel = deviceModelList["jiankongRoot"];
+                    CameraItemVM chiItem = CyveNo.Function.TreeDataManager.Instance().CreatRegionNode(rootModel, false, TreeViewArea.AddDeviceToLeftCascadeList);
                     chiItem.IsCheckBoxEnable = false;
                     chiItem.IsExpand = false;
                     CascadeListCameraList.Add(chiItem);
@@ -1170,14 +1170,14 @@ namespace CyveNo.Views.IOT
                             }
                             // The final state follows the children: none checked means unchecked;
                             // fewer than all while checked means partly checked.
-                            int bInClickedList = cItem.Children.Where(t => t.IsChecked).Count();//该分组子节点的选中数
+                            int checkedChildCount = cItem.Children.Where(t => t.IsChecked).Count();//该分组子节点的选中数
 
 
-                            if (bInClickedList < 1)
+                            if (checkedChildCount < 1)
                             {
                                 cItem.IsChecked = false;
                             }
-                            else if (bInClickedList < cItem.Children.Count && cItem.IsChecked)//子节点选中数小于所属分组的设备总数  且分组为选中状态 则设置所属分组为子节点多选中
+                            else if (checkedChildCount < cItem.Children.Count && cItem.IsChecked)//子节点选中数小于所属分组的设备总数  且分组为选中状态 则设置所属分组为子节点多选中
                             {
                                 cItem.IsChildMultCheck = true;
                             }
