@@ -194,7 +194,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                         CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(value, false, TreeViewArea.MainWindowLeft);
                         // The ability type is taken from the server data rather than fixed at 3,
                         // so nodes can carry other types.
-                        cItem.aiAbilityType = (int)value.aiAbilityType;
+                        cItem.aiAbilityType = value.aiAbilityType;
                         tempCameraItemCollection.Add(cItem);
                     }
                     // Assigned once, so the view is notified a single time. Unlike the type 6
@@ -227,7 +227,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                     {
                         OrganizationDeviceItem temporganizationDeviceItem = item.Value;
                         CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(temporganizationDeviceItem, false, TreeViewArea.MainWindowLeft);
-                        cItem.aiAbilityType = (int)temporganizationDeviceItem.aiAbilityType;
+                        cItem.aiAbilityType = temporganizationDeviceItem.aiAbilityType;
                         CameraItemCollection = DeviceTreeFunction.BindReginWithGroupDataList(CameraItemCollection, cItem);
                     }
                 }
