@@ -212,13 +212,13 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                     {
                         OrganizationDeviceItem value = item.Value;
                         CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(value, false, TreeViewArea.MainWindowLeft);
-                        cItem.aiAbilityType = 6;
+                        cItem.aiAbilityType = (int)DATA.NetModel.Types.AIAbilityType.CarRecognize;
                         tempCameraItemCollection.Add(cItem);
                     }
                     CameraItemCollection = tempCameraItemCollection;
                     // Statistics are requested only after the new collection has been assigned,
                     // because they are attached to the nodes in it.
-                    TreeDataManager.Instance().getRegionWithStatisticList(CameraItemCollection, 6);
+                    TreeDataManager.Instance().getRegionWithStatisticList(CameraItemCollection, (int)DATA.NetModel.Types.AIAbilityType.CarRecognize);
                 }
 
             });
@@ -251,7 +251,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                     {
                         OrganizationDeviceItem temporganizationDeviceItem = item.Value;
                         CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(temporganizationDeviceItem, false, TreeViewArea.MainWindowLeft);
-                        cItem.aiAbilityType = 6;
+                        cItem.aiAbilityType = (int)DATA.NetModel.Types.AIAbilityType.CarRecognize;
                         // BindReginWithGroupDataList returns the collection to keep, and it is
                         // reassigned on every child.
                         CameraItemCollection = DeviceTreeFunction.BindReginWithGroupDataList(CameraItemCollection, cItem);
@@ -351,7 +351,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                     {
                         OrganizationDeviceItem value = item.Value;
                         CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(value, false, TreeViewArea.MainWindowLeft);
-                        cItem.aiAbilityType = 6;
+                        cItem.aiAbilityType = (int)DATA.NetModel.Types.AIAbilityType.CarRecognize;
                         // A region whose id is already in the list is not added again, but its
                         // children are still processed.
                         if (CameraItemCollection.Where(t => t.id == cItem.id).ToList().Count == 0)
