@@ -1405,7 +1405,6 @@ namespace CyveNo.Views.IOT
                 IsLoadedData = true;
                 return;
             }
-            List<CameraItemVM> newDataList1 = new List<CameraItemVM>();
             addDevice(GroupData, "NoGroupId");
         }
 

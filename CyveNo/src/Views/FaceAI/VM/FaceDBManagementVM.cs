@@ -464,8 +464,7 @@ namespace CyveNo.Views.FaceAI.VM
                                     {
                                         // A failed download returns null, so the continuation only
                                         // logs it and never throws.
-                                        var res = HttpMgr.GetImageFromResponse(item.imageUrl);
-                                        return res;
+                                        return HttpMgr.GetImageFromResponse(item.imageUrl);
                                     }
                                     catch
                                     {
