@@ -358,8 +358,8 @@ namespace CyveNo.Views
                         return null;
                     }
 
-                    var json1 = new { identify =decoderItem.deviceNumber };
-                    var jsonData = JsonConvert.SerializeObject(json1);
+                    var body = new { identify =decoderItem.deviceNumber };
+                    var jsonData = JsonConvert.SerializeObject(body);
 
                     // The timeout of 2000000 ms is about 33 minutes (2,000,000 / 60,000), so the
                     // returned task can stay pending that long.
@@ -535,8 +535,8 @@ namespace CyveNo.Views
                     {
                         return;
                     }
-                    var json1 = new { identify = deviceFormItem.DecoderItem.deviceNumber, output = deviceFormItem.channel, squareNum = squareNum, error = code, message = msg, deviceCode = deviceCode, deviceName = deviceName };
-                    Request(connecter, "Projector/PlayerControl/UpdateStatus", json1);
+                    var body = new { identify = deviceFormItem.DecoderItem.deviceNumber, output = deviceFormItem.channel, squareNum = squareNum, error = code, message = msg, deviceCode = deviceCode, deviceName = deviceName };
+                    Request(connecter, "Projector/PlayerControl/UpdateStatus", body);
                 }
                 catch (Exception ex)
                 {

@@ -190,11 +190,11 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                             #region 
                             // Each group becomes a submenu item whose header is the group name.
                             // All of them share VM.AddToGroup.
-                            var r = GroupDataMgr.GetAllMyGroupDataList();
-                            double maxWidth = DeviceTreeFunction.GetMaxStringLong(r.Values.Select(t => t.groupName).ToList()) * 7.5 + 16;
-                            foreach (var item1 in r)
+                            var myGroups = GroupDataMgr.GetAllMyGroupDataList();
+                            double maxWidth = DeviceTreeFunction.GetMaxStringLong(myGroups.Values.Select(t => t.groupName).ToList()) * 7.5 + 16;
+                            foreach (var group in myGroups)
                             {
-                                var myGroupsSubMenuItem = UIHelper.CreateMenuItem(item1.Value.groupName, VM.AddToGroup);
+                                var myGroupsSubMenuItem = UIHelper.CreateMenuItem(group.Value.groupName, VM.AddToGroup);
                                 menuItem.Items.Add(myGroupsSubMenuItem);
                             }
 #endregion
@@ -227,15 +227,15 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 #region 新增
                 // The add-group dialog opens only when the user has no groups yet, or the list is
                 // null. Otherwise the submenu of existing groups handles the choice.
-                var r = GroupDataMgr.GetAllMyGroupDataList();
-                if (r != null && r.Count > 0)
+                var myGroups = GroupDataMgr.GetAllMyGroupDataList();
+                if (myGroups != null && myGroups.Count > 0)
                 {
                     return;
                 }
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("添加分组弹窗", () =>
                 {
-                    var _OrgReportWindow = new AddGroupCtrl() { Width = 580, Height = 260, WindowStartupLocation = WindowStartupLocation.CenterScreen };
-                    _OrgReportWindow.ShowDialog();
+                    var addGroupCtrl = new AddGroupCtrl() { Width = 580, Height = 260, WindowStartupLocation = WindowStartupLocation.CenterScreen };
+                    addGroupCtrl.ShowDialog();
                 });
                 #endregion
             }
