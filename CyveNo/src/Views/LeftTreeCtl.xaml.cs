@@ -135,8 +135,8 @@ namespace CyveNo.Views
             CascadeListViewPage.VM.PropertyChanged += VM_PropertyChanged;
             DevicesGroupViewPage.VM.PropertyChanged += VM_PropertyChanged;
 
-            var mybase = (((RalleRel)Application.Current.MainWindow).DataContext as MainWindowVM)?.CommonBase;
-            mybase.PropertyChanged += Mybase_PropertyChanged;
+            var commonBase = (((RalleRel)Application.Current.MainWindow).DataContext as MainWindowVM)?.CommonBase;
+            commonBase.PropertyChanged += Mybase_PropertyChanged;
         }
 
         /// <summary>
@@ -389,10 +389,10 @@ namespace CyveNo.Views
             DevicesGroupViewPage.VM.PropertyChanged -= VM_PropertyChanged;
 
             // Unlike AddListener, a missing window or view model is tolerated here.
-            var mybase = (((RalleRel)Application.Current.MainWindow)?.DataContext as MainWindowVM)?.CommonBase;
-            if (mybase != null)
+            var commonBase = (((RalleRel)Application.Current.MainWindow)?.DataContext as MainWindowVM)?.CommonBase;
+            if (commonBase != null)
             {
-                mybase.PropertyChanged -= Mybase_PropertyChanged;
+                commonBase.PropertyChanged -= Mybase_PropertyChanged;
             }
 
         }
