@@ -217,11 +217,11 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             // cloned, so edits in the dialog do not touch the tree node.
             if (group.TreeNodeType == 3)    //3.分组设备图标需要修改
             {
-                foreach (var temp in this.CameraItemCollection)
+                foreach (var groupNode in this.CameraItemCollection)
                 {
-                    if (temp.Children.Contains(group))
+                    if (groupNode.Children.Contains(group))
                     {
-                        treeObj = temp.Clone() as CameraItemVM;
+                        treeObj = groupNode.Clone() as CameraItemVM;
                     }
                 }
             } 
@@ -947,15 +947,13 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                 // One move request is sent per group that has ticked devices. The group id goes in
                 // delGroupId and the devices go as a JSON array of code and name, for example two
                 // ticked devices give one request with a two-element array.
-                foreach (var temp in m_CheckedDic.Keys)
+                foreach (var groupId in m_CheckedDic.Keys)
                 {
-                    var key = temp;
-
-                    if (m_CheckedDic[temp].Count(t => t.treeViewType == (int)CheckBoxTreeViewType.Type_List3) > 0)
+                    if (m_CheckedDic[groupId].Count(t => t.treeViewType == (int)CheckBoxTreeViewType.Type_List3) > 0)
                     {
                         var moveDevices = new List<DeviceInfoWithoutOnlineStatus>();
 
-                        foreach (var checkItem in m_CheckedDic[temp].Where(t => t.treeViewType == (int)CheckBoxTreeViewType.Type_List3))
+                        foreach (var checkItem in m_CheckedDic[groupId].Where(t => t.treeViewType == (int)CheckBoxTreeViewType.Type_List3))
                         {
                             var deviceCode = checkItem.id;
                             var deviceName = checkItem.name;
@@ -971,7 +969,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                         var movedData = JsonConvert.SerializeObject(moveDevices);
 
                         var moveDataDic = new Dictionary<string, string>();
-                        moveDataDic.Add("delGroupId", key);                        
+                        moveDataDic.Add("delGroupId", groupId);                        
                         moveDataDic.Add("delDeviceCodesJson", movedData);
 
                         HttpMgr.SendPost(S_MoveGroupDeviceInfo._ID, S_MoveGroupDeviceInfo._URL, moveDataDic);
@@ -987,8 +985,8 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                 {
                     if (item.Value.Where(t => t.treeViewType != (int)CheckBoxTreeViewType.Type_List3).Count() >= 1)
                     {
-                        var temp = item.Value.Where(t => t.treeViewType != (int)CheckBoxTreeViewType.Type_List3).FirstOrDefault();
-                        targetGroupIds.Add(temp.id);
+                        var groupEntry = item.Value.Where(t => t.treeViewType != (int)CheckBoxTreeViewType.Type_List3).FirstOrDefault();
+                        targetGroupIds.Add(groupEntry.id);
                     }
                 }
 
