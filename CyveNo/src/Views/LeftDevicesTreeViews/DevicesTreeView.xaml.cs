@@ -256,14 +256,14 @@ namespace CyveNo.Views.LeftDevicesTreeViews
             // ListVMAbstract.IsRequestBringIntoView is set.
             foreach (var item in this.GetVisualChildCollection<TreeViewItem>())
             {
-                var v = GetViewItem(item, itemVM);
-                if (null != v)
+                var viewItem = GetViewItem(item, itemVM);
+                if (null != viewItem)
                 {
-                    if (null == v)
+                    if (null == viewItem)
                     {
                         return;
                     }
-                    v.BringIntoView();
+                    viewItem.BringIntoView();
                     return;
                 }
             }

@@ -88,7 +88,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
         {
             try
             {
-                var sp = TreeViewReginWithGroup;
+                var treeView = TreeViewReginWithGroup;
 
                 var vm = this.VM.SelectItem;
                 int treeNodeType = 0;
@@ -119,7 +119,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
 
                 // The menu is set on the TreeView, not on the item. Both the item's right press
                 // and the tree's right release rebuild it, so it matches the item just selected.
-                sp.ContextMenu = cm;
+                treeView.ContextMenu = cm;
 
             }
             catch (Exception ex)
