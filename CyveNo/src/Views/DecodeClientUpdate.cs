@@ -36,10 +36,10 @@ namespace CyveNo.Views
         {
             if (pArgs == null)
                 return;
-            S_JudgeOnline des = pArgs as S_JudgeOnline;
+            S_JudgeOnline reply = pArgs as S_JudgeOnline;
             // If the reply is not an S_JudgeOnline, null is cached, so the polling loop runs until
             // it times out.
-            CodingHelper.SetCache(_cacheUrlKey, des);
+            CodingHelper.SetCache(_cacheUrlKey, reply);
         }
 
         private static String _cacheUrlKey

@@ -202,8 +202,8 @@ namespace CyveNo.Views
                 return;
             }
 
-            var callBckobj = pArr[2] as FaceAIarmDetailWindow;
-            if (callBckobj != this)
+            var requester = pArr[2] as FaceAIarmDetailWindow;
+            if (requester != this)
             {
                 return;
             }
@@ -240,8 +240,8 @@ namespace CyveNo.Views
 
             // Every open detail window listens on this ID, so only the window that sent the
             // request acts on the reply.
-            var callBckobj = pArr[3] as FaceAIarmDetailWindow;
-            if (callBckobj != this)
+            var requester = pArr[3] as FaceAIarmDetailWindow;
+            if (requester != this)
             {
                 return;
             }

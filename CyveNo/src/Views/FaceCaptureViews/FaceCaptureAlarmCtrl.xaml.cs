@@ -67,8 +67,8 @@ namespace CyveNo.Views.FaceCaptureViews
 
             // The clicked border's DataContext is the alarm item; the detail window is modal,
             // blocking this control until closed.
-            FaceCaptureDetailWindow wind = new FaceCaptureDetailWindow((sender as Border).DataContext as FaceCaptureAlarmDetailModel);
-            wind.ShowDialog();
+            FaceCaptureDetailWindow detailWindow = new FaceCaptureDetailWindow((sender as Border).DataContext as FaceCaptureAlarmDetailModel);
+            detailWindow.ShowDialog();
         }
 
         #region 事件

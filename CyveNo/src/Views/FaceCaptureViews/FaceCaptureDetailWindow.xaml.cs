@@ -54,8 +54,8 @@ namespace CyveNo.Views.FaceCaptureViews
         private void AddBtn_Click(object sender, RoutedEventArgs e)
         {
             // Passes the displayed capture image, which the add window encodes and uploads.
-            FaceCaptureAddToFaceDBWindow faceAddown = new FaceCaptureAddToFaceDBWindow(ImgCatchPatImage.Source);
-            if (faceAddown.ShowDialog() == true)
+            FaceCaptureAddToFaceDBWindow addToFaceDBWindow = new FaceCaptureAddToFaceDBWindow(ImgCatchPatImage.Source);
+            if (addToFaceDBWindow.ShowDialog() == true)
             {
                 (this.AddBtn as Button).Content = "已添加到人脸库中";
                 (this.AddBtn as Button).IsEnabled = false;

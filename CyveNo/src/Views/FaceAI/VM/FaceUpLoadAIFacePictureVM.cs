@@ -254,17 +254,17 @@ namespace CyveNo.Views.FaceAI.VM
                                 // as unchanged in DataCheck.
                                 IconSource = m_imageSource = BitmapFrame.Create(ms, BitmapCreateOptions.None, BitmapCacheOption.Default);
                             }
-                            catch (NotSupportedException s)
+                            catch (NotSupportedException ex)
                             {
-                                LogHelper.WriteLog("设置上传人脸窗口的人脸图片失败：" + s.Message);
+                                LogHelper.WriteLog("设置上传人脸窗口的人脸图片失败：" + ex.Message);
                             }
                         });
                     }
                 });
             }
-            catch (Exception s)
+            catch (Exception ex)
             {
-                LogHelper.WriteLog("加载人脸库详情图片失败：" + s.ToString());
+                LogHelper.WriteLog("加载人脸库详情图片失败：" + ex.ToString());
             }
         }
 

@@ -322,8 +322,8 @@ namespace CyveNo.Views.GroupCallPage.Add
                     }
                     //每3个小时重登一次
                     var dtLoTime = DateTime.Now;
-                    var aa = dtLoTime - CyveNo.SaveData.SaveSDKConfig._LoginTime;
-                    if (aa.TotalHours > 3)
+                    var sinceLogin = dtLoTime - CyveNo.SaveData.SaveSDKConfig._LoginTime;
+                    if (sinceLogin.TotalHours > 3)
                     {
                         CyveNo.SaveData.SaveSDKConfig._isLoginP2P = false;
                         CyveNo.Net.NetDataSDKLogic.P2PCodeLogin();
