@@ -57,8 +57,8 @@ namespace CyveNo.Views.FaceCaptureViews
             FaceCaptureAddToFaceDBWindow addToFaceDBWindow = new FaceCaptureAddToFaceDBWindow(ImgCatchPatImage.Source);
             if (addToFaceDBWindow.ShowDialog() == true)
             {
-                (this.AddBtn as Button).Content = "已添加到人脸库中";
-                (this.AddBtn as Button).IsEnabled = false;
+                this.AddBtn.Content = "已添加到人脸库中";
+                this.AddBtn.IsEnabled = false;
             }
             // Details are refreshed whether or not the face was added, including after a cancel.
             VM.RefleshDetailsCmd.Execute(null);
