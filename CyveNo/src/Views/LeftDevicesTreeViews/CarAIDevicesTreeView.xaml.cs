@@ -114,7 +114,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 var selectTab = this.VM.MyBase.SelectedTab;
                 switch (type)
                 {
-                    case 1:
+                    case (int)DeviceTreeType.RootNode:
                         MenuItem mm1_2 = CyveNo.Function.UIHelper.CreateMenuItem("刷新组织树", this.VM.RefreshTreeView);
                         MenuItem mm1_3 = CyveNo.Function.UIHelper.CreateMenuItem("刷新当前节点", this.VM.RefreshCurrentNode);
 
@@ -124,7 +124,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                         // The menu height is fixed by item count, 78 for two items and 40 for one.
                         contextMenu.Height = 78;
                         break;
-                    case 2:
+                    case (int)DeviceTreeType.ChildNode:
                         MenuItem mm2_1 = CyveNo.Function.UIHelper.CreateMenuItem("刷新组织树", this.VM.RefreshTreeView);
                         MenuItem mm2_2 = CyveNo.Function.UIHelper.CreateMenuItem("刷新当前节点", this.VM.RefreshCurrentNode);
 
@@ -132,7 +132,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                         contextMenu.Items.Add(mm2_2);
                         contextMenu.Height = 78;
                         break;
-                    case 3:
+                    case (int)DeviceTreeType.LeafNode:
                         MenuItem mm3_1 = CyveNo.Function.UIHelper.CreateMenuItem("刷新组织树", this.VM.RefreshTreeView);
                         MenuItem mm3_2 = CyveNo.Function.UIHelper.CreateMenuItem("获取设备信息", this.VM.DeviceDetail);
 

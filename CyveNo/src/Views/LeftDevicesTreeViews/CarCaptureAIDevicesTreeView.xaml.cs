@@ -119,18 +119,18 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 var vm = this.VM.MyBase.SelectedTab;
                 switch (nodeType)
                 {
-                    case 1: //区域
+                    case (int)DeviceTreeType.RootNode: //区域
                         treeMenu.Items.Add(UIHelper.CreateMenuItem("刷新组织树", VM.RefreshTreeView));
                         treeMenu.Items.Add(UIHelper.CreateMenuItem("刷新当前节点", VM.RefreshCurrentNode));
                         // Two entries give 78; a single blank-area entry gives 40.
                         treeMenu.Height = 78;
                         break;
-                    case 2: //区域
+                    case (int)DeviceTreeType.ChildNode: //区域
                         treeMenu.Items.Add(UIHelper.CreateMenuItem("刷新组织树", VM.RefreshTreeView));
                         treeMenu.Items.Add(UIHelper.CreateMenuItem("刷新当前节点", VM.RefreshCurrentNode));
                         treeMenu.Height = 78;
                         break;
-                    case 3:
+                    case (int)DeviceTreeType.LeafNode:
                         treeMenu.Items.Add(UIHelper.CreateMenuItem("刷新组织树", VM.RefreshTreeView));
                         treeMenu.Items.Add(UIHelper.CreateMenuItem("获取设备信息", VM.DeviceDetail));
                         treeMenu.Height = 78;

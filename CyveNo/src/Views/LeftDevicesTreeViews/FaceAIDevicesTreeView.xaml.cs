@@ -96,17 +96,17 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 System.Windows.Controls.ContextMenu cm = new System.Windows.Controls.ContextMenu();
                 switch (treeNodeType)
                 {
-                    case 1:
+                    case (int)DeviceTreeType.RootNode:
                         cm.Items.Add(Function.UIHelper.CreateMenuItem("刷新组织树", this.VM.RefreshTreeView));
                         cm.Items.Add(Function.UIHelper.CreateMenuItem("刷新当前节点", this.VM.RefreshCurrentNode));
                         cm.Height = 78;
                         break;
-                    case 2:
+                    case (int)DeviceTreeType.ChildNode:
                         cm.Items.Add(Function.UIHelper.CreateMenuItem("刷新组织树", this.VM.RefreshTreeView));
                         cm.Items.Add(Function.UIHelper.CreateMenuItem("刷新当前节点", this.VM.RefreshCurrentNode));
                         cm.Height = 78;
                         break;
-                    case 3:
+                    case (int)DeviceTreeType.LeafNode:
                         cm.Items.Add(Function.UIHelper.CreateMenuItem("获取设备信息", this.VM.DeviceDetail));
                         cm.Height = 40;
                         break;

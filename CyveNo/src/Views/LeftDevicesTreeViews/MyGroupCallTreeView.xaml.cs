@@ -139,8 +139,8 @@ namespace CyveNo.Views.LeftDevicesTreeViews
 
                 switch (nodeType)
                 {
-                    case 1:
-                    case 2:
+                    case (int)GroupTreeNodeType.OranizationalNature:
+                    case (int)GroupTreeNodeType.Group:
                         treeMenu.Items.Add(UIHelper.CreateMenuItem("添加分组", VM.AddGroup_Click));
                         treeMenu.Items.Add(UIHelper.CreateMenuItem("更改组名", VM.UpdateGroup_Click));
                         treeMenu.Items.Add(UIHelper.CreateMenuItem("添加设备", VM.AddDevice_Click));
@@ -159,7 +159,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                         else
                             treeMenu.Height = 144;
                         break;
-                    case 3:
+                    case (int)GroupTreeNodeType.Device:
                         treeMenu.Items.Add(UIHelper.CreateMenuItem("查看云存", VM.FindRecord));
                         treeMenu.Items.Add(UIHelper.CreateMenuItem("获取设备信息", VM.DeviceDetail));
                         // Two device entries give 78.
