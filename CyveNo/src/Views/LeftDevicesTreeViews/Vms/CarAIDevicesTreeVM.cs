@@ -135,7 +135,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
         {
             // Nothing happens if nothing has been selected yet. Type 3 nodes are devices, which
             // have no children to expand.
-            if (SelectItem != null && SelectItem.TreeNodeType != 3)
+            if (SelectItem != null && SelectItem.TreeNodeType != (int)DeviceTreeType.LeafNode)
             {
                 LogHelper.WriteLog(string.Format("请求展开节点：{0}", SelectItem.DisplayName), LogType.Debug);
                 SelectItem.IsExpand = true;

@@ -92,7 +92,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             LogHelper.WriteLog(string.Format("请求展开节点：{0}", SelectedValue.DisplayName));
 
             // Only node type 3 goes past this point; every other node just expands.
-            if (SelectedValue.TreeNodeType != 3)
+            if (SelectedValue.TreeNodeType != (int)DeviceTreeType.LeafNode)
             {
                 SelectedValue.TreeViemItemExpanded();
                 return;
@@ -139,7 +139,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                 case "CarSettingCtrl":
                     {
                         // Only type 2 nodes send their id to the settings page.
-                        if (SelectedValue.TreeNodeType == 2)
+                        if (SelectedValue.TreeNodeType == (int)DeviceTreeType.ChildNode)
                         {
                             EventMgr.TriggerEvent(EventId.NotifyCarControlGroupIdMsg, SelectItem.id, false);
                         }
@@ -157,7 +157,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             // is open. Non-type-3 nodes send null to the search page.
             if (MyBase?.CurrentCarSearchPage == "CarSearchCtrl")
             {
-                if (SelectedValue.TreeNodeType == 3)
+                if (SelectedValue.TreeNodeType == (int)DeviceTreeType.LeafNode)
                     EventMgr.TriggerEvent(EventId.NotifyCarSearchToShowDevice, SelectItem.DisplayName, false);
                 else
                     EventMgr.TriggerEvent(EventId.NotifyCarSearchToShowDevice, null, false);

@@ -128,7 +128,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
         public void RefreshCurrentNode(object sender, System.Windows.RoutedEventArgs e)
         {
             // Nothing happens if no node has been selected yet. Devices, type 3, cannot be expanded.
-            if (SelectItem != null && SelectItem.TreeNodeType != 3)
+            if (SelectItem != null && SelectItem.TreeNodeType != (int)DeviceTreeType.LeafNode)
             {
                 LogHelper.WriteLog(string.Format("请求展开节点：{0}", SelectItem.DisplayName), LogType.Debug);
                 SelectItem.IsExpand = true;

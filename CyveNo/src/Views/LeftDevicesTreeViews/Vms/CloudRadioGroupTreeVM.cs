@@ -136,7 +136,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             {
                 // Node type 3 is a device under a group, so the selected group is its parent. That
                 // parent is found by parentId among the top-level nodes and may be null.
-                if (SelectItem?.TreeNodeType == 3)  //3.分组设备图标需要修改
+                if (SelectItem?.TreeNodeType == (int)GroupTreeNodeType.Device)  //3.分组设备图标需要修改
                 {
                     return CameraItemCollection.FirstOrDefault(p => p.id == SelectItem?.parentId);
                 }
@@ -215,7 +215,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             var treeObj = group.Clone() as CameraItemVM;
             // For a device node, the dialog is filled from the group that contains it. It is
             // cloned, so edits in the dialog do not touch the tree node.
-            if (group.TreeNodeType == 3)    //3.分组设备图标需要修改
+            if (group.TreeNodeType == (int)GroupTreeNodeType.Device)    //3.分组设备图标需要修改
             {
                 foreach (var groupNode in this.CameraItemCollection)
                 {

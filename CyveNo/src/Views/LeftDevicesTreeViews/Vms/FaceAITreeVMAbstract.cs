@@ -116,7 +116,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             LogHelper.WriteLog($"请求展开节点：{SelectedValue.DisplayName}");
 
             // Only nodes of type 3 go on to the page switch; others are just logged.
-            if (SelectedValue.TreeNodeType != 3)
+            if (SelectedValue.TreeNodeType != (int)DeviceTreeType.LeafNode)
             {
                 return;
             }
@@ -162,7 +162,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 
                     // The group id is only announced for type 2 nodes while the settings page is
                     // current.
-                    if(SelectedValue.TreeNodeType == 2)
+                    if(SelectedValue.TreeNodeType == (int)DeviceTreeType.ChildNode)
                     {
                         EventMgr.TriggerEvent(EventId.NotifyFaceControlGroupIdMsg, SelectItem.id);
                     }
