@@ -171,11 +171,11 @@ namespace CyveNo.Views
         /// Re-evaluates only when the selected pane reports status 9 or 19. Callbacks from other
         /// panes are ignored.
         /// </summary>
-        private void Player_OnPalyCallback(IBlockGridItemSelector arg1, int arg2)
+        private void Player_OnPalyCallback(IBlockGridItemSelector gridItem, int state)
         {
-            if (arg1 == CurrentBlockGrid)
+            if (gridItem == CurrentBlockGrid)
             {
-                if (arg2 == 9 || arg2 == 19)
+                if (state == 9 || state == 19)
                 {
                     Application.Current.Dispatcher.InvokeAsync(() =>
                         {
@@ -186,19 +186,19 @@ namespace CyveNo.Views
                             }
                             // Exception for pane Id 0 in a 5 to 8 pane window. It returns early so
                             // the blanket "more than 4 panes" rule below does not override it.
-                            if (arg1.BlockGridItem.Id == 0 && arg1.DeviceFormItem.squareCount > 4 && arg1.DeviceFormItem.squareCount < 9)
+                            if (gridItem.BlockGridItem.Id == 0 && gridItem.DeviceFormItem.squareCount > 4 && gridItem.DeviceFormItem.squareCount < 9)
                             {
-                                bool result = arg1.UserInfo?.deviceSource != "6"
-                                              && arg1.UserInfo?.deviceSource != "7"
-                                              && arg1.UserInfo?.deviceSource != "8";
-                                bool resultDecoderUniq = !arg1.DecoderItem.Channels.Contains(",");
+                                bool result = gridItem.UserInfo?.deviceSource != "6"
+                                              && gridItem.UserInfo?.deviceSource != "7"
+                                              && gridItem.UserInfo?.deviceSource != "8";
+                                bool resultDecoderUniq = !gridItem.DecoderItem.Channels.Contains(",");
                                 result &= resultDecoderUniq;
                                 CanBeHDSDControl = result;
                                 return;
                             }
                             // Reached for 9 or more panes, and for 5 to 8 panes with an Id other
                             // than 0. With 4 or fewer panes the flag is left unchanged here.
-                            if (arg1.DeviceFormItem.squareCount > 4)
+                            if (gridItem.DeviceFormItem.squareCount > 4)
                             {
                                 CanBeHDSDControl = false;
                             }
