@@ -327,9 +327,9 @@ namespace CyveNo.Views
             var GotoCamera = new CameraItemVM();
             // The row's DataContext is a FilterData; its code and name become the camera passed to
             // the live view.
-            FilterData temp = btn.DataContext as FilterData;
-            GotoCamera.id = temp.DeviceCode;
-            GotoCamera.DisplayName = temp.DeviceName;
+            FilterData filterData = btn.DataContext as FilterData;
+            GotoCamera.id = filterData.DeviceCode;
+            GotoCamera.DisplayName = filterData.DeviceName;
             GotoCamera.TreeNodeType = (int)eTreeNodeType.TYPE_CAMERA;
             GotoCamera.videoIsDisable = 1;
             AlarmMessageMgr.GotoPreView(GotoCamera);

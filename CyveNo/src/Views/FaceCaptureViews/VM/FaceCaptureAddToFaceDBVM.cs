@@ -102,12 +102,12 @@ namespace CyveNo.Views.FaceCaptureViews.VM
                 ViewModels.MessageBox_Ext.Show("图片格式不符合要求！");
                 return;
             }
-            byte[] data1 = new byte[ms.Length];
+            byte[] imageBytes = new byte[ms.Length];
             ms.Position = 0;
-            ms.Read(data1, 0, (int)ms.Length);
+            ms.Read(imageBytes, 0, (int)ms.Length);
             ms.Close();
             // The server takes the image as a Base64 string in the form field "file".
-            string value = Convert.ToBase64String(data1);
+            string value = Convert.ToBase64String(imageBytes);
 
             dic.Add("file", value); 
             dic.Add("mobileName", IModelDataHandle.RunData.RunDataMgr.login.mobileName);
