@@ -63,13 +63,13 @@ namespace CyveNo.Views.LeftDevicesTreeViews
             {
                 // A null argument toggles visibility; any other value is converted to bool and
                 // sets it directly.
-                var b = !IsShow;
+                var show = !IsShow;
                 if (obj != null)
                 {
-                    b = Convert.ToBoolean(obj);
+                    show = Convert.ToBoolean(obj);
                 }
 
-                IsShow = b;
+                IsShow = show;
             });
         }
 
