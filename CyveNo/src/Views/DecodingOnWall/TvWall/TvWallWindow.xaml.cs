@@ -69,10 +69,10 @@ namespace CyveNo.Views.DecodingOnWall.TvWall
             // Removed on arrival so each click's listener handles one response only; the click
             // handler adds it again before every request.
             EventMgr.RemoveListener(S_SensitiveWordCheck._ID, CallBackSensitiveWordCheck);
-            // Every exit from this callback clears clickok, or the save button would stay locked.
+            // Every exit from this callback clears isSaving, or the save button would stay locked.
             if (pArg == null || string.IsNullOrWhiteSpace(pArg.ToString()))
             {
-                clickok = false;
+                isSaving = false;
                 return;
             }
             if (pArg is S_SensitiveWordCheck res)
@@ -84,12 +84,12 @@ namespace CyveNo.Views.DecodingOnWall.TvWall
                     if ((res.data??2)!=1)
                     {
                         MessageBox_Ext.Show("电视墙名称存在敏感词，请重新输入");
-                        clickok = false;
+                        isSaving = false;
                         return;
                     }
                     else
                     {
-                        // clickok is cleared only after Commit finishes, so clicks during the save
+                        // isSaving is cleared only after Commit finishes, so clicks during the save
                         // are still ignored.
                         AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("解码器铭感词校验通过", async ( )=>
                         {
@@ -97,12 +97,12 @@ namespace CyveNo.Views.DecodingOnWall.TvWall
                             var tempTreeView = await tempDataContext.Commit(null);
                             if (tempTreeView.Item1)
                             {
-                                clickok = false;
+                                isSaving = false;
                                 Close();
                             }
                             else
                             {
-                                clickok = false;
+                                isSaving = false;
                                 var defaultText = "请检查解码器参数选择是否选择有误";
                                 MessageBox_Ext.Show(tempTreeView.Item2 ?? defaultText);
                             }
@@ -113,28 +113,28 @@ namespace CyveNo.Views.DecodingOnWall.TvWall
             }
 
             // A non-zero code or an unexpected response type ends here without a message.
-            clickok = false;
+            isSaving = false;
         }
         /// <summary>
         /// Set while a save is in progress so repeated clicks don't send duplicate checks or
         /// commits.
         /// </summary>
-        private bool clickok = false;
+        private bool isSaving = false;
         async private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
         {
-            if (clickok)
+            if (isSaving)
             {
 
                 return;
             }
             else
             {
-                clickok = true;
+                isSaving = true;
             }
             if (string.IsNullOrWhiteSpace(TvName.Text))
             {
                 MessageBox_Ext.Show("电视墙名称为空，请重新输入");
-                clickok = false;
+                isSaving = false;
                 return;
             }
             // Fetched once and then reused for later clicks while this window stays open.
@@ -148,7 +148,7 @@ namespace CyveNo.Views.DecodingOnWall.TvWall
                 if (tvWallTreeItem?.TvName != TvName.Text)
                 {
                     MessageBox_Ext.Show("已存在名称为:" + TvName.Text + " 的电视墙，请重新输入");
-                    clickok = false;
+                    isSaving = false;
                     return;
                 }
             }
