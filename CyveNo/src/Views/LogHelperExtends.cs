@@ -15,13 +15,13 @@ namespace CyveNo.Views
         public static void SendDecoderLog(string ctid, string etc)
         {
             // Json.NET writes this as Item1 to Item4: timestamp, new GUID, "1.7", then etc.
-            dynamic oo = new Tuple<string, string, string, string>(
+            dynamic payload = new Tuple<string, string, string, string>(
                   DateTimeHelper.GetCurrentTimestamp(true),
                   Guid.NewGuid().ToString(),
                   "1.7",
                   etc
                 );
-            string msg = Newtonsoft.Json.JsonConvert.SerializeObject(oo);
+            string msg = Newtonsoft.Json.JsonConvert.SerializeObject(payload);
             TalleViaLogHelper.SendDecoderLog("60000", ctid, msg);
         }
 
