@@ -82,8 +82,7 @@ namespace CyveNo.Views.FaceAI.VM
         {
             // The event argument must be a boxed int; any other type throws InvalidCastException
             // here.
-            int tab = (int)pArg;
-            this.SelectedFaceTab = tab;
+            this.SelectedFaceTab = (int)pArg;
         }
 
 

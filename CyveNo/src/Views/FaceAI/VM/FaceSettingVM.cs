@@ -405,8 +405,7 @@ namespace CyveNo.Views.FaceAI.VM
             }
             // Any non-null argument is stringified; an empty result keeps the id empty and skips
             // the request.
-            var id = pArg.ToString();
-            m_GroupId = id;
+            m_GroupId = pArg.ToString();
             if (string.IsNullOrEmpty(m_GroupId))
             {
                 return;

@@ -1014,8 +1014,7 @@ namespace CyveNo.Views.IOT.VM
                                 count--;
                             } while (count > 0);
 
-                            string fullpath = string.Join(" > ", list.Select(t => t.name));
-                            FreDeviceTreeLocation = fullpath;
+                            FreDeviceTreeLocation = string.Join(" > ", list.Select(t => t.name));
                         }
                     }
                 }

@@ -57,8 +57,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
                 // DataContext is a MainWindowVM.
                 if (base.MyBase == null)
                 {
-                    var t_commbase = ((Application.Current.MainWindow as RalleRel).DataContext as MainWindowVM)?.CommonBase;
-                    base.MyBase = t_commbase;
+                    base.MyBase = ((Application.Current.MainWindow as RalleRel).DataContext as MainWindowVM)?.CommonBase;
 
                 }
 
