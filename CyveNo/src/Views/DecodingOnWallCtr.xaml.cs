@@ -53,7 +53,7 @@ namespace CyveNo.Views
             var mainwindow = (RalleRel)Application.Current.MainWindow;
             // The guide is only toggled while the main window's selected tab is 1; the casts
             // assume the main window is RalleRel with a MainWindowVM context.
-            if ((mainwindow.DataContext as MainWindowVM).CommonBase.SelectedTab != 1)
+            if ((mainwindow.DataContext as MainWindowVM).CommonBase.SelectedTab != (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace)
                 return;
 
             if (e.NewValue is bool v && v)

@@ -84,15 +84,15 @@ namespace CyveNo.Views
                     commonBase.SelectedTab = senderBase.SelectedTab;
                     return;
                 }
-                if(commonBase.SelectedTab == 3)
+                if(commonBase.SelectedTab == (int)CommonBase.EWorkSpaceTab.ElectronicMapWorkSpace)
                 {
                     LeftPanelTabControl.SelectedIndex = 0;
                 }
-                if(commonBase.SelectedTab != 1)
+                if(commonBase.SelectedTab != (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace)
                 {
                     // The pan state is captured only when leaving tab 1, so switching between
                     // other tabs does not overwrite it with the forced false.
-                    if (commonBase.OldSelectedTab == 1)
+                    if (commonBase.OldSelectedTab == (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace)
                     {
                         isShowCameraPan = cameraPanCtrl.IsShow;
                     }

@@ -72,7 +72,7 @@ namespace CyveNo.Views
             }
             // SelectedTab 1 gets a 310-wide left column to fit the TV-wall and directory-tree
             // headers. Other pages get 260 and hide those headers with width 0.
-            if ((((RalleRel)Application.Current.MainWindow).DataContext as MainWindowVM)?.CommonBase?.SelectedTab == 1)//实时视频页面
+            if ((((RalleRel)Application.Current.MainWindow).DataContext as MainWindowVM)?.CommonBase?.SelectedTab == (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace)//实时视频页面
             {
                 if (VisualTreeExtensions.GetVisualChildByName(RalleRel.Instance.MyTabControl, "grContentLayout") is Grid grContentLayout)
                 {
@@ -184,7 +184,7 @@ namespace CyveNo.Views
                     commonBase.SelectedTab = _sender.SelectedTab;
                     return;
                 }
-                if (commonBase.SelectedTab == 3)//如果在电子地图
+                if (commonBase.SelectedTab == (int)CommonBase.EWorkSpaceTab.ElectronicMapWorkSpace)//如果在电子地图
                 {
                     if ((LeftPanelTabControl.SelectedItem as TabItem)?.Header.ToString() == "我的分组")
                     {
@@ -196,7 +196,7 @@ namespace CyveNo.Views
                 }
                 //电子地图页面隐藏我的分组
                 SelectTabItemVisibleOrNot(!PageHelper.IsPage("ElectronicMapPage"), LeftPanelTabControl, "GroupTabItem");
-                if (commonBase.SelectedTab == 1)//切换到实时视频页面,处理tabitem的名称
+                if (commonBase.SelectedTab == (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace)//切换到实时视频页面,处理tabitem的名称
                 {
                     if (VisualTreeExtensions.GetVisualChildByName(RalleRel.Instance.MyTabControl, "grContentLayout") is Grid grContentLayout)
                     {
@@ -213,7 +213,7 @@ namespace CyveNo.Views
                     if (VisualTreeExtensions.GetVisualChildByName(RalleRel.Instance.MyTabControl, "grContentLayout") is Grid grContentLayout)
                     {
                         // The message center (SelectedTab 4) collapses the left column entirely.
-                        grContentLayout.ColumnDefinitions[0].Width = commonBase.SelectedTab == 4 ? new GridLength(0) : new GridLength(260);
+                        grContentLayout.ColumnDefinitions[0].Width = commonBase.SelectedTab == (int)CommonBase.EWorkSpaceTab.MessagesCenterWorkSpace ? new GridLength(0) : new GridLength(260);
                     }
                     // _lastSelectIndex is not updated here. It is set in Loaded and while the
                     // TV-wall page is shown.
@@ -223,12 +223,12 @@ namespace CyveNo.Views
                 }
 
                 //处理云镜上下左右按钮的显示和隐藏
-                if (commonBase.SelectedTab != 1)
+                if (commonBase.SelectedTab != (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace)
                 {
                     // The pan visibility is saved only when leaving the live video page
                     // (OldSelectedTab 1). Moving between two other pages therefore does not
                     // overwrite it with the forced false set below.
-                    if (commonBase.OldSelectedTab == 1)
+                    if (commonBase.OldSelectedTab == (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace)
                     {
                         isShowCameraPan = cameraPanCtrl.IsShow;
                         isShowFocusZoomPan = focusZoomPanCtrl.IsShow;
@@ -255,7 +255,7 @@ namespace CyveNo.Views
                 }
 
                 //响应电子地图界面
-                if (commonBase.SelectedTab == 3)
+                if (commonBase.SelectedTab == (int)CommonBase.EWorkSpaceTab.ElectronicMapWorkSpace)
                 {
                     // Only tree indexes 0 and 1 feed the map. Any other value sends nothing.
                     switch (commonBase.SelectedTreeTab)

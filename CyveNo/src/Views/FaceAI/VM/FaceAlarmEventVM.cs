@@ -582,7 +582,7 @@ namespace CyveNo.Views.FaceAI.VM
             // Tab index 6 and face tab 2 are the positions this view relies on in the main
             // window's tab layout.
             if (cb.CurrentPage != "AICenterCtrl")
-                cb.SelectedTab = 6;
+                cb.SelectedTab = (int)ViewModels.CommonBase.EWorkSpaceTab.AICenterWorkSpace;
             if (cb.SelectedFaceAITab != 2)
                 EventMgr.TriggerEvent(EventId.NotifySwitchFaceDBMsg, 2);
             EventMgr.TriggerEvent(EventId.NotifyBackToMenu, "人脸布控");
