@@ -264,7 +264,7 @@ namespace CyveNo.Views
                     AlertInfoDetailParaDto detail = dataDto.@params;
                     // Only message types 7 and 18 open a face detail window. For any other type
                     // the row is simply re-enabled.
-                    if (msgType == 7 || msgType == 18)
+                    if (msgType == (int)MsgType.face || msgType == (int)MsgType.eyeFace)
                     {
                         FaceAIarmDetailWindow faceWindow = new FaceAIarmDetailWindow(detail, dataDto.deviceCode, curRow, msgMoveModelList);
                         faceWindow.Show();

@@ -506,7 +506,7 @@ namespace CyveNo.Views.IOT.VM
                         }
                         // This client-side count is used only to log a mismatch against the SDK's
                         // own count. The limit below is enforced on the SDK count.
-                        var count = MultiLivePlayersCtr.Current.GetAllPlayBlocks().Where(t => t.IsPlaying == true && t.m_lastPlayerState == PlayerStateTypeEnum.Playing).ToList().Where(p => p.PlayInfo?.deviceSource == 20.ToString()).ToList().Count;
+                        var count = MultiLivePlayersCtr.Current.GetAllPlayBlocks().Where(t => t.IsPlaying == true && t.m_lastPlayerState == PlayerStateTypeEnum.Playing).ToList().Where(p => p.PlayInfo?.deviceSource == ((int)DeviceSource.ThreeFiveOne14).ToString()).ToList().Count;
                         if (Media35114Mgr.m_UkeyStatus == UkeyStatus.Success && Media35114Mgr.GetInstance().GetSdkInfo() == (int)CyveNo.Sdk.StreamSdkResult.NOERR)
                         {
                             if (count != Media35114Mgr.m_UkeyCurrentPlayCount)
