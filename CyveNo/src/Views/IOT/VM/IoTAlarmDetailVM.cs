@@ -1035,10 +1035,10 @@ namespace CyveNo.Views.IOT.VM
                 var device = msg.data[0];
                 Ctei = device.ctei;
                 DeviceModel = device.deviceModel;
-                OnlineStatus = device.onlineStatus == 1 ? true : false;
+                OnlineStatus = device.onlineStatus == 1;
                 // The device detail reply overrides the radar flag that was guessed from the alarm
                 // text. Only deviceType "3" keeps it set.
-                MsDevice.IsMsDevice = device.deviceType == "3" ? true : false;
+                MsDevice.IsMsDevice = device.deviceType == "3";
                 DeviceType = device.deviceType;
                 Imei = device.imei;
             }

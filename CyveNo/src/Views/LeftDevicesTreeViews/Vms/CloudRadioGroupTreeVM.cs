@@ -374,7 +374,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             // The payload is a string array: [0] is "0" when playback starts, [1] is the device
             // code, and an optional [2] is the page name. The current page is used when [2] is
             // absent.
-            bool isAdd = strs[0] == "0" ? true : false;
+            bool isAdd = strs[0] == "0";
             string deviceCode = strs[1];
             string currentPage = MyBase?.CurrentPage;
             if (strs.Count() > 2)

@@ -414,7 +414,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 
         private bool GetHadCameraPan(string id)
         {
-            return id.Substring(3, 1) == "B" ? true : false;
+            return id.Substring(3, 1) == "B";
         }
 
         /// <summary>
