@@ -974,8 +974,8 @@ namespace CyveNo.Views.IOT.VM
                     foreach (var note in msg.data)
                     {
                         // 外层节点pid为“.”
-                        var findChildren = msg.data.Find(t => t.id == note.pid);
-                        if (findChildren == null)
+                        var parent = msg.data.Find(t => t.id == note.pid);
+                        if (parent == null)
                         {
                             firstPid = note.pid;
                         }
@@ -993,13 +993,13 @@ namespace CyveNo.Views.IOT.VM
                     do
                     {
                         // 从最外层开始存储
-                        var findPNode = msg.data.Find(t => t.pid == firstPid);
-                        if (findPNode != null)
+                        var child = msg.data.Find(t => t.pid == firstPid);
+                        if (child != null)
                         {
                             // 下一轮
-                            firstPid = findPNode.id;
+                            firstPid = child.id;
                             // 最外层的排在第一位
-                            sortList.Add(findPNode);
+                            sortList.Add(child);
                         }
                         --loopCount;
                     } while (loopCount > 0);

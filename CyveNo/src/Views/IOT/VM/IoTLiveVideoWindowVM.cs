@@ -1004,11 +1004,11 @@ namespace CyveNo.Views.IOT.VM
                             // C".
                             do
                             {
-                                var tempitem = backInfo.data.Find(t => t.pid == pid);
-                                if (tempitem != null)
+                                var child = backInfo.data.Find(t => t.pid == pid);
+                                if (child != null)
                                 {
-                                    pid = tempitem.id;
-                                    list.Add(tempitem);
+                                    pid = child.id;
+                                    list.Add(child);
                                 }
 
                                 count--;
