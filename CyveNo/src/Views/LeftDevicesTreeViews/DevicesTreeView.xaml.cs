@@ -314,11 +314,11 @@ namespace CyveNo.Views.LeftDevicesTreeViews
 
         }
 
-        private void HideTreeViewReginWithGroup(object IsShow)
+        private void HideTreeViewReginWithGroup(object hide)
         {
             // True hides the tree. This runs on the caller's thread, so the event must be
             // triggered on the UI thread.
-            TreeViewReginWithGroup.Visibility = (bool)IsShow ? Visibility.Collapsed : Visibility.Visible;
+            TreeViewReginWithGroup.Visibility = (bool)hide ? Visibility.Collapsed : Visibility.Visible;
         }
     }
 }
