@@ -877,16 +877,16 @@ namespace CyveNo.Views
                     }
 
                     // Rows are appended. Only LookCommand and ResetCommand clear the list.
-                    foreach (var itemx in s_DeviceFilterSelect.data.deviceFilterList)
+                    foreach (var device in s_DeviceFilterSelect.data.deviceFilterList)
                     {
                         FilterData filterData = new FilterData();
 
 
-                        filterData.DeviceCode = itemx.deviceCode;
-                        filterData.DeviceName = itemx.deviceName;
-                        filterData.DevicePath = itemx.fullPath;
+                        filterData.DeviceCode = device.deviceCode;
+                        filterData.DeviceName = device.deviceName;
+                        filterData.DevicePath = device.fullPath;
                         // onlineStatus 1 shows as online; every other value shows as offline.
-                        filterData.OnlineStatus = itemx.onlineStatus == 1 ? "在线" : "离线";
+                        filterData.OnlineStatus = device.onlineStatus == 1 ? "在线" : "离线";
                         DeviceListModelLists.Add(filterData);
                     }
 
