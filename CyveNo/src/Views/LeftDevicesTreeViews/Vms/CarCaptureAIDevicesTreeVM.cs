@@ -111,18 +111,17 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 
         public override void Init()
         {
-            // Cast to byte for the AIDeviceMgr call. Refresh uses the same value 3, so change both
-            // together.
+            // Refresh uses the same value 3, so change both together.
             int realAIAbilityType = 3;
-            AIDeviceMgr.GetDeviceTree((byte)realAIAbilityType);
+            AIDeviceMgr.GetDeviceTree(realAIAbilityType);
         }
 
         public void RefreshTreeView(object sender, System.Windows.RoutedEventArgs e)
         {
             int realAIAbilityType = 3;
             // The cache is cleared first so that GetDeviceTree asks the server again.
-            AIDeviceMgr.ClearDeviceTree((byte)realAIAbilityType);
-            AIDeviceMgr.GetDeviceTree((byte)realAIAbilityType);
+            AIDeviceMgr.ClearDeviceTree(realAIAbilityType);
+            AIDeviceMgr.GetDeviceTree(realAIAbilityType);
         }
 
         public void RefreshCurrentNode(object sender, System.Windows.RoutedEventArgs e)
