@@ -998,7 +998,7 @@ namespace CyveNo.ViewModels
             if (m_IsDraggingVideoSilder)
             {
                 //获取结果
-                double secondPart = Convert.ToDouble(m_totalSeconds / 100.0);
+                double secondPart = m_totalSeconds / 100.0;
 
                 // Slider percent times seconds per percent. For 200 seconds total, a value of 37.5
                 // gives 75 seconds, which is shown as "01:15".
@@ -1057,7 +1057,7 @@ namespace CyveNo.ViewModels
         private void SetDragCompletedToPlay(Slider slider)
         {
             //获取结果
-            double secondPart = Convert.ToDouble(m_totalSeconds / 100.0);
+            double secondPart = m_totalSeconds / 100.0;
             // The same mapping as during the drag, so the time shown at release matches the
             // position sought.
             long seconds = Convert.ToInt64(slider.Value * secondPart);

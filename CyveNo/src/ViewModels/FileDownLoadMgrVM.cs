@@ -633,7 +633,7 @@ namespace CyveNo.ViewModels
             // loads. The selection reset below runs on every call.
             if (m_FileModelCount < mFilePathList.Count)
             {
-                string filePath = mFilePathList[(int)m_FileModelCount];
+                string filePath = mFilePathList[m_FileModelCount];
 
                 DirectoryInfo dir = Directory.GetParent(filePath);//设备编号目录
                 string middlestr = "";

@@ -32,7 +32,7 @@ namespace CyveNo.ViewModels
             // magic is 1 - e^2 sin^2(lat), which gives the radii of curvature used to turn the
             // metre-scale offsets into degrees.
             magic = 1 - ee * magic * magic;
-            double sqrtMagic = (double)Math.Sqrt(magic);
+            double sqrtMagic = Math.Sqrt(magic);
             // Divides by the meridian radius a(1-e^2)/(magic*sqrtMagic) times pi/180 to turn the
             // latitude offset into degrees.
             dLat = (dLat * 180.0) / ((a * (1 - ee)) / (magic * sqrtMagic) * pi);
@@ -151,7 +151,7 @@ namespace CyveNo.ViewModels
             double radLat = lat / 180.0 * pi;
             double magic = Math.Sin(radLat);
             magic = 1 - ee * magic * magic;
-            double sqrtMagic = (double)Math.Sqrt(magic);
+            double sqrtMagic = Math.Sqrt(magic);
             dLat = (dLat * 180.0) / ((a * (1 - ee)) / (magic * sqrtMagic) * pi);
             dLon = (dLon * 180.0) / (a / sqrtMagic * Math.Cos(radLat) * pi);
             double mgLat = lat + dLat;
@@ -276,8 +276,8 @@ namespace CyveNo.ViewModels
          */
         public static Location bd_convent_gd(Location location)
         {
-            double LlatLon_x = (double)location.Longitude;
-            double LlatLon_y = (double)location.Latitude;
+            double LlatLon_x = location.Longitude;
+            double LlatLon_y = location.Latitude;
             double x_pi = 52.359877559829882;
             double x = LlatLon_x - 0.0065;
             double y = LlatLon_y - 0.006;
@@ -297,8 +297,8 @@ namespace CyveNo.ViewModels
         public static Location gd_convent_bd(Location location)
         {
             double x_pi = 52.359877559829882;
-            double x = (double)location.Longitude;
-            double y = (double)location.Latitude;
+            double x = location.Longitude;
+            double y = location.Latitude;
             // Mirrors bd_convent_gd: the nudges are added before the shift, and the shift is added
             // after leaving polar form.
             double fAbsLon = Math.Pow(x * x + y * y, 0.5) + 0.00002 * Math.Sin(y * x_pi);

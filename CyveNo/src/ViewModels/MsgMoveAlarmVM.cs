@@ -379,7 +379,7 @@ namespace CyveNo.ViewModels
                     m_isHasNextPage = MsgResponseModel.data?.Count < PageSize ? false : true;
 
                     //显示当前页的几条数据
-                    List<MsgItemVM> result = mSum_MessageList.Take((int)PageSize).ToList();
+                    List<MsgItemVM> result = mSum_MessageList.Take(PageSize).ToList();
                     if (result != null && result.Count > 0)
                     {
                         BindPageData(result);
@@ -459,11 +459,11 @@ namespace CyveNo.ViewModels
             List<MsgItemVM> result = new List<MsgItemVM>();
             if (PageIndex == 2)
             {
-                result = mSum_MessageList.Take((int)PageSize).ToList();
+                result = mSum_MessageList.Take(PageSize).ToList();
             }
             else
             {
-                result = mSum_MessageList.Skip((int)(PageIndex - 2) * PageSize).Take((int)PageSize).ToList();
+                result = mSum_MessageList.Skip((PageIndex - 2) * PageSize).Take(PageSize).ToList();
             }
             BindPageData(result);
 
@@ -507,7 +507,7 @@ namespace CyveNo.ViewModels
             }
 
             //查询本地数据
-            List<MsgItemVM> result = mSum_MessageList.Skip(PageIndex * (int)PageSize).Take((int)PageSize).ToList();
+            List<MsgItemVM> result = mSum_MessageList.Skip(PageIndex * PageSize).Take(PageSize).ToList();
             if (result != null && result.Count > 0)
             {
                 BindPageData(result);
@@ -577,7 +577,7 @@ namespace CyveNo.ViewModels
                     m_isHasNextPage = MsgResponseModel.data.Count < PageSize ? false : true;
 
                     //显示当前页的几条数据
-                    List<MsgItemVM> result = mSum_MessageList.Skip(PageIndex * (int)PageSize).Take((int)PageSize).ToList();
+                    List<MsgItemVM> result = mSum_MessageList.Skip(PageIndex * PageSize).Take(PageSize).ToList();
                     if (result != null && result.Count > 0)
                     {
                         BindPageData(result);
@@ -617,7 +617,7 @@ namespace CyveNo.ViewModels
             {
                 // This pages only the local cache, so pages not yet fetched from the server cannot
                 // be reached this way.
-                List<MsgItemVM> result = mSum_MessageList.Skip((PageIndex - 1) * (int)PageSize).Take((int)PageSize).ToList();
+                List<MsgItemVM> result = mSum_MessageList.Skip((PageIndex - 1) * PageSize).Take(PageSize).ToList();
                 BindPageData(result);
             }
         }
