@@ -264,7 +264,7 @@ namespace CyveNo.ViewModels
             // Sixth-degree polynomial in cA with coefficients cF[2] to cF[8], giving the latitude
             // in degrees.
             double cC = cF[2] + cF[3] * cA + cF[4] * cA * cA + cF[5] * cA * cA * cA + cF[6] * cA * cA * cA * cA + cF[7] * cA * cA * cA * cA * cA + cF[8] * cA * cA * cA * cA * cA * cA;
-            // Restores the quadrant signs that line 199 removed.
+            // Restores the quadrant signs that the Math.Abs calls above removed.
             cB *= mp.Longitude < 0 ? -1 : 1;
             cC *= mp.Latitude < 0 ? -1 : 1;
             return new Location(cC, cB);
