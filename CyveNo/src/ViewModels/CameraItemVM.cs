@@ -93,7 +93,7 @@ namespace CyveNo.ViewModels
                 else
                 {
                     //不是摄像头不显示
-                    if (TreeNodeType != 100 && TreeNodeType != 3)
+                    if (TreeNodeType != 100 && TreeNodeType != NodeType.Device)
                     {
                         return false;
                     }
@@ -136,8 +136,8 @@ namespace CyveNo.ViewModels
                 // IsShowLine has no backing read in its getter, so this assignment only raises
                 // PropertyChanged; the value the view sees is always recomputed from parentId and
                 // TreeNodeType.
-                IsShowLine = TreeNodeType == 3;
-                if (value && TreeNodeType != 3)
+                IsShowLine = TreeNodeType == NodeType.Device;
+                if (value && TreeNodeType != NodeType.Device)
                 {
                     //展开时如果像控制mediabail一样的监听机制，会导致子节点收到通知的先后一致，父节点的线条不显示。这一块没办法利用多态.
                     EventMgr.TriggerEvent(EventId.DevicesTreeLineHide, parentId);
@@ -145,7 +145,7 @@ namespace CyveNo.ViewModels
                     // Lines are switched on for all children only when the child found by
                     // GetExpandChildItem is a camera (type 3); otherwise they keep the values set
                     // by line-hide events.
-                    if (expandChild != null && expandChild.TreeNodeType == 3)
+                    if (expandChild != null && expandChild.TreeNodeType == NodeType.Device)
                     {
                         foreach (var item in Children)
                         {
@@ -754,7 +754,7 @@ namespace CyveNo.ViewModels
             //改为兼容treeview和meidabox的左边树形结构
             IsExpand = true;
             // Cameras (3), loading placeholders (99) and type 100 nodes have no children to load.
-            if (TreeNodeType == 3 || TreeNodeType == 99 || TreeNodeType == 100)
+            if (TreeNodeType == NodeType.Device || TreeNodeType == 99 || TreeNodeType == 100)
             {
                 return;
             }
@@ -1107,7 +1107,7 @@ namespace CyveNo.ViewModels
             // The IsExpand argument hides the property here, so the guard checks the caller's
             // value, not this node's state.
             if (!IsExpand) return;
-            if (TreeNodeType == 3 || TreeNodeType == 99)
+            if (TreeNodeType == NodeType.Device || TreeNodeType == 99)
             {
                 return;
             }
@@ -1132,7 +1132,7 @@ namespace CyveNo.ViewModels
 
                 // Type 2 nodes fetch their device list, and all other types fetch the face-AI
                 // subtree.
-                if (TreeNodeType != 2)
+                if (TreeNodeType != NodeType.SuperGroup)
                 {
                     DeviceMgr.dtBegin = System.DateTime.Now;
                     HttpMgr.SendPost(S_GetFaceAIDeviceTree._ID, S_GetFaceAIDeviceTree._URL, Param, new object[] { Current });
@@ -1193,7 +1193,7 @@ namespace CyveNo.ViewModels
         {
             // Camera nodes (3) and loading placeholder nodes (99) never act on line-hide events,
             // even when their id matches.
-            if (TreeNodeType == 3 || TreeNodeType == 99)
+            if (TreeNodeType == NodeType.Device || TreeNodeType == 99)
             {
                 return;
             }
@@ -1211,7 +1211,7 @@ namespace CyveNo.ViewModels
                 {
                     // Under the matching node, camera children (type 3) keep their connecting line
                     // and every other child has it turned off.
-                    item.IsShowLine = item.TreeNodeType == 3 ? true : false;
+                    item.IsShowLine = item.TreeNodeType == NodeType.Device ? true : false;
                 }
             }
         }
@@ -1402,7 +1402,7 @@ namespace CyveNo.ViewModels
         /// </summary>
         public List<CameraItemVM> GetCanPlayChildren()
         {
-            return Children.Where(t => t.TreeNodeType == 3 && (t.videoIsDisable == 1 || t.videoIsDisable == 4) && t.deviceSource != 13).ToList();
+            return Children.Where(t => t.TreeNodeType == NodeType.Device && (t.videoIsDisable == 1 || t.videoIsDisable == 4) && t.deviceSource != 13).ToList();
         }
 
         /// <summary>

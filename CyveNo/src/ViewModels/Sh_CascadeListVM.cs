@@ -220,9 +220,9 @@ namespace CyveNo.ViewModels
         {
             // Nodes of type 99 are never expanded. Nothing is expanded while the local device tree
             // holds entries. Nodes of type 3 are not expanded either.
-            if (SelectItem.TreeNodeType == 99) return;
+            if (SelectItem.TreeNodeType == (int)DeviceTreeNodeType.Loading) return;
             if (CyveNo.Device.CusDeviceMgr.m_LocalDeviceTreeDict.Count > 0) return;
-            if (SelectItem.TreeNodeType != 3)
+            if (SelectItem.TreeNodeType != (int)DeviceTreeNodeType.Device)
             {
                 LogHelper.WriteLog(string.Format("请求展开节点：{0}", SelectItem.DisplayName), LogType.Warn);
                 SelectItem.IsExpand = true;
