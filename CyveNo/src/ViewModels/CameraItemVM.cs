@@ -1112,9 +1112,8 @@ namespace CyveNo.ViewModels
                 return;
             }
 
-            string Id1 = Id;
             Dictionary<string, string> Param = new Dictionary<string, string>();
-            Param.Add("groupId", Id1.ToString());
+            Param.Add("groupId", Id.ToString());
             //设备能力集
             if (deviceAbilityList != null && deviceAbilityList.Count > 0) 
             {

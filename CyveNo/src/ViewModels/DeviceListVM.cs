@@ -340,8 +340,7 @@ namespace CyveNo.ViewModels
             {
                 foreach (var item in organizationDeviceItem.organizationDeviceModelListDict)
                 {
-                    OrganizationDeviceItem tempResultItem = item.Value;
-                    CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(tempResultItem, false, TreeViewArea.MainWindowLeft);
+                    CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(item.Value, false, TreeViewArea.MainWindowLeft);
                     {
                         // Each sub-node is bound at Background priority so large levels do not
                         // block input.

@@ -257,8 +257,7 @@ namespace CyveNo.ViewModels
                 {
                     foreach (var item in organizationDeviceItem.organizationDeviceModelListDict)
                     {
-                        var itemOrganizationDeviceItem = item.Value;
-                        var cameraItem = Function.TreeDataManager.Instance().CreatRegionNode(itemOrganizationDeviceItem, false, CyveNo.Models.TreeViewArea.MainWindowLeft);
+                        var cameraItem = Function.TreeDataManager.Instance().CreatRegionNode(item.Value, false, CyveNo.Models.TreeViewArea.MainWindowLeft);
                         CameraItemCollection = Function.DeviceTreeFunction.BindReginWithGroupDataList(CameraItemCollection, cameraItem);
                     }
                 }

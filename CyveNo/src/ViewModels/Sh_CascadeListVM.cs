@@ -532,8 +532,7 @@ namespace CyveNo.ViewModels
             var isCanLoad = SelectItem.IsShowLoadMore;
             if (!isCanLoad)
                 return;
-            var isCan = m_watingDeviceData;
-            if (isCan)
+            if (m_watingDeviceData)
                 return;
             var m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCusDeviceTree, SelectItem.parentId);
             if (m_currentItem == null)
