@@ -323,7 +323,7 @@ namespace CyveNo.ViewModels
                             cItem.aiAbilityType = 5;
                             // Counts start at zero. The real values come from the count request
                             // sent after the loop.
-                            cItem.DeviceCount = Convert.ToInt32(0);
+                            cItem.DeviceCount = 0;
                             cItem.DeviceCountFormat = string.Format("({0})", 0);
 
                             //仅有分组节点加载展开控件

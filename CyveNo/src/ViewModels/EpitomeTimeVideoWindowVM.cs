@@ -890,7 +890,7 @@ namespace CyveNo.ViewModels
                 widthNum = heightNum;
                 heightNum = tmpNum;
             }
-            return Convert.ToInt32(heightNum);
+            return heightNum;
         }
 
         /// <summary>
