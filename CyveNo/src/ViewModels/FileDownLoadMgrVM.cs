@@ -641,25 +641,25 @@ namespace CyveNo.ViewModels
                 {
                     middlestr = filePath.Substring(filePath.LastIndexOf('.'));//文件后缀
                 }
-                string filename1;
-                string id1 = "";
+                string fileName;
+                string fileId = "";
                 // The temp names are "<start>-<end>~<id>.ps.temp". The outer extension is stripped
                 // first, then the id is cut out after '~' and its ".ps" removed. For example,
                 // "0930-1000~abc.ps.temp" gives the name "0930-1000" and the id "abc".
                 if (middlestr == ".temp")
                 {
-                    filename1 = filePath.Substring(filePath.LastIndexOf('\\') + 1);
-                    filename1 = filename1.Substring(0, filename1.LastIndexOf('.'));
-                    id1 = filename1.Substring(filename1.LastIndexOf('~') + 1);
-                    id1 = id1.Substring(0, id1.LastIndexOf('.'));
-                    filename1 = filename1.Substring(0, filename1.LastIndexOf('~'));
+                    fileName = filePath.Substring(filePath.LastIndexOf('\\') + 1);
+                    fileName = fileName.Substring(0, fileName.LastIndexOf('.'));
+                    fileId = fileName.Substring(fileName.LastIndexOf('~') + 1);
+                    fileId = fileId.Substring(0, fileId.LastIndexOf('.'));
+                    fileName = fileName.Substring(0, fileName.LastIndexOf('~'));
                 }
                 else
                 {
-                    filename1 = filePath.Substring(filePath.LastIndexOf('\\') + 1);
-                    filename1 = filename1.Substring(0, filename1.LastIndexOf('.'));
+                    fileName = filePath.Substring(filePath.LastIndexOf('\\') + 1);
+                    fileName = fileName.Substring(0, fileName.LastIndexOf('.'));
                 }
-                string[] dates = filename1.Split('-');
+                string[] dates = fileName.Split('-');
                 // A name without '-' gets empty times, and GetTimeFormat turns those into "未知".
                 if (dates.Length < 2) dates = new string[] { "", "" };
                 FileInfo file = new FileInfo(filePath);
@@ -672,7 +672,7 @@ namespace CyveNo.ViewModels
                 }
                 FileDownLoadMgrVMModel vm_cloudviewModel = new FileDownLoadMgrVMModel
                 {
-                    ID = id1,
+                    ID = fileId,
                     DownloadSpeed = "-",
                     DownloadTime = DateTime.Now.Ticks,
                     RowId = this.SumFileModelList.Count + 1,
@@ -682,8 +682,8 @@ namespace CyveNo.ViewModels
                     StartTime = this.GetTimeFormat(dates[0]),
                     EndTime = this.GetTimeFormat(dates[1]),
                     FileType = 1,
-                    FilePath = dir.FullName + "\\" + filename1 ,//父目录的路径
-                    FileName = filename1,
+                    FilePath = dir.FullName + "\\" + fileName ,//父目录的路径
+                    FileName = fileName,
                     FileSize = size.ToString() + "MB",
                     DeviceCode = dir.Name,
                 };

@@ -489,20 +489,20 @@ namespace CyveNo.ViewModels
                     else
                     {
                         //group id
-                        var key1 = input.parendId;
-                        if (!m_CheckedDic.ContainsKey(key1))
+                        var groupId = input.parendId;
+                        if (!m_CheckedDic.ContainsKey(groupId))
                         {
                             List<CheckBoxParas> tmp = new List<CheckBoxParas>();
-                            m_CheckedDic.Add(key1, tmp);
+                            m_CheckedDic.Add(groupId, tmp);
                         }
                         // A device is recorded once per group. An entry that is already present
                         // changes nothing, including the parent state below.
-                        if (!m_CheckedDic[key1].Contains(input))
+                        if (!m_CheckedDic[groupId].Contains(input))
                         {
-                            m_CheckedDic[key1].Add(input);
+                            m_CheckedDic[groupId].Add(input);
                             var parentModel = CameraItemCollection.Where(t => t.id == input.parendId).FirstOrDefault();
                             //处理分组时处于部分勾选状态
-                            if (m_CheckedDic[key1].Count > 0 && !parentModel.IsChecked)
+                            if (m_CheckedDic[groupId].Count > 0 && !parentModel.IsChecked)
                             {
                                 parentModel.IsChildMultCheck = true;
                             }
@@ -979,15 +979,15 @@ namespace CyveNo.ViewModels
                 }
                 //检测选中的删除的设备和分组
 
-                foreach (var key1 in m_CheckedDic.Keys)
+                foreach (var groupId in m_CheckedDic.Keys)
                 {
                     // Each group with checked devices gets one edit request that removes those
                     // device ids from it.
-                    var deviceItem = m_CheckedDic[key1].Where(t => t.treeViewType == 3);
+                    var deviceItem = m_CheckedDic[groupId].Where(t => t.treeViewType == 3);
                     if (deviceItem != null && deviceItem.Count() > 0)
                     {                        
                         Dictionary<string, string> prm = new Dictionary<string, string>();
-                        prm.Add("groupId", key1);
+                        prm.Add("groupId", groupId);
                         prm.Add("addDeviceCode", "");
                         prm.Add("deleDeviceCode", string.Join(",", deviceItem.Select(t => t.id).ToList()));
                         HttpMgr.SendPost(S_EditGroupDevice._ID, S_EditGroupDevice._URL, prm);
@@ -995,13 +995,13 @@ namespace CyveNo.ViewModels
                 }
 
                 List<string> groupList = new List<string>();
-                foreach (var key1 in m_CheckedDic.Keys)
+                foreach (var groupId in m_CheckedDic.Keys)
                 {
                     // A group is deleted only if its own entry is recorded, which means it was
                     // fully checked. Only one group entry per key is used.
-                    if (m_CheckedDic[key1].Where(t => t.treeViewType != 3).Count() >= 1)
+                    if (m_CheckedDic[groupId].Where(t => t.treeViewType != 3).Count() >= 1)
                     {
-                        var groupItem = m_CheckedDic[key1].Where(t => t.treeViewType != 3).FirstOrDefault();
+                        var groupItem = m_CheckedDic[groupId].Where(t => t.treeViewType != 3).FirstOrDefault();
 
                         //选中了对应的group项，可以删除
                         groupList.Add(groupItem.id);

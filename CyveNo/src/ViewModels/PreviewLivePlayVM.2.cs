@@ -779,10 +779,10 @@ namespace CyveNo.ViewModels
             if (item != null && item.deviceModelList != null && item.deviceModelList.Count != 0)
             {
                 var cameraItems = new List<CameraItemVM>();
-                foreach (var device1 in item.deviceModelList)
+                foreach (var device in item.deviceModelList)
                 {
-                    var item1 = TreeDataManager.Instance().CreatDeviceNode(device1);
-                    cameraItems.Add(item1);
+                    var cameraItem = TreeDataManager.Instance().CreatDeviceNode(device);
+                    cameraItems.Add(cameraItem);
                 }
                 HandleSnaps(cameraItems, true);
             }
