@@ -125,15 +125,15 @@ namespace CyveNo.ViewModels
                     if (!string.IsNullOrWhiteSpace(_quaryDeviceCode) &&
                         !NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode))
                     {
-                        string result = "";
+                        string filteredCode = "";
                         for (int i = 0; i < _quaryDeviceCode.Length; i++)
                         {
                             if (NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode[i].ToString()))
                             {
-                                result += _quaryDeviceCode[i].ToString();
+                                filteredCode += _quaryDeviceCode[i].ToString();
                             }
                         }
-                        _quaryDeviceCode = result;
+                        _quaryDeviceCode = filteredCode;
                     }
                 }
                 catch

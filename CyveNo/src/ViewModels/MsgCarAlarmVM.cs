@@ -158,15 +158,15 @@ namespace CyveNo.ViewModels
                     // kept, in order.
                     if (!string.IsNullOrWhiteSpace(_quaryDeviceCode) && !NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode))
                     {
-                        string value2 = "";
+                        string filteredCode = "";
                         for (int i = 0; i < _quaryDeviceCode.Length; i++)
                         {
                             if (NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode[i].ToString()))
                             {
-                                value2 += _quaryDeviceCode[i].ToString();
+                                filteredCode += _quaryDeviceCode[i].ToString();
                             }
                         }
-                        _quaryDeviceCode = value2;
+                        _quaryDeviceCode = filteredCode;
                     }
                 }
                 catch

@@ -56,15 +56,15 @@ namespace CyveNo.ViewModels
                         // and any exception leaves an empty code.
                         if (!NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode))
                         {
-                            string o = "";
+                            string filteredCode = "";
                             for (int i = 0; i < _quaryDeviceCode.Length; i++)
                             {
                                 if (NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode[i].ToString()))
                                 {
-                                    o = o + _quaryDeviceCode[i];
+                                    filteredCode = filteredCode + _quaryDeviceCode[i];
                                 }
                             }
-                            _quaryDeviceCode = o;
+                            _quaryDeviceCode = filteredCode;
                         }
                     }
                 }

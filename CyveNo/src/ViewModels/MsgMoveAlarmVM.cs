@@ -61,13 +61,13 @@ namespace CyveNo.ViewModels
                     // code becomes empty.
                     if (!string.IsNullOrWhiteSpace(_quaryDeviceCode) && !NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode))
                     {
-                        string temp = "";
+                        string filteredCode = "";
                         for (int i = 0; i < _quaryDeviceCode.Length; i++)
                         {
                             if (NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode[i].ToString()))
-                                temp += _quaryDeviceCode[i].ToString();
+                                filteredCode += _quaryDeviceCode[i].ToString();
                         }
-                        _quaryDeviceCode = temp;
+                        _quaryDeviceCode = filteredCode;
                     }
                 }
                 catch

@@ -94,7 +94,7 @@ namespace CyveNo.ViewModels
                         bool isValid = NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode);
                         if (!isValid)
                         {
-                            string tempStr = "";
+                            string filteredCode = "";
                             // This keeps only the characters that pass ValidateTxtNumBerOrEnglish,
                             // one at a time. Anything else is silently removed rather than
                             // rejected. Any exception clears the code to "".
@@ -103,10 +103,10 @@ namespace CyveNo.ViewModels
                                 bool val = NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode[i].ToString());
                                 if (val)
                                 {
-                                    tempStr += _quaryDeviceCode[i].ToString();
+                                    filteredCode += _quaryDeviceCode[i].ToString();
                                 }
                             }
-                            _quaryDeviceCode = tempStr;
+                            _quaryDeviceCode = filteredCode;
                         }
                     }
                 }

@@ -58,15 +58,15 @@ namespace CyveNo.ViewModels
                     if (!string.IsNullOrWhiteSpace(_quaryDeviceCode)
                         && !NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode))
                     {
-                        string temp = "";
+                        string filteredCode = "";
                         for (int i = 0; i < _quaryDeviceCode.Length; i++)
                         {
                             if (NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode[i].ToString()))
                             {
-                                temp += _quaryDeviceCode[i].ToString();
+                                filteredCode += _quaryDeviceCode[i].ToString();
                             }
                         }
-                        _quaryDeviceCode = temp;
+                        _quaryDeviceCode = filteredCode;
                     }
                 }
                 catch

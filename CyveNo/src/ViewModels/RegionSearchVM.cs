@@ -57,13 +57,13 @@ namespace CyveNo.ViewModels
                     // characters are dropped, e.g. "ab-12" keeps only the accepted ones.
                     if (!string.IsNullOrWhiteSpace(_quaryDeviceCode) && !NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode))
                     {
-                        string val = "";
+                        string filteredCode = "";
                         for (int i = 0; i < _quaryDeviceCode.Length; i++)
                         {
                             if (NetDataCommon.ValidateTxtNumBerOrEnglish(_quaryDeviceCode[i].ToString()))
-                                val += _quaryDeviceCode[i].ToString();
+                                filteredCode += _quaryDeviceCode[i].ToString();
                         }
-                        _quaryDeviceCode = val;
+                        _quaryDeviceCode = filteredCode;
                     }
                 }
                 catch
