@@ -157,19 +157,19 @@ namespace CyveNo.ViewModels
             }
             // Only the first ticked group is used, even if several are ticked. Selected is
             // nullable, so null counts as not ticked.
-            var temp = GroupData.FirstOrDefault(camera => camera.Selected == true);
+            var selectedGroup = GroupData.FirstOrDefault(camera => camera.Selected == true);
             // With no devices or no ticked group, nothing is sent and the dialog stays open
             // without a message.
-            if (deviceCodes.Count > 0 && temp != null)
+            if (deviceCodes.Count > 0 && selectedGroup != null)
             {
                 
 
                 EventMgr.AddListener(IS_EditGroupDevice._ID, CallBackEditGroupDevice);
-                Dictionary<string, string> d = new Dictionary<string, string>();
-                d.Add("groupId", temp.GroupId);
+                Dictionary<string, string> parameters = new Dictionary<string, string>();
+                parameters.Add("groupId", selectedGroup.GroupId);
                 // Device codes are sent as one comma-joined string, for example "A1,B2".
-                d.Add("addDeviceCode", string.Join(",", deviceCodes));
-                HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_EditGroupDevice._ID, IModelDataHandle.NetData.CloudEyes.S_EditGroupDevice._URL, d, this);
+                parameters.Add("addDeviceCode", string.Join(",", deviceCodes));
+                HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_EditGroupDevice._ID, IModelDataHandle.NetData.CloudEyes.S_EditGroupDevice._URL, parameters, this);
             }
         }
         private void CancelExcute(object obj)

@@ -886,10 +886,10 @@ namespace CyveNo.ViewModels
             // non-device nodes that have children.
             foreach (CameraItemVM item in cameraList)
             {
-                CameraItemVM temp = item.Clone() as CameraItemVM;
-                if (temp.IsChecked && temp.TreeNodeType == 3 && !m_leftCheckedItem.Contains(temp))
+                CameraItemVM itemCopy = item.Clone() as CameraItemVM;
+                if (itemCopy.IsChecked && itemCopy.TreeNodeType == 3 && !m_leftCheckedItem.Contains(itemCopy))
                 {
-                    m_leftCheckedItem.Add(temp);
+                    m_leftCheckedItem.Add(itemCopy);
                 }
                 if (item.TreeNodeType != 3 && item.Children.Count() > 0)
                 {

@@ -341,14 +341,14 @@ namespace CyveNo.ViewModels
 
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载区域入侵设备列表数据", () =>
                 {
-                    S_GetOpenAiPackageDevicePage temp = pArg as S_GetOpenAiPackageDevicePage;
-                    if (temp == null)
+                    S_GetOpenAiPackageDevicePage response = pArg as S_GetOpenAiPackageDevicePage;
+                    if (response == null)
                         return;
 
-                    if (temp.code != 0)
+                    if (response.code != 0)
                     {
                         EventMgr.TriggerEvent(EventId.MainWindowLoading, false);
-                        NetDataCommon.ShowNetMsg(temp);
+                        NetDataCommon.ShowNetMsg(response);
                         return;
                     }
 
@@ -357,18 +357,18 @@ namespace CyveNo.ViewModels
                     PageCount = 0;
                     //清空列表
                     MessageList?.Clear();
-                    if (null != temp.data && null != temp.data.list && temp.data.list.Count > 0)
+                    if (null != response.data && null != response.data.list && response.data.list.Count > 0)
                     {
                         IsShowNoneMsg = false;
-                        PageCount = temp.data.totalCount;
+                        PageCount = response.data.totalCount;
                         if (PageCount != 0)
                         {
                             // Ceiling division, e.g. totalCount 25 and pageSize 10 give 2 full
                             // pages + 1 partial = TotalPage 3.
-                            int column = (temp.data.totalCount % temp.data.pageSize) > 0 ? 1 : 0;
-                            TotalPage = (temp.data.totalCount / temp.data.pageSize) + column;
+                            int remainderPage = (response.data.totalCount % response.data.pageSize) > 0 ? 1 : 0;
+                            TotalPage = (response.data.totalCount / response.data.pageSize) + remainderPage;
                         }
-                        for (int i = 0; i < temp.data.list.Count; i++)
+                        for (int i = 0; i < response.data.list.Count; i++)
                         {
                             RegionalInvasionItem item = new RegionalInvasionItem()
                             {
@@ -376,14 +376,14 @@ namespace CyveNo.ViewModels
                                 DeviceStatus = "查看",
                                 CloudStatus = "查看",
                                 AISwitch = "查看",
-                                DeviceName = temp.data.list[i].deviceName,
-                                DeviceCode = temp.data.list[i].deviceCode,
+                                DeviceName = response.data.list[i].deviceName,
+                                DeviceCode = response.data.list[i].deviceCode,
                             };
                             MessageList.Add(item);
                         }
                         // The current page is taken from the server reply, so Pre/Next only pass a
                         // requested index and never change PageIndex themselves.
-                        PageIndex = temp.data.pageNo;
+                        PageIndex = response.data.pageNo;
                     }
                     else
                         IsShowNoneMsg = true;

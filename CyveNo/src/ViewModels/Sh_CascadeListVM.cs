@@ -431,15 +431,15 @@ namespace CyveNo.ViewModels
                 }
                 var count = 0;
                 var queued = 0;
-                foreach (var temp in mOrganizationDeviceItem.deviceModelList)
+                foreach (var device in mOrganizationDeviceItem.deviceModelList)
                 {
                     // Nodes are added one at a time at ContextIdle priority, so the UI keeps
                     // handling input between them. Adding stops if a dispatch is aborted.
                     mDispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据", () =>
                     {
                         //播放图标
-                        bool isPlaying = this.SetIsPlaying(temp);
-                        var cItem = TreeDataManager.Instance().CreatDeviceNode(temp, isPlaying);
+                        bool isPlaying = this.SetIsPlaying(device);
+                        var cItem = TreeDataManager.Instance().CreatDeviceNode(device, isPlaying);
                         cItem.isSearchInfo = true;
                         m_currentItem.Children.Add(cItem);
                         count++;
