@@ -727,20 +727,20 @@ namespace CyveNo.ViewModels
             {
                 return;
             }
-            string pageIndex = obj.ToString();
-            if (string.IsNullOrWhiteSpace(pageIndex))
+            string pageText = obj.ToString();
+            if (string.IsNullOrWhiteSpace(pageText))
             {
                 return;
             }
 
             // The page is parsed as Int64 for the range check, so a number too large for Int32 is
             // refused here instead of failing in the conversion below. Non-numeric text throws.
-            if (Convert.ToInt64(pageIndex) < 1 || Convert.ToInt64(pageIndex) > TotalPage)
+            if (Convert.ToInt64(pageText) < 1 || Convert.ToInt64(pageText) > TotalPage)
             {
                 return;
             }
 
-            PageIndex = Convert.ToInt32(pageIndex);
+            PageIndex = Convert.ToInt32(pageText);
 
             List<MsgItemVM> showData;
             // Pages are 1-based, so page n starts at (n - 1) * PageSize.

@@ -905,13 +905,13 @@ namespace CyveNo.ViewModels
         private void GoToPageAction(object obj)
         {
             if (obj == null) { return; }
-            string inputValue = obj.ToString();
-            if (string.IsNullOrWhiteSpace(inputValue)) { return; }
+            string pageText = obj.ToString();
+            if (string.IsNullOrWhiteSpace(pageText)) { return; }
             // Convert.ToInt64 throws on non-numeric text. Values outside 1 to TotalPage are
             // ignored. The page is sliced from the cache only.
-            if (Convert.ToInt64(inputValue) < 1 || Convert.ToInt64(inputValue) > TotalPage) { return; }
+            if (Convert.ToInt64(pageText) < 1 || Convert.ToInt64(pageText) > TotalPage) { return; }
 
-            PageIndex = Convert.ToInt32(inputValue);
+            PageIndex = Convert.ToInt32(pageText);
 
             // Page N starts after N - 1 full pages. For example, page 3 at 20 per page skips 40
             // rows.

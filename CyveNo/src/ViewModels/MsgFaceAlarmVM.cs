@@ -599,18 +599,18 @@ namespace CyveNo.ViewModels
                 return;
             }
 
-            string strPage = obj.ToString();
-            if (string.IsNullOrWhiteSpace(strPage))
+            string pageText = obj.ToString();
+            if (string.IsNullOrWhiteSpace(pageText))
             {
                 return;
             }
             // The page must lie between 1 and TotalPage. Convert throws on text that is not a
             // number.
-            if (Convert.ToInt64(strPage) < 1 || Convert.ToInt64(strPage) > TotalPage)
+            if (Convert.ToInt64(pageText) < 1 || Convert.ToInt64(pageText) > TotalPage)
             {
                 return;
             }
-            PageIndex = Convert.ToInt32(strPage);
+            PageIndex = Convert.ToInt32(pageText);
             int prePageNum = (TotalPage - 1) * PageSize;
             int pageRestNum = mSum_MessageList.Count;
             // The page is sliced only from the cache. A page that is within TotalPage but not yet

@@ -603,14 +603,14 @@ namespace CyveNo.ViewModels
         private void GoToPageAction(object obj)
         {
             if (obj == null) return;
-            string _tb = obj.ToString();
+            string pageText = obj.ToString();
 
-            if (string.IsNullOrWhiteSpace(_tb)) return;
+            if (string.IsNullOrWhiteSpace(pageText)) return;
             // Values outside 1..TotalPage are ignored. A non-numeric string makes Convert.ToInt64
             // throw.
-            if (Convert.ToInt64(_tb) < 1 || Convert.ToInt64(_tb) > TotalPage) return;
+            if (Convert.ToInt64(pageText) < 1 || Convert.ToInt64(pageText) > TotalPage) return;
 
-            PageIndex = Convert.ToInt32(_tb);
+            PageIndex = Convert.ToInt32(pageText);
             int index = (TotalPage - 1) * PageSize;
             int count = mSum_MessageList.Count;
             if (mSum_MessageList != null)

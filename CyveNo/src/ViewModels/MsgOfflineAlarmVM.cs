@@ -553,12 +553,12 @@ namespace CyveNo.ViewModels
         private void GoToPageAction(object obj)
         {
             if (obj == null) { return; }
-            string txt = obj.ToString();
-            if (string.IsNullOrWhiteSpace(txt)) { return; }
+            string pageText = obj.ToString();
+            if (string.IsNullOrWhiteSpace(pageText)) { return; }
             // Entries that are not numeric throw FormatException. Only values from 1 to TotalPage
             // are accepted.
-            if (Convert.ToInt64(txt) < 1 || Convert.ToInt64(txt) > this.TotalPage) { return; }
-            PageIndex = Convert.ToInt32(txt);
+            if (Convert.ToInt64(pageText) < 1 || Convert.ToInt64(pageText) > this.TotalPage) { return; }
+            PageIndex = Convert.ToInt32(pageText);
             int skip = (TotalPage - 1) * PageSize;
             int total = mSum_MessageList.Count;
             List<MsgItemVM> result = mSum_MessageList.Skip((PageIndex - 1) * PageSize).Take(PageSize).ToList();

@@ -547,13 +547,13 @@ namespace CyveNo.ViewModels
         private void GoToPageAction(object obj)
         {
             if (obj == null) return;
-            var entity = obj.ToString();
-            if (string.IsNullOrWhiteSpace(entity))
+            var pageText = obj.ToString();
+            if (string.IsNullOrWhiteSpace(pageText))
                 return;
             // Accepts only numbers from 1 to TotalPage. A non-numeric entry makes Convert throw.
-            if (Convert.ToInt64(entity) < 1 || Convert.ToInt64(entity) > this.TotalPage)
+            if (Convert.ToInt64(pageText) < 1 || Convert.ToInt64(pageText) > this.TotalPage)
                 return;
-            PageIndex = Convert.ToInt32(entity);
+            PageIndex = Convert.ToInt32(pageText);
             int lastPageCout = (TotalPage - 1) * PageSize;
             var total_Count = mSum_MessageList.Count;
             // Pages are 1-based. For example, page 3 with PageSize 20 shows rows 41 to 60, and an
