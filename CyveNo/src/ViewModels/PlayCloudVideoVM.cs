@@ -426,7 +426,7 @@ namespace CyveNo.ViewModels
                 object[] objs = obj as object[];
                 var res = objs[0] as S_GetAlertMessageConfig;
 
-                if (((NetDataBase)res).code != 0)
+                if (res.code != 0)
                 {
                     return;
                 }
