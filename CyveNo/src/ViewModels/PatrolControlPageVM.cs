@@ -358,7 +358,7 @@ namespace CyveNo.ViewModels
 
                 // Captured before the reset raised at the end: the boxed count keeps its value
                 // after CurrentPatrolTimes becomes 0.
-                var tmp = new object[] { message, m_patrolModeData, CurrentPatrolTimes, PatrolDeviceList };
+                var patrolEndArgs = new object[] { message, m_patrolModeData, CurrentPatrolTimes, PatrolDeviceList };
 
                 //轮巡历史表
                 try
@@ -447,7 +447,7 @@ namespace CyveNo.ViewModels
 
                 // Report first, then the count reset; CallBackPatrolTimes receives the 0 and sets
                 // CurrentPatrolTimes to it.
-                EventMgr.TriggerEvent(EventId.NotifyPatrolEnd, tmp);
+                EventMgr.TriggerEvent(EventId.NotifyPatrolEnd, patrolEndArgs);
 
                 EventMgr.TriggerEvent(EventId.NotifyPatrolTimes, 0);
             });
@@ -483,11 +483,11 @@ namespace CyveNo.ViewModels
 
 
             // A non-PatrolModeData argument leaves m_patrolModeData null and this line throws.
-            ObservableCollection<CameraItemVM> tmp = m_patrolModeData.MyGroupDataList;
+            ObservableCollection<CameraItemVM> groupList = m_patrolModeData.MyGroupDataList;
 
             // With no groups the list is left as it was and the control stays hidden, but the
             // patrol is still started below.
-            if (tmp != null && tmp.Count > 0)
+            if (groupList != null && groupList.Count > 0)
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("获取轮巡设备列表数据", () =>
                 {
@@ -495,22 +495,22 @@ namespace CyveNo.ViewModels
                     int number = 1;
                     //清空集合
                     PatrolDeviceList.Clear();
-                    foreach (CameraItemVM tmpItem in tmp)
+                    foreach (CameraItemVM groupItem in groupList)
                     {
-                        foreach (CameraItemVM tempItem in tmpItem.Children)
+                        foreach (CameraItemVM deviceItem in groupItem.Children)
                         {
                             //轮巡设备列表去掉p2p设备
-                            if (tempItem.deviceSource != 13)
+                            if (deviceItem.deviceSource != 13)
                             {
                                 PatrolDeviceItem item = new PatrolDeviceItem();
                                 item.Number = number++;
-                                item.GroupName = tmpItem.DisplayName;
-                                item.GroupId = tmpItem.id;
-                                item.DeviceName = tempItem.DisplayName;
-                                item.DeviceCode = tempItem.id;
+                                item.GroupName = groupItem.DisplayName;
+                                item.GroupId = groupItem.id;
+                                item.DeviceName = deviceItem.DisplayName;
+                                item.DeviceCode = deviceItem.id;
                                 // With the online-only option off every device waits; with it on,
                                 // offline devices are marked as not online from the start.
-                                item.Status = m_patrolModeData.m_IsOnlyOnline ? tempItem.onlineStatus ? "等待轮巡" : "设备不在线" : "等待轮巡";
+                                item.Status = m_patrolModeData.m_IsOnlyOnline ? deviceItem.onlineStatus ? "等待轮巡" : "设备不在线" : "等待轮巡";
                                 PatrolDeviceList.Add(item);
 
                             }
