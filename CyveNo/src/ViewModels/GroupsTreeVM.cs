@@ -467,8 +467,7 @@ namespace CyveNo.ViewModels
                     {
                         if (!m_CheckedDic.ContainsKey(input.id))
                         {
-                            List<CheckBoxParas> tmp = new List<CheckBoxParas>();
-                            m_CheckedDic.Add(input.id, tmp);
+                            m_CheckedDic.Add(input.id, new List<CheckBoxParas>());
                         }
                         m_CheckedDic[input.id].Add(input);
                         //处理上级列表的子集勾选状态
@@ -492,8 +491,7 @@ namespace CyveNo.ViewModels
                         var groupId = input.parendId;
                         if (!m_CheckedDic.ContainsKey(groupId))
                         {
-                            List<CheckBoxParas> tmp = new List<CheckBoxParas>();
-                            m_CheckedDic.Add(groupId, tmp);
+                            m_CheckedDic.Add(groupId, new List<CheckBoxParas>());
                         }
                         // A device is recorded once per group. An entry that is already present
                         // changes nothing, including the parent state below.
