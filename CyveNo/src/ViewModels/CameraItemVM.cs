@@ -519,7 +519,7 @@ namespace CyveNo.ViewModels
                 {
                     // Tree types "2", "1" and "4" also pass SourceTypeFlag to pick the icon; other
                     // trees choose the icon without it.
-                    if (treeType == "2" || treeType == "1" || treeType == "4")
+                    if (treeType == TreeType.Domain || treeType == TreeType.Personal || treeType == "4")
                     {
                         // deviceSource is an int, so ToString never returns null and the ??
                         // fallback never applies.
@@ -772,7 +772,7 @@ namespace CyveNo.ViewModels
             {
                 case TreeType.Domain:
                     //不禁用AI tree里的节点
-                    if (aiAbilityType == 5)
+                    if (aiAbilityType == (int)AbilityTypeEnum.IchboxAbility)
                     {
                         Current = DeviceMgr.GetOrganizationDeviceItem(id, TreeNodeLevel, DeviceMgr.GetAllOrganizationDeviceByCloudRadio());
                     }
@@ -1063,7 +1063,7 @@ namespace CyveNo.ViewModels
             Param.Add("pageNo", pageIndex.ToString());
             // Tree type "2" stamps the cascade timer, and every other tree stamps the device-list
             // timer.
-            if (treeType == "2")
+            if (treeType == TreeType.Domain)
             {
                 CusDeviceMgr.dtCascadeListBegin = System.DateTime.Now;//记录请求前的时间 
             }
