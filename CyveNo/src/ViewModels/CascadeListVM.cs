@@ -853,7 +853,7 @@ namespace CyveNo.ViewModels
 
             var newDevice = pArg as DeviceItem;
             // Only location updates for tree type "2" are applied here.
-            if (newDevice == null || newDevice.treeType != "2")
+            if (newDevice == null || newDevice.treeType != TreeType.Domain)
             {
                 return;
             }

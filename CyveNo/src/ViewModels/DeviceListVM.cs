@@ -658,7 +658,7 @@ namespace CyveNo.ViewModels
             }
             DeviceItem deviceItem = pArg as DeviceItem;
             // Only treeType "1" updates this list.
-            if(deviceItem == null || deviceItem.treeType != "1")//目前只接收1：我的设备
+            if(deviceItem == null || deviceItem.treeType != TreeType.Personal)//目前只接收1：我的设备
             {
                 return;
             }

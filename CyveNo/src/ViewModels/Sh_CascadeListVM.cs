@@ -1097,7 +1097,7 @@ namespace CyveNo.ViewModels
             var param = pArg as DeviceItem;
             // Only devices in tree type "2" belong to this list. Other location pushes are
             // ignored.
-            if (param == null || param.treeType != "2")
+            if (param == null || param.treeType != TreeType.Domain)
                 return;
             //查询树的更新经纬度逻辑放缓一点时间执行，防止卡顿
             AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("更新我的设备里对应设备的坐标", () =>

@@ -1103,7 +1103,7 @@ namespace CyveNo.ViewModels
                 return;
             }
             var deviceItem = pArg as DeviceItem;
-            if (deviceItem == null || deviceItem.treeType != "1")
+            if (deviceItem == null || deviceItem.treeType != TreeType.Personal)
             {
                 return;
             }
