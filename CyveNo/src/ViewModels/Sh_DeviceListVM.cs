@@ -175,7 +175,7 @@ namespace CyveNo.ViewModels
         {
             // Nodes of type 99 and device nodes of type 3 are not expanded. Type 3 is the tree
             // node type given to device items in this class.
-            if (SelectItem.TreeNodeType == 99)
+            if (SelectItem.TreeNodeType == (int)DeviceTreeNodeType.Loading)
             {
                 return;
             }
@@ -184,7 +184,7 @@ namespace CyveNo.ViewModels
             {
                 return;
             }
-            if (SelectItem.TreeNodeType == 3)
+            if (SelectItem.TreeNodeType == (int)DeviceTreeNodeType.Device)
             {
                 return;
             }
@@ -1084,7 +1084,7 @@ namespace CyveNo.ViewModels
             // Integer division runs before the decimal conversion, so the result is already whole.
             // For example, 120 device children gives 120 / 50 = 2, so the next page is 3. This
             // uses 50 per page, not m_pageSize.
-            var pageNum = Math.Ceiling(Convert.ToDecimal((node.Children.Count(t=>t.TreeNodeType == 3) / 50)))+1;
+            var pageNum = Math.Ceiling(Convert.ToDecimal((node.Children.Count(t=>t.TreeNodeType == (int)DeviceTreeNodeType.Device) / 50)))+1;
             // The flag is set before the request so repeated load-more clicks are dropped. Every
             // device-list callback path clears it again.
             m_watingDeviceData = true;
