@@ -99,13 +99,13 @@ namespace CyveNo.Function
 
         public bool IsContrainRegionType(CyveNo.ViewModels.CameraItemVM item)
         {
-            List<int> types = new List<int>{ (int)TreeNodeType.MyGroup, (int)TreeNodeType.ReginBack, (int)TreeNodeType.OrganBackCtrl };
+            List<int> types = new List<int>{ TreeNodeType.MyGroup, TreeNodeType.ReginBack, TreeNodeType.OrganBackCtrl };
             return types.Contains(item.TreeNodeType);
         }
 
         public bool IsContrainDeviceType(CyveNo.ViewModels.CameraItemVM item)
         {
-            List<int> types = new List<int> { (int)TreeNodeType.Device, (int)TreeNodeType.OrganBackCtrl, (int)TreeNodeType.ReginBackCtrl };
+            List<int> types = new List<int> { TreeNodeType.Device, TreeNodeType.OrganBackCtrl, TreeNodeType.ReginBackCtrl };
             return types.Contains(item.TreeNodeType);
         }
 
@@ -115,10 +115,10 @@ namespace CyveNo.Function
         public bool IsDeviceAndChecked(CyveNo.ViewModels.CameraItemVM item)
         {
             List<int> types = new List<int>();
-            types.Add((int)TreeNodeType.Device);
-            types.Add((int)TreeNodeType.OrganBackCtrl);
-            types.Add((int)TreeNodeType.ReginBackCtrl);
-            return item.TreeNodeType == (int)TreeNodeType.Device && item.IsChecked == true;
+            types.Add(TreeNodeType.Device);
+            types.Add(TreeNodeType.OrganBackCtrl);
+            types.Add(TreeNodeType.ReginBackCtrl);
+            return item.TreeNodeType == TreeNodeType.Device && item.IsChecked == true;
         }
     }
 

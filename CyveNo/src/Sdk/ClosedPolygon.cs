@@ -104,14 +104,14 @@ namespace CyveNo.Sdk
                 temp.index = i;
                 if (i == origin.index)
                 {
-                    temp.arctanc = -(Double)PI / 2 - 1;
+                    temp.arctanc = -PI / 2 - 1;
                     unsortArr[i] = temp;
                     continue;
                 }
                 // assume no verticle
                 temp.arctanc = Math.Atan((origin.y - temp.y) / (origin.x - temp.x));
                  // treat PI/2 as y
-                if (temp.arctanc == (Double)PI / (Double)2)
+                if (temp.arctanc == PI / 2)
                 {
                     temp.arctanc += temp.y;
                 }

@@ -93,7 +93,7 @@ namespace CyveNo.VM
         {
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                this.Attach = (Window)Window.GetWindow(owner);
+                this.Attach = Window.GetWindow(owner);
                 Guide.ShowGuide();
             }));
         }
@@ -2612,7 +2612,7 @@ namespace CyveNo.VM
                     {
                         // Keeps the load-time ratio. With a ratio of 16/9 and a width of 1600, the
                         // height becomes 900.
-                        pos.cy = (int)((double)pos.cx / _ratio);
+                        pos.cy = (int)(pos.cx / _ratio);
                     }
                     else
                     {

@@ -1094,7 +1094,7 @@ namespace CyveNo.VM
                 }
 
                 // Play is issued only after all tags are set.
-                m_fastPlayerCtrl.GetPlayer(0).Play((object)playUrl, PlayType.Playback, true, 1);
+                m_fastPlayerCtrl.GetPlayer(0).Play(playUrl, PlayType.Playback, true, 1);
             }
             catch (Exception ex)
             {

@@ -1046,7 +1046,7 @@ namespace CyveNo.VM
                     //叠加开始和结束时间
                     DateTime startTime = DateTime.Parse(CreateDateTime);
                     //注意结束时间的计算
-                    DateTime endTime = startTime.AddSeconds((double)m_totalSeconds);
+                    DateTime endTime = startTime.AddSeconds(m_totalSeconds);
                     // The end time is the start plus m_totalSeconds as known at this moment. If
                     // the constructor got no duration, the total is still 0 here, because it is
                     // read from the player only after Play, so start and end are equal.
@@ -1076,7 +1076,7 @@ namespace CyveNo.VM
                 // milliseconds, and integer division drops the remainder: 90500 gives 90. It still
                 // runs after an exception above skipped Play, and so do the counter and label
                 // reset below.
-                m_totalSeconds = (long)m_fastPlayerCtrl.GetPlayer(0).GetDuration() / 1000;
+                m_totalSeconds = m_fastPlayerCtrl.GetPlayer(0).GetDuration() / 1000;
             }
 
             m_currentSeconds = 0;
@@ -1251,7 +1251,7 @@ namespace CyveNo.VM
                     // closes itself 30 seconds after play starts.
                     case PlayerStateTypeEnum.NetOk:
                         this.SetPlayUI(3);
-                        long duration = (long)m_fastPlayerCtrl.GetPlayer(0).GetDuration() / 1000;
+                        long duration = m_fastPlayerCtrl.GetPlayer(0).GetDuration() / 1000;
                         if (timer != null)
                         {
                             timer.Enabled = false;
@@ -1576,7 +1576,7 @@ namespace CyveNo.VM
             {
                 MsgMoveModel curRow = arg[1] as MsgMoveModel;
                 string param = arg[2] as string;
-                int msgType = (int)curRow.MsgType;
+                int msgType = curRow.MsgType;
                 var targetVM = arg[3] as VideoVM;
                 if (targetVM != this)
                 {

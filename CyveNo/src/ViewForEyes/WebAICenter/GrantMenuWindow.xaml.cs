@@ -269,7 +269,7 @@ namespace CyveNo.ViewForEyes.WebAICenter
                 // it to the default browser. Any other value does nothing.
                 if (m_MenuDetailModel.openType == 0)
                 {
-                    AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("端内打开行业应用", (Action)(() =>
+                    AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("端内打开行业应用", () =>
                     {
                         //打开URL
                         Views.WorkBenchs.WorkBenchAppWindow win = new Views.WorkBenchs.WorkBenchAppWindow(m_menuName, 1230);
@@ -286,7 +286,7 @@ namespace CyveNo.ViewForEyes.WebAICenter
                         // closed.
                         win.ShowDialog();
                         return;
-                    }));
+                    });
                 }
                 else if (m_MenuDetailModel.openType == 1)
                 {
