@@ -826,7 +826,7 @@ namespace CyveNo.VM
             {
                 // Slider units are hundredths of the clip. With 90 seconds, one unit is 0.9 s, so
                 // a value of 50 shows 45 s.
-                double singleSilderVaule = Convert.ToDouble(this.m_totalSeconds / 100.0);
+                double singleSilderVaule = this.m_totalSeconds / 100.0;
                 long currentSECS = Convert.ToInt64(e.NewValue * singleSilderVaule);
                 if (singleSilderVaule != 0)
                 {
@@ -858,7 +858,7 @@ namespace CyveNo.VM
             // Converts the click x-position into slider units, then into seconds. With a 400 px
             // wide 0–100 slider, a click at 100 px on a 60 s clip seeks to 15 s.
             double sliderClickValue = e.GetPosition(curSlider).X / curSlider.ActualWidth * (curSlider.Maximum - curSlider.Minimum);
-            double singleSilderVaule = Convert.ToDouble(this.m_totalSeconds / 100.0);
+            double singleSilderVaule = this.m_totalSeconds / 100.0;
             long currentSECS = Convert.ToInt64(sliderClickValue * singleSilderVaule);
             Seek(currentSECS);
         }
@@ -866,7 +866,7 @@ namespace CyveNo.VM
         // 拖动时间进度后，播放视频定位
         private void SetDragCompletedToPlay(Slider slider)
         {
-            double singleSilderVaule = Convert.ToDouble(this.m_totalSeconds / 100.0);
+            double singleSilderVaule = this.m_totalSeconds / 100.0;
             long currentSECS = Convert.ToInt64(slider.Value * singleSilderVaule);
             // With no known length, a drag cannot seek. The slider returns to 0 and drag mode ends
             // so progress updates resume.
@@ -911,7 +911,7 @@ namespace CyveNo.VM
                 widthNum = heightNum;
                 heightNum = temp;
             }
-            return Convert.ToInt32(heightNum);
+            return heightNum;
         }
 
         // 验证网络

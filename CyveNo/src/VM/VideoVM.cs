@@ -751,7 +751,7 @@ namespace CyveNo.VM
                 if (m_IsDraggingVideoSilder)
                 {
                     //获取单个进度条对应的时间
-                    double tmp = Convert.ToDouble(m_totalSeconds / 100d);
+                    double tmp = m_totalSeconds / 100d;
                     //根据进度条的值转算为秒（value得值是1-100，播放总时间最大为303(5分钟))
                     Int64 CurrentPlayTime = Convert.ToInt64(e.NewValue * tmp);
                 //设置播放时间
@@ -784,7 +784,7 @@ namespace CyveNo.VM
         {
             //进度条松鼠的时候由拖动转换成播放状态
             //获取单个进度条对应的时间
-            double tmp = Convert.ToDouble(m_totalSeconds / 100d);
+            double tmp = m_totalSeconds / 100d;
             //根据进度条的值转算为秒（value得值是1-100，播放总时间最大为303(5分钟))
             Int64 CurrentPlayTime = Convert.ToInt64(slider.Value * tmp);
             //设置播放时间
@@ -842,7 +842,7 @@ namespace CyveNo.VM
                 widthNum = heightNum;
                 heightNum = resNum;
             }
-            return Convert.ToInt32(heightNum);
+            return heightNum;
         }
 
         /// <summary>
