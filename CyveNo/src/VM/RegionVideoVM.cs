@@ -589,15 +589,15 @@ namespace CyveNo.VM
                 m_VideoWin.lastPageTipLb.Content = "已是最后一页";
                 // Shows the tip for 3 seconds. Elapsed fires on a thread-pool thread, so hiding
                 // the tip is marshalled back to the UI.
-                Timer tt = new System.Timers.Timer() { Interval = 3000 };
-                tt.Elapsed += ((object ss, ElapsedEventArgs ee) =>
+                Timer hideTipTimer = new System.Timers.Timer() { Interval = 3000 };
+                hideTipTimer.Elapsed += ((object ss, ElapsedEventArgs ee) =>
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("人脸告警详情当前已是首页", () =>
                     {
                         m_VideoWin.lastPageTip.Visibility = Visibility.Collapsed;
                     });
                 });
-                tt.Start();
+                hideTipTimer.Start();
                 return;
             }
             Dictionary<string, string> Params = new Dictionary<string, string>();
@@ -715,15 +715,15 @@ namespace CyveNo.VM
             if(index % 20 == 1) {
                 m_VideoWin.lastPageTip.Visibility = Visibility.Visible;
                 m_VideoWin.lastPageTipLb.Content = "当前已是首页";
-                Timer tt = new System.Timers.Timer() { Interval = 3000 };
-                tt.Elapsed += ((object ss, ElapsedEventArgs ee) =>
+                Timer hideTipTimer = new System.Timers.Timer() { Interval = 3000 };
+                hideTipTimer.Elapsed += ((object ss, ElapsedEventArgs ee) =>
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("人脸告警详情最后一页", () =>
                     {
                         m_VideoWin.lastPageTip.Visibility = Visibility.Collapsed;
                     });
                 });
-                tt.Start();
+                hideTipTimer.Start();
                 return;
             }           
                 
@@ -903,13 +903,13 @@ namespace CyveNo.VM
         //取得两个数的最大公约数
         private int GetMaxGys(int widthNum, int heightNum)
         {
-            int temp = 1;
+            int remainder = 1;
             // Euclid's algorithm: 1920 and 1080 give 120. heightNum must not be 0, or the first
             // modulo divides by zero.
-            while ((temp = (widthNum % heightNum)) != 0)
+            while ((remainder = (widthNum % heightNum)) != 0)
             {
                 widthNum = heightNum;
-                heightNum = temp;
+                heightNum = remainder;
             }
             return heightNum;
         }

@@ -751,11 +751,11 @@ namespace CyveNo.VM
                 if (m_IsDraggingVideoSilder)
                 {
                     //获取单个进度条对应的时间
-                    double tmp = m_totalSeconds / 100d;
+                    double secondsPerSliderStep = m_totalSeconds / 100d;
                     //根据进度条的值转算为秒（value得值是1-100，播放总时间最大为303(5分钟))
-                    Int64 CurrentPlayTime = Convert.ToInt64(e.NewValue * tmp);
+                    Int64 CurrentPlayTime = Convert.ToInt64(e.NewValue * secondsPerSliderStep);
                 //设置播放时间
-                if (tmp != 0)
+                if (secondsPerSliderStep != 0)
                 {
                     CloudStartTime = ConvertLongToTimeStr(CurrentPlayTime);
                 }
@@ -784,9 +784,9 @@ namespace CyveNo.VM
         {
             //进度条松鼠的时候由拖动转换成播放状态
             //获取单个进度条对应的时间
-            double tmp = m_totalSeconds / 100d;
+            double secondsPerSliderStep = m_totalSeconds / 100d;
             //根据进度条的值转算为秒（value得值是1-100，播放总时间最大为303(5分钟))
-            Int64 CurrentPlayTime = Convert.ToInt64(slider.Value * tmp);
+            Int64 CurrentPlayTime = Convert.ToInt64(slider.Value * secondsPerSliderStep);
             //设置播放时间
 
             if (m_totalSeconds != 0)
@@ -1384,21 +1384,21 @@ namespace CyveNo.VM
                 }
             }
             index++;
-            var obj1 = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
+            var nextMsg = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
             // The row's fields are packed in the fixed order of BuildSortArrStr and sent with the
             // request, so the four-element reply can carry them back.
             var dto = new MsgDataSortDto();
             string param = "";
-            if (obj1 != null)
+            if (nextMsg != null)
             {
-                dto.createTime = obj1.createTime;
-                dto.id = obj1.msgId;
-                dto.alertType = obj1.MsgType.ToString();
-                dto.deviceCode = obj1.DeviceCode;
-                dto.deviceName = obj1.DeviceName;
-                dto.alertSource = obj1.alertSource.ToString();
-                dto.featureId = obj1.featureId.ToString();
-                dto.msg_req_no = obj1.msgReqNo;
+                dto.createTime = nextMsg.createTime;
+                dto.id = nextMsg.msgId;
+                dto.alertType = nextMsg.MsgType.ToString();
+                dto.deviceCode = nextMsg.DeviceCode;
+                dto.deviceName = nextMsg.DeviceName;
+                dto.alertSource = nextMsg.alertSource.ToString();
+                dto.featureId = nextMsg.featureId.ToString();
+                dto.msg_req_no = nextMsg.msgReqNo;
                 param = BuildSortArrStr(dto);
 
                 m_VideoWin.Close();
@@ -1423,9 +1423,9 @@ namespace CyveNo.VM
             DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, CallBackGetMsgDataDetail);
             //请求录像片段
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add("id", obj1.msgId);
-            dic.Add("alertType", obj1.MsgType.ToString());
-            DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._URL, dic, obj1,param,this);
+            dic.Add("id", nextMsg.msgId);
+            dic.Add("alertType", nextMsg.MsgType.ToString());
+            DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._URL, dic, nextMsg,param,this);
 
         }
         /// <summary>
@@ -1482,19 +1482,19 @@ namespace CyveNo.VM
             }
 
             index--;
-            var obj1 = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
+            var previousMsg = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
             var dto = new MsgDataSortDto();
             string param = "";
-            if (obj1 != null)
+            if (previousMsg != null)
             {
-                dto.createTime = obj1.createTime;
-                dto.id = obj1.msgId;
-                dto.alertType = obj1.MsgType.ToString();
-                dto.deviceCode = obj1.DeviceCode;
-                dto.deviceName = obj1.DeviceName;
-                dto.alertSource = obj1.alertSource.ToString();
-                dto.featureId = obj1.featureId.ToString();
-                dto.msg_req_no = obj1.msgReqNo;
+                dto.createTime = previousMsg.createTime;
+                dto.id = previousMsg.msgId;
+                dto.alertType = previousMsg.MsgType.ToString();
+                dto.deviceCode = previousMsg.DeviceCode;
+                dto.deviceName = previousMsg.DeviceName;
+                dto.alertSource = previousMsg.alertSource.ToString();
+                dto.featureId = previousMsg.featureId.ToString();
+                dto.msg_req_no = previousMsg.msgReqNo;
                 param = BuildSortArrStr(dto);
                 m_VideoWin.Close();
             }
@@ -1506,9 +1506,9 @@ namespace CyveNo.VM
             DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, CallBackGetMsgDataDetail);
             //请求录像片段
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add("id", obj1.msgId);
-            dic.Add("alertType", obj1.MsgType.ToString());
-            DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._URL, dic, obj1, param,this);
+            dic.Add("id", previousMsg.msgId);
+            dic.Add("alertType", previousMsg.MsgType.ToString());
+            DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID, IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._URL, dic, previousMsg, param,this);
         }
 
         private void Feedback(object obj)
@@ -1605,8 +1605,8 @@ namespace CyveNo.VM
                             case (int)MsgContentType.ACrossLine://越界入侵告警
                             case (int)MsgContentType.LCModel:
                                 {
-                                    var name2 = dataModel.data.@params.cloudFileName;
-                                    GetDuation(name2);
+                                    var cloudFileName = dataModel.data.@params.cloudFileName;
+                                    GetDuation(cloudFileName);
 
                                     if (string.IsNullOrWhiteSpace(dataModel.data.@params.cloudFileDownUrl))
                                     {
@@ -1674,8 +1674,8 @@ namespace CyveNo.VM
         {
             // The "Core" key must exist in the exe config, otherwise .Value throws a
             // NullReferenceException during construction.
-            Configuration cfa = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            Core = cfa.AppSettings.Settings["Core"].Value;
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            Core = config.AppSettings.Settings["Core"].Value;
 
             
             CloudStartTime = CloudEndTime = "00:00";
