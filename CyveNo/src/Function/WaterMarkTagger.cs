@@ -58,7 +58,7 @@ namespace CyveNo.Function
         {
             var font = new Font("微软雅黑", 12, FontStyle.Bold);
             // The 12.1pt black layer is drawn under the 12pt white layer to give an embossed look.
-            var font2 = new Font("微软雅黑", 12.1f, FontStyle.Bold);//半透明白，作向上增长浮雕效果
+            var shadowFont = new Font("微软雅黑", 12.1f, FontStyle.Bold);//半透明白，作向上增长浮雕效果
             SizeF size = gSrcCanvas.MeasureString(watermarkText, font);
 
 
@@ -70,7 +70,7 @@ namespace CyveNo.Function
             //创建画刷
             Brush brush = new SolidBrush(Color.FromArgb(51, Color.Black));
             // Alpha 51 is 20% of 255.
-            Brush brush2 = new SolidBrush(Color.FromArgb(51, Color.White));//半透明白，作向上增长浮雕效果
+            Brush whiteBrush = new SolidBrush(Color.FromArgb(51, Color.White));//半透明白，作向上增长浮雕效果
 
             // Each tile is the measured text plus 50 px on every side, e.g. 100x20 text gives a
             // 200x120 tile.
@@ -92,19 +92,19 @@ namespace CyveNo.Function
                 for (int j2 = -1; j2 < column; j2++)
                 {
                     //暗影的黑效果
-                    Image image2 = TextBitmap(watermarkText, textWidth, textHeight, brush, font2, angle);
-                    Image image = TextBitmap(watermarkText, textWidth, textHeight, brush2, font, angle);
+                    Image shadowImage = TextBitmap(watermarkText, textWidth, textHeight, brush, shadowFont, angle);
+                    Image image = TextBitmap(watermarkText, textWidth, textHeight, whiteBrush, font, angle);
                     // Both layers share the same offset; the shadow is drawn first so the white
                     // text lies on top.
-                    gBm.DrawImage(image2, new PointF(j * textWidth, i * textHeight));
+                    gBm.DrawImage(shadowImage, new PointF(j * textWidth, i * textHeight));
                     gBm.DrawImage(image, new PointF(j * textWidth, i * textHeight));
-                    image2.Dispose();
+                    shadowImage.Dispose();
                     image.Dispose();
                     j++;
                 }
             }
             brush.Dispose();
-            brush2.Dispose();
+            whiteBrush.Dispose();
 
             gBm.Save();
             gBm.Dispose();
@@ -159,18 +159,18 @@ namespace CyveNo.Function
         /// <param name="height">图片高度</param>
         /// <param name="c">笔刷</param>
         /// <param name="font">字体</param>
-        /// <param name="py">角度</param>
+        /// <param name="angle">角度</param>
         /// <returns></returns>
-        public static Image TextBitmap(string s, int width, int height, Brush c, Font font, float py)
+        public static Image TextBitmap(string s, int width, int height, Brush c, Font font, float angle)
         {
             // The square's side is the larger tile dimension (200x120 gives 200x200), so rotated
             // text is less likely to be clipped; neighbouring tiles overlap.
-            var hy = width > height ? width : height;
-            var bitmap = new Bitmap(hy, hy);
+            var side = width > height ? width : height;
+            var bitmap = new Bitmap(side, side);
             var g = Graphics.FromImage(bitmap);
 
             g.TranslateTransform(bitmap.Width / 2, bitmap.Height / 2);
-            g.RotateTransform(py);
+            g.RotateTransform(angle);
 
             var textSize = g.MeasureString(s, font);
 

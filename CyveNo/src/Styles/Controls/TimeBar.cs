@@ -393,13 +393,13 @@ namespace CyveNo.Styles.Controls
             _canvasSpe.Children.Clear();
             // Overrides the initial 24, so after Update the tick list always holds 25 blocks.
             _speCount = 25;
-            var temp = _itemWidth;
+            var previousItemWidth = _itemWidth;
             _itemWidth = TimeBarWidth / _speCount;
             // Scales the committed offset to the new tick width and wraps it to one bar width.
             // Example: if the width changes from 1000 to 500, ticks go from 40 to 20 px and an
-            // offset of 60 becomes 30. On the first call temp is 0, the result is NaN, and the
+            // offset of 60 becomes 30. On the first call previousItemWidth is 0, the result is NaN, and the
             // next line resets it.
-            _totalOffsetX = _itemWidth / temp * _totalOffsetX % TimeBarWidth;
+            _totalOffsetX = _itemWidth / previousItemWidth * _totalOffsetX % TimeBarWidth;
             if (Double.IsNaN(_totalOffsetX)) _totalOffsetX = 0;
             _HisSourcesTotalOffsetX = _totalOffsetX;
             var rest = (_totalOffsetX + _tempOffsetX) % _itemWidth;
@@ -953,13 +953,13 @@ namespace CyveNo.Styles.Controls
         /// </summary>
         private void SetSingleSecondWidth()
         {
-            var data1 = _speBlockList[0].Time;
-            var data2 = _speBlockList[1].Time;
-            if (data2 > data1)
+            var firstTickTime = _speBlockList[0].Time;
+            var secondTickTime = _speBlockList[1].Time;
+            if (secondTickTime > firstTickTime)
             {
-                var b = GetTotalSecond(data1);
-                var s = GetTotalSecond(data2);
-                _singleSecondWidth = _itemWidth / (s - b);
+                var firstTickSecond = GetTotalSecond(firstTickTime);
+                var secondTickSecond = GetTotalSecond(secondTickTime);
+                _singleSecondWidth = _itemWidth / (secondTickSecond - firstTickSecond);
             }
         }
 
