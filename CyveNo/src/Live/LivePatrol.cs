@@ -194,18 +194,18 @@ namespace CyveNo.Live
                     //判断是否存在在线设备
                     if (patrolModeData.m_IsOnlyOnline)
                     {
-                        bool flag = false;
+                        bool hasGroupWithoutOnline = false;
                         // In online-only mode, one group with no online unlocked device aborts the
                         // whole patrol, even when other groups have online devices. The break
                         // keeps it to one message.
-                        foreach (var t1 in patrolModeData.MyGroupDataList)
-                            if (t1.GetUnlockCanPlayChildren().Where(p => p.onlineStatus).Count() == 0)
+                        foreach (var groupData in patrolModeData.MyGroupDataList)
+                            if (groupData.GetUnlockCanPlayChildren().Where(p => p.onlineStatus).Count() == 0)
                             {
-                                flag = true;
+                                hasGroupWithoutOnline = true;
                                 MessageBox_Ext.Show("勾选分组中，不存在在线的设备，请重新选择！");
                                 break;
                             }
-                        if (flag)
+                        if (hasGroupWithoutOnline)
                         {
                             EndPatrolMode(patrolModeData);
                             return;
@@ -340,13 +340,13 @@ namespace CyveNo.Live
 
                 // obj must be a PatrolModeData. A null here throws into the catch below and skips
                 // the rest of the teardown.
-                PatrolModeData t1 = obj as PatrolModeData;
+                PatrolModeData patrolModeData = obj as PatrolModeData;
 
-                t1.endTime = System.DateTime.Now;
-                StopAllPlayingTv(t1);
-                SetPatrolStatusTv(t1);
+                patrolModeData.endTime = System.DateTime.Now;
+                StopAllPlayingTv(patrolModeData);
+                SetPatrolStatusTv(patrolModeData);
 
-                EventMgr.TriggerEvent(EventId.NotifyLiveToStopPatrol, t1.m_SquaredNum);
+                EventMgr.TriggerEvent(EventId.NotifyLiveToStopPatrol, patrolModeData.m_SquaredNum);
                 EventMgr.TriggerEvent(EventId.NotifyHiddenPatrolControl, obj);
 
                 // Clearing LastGroupUid drops the group-to-tile memory, so the next parallel

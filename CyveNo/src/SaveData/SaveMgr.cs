@@ -95,10 +95,10 @@ namespace CyveNo.SaveData
             m_NeedSave = false;
 
             //变成Json
-            string temp = string.Empty;
+            string json = string.Empty;
             try
             {
-                temp = JsonHelper.JsonSerializerByObj(m_SaveData,false);
+                json = JsonHelper.JsonSerializerByObj(m_SaveData,false);
             }
             catch (Exception ex)
             {
@@ -106,7 +106,7 @@ namespace CyveNo.SaveData
             }
             // If serialization fails nothing is written and the flag stays set, so the next DoWork
             // tries again.
-            if (string.IsNullOrEmpty(temp))
+            if (string.IsNullOrEmpty(json))
             {
                 m_NeedSave = true;
                 return;
@@ -117,7 +117,7 @@ namespace CyveNo.SaveData
             try
             {
                 System.IO.StreamWriter sw = new System.IO.StreamWriter(GetSaveFile(), false);
-                sw.WriteLine(temp);
+                sw.WriteLine(json);
                 sw.Flush();
                 sw.Close();
             }
