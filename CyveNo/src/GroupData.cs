@@ -193,17 +193,17 @@ namespace CyveNo
 						// needs it to find the device.
 						HttpMgr.SendPost(S_GetDeviceAbility._ID, S_GetDeviceAbility._URL, postParameters, new object[] { pDeviceCode});
 
-						Dictionary<string, string> postParameters2 = new Dictionary<string, string>();
-						string requestDevice2 = JsonConvert.SerializeObject(new RequestDevice { deviceId = pDeviceCode, type = 5 });
-						postParameters2.Add("reqParam", requestDevice2);
-						HttpMgr.SendPost(S_GetDeviceConfig2._ID, S_GetDeviceConfig2._URL, postParameters2, new object[] { pDeviceCode });
+						Dictionary<string, string> configParameters = new Dictionary<string, string>();
+						string configRequest = JsonConvert.SerializeObject(new RequestDevice { deviceId = pDeviceCode, type = 5 });
+						configParameters.Add("reqParam", configRequest);
+						HttpMgr.SendPost(S_GetDeviceConfig2._ID, S_GetDeviceConfig2._URL, configParameters, new object[] { pDeviceCode });
 
-						Dictionary<string, string> postParameters3 = new Dictionary<string, string>();
+						Dictionary<string, string> netInfoParameters = new Dictionary<string, string>();
 						List<string> deviceIds = new List<string>();
 						deviceIds.Add(pDeviceCode);
-						string requestDevice3 = JsonConvert.SerializeObject(new RequestDevice2 { deviceIds = deviceIds});
-						postParameters3.Add("reqParam", requestDevice3);
-						HttpMgr.SendPost(S_GetNetInfo._ID, S_GetNetInfo._URL, postParameters3, new object[] { pDeviceCode});
+						string netInfoRequest = JsonConvert.SerializeObject(new RequestDevice2 { deviceIds = deviceIds});
+						netInfoParameters.Add("reqParam", netInfoRequest);
+						HttpMgr.SendPost(S_GetNetInfo._ID, S_GetNetInfo._URL, netInfoParameters, new object[] { pDeviceCode});
 					}
 				}
 				catch (Exception ex)
@@ -227,17 +227,17 @@ namespace CyveNo
 		        postParameters.Add("type", "2"); //判断是国标还是云眼 1，云眼，2，国标
 		        HttpMgr.SendPost(S_GetGDDeviceAbility._ID, S_GetGDDeviceAbility._URL, postParameters, new object[] { pDeviceCode });
 
-		        Dictionary<string, string> postParameters2 = new Dictionary<string, string>();
-		        string requestDevice2 = JsonConvert.SerializeObject(new RequestDevice { deviceId = pDeviceCode, type = 5 });
-		        postParameters2.Add("reqParam", requestDevice2);
-		        HttpMgr.SendPost(S_GetDeviceConfig2._ID, S_GetDeviceConfig2._URL, postParameters2, new object[] { pDeviceCode });
+		        Dictionary<string, string> configParameters = new Dictionary<string, string>();
+		        string configRequest = JsonConvert.SerializeObject(new RequestDevice { deviceId = pDeviceCode, type = 5 });
+		        configParameters.Add("reqParam", configRequest);
+		        HttpMgr.SendPost(S_GetDeviceConfig2._ID, S_GetDeviceConfig2._URL, configParameters, new object[] { pDeviceCode });
 
-		        Dictionary<string, string> postParameters3 = new Dictionary<string, string>();
+		        Dictionary<string, string> netInfoParameters = new Dictionary<string, string>();
 		        List<string> deviceIds = new List<string>();
 		        deviceIds.Add(pDeviceCode);
-		        string requestDevice3 = JsonConvert.SerializeObject(new RequestDevice2 { deviceIds = deviceIds });
-		        postParameters3.Add("reqParam", requestDevice3);
-		        HttpMgr.SendPost(S_GetNetInfo._ID, S_GetNetInfo._URL, postParameters3, new object[] { pDeviceCode });
+		        string netInfoRequest = JsonConvert.SerializeObject(new RequestDevice2 { deviceIds = deviceIds });
+		        netInfoParameters.Add("reqParam", netInfoRequest);
+		        HttpMgr.SendPost(S_GetNetInfo._ID, S_GetNetInfo._URL, netInfoParameters, new object[] { pDeviceCode });
 
 	        }
         }

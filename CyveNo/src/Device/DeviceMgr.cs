@@ -559,35 +559,35 @@ namespace CyveNo.Device
                     // The code comes from the request's extra data, not from each ability entry,
                     // so every entry in the list writes to the same device and the last entry's
                     // values win.
-                    DeviceItem device1 = AIDeviceMgr.GetDevice(deviceCode, 1);
+                    DeviceItem faceCaptureDevice = AIDeviceMgr.GetDevice(deviceCode, 1);
                     // Only types 1 and 2 are looked up here, so a device held only in the vehicle
                     // dictionaries keeps its old capabilities.
-                    DeviceItem device2 = AIDeviceMgr.GetDevice(deviceCode, 2);
-                    if(device1 == null && device2 == null)
+                    DeviceItem faceAIDevice = AIDeviceMgr.GetDevice(deviceCode, 2);
+                    if(faceCaptureDevice == null && faceAIDevice == null)
                     {
                         continue;
                     }
-                    if(device1 != null)
+                    if(faceCaptureDevice != null)
                     {
-                        device1.voicePlayFlag = netDataDeviceAbility.voicePlayFlag;
-                        device1.deviceVersion = netDataDeviceAbility.deviceVersion;
-                        device1.ptzAbility = netDataDeviceAbility.ptzAbility;
-                        device1.focalFlag = netDataDeviceAbility.focalFlag;
-                        device1.zoomFlag = netDataDeviceAbility.zoomFlag;
-                        device1.sdkVersion = netDataDeviceAbility.sdkVersion;
-                        device1.deviceStatus = netDataDeviceAbility.deviceStatus;
-                        device1.channelAbility = netDataDeviceAbility.channelAbility;
+                        faceCaptureDevice.voicePlayFlag = netDataDeviceAbility.voicePlayFlag;
+                        faceCaptureDevice.deviceVersion = netDataDeviceAbility.deviceVersion;
+                        faceCaptureDevice.ptzAbility = netDataDeviceAbility.ptzAbility;
+                        faceCaptureDevice.focalFlag = netDataDeviceAbility.focalFlag;
+                        faceCaptureDevice.zoomFlag = netDataDeviceAbility.zoomFlag;
+                        faceCaptureDevice.sdkVersion = netDataDeviceAbility.sdkVersion;
+                        faceCaptureDevice.deviceStatus = netDataDeviceAbility.deviceStatus;
+                        faceCaptureDevice.channelAbility = netDataDeviceAbility.channelAbility;
                     }
-                    if(device2 != null)
+                    if(faceAIDevice != null)
                     {
-                        device2.voicePlayFlag = netDataDeviceAbility.voicePlayFlag;
-                        device2.deviceVersion = netDataDeviceAbility.deviceVersion;
-                        device2.ptzAbility = netDataDeviceAbility.ptzAbility;
-                        device2.focalFlag = netDataDeviceAbility.focalFlag;
-                        device2.zoomFlag = netDataDeviceAbility.zoomFlag;
-                        device2.sdkVersion = netDataDeviceAbility.sdkVersion;
-                        device2.deviceStatus = netDataDeviceAbility.deviceStatus;
-                        device2.channelAbility = netDataDeviceAbility.channelAbility;
+                        faceAIDevice.voicePlayFlag = netDataDeviceAbility.voicePlayFlag;
+                        faceAIDevice.deviceVersion = netDataDeviceAbility.deviceVersion;
+                        faceAIDevice.ptzAbility = netDataDeviceAbility.ptzAbility;
+                        faceAIDevice.focalFlag = netDataDeviceAbility.focalFlag;
+                        faceAIDevice.zoomFlag = netDataDeviceAbility.zoomFlag;
+                        faceAIDevice.sdkVersion = netDataDeviceAbility.sdkVersion;
+                        faceAIDevice.deviceStatus = netDataDeviceAbility.deviceStatus;
+                        faceAIDevice.channelAbility = netDataDeviceAbility.channelAbility;
                     }
                 }
             }
