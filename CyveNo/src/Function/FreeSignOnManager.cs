@@ -192,15 +192,15 @@ namespace CyveNo.Function
                         LogHelper.WriteLog("接收到原始截取数据：" + HideTokenCode(arg));
 
                         //查找最后一个 & 位置
-                        int index2 = arg.LastIndexOf("&");
+                        int lastAmpersandIndex = arg.LastIndexOf("&");
 
                         //截取第一个段落 source参数值
-                        int index1 = arg.IndexOf("?");
+                        int questionMarkIndex = arg.IndexOf("?");
                         // source must be the first query parameter, ending at the first '&'; in
                         // the example this gives "appA". Without an '&' the length is negative,
                         // Substring throws and the catch below returns "".
-                        int index3 = arg.IndexOf("&");
-                        string sourceStr = arg.Substring(index1 + 1, index3 - index1 - 1);
+                        int firstAmpersandIndex = arg.IndexOf("&");
+                        string sourceStr = arg.Substring(questionMarkIndex + 1, firstAmpersandIndex - questionMarkIndex - 1);
                         string sourceValue = sourceStr.Replace("source=", "");
                         LogHelper.WriteLog("GetSourceValue Values：" + sourceValue);
                         //读取appName配置项
@@ -237,7 +237,7 @@ namespace CyveNo.Function
 
                         //截取最后一个段落 tokenCode参数值
                         //替换掉字符串
-                        string tokencode = arg.Substring(index2 + 1).Replace("tokenCode=", "");
+                        string tokencode = arg.Substring(lastAmpersandIndex + 1).Replace("tokenCode=", "");
                         LogHelper.WriteLog("GetTokenCode Length：" + tokencode.Length);
                         // tokenCode is read after the last '&', so it must be the final parameter
                         // ("123" in the example); the exchange leaves its result in m_AccessToken,
