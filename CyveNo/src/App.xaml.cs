@@ -528,9 +528,9 @@ namespace CyveNo
                             //保存7天的日志
                             for (int index = 0; index < 7; index++)
                             {
-                                string msg1 = DateTime.Now.AddDays(0 - index).ToString("yyyyMMdd");
-                                string msg2 = DateTime.Now.AddDays(0 - index).ToString("yyyy-MM-dd");
-                                if (fileNameExceptExe.Contains(msg1) || fileNameExceptExe.Contains(msg2))
+                                string compactDate = DateTime.Now.AddDays(0 - index).ToString("yyyyMMdd");
+                                string dashedDate = DateTime.Now.AddDays(0 - index).ToString("yyyy-MM-dd");
+                                if (fileNameExceptExe.Contains(compactDate) || fileNameExceptExe.Contains(dashedDate))
                                 {
                                     bFind = true;
                                     break;

@@ -64,14 +64,14 @@ namespace CyveNo
             else
             {
                 //相对路径创建的资源字典
-                string key = Application.Current.Resources.MergedDictionaries[0].Source.OriginalString.Split('\\').Last().Split('/').Last();
+                string currentFileName = Application.Current.Resources.MergedDictionaries[0].Source.OriginalString.Split('\\').Last().Split('/').Last();
                 // The name is compared after the last '/'. For example,
                 // "/Skins/StarryGreyStyle.xaml" gives "StarryGreyStyle.xaml", so a relative and a
                 // pack URI for the same file count as equal.
-                string key2 = skin.Source.OriginalString.Split('/').Last();
+                string newFileName = skin.Source.OriginalString.Split('/').Last();
 
                 //如果公共资源的路径不同就切换新的皮肤样式
-                if (key != key2)
+                if (currentFileName != newFileName)
                 {                    
                     Application.Current.Resources.MergedDictionaries[0] = skin;
                 }

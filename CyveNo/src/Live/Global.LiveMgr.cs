@@ -116,7 +116,7 @@ namespace CyveNo.Live
                             break;
                         }
 
-                        DateTime d3 = DateTime.Now;
+                        DateTime openStartTime = DateTime.Now;
 
                         #region 原本处理
                         CameraItemVM cameraItemVM = LivePlayDataList[i].deviceItem;
@@ -126,11 +126,11 @@ namespace CyveNo.Live
                         LivePlayHelper.GetInstance().OpenDevice(cameraItemVM, false);
                         #endregion
 
-                        Console.WriteLine($"HandleNotifyFastPlay执行耗时:{ DateTime.Now.Subtract(d3).TotalMilliseconds } ms");
+                        Console.WriteLine($"HandleNotifyFastPlay执行耗时:{ DateTime.Now.Subtract(openStartTime).TotalMilliseconds } ms");
                     }
                     else
                     {
-                        DateTime d3 = DateTime.Now;
+                        DateTime openStartTime = DateTime.Now;
 
                         #region 原本处理
                         CameraItemVM cameraItemVM = LivePlayDataList[i].deviceItem;
@@ -138,7 +138,7 @@ namespace CyveNo.Live
                         LivePlayHelper.GetInstance().OpenDevice(cameraItemVM, false);
                         #endregion
 
-                        Console.WriteLine($"HandleNotifyFastPlay执行耗时:{DateTime.Now.Subtract(d3).TotalMilliseconds} ms");
+                        Console.WriteLine($"HandleNotifyFastPlay执行耗时:{DateTime.Now.Subtract(openStartTime).TotalMilliseconds} ms");
 
                         // The player block is looked up by list position i, not by squaredIndex,
                         // so list order must match block order.
@@ -162,7 +162,7 @@ namespace CyveNo.Live
                                 }
                             }
                         }
-                        Console.WriteLine($"HandleNotifyFastPlay累计执行耗时:{DateTime.Now.Subtract(d3).TotalMilliseconds} ms");
+                        Console.WriteLine($"HandleNotifyFastPlay累计执行耗时:{DateTime.Now.Subtract(openStartTime).TotalMilliseconds} ms");
                     }
                 }
             });

@@ -30,9 +30,9 @@ namespace CyveNo.Utils
                     }
                     return bitmap;
                 }
-                catch (Exception eee)
+                catch (Exception ex)
                 {
-                    Console.WriteLine(eee);
+                    Console.WriteLine(ex);
                     return null;
                 }
             });

@@ -1115,8 +1115,8 @@ namespace CyveNo.VM
         /// <param name="obj"></param>
         void AbortExcute(object obj)
         {
-            AbortWindow aw = new AbortWindow();
-            aw.ShowDialog();
+            AbortWindow abortWindow = new AbortWindow();
+            abortWindow.ShowDialog();
         }
 
         /// <summary>

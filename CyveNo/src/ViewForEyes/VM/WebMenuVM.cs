@@ -76,12 +76,12 @@ namespace CyveNo.ViewForEyes.VM
                 if (this.MenuModelList.Count == 0)
                 {
                     //我关注为空时显示敬请期待
-                    MenuDetailModel tem1 = new MenuDetailModel();
+                    MenuDetailModel comingSoonMenu = new MenuDetailModel();
                     // An empty menuId marks the placeholder, and the click handler ignores it.
-                    tem1.menuId = "";
-                    tem1.menuName = "敬请期待";
-                    tem1.menuIcon = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/iCON_More-normal.png", UriKind.RelativeOrAbsolute));
-                    this.MenuModelList.Add(tem1);
+                    comingSoonMenu.menuId = "";
+                    comingSoonMenu.menuName = "敬请期待";
+                    comingSoonMenu.menuIcon = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/iCON_More-normal.png", UriKind.RelativeOrAbsolute));
+                    this.MenuModelList.Add(comingSoonMenu);
                 }
             });
         }
@@ -174,13 +174,13 @@ namespace CyveNo.ViewForEyes.VM
                 if (this.MenuModelList.Count == 0)
                 {
                     //我关注为空时显示敬请期待
-                    MenuDetailModel tem1 = new MenuDetailModel();
-                    tem1.menuId = "";
-                    tem1.menuName = "敬请期待";
-                    tem1.thirdAppId = "";
-                    tem1.appEnterUrl = "";
-                    tem1.menuIcon = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/iCON_More-normal.png", UriKind.RelativeOrAbsolute));
-                    this.MenuModelList.Add(tem1);
+                    MenuDetailModel comingSoonMenu = new MenuDetailModel();
+                    comingSoonMenu.menuId = "";
+                    comingSoonMenu.menuName = "敬请期待";
+                    comingSoonMenu.thirdAppId = "";
+                    comingSoonMenu.appEnterUrl = "";
+                    comingSoonMenu.menuIcon = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/iCON_More-normal.png", UriKind.RelativeOrAbsolute));
+                    this.MenuModelList.Add(comingSoonMenu);
                 }
             });
         }
