@@ -1187,15 +1187,15 @@ namespace CyveNo.Device
                     // OnDeviceAbility reads this reply.
                     HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceAbility._ID, NetData.CloudEyes.S_GetDeviceAbility._URL, data, new object[] { pDeviceCode });
 
-                    Dictionary<string, string> myDataConfig2 = new Dictionary<string, string>();
+                    Dictionary<string, string> configParameters = new Dictionary<string, string>();
                     string reqParam = JsonConvert.SerializeObject(new RequestDevice
                     {
                         deviceId = pDeviceCode,
                         type = 5
                     });
-                    myDataConfig2.Add("reqParam", reqParam);
+                    configParameters.Add("reqParam", reqParam);
                     // Type 5 is sent as it stands. CallBackGetDeviceConfig reads the reply.
-                    HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceConfig2._ID, NetData.CloudEyes.S_GetDeviceConfig2._URL, myDataConfig2, new object[] { pDeviceCode });
+                    HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceConfig2._ID, NetData.CloudEyes.S_GetDeviceConfig2._URL, configParameters, new object[] { pDeviceCode });
 
                     // 查询云设备在线状态
                     Dictionary<string, string> data2 = new Dictionary<string, string>();
@@ -1228,14 +1228,14 @@ namespace CyveNo.Device
             data.Add("type", "2");
             HttpMgr.SendPost(NetData.CloudEyes.S_GetGDDeviceAbility._ID, NetData.CloudEyes.S_GetGDDeviceAbility._URL, data, new object[] { pDeviceCode });
 
-            Dictionary<string, string> myDataConfig2 = new Dictionary<string, string>();
+            Dictionary<string, string> configParameters = new Dictionary<string, string>();
             string reqParam = JsonConvert.SerializeObject(new RequestDevice
             {
                 deviceId = pDeviceCode,
                 type = 5
             });
-            myDataConfig2.Add("reqParam", reqParam);
-            HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceConfig2._ID, NetData.CloudEyes.S_GetDeviceConfig2._URL, myDataConfig2, new object[] { pDeviceCode });
+            configParameters.Add("reqParam", reqParam);
+            HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceConfig2._ID, NetData.CloudEyes.S_GetDeviceConfig2._URL, configParameters, new object[] { pDeviceCode });
 
             // 查询云设备在线状态
             Dictionary<string, string> data2 = new Dictionary<string, string>();
@@ -1578,11 +1578,11 @@ namespace CyveNo.Device
                 throw ex;
             }
         }
-        private static void GetChildNodes(Dictionary<string, OrganizationDeviceItem> DeviceTreeDict, System.Xml.XmlNodeList xnL, string treeType)
+        private static void GetChildNodes(Dictionary<string, OrganizationDeviceItem> DeviceTreeDict, System.Xml.XmlNodeList xmlNodes, string treeType)
         {
             OrganizationDeviceItem organizationDeviceItem = new OrganizationDeviceItem();
             organizationDeviceItem.deviceModelList = new List<DeviceItem>();
-            foreach (System.Xml.XmlNode xmlNode in xnL)
+            foreach (System.Xml.XmlNode xmlNode in xmlNodes)
             {
                 string xName = xmlNode.Name;
                 switch (xName)
@@ -1632,66 +1632,66 @@ namespace CyveNo.Device
                     case "deviceModelList":
                         if (xmlNode.ChildNodes.Count > 0)
                         {
-                            DeviceItem netDataDeviceList1 = new DeviceItem();
+                            DeviceItem deviceItem = new DeviceItem();
                             foreach (System.Xml.XmlNode xn in xmlNode.ChildNodes)
                             {
                                 string xNames = xn.Name;
                                 switch (xNames)
                                 {
                                     case "treeNodeType":
-                                        netDataDeviceList1.treeNodeType = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToInt32(xn.InnerText) : 0;
+                                        deviceItem.treeNodeType = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToInt32(xn.InnerText) : 0;
                                         break;
                                     case "treeNodeLevel":
-                                        netDataDeviceList1.treeNodeLevel = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToInt32(xn.InnerText) : 0;
+                                        deviceItem.treeNodeLevel = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToInt32(xn.InnerText) : 0;
                                         break;
                                     case "parentId":
-                                        netDataDeviceList1.parentId = xn.InnerText;
+                                        deviceItem.parentId = xn.InnerText;
                                         break;
                                     case "TopIdPath":
-                                        netDataDeviceList1.TopIdPath = xn.InnerText;
+                                        deviceItem.TopIdPath = xn.InnerText;
                                         break;
                                     case "TopIdPathName":
-                                        netDataDeviceList1.TopIdPathName = xn.InnerText;
+                                        deviceItem.TopIdPathName = xn.InnerText;
                                         break;
                                     case "IsChecked":
-                                        netDataDeviceList1.IsChecked = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToBoolean(xn.InnerText) : false;
+                                        deviceItem.IsChecked = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToBoolean(xn.InnerText) : false;
                                         break;
                                     case "latitude":
-                                        netDataDeviceList1.latitude = xn.InnerText;
+                                        deviceItem.latitude = xn.InnerText;
                                         break;
                                     case "deviceCode":
-                                        netDataDeviceList1.deviceCode = xn.InnerText;
+                                        deviceItem.deviceCode = xn.InnerText;
                                         break;
                                     case "deviceName":
-                                        netDataDeviceList1.deviceName = xn.InnerText;
+                                        deviceItem.deviceName = xn.InnerText;
                                         break;
                                     case "location":
-                                        netDataDeviceList1.location = xn.InnerText;
+                                        deviceItem.location = xn.InnerText;
                                         break;
                                     case "longitude":
-                                        netDataDeviceList1.longitude = xn.InnerText;
+                                        deviceItem.longitude = xn.InnerText;
                                         break;
                                     case "onlineStatus":
-                                        netDataDeviceList1.onlineStatus = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToBoolean(xn.InnerText) : false;
+                                        deviceItem.onlineStatus = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToBoolean(xn.InnerText) : false;
                                         break;
                                     case "cloudStatus":
-                                        netDataDeviceList1.cloudStatus = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToBoolean(xn.InnerText) : false;
+                                        deviceItem.cloudStatus = !string.IsNullOrWhiteSpace(xn.InnerText) ? Convert.ToBoolean(xn.InnerText) : false;
                                         break;
                                     case "bandStatus":
-                                        netDataDeviceList1.bandStatus = xn.InnerText;
+                                        deviceItem.bandStatus = xn.InnerText;
                                         break;
                                     default:
                                         break;
                                 }
                             }
-                            organizationDeviceItem.deviceModelList.Add(netDataDeviceList1);
+                            organizationDeviceItem.deviceModelList.Add(deviceItem);
                             switch (treeType)
                             {
                                 case "1":
-                                    AddDeviceItem(netDataDeviceList1, treeType);
+                                    AddDeviceItem(deviceItem, treeType);
                                     break;
                                 case "2":
-                                    AddCusDeviceItem(netDataDeviceList1, treeType);
+                                    AddCusDeviceItem(deviceItem, treeType);
                                     break;
                             }
                         }
