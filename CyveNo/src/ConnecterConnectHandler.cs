@@ -65,8 +65,8 @@ namespace CyveNo
                     // received; if registration failed, the earlier value is sent.
                     if (decoder.IsUpdatedating )
                     {
-                        var content2 = JsonConvert.SerializeObject(new { identify = decoder.deviceNumber });
-                        data = conn.RequestWithResponse("Projector/Update/GetUpdateStatus", content2,6000);
+                        var updateStatusRequest = JsonConvert.SerializeObject(new { identify = decoder.deviceNumber });
+                        data = conn.RequestWithResponse("Projector/Update/GetUpdateStatus", updateStatusRequest,6000);
 
                         if (data != null)
                         {

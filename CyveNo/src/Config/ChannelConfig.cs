@@ -133,15 +133,15 @@ namespace CyveNo.Config
         {
             // The assembly title is the default; a login_title.txt in the channel folder takes
             // precedence over it.
-            object[] obj1 = System.Reflection.Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
-            if (obj1.Length > 0)
+            object[] titleAttributes = System.Reflection.Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
+            if (titleAttributes.Length > 0)
             {
-                AssemblyTitleAttribute attribute1 = (AssemblyTitleAttribute)obj1[0];
+                AssemblyTitleAttribute titleAttribute = (AssemblyTitleAttribute)titleAttributes[0];
                 // An empty title keeps whatever was stored before, which starts as an empty
                 // string.
-                if (attribute1.Title != "")
+                if (titleAttribute.Title != "")
                 {
-                    LoginTitleString = attribute1.Title;
+                    LoginTitleString = titleAttribute.Title;
                 }
             }
             string logintitle = AppDomain.CurrentDomain.BaseDirectory + "ChannelImages//" + SaveSettingData.ChannelNumber + "//login_title.txt";

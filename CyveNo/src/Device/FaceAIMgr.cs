@@ -24,14 +24,14 @@ namespace CyveNo.Device
         private static void CallBackGetAIdeviceByPage(object pArg)
         {
             if (pArg == null) return;
-            S_GetAIdeviceByPage tempArg = pArg as S_GetAIdeviceByPage;
-            if (tempArg.code != 0)
+            S_GetAIdeviceByPage reply = pArg as S_GetAIdeviceByPage;
+            if (reply.code != 0)
             {
                 NetDataCommon.ShowNetMsg(pArg);
                 EventMgr.TriggerEvent(EventId.NotifyAIdeviceByPageMsg, null);
                 return;
             }
-            EventMgr.TriggerEvent(EventId.NotifyAIdeviceByPageMsg, tempArg);
+            EventMgr.TriggerEvent(EventId.NotifyAIdeviceByPageMsg, reply);
         }
 
         private static void CallBackOnDeviceLineState(object pArg)
@@ -59,11 +59,11 @@ namespace CyveNo.Device
         {
             if (pArg == null) return;
             object[] objs = pArg as object[];
-            S_GetFaceSwitch tempArg = objs[0] as S_GetFaceSwitch;
+            S_GetFaceSwitch reply = objs[0] as S_GetFaceSwitch;
 
-            if (tempArg.code != 0)
+            if (reply.code != 0)
             {
-                NetDataCommon.ShowNetMsg(tempArg);
+                NetDataCommon.ShowNetMsg(reply);
                 return;
             }
             EventMgr.TriggerEvent(EventId.NotifyGetFaceSwitchMsg, pArg);
@@ -89,11 +89,11 @@ namespace CyveNo.Device
                 return;
             }
             object[] objs = pArg as object[];
-            S_GetFaceControlList tempArg = objs[0] as S_GetFaceControlList;
-            if (tempArg.code != 0)
+            S_GetFaceControlList reply = objs[0] as S_GetFaceControlList;
+            if (reply.code != 0)
             {
                 EventMgr.TriggerEvent(EventId.NotifyFaceControlGetFaceControlListMsg, null);
-                NetDataCommon.ShowNetMsg(tempArg);
+                NetDataCommon.ShowNetMsg(reply);
                 return;
             }
             EventMgr.TriggerEvent(EventId.NotifyFaceControlGetFaceControlListMsg, pArg);

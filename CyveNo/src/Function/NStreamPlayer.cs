@@ -50,11 +50,11 @@ namespace CyveNo.Function
                 recorder = WavFileRecorder.open(path, waveFormat);
                 capture.OnCapturedData += (sender, e) =>
                 {
-                    byte[] bts = e.Buffer;
+                    byte[] buffer = e.Buffer;
                     int bytesRecorded = e.BytesRecorded;
                     // Only the first BytesRecorded bytes of the buffer are valid. recorder is
                     // null-checked because Stop clears it while callbacks may still arrive.
-                    recorder?.write(bts, 0, bytesRecorded);//写文件
+                    recorder?.write(buffer, 0, bytesRecorded);//写文件
                     uiDispatcher.BeginInvoke(new Action(() =>
                     {
                     }));

@@ -364,182 +364,182 @@ namespace CyveNo.JPush
                 {
 
                     //弹出视频窗口观看
-                    MsgMoveModel tmp_model = new MsgMoveModel();
-                    tmp_model.msgId = jpushmsg.extras.alertId;
-                    tmp_model.MsgType = jpushmsg.extras.alertType;
-                    tmp_model.DateTime = jpushmsg.extras.alertTime;
-                    tmp_model.createTime = jpushmsg.extras.alertTime;
-                    tmp_model.MsgTypeName = jpushmsg.extras.detailMsg;
-                    tmp_model.DeviceCode = jpushmsg.extras.deviceCode;
-                    tmp_model.IotDeviceCode = jpushmsg.extras.iotDeviceCode;
-                    tmp_model.IotDeviceName = jpushmsg.extras.iotDeviceName;
-                    tmp_model.Content = jpushmsg.extras.content;
-                    tmp_model.PlayUrl = jpushmsg.extras.playUrl;
-                    tmp_model.IsEmphasize = false;
-                    tmp_model.IsVideoWindow = jpushmsg.extras.videoWindow;
-                    tmp_model.DeviceTreeLocation = jpushmsg.extras.deviceTreeLocation;
+                    MsgMoveModel msgModel = new MsgMoveModel();
+                    msgModel.msgId = jpushmsg.extras.alertId;
+                    msgModel.MsgType = jpushmsg.extras.alertType;
+                    msgModel.DateTime = jpushmsg.extras.alertTime;
+                    msgModel.createTime = jpushmsg.extras.alertTime;
+                    msgModel.MsgTypeName = jpushmsg.extras.detailMsg;
+                    msgModel.DeviceCode = jpushmsg.extras.deviceCode;
+                    msgModel.IotDeviceCode = jpushmsg.extras.iotDeviceCode;
+                    msgModel.IotDeviceName = jpushmsg.extras.iotDeviceName;
+                    msgModel.Content = jpushmsg.extras.content;
+                    msgModel.PlayUrl = jpushmsg.extras.playUrl;
+                    msgModel.IsEmphasize = false;
+                    msgModel.IsVideoWindow = jpushmsg.extras.videoWindow;
+                    msgModel.DeviceTreeLocation = jpushmsg.extras.deviceTreeLocation;
                     if (!string.IsNullOrWhiteSpace(jpushmsg.extras.iotIcon))
                     {
                         // An iotIcon that is not an absolute URI makes new Uri throw, so the outer
                         // catch drops the whole message.
-                        tmp_model.IconImageUrl = new BitmapImage(new Uri(jpushmsg.extras.iotIcon));
+                        msgModel.IconImageUrl = new BitmapImage(new Uri(jpushmsg.extras.iotIcon));
                     }
 
                     // Type 136 opens the alarm-detail popup instead of the live box. Without
                     // videoWindow it only gets an icon below.
                     if (136 == jpushmsg.extras.alertType)
                     {
-                        ShowBullyPopup(tmp_model);
+                        ShowBullyPopup(msgModel);
                         return 0;
                     }
 
-                    EventMgr.TriggerEvent(EventId.NotifyOpenMsgLiveBox, tmp_model);
+                    EventMgr.TriggerEvent(EventId.NotifyOpenMsgLiveBox, msgModel);
 
                     return 0;
                 }
                 else
                 {
-                    MsgMoveModel tmp_model = new MsgMoveModel();
-                    tmp_model.BgImageUrl = Application.Current.Resources["IotDeviceDefaultIcon"] as System.Windows.Media.ImageSource;
-                    tmp_model.MsgType = jpushmsg.m_content.n_extras.alertType;
-                    tmp_model.DateTime = jpushmsg.m_content.n_extras.alertTime;
-                    tmp_model.createTime = jpushmsg.m_content.n_extras.alertTime;
-                    tmp_model.MsgTypeName = jpushmsg.m_content.n_extras.detailMsg;
-                    tmp_model.DeviceCode = jpushmsg.m_content.n_extras.deviceCode;
-                    tmp_model.DeviceName = jpushmsg.m_content.n_extras.deviceName;
-                    tmp_model.msgId = jpushmsg.m_content.n_extras.alertId;
-                    tmp_model.featureId = jpushmsg.m_content.n_extras.featureId;
-                    tmp_model.searchImageId = jpushmsg.m_content.n_extras.searchImageId;
-                    tmp_model.IsEmphasize = false;
+                    MsgMoveModel msgModel = new MsgMoveModel();
+                    msgModel.BgImageUrl = Application.Current.Resources["IotDeviceDefaultIcon"] as System.Windows.Media.ImageSource;
+                    msgModel.MsgType = jpushmsg.m_content.n_extras.alertType;
+                    msgModel.DateTime = jpushmsg.m_content.n_extras.alertTime;
+                    msgModel.createTime = jpushmsg.m_content.n_extras.alertTime;
+                    msgModel.MsgTypeName = jpushmsg.m_content.n_extras.detailMsg;
+                    msgModel.DeviceCode = jpushmsg.m_content.n_extras.deviceCode;
+                    msgModel.DeviceName = jpushmsg.m_content.n_extras.deviceName;
+                    msgModel.msgId = jpushmsg.m_content.n_extras.alertId;
+                    msgModel.featureId = jpushmsg.m_content.n_extras.featureId;
+                    msgModel.searchImageId = jpushmsg.m_content.n_extras.searchImageId;
+                    msgModel.IsEmphasize = false;
 
                     // Every branch sets BgImageUrl. Types 3, 5, 14, 17, 20, 21 and 23 are also
                     // marked IsEmphasize. Unlisted types fall to the AI_normalIcon default, the
                     // same icon as 140. The as cast yields null rather than throwing if a resource
                     // is not an ImageSource.
-                    switch (tmp_model.MsgType)
+                    switch (msgModel.MsgType)
                     {
                         case 1:
-                            tmp_model.BgImageUrl = Application.Current.Resources["OfflineIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["OfflineIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 2:
-                            tmp_model.BgImageUrl = Application.Current.Resources["ScreenChangeIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["ScreenChangeIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 3:
-                            tmp_model.BgImageUrl = Application.Current.Resources["PictureAbnormalIcon"] as System.Windows.Media.ImageSource;
-                            tmp_model.IsEmphasize = true;
+                            msgModel.BgImageUrl = Application.Current.Resources["PictureAbnormalIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.IsEmphasize = true;
                             break;
                         case 4:
-                            tmp_model.BgImageUrl = Application.Current.Resources["EpitomeOfTimeIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["EpitomeOfTimeIcon"] as System.Windows.Media.ImageSource;
                             break;
                         //区域入侵
                         case 5:
-                            tmp_model.BgImageUrl = Application.Current.Resources["RegionalIntrusionMaskAiIcon"] as System.Windows.Media.ImageSource;
-                            tmp_model.IsEmphasize = true;
+                            msgModel.BgImageUrl = Application.Current.Resources["RegionalIntrusionMaskAiIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.IsEmphasize = true;
                             break;
                         case 6:
-                            tmp_model.BgImageUrl = Application.Current.Resources["CarAiIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["CarAiIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 7:
-                            tmp_model.BgImageUrl = Application.Current.Resources["FaceIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["FaceIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 10:
-                            tmp_model.BgImageUrl = Application.Current.Resources["OnLineIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["OnLineIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 11:
-                            tmp_model.BgImageUrl = Application.Current.Resources["SomeoneMovesIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["SomeoneMovesIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 12:
-                            tmp_model.BgImageUrl = Application.Current.Resources["PassengerFlowStatisticsIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["PassengerFlowStatisticsIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 13:
-                            tmp_model.BgImageUrl = Application.Current.Resources["KitchenIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["KitchenIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 14:
-                            tmp_model.BgImageUrl = Application.Current.Resources["SmokeIcon"] as System.Windows.Media.ImageSource;
-                            tmp_model.IsEmphasize = true;
+                            msgModel.BgImageUrl = Application.Current.Resources["SmokeIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.IsEmphasize = true;
                             break;
                         case 15:
-                            tmp_model.BgImageUrl = Application.Current.Resources["MaskIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["MaskIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 16:
-                            tmp_model.BgImageUrl = Application.Current.Resources["PhoneIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["PhoneIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 17:
-                            tmp_model.BgImageUrl = Application.Current.Resources["FireIcon"] as System.Windows.Media.ImageSource;
-                            tmp_model.IsEmphasize = true;
+                            msgModel.BgImageUrl = Application.Current.Resources["FireIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.IsEmphasize = true;
                             break;
                         //面容比，对比
                         case 18:
-                            tmp_model.BgImageUrl = Application.Current.Resources["FacePinganIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["FacePinganIcon"] as System.Windows.Media.ImageSource;
                             break;
 
                         //车辆比，对比
                         case 19:
-                            tmp_model.BgImageUrl = Application.Current.Resources["CarPinganIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["CarPinganIcon"] as System.Windows.Media.ImageSource;
                             break;
                         //区域入侵，栅栏
                         case 20:
-                            tmp_model.BgImageUrl = Application.Current.Resources["RegionalIntrusionMaskPinganIcon"] as System.Windows.Media.ImageSource;
-                            tmp_model.IsEmphasize = true;
+                            msgModel.BgImageUrl = Application.Current.Resources["RegionalIntrusionMaskPinganIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.IsEmphasize = true;
                             break;
                         //大象
                         case 21:
-                            tmp_model.BgImageUrl = Application.Current.Resources["ElephantIcon"] as System.Windows.Media.ImageSource;
-                            tmp_model.IsEmphasize = true;
+                            msgModel.BgImageUrl = Application.Current.Resources["ElephantIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.IsEmphasize = true;
                             break;
                         //电动车
                         case 22:
-                            tmp_model.BgImageUrl = Application.Current.Resources["ElectricVehicleIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["ElectricVehicleIcon"] as System.Windows.Media.ImageSource;
                             break;
                         //区域入侵-虚拟水域
                         case 23:
-                            tmp_model.BgImageUrl = Application.Current.Resources["RegionalIntrusionMaskWaterIcon"] as System.Windows.Media.ImageSource;
-                            tmp_model.IsEmphasize = true;
+                            msgModel.BgImageUrl = Application.Current.Resources["RegionalIntrusionMaskWaterIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.IsEmphasize = true;
                             break;
                         //滞留检测
                         case 24:
-                            tmp_model.BgImageUrl = Application.Current.Resources["DetentionAlarmIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["DetentionAlarmIcon"] as System.Windows.Media.ImageSource;
                             break;
                         //人员聚集
                         case 25:
-                            tmp_model.BgImageUrl = Application.Current.Resources["CrowdGatheringIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["CrowdGatheringIcon"] as System.Windows.Media.ImageSource;
                             break;
                         //工作服
                         case 26:
-                            tmp_model.BgImageUrl = Application.Current.Resources["ProtectiveClothingIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["ProtectiveClothingIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 27:
-                            tmp_model.BgImageUrl = Application.Current.Resources["ParabolaIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["ParabolaIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 28:
-                            tmp_model.BgImageUrl = Application.Current.Resources["AI_xiaofangzhandaoIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["AI_xiaofangzhandaoIcon"] as System.Windows.Media.ImageSource;
                             break;
                         //系统消息
                         case 29:
                             // For system messages the icon comes from sysSmallType, and both sys
                             // types are copied onto the model.
-                            tmp_model.BgImageUrl = PushSystemMessageHelper.ConvertToIcon(jpushmsg.m_content.n_extras.sysSmallType);
-                            tmp_model.sysBigType = jpushmsg.m_content.n_extras.sysBigType;
-                            tmp_model.sysSmallType = jpushmsg.m_content.n_extras.sysSmallType;
+                            msgModel.BgImageUrl = PushSystemMessageHelper.ConvertToIcon(jpushmsg.m_content.n_extras.sysSmallType);
+                            msgModel.sysBigType = jpushmsg.m_content.n_extras.sysBigType;
+                            msgModel.sysSmallType = jpushmsg.m_content.n_extras.sysSmallType;
                             break;
                         //设备离线
                         case 30:
-                            tmp_model.BgImageUrl = Application.Current.Resources["DeviceOffsetIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["DeviceOffsetIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 31:
-                            tmp_model.BgImageUrl = Application.Current.Resources["AI_AIBox_zhandaojingyingIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["AI_AIBox_zhandaojingyingIcon"] as System.Windows.Media.ImageSource;
                             break;
                         //垃圾检测
                         case 32:
-                            tmp_model.BgImageUrl = Application.Current.Resources["AI_AIBox_lajijianceIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["AI_AIBox_lajijianceIcon"] as System.Windows.Media.ImageSource;
                             break;
                         //人脸识别
                         case 33:
-                            tmp_model.BgImageUrl = Application.Current.Resources["AI_AIBox_renlianshibieIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["AI_AIBox_renlianshibieIcon"] as System.Windows.Media.ImageSource;
                             break;
                         //人流量统计
                         case 34:
-                            tmp_model.BgImageUrl = Application.Current.Resources["AI_AIBox_renliuliangtongjiIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["AI_AIBox_renliuliangtongjiIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 90:
                         case 91:
@@ -548,19 +548,19 @@ namespace CyveNo.JPush
                         case 94:
                         case 95:
                         case 149:
-                            tmp_model.BgImageUrl = Application.Current.Resources["IotDeviceDefaultIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["IotDeviceDefaultIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 136:
-                            tmp_model.BgImageUrl = Application.Current.Resources["IotShiyinqigaojingtIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["IotShiyinqigaojingtIcon"] as System.Windows.Media.ImageSource;
                             break;
                         case 140:
-                            tmp_model.BgImageUrl = Application.Current.Resources["AI_normalIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["AI_normalIcon"] as System.Windows.Media.ImageSource;
                             break;
                         default:
-                            tmp_model.BgImageUrl = Application.Current.Resources["AI_normalIcon"] as System.Windows.Media.ImageSource;
+                            msgModel.BgImageUrl = Application.Current.Resources["AI_normalIcon"] as System.Windows.Media.ImageSource;
                             break;
                     }
-                    EventMgr.TriggerEvent(EventId.NotifySetMsgWindowsShowMsg, tmp_model);
+                    EventMgr.TriggerEvent(EventId.NotifySetMsgWindowsShowMsg, msgModel);
 
                     return 0;
                 }

@@ -106,7 +106,7 @@ namespace CyveNo.Models
              *               如果以上这两个情况都不成立，父节点为null */
 
             // 循环判断Children的CheckState
-            Nullable<bool> state2 = null;
+            Nullable<bool> childrenState = null;
             // All children equal gives that value, and any difference gives null. For example,
             // true, true, false gives null. No children also gives null.
             for (int i = 0; i < this.Children.Count(); i++)
@@ -117,26 +117,26 @@ namespace CyveNo.Models
 
                 if (i == 0)
                 {
-                    state2 = currentState;
+                    childrenState = currentState;
                     continue;
                 }
                 else
                 {
 
-                    if (state2 != currentState)
+                    if (childrenState != currentState)
                     {
-                        state2 = null;
+                        childrenState = null;
                         break;
                     }
                     else
                     {
-                        state2 = currentState;
+                        childrenState = currentState;
                     }
                 }
             }
 
             // 为节点的checkState赋值，其Children不会被更改，但会继续更新其Parent
-            this.SetIsChecked(state2, false, true);
+            this.SetIsChecked(childrenState, false, true);
         }
 
         #region 继续处理触发事件（ListView的选中）
