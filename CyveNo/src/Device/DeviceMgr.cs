@@ -704,8 +704,7 @@ namespace CyveNo.Device
             netDataDeviceList.treeNodeType = 3;
             netDataDeviceList.treeType = "1";
             netDataDeviceList.aiAbilityType = aiAbilityType;
-            DeviceItem device = netDataDeviceList;
-            return device;
+            return netDataDeviceList;
         }
 
         /// <summary>

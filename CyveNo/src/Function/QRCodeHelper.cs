@@ -19,9 +19,7 @@ namespace CyveNo.Function
             }
             // The logo hides centre modules, so level M error correction must recover them; a
             // large icon_size can make the code unreadable.
-            Bitmap code = qRCode.GetGraphic(pixel, Color.Black, Color.White, icon, icon_size, icon_border, white_edge);
-
-            return code;
+            return qRCode.GetGraphic(pixel, Color.Black, Color.White, icon, icon_size, icon_border, white_edge);
         }
     }
 }

@@ -93,9 +93,7 @@ namespace CyveNo.Helpers
         public string GetUserChoose()
         {
             IniHelper _iniHelper = new IniHelper(path);
-            string Squared = _iniHelper.IniReadValue(_Account, "SquaredChoose");
-
-            return Squared;
+            return _iniHelper.IniReadValue(_Account, "SquaredChoose");
         }
 
         public void SetUserChoose(string SquaredChoose)

@@ -32,9 +32,7 @@ namespace CyveNo.Sdk
             };
 
             ICryptoTransform transForm = rijndaelManaged.CreateEncryptor();
-            byte[] results = transForm.TransformFinalBlock(source, 0, source.Length);
-
-            return results;
+            return transForm.TransformFinalBlock(source, 0, source.Length);
         }
 
         /// <summary>
@@ -53,9 +51,7 @@ namespace CyveNo.Sdk
             };
 
             ICryptoTransform transForm = rijndaelManaged.CreateDecryptor();
-            byte[] results = transForm.TransformFinalBlock(source, 0, source.Length);
-
-            return results;
+            return transForm.TransformFinalBlock(source, 0, source.Length);
         }
 
         /// <summary>

@@ -909,8 +909,7 @@ namespace CyveNo.Styles.Controls
             // seconds since the epoch for a local time. Example: on a +8 hour machine, 1970-01-01
             // 08:00:10 gives 10.
             var dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)); //由于世界各个时区不同，所以先进行世界标转换
-            var totalsecond = (long)(time - dateTimeStart).TotalSeconds;
-            return totalsecond;
+            return (long)(time - dateTimeStart).TotalSeconds;
         }
 
         /// <summary>

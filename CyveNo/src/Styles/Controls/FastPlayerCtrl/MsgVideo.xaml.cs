@@ -57,8 +57,7 @@ namespace CyveNo.Styles.Controls.FastPlayerCtrl
                 {
                     return null;
                 }
-                var vm = this.DataContext as CyveNo.Views.CloudVideoPlay.VM.PlaybackBlockItemViewModel;
-                return vm;
+                return this.DataContext as CyveNo.Views.CloudVideoPlay.VM.PlaybackBlockItemViewModel;
             }
         }
         private void CloudPlayerLayerItemUnloaded(object sender, RoutedEventArgs e)
