@@ -546,17 +546,17 @@ namespace CyveNo
 		{
 			if (pArg == null) return;
 
-			var parr = pArg as object[];
-			var res = parr[0] as S_MyGroupDeviceList;
+			var args = pArg as object[];
+			var res = args[0] as S_MyGroupDeviceList;
 			LogHelper.WriteLog("获取我的分组的设备列表数据: " + JsonHelper.JsonSerializerByObj(res ));
-			var groupId = parr[1].ToString();
+			var groupId = args[1].ToString();
 			var opCmd = "";
-			if (parr.Length > 2)
+			if (args.Length > 2)
 			{
-				opCmd = parr[2].ToString();
+				opCmd = args[2].ToString();
 			}
 
-			if (parr.Length == 5)
+			if (args.Length == 5)
 			{
 				//点击开启轮巡轮刷新分组设备
 				return;

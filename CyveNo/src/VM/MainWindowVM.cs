@@ -1192,7 +1192,7 @@ namespace CyveNo.VM
         {
             try
             {
-                String sConts = JsonHelper.JsonSerializerByObj(new TalleViaLogHelper.ComputerMessage()
+                String systemInfo = JsonHelper.JsonSerializerByObj(new TalleViaLogHelper.ComputerMessage()
                 {
                     PhysicalMemory = (float)ComputerSignHelper.GetTotalPhysicalMemory(),
                     OSName = ComputerSignHelper.GetOSName(),
@@ -1201,7 +1201,7 @@ namespace CyveNo.VM
                     AppVersion = TalleViaCommon.appVersion,
                     AvailablePhysicalMemory = (float)((ComputerSignHelper.GetPhysicalMemory()) / 1024d),
                 }, false);
-                LogHelper.WriteLog("系统信息:" + sConts, LogType.Information);
+                LogHelper.WriteLog("系统信息:" + systemInfo, LogType.Information);
 
                 if (IntPtr.Size == 8)
                 {

@@ -691,8 +691,8 @@ namespace CyveNo.VM
             {
                 foreach (string field in lstMsgKey)
                 {
-                    string nullConwert = propertyValue.Get(field) == null ? "" : propertyValue.Get(field).ToString();
-                    lstMsg.Add(nullConwert);
+                    string fieldValue = propertyValue.Get(field) == null ? "" : propertyValue.Get(field).ToString();
+                    lstMsg.Add(fieldValue);
                 }
             }
             catch (Exception err)
