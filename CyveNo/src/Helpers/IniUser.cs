@@ -110,10 +110,8 @@ namespace CyveNo.Helpers
 
         public string GetSquared1Id()
         {
-            string Squared1_ID = string.Empty;
             IniHelper _iniHelper = new IniHelper(path);
-            Squared1_ID = _iniHelper.IniReadValue(_Account, "Squared1_ID");
-            return Squared1_ID;
+            return _iniHelper.IniReadValue(_Account, "Squared1_ID");
         }
 
         /// <summary>

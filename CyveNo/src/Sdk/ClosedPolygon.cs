@@ -55,8 +55,7 @@ namespace CyveNo.Sdk
             {
                 for (Int32 j = 0; j < COORDINATES_2D; j++)
                 {
-                    Double temp = src_coordinates[i, j] * mulitple;
-                    des_coordinates[i, j] = temp;
+                    des_coordinates[i, j] = src_coordinates[i, j] * mulitple;
                 }
             }
         }

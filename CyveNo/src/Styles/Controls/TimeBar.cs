@@ -824,8 +824,7 @@ namespace CyveNo.Styles.Controls
                 // the 1-hour level gives 2 × 3600000 ms, so the time is two hours before the drag
                 // start.
                 var offsetMillSeconds = _tempOffsetX / _itemWidth * _timeSpeList[_speIndex];
-                var dateTime = _mouseDownTime - TimeSpan.FromMilliseconds(offsetMillSeconds);
-                SelectedTime = dateTime;
+                SelectedTime = _mouseDownTime - TimeSpan.FromMilliseconds(offsetMillSeconds);
                 _borderTopIsMouseLeftButtonDown = false;
             }
         }
