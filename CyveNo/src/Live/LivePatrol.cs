@@ -1286,7 +1286,7 @@ namespace CyveNo.Live
                         {
                             int waitNum = 1;
 
-                            while ((int)vlcPlayerBlockItem.m_lastPlayerState < 3)
+                            while ((int)vlcPlayerBlockItem.m_lastPlayerState < (int)Sdk.Constants.PlayerState.buffering)
                             {
                                 Thread.Sleep(10);
                                 waitNum++;
