@@ -131,7 +131,7 @@ namespace CyveNo.Helpers
 
         public List<string> GetSquared4IdList()
         {
-            List<string> __list = new List<string>();
+            List<string> squared4Ids = new List<string>();
             IniHelper _iniHelper = new IniHelper(path);
 
             // Always returns exactly four entries, Squared4_ID0 through Squared4_ID3, whatever
@@ -139,10 +139,10 @@ namespace CyveNo.Helpers
             for (int i = 0; i < 4; i++)
             {
                 string Squared4_ID = _iniHelper.IniReadValue(_Account, $"Squared4_ID{i}");
-                __list.Add(Squared4_ID);
+                squared4Ids.Add(Squared4_ID);
             }
 
-            return __list;
+            return squared4Ids;
         }
         #endregion
     }
