@@ -38,21 +38,21 @@ namespace CyveNo
             }
             catch (NotImplementedException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (InvalidOperationException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (Exception ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
         }
         /// <summary>
@@ -90,21 +90,21 @@ namespace CyveNo
             }
             catch (NotImplementedException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (InvalidOperationException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (Exception ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
         }
 
@@ -127,21 +127,21 @@ namespace CyveNo
             }
             catch (NotImplementedException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (InvalidOperationException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (Exception ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
 
             // The source is returned even when an exception was logged.
@@ -168,21 +168,21 @@ namespace CyveNo
             }
             catch (NotImplementedException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (InvalidOperationException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (Exception ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
         }
 
@@ -212,21 +212,21 @@ namespace CyveNo
             }
             catch (NotImplementedException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (InvalidOperationException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (Exception ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
         }
 
@@ -281,21 +281,21 @@ namespace CyveNo
             }
             catch (NotImplementedException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (InvalidOperationException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (Exception ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
         }
 
@@ -334,21 +334,21 @@ namespace CyveNo
             }
             catch (NotImplementedException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (InvalidOperationException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (Exception ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
         }
 
@@ -371,21 +371,21 @@ namespace CyveNo
             }
             catch (NotImplementedException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (InvalidOperationException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (Exception ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
         }
 
@@ -411,21 +411,21 @@ namespace CyveNo
             }
             catch (NotImplementedException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (InvalidOperationException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (Exception ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
 
             return t;
@@ -452,21 +452,21 @@ namespace CyveNo
             }
             catch (NotImplementedException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (InvalidOperationException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (Exception ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
 
             return t;
@@ -493,21 +493,21 @@ namespace CyveNo
             }
             catch (NotImplementedException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (InvalidOperationException ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
             catch (Exception ex)
             {
-                string ss = taskName + " 任务报错！" + ex.ToString();
-                Console.WriteLine(ss);
-                LogHelper.WriteLog(ss, LogType.ERROR);
+                string errorMessage = taskName + " 任务报错！" + ex.ToString();
+                Console.WriteLine(errorMessage);
+                LogHelper.WriteLog(errorMessage, LogType.ERROR);
             }
 
             return t;
