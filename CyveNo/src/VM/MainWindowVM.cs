@@ -2048,14 +2048,14 @@ namespace CyveNo.VM
                 try
                 {
                     CasText = cascadeCode;
-                    var i = cascadeCode;
-                    var a = 5;
-                    var b = 5;
-                    var c = 0;
-                    var d = 5;
-                    var e = true;
+                    var msg = cascadeCode;
+                    var version = 5;
+                    var pixel = 5;
+                    var iconSize = 0;
+                    var iconBorder = 5;
+                    var whiteEdge = true;
                     // GetHbitmap creates a GDI bitmap each time, and it is not released here.
-                    System.Drawing.Bitmap bitmap = CyveNo.Function.QRCodeHelper.BuildCode(i, a, b, null, c, d, e);
+                    System.Drawing.Bitmap bitmap = CyveNo.Function.QRCodeHelper.BuildCode(msg, version, pixel, null, iconSize, iconBorder, whiteEdge);
                     // 生成二维码图片;
                     QRcode = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                 }
