@@ -18,10 +18,10 @@ namespace CyveNo.Controls
 
         internal void Init()
         {
-            var t = SystemParameters.WorkArea;
-            Height = t.Height;
+            var workArea = SystemParameters.WorkArea;
+            Height = workArea.Height;
             // Width must be set before this call; if unset it is NaN, and so is Left.
-            Left = t.Right - Width;
+            Left = workArea.Right - Width;
             Top = 0;
         }
     }

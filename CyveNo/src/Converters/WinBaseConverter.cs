@@ -36,15 +36,15 @@ namespace CyveNo.Converters
                 // The value must be a bool, and the parameter text after the prefix must hold two
                 // options separated by '-', true option first.
                 var b = (bool)value;
-                var ss = p.Substring(5).Split('-');
-                return b ? ss[0] : ss[1];
+                var options = p.Substring(5).Split('-');
+                return b ? options[0] : options[1];
             }
             else if (p.StartsWith("color_"))
             {
                 var b = (bool)value;
                 // Substring(6) skips the whole "color_" prefix, underscore included.
-                var ss = p.Substring(6).Split('-');
-                return new System.Windows.Media.SolidColorBrush(UIHelper.ConvertFrom0x16(b ? ss[0] : ss[1]));
+                var options = p.Substring(6).Split('-');
+                return new System.Windows.Media.SolidColorBrush(UIHelper.ConvertFrom0x16(b ? options[0] : options[1]));
             }
             switch (p)
             {
