@@ -154,14 +154,14 @@ namespace CyveNo.Function
         /// <summary>
         /// 加载水印文本到字符图片
         /// </summary>
-        /// <param name="s">水印文本内容</param>
+        /// <param name="watermarkText">水印文本内容</param>
         /// <param name="width">图片宽度</param>
         /// <param name="height">图片高度</param>
-        /// <param name="c">笔刷</param>
+        /// <param name="brush">笔刷</param>
         /// <param name="font">字体</param>
         /// <param name="angle">角度</param>
         /// <returns></returns>
-        public static Image TextBitmap(string s, int width, int height, Brush c, Font font, float angle)
+        public static Image TextBitmap(string watermarkText, int width, int height, Brush brush, Font font, float angle)
         {
             // The square's side is the larger tile dimension (200x120 gives 200x200), so rotated
             // text is less likely to be clipped; neighbouring tiles overlap.
@@ -172,14 +172,14 @@ namespace CyveNo.Function
             g.TranslateTransform(bitmap.Width / 2, bitmap.Height / 2);
             g.RotateTransform(angle);
 
-            var textSize = g.MeasureString(s, font);
+            var textSize = g.MeasureString(watermarkText, font);
 
             g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
 
 
             // Relative to the rotated centre this works out to x = -textWidth/2 and y =
             // -textHeight/2, which centres the text.
-            g.DrawString(s, font, c, (bitmap.Width - textSize.Width) / 2 - bitmap.Width / 2, (bitmap.Height - textSize.Height) / 2 - bitmap.Height / 2);
+            g.DrawString(watermarkText, font, brush, (bitmap.Width - textSize.Width) / 2 - bitmap.Width / 2, (bitmap.Height - textSize.Height) / 2 - bitmap.Height / 2);
             return bitmap;
         }
     }

@@ -120,9 +120,9 @@ namespace CALVOTEC.Views.Controls
         {
             // Needs the new() constraint on T. Each call replaces the overlay's Front, so only the
             // most recently created layer is shown there.
-            T ut = new T() { Id = id };
-            _ctrl.Front = ut;
-            return ut;
+            T handler = new T() { Id = id };
+            _ctrl.Front = handler;
+            return handler;
         }
 
         /// <summary>
