@@ -18,7 +18,7 @@ namespace CyveNo
         public event Action<List<DecoderItem>> OnDecoderItemsDeleted;
         public event Action<DecoderItem> OnDecoderItemDeleted;
 
-        private static readonly object obj = new object();
+        private static readonly object syncRoot = new object();
         private List<DecoderItem> _decoderItems;
 
         private DecoderService()
@@ -30,7 +30,7 @@ namespace CyveNo
         /// </summary>
         public List<DecoderItem> GetDecoderItemsSync()
         {
-            lock (obj)
+            lock (syncRoot)
             {
                 if (_decoderItems == null)
                 {
@@ -62,7 +62,7 @@ namespace CyveNo
         public bool InsertDb(DecoderItem decoderItem)
         {
             GetDecoderItemsSync();
-            lock (obj)
+            lock (syncRoot)
             {
                 try
                 {
@@ -92,7 +92,7 @@ namespace CyveNo
         {
             if (decoderItem == null)
                 return;
-            lock (obj)
+            lock (syncRoot)
             {
                 try
                 {
@@ -114,7 +114,7 @@ namespace CyveNo
             if (decoderItems == null || decoderItems.Count == 0)
                 return;
             GetDecoderItemsSync();
-            lock (obj)
+            lock (syncRoot)
             {
                 foreach (var decoderItem in decoderItems)
                 {

@@ -38,7 +38,7 @@ namespace CyveNo.Function
         {
             if (_instance == null)
             {
-                lock (Obj)
+                lock (InstanceLock)
                 {
                     if (_instance == null)
                     {
@@ -1486,7 +1486,7 @@ namespace CyveNo.Function
         /// value.
         /// </summary>
         private static volatile TreeDataManager _instance = null;
-        private static readonly object Obj = new object();
+        private static readonly object InstanceLock = new object();
         #endregion
 
         // members carried over from TreeDataManager.2.cs, a repeat of this class left out of the build

@@ -46,7 +46,7 @@ namespace CyveNo.JPush
         private static volatile JPushMgr _instance = null;
 
 
-        private static readonly object Obj = new object();
+        private static readonly object InstanceLock = new object();
 
         private bool isRunLoopEntered = false;
         private bool isDeleteOtherName = false;
@@ -62,7 +62,7 @@ namespace CyveNo.JPush
         {
             if (_instance == null)
             {
-                lock (Obj)
+                lock (InstanceLock)
                 {
                     if (_instance == null)
                     {
