@@ -2592,7 +2592,7 @@ namespace CyveNo.VM
                 case WM.WINDOWPOSCHANGING:
                     WINDOWPOS pos = (WINDOWPOS)Marshal.PtrToStructure(lParam, typeof(WINDOWPOS));
                     // Flag 2 is SWP_NOMOVE. Changes that do not move the window are left alone.
-                    if ((pos.flags & 2) != 0)
+                    if ((pos.flags & (int)SWP.NoMove) != 0)
                         return IntPtr.Zero;
                     Window wnd = (Window)HwndSource.FromHwnd(hwnd).RootVisual;
                     if (wnd == null)
