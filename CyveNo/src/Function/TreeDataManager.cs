@@ -1161,7 +1161,7 @@ namespace CyveNo.Function
                 isSearchInfo = isSearchInfo,//创建搜索节点标示
                 videoIsDisable = item.videoIsDisable,
                 gbType = item.gbType,
-                IsGb35114Type = item.deviceSource == 20 ? Visibility.Visible : Visibility.Collapsed,                
+                IsGb35114Type = item.deviceSource == (int)DeviceSource.GB35114 ? Visibility.Visible : Visibility.Collapsed,                
             };
             return cameraItemVM;
         }
@@ -1202,7 +1202,7 @@ namespace CyveNo.Function
                 IconSource = DeviceTreeFunction.SetSelectedImg(false, 3, item.onlineStatus, item.cloudStatus, item.deviceSource.ToString() ?? "", item.sourceTypeFlag, item.categoryId),
                 videoIsDisable = item.videoIsDisable,
                 gbType = item.gbType,
-                IsGb35114Type = item.deviceSource == 20 ? Visibility.Visible : Visibility.Collapsed,
+                IsGb35114Type = item.deviceSource == (int)DeviceSource.GB35114 ? Visibility.Visible : Visibility.Collapsed,
 
             };
             return cameraItemVM;
