@@ -161,16 +161,16 @@ namespace CyveNo.Device
                     {
                         string sqlDetail;
                         sqlDetail = "select * from PatrolDetailTable WHERE  PatrolTableID=" + model.Id + ";";
-                        foreach (DataRow dr1 in App.db.GetDataTable(sqlDetail).AsEnumerable())
+                        foreach (DataRow detailRow in App.db.GetDataTable(sqlDetail).AsEnumerable())
                         {
                             PatrolDetailItem detailModel = new PatrolDetailItem();
-                            detailModel.Id = Convert.ToInt32(dr1[0]);
-                            detailModel.PatrolTableID = Convert.ToInt32(dr1[1]);
-                            detailModel.PatrolTimes = Convert.ToInt32(dr1[2]);
-                            detailModel.DeviceName = dr1[3].ToString();
-                            detailModel.DeviceCode = dr1[4].ToString();
-                            detailModel.GroupName = dr1[5].ToString();
-                            detailModel.GroupId = dr1[6].ToString();
+                            detailModel.Id = Convert.ToInt32(detailRow[0]);
+                            detailModel.PatrolTableID = Convert.ToInt32(detailRow[1]);
+                            detailModel.PatrolTimes = Convert.ToInt32(detailRow[2]);
+                            detailModel.DeviceName = detailRow[3].ToString();
+                            detailModel.DeviceCode = detailRow[4].ToString();
+                            detailModel.GroupName = detailRow[5].ToString();
+                            detailModel.GroupId = detailRow[6].ToString();
                             list.Add(detailModel);
                         }
                     }
