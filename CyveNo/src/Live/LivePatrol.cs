@@ -1241,17 +1241,17 @@ namespace CyveNo.Live
             {
                 // Reached for preview patrols and whenever no patrol is running. Wall patrols go
                 // through the event instead.
-                CameraItemVM deviceItem1 = livePlayData.deviceItem;
+                CameraItemVM playDevice = livePlayData.deviceItem;
                 // The target tile comes from the device's blockIndex, set here from squaredIndex.
-                deviceItem1.blockIndex = livePlayData.squaredIndex;
-                int videoType1 = livePlayData.playCode;
-                if (deviceItem1 == null)
+                playDevice.blockIndex = livePlayData.squaredIndex;
+                int playCode = livePlayData.playCode;
+                if (playDevice == null)
                 {
                     LogHelper.WriteLog("轮巡播放对象信息为空", LogType.ERROR);
                     return;
                 }
-                VlcPlayerBlockItemVM vlcPlayerBlockItem = MultiLivePlayersCtr.Current.GetPlayBlockItem(deviceItem1.blockIndex);
-                switch (videoType1)
+                VlcPlayerBlockItemVM vlcPlayerBlockItem = MultiLivePlayersCtr.Current.GetPlayBlockItem(playDevice.blockIndex);
+                switch (playCode)
                 {
                     //暂停视频推拉流
                     case (int)VideoCode.PAUS_LIVE:
@@ -1262,7 +1262,7 @@ namespace CyveNo.Live
                     //播放视频推拉流
                     case (int)VideoCode.PLAY_LIVE:
                         // OpenDevice receives the device with its blockIndex already set.
-                        LivePlayHelper.GetInstance().OpenDevice(deviceItem1, false);
+                        LivePlayHelper.GetInstance().OpenDevice(playDevice, false);
                         break;
 
                     //停止视频推拉流
