@@ -337,7 +337,7 @@ namespace CyveNo.Device
                                ",SearchContent varchar(200)" +
                                ",SearchType  varchar(200)" +
                               ",TreeType  varchar(200))";
-                var isTable = App.db.ExecuteNonQuery(sqlStr);
+                App.db.ExecuteNonQuery(sqlStr);
             }
             catch (Exception e)
             {
@@ -365,7 +365,7 @@ namespace CyveNo.Device
                 // Keeps the ten highest ids for this tree type and deletes the rest of that type
                 // only; rows of other tree types are not counted. AUTOINCREMENT makes a higher id
                 // a later insert, so with 13 rows of one type the three oldest go.
-                var isDelete = App.db.ExecuteNonQuery("delete from SearchHistory where id not in (select id from SearchHistory where TreeType='" + EscapeSql(TreeType) + "' order by id desc limit 10)  and TreeType='" + EscapeSql(TreeType) + "'");
+                App.db.ExecuteNonQuery("delete from SearchHistory where id not in (select id from SearchHistory where TreeType='" + EscapeSql(TreeType) + "' order by id desc limit 10)  and TreeType='" + EscapeSql(TreeType) + "'");
             }
             catch (Exception e)
             {
@@ -378,7 +378,7 @@ namespace CyveNo.Device
             try
             {
                 // Removes history for this tree type only.
-                var isClear = App.db.ExecuteNonQuery("DELETE FROM  SearchHistory where   TreeType='" + EscapeSql(TreeType) + "'");
+                App.db.ExecuteNonQuery("DELETE FROM  SearchHistory where   TreeType='" + EscapeSql(TreeType) + "'");
             }
             catch (Exception e)
             {
@@ -434,7 +434,7 @@ namespace CyveNo.Device
                 row.Add("SearchContent", searchTreeModel.searchContent);
                 row.Add("SearchType", searchTreeModel.searchType);
                 row.Add("TreeType", searchTreeModel.TreeType);
-                var isInsert = App.db.Insert("SearchHistory", row);
+                App.db.Insert("SearchHistory", row);
             }
             catch (Exception e)
             {
