@@ -18,7 +18,7 @@ namespace CALVOTEC.Views.Controls
         /// The default image is built once, when the class is first used, from the skin directory
         /// prefix at that moment. A later change of skin does not change this default.
         /// </summary>
-        private static ImageSource imageSource = new BitmapImage(new Uri("" + CyveNo.SkinHelper.getDirecotryPrefix() + "/iCON_CheckBox_normal.png", UriKind.RelativeOrAbsolute));
+        private static ImageSource imageSource = new BitmapImage(new Uri(CyveNo.SkinHelper.getDirecotryPrefix() + "/iCON_CheckBox_normal.png", UriKind.RelativeOrAbsolute));
         /// <summary>
         /// The field is named ImageOutProperty, but it registers "ImageMult". Bindings and styles
         /// have to use the name ImageMult.
