@@ -48,7 +48,7 @@ namespace CyveNo.JPush
 
         private static readonly object InstanceLock = new object();
 
-        private bool isRunLoopEntered = false;
+        private bool isRunLoopDone = false;
         private bool isDeleteOtherName = false;
         private bool isInit = false;
         private bool createData = false;
@@ -90,7 +90,7 @@ namespace CyveNo.JPush
             // CallBackNotifyConnectJpushReleaseMsg polls this flag every 200 ms and clears the
             // alias only once it is true. It is set only after the native runLoop call has
             // returned and a further 100 ms has passed.
-            isRunLoopEntered = true;
+            isRunLoopDone = true;
 
         }
 
@@ -270,7 +270,7 @@ namespace CyveNo.JPush
 
 
                     // Started only on the first pass, when isInit was false. Later calls just wait
-                    // for isRunLoopEntered.
+                    // for isRunLoopDone.
                     Thread thread = new Thread(runLoop);
 
                     //启动线程
@@ -280,7 +280,7 @@ namespace CyveNo.JPush
                 }
 
                 //等待runLoop做回调后，说明初始化完成
-                while (!isRunLoopEntered)
+                while (!isRunLoopDone)
                 {
                     System.Threading.Thread.Sleep(200);
                     LogHelper.WriteLog("消息通知内容正在执行runLoop！", LogType.ErrorPush);
