@@ -1173,7 +1173,7 @@ using System.Windows.Threading;
             }
 
             //标清高清切换
-            int hdsdmeenufor = 0;
+            int resolutionMenuIndex = 0;
             foreach (MenuItem items in this.ContextMenu.Items)
             {
                 if (items.Header == "切换至标清")
@@ -1184,7 +1184,7 @@ using System.Windows.Threading;
                 {
                     break;
                 }
-                hdsdmeenufor++;
+                resolutionMenuIndex++;
             }
             // From index 6 on, each item follows isLiving. The exceptions below are then applied
             // on top of that.
@@ -1192,7 +1192,7 @@ using System.Windows.Threading;
             {
                 MenuItem item = this.ContextMenu.Items[i] as MenuItem;
 
-                if (i == hdsdmeenufor && item != null)
+                if (i == resolutionMenuIndex && item != null)
                 {
                     item.IsEnabled = isStop;
                 }
