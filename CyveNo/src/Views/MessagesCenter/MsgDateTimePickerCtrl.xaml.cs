@@ -257,9 +257,9 @@ namespace CyveNo.Views.MessagesCenter
                 if ((Convert.ToDateTime(item.SelectedDate)).ToString(DateFormat) == this.EndDate)  // 前后相同
                 { return; }
 
-                DateTime tizz = Convert.ToDateTime(item.SelectedDate);
+                DateTime selectedDate = Convert.ToDateTime(item.SelectedDate);
 
-                this.EndDate = tizz.ToString(DateFormat);
+                this.EndDate = selectedDate.ToString(DateFormat);
             }
         }
 
