@@ -232,10 +232,10 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     item.BigAlertName = "#" + info.bigAlertTypeName;
                     foreach (var info1 in info.smallAlertTypeList)
                     {
-                        var dog = new MessageSmallTypeModel();
-                        dog.SmallAlertType = int.Parse(info1.smallAlertType.ToString());
-                        dog.SmallAlertTypeName = info1.smallAlertTypeName;
-                        item.SmallAlertTypeList.Add(dog);
+                        var smallType = new MessageSmallTypeModel();
+                        smallType.SmallAlertType = int.Parse(info1.smallAlertType.ToString());
+                        smallType.SmallAlertTypeName = info1.smallAlertTypeName;
+                        item.SmallAlertTypeList.Add(smallType);
                     }
                     AlertTypesList.Add(item);
                 }
