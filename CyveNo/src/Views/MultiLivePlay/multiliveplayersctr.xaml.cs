@@ -162,7 +162,7 @@ namespace CyveNo.Views.MultiLivePlay
                             continue;
                         }
 
-                        var isShan= vlcPlayerBlockItemForSnap.SnapShotTemp(vlcPlayerBlockItemForSnap.Id);
+                        var snapshotTaken= vlcPlayerBlockItemForSnap.SnapShotTemp(vlcPlayerBlockItemForSnap.Id);
 
                         
                         // Path is Personal\<assembly name>\PictureTemp\<mobileName>\<uid>.jpg, so
@@ -175,7 +175,7 @@ namespace CyveNo.Views.MultiLivePlay
                         {
                             continue;
                         }
-                        LogHelper.WriteLog(string.Format("设备码【{0}】 分屏位置：【{1}】 背景截图：【{2}】", vlcPlayerBlockItemForSnap.PlayInfo?.uid, vlcPlayerBlockItemForSnap.Id, isShan), LogType.DEBUG);
+                        LogHelper.WriteLog(string.Format("设备码【{0}】 分屏位置：【{1}】 背景截图：【{2}】", vlcPlayerBlockItemForSnap.PlayInfo?.uid, vlcPlayerBlockItemForSnap.Id, snapshotTaken), LogType.DEBUG);
 
 
                         // Listeners receive the block id and the image path, in that order.
