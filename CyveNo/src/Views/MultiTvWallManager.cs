@@ -523,14 +523,14 @@ namespace CyveNo.Views
             });
         }
 
-        public void StopAll(bool isisPatrol = false)
+        public void StopAll(bool isPatrol = false)
         {
             foreach (T b in GetAllVisibleBlockGrids())
             {
                 IDecoderPlayer player = b as IDecoderPlayer;
                 if (player != null)
                 {
-                    player.Stop(isisPatrol);
+                    player.Stop(isPatrol);
                 }
                 // Capacity is kept while a patrol is playing, so the next patrol step can reuse
                 // it. StopBlockByWinId releases it unconditionally.
@@ -568,14 +568,14 @@ namespace CyveNo.Views
             return _itemSelectors.Where(obj => obj.IsPlayPatroling).ToList();
         }
 
-        public void StopBlockByWinId(int winId, bool isisPatrol = false)
+        public void StopBlockByWinId(int winId, bool isPatrol = false)
         {
             foreach (T b in GetBlockByWinId(winId))
             {
                 IDecoderPlayer player = b as IDecoderPlayer;
                 if (player != null)
                 {
-                    player.Stop(isisPatrol);
+                    player.Stop(isPatrol);
                 }
                 if (b.DeviceFormItem?.HasAbility == true)
                 {
