@@ -1583,9 +1583,9 @@ namespace CyveNo.Views.MessagesCenter.Vms
                         {
                             row++;
 
-                            RowDefinition rd11 = new RowDefinition();
-                            rd11.Height = new GridLength(40);
-                            window.leftColumn.RowDefinitions.Add(rd11);
+                            RowDefinition buttonRow = new RowDefinition();
+                            buttonRow.Height = new GridLength(40);
+                            window.leftColumn.RowDefinitions.Add(buttonRow);
 
                             IconTextTab button = new IconTextTab();
                             // The names are padded toward six characters with three spaces per
