@@ -1120,7 +1120,7 @@ namespace CyveNo.Views.MultiLivePlay
                 // The value is cast to int and used as an index into TimeSpan, so every
                 // TimerInterval value must be 0 to 3. Changing Interval on a running
                 // System.Timers.Timer restarts its countdown.
-                m_ReconnectTimer.Interval = TimeSpan[Convert.ToInt32((int)value)];
+                m_ReconnectTimer.Interval = TimeSpan[(int)value];
             }
         }
 
