@@ -1800,7 +1800,7 @@ namespace CyveNo.Views.MultiLivePlay
                         // Backoff between retries is 5 s, then 1 min, 2 min, and 5 min for every
                         // later failure. Index 0 is the 5 s entry of TimeSpan. CloseView,
                         // PlayErrorOccur and a failed PlayUrl set it back to 5 s.
-                        if ((int)TSIndex == 0)
+                        if (TSIndex == TimerInterval.wait5Sec)
                         {
                             TSIndex = TimerInterval.wait1Min;
                         }
@@ -2895,7 +2895,7 @@ namespace CyveNo.Views.MultiLivePlay
                     {
                         // Status 0 is asleep. The same backoff as in HandleMediaUrlResp applies,
                         // and the tile shows offline with the reconnect timer running.
-                        if ((int)TSIndex == 0)
+                        if (TSIndex == TimerInterval.wait5Sec)
                         {
                             TSIndex = TimerInterval.wait1Min;
                         }
