@@ -857,41 +857,41 @@ namespace CyveNo.Views.MessageSend.VM
 					JpushDll.addConnectAddress(Encoding.ASCII.GetBytes("connect-push.example"), 3000);
 				}
 				string jpushDecryptAppsecret = NetConfig.jpushDecryptAppsecret;
-				byte[] value = Encoding.ASCII.GetBytes(jpushDecryptAppsecret);
-				byte[] value2 = Encoding.ASCII.GetBytes("YOUR_APP_PACKAGE_ID");
-				string text = System.Windows.Forms.Application.StartupPath + "\\jpush\\";
-				Console.WriteLine(text);
-				byte[] value3 = Encoding.ASCII.GetBytes(text);
+				byte[] appKey = Encoding.ASCII.GetBytes(jpushDecryptAppsecret);
+				byte[] appName = Encoding.ASCII.GetBytes("YOUR_APP_PACKAGE_ID");
+				string workDirPath = System.Windows.Forms.Application.StartupPath + "\\jpush\\";
+				Console.WriteLine(workDirPath);
+				byte[] workDir = Encoding.ASCII.GetBytes(workDirPath);
 				JpushInitTalleVia jpush = new JpushInitTalleVia();
 				jpush.behaviorId = "10001";
 				jpush.behaviorName = "极光初始化";
-				int value4 = JpushDll.init(value, value2, value3);
+				int result = JpushDll.init(appKey, appName, workDir);
 				// Retries with no delay until init returns 0, blocking this caller for the whole
 				// time.
-				while (value4 != 0)
+				while (result != 0)
 				{
 					jpush.connectStatus = 2;
 					jpush.registrationId = "";
 					isInit = false;
 					TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush));
-					value4 = JpushDll.init(value, value2, value3);
+					result = JpushDll.init(appKey, appName, workDir);
 				}
 				jpush.connectStatus = 1;
 				// The 32-byte buffer is decoded whole, so any unused trailing zero bytes remain as
-				// '\0' characters in text2.
+				// '\0' characters in registrationId.
 				byte[] array = new byte[32];
-				value4 = JpushDll.getRegistrationID(array);
-				string text2 = Encoding.ASCII.GetString(array);
-				while (value4 != 0)
+				result = JpushDll.getRegistrationID(array);
+				string registrationId = Encoding.ASCII.GetString(array);
+				while (result != 0)
 				{
 					jpush.registrationId = "";
 					TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush));
-					value4 = JpushDll.getRegistrationID(array);
-					text2 = Encoding.ASCII.GetString(array);
+					result = JpushDll.getRegistrationID(array);
+					registrationId = Encoding.ASCII.GetString(array);
 				}
-				jpush.registrationId = text2;
+				jpush.registrationId = registrationId;
 				TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush));
-				LogHelper.WriteLog("regid:" + text2, LogType.RUNNING, "", "");
+				LogHelper.WriteLog("regid:" + registrationId, LogType.RUNNING, "", "");
 				// runLoop blocks inside the native library, so it gets its own thread. Callbacks
 				// are registered there before the loop starts.
 				new Thread(runLoop).Start();
