@@ -900,42 +900,42 @@ namespace CyveNo.Views.MessageSend.VM
 			// vcp_alert_<userId>, each retried once a second until its success code.
 			AsyncExecuteHelper.AsyncExecuteWaitForSeconds("消息通知内容订阅", delegate
 			{
-				JpushAliasTalleVia jpush2 = new JpushAliasTalleVia();
-				jpush2.behaviorId = "10003";
-				jpush2.behaviorName = "删除极光别名";
-				jpush2.alias = "";
-				int num = JpushDll.setAlias(Encoding.ASCII.GetBytes(""));
-				jpush2.aliasCode = num;
-				LogHelper.WriteLog("消息通知内容解订阅的状态：" + num, LogType.RUNNING, "", "");
-				TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush2));
-				while (num != 0)
+				JpushAliasTalleVia clearAliasLog = new JpushAliasTalleVia();
+				clearAliasLog.behaviorId = "10003";
+				clearAliasLog.behaviorName = "删除极光别名";
+				clearAliasLog.alias = "";
+				int clearAliasResult = JpushDll.setAlias(Encoding.ASCII.GetBytes(""));
+				clearAliasLog.aliasCode = clearAliasResult;
+				LogHelper.WriteLog("消息通知内容解订阅的状态：" + clearAliasResult, LogType.RUNNING, "", "");
+				TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(clearAliasLog));
+				while (clearAliasResult != 0)
 				{
 					Thread.Sleep(1000);
-					num = JpushDll.setAlias(Encoding.ASCII.GetBytes(""));
-					jpush2.aliasCode = num;
-					TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush2));
+					clearAliasResult = JpushDll.setAlias(Encoding.ASCII.GetBytes(""));
+					clearAliasLog.aliasCode = clearAliasResult;
+					TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(clearAliasLog));
 				}
 				LogHelper.WriteLog("消息通知内容解订阅成功", LogType.RUNNING, "", "");
-				JpushAliasTalleVia jpush3 = new JpushAliasTalleVia();
-				jpush3.behaviorId = "10002";
-				jpush3.behaviorName = "设置极光别名";
-				int num2 = JpushDll.setAlias(Encoding.ASCII.GetBytes("vcp_alert_" + LoginUserModel.userId));
-				LogHelper.WriteLog("消息通知内容订阅的状态：" + num2, LogType.RUNNING, "", "");
-				jpush3.alias = "vcp_alert_" + LoginUserModel.userId;
-				jpush3.aliasCode = num2;
-				TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush3));
+				JpushAliasTalleVia setAliasLog = new JpushAliasTalleVia();
+				setAliasLog.behaviorId = "10002";
+				setAliasLog.behaviorName = "设置极光别名";
+				int setAliasResult = JpushDll.setAlias(Encoding.ASCII.GetBytes("vcp_alert_" + LoginUserModel.userId));
+				LogHelper.WriteLog("消息通知内容订阅的状态：" + setAliasResult, LogType.RUNNING, "", "");
+				setAliasLog.alias = "vcp_alert_" + LoginUserModel.userId;
+				setAliasLog.aliasCode = setAliasResult;
+				TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(setAliasLog));
 				// With createData false, the loop ends only on -899, so a 0 result keeps it
 				// retrying.
-				while (createData ? (num2 != 0) : (num2 != -899))
+				while (createData ? (setAliasResult != 0) : (setAliasResult != -899))
 				{
 					Thread.Sleep(1000);
-					num2 = JpushDll.setAlias(Encoding.ASCII.GetBytes("vcp_alert_" + LoginUserModel.userId));
-					jpush3.alias = "vcp_alert_" + LoginUserModel.userId;
-					jpush3.aliasCode = num2;
-					TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush3));
+					setAliasResult = JpushDll.setAlias(Encoding.ASCII.GetBytes("vcp_alert_" + LoginUserModel.userId));
+					setAliasLog.alias = "vcp_alert_" + LoginUserModel.userId;
+					setAliasLog.aliasCode = setAliasResult;
+					TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(setAliasLog));
 				}
-				LogHelper.WriteLog("消息通知内容订阅的状态：" + num2, LogType.RUNNING, "", "");
-				if (num2 == 0)
+				LogHelper.WriteLog("消息通知内容订阅的状态：" + setAliasResult, LogType.RUNNING, "", "");
+				if (setAliasResult == 0)
 				{
 					LogHelper.WriteLog("消息通知内容订阅成功", LogType.RUNNING, "", "");
 				}
