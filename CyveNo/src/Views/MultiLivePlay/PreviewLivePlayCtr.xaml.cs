@@ -627,8 +627,7 @@ namespace CyveNo.Views.MultiLivePlay
             // The lambda body must be a member access, for example () => Foo gives "Foo". Anything
             // else makes the cast throw.
             var expression = (MemberExpression)action.Body;
-            string propertyName = expression.Member.Name;
-            return propertyName;
+            return expression.Member.Name;
         }
 
         private void OnPropertyChanged(string propertyName)
