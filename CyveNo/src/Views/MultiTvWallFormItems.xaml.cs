@@ -148,7 +148,7 @@ namespace CyveNo.Views
         /// </summary>
         private void VlcPlayerLayerItem_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            TvWallItemView curItem = (sender as Control) as TvWallItemView;
+            TvWallItemView curItem = sender as TvWallItemView;
             if (curItem == null)
                 return;
 
@@ -202,7 +202,7 @@ namespace CyveNo.Views
         private void Pb_MouseDown(object sender, MouseEventArgs e)
         {
 
-            var curItem = (sender as Control) as TvWallItemView;
+            var curItem = sender as TvWallItemView;
             if (curItem == null)
                 return;
 

@@ -504,13 +504,13 @@ namespace CyveNo.Views.MultiLivePlay
 
         private void Pb_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            var item = (sender as Control) as VlcPlayerLayerItem;
+            var item = sender as VlcPlayerLayerItem;
             MultiBlocksGridTool.InvokeItemDoubleClicked(item, item.Id);
         }
 
         private void Pb_MouseUp(object sender, MouseEventArgs e)
         {
-            var item = (sender as Control) as VlcPlayerLayerItem;
+            var item = sender as VlcPlayerLayerItem;
             // A press on one tile and a release on another swaps the two tiles, unless a double
             // click came between them, because the double click handler clears the pressed id.
             if (_lastMouseDownId.HasValue && _lastMouseDownId.Value != item.Id && !_lastMouseDoubleClickId.HasValue)
@@ -542,7 +542,7 @@ namespace CyveNo.Views.MultiLivePlay
         /// </summary>
         private void Pb_MouseDown(object sender, MouseEventArgs e)
         {
-            var item = (sender as Control) as VlcPlayerLayerItem;
+            var item = sender as VlcPlayerLayerItem;
             if (item == null)
             {
                 return;
@@ -563,7 +563,7 @@ namespace CyveNo.Views.MultiLivePlay
 
         private void VlcPlayerLayerItem_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            var item = (sender as Control) as VlcPlayerLayerItem;
+            var item = sender as VlcPlayerLayerItem;
             // Sizes are compared as rounded whole pixels, so 1919.6 and 1920.4 both count as 1920.
             // The tile size is stored only when it differs from the layer in both width and
             // height.
@@ -669,7 +669,7 @@ namespace CyveNo.Views.MultiLivePlay
 
         private void Pb_MouseLeave(object sender, MouseEventArgs e)
         {
-            var item = (sender as Control) as VlcPlayerLayerItem;
+            var item = sender as VlcPlayerLayerItem;
 
             item.unLockBorder.Visibility = Visibility.Hidden;
             // The lock border stays only on a tile that was last playing.
@@ -681,7 +681,7 @@ namespace CyveNo.Views.MultiLivePlay
 
         private void Pb_MouseMove(object sender, MouseEventArgs e)
         {
-            var item = (sender as Control) as VlcPlayerLayerItem;
+            var item = sender as VlcPlayerLayerItem;
             var playBlockItem = MultiLivePlayersCtr.Current.GetPlayBlockItem(item.Id);
             if (item.getLastPlayType() == PlayerStateTypeEnum.Playing)
             {
@@ -694,7 +694,7 @@ namespace CyveNo.Views.MultiLivePlay
 
                 if (MoveFlag)
                 {
-                    var item1 = (sender as Control) as VlcPlayerLayerItem;
+                    var item1 = sender as VlcPlayerLayerItem;
                     var curMousePoint = e.GetPosition(item1);
                     DependencyObject dp3 = VisualTreeHelper.GetParent(item1);
                     // Walks up the visual tree to the Alpha host, whose first child panel owns the
@@ -757,7 +757,7 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 return;
             }
-            var item = (sender as Control) as VlcPlayerLayerItem;
+            var item = sender as VlcPlayerLayerItem;
             Console.WriteLine($"Pb_MouseWheel：{item.Id}");
             DependencyObject dp = VisualTreeHelper.GetParent(item);
             while (dp != null && !(dp is Alpha))
@@ -800,7 +800,7 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 return;
             }
-            var item = (sender as Control) as VlcPlayerLayerItem;
+            var item = sender as VlcPlayerLayerItem;
             Console.WriteLine($"Pb_MouseWheel：{item.Id}");
             DependencyObject dp2 = VisualTreeHelper.GetParent(item);
             while (dp2 != null && !(dp2 is Alpha))
