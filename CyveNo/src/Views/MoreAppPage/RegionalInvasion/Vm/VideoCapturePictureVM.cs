@@ -1857,7 +1857,7 @@ public class VideoCapturePictureVM : ViewModelBase
             // and CallBackDeviceInfo fills in more of it later.
             cameraItem.id = DeviceCode;
             cameraItem.DisplayName = DeviceName;
-            cameraItem.TreeNodeType = (int)TreeNodeType.camera;
+            cameraItem.TreeNodeType = TreeNodeType.camera;
 
             IsMsgBar = m_detailModel.IsMsgBar;
             Window_LoadedCommand = new CommandBase(Window_Load, null);
