@@ -149,16 +149,16 @@ namespace CyveNo.Views.MoreAppPage.Vm
             // null.
             switch (detailModel.MsgType)
             {
-                case 1:
+                case MsgCenterEnum.MessageType.DeviceOffline:
                     VideoImage = Application.Current.Resources["OfflineSmallBackground"] as ImageSource;
                     break;
-                case 10:
+                case MsgCenterEnum.MessageType.DeviceOnline:
                     VideoImage = Application.Current.Resources["OnlineSmallBackground"] as ImageSource;
                     break;
-                case 12:
+                case MsgCenterEnum.MessageType.PassengerCall:
                     VideoImage = Application.Current.Resources["PassengerSmallBackground"] as ImageSource;
                     break;
-                case 3:
+                case MsgCenterEnum.MessageType.DutyAbnormal:
                     VideoImage = Application.Current.Resources["PictureAbnormalSmallBackground"] as ImageSource;
                     break;
                 default:
@@ -403,12 +403,12 @@ namespace CyveNo.Views.MoreAppPage.Vm
             win.Close();
             switch (detailModel.MsgType)
             {
-                case 3:
+                case MsgCenterEnum.MessageType.DutyAbnormal:
                     DailyCtrl dailyCtrl = new DailyCtrl(new PatrolDBManagementModel() { DeviceName = detailModel.DeviceName, UID = detailModel.DeviceCode });
                     dailyCtrl.Show();
                     detailModel.IsDetailEnable = true;
                     break;
-                case 12:
+                case MsgCenterEnum.MessageType.PassengerCall:
                     ChartCtrl chartCtrl = new ChartCtrl(new PassengerStatisticsSearchModel() { DeviceName = detailModel.DeviceName, UID = detailModel.DeviceCode, SearchDate = detailModel.DateTime });
                     chartCtrl.Show();
                     detailModel.IsDetailEnable = true;
