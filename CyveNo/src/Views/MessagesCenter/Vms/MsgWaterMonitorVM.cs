@@ -36,16 +36,16 @@ namespace CyveNo.Views.MessagesCenter.Vms
         /// </summary>
         private void InitMsgType()
         {
-            MsgCheckBoxModel m = new MsgCheckBoxModel();
-            m.msgType = 23;
-            m.Content = "区域入侵";
+            MsgCheckBoxModel msgCheckBox1 = new MsgCheckBoxModel();
+            msgCheckBox1.msgType = 23;
+            msgCheckBox1.Content = "区域入侵";
 
-            MsgCheckBoxModel k = new MsgCheckBoxModel();
-            k.msgType = 24;
-            k.Content = "滞留告警";
+            MsgCheckBoxModel msgCheckBox2 = new MsgCheckBoxModel();
+            msgCheckBox2.msgType = 24;
+            msgCheckBox2.Content = "滞留告警";
 
-            this.CheckBoxList.Add(m);
-            this.CheckBoxList.Add(k);
+            this.CheckBoxList.Add(msgCheckBox1);
+            this.CheckBoxList.Add(msgCheckBox2);
         }
 
         /// <summary>
