@@ -105,7 +105,7 @@ namespace CyveNo.Views.MultiRole
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             List<Button> lists = new List<Button>();
-            Button temp = sender as Button;
+            Button clickedButton = sender as Button;
             this.itemControl.GetVisualChildCollection<Button>(lists);//获取按钮总数
             foreach (Button item in lists)//恢复默认样式
             {
@@ -116,25 +116,25 @@ namespace CyveNo.Views.MultiRole
             {
                 if (skinStyle == SkinThemeStyle.ChineseRedStyle.ToString())
                 {
-                    temp.Style = System.Windows.Application.Current.Resources["CircularButtonPro_SubRed"] as Style;
+                    clickedButton.Style = System.Windows.Application.Current.Resources["CircularButtonPro_SubRed"] as Style;
                 }
                 else if (skinStyle == SkinThemeStyle.StarryGreyStyle.ToString())
                 {
-                    temp.Style = System.Windows.Application.Current.Resources["CircularButtonPro_SubGray"] as Style;
+                    clickedButton.Style = System.Windows.Application.Current.Resources["CircularButtonPro_SubGray"] as Style;
                 }
                 else if (skinStyle == SkinThemeStyle.TelecomBlueStyle.ToString())
                 {
-                    temp.Style = System.Windows.Application.Current.Resources["CircularButtonPro_SubBlue"] as Style;
+                    clickedButton.Style = System.Windows.Application.Current.Resources["CircularButtonPro_SubBlue"] as Style;
                 }
             }
             else
             {
-                temp.Style = System.Windows.Application.Current.Resources["CircularButtonPro_SubGray"] as Style;
+                clickedButton.Style = System.Windows.Application.Current.Resources["CircularButtonPro_SubGray"] as Style;
             }
             VM.IsLoginEnabled = true;//确认按钮可点击
 
             //记录下选择的RoleId,名字，在单击确认时保存到LoginUserModel中
-            var data = temp.DataContext as RoleModel;
+            var data = clickedButton.DataContext as RoleModel;
             if (data != null)
             {
                 // The pick is copied from the matching VM.RoleList entry. If no RoleId matches,
