@@ -71,7 +71,7 @@ namespace CyveNo.Views
             #region 获取设备详情
             cameraItem.id = deviceCode;
             cameraItem.DisplayName = m_detailModel.DeviceName;
-            cameraItem.TreeNodeType = 3;
+            cameraItem.TreeNodeType = TreeNodeType.camera;
             cameraItem.videoIsDisable = 1;
             Dictionary<string, string> objData = new Dictionary<string, string>();
             objData.Add("deviceCodeList", detailModel.DeviceCode);

@@ -254,7 +254,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
             // fills it from the device-info reply.
             cameraItem.id = DeviceCode;
             cameraItem.DisplayName = DeviceName;
-            cameraItem.TreeNodeType = 3;
+            cameraItem.TreeNodeType = TreeNodeType.camera;
             cameraItem.videoIsDisable = 1;
             msgMoveModelList = objList;
             //命令
@@ -800,7 +800,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
             CreateDateTime = m_detailModel.createTime;
             cameraItem.id = DeviceCode;
             cameraItem.DisplayName = DeviceName;
-            cameraItem.TreeNodeType = 3;
+            cameraItem.TreeNodeType = TreeNodeType.camera;
 
             Window_LoadedCommand = new CommandBase(Window_Load);
             Window_ClosingCommand = new CommandBase(Window_Closing);

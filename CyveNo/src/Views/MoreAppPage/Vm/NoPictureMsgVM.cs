@@ -133,7 +133,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
             // by the device-info callback.
             cameraItem.id = this.DeviceCode;
             cameraItem.DisplayName = this.DeviceName;
-            cameraItem.TreeNodeType = 3;
+            cameraItem.TreeNodeType = TreeNodeType.camera;
             cameraItem.videoIsDisable = 1;
 
             Window_LoadedCommand = new CommandBase(Window_Load, null);
@@ -547,7 +547,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
             detailModel = m_detailModel;
             cameraItem.id = DeviceCode;
             cameraItem.DisplayName = DeviceName;
-            cameraItem.TreeNodeType = 3;
+            cameraItem.TreeNodeType = TreeNodeType.camera;
             Window_LoadedCommand = new CommandBase(Window_Load);
             Window_ClosingCommand = new CommandBase(Window_Closing);
             PlaybackCommand = new CommandBase(Playback);

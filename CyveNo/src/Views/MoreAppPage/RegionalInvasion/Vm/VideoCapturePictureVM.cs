@@ -567,7 +567,7 @@ public class VideoCapturePictureVM : ViewModelBase
 		// UIHelper.GetDeviceInfomation when device info arrives.
 		cameraItem.id = DeviceCode;
 		cameraItem.DisplayName = DeviceName;
-		cameraItem.TreeNodeType = 3;
+		cameraItem.TreeNodeType = TreeNodeType.camera;
 		cameraItem.videoIsDisable = 1;
 		IsMsgBar = m_detailModel.IsMsgBar;
 		msgMoveModelList = objList;
