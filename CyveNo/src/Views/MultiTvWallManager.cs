@@ -279,12 +279,12 @@ namespace CyveNo.Views
         {
             // Both elements must be in the list. IndexOf returns -1 otherwise, and the indexer
             // then throws.
-            int fi = _itemSelectors.IndexOf(fromElement);
-            int ti = _itemSelectors.IndexOf(toElement);
-            T tmp = _itemSelectors[fi];
-            T tmp2 = _itemSelectors[ti];
-            _itemSelectors[fi] = tmp2;
-            _itemSelectors[ti] = tmp;
+            int fromIndex = _itemSelectors.IndexOf(fromElement);
+            int toIndex = _itemSelectors.IndexOf(toElement);
+            T fromItem = _itemSelectors[fromIndex];
+            T toItem = _itemSelectors[toIndex];
+            _itemSelectors[fromIndex] = toItem;
+            _itemSelectors[toIndex] = fromItem;
         }
 
         public void SelectFirst()
