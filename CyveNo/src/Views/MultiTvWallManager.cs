@@ -443,11 +443,11 @@ namespace CyveNo.Views
             CommonBase commonBase = (((RalleRel)Application.Current.MainWindow).DataContext as MainWindowVM)?.CommonBase;
             if (commonBase != null && commonBase.CurrentPage == "TvWallCtrl")
             {
-                if (LivePatrol.PatrolType == 0)
+                if (LivePatrol.PatrolType == (int)PatrolType.OneWindow)
                 {
                     EventMgr.TriggerEvent(EventId.NotifyPatrolReadyToFinish, null, false);
                 }
-                else if (LivePatrol.PatrolType == 2)
+                else if (LivePatrol.PatrolType == (int)PatrolType.MultiWindow)
                 {
                     EventMgr.TriggerEvent(EventId.NotifyPatrolReadyToFinish, null, false);
                 }
