@@ -327,10 +327,9 @@ namespace CyveNo.Views
         /// <summary>
         /// 处理一键上墙
         /// </summary>
-        /// <param name="pArg"></param>
-        public async Task HandleNotifyFastPlay(LivePlayData pArg)
+        /// <param name="livePlayData"></param>
+        public async Task HandleNotifyFastPlay(LivePlayData livePlayData)
         {
-            var livePlayData = pArg;
             var deviceItem = livePlayData.deviceItem;
             if (deviceItem == null)
             {
