@@ -337,7 +337,6 @@ namespace CyveNo.Views
                 return;
             }
             var squaredIndex = deviceItem.blockIndex = livePlayData.squaredIndex;
-            int playCode = livePlayData.playCode;
             UserInfor user = LivePlayHelper.GetInstance().InitPlayInfo(deviceItem);
             await HandleFastPlayDevice(user, squaredIndex);
             await Task.CompletedTask;
@@ -438,7 +437,6 @@ namespace CyveNo.Views
                             return;
                         }
                         var squaredIndex = deviceItem.blockIndex = livePlayData.squaredIndex;
-                        int playCode = livePlayData.playCode;
                         if (loop % 5 == 0 && loop != 0)
                         {
                             if (isCancelOnWall)//取消一键上墙
