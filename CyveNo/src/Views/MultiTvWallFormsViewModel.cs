@@ -898,7 +898,7 @@ namespace CyveNo.Views
             {
                 try
                 {
-                    var id = (pArgs as object[])[1].ToString();
+                    var id = pArray[1].ToString();
                     var player = Viewer.GetBlockGridByGuid(id);
                     if (player != null)
                     {
