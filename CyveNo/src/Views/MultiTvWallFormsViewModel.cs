@@ -1111,20 +1111,20 @@ namespace CyveNo.Views
             var playInfo = MultiTvWallManager<IBlockGridItemSelector>.Instance.GetCurrentSelectorBlockGrid();
             if (playInfo != null && playInfo.UserInfo != null)
             {
-                string user = "";
+                string deviceCode = "";
                 // A null uid targets the device on the selected block; any other uid overrides it.
                 // The control policy always comes from the selected block's firmware version and
                 // device source.
                 if (uid == null)
                 {
-                    user = playInfo.UserInfo.uid;
+                    deviceCode = playInfo.UserInfo.uid;
                 }
                 else
                 {
-                    user = uid;
+                    deviceCode = uid;
                 }
                 DeviceControlPolicyFactory.GetPolicy(playInfo.UserInfo.fwVersion, playInfo.UserInfo.deviceSource)
-                      .FocusControl((FocusControlType)action, user, playInfo.UserInfo.treeType);
+                      .FocusControl((FocusControlType)action, deviceCode, playInfo.UserInfo.treeType);
             }
         }
         /// <summary>
@@ -1147,17 +1147,17 @@ namespace CyveNo.Views
             var playInfo = MultiTvWallManager<IBlockGridItemSelector>.Instance.GetCurrentSelectorBlockGrid();
             if (playInfo != null && playInfo.UserInfo != null)
             {
-                string user = "";
+                string deviceCode = "";
                 if (uid == null)
                 {
-                    user = playInfo.UserInfo.uid;
+                    deviceCode = playInfo.UserInfo.uid;
                 }
                 else
                 {
-                    user = uid;
+                    deviceCode = uid;
                 }
                 DeviceControlPolicyFactory.GetPolicy(playInfo.UserInfo.fwVersion, playInfo.UserInfo.deviceSource)
-                      .ZoomControl((ZoomControlType)action, user, playInfo.UserInfo.treeType);
+                      .ZoomControl((ZoomControlType)action, deviceCode, playInfo.UserInfo.treeType);
             }
         }
         private void HandleNotifyDeviceControl(int action)
