@@ -1219,7 +1219,7 @@ namespace CyveNo.Views
         {
             // A patrol item gets no PTZ, focus or zoom control. deviceBind is 0 when
             // SourceTypeFlag is null.
-            var userInfo = new UserInfor()
+            return new UserInfor()
             {
                 uid = item.id,
                 onlineStatus = item.onlineStatus,
@@ -1236,7 +1236,6 @@ namespace CyveNo.Views
                 isDisable = item.videoIsDisable
 
             };
-            return userInfo;
         }
     }
 }
