@@ -2180,32 +2180,32 @@ namespace CyveNo.Views.MultiLivePlay
         /// </summary>
         public void circlePlay(bool isPre)
         {
-            List<ViewModels.CameraItemVM> ite = new List<ViewModels.CameraItemVM>();
+            List<ViewModels.CameraItemVM> playableDevices = new List<ViewModels.CameraItemVM>();
             if (treeType == "1")
             {
                 // Playable means online, videoIsDisable 1 or 4, and deviceSource not 13. The page
                 // window indexes this filtered list.
-                ite = ViewModels.DeviceListVM.GetInstance().SelectItem.Children.Where(t => t.onlineStatus == true && (t.videoIsDisable == 1 || t.videoIsDisable == 4) && t.deviceSource != 13).ToList();
+                playableDevices = ViewModels.DeviceListVM.GetInstance().SelectItem.Children.Where(t => t.onlineStatus == true && (t.videoIsDisable == 1 || t.videoIsDisable == 4) && t.deviceSource != 13).ToList();
             }
             else if (treeType == "2" || treeType == "6")
             {
-                ite = ViewModels.CascadeListVM.GetInstance().SelectItem.Children.Where(t => t.onlineStatus == true && (t.videoIsDisable == 1 || t.videoIsDisable == 4) && t.deviceSource != 13).ToList();
+                playableDevices = ViewModels.CascadeListVM.GetInstance().SelectItem.Children.Where(t => t.onlineStatus == true && (t.videoIsDisable == 1 || t.videoIsDisable == 4) && t.deviceSource != 13).ToList();
             }
             else
             {
-                ite = ViewModels.GroupsTreeVM.GetInstance().SelectItem.Children.Where(t => t.onlineStatus == true && (t.videoIsDisable == 1 || t.videoIsDisable == 4) && t.deviceSource != 13).ToList();
+                playableDevices = ViewModels.GroupsTreeVM.GetInstance().SelectItem.Children.Where(t => t.onlineStatus == true && (t.videoIsDisable == 1 || t.videoIsDisable == 4) && t.deviceSource != 13).ToList();
             }
 
             var list = MultiLivePlayersCtr.Current.GetAllPlayBlocks();
 
-            int count1 = ite.Count;//设备总数
+            int deviceCount = playableDevices.Count;//设备总数
 
-            int count2 = 0;//非锁定的窗口数量
+            int freeTileCount = 0;//非锁定的窗口数量
             int num = MultiLivePlayersCtr.Current.Mode;//当前模式的窗口数量
             List<string> lockuids = new List<string>();
             foreach (var item in list)
             {
-                // Every unlocked tile is closed first. count2 counts only those with an Id below
+                // Every unlocked tile is closed first. freeTileCount counts only those with an Id below
                 // the tile count, so tiles beyond the current layout are not paged into.
                 if (!item.IsLock)
                 {
@@ -2213,7 +2213,7 @@ namespace CyveNo.Views.MultiLivePlay
                     if (item.Id < num)
                     {
 
-                        count2++;
+                        freeTileCount++;
                     }
                 }
                 else
@@ -2228,13 +2228,13 @@ namespace CyveNo.Views.MultiLivePlay
 
             // With no unlocked tile there is nothing to fill, and the divisions below would divide
             // by zero.
-            if (count2 == 0)
+            if (freeTileCount == 0)
             {
                 return;
             }
 
-            int modVal = count1 % count2;
-            int divVal = count1 / count2;
+            int modVal = deviceCount % freeTileCount;
+            int divVal = deviceCount / freeTileCount;
 
 
             if (isPre)
@@ -2246,7 +2246,7 @@ namespace CyveNo.Views.MultiLivePlay
                     // window 9..11 with 9 free tiles becomes 0..8, and window 5..13 becomes -4..4,
                     // which is clamped to 0..4.
                     item.BottomRow = item.TopRow - 1;
-                    item.TopRow = item.BottomRow - count2 + 1;
+                    item.TopRow = item.BottomRow - freeTileCount + 1;
                     item.FirstClick = true;
                 }
                 if (TopRow < 0)
@@ -2283,14 +2283,14 @@ namespace CyveNo.Views.MultiLivePlay
                     // 0..8 with 9 free tiles becomes 9..17. With 12 devices it is clamped to 9..11
                     // and the next arrow hides.
                     item.TopRow = item.BottomRow + 1;
-                    item.BottomRow = item.TopRow + count2 - 1;
+                    item.BottomRow = item.TopRow + freeTileCount - 1;
                     item.FirstClick = true;
                 }
-                if (BottomRow >= (count1 - 1))
+                if (BottomRow >= (deviceCount - 1))
                 {
                     foreach (var item in list)
                     {
-                        item.BottomRow = count1 - 1;
+                        item.BottomRow = deviceCount - 1;
                     }
                     NextPageVis(false);
                 }
@@ -2310,19 +2310,19 @@ namespace CyveNo.Views.MultiLivePlay
             MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay = new CancellationTokenSource();
             CancellationTokenSource cancellationTokenSource = MultiLivePlayersCtr.Current._cancellationTokenSourceByFastPlay;
 
-            List<LivePlayData> list1 = new List<LivePlayData>();
+            List<LivePlayData> livePlayDatas = new List<LivePlayData>();
             int i = 0;
             if (isPre)
             {
                 List<ViewModels.CameraItemVM> newCameraItems = new List<ViewModels.CameraItemVM>();
                 // Walks the window bottom up. A device already shown in a locked tile is skipped
-                // and the window grows by one row upward, so the free tiles still get count2
+                // and the window grows by one row upward, so the free tiles still get freeTileCount
                 // devices.
                 for (int j = BottomRow; j >= TopRow; j--)
                 {
                     try
                     {
-                        if (lockuids.Contains(ite[j].id))
+                        if (lockuids.Contains(playableDevices[j].id))
                         {
                             foreach (var item in list)
                             {
@@ -2345,16 +2345,16 @@ namespace CyveNo.Views.MultiLivePlay
                         // once every tile of the layout is used.
                         for (int k = i; k < num; k++)
                         {
-                            var temp = MultiLivePlayersCtr.Current.GetPlayBlockItem(k);
-                            if (!temp.IsLock)
+                            var tile = MultiLivePlayersCtr.Current.GetPlayBlockItem(k);
+                            if (!tile.IsLock)
                             {
                                 break;
                             }
                             i += 1;
                         }
-                        newCameraItems.Add(ite[j]);
+                        newCameraItems.Add(playableDevices[j]);
                         livePlayData.squaredIndex = i++;
-                        list1.Add(livePlayData);
+                        livePlayDatas.Add(livePlayData);
                         if (i > num - 1)
                             break;
 
@@ -2370,11 +2370,11 @@ namespace CyveNo.Views.MultiLivePlay
                 // Devices were gathered bottom up. Pairing them in reverse gives the first free
                 // tile the topmost device, so the page reads top to bottom, as on the next-page
                 // path.
-                for (int x = 0; x < list1.Count(); x++)
+                for (int x = 0; x < livePlayDatas.Count(); x++)
                 {
-                    if ((list1.Count() - 1 - x) < newCameraItems.Count() && (list1.Count() - 1 - x) >= 0)
+                    if ((livePlayDatas.Count() - 1 - x) < newCameraItems.Count() && (livePlayDatas.Count() - 1 - x) >= 0)
                     {
-                        list1[x].deviceItem = newCameraItems[list1.Count() - 1 - x];
+                        livePlayDatas[x].deviceItem = newCameraItems[livePlayDatas.Count() - 1 - x];
                     }
 
                 }
@@ -2387,7 +2387,7 @@ namespace CyveNo.Views.MultiLivePlay
                     try
                     {
                         // Same skipping as above, but growing the window downward.
-                        if (lockuids.Contains(ite[j].id))
+                        if (lockuids.Contains(playableDevices[j].id))
                         {
                             foreach (var item in list)
                             {
@@ -2408,12 +2408,12 @@ namespace CyveNo.Views.MultiLivePlay
 
 
                         LivePlayData livePlayData = new LivePlayData();
-                        livePlayData.deviceItem = ite[j];
+                        livePlayData.deviceItem = playableDevices[j];
                         livePlayData.playCode = 1;
                         for (int k = i; k < num; k++)
                         {
-                            var temp = MultiLivePlayersCtr.Current.GetPlayBlockItem(k);
-                            if (!temp.IsLock)
+                            var tile = MultiLivePlayersCtr.Current.GetPlayBlockItem(k);
+                            if (!tile.IsLock)
                             {
                                 break;
                             }
@@ -2421,7 +2421,7 @@ namespace CyveNo.Views.MultiLivePlay
                         }
                         livePlayData.squaredIndex = i++;
 
-                        list1.Add(livePlayData);
+                        livePlayDatas.Add(livePlayData);
                         if (i > num - 1)
                             break;
 
@@ -2437,7 +2437,7 @@ namespace CyveNo.Views.MultiLivePlay
             }
 
 
-            LiveMgr.RunLoadLive(list1, count1, cancellationTokenSource);//快播  开始
+            LiveMgr.RunLoadLive(livePlayDatas, deviceCount, cancellationTokenSource);//快播  开始
         }
         /// <summary>
         /// 唤醒状态请求次数
