@@ -912,9 +912,9 @@ namespace CyveNo.Views.MultiLivePlay
                         Dictionary<string, string> req = new Dictionary<string, string>();
                         List<string> ids = new List<string>();
                         ids.Add(deviceCode);
-                        var r1 = new RequestDevice2();
-                        r1.deviceIds = ids;
-                        var reqParam = JsonConvert.SerializeObject(r1);
+                        var deviceRequest = new RequestDevice2();
+                        deviceRequest.deviceIds = ids;
+                        var reqParam = JsonConvert.SerializeObject(deviceRequest);
                         req.Add("reqParam", reqParam);
                         HttpMgr.SendPost(S_BatchGetDidStatus._ID, S_BatchGetDidStatus._URL, req, new object[] { deviceCode, isSelf });
                     }
@@ -2838,9 +2838,9 @@ namespace CyveNo.Views.MultiLivePlay
                     Dictionary<string, string> req = new Dictionary<string, string>();
                     List<string> ids = new List<string>();
                     ids.Add(PlayInfo.uid);
-                    var r1 = new RequestDevice2();
-                    r1.deviceIds = ids;
-                    var reqParam = JsonConvert.SerializeObject(r1);
+                    var deviceRequest = new RequestDevice2();
+                    deviceRequest.deviceIds = ids;
+                    var reqParam = JsonConvert.SerializeObject(deviceRequest);
                     req.Add("reqParam", reqParam);
                     EventMgr.AddListener(S_BatchGetDidStatus._ID, new EventCallBack(OnBatchGetDidStatus));
                     HttpMgr.SendPost(S_BatchGetDidStatus._ID, S_BatchGetDidStatus._URL, req,
@@ -2947,10 +2947,10 @@ namespace CyveNo.Views.MultiLivePlay
         public void WakeupDevice()
         {
             Dictionary<string, string> req = new Dictionary<string, string>();
-            var r1 = new RequestDevice3();
-            r1.deviceId = PlayInfo.uid;
-            r1.status = "1";
-            var reqParam = JsonConvert.SerializeObject(r1);
+            var deviceRequest = new RequestDevice3();
+            deviceRequest.deviceId = PlayInfo.uid;
+            deviceRequest.status = "1";
+            var reqParam = JsonConvert.SerializeObject(deviceRequest);
             req.Add("reqParam", reqParam);
             HttpMgr.SendPost(S_SetDeviceSwitchStatus._ID, S_SetDeviceSwitchStatus._URL, req);
         }
