@@ -4058,17 +4058,17 @@ namespace CyveNo.Views.MultiLivePlay
             }
 
             //解密url
-            string url2 = string.Empty;
+            string decryptedUrl = string.Empty;
             if (tData.url != null)
             {
                 // The stream address arrives encrypted and is decrypted here with XXTEA and the
                 // app secret. A null address leaves the url empty, which raises the error state
                 // below.
-                url2 = XXTeaHelper.Decrypt(tData.url, NetConfig.appsecret);
+                decryptedUrl = XXTeaHelper.Decrypt(tData.url, NetConfig.appsecret);
                 LogHelper.WriteLog("url:" + tData.url + "----preiview playUrl:" + DateTime.Now.ToString("yyy-MM-dd hh:mm:ss:zzz"));
             }
             //写入播放信息
-            string url = PlayInfo.url = url2;
+            string url = PlayInfo.url = decryptedUrl;
             if (!string.IsNullOrWhiteSpace(url))
             {
 
