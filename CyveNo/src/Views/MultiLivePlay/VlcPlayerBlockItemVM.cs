@@ -3019,27 +3019,27 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 return;
             }
-            S_QryDevicePerBeforeLive ss = tmpObj[0] as S_QryDevicePerBeforeLive;
-            QryDevicePerDto qryDevicePer = ss.data;
+            S_QryDevicePerBeforeLive reply = tmpObj[0] as S_QryDevicePerBeforeLive;
+            QryDevicePerDto qryDevicePer = reply.data;
 
             // code -1 never closes the tile; it only shows the busy state. Any other error closes
             // the tile outright outside patrol, with the server message. During patrol it suspends
             // the tile and shows busy instead.
-            if (ss.code != 0)
+            if (reply.code != 0)
             {
-                if (!LivePatrol.IsPlayPatroling && ss.code != -1)
+                if (!LivePatrol.IsPlayPatroling && reply.code != -1)
                 {
-                    NetDataCommon.ShowNetMsg(ss);
+                    NetDataCommon.ShowNetMsg(reply);
                     //关闭界面;
                     CloseView();
                 }
                 else
                 {
-                    if (ss.code != -1)
+                    if (reply.code != -1)
                     {
                         CloseViewTemp();
                     }
-                    NetResult = ss.msg;
+                    NetResult = reply.msg;
                     VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PW_DeviceBusy);
                 }
                 EventMgr.TriggerEvent(EventId.NotifyFocusZoomBtnIsEnabled, false);
@@ -3095,34 +3095,34 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 return;
             }
-            var ss = tmpObj[0] as IModelDataHandle.NetData.CloudEyes.S_GetGDDeviceAbility;
+            var reply = tmpObj[0] as IModelDataHandle.NetData.CloudEyes.S_GetGDDeviceAbility;
 
-            if (ss.code != 0)
+            if (reply.code != 0)
             {
                 return;
             }
-            IsSupportVoicecall = DeviceTreeFunction.CanVoicecall(ss.data?.cameraInfo?.voiceBroadcast); // 语音对讲 
-            PlayInfo.IsSupportYuntaiSpeed = ss.data?.cameraInfo?.ptzInfo?.speedAbility == "1";
+            IsSupportVoicecall = DeviceTreeFunction.CanVoicecall(reply.data?.cameraInfo?.voiceBroadcast); // 语音对讲 
+            PlayInfo.IsSupportYuntaiSpeed = reply.data?.cameraInfo?.ptzInfo?.speedAbility == "1";
 
 
 
             var PTZAbility = "";
             if (PlayInfo?.deviceSource != "20" && PlayInfo?.deviceSource != "6" && PlayInfo?.deviceSource != "7" && PlayInfo?.deviceSource != "8" && PlayInfo?.deviceSource != "11")
             {
-                IsSupportVoicecall = DeviceTreeFunction.CanVoicecall(ss.data?.cameraInfo?.voicePlayAbility);
-                PTZAbility = ss.data?.cameraInfo?.voicePlayAbility;
+                IsSupportVoicecall = DeviceTreeFunction.CanVoicecall(reply.data?.cameraInfo?.voicePlayAbility);
+                PTZAbility = reply.data?.cameraInfo?.voicePlayAbility;
             }
             else
             {
-                IsSupportVoicecall = DeviceTreeFunction.CanVoicecall(ss.data?.cameraInfo?.voiceBroadcast);
-                PTZAbility = ss.data?.cameraInfo?.voiceBroadcast;
+                IsSupportVoicecall = DeviceTreeFunction.CanVoicecall(reply.data?.cameraInfo?.voiceBroadcast);
+                PTZAbility = reply.data?.cameraInfo?.voiceBroadcast;
             }
 
-            IsSupportZoomIn = DeviceTreeFunction.CanPtzControl(ss.data?.cameraInfo?.ptzInfo.zoomAbility);
-            IsSupportPtz = DeviceTreeFunction.CanPtzControl(ss.data?.cameraInfo?.ptzInfo.panAbility);
+            IsSupportZoomIn = DeviceTreeFunction.CanPtzControl(reply.data?.cameraInfo?.ptzInfo.zoomAbility);
+            IsSupportPtz = DeviceTreeFunction.CanPtzControl(reply.data?.cameraInfo?.ptzInfo.panAbility);
             IsSupportZoomAndPtz =IsSupportPtz && IsSupportZoomIn;
 
-            this.ChannelAblity = ss.data?.cameraInfo?.channelAbility ?? 0;
+            this.ChannelAblity = reply.data?.cameraInfo?.channelAbility ?? 0;
             // When the device has both pan and zoom, the single flags are cleared so that only the
             // combined control is offered. Otherwise the combined bar is closed.
             if (IsSupportZoomAndPtz)
@@ -3138,16 +3138,16 @@ namespace CyveNo.Views.MultiLivePlay
                             
             if (PlayInfo?.deviceSource != "20" && PlayInfo?.deviceSource != "6" && PlayInfo?.deviceSource != "7" && PlayInfo?.deviceSource != "8" && PlayInfo?.deviceSource != "11")
             {
-                IsSupportVoicecall = DeviceTreeFunction.CanVoicecall(ss?.data.cameraInfo?.voicePlayAbility);
+                IsSupportVoicecall = DeviceTreeFunction.CanVoicecall(reply?.data.cameraInfo?.voicePlayAbility);
             }
 
             // The flags computed from here on replace those above. Zoom support here also counts
             // tiltAbility.
-            IsSupportZoomIn = DeviceTreeFunction.CanPtzControl(ss?.data.cameraInfo?.ptzInfo.tiltAbility)
- | DeviceTreeFunction.CanPtzControl(ss?.data.cameraInfo?.ptzInfo.zoomAbility);
-            IsSupportPtz = DeviceTreeFunction.CanPtzControl(ss?.data.cameraInfo?.ptzInfo.panAbility);
+            IsSupportZoomIn = DeviceTreeFunction.CanPtzControl(reply?.data.cameraInfo?.ptzInfo.tiltAbility)
+ | DeviceTreeFunction.CanPtzControl(reply?.data.cameraInfo?.ptzInfo.zoomAbility);
+            IsSupportPtz = DeviceTreeFunction.CanPtzControl(reply?.data.cameraInfo?.ptzInfo.panAbility);
             IsSupportZoomAndPtz = IsSupportPtz && IsSupportZoomIn;
-            this.ChannelAblity = ss.data?.cameraInfo?.channelAbility ?? 0;
+            this.ChannelAblity = reply.data?.cameraInfo?.channelAbility ?? 0;
             if (IsSupportZoomAndPtz)
             {
                 IsSupportZoomIn = false;
@@ -3166,12 +3166,12 @@ namespace CyveNo.Views.MultiLivePlay
                 // The tree item flags come from differently named fields: zoomFlag from
                 // tiltAbility and focalFlag from zoomAbility. The focus and zoom commands later
                 // test these two flags.
-                item.zoomFlag = ss.data?.cameraInfo?.ptzInfo?.tiltAbility;
-                item.focalFlag = ss.data?.cameraInfo?.ptzInfo?.zoomAbility;
-                item.ptzAbility = ss.data?.cameraInfo?.ptzInfo?.panAbility;
+                item.zoomFlag = reply.data?.cameraInfo?.ptzInfo?.tiltAbility;
+                item.focalFlag = reply.data?.cameraInfo?.ptzInfo?.zoomAbility;
+                item.ptzAbility = reply.data?.cameraInfo?.ptzInfo?.panAbility;
                 item.voicePlayFlag = PTZAbility;
-                item.speedAbility = ss.data?.cameraInfo?.ptzInfo?.speedAbility;
-                item.channelAbility = ss.data?.cameraInfo?.channelAbility ?? 0;
+                item.speedAbility = reply.data?.cameraInfo?.ptzInfo?.speedAbility;
+                item.channelAbility = reply.data?.cameraInfo?.channelAbility ?? 0;
                 // When a tree item exists, speed support is decided last, from that item.
                 PlayInfo.IsSupportYuntaiSpeed = string.Equals(item.speedAbility, "1");
             }
@@ -3201,13 +3201,13 @@ namespace CyveNo.Views.MultiLivePlay
                 return;
             }
 
-            var ss = tmpObj[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbilityBeforeLive;
+            var reply = tmpObj[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbilityBeforeLive;
 
-            if (ss.code != 0)
+            if (reply.code != 0)
             {
                 return;
             }
-            IModelDataHandle.ResponseModel.NetDataDeviceAbility dev = ss.deviceList[0];
+            IModelDataHandle.ResponseModel.NetDataDeviceAbility dev = reply.deviceList[0];
 
             if (PlayInfo?.deviceSource != "20" && PlayInfo?.deviceSource != "6" && PlayInfo?.deviceSource != "6" && PlayInfo?.deviceSource != "7" && PlayInfo?.deviceSource != "8" && PlayInfo?.deviceSource != "11")
             {
