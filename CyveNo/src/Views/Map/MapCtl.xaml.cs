@@ -298,8 +298,8 @@ namespace CyveNo.Views.Map
         {
             if (Vm.SelectedItem != null)
             {
-                var t = MapCoordinateHelper.bd_convent_gd(Vm.SelectedItem.Location);
-                map.SetView(t, 20);
+                var location = MapCoordinateHelper.bd_convent_gd(Vm.SelectedItem.Location);
+                map.SetView(location, 20);
             }
             else
             {
