@@ -895,16 +895,16 @@ namespace CyveNo.Views.MessagesCenter.Vms
         /// <param name="obj"></param>
         public void DeleteItemExcute(object obj)
         {
-            string v = obj as string;
+            string conditionName = obj as string;
             // Begin and end dates are always cleared together, because the filter treats them as
             // one condition.
-            if (v == "datetimeImg")//时间条件为一组，他们应该是同步存在与消失
+            if (conditionName == "datetimeImg")//时间条件为一组，他们应该是同步存在与消失
             {
                 m_beginDate = null;
                 m_endDate = null;
                 this.DatetimeBtnVis = Visibility.Collapsed;
             }
-            else if (v == "deviceCodeImg")
+            else if (conditionName == "deviceCodeImg")
             {
                 // Convert.ToInt32 needs a single numeric type, so lists with a comma are skipped
                 // first. The dictionary indexer throws if the type was not loaded from the type
