@@ -265,24 +265,24 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 				// Gives the worker loop, which sleeps 100 ms between polls, time to see the
 				// cancellation before the handles and microphone are released.
 				await Task.Delay(1000);
-				bool b = false;
+				bool closed = false;
 				if (VoiceTalkType.StreamMedia == this._CurrentType)
 				{
-					b = this.CloseTalking_PCSDK();
+					closed = this.CloseTalking_PCSDK();
 				}
 				else if (VoiceTalkType.Calnevio == this._CurrentType)
 				{
-					b = this.CloseTalking_Calnevio();
+					closed = this.CloseTalking_Calnevio();
 				}
 				else if (VoiceTalkType.Valdelio == this._CurrentType)
 				{
-					b = this.CloseTalking_Valdelio();
+					closed = this.CloseTalking_Valdelio();
 				}
 				else
 				{
-					b = this.CloseTalkingGBSB_PCSDK();
+					closed = this.CloseTalkingGBSB_PCSDK();
 				}
-				result = b;
+				result = closed;
 			}
 			catch (Exception e)
 			{
