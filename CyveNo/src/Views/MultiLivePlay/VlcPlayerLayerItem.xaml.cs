@@ -260,11 +260,11 @@ using System.Windows.Threading;
 
         private void OnDeviceNameVisHandler(object obj)
         {
-            bool dis = Convert.ToBoolean(obj);
+            bool isVisible = Convert.ToBoolean(obj);
 
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("读取设备名", () =>
             {
-                tDeviceName.Visibility = dis ? Visibility.Visible : Visibility.Collapsed;
+                tDeviceName.Visibility = isVisible ? Visibility.Visible : Visibility.Collapsed;
             });
         }
 
