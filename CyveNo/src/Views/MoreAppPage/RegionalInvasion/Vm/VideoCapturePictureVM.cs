@@ -1299,7 +1299,7 @@ public class VideoCapturePictureVM : ViewModelBase
 			// The slider runs from 0 to 100, so each step is a hundredth of the clip. With 300
 			// total seconds, a value of 40 maps to 120 seconds and shows "02:00". Before the
 			// duration is known, num is 0 and the label is left alone.
-			double num = Convert.ToDouble((double)m_totalSeconds / 100.0);
+			double num = (double)m_totalSeconds / 100.0;
 			long num2 = Convert.ToInt64(e.NewValue * num);
 			if (num != 0.0)
 			{
@@ -1336,7 +1336,7 @@ public class VideoCapturePictureVM : ViewModelBase
 	/// </summary>
 	private void SetDragCompletedToPlay(Slider slider)
 	{
-		double value = Convert.ToDouble((double)m_totalSeconds / 100.0);
+		double value = (double)m_totalSeconds / 100.0;
 		long second = Convert.ToInt64(slider.Value * value);
 		if (m_totalSeconds != 0L)
 		{
@@ -1376,7 +1376,7 @@ public class VideoCapturePictureVM : ViewModelBase
 			widthNum = heightNum;
 			heightNum = num;
 		}
-		return Convert.ToInt32(heightNum);
+		return heightNum;
 	}
 
 	private void CheckNetWork()
