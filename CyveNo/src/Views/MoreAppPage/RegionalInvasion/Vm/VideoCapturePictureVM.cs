@@ -957,19 +957,19 @@ public class VideoCapturePictureVM : ViewModelBase
 	private void ZoomIn(object obj)
 	{
 		zoomfactor++;
-		double num = 0.125;
+		double step = 0.125;
 		// The RenderTransform of grdMap must be a TransformGroup holding a ScaleTransform at index
 		// 0 and a TranslateTransform at index 1. Each step adds 0.125 to both axes, so three steps
 		// from 1.0 give 1.375. The pan offset is reset on every step.
-		TransformGroup obj2 = win.grdMap.RenderTransform as TransformGroup;
-		ScaleTransform scaleTransform = obj2.Children[0] as ScaleTransform;
-		if (scaleTransform.ScaleX + num >= 0.1)
+		TransformGroup transformGroup = win.grdMap.RenderTransform as TransformGroup;
+		ScaleTransform scaleTransform = transformGroup.Children[0] as ScaleTransform;
+		if (scaleTransform.ScaleX + step >= 0.1)
 		{
-			scaleTransform.ScaleX += num;
-			scaleTransform.ScaleY += num;
-			TranslateTransform obj3 = obj2.Children[1] as TranslateTransform;
-			obj3.Y = 0.0;
-			obj3.X = 0.0;
+			scaleTransform.ScaleX += step;
+			scaleTransform.ScaleY += step;
+			TranslateTransform translateTransform = transformGroup.Children[1] as TranslateTransform;
+			translateTransform.Y = 0.0;
+			translateTransform.X = 0.0;
 		}
 	}
 
@@ -980,16 +980,16 @@ public class VideoCapturePictureVM : ViewModelBase
 		if (zoomfactor != 0)
 		{
 			zoomfactor--;
-			double num = -0.125;
-			TransformGroup obj2 = win.grdMap.RenderTransform as TransformGroup;
-			ScaleTransform scaleTransform = obj2.Children[0] as ScaleTransform;
-			if (scaleTransform.ScaleX + num >= 0.1)
+			double step = -0.125;
+			TransformGroup transformGroup = win.grdMap.RenderTransform as TransformGroup;
+			ScaleTransform scaleTransform = transformGroup.Children[0] as ScaleTransform;
+			if (scaleTransform.ScaleX + step >= 0.1)
 			{
-				scaleTransform.ScaleX += num;
-				scaleTransform.ScaleY += num;
-				TranslateTransform obj3 = obj2.Children[1] as TranslateTransform;
-				obj3.Y = 0.0;
-				obj3.X = 0.0;
+				scaleTransform.ScaleX += step;
+				scaleTransform.ScaleY += step;
+				TranslateTransform translateTransform = transformGroup.Children[1] as TranslateTransform;
+				translateTransform.Y = 0.0;
+				translateTransform.X = 0.0;
 			}
 		}
 	}
@@ -1126,7 +1126,7 @@ public class VideoCapturePictureVM : ViewModelBase
 		{
 			List<NetDataGroupInfo> list = new List<NetDataGroupInfo>();
 			string pNodeId = "";
-			int num = s_GetDeviceFullPath.data.Count;
+			int stepsLeft = s_GetDeviceFullPath.data.Count;
 			// The root is a pid that matches no entry's id. If several entries have such a pid,
 			// the last one seen wins.
 			foreach (NetDataGroupInfo note in s_GetDeviceFullPath.data)
@@ -1147,9 +1147,9 @@ public class VideoCapturePictureVM : ViewModelBase
 					pNodeId = netDataGroupInfo.id;
 					list.Add(netDataGroupInfo);
 				}
-				num--;
+				stepsLeft--;
 			}
-			while (num > 0);
+			while (stepsLeft > 0);
 			string path = string.Join(" > ", list.Select((NetDataGroupInfo t) => t.name));
 			AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新设备路径", delegate
 			{
@@ -1275,15 +1275,15 @@ public class VideoCapturePictureVM : ViewModelBase
 			// ignored. Stamps 90 seconds apart give 90. A missing part, a bad stamp or an end
 			// before the start yields 0.
 			string[] array = fileName.Split('-');
-			string s = array[0];
-			string s2 = array[1].Substring(0, 14);
-			DateTime dateTime = DateTime.ParseExact(s, "yyyyMMddHHmmss", CultureInfo.CurrentUICulture);
-			DateTime d = DateTime.ParseExact(s2, "yyyyMMddHHmmss", CultureInfo.CurrentUICulture);
-			if (dateTime > d)
+			string startStamp = array[0];
+			string endStamp = array[1].Substring(0, 14);
+			DateTime startTime = DateTime.ParseExact(startStamp, "yyyyMMddHHmmss", CultureInfo.CurrentUICulture);
+			DateTime endTime = DateTime.ParseExact(endStamp, "yyyyMMddHHmmss", CultureInfo.CurrentUICulture);
+			if (startTime > endTime)
 			{
 				return 0L;
 			}
-			return Convert.ToInt64(d.Subtract(dateTime).TotalSeconds);
+			return Convert.ToInt64(endTime.Subtract(startTime).TotalSeconds);
 		}
 		catch (Exception ex)
 		{
@@ -1298,12 +1298,12 @@ public class VideoCapturePictureVM : ViewModelBase
 		{
 			// The slider runs from 0 to 100, so each step is a hundredth of the clip. With 300
 			// total seconds, a value of 40 maps to 120 seconds and shows "02:00". Before the
-			// duration is known, num is 0 and the label is left alone.
-			double num = (double)m_totalSeconds / 100.0;
-			long num2 = Convert.ToInt64(e.NewValue * num);
-			if (num != 0.0)
+			// duration is known, secondsPerStep is 0 and the label is left alone.
+			double secondsPerStep = (double)m_totalSeconds / 100.0;
+			long second = Convert.ToInt64(e.NewValue * secondsPerStep);
+			if (secondsPerStep != 0.0)
 			{
-				CloudStartTime = ConvertLongToTimeStr(num2);
+				CloudStartTime = ConvertLongToTimeStr(second);
 			}
 		}
 	}
@@ -1336,8 +1336,8 @@ public class VideoCapturePictureVM : ViewModelBase
 	/// </summary>
 	private void SetDragCompletedToPlay(Slider slider)
 	{
-		double value = (double)m_totalSeconds / 100.0;
-		long second = Convert.ToInt64(slider.Value * value);
+		double secondsPerStep = (double)m_totalSeconds / 100.0;
+		long second = Convert.ToInt64(slider.Value * secondsPerStep);
 		if (m_totalSeconds != 0L)
 		{
 			CloudStartTime = ConvertLongToTimeStr(second);
@@ -1354,9 +1354,9 @@ public class VideoCapturePictureVM : ViewModelBase
 		try
 		{
 			// Minutes are not wrapped into hours: 3725 seconds gives "62:05".
-			long num = seconds / 60;
-			long num2 = seconds % 60;
-			return (((num < 10) ? ("0" + num) : num.ToString()) + ":") + ((num2 < 10) ? ("0" + num2) : num2.ToString());
+			long minutes = seconds / 60;
+			long remainingSeconds = seconds % 60;
+			return (((minutes < 10) ? ("0" + minutes) : minutes.ToString()) + ":") + ((remainingSeconds < 10) ? ("0" + remainingSeconds) : remainingSeconds.ToString());
 		}
 		catch
 		{
@@ -1370,11 +1370,11 @@ public class VideoCapturePictureVM : ViewModelBase
 	/// </summary>
 	private int GetMaxGys(int widthNum, int heightNum)
 	{
-		int num = 1;
-		while ((num = widthNum % heightNum) != 0)
+		int remainder = 1;
+		while ((remainder = widthNum % heightNum) != 0)
 		{
 			widthNum = heightNum;
-			heightNum = num;
+			heightNum = remainder;
 		}
 		return heightNum;
 	}
@@ -1730,15 +1730,15 @@ public class VideoCapturePictureVM : ViewModelBase
 		{
 			return;
 		}
-		double num = (double)m_totalSeconds / 100.0;
+		double secondsPerPercent = (double)m_totalSeconds / 100.0;
 		AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("设置播放视频进度条和时间进度", delegate
 		{
-			if (num > 0.0)
+			if (secondsPerPercent > 0.0)
 			{
-				double num2 = (double)second / num;
+				double percent = (double)second / secondsPerPercent;
 				// Progress is shown one percent ahead, capped at 100. With 200 total seconds and
-				// second 50, num is 2, num2 is 25 and VideoValue becomes 26.
-				VideoValue = ((Convert.ToInt32(num2) + 1 <= 100) ? (Convert.ToInt32(num2) + 1) : Convert.ToInt32(num2));
+				// second 50, secondsPerPercent is 2, percent is 25 and VideoValue becomes 26.
+				VideoValue = ((Convert.ToInt32(percent) + 1 <= 100) ? (Convert.ToInt32(percent) + 1) : Convert.ToInt32(percent));
 			}
 			// The time label runs one second ahead to match the bar. The clip counts as complete
 			// only when the end is reached and the bar is at 100, and that is what allows a
