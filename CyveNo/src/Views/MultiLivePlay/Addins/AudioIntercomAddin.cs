@@ -891,13 +891,11 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 			{
 				AudioIntercomAddin.capture.OnCapturedData += delegate(object sender, AudioIO.CaptureDataEventArgs e)
 				{
-					bool flag = this.m_StartTalkPtr_PCSDK == IntPtr.Zero;
-					if (!flag)
+					if (this.m_StartTalkPtr_PCSDK != IntPtr.Zero)
 					{
 						// This static gate is shared by all instances. A buffer that arrives while
 						// another is being sent is dropped.
-						bool flag2 = AudioIntercomAddin.bIsReady;
-						if (flag2)
+						if (AudioIntercomAddin.bIsReady)
 						{
 							AudioIntercomAddin.bIsReady = false;
 							byte[] buffer = e.Buffer;
@@ -925,13 +923,11 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 				{
 					LogHelper.WriteLog(string.Format("4.0设备{0}设置状态回调处理：{1}", PBlock.PlayInfo.uid, e.State), LogType.Result, "", "");
 					AudioIntercomAddin.lastState = e.State;
-					bool flag = e.State == AudioIO.CaptureState.Stopped;
-					if (flag)
+					if (e.State == AudioIO.CaptureState.Stopped)
 					{
 						LogHelper.WriteLog(string.Format("4.0设备{0}设置状态回调处理：{1}", PBlock.PlayInfo.uid, e.State), LogType.Error, "", "");
 					}
-					bool flag2 = e.LastError != null;
-					if (flag2)
+					if (e.LastError != null)
 					{
 						LogHelper.WriteLog("4.0设备" + PBlock.PlayInfo.uid + "设置状态回调处理：" + e.LastError.ToString(), LogType.Error, "", "");
 					}
@@ -952,8 +948,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 			// Acts only for firmware 3. Otherwise it returns true without touching the SDK.
 			if (3 == this.m_FwVersion)
 			{
-				bool flag = IntPtr.Zero != this.m_StartTalkPtr_PCSDK;
-				if (flag)
+				if (IntPtr.Zero != this.m_StartTalkPtr_PCSDK)
 				{
 					UmpVoiceTalkSdk.UMPReleaseVoice(this.m_StartTalkPtr_PCSDK);
 					this.m_StartTalkPtr_PCSDK = IntPtr.Zero;
