@@ -208,7 +208,7 @@ public class UrgentAlertMessageViewModel : ViewModelBase
         try
         {
             object[] paras = obj as object[];
-            if (paras == null || paras.Length != 2 || paras[1] != (object)this)
+            if (paras == null || paras.Length != 2 || paras[1] != this)
             {
                 return;
             }
@@ -264,7 +264,7 @@ public class UrgentAlertMessageViewModel : ViewModelBase
 
         // Replies for other instances leave the listener in place, so this instance keeps waiting
         // for its own.
-        if (paras.Count() != 2 || paras[1] != (object)this)
+        if (paras.Count() != 2 || paras[1] != this)
         {
             return;
         }
@@ -357,7 +357,7 @@ public class UrgentAlertMessageViewModel : ViewModelBase
 
         EventMgr.RemoveListener(S_GetSnapImgV4ForMessageDetail._ID, OnGetSnapImgV4);
         object[] paras = param as object[];
-        if (paras.Length != 2 || paras[1] != (object)this)
+        if (paras.Length != 2 || paras[1] != this)
         {
             return;
         }
@@ -412,7 +412,7 @@ public class UrgentAlertMessageViewModel : ViewModelBase
         }
 
         object[] paras = obj as object[];
-        if (paras == null || paras.Length != 2 || paras[1] != (object)this)
+        if (paras == null || paras.Length != 2 || paras[1] != this)
         {
             return;
         }
