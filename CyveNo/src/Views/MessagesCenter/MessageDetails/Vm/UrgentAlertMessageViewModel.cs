@@ -301,8 +301,8 @@ public class UrgentAlertMessageViewModel : ViewModelBase
                 //查找叶子节点
                 foreach (NetDataGroupInfo note in response.data)
                 {
-                    var dataArray = response.data.Find(t => t.id == note.pid);
-                    if (dataArray == null)
+                    var parentNode = response.data.Find(t => t.id == note.pid);
+                    if (parentNode == null)
                     {
                         forntStepId = note.pid;
                     }
