@@ -1334,10 +1334,10 @@ namespace CyveNo.Views.MessagesCenter.Vms
                                 }
                                 // The image is downloaded before the window is built. The window
                                 // is marked topmost so it is not hidden behind the main window.
-                                var temp = await UIHelper.GetImageSource(dataModel.data.@params.catchPatImageUrl);
+                                var alarmImage = await UIHelper.GetImageSource(dataModel.data.@params.catchPatImageUrl);
                                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("消息弹窗", () =>
                                 {
-                                    MsgPictureWindow window = new MsgPictureWindow(temp as ImageSource, curRow)
+                                    MsgPictureWindow window = new MsgPictureWindow(alarmImage as ImageSource, curRow)
                                     {
                                         Topmost = true
                                     };
@@ -1353,10 +1353,10 @@ namespace CyveNo.Views.MessagesCenter.Vms
                                 }
                                 else
                                 {
-                                    var temp = await UIHelper.GetImageSource(dataModel.data.@params.catchPatImageUrl);
+                                    var alarmImage = await UIHelper.GetImageSource(dataModel.data.@params.catchPatImageUrl);
                                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("消息弹窗", () =>
                                     {
-                                        MsgPictureWindow window = new MsgPictureWindow(temp as ImageSource, curRow)
+                                        MsgPictureWindow window = new MsgPictureWindow(alarmImage as ImageSource, curRow)
                                         {
                                             Topmost = true
                                         };
