@@ -1337,7 +1337,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                                 var alarmImage = await UIHelper.GetImageSource(dataModel.data.@params.catchPatImageUrl);
                                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("消息弹窗", () =>
                                 {
-                                    MsgPictureWindow window = new MsgPictureWindow(alarmImage as ImageSource, curRow)
+                                    MsgPictureWindow window = new MsgPictureWindow(alarmImage, curRow)
                                     {
                                         Topmost = true
                                     };
@@ -1356,7 +1356,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                                     var alarmImage = await UIHelper.GetImageSource(dataModel.data.@params.catchPatImageUrl);
                                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("消息弹窗", () =>
                                     {
-                                        MsgPictureWindow window = new MsgPictureWindow(alarmImage as ImageSource, curRow)
+                                        MsgPictureWindow window = new MsgPictureWindow(alarmImage, curRow)
                                         {
                                             Topmost = true
                                         };
