@@ -625,7 +625,7 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 // In 36- and 25-tile modes, maximising enables the DoubleShots menu for every
                 // playing tile whose source is not 6, 7, 8 or 20.
-                if (MultiLivePlayersCtr.Current.Mode == 36|| MultiLivePlayersCtr.Current.Mode == 25)
+                if (MultiLivePlayersCtr.Current.Mode == (int)BlockMode.ThirtySixBlocksMode|| MultiLivePlayersCtr.Current.Mode == (int)BlockMode.TwentyFiveBlocksMode)
                 {
                
                         foreach (var VlcPlayerBlockItemVM in MultiLivePlayersCtr.Current.GetAllPlayBlocks())
@@ -642,7 +642,7 @@ namespace CyveNo.Views.MultiLivePlay
             }
             else
             {
-                if (MultiLivePlayersCtr.Current.Mode == 36 || MultiLivePlayersCtr.Current.Mode == 25)
+                if (MultiLivePlayersCtr.Current.Mode == (int)BlockMode.ThirtySixBlocksMode || MultiLivePlayersCtr.Current.Mode == (int)BlockMode.TwentyFiveBlocksMode)
                 {
 
                     // Restoring in those modes sets BD as the default and reopens every playing
