@@ -63,7 +63,7 @@ namespace CyveNo.Views.MultiLivePlay
 
         private async Task ReLoadLastPlayBlocks()
         {
-            var temp = "";
+            var blocksLog = "";
 
             var nowPlayVideos = new List<LivePlayData>();
             foreach (var item in this.GetAllPlayBlocks().ToArray())
@@ -71,7 +71,7 @@ namespace CyveNo.Views.MultiLivePlay
                 // Clears the flag that CloseTempView set on leaving, before the blocks start
                 // playing again.
                 item.unload = false;
-                temp += "设备码：【" + item.PlayInfo?.uid + "】id【" + item.Id + "】  ";
+                blocksLog += "设备码：【" + item.PlayInfo?.uid + "】id【" + item.Id + "】  ";
                 // Only blocks that still hold a uid are restarted. Each is marked Loading right
                 // away, and the rest show the add-device state.
                 if (item.PlayInfo != null && !string.IsNullOrWhiteSpace(item.PlayInfo.uid))
@@ -92,7 +92,7 @@ namespace CyveNo.Views.MultiLivePlay
             // without touching the previous one.
             Current._cancellationTokenSourceByFastPlay = new CancellationTokenSource();
             LiveMgr.RunLoadLive(nowPlayVideos, GetAllPlayBlocks().Count, Current._cancellationTokenSourceByFastPlay);
-            LogHelper.WriteLog("恢复实时视频页面，记录正在播放的设备及索引：" + temp, LogType.DEBUG);
+            LogHelper.WriteLog("恢复实时视频页面，记录正在播放的设备及索引：" + blocksLog, LogType.DEBUG);
 
             // The entry storyboard plays only on the first load, not on later reloads.
             if (_hadLoad)
@@ -756,13 +756,13 @@ namespace CyveNo.Views.MultiLivePlay
 
         private void CloseTempView()
         {
-            var temp = "";
+            var blocksLog = "";
 
             foreach (var item in this.GetAllPlayBlocks().ToArray())
             {
                 //离开实时视频界面实时记录下当前播放的vlc播放控件，这样再进入当前页面的时候，自动加载播放这些vlc控件
                 item.unload = true;
-                temp += "设备码：【" + item.PlayInfo?.uid + "】id【" + item.Id + "】  ";
+                blocksLog += "设备码：【" + item.PlayInfo?.uid + "】id【" + item.Id + "】  ";
                 // PlayInfo stays on the item, and ReLoadLastPlayBlocks uses its uid to restart
                 // this block on return.
                 if (item.PlayInfo != null && !string.IsNullOrWhiteSpace(item.PlayInfo.uid))
@@ -771,7 +771,7 @@ namespace CyveNo.Views.MultiLivePlay
                 }
             }
 
-            LogHelper.WriteLog("离开实时视频页面，记录正在播放的设备及索引：" + temp, LogType.DEBUG);
+            LogHelper.WriteLog("离开实时视频页面，记录正在播放的设备及索引：" + blocksLog, LogType.DEBUG);
 
         }
 
