@@ -307,7 +307,7 @@ namespace CyveNo.Views.MultiLivePlay
                 return;
             }
             var index = 0;
-            if (int.TryParse((pArgs as object[])[1].ToString(), out index))
+            if (int.TryParse(objects[1].ToString(), out index))
             { 
                 this.GetPlayBlockItem(index).CallBackLiveMediaUrl(pArgs);
             }
