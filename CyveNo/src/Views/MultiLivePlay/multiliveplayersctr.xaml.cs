@@ -391,11 +391,11 @@ namespace CyveNo.Views.MultiLivePlay
                 // after the switch, so it already equals toMode.
                 if (MultiBlocksGridTool.SelectedId >= toMode)
                 {
-                    MultiBlocksGridTool.InvokeSelectedItemChanged(this.Mode == (int)BlockMode.OneBlocksMode ? (int)MultiBlocksGridTool.SelectedId : (int)SelectedBlocksEnum.FirstBlockSelected);
+                    MultiBlocksGridTool.InvokeSelectedItemChanged(this.Mode == (int)BlockMode.OneBlocksMode ? MultiBlocksGridTool.SelectedId : (int)SelectedBlocksEnum.FirstBlockSelected);
                 }
                 else
                 {
-                    MultiBlocksGridTool.InvokeSelectedItemChanged((int)MultiBlocksGridTool.SelectedId);
+                    MultiBlocksGridTool.InvokeSelectedItemChanged(MultiBlocksGridTool.SelectedId);
                 }
             }
 
@@ -852,11 +852,11 @@ namespace CyveNo.Views.MultiLivePlay
                 // reopen leaves the layout switched.
                 if (MultiBlocksGridTool.SelectedId >= toMode)
                 {
-                    MultiBlocksGridTool.InvokeSelectedItemChanged(this.Mode == (int)BlockMode.OneBlocksMode ? (int)MultiBlocksGridTool.SelectedId : (int)SelectedBlocksEnum.FirstBlockSelected);
+                    MultiBlocksGridTool.InvokeSelectedItemChanged(this.Mode == (int)BlockMode.OneBlocksMode ? MultiBlocksGridTool.SelectedId : (int)SelectedBlocksEnum.FirstBlockSelected);
                 }
                 else
                 {
-                    MultiBlocksGridTool.InvokeSelectedItemChanged((int)MultiBlocksGridTool.SelectedId);
+                    MultiBlocksGridTool.InvokeSelectedItemChanged(MultiBlocksGridTool.SelectedId);
                 }
 
 
