@@ -1457,10 +1457,10 @@ using System.Windows.Threading;
         {
             VlcPlayerBlockItemVM blockItem = MultiLivePlayersCtr.Current.GetPlayBlockItem(this.Id);
             MenuItem mItem = sender as MenuItem;
-            Button b = sender as Button;
+            Button button = sender as Button;
             // Clicks come from MenuItems (Header) or Buttons (Content). The other part is null and
             // concatenates as empty, so contextItem holds the one text.
-            var contextItem = mItem?.Header?.ToString() + b?.Content?.ToString();
+            var contextItem = mItem?.Header?.ToString() + button?.Content?.ToString();
 
             switch (contextItem)
             {
@@ -1666,9 +1666,9 @@ using System.Windows.Threading;
 
         private async void SubHandleMenuItemClick(object sender, RoutedEventArgs e)
         {
-            string str = (sender as MenuItem).Header.ToString();
+            string fontSizeText = (sender as MenuItem).Header.ToString();
             // The trailing "px" is dropped, so "16px" becomes 16.
-            tDeviceName.FontSize = Convert.ToDouble(str.Substring(0, str.Length - 2));
+            tDeviceName.FontSize = Convert.ToDouble(fontSizeText.Substring(0, fontSizeText.Length - 2));
         }
 
         private void btnCloseView_MouseDown(object sender, MouseButtonEventArgs e)
