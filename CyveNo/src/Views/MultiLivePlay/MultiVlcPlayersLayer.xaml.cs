@@ -696,16 +696,16 @@ namespace CyveNo.Views.MultiLivePlay
                 {
                     var item1 = sender as VlcPlayerLayerItem;
                     var curMousePoint = e.GetPosition(item1);
-                    DependencyObject dp3 = VisualTreeHelper.GetParent(item1);
+                    DependencyObject parent = VisualTreeHelper.GetParent(item1);
                     // Walks up the visual tree to the Alpha host, whose first child panel owns the
                     // player control for this tile id.
-                    while (dp3 != null && !(dp3 is Alpha))
+                    while (parent != null && !(parent is Alpha))
                     {
-                        dp3 = VisualTreeHelper.GetParent(dp3);
+                        parent = VisualTreeHelper.GetParent(parent);
                     }
-                    if (dp3 is Alpha)
+                    if (parent is Alpha)
                     {
-                        var uc = (dp3 as Alpha).bckgnd;
+                        var uc = (parent as Alpha).bckgnd;
                         if ((uc.Content as Grid).Children != null && (uc.Content as Grid).Children.Count > 0 && (uc.Content as Grid).Children[0] is MultiVlcPlayersPanel)
                         {
                             var ctl = ((uc.Content as Grid).Children[0] as MultiVlcPlayersPanel).MultiBlocksTool.GetVlcPlayerCtl(item1.Id, true, false);
@@ -759,14 +759,14 @@ namespace CyveNo.Views.MultiLivePlay
             }
             var item = sender as VlcPlayerLayerItem;
             Console.WriteLine($"Pb_MouseWheel：{item.Id}");
-            DependencyObject dp = VisualTreeHelper.GetParent(item);
-            while (dp != null && !(dp is Alpha))
+            DependencyObject parent = VisualTreeHelper.GetParent(item);
+            while (parent != null && !(parent is Alpha))
             {
-                dp = VisualTreeHelper.GetParent(dp);
+                parent = VisualTreeHelper.GetParent(parent);
             }
-            if (dp is Alpha)
+            if (parent is Alpha)
             {
-                var uc = (dp as Alpha).bckgnd;
+                var uc = (parent as Alpha).bckgnd;
                 if ((uc.Content as Grid).Children != null && (uc.Content as Grid).Children.Count > 0 && (uc.Content as Grid).Children[0] is MultiVlcPlayersPanel)
                 {
                     var ctl = ((uc.Content as Grid).Children[0] as MultiVlcPlayersPanel).MultiBlocksTool.GetVlcPlayerCtl(item.Id, true, false);
@@ -802,14 +802,14 @@ namespace CyveNo.Views.MultiLivePlay
             }
             var item = sender as VlcPlayerLayerItem;
             Console.WriteLine($"Pb_MouseWheel：{item.Id}");
-            DependencyObject dp2 = VisualTreeHelper.GetParent(item);
-            while (dp2 != null && !(dp2 is Alpha))
+            DependencyObject parent = VisualTreeHelper.GetParent(item);
+            while (parent != null && !(parent is Alpha))
             {
-                dp2 = VisualTreeHelper.GetParent(dp2);
+                parent = VisualTreeHelper.GetParent(parent);
             }
-            if (dp2 is Alpha)
+            if (parent is Alpha)
             {
-                var uc = (dp2 as Alpha).bckgnd;
+                var uc = (parent as Alpha).bckgnd;
                 if ((uc.Content as Grid).Children != null && (uc.Content as Grid).Children.Count > 0 && (uc.Content as Grid).Children[0] is MultiVlcPlayersPanel)
                 {
                     var ctl = ((uc.Content as Grid).Children[0] as MultiVlcPlayersPanel).MultiBlocksTool.GetVlcPlayerCtl(item.Id, true, false);
@@ -855,13 +855,13 @@ namespace CyveNo.Views.MultiLivePlay
         private void GrCameraPan_MouseMove(object sender, MouseEventArgs e)
         {
             if (!_pt.HasValue) { return; }
-            var p = e.GetPosition(this);
+            var position = e.GetPosition(this);
             // The drag is measured against positions relative to this layer, so the panel's own
             // movement does not feed back into the offset. The offset accumulates from the last
             // seen point.
-            _cameraPanTTform.X += p.X - _pt.Value.X;
-            _cameraPanTTform.Y += p.Y - _pt.Value.Y;
-            _pt = p;
+            _cameraPanTTform.X += position.X - _pt.Value.X;
+            _cameraPanTTform.Y += position.Y - _pt.Value.Y;
+            _pt = position;
         }
 
         private void GrCameraPan_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -909,10 +909,10 @@ namespace CyveNo.Views.MultiLivePlay
         private void GrFocusZoomPan_MouseMove(object sender, MouseEventArgs e)
         {
             if (!_focusZoomPt.HasValue) { return; }
-            var p2 = e.GetPosition(this);
-            _focusZoomPanTTform.X += p2.X - _focusZoomPt.Value.X;
-            _focusZoomPanTTform.Y += p2.Y - _focusZoomPt.Value.Y;
-            _focusZoomPt = p2;
+            var position = e.GetPosition(this);
+            _focusZoomPanTTform.X += position.X - _focusZoomPt.Value.X;
+            _focusZoomPanTTform.Y += position.Y - _focusZoomPt.Value.Y;
+            _focusZoomPt = position;
 
         }
 
