@@ -694,9 +694,8 @@ namespace CyveNo.Views.MultiLivePlay
 
                 if (MoveFlag)
                 {
-                    var item1 = sender as VlcPlayerLayerItem;
-                    var curMousePoint = e.GetPosition(item1);
-                    DependencyObject parent = VisualTreeHelper.GetParent(item1);
+                    var curMousePoint = e.GetPosition(item);
+                    DependencyObject parent = VisualTreeHelper.GetParent(item);
                     // Walks up the visual tree to the Alpha host, whose first child panel owns the
                     // player control for this tile id.
                     while (parent != null && !(parent is Alpha))
@@ -708,7 +707,7 @@ namespace CyveNo.Views.MultiLivePlay
                         var uc = (parent as Alpha).bckgnd;
                         if ((uc.Content as Grid).Children != null && (uc.Content as Grid).Children.Count > 0 && (uc.Content as Grid).Children[0] is MultiVlcPlayersPanel)
                         {
-                            var ctl = ((uc.Content as Grid).Children[0] as MultiVlcPlayersPanel).MultiBlocksTool.GetVlcPlayerCtl(item1.Id, true, false);
+                            var ctl = ((uc.Content as Grid).Children[0] as MultiVlcPlayersPanel).MultiBlocksTool.GetVlcPlayerCtl(item.Id, true, false);
                             if (ctl != null && ctl.IsPictureShow)
                             {
                                 var transform = ctl.RenderTransform as TranslateTransform;
@@ -736,8 +735,8 @@ namespace CyveNo.Views.MultiLivePlay
                                     // inside the tile. For example, with a 400 px tile, a 500 px
                                     // video and dx = -150, 400 + 150 = 550 > 500, so the move is
                                     // skipped.
-                                    if (item1.ActualWidth - (curMousePoint.X - previousMousePoint.X) > ctl.ActualWidth ||
-                                        item1.ActualHeight - (curMousePoint.Y - previousMousePoint.Y) > ctl.ActualHeight)
+                                    if (item.ActualWidth - (curMousePoint.X - previousMousePoint.X) > ctl.ActualWidth ||
+                                        item.ActualHeight - (curMousePoint.Y - previousMousePoint.Y) > ctl.ActualHeight)
                                     {
                                         return;
                                     }
