@@ -368,19 +368,19 @@ namespace CyveNo.Views
             index++;
             // Index is compared as a string. For example, Index "5" looks up the row whose Index
             // is "6".
-            var obj1 = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
+            var model = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
             MsgDataSortDto alertInfoPara = new MsgDataSortDto();
             string alertInfoDtoStr = "";
-            if (obj1 != null)
+            if (model != null)
             {
-                alertInfoPara.createTime = obj1.createTime;
-                alertInfoPara.id = obj1.msgId;
-                alertInfoPara.alertType = obj1.MsgType.ToString();
-                alertInfoPara.deviceCode = obj1.DeviceCode;
-                alertInfoPara.deviceName = obj1.DeviceName;
-                alertInfoPara.alertSource = obj1.alertSource.ToString();
-                alertInfoPara.featureId = obj1.featureId.ToString();
-                alertInfoPara.msg_req_no = obj1.msgReqNo;
+                alertInfoPara.createTime = model.createTime;
+                alertInfoPara.id = model.msgId;
+                alertInfoPara.alertType = model.MsgType.ToString();
+                alertInfoPara.deviceCode = model.DeviceCode;
+                alertInfoPara.deviceName = model.DeviceName;
+                alertInfoPara.alertSource = model.alertSource.ToString();
+                alertInfoPara.featureId = model.featureId.ToString();
+                alertInfoPara.msg_req_no = model.msgReqNo;
                 alertInfoDtoStr = BuildSortArrStr(alertInfoPara);
                 // This window closes before the request is sent. The row, the sort string and this
                 // window go with the request as callback arguments.
@@ -404,9 +404,9 @@ namespace CyveNo.Views
                 return;
             }
             Dictionary<string, string> alertInfoDetailPara = new Dictionary<string, string>();
-            alertInfoDetailPara.Add("id", obj1.msgId);
-            alertInfoDetailPara.Add("alertType", obj1.MsgType.ToString());
-            HttpMgr.SendPost(S_GetAlertInfoDetailV3._ID, S_GetAlertInfoDetailV3._URL, alertInfoDetailPara, obj1, alertInfoDtoStr, this);
+            alertInfoDetailPara.Add("id", model.msgId);
+            alertInfoDetailPara.Add("alertType", model.MsgType.ToString());
+            HttpMgr.SendPost(S_GetAlertInfoDetailV3._ID, S_GetAlertInfoDetailV3._URL, alertInfoDetailPara, model, alertInfoDtoStr, this);
         }
         private string BuildSortArrStr(MsgDataSortDto alertInfoDto)
         {
@@ -464,19 +464,19 @@ namespace CyveNo.Views
                 return;
             }
             index--;
-            var obj1 = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
+            var model = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
             MsgDataSortDto alertInfoPara = new MsgDataSortDto();
             string alertInfoDtoStr = "";
-            if (obj1 != null)
+            if (model != null)
             {
-                alertInfoPara.createTime = obj1.createTime;
-                alertInfoPara.id = obj1.msgId;
-                alertInfoPara.alertType = obj1.MsgType.ToString();
-                alertInfoPara.deviceCode = obj1.DeviceCode;
-                alertInfoPara.deviceName = obj1.DeviceName;
-                alertInfoPara.alertSource = obj1.alertSource.ToString();
-                alertInfoPara.featureId = obj1.featureId.ToString();
-                alertInfoPara.msg_req_no = obj1.msgReqNo;
+                alertInfoPara.createTime = model.createTime;
+                alertInfoPara.id = model.msgId;
+                alertInfoPara.alertType = model.MsgType.ToString();
+                alertInfoPara.deviceCode = model.DeviceCode;
+                alertInfoPara.deviceName = model.DeviceName;
+                alertInfoPara.alertSource = model.alertSource.ToString();
+                alertInfoPara.featureId = model.featureId.ToString();
+                alertInfoPara.msg_req_no = model.msgReqNo;
                 alertInfoDtoStr = BuildSortArrStr(alertInfoPara);
                 this.Close();
             }
@@ -485,9 +485,9 @@ namespace CyveNo.Views
                 return;
             }
             Dictionary<string, string> alertInfoDetailPara = new Dictionary<string, string>();
-            alertInfoDetailPara.Add("id", obj1.msgId);
-            alertInfoDetailPara.Add("alertType", obj1.MsgType.ToString());
-            HttpMgr.SendPost(S_GetAlertInfoDetailV3._ID, S_GetAlertInfoDetailV3._URL, alertInfoDetailPara, obj1, alertInfoDtoStr, this);
+            alertInfoDetailPara.Add("id", model.msgId);
+            alertInfoDetailPara.Add("alertType", model.MsgType.ToString());
+            HttpMgr.SendPost(S_GetAlertInfoDetailV3._ID, S_GetAlertInfoDetailV3._URL, alertInfoDetailPara, model, alertInfoDtoStr, this);
         }
         #endregion
 

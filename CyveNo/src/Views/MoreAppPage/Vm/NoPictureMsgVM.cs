@@ -252,18 +252,18 @@ namespace CyveNo.Views.MoreAppPage.Vm
             index += 1;
             // Index is stored as a string, so the lookup compares text and a value like "05" would
             // never match.
-            var m = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
+            var model = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
             var alertInfoDto = new MsgDataSortDto();
-            if (m != null)
+            if (model != null)
             {
-                alertInfoDto.createTime = m.createTime;
-                alertInfoDto.id = m.msgId;
-                alertInfoDto.alertType = m.MsgType.ToString();
-                alertInfoDto.deviceCode = m.DeviceCode;
-                alertInfoDto.deviceName = m.DeviceName;
-                alertInfoDto.alertSource = m.alertSource.ToString();
-                alertInfoDto.featureId = m.featureId.ToString();
-                alertInfoDto.msg_req_no = m.msgReqNo;
+                alertInfoDto.createTime = model.createTime;
+                alertInfoDto.id = model.msgId;
+                alertInfoDto.alertType = model.MsgType.ToString();
+                alertInfoDto.deviceCode = model.DeviceCode;
+                alertInfoDto.deviceName = model.DeviceName;
+                alertInfoDto.alertSource = model.alertSource.ToString();
+                alertInfoDto.featureId = model.featureId.ToString();
+                alertInfoDto.msg_req_no = model.msgReqNo;
                 BuildSortArrStr(alertInfoDto);
                 // The current window closes before the next one opens. Its Closing handler removes
                 // its listeners, so the new window's Window_Load registers them fresh.
@@ -290,7 +290,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
                 timer.Start();
                 return;
             }
-            var window = new NoPictureMsgWindow(m, msgMoveModelList);
+            var window = new NoPictureMsgWindow(model, msgMoveModelList);
             // ShowDialog blocks inside this command handler until the new window closes.
             window.ShowDialog();
 
@@ -366,18 +366,18 @@ namespace CyveNo.Views.MoreAppPage.Vm
             }
             int index = curIndex;
             index -= 1;
-            var m = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
+            var model = msgMoveModelList.FirstOrDefault(p => p.Index == index.ToString());
             var alertInfoDto = new MsgDataSortDto();
-            if (m != null)
+            if (model != null)
             {
-                alertInfoDto.createTime = m.createTime;
-                alertInfoDto.id = m.msgId;
-                alertInfoDto.alertType = m.MsgType.ToString();
-                alertInfoDto.deviceCode = m.DeviceCode;
-                alertInfoDto.deviceName = m.DeviceName;
-                alertInfoDto.alertSource = m.alertSource.ToString();
-                alertInfoDto.featureId = m.featureId.ToString();
-                alertInfoDto.msg_req_no = m.msgReqNo;
+                alertInfoDto.createTime = model.createTime;
+                alertInfoDto.id = model.msgId;
+                alertInfoDto.alertType = model.MsgType.ToString();
+                alertInfoDto.deviceCode = model.DeviceCode;
+                alertInfoDto.deviceName = model.DeviceName;
+                alertInfoDto.alertSource = model.alertSource.ToString();
+                alertInfoDto.featureId = model.featureId.ToString();
+                alertInfoDto.msg_req_no = model.msgReqNo;
                 BuildSortArrStr(alertInfoDto);
                 win.Close();
             }
@@ -385,7 +385,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
             {
                 return;
             }
-            var window = new NoPictureMsgWindow(m, msgMoveModelList);
+            var window = new NoPictureMsgWindow(model, msgMoveModelList);
             window.ShowDialog();
         }
 
