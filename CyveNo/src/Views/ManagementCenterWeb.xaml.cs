@@ -130,14 +130,14 @@ namespace CyveNo.Views
         public void CallBackGetVcpCameraUrl(object pArg)
         {
             EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GetVcpCameraUrl._ID, CallBackGetVcpCameraUrl);
-            S_GetVcpCameraUrl sService = pArg as S_GetVcpCameraUrl;
-            if (sService is null)
+            S_GetVcpCameraUrl response = pArg as S_GetVcpCameraUrl;
+            if (response is null)
             {
                 return;
             }
-            if (sService.code == 0)
+            if (response.code == 0)
             {
-                if (sService.data == null || string.IsNullOrWhiteSpace(sService.data))
+                if (response.data == null || string.IsNullOrWhiteSpace(response.data))
                 {
                     CallBackMoreAppPageChooseApp(false);
                     TalleViaLogHelper.AddTalleViaLog(null, "70000", "", "pc_Administration_fail");
@@ -147,11 +147,11 @@ namespace CyveNo.Views
                 else
                 {
                     TalleViaLogHelper.AddTalleViaLog(null, "70000", "", "pc_Administration_in");
-                    CallBackMoreAppLoadUrl(sService.data);
-                    LogHelper.WriteLog($"管理中心WEB地址：{sService.data}", LogType.Debug);
+                    CallBackMoreAppLoadUrl(response.data);
+                    LogHelper.WriteLog($"管理中心WEB地址：{response.data}", LogType.Debug);
                 }
             }
-            else if (sService.code == 1000)
+            else if (response.code == 1000)
             {
                 #region 没有开通业务
                 CallBackMoreAppPageChooseApp(false);
@@ -164,7 +164,7 @@ namespace CyveNo.Views
                 #region 其他状态码的场景
                 CallBackMoreAppPageChooseApp(false);
                 TalleViaLogHelper.AddTalleViaLog(null, "70000", "", "pc_Administration_fail");
-                NetDataCommon.ShowNetMsg(sService);
+                NetDataCommon.ShowNetMsg(response);
                 #endregion
             }
         }
