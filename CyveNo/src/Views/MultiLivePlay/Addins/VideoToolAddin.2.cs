@@ -189,10 +189,10 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             string deviceName = pList[1] as string;
             //获得设备类型后取消监听
             EventMgr.RemoveListener(IModelDataHandle.NetData.AlroRen.S_GetDeviceType_Pro._ID, this.CallBackGetDeviceType);
-            S_GetDeviceType_Pro tempPro = pList[0] as S_GetDeviceType_Pro;
-            LogHelper.WriteLog(string.Format("当前设备【{0}】的标识为：{1}", deviceName, tempPro.type), DrareTra.Helpers.LogType.Info);
+            S_GetDeviceType_Pro deviceTypeReply = pList[0] as S_GetDeviceType_Pro;
+            LogHelper.WriteLog(string.Format("当前设备【{0}】的标识为：{1}", deviceName, deviceTypeReply.type), DrareTra.Helpers.LogType.Info);
             // A device type of -1 is stored as "0".
-            urlType = tempPro.type.ToString() == "-1" ? "0" : tempPro.type.ToString();
+            urlType = deviceTypeReply.type.ToString() == "-1" ? "0" : deviceTypeReply.type.ToString();
         }
         /// <summary>
         /// 开始录像
