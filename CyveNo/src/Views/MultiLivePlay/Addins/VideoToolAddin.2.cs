@@ -416,12 +416,12 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             }
             if (bSetMark)
             {
-                string s = RunDataMgr.login.mobileName;
+                string watermarkText = RunDataMgr.login.mobileName;
                 // Masks the middle four digits of an 11-digit number, e.g. 13812345678 becomes
                 // 138****5678.
-                var r = new System.Text.RegularExpressions.Regex("(\\d{3})\\d{4}(\\d{4})");
-                s = r.Replace(s, "$1****$2");
-                WaterMarkTagger.AddWaterMark(s, filePath, filePath, -30);
+                var phoneNumberMask = new System.Text.RegularExpressions.Regex("(\\d{3})\\d{4}(\\d{4})");
+                watermarkText = phoneNumberMask.Replace(watermarkText, "$1****$2");
+                WaterMarkTagger.AddWaterMark(watermarkText, filePath, filePath, -30);
             }
             if (SaveSettingData.IsSnapshotEditing)
             {
