@@ -69,12 +69,12 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 LogHelper.WriteLog(string.Format("默认启动AddInProcess子进程"), LogType.Infomation);
                 var vlcPlayerPanelItems = MultiLivePlayersCtr.Current.GetVlcPlayerPanelItems();
-                List<List<VlcPlayerPanelItem>> vlvPlan = new List<List<VlcPlayerPanelItem>>();
+                List<List<VlcPlayerPanelItem>> panelGroups = new List<List<VlcPlayerPanelItem>>();
                 // Splits the tiles into groups, e.g. 10 tiles with 4 per process gives groups of
                 // 4, 4 and 2.
                 for (int i = 0; i < vlcPlayerPanelItems.Count; i += m_ProcessInBlockNum)
                 {
-                    vlvPlan.Add(new List<VlcPlayerPanelItem>(vlcPlayerPanelItems.Skip(i).Take(m_ProcessInBlockNum).ToList()));
+                    panelGroups.Add(new List<VlcPlayerPanelItem>(vlcPlayerPanelItems.Skip(i).Take(m_ProcessInBlockNum).ToList()));
                 }
                 // Recreates the pool from scratch, so a re-run drops its earlier entries.
                 m_AddInProcessList.Clear();
@@ -103,9 +103,9 @@ namespace CyveNo.Views.MultiLivePlay
                     // pass.
                     foreach (var item in m_AddInProcessList)
                     {
-                        while (j < vlvPlan.Count)
+                        while (j < panelGroups.Count)
                         {
-                            foreach (var vlcPlayerItem in vlvPlan[j])
+                            foreach (var vlcPlayerItem in panelGroups[j])
                             {
                                 ConnectAddinProcessToBlock(item, vlcPlayerItem);
                                 Thread.Sleep(50);
