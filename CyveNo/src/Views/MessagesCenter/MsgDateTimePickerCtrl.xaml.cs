@@ -79,10 +79,10 @@ namespace CyveNo.Views.MessagesCenter
             // keep their XAML size until a value is set.
             if ((d != null) && (d is MsgDateTimePickerCtrl))
             {
-                MsgDateTimePickerCtrl dwc = d as MsgDateTimePickerCtrl ;
+                MsgDateTimePickerCtrl picker = d as MsgDateTimePickerCtrl ;
 
-                dwc.DateBorder.Height = Convert.ToDouble(e.NewValue);
-                dwc.TimeBorder.Height = Convert.ToDouble(e.NewValue);
+                picker.DateBorder.Height = Convert.ToDouble(e.NewValue);
+                picker.TimeBorder.Height = Convert.ToDouble(e.NewValue);
             }
         }
 
@@ -90,8 +90,8 @@ namespace CyveNo.Views.MessagesCenter
         {
             if ((d != null) && (d is MsgDateTimePickerCtrl))
             {
-                MsgDateTimePickerCtrl dwc = d as MsgDateTimePickerCtrl;
-                dwc.DateBorder.Width = Convert.ToDouble(e.NewValue);
+                MsgDateTimePickerCtrl picker = d as MsgDateTimePickerCtrl;
+                picker.DateBorder.Width = Convert.ToDouble(e.NewValue);
             }
         }
 
@@ -99,8 +99,8 @@ namespace CyveNo.Views.MessagesCenter
         {
             if ((d != null) && (d is MsgDateTimePickerCtrl))
             {
-                MsgDateTimePickerCtrl dwc = d as MsgDateTimePickerCtrl;
-                dwc.TimeBorder.Width = Convert.ToDouble(e.NewValue);
+                MsgDateTimePickerCtrl picker = d as MsgDateTimePickerCtrl;
+                picker.TimeBorder.Width = Convert.ToDouble(e.NewValue);
             }
         }
 
