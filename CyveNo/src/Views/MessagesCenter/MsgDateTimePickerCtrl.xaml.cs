@@ -214,20 +214,20 @@ namespace CyveNo.Views.MessagesCenter
         {
             // This handler is shared by the three list boxes, and it tells them apart by their
             // XAML Name. Renaming a ListBox silently stops its updates.
-            ListBox tt = sender as ListBox;
-            if (tt.SelectedItem == null)
+            ListBox listBox = sender as ListBox;
+            if (listBox.SelectedItem == null)
                 return;
 
-            switch (tt.Name)
+            switch (listBox.Name)
             {
                 case "endHour":
-                    this.EndLongTimeForHour = (tt.SelectedItem as ChooseDateTimeModel).TimeName;
+                    this.EndLongTimeForHour = (listBox.SelectedItem as ChooseDateTimeModel).TimeName;
                     break;
                 case "endMinute":
-                    this.EndLongTimeForMinute = (tt.SelectedItem as ChooseDateTimeModel).TimeName;
+                    this.EndLongTimeForMinute = (listBox.SelectedItem as ChooseDateTimeModel).TimeName;
                     break;
                 case "endSecond":
-                    this.EndLongTimeForSecond = (tt.SelectedItem as ChooseDateTimeModel).TimeName;
+                    this.EndLongTimeForSecond = (listBox.SelectedItem as ChooseDateTimeModel).TimeName;
                     break;
                 default:
                     break;
