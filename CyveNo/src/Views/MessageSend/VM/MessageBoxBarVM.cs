@@ -280,8 +280,8 @@ namespace CyveNo.Views.MessageSend.VM
         /// <param name="obj"></param>
         public void Setting_Excute(object obj)
         {
-            NotifyMsgTypeWindow wdw = new NotifyMsgTypeWindow();
-            wdw.ShowDialog();
+            NotifyMsgTypeWindow window = new NotifyMsgTypeWindow();
+            window.ShowDialog();
         }
 
         /// <summary>
