@@ -697,12 +697,12 @@ namespace CyveNo.Views.MessageSend.VM
 		{
 			try
 			{
-				string text = Encoding.UTF8.GetString(msg);
-				Console.WriteLine("消息通知内容：" + text);
-				LogHelper.WriteLog("消息通知内容：" + text, LogType.INFO, "", "");
+				string messageJson = Encoding.UTF8.GetString(msg);
+				Console.WriteLine("消息通知内容：" + messageJson);
+				LogHelper.WriteLog("消息通知内容：" + messageJson, LogType.INFO, "", "");
 				// Both payload shapes are read from the same struct. A missing JSON member leaves
 				// its default, so alertType is 0 rather than -1.
-				jpushMsg jpushMsg = JsonHelper.JsonDeserializeByObj<jpushMsg>(text);
+				jpushMsg jpushMsg = JsonHelper.JsonDeserializeByObj<jpushMsg>(messageJson);
 				if (jpushMsg.extras.alertType == -1)
 				{
 					EventMgr.TriggerEvent(EventId.NotifyUploadLog);
