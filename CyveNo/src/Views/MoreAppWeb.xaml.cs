@@ -69,7 +69,7 @@ namespace CyveNo.Views
 
         #endregion-----------------------------------缩放--------------------------------
 
-        ScriptCallbackManager  obj;
+        ScriptCallbackManager  scriptCallbackManager;
         public MoreAppWeb(string aiType, string aiId)
         {
             InitializeComponent();
@@ -91,12 +91,12 @@ namespace CyveNo.Views
             EventMgr.AddListener(S_GetAiWebUrl._ID, CallBackGetAiWebUrl);
             EventMgr.AddListener(EventId.NotifyRefreshWebToLogin, HandleRefreshWebToLogin);
 
-            obj = new ScriptCallbackManager();
+            scriptCallbackManager = new ScriptCallbackManager();
 
             // Legacy binding has to be enabled before Register, otherwise page script cannot reach
             // jsObj by that name.
             webBrowser.JavascriptObjectRepository.Settings.LegacyBindingEnabled = true;
-            webBrowser.JavascriptObjectRepository.Register("jsObj", obj, isAsync: true, options: BindingOptions.DefaultBinder);
+            webBrowser.JavascriptObjectRepository.Register("jsObj", scriptCallbackManager, isAsync: true, options: BindingOptions.DefaultBinder);
             m_aiType = aiType;
             m_aiId=aiId;
 
@@ -232,8 +232,8 @@ namespace CyveNo.Views
         {
             // The unboxing cast requires the event argument to be a WindowState. Any other type
             // throws here.
-            var type = (System.Windows.WindowState)obj;
-            if (type == System.Windows.WindowState.Maximized)
+            var windowState = (System.Windows.WindowState)obj;
+            if (windowState == System.Windows.WindowState.Maximized)
             {
                 this.Dispatcher.Invoke(() =>
                 {
@@ -244,7 +244,7 @@ namespace CyveNo.Views
                     }
                 });
             }
-            else if (type == System.Windows.WindowState.Normal)
+            else if (windowState == System.Windows.WindowState.Normal)
             {
                 this.Dispatcher.Invoke(() =>
                 {
