@@ -156,28 +156,28 @@ namespace CyveNo.Views.MoreAppPage.RegionalInvasion
                 // Children[1] relies on the order in grdMap's TransformGroup in the XAML, which is
                 // ScaleTransform then TranslateTransform. If that order changes, the cast gives
                 // null.
-                System.Windows.Media.TranslateTransform dt = ((grdMap.RenderTransform as TransformGroup).Children[1] as TranslateTransform);
+                System.Windows.Media.TranslateTransform translateTransform = ((grdMap.RenderTransform as TransformGroup).Children[1] as TranslateTransform);
                 //上下移动地图
                 if (offsetY < 0 && mapBottomRightPoint.Y > grdRelative.ActualHeight)
                 {
-                    dt.Y += (endMousePoint.Y - startPoint.Y );
+                    translateTransform.Y += (endMousePoint.Y - startPoint.Y );
                     startPoint.Y = endMousePoint.Y;
                 }
                 else if (offsetY > 0 && mapTopLeftPont.Y < 0)
                 {
-                    dt.Y += (endMousePoint.Y - startPoint.Y );
+                    translateTransform.Y += (endMousePoint.Y - startPoint.Y );
                     startPoint.Y = endMousePoint.Y;
                 }
 
                 //左右移动地图
                 if (offsetX < 0 && mapBottomRightPoint.X > grdRelative.ActualWidth)
                 {
-                    dt.X += (endMousePoint.X - startPoint.X );
+                    translateTransform.X += (endMousePoint.X - startPoint.X );
                     startPoint.X = endMousePoint.X;
                 }
                 else if (offsetX > 0 && mapTopLeftPont.X < 0)
                 {
-                    dt.X += (endMousePoint.X - startPoint.X );
+                    translateTransform.X += (endMousePoint.X - startPoint.X );
                     startPoint.X = endMousePoint.X;
                 }
             }
