@@ -287,30 +287,30 @@ namespace CyveNo.Views.MoreAppPage.RegionalInvasion
                 return;
             }
             //图片操作
-            Point p = e.GetPosition(image);
+            Point position = e.GetPosition(image);
             // "Imageview" is the same TransformGroup that Imgbg uses as its RenderTransform
             // through StaticResource. Changing it here zooms the visible image. FindResource
             // searches up from Imgbg to the window resources.
             TransformGroup transformGroup = this.Imgbg.FindResource("Imageview") as TransformGroup;
             // A WPF wheel notch is usually 120, so one notch gives a step of 0.12, close to the
             // button step of 0.125.
-            double value = e.Delta * 0.001;
-            UIHelper.DowheelZoom(transformGroup, p, value);
+            double zoom = e.Delta * 0.001;
+            UIHelper.DowheelZoom(transformGroup, position, zoom);
         }
         private void ZoomIn_Click(object sender, MouseButtonEventArgs e)
         {
-            double value = 0.125;
-            Point p = e.GetPosition(this.cCtlImg);
+            double zoom = 0.125;
+            Point position = e.GetPosition(this.cCtlImg);
             TransformGroup transformGroup = this.Imgbg.FindResource("Imageview") as TransformGroup;
-            UIHelper.DowheelZoom(transformGroup, p, value);
+            UIHelper.DowheelZoom(transformGroup, position, zoom);
         }
         private void ZoomOut_Click(object sender, RoutedEventArgs e)
         {
-            double value = -0.125;
+            double zoom = -0.125;
             TransformGroup transformGroup = this.Imgbg.FindResource("Imageview") as TransformGroup;
             // This zooms around the last point recorded by a press or drag on the image, not the
             // click point. Before any press, that point is (0,0).
-            UIHelper.DowheelZoom(transformGroup, this.mouseXY, value);
+            UIHelper.DowheelZoom(transformGroup, this.mouseXY, zoom);
         }
 
         // members carried over from VideoCapturePictureWindow.2.xaml.cs, a repeat of this class left out of the build
