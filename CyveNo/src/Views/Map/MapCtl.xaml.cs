@@ -65,18 +65,18 @@ namespace CyveNo.Views.Map
         /// </summary>
         public void LocateTo(object obj)
         {
-            var vm = obj as DeviceItem;
-            if (vm == null)
+            var device = obj as DeviceItem;
+            if (device == null)
             {
                 return;
             }
             // Device coordinates are in the bd system and the map shows gd ones. They are
             // converted on every path between the two, here before centring at zoom 16.
-            if (vm.latitude!=null && vm.longitude!=null && !string.IsNullOrWhiteSpace(vm.latitude.ToString()) && !string.IsNullOrWhiteSpace(vm.longitude.ToString()))
+            if (device.latitude!=null && device.longitude!=null && !string.IsNullOrWhiteSpace(device.latitude.ToString()) && !string.IsNullOrWhiteSpace(device.longitude.ToString()))
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("电子地图转换坐标系", () =>
                 {
-                    var pos = MapCoordinateHelper.bd_convent_gd(new Location(Convert.ToDouble(vm.latitude), Convert.ToDouble(vm.longitude)));
+                    var pos = MapCoordinateHelper.bd_convent_gd(new Location(Convert.ToDouble(device.latitude), Convert.ToDouble(device.longitude)));
                     map.SetView(pos, 16);
                     EventMgr.TriggerEvent("GridTipsShow",false,false);
 
