@@ -40,10 +40,10 @@ namespace CyveNo.Views
             this.webBrowser.LifeSpanHandler = new LifeSpanHandler();
             this.webBrowser.RequestHandler = new RequestHandler();
             this.webBrowser.DownloadHandler = new DownloadFileHandle();
-            this.webBrowser.MenuHandler = (IContextMenuHandler)new MenuHandler();
+            this.webBrowser.MenuHandler = new MenuHandler();
             ScriptCallbackManager instance = ScriptCallbackManager.GetInstance();
             this.webBrowser.JavascriptObjectRepository.Settings.LegacyBindingEnabled = true;
-            this.webBrowser.JavascriptObjectRepository.Register("jsObj", (object)instance, true, BindingOptions.DefaultBinder);
+            this.webBrowser.JavascriptObjectRepository.Register("jsObj", instance, true, BindingOptions.DefaultBinder);
             EventMgr.AddListener(EventId.WindowMaxOrNormal, new EventCallBack(this.HandleWindowMaxOrNormal));
         }
 
@@ -60,7 +60,7 @@ namespace CyveNo.Views
 
         public void InitLoad()
         {
-            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("初始化加载web地址", (Action)(() =>
+            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("初始化加载web地址", () =>
             {
                 try
                 {
@@ -68,21 +68,21 @@ namespace CyveNo.Views
                         this.webBrowser.Address = this.m_Url;
                     if (this.uc_LoadingUserCtl.Visibility != Visibility.Visible)
                         return;
-                    AsyncExecuteUIHelper.AsyncExecuteAwaitTaskUIInvoke("隐藏web-Loading页面", (Action)(() =>
+                    AsyncExecuteUIHelper.AsyncExecuteAwaitTaskUIInvoke("隐藏web-Loading页面", () =>
                     {
                         this.uc_LoadingUserCtl.Visibility = Visibility.Hidden;
-                    }), 3000);
+                    }, 3000);
                 }
                 catch (Exception ex)
                 {
                     DrareTra.Helpers.LogHelper.WriteLog("打开网页页面【" + this.m_Url + "】发生异常：" + ex.ToString(), DrareTra.Helpers.LogType.Error, "", "");
-                    AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载管理中心失败", (Action)(() =>
+                    AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载管理中心失败", () =>
                     {
                         this.uc_LoadingUserCtl.Visibility = Visibility.Hidden;
                         this.spLoadUrlFail.Visibility = Visibility.Visible;
-                    }));
+                    });
                 }
-            }));
+            });
         }
 
         private void HandleWindowMaxOrNormal(object obj)
@@ -90,18 +90,18 @@ namespace CyveNo.Views
             WindowState windowState = (WindowState)obj;
             if (windowState == WindowState.Maximized)
             {
-                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("主窗口大小改变时触发改变WEB页面", (Action)(() =>
+                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("主窗口大小改变时触发改变WEB页面", () =>
                 {
                     if (this.webBrowser.Address == null)
                         return;
                     this.webBrowser.SetZoomLevel(0.0);
-                }));
+                });
             }
             else
             {
                 if (windowState != WindowState.Normal)
                     return;
-                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("主窗口大小改变时触发改变WEB页面", (Action)(() =>
+                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("主窗口大小改变时触发改变WEB页面", () =>
                 {
                     if (this.webBrowser.Address == null)
                         return;
@@ -110,7 +110,7 @@ namespace CyveNo.Views
                         await this.IsLoading(this.webBrowser);
                         this.webBrowser.SetZoomLevel(-1.0);
                     });
-                }));
+                });
             }
         }
 
@@ -224,7 +224,7 @@ namespace CyveNo.Views
 
             public bool OnSelectClientCertificate(CefSharp.IWebBrowser chromiumWebBrowser, CefSharp.IBrowser browser, bool isProxy, string host, int port, X509Certificate2Collection certificates, ISelectClientCertificateCallback callback)
             {
-                ((IDisposable)callback).Dispose();
+                callback.Dispose();
                 return false;
             }
         }
@@ -246,7 +246,7 @@ namespace CyveNo.Views
 
             public bool OnBeforePopup(CefSharp.IWebBrowser chromiumWebBrowser, CefSharp.IBrowser browser, CefSharp.IFrame frame, string targetUrl, string targetFrameName, CefSharp.WindowOpenDisposition targetDisposition, bool userGesture, CefSharp.IPopupFeatures popupFeatures, CefSharp.IWindowInfo windowInfo, CefSharp.IBrowserSettings browserSettings, ref bool noJavascriptAccess, out CefSharp.IWebBrowser newBrowser)
             {
-                newBrowser = (IWebBrowser)null;
+                newBrowser = null;
                 ((ChromiumWebBrowser)chromiumWebBrowser).Load(targetUrl);
                 return true;
             }
