@@ -90,20 +90,20 @@ namespace CyveNo.Views.ShareTreeView
                 switch (type)
                 {
                     case 1:
-                        cm.Items.Add(UIHelper.CreateMenuItem("刷新分享设备", (RoutedEventHandler)this.VM.RefreshTreeView));
+                        cm.Items.Add(UIHelper.CreateMenuItem("刷新分享设备", this.VM.RefreshTreeView));
                         cm.Height = 68;
                         break;
                     case 2:
-                        cm.Items.Add(UIHelper.CreateMenuItem("刷新分享设备", (RoutedEventHandler)this.VM.RefreshTreeView));
+                        cm.Items.Add(UIHelper.CreateMenuItem("刷新分享设备", this.VM.RefreshTreeView));
                         cm.Height = 68;
                         break;
                     case 3:
-                        cm.Items.Add(UIHelper.CreateMenuItem("查看云存", (RoutedEventHandler)((s, a) => { if (this.VM.FindRecord(sender, e)) { shareDatePickerCtrl.Visibility = Visibility.Visible; shareDatePickerCtrl.VM = this.VM.SelectItem; } })));
-                        cm.Items.Add(UIHelper.CreateMenuItem("获取设备信息", (RoutedEventHandler)this.VM.DeviceDetail));
+                        cm.Items.Add(UIHelper.CreateMenuItem("查看云存", (s, a) => { if (this.VM.FindRecord(sender, e)) { shareDatePickerCtrl.Visibility = Visibility.Visible; shareDatePickerCtrl.VM = this.VM.SelectItem; } }));
+                        cm.Items.Add(UIHelper.CreateMenuItem("获取设备信息", this.VM.DeviceDetail));
                         cm.Height = 108;
                         break;
                     default:
-                        cm.Items.Add(UIHelper.CreateMenuItem("刷新分享设备", (RoutedEventHandler)this.VM.RefreshTreeView));
+                        cm.Items.Add(UIHelper.CreateMenuItem("刷新分享设备", this.VM.RefreshTreeView));
                         cm.Height = 68;
                         break;
                 }
