@@ -80,16 +80,16 @@ namespace CyveNo.Views.WorkBenchs
                 // Keys are the ComboBox index of the item just added, so each Items.Add must come
                 // before Count - 1 is taken.
                 deviceCombBoxList.Add(TypeComboBox.Items.Count - 1, "自定义监控目录");
-                MenuItemInfo tem1 = new MenuItemInfo();
-                tem1.Desc = "自定义监控目录";
-                tem1.TreeType = "2";
-                deviceNameCombBoxList.Add(TypeComboBox.Items.Count - 1, tem1);
+                MenuItemInfo customDirectoryItem = new MenuItemInfo();
+                customDirectoryItem.Desc = "自定义监控目录";
+                customDirectoryItem.TreeType = "2";
+                deviceNameCombBoxList.Add(TypeComboBox.Items.Count - 1, customDirectoryItem);
                 TypeComboBox.Items.Add("我的设备");
                 deviceCombBoxList.Add(TypeComboBox.Items.Count - 1, "我的设备");
-                MenuItemInfo tem = new MenuItemInfo();
-                tem.Desc = "我的设备";
-                tem.TreeType = "1";
-                deviceNameCombBoxList.Add(TypeComboBox.Items.Count - 1, tem);
+                MenuItemInfo myDevicesItem = new MenuItemInfo();
+                myDevicesItem.Desc = "我的设备";
+                myDevicesItem.TreeType = "1";
+                deviceNameCombBoxList.Add(TypeComboBox.Items.Count - 1, myDevicesItem);
                 Dictionary<string, string> parameters = new Dictionary<string, string>();
                 parameters.Add("treeType", "2");
                 parameters.Add("isClearCache", "1");
@@ -99,10 +99,10 @@ namespace CyveNo.Views.WorkBenchs
             {
                 TypeComboBox.Items.Add("自定义监控目录");
                 deviceCombBoxList.Add(TypeComboBox.Items.Count - 1, "自定义监控目录");
-                MenuItemInfo tem1 = new MenuItemInfo();
-                tem1.Desc = "自定义监控目录";
-                tem1.TreeType = "2";
-                deviceNameCombBoxList.Add(TypeComboBox.Items.Count - 1, tem1);
+                MenuItemInfo customDirectoryItem = new MenuItemInfo();
+                customDirectoryItem.Desc = "自定义监控目录";
+                customDirectoryItem.TreeType = "2";
+                deviceNameCombBoxList.Add(TypeComboBox.Items.Count - 1, customDirectoryItem);
                 Dictionary<string, string> parameters = new Dictionary<string, string>();
                 parameters.Add("treeType", "2");
                 parameters.Add("isClearCache", "1");
@@ -113,10 +113,10 @@ namespace CyveNo.Views.WorkBenchs
                 //普通账户只有以下两个按钮功能
                 TypeComboBox.Items.Add("我的设备");
                 deviceCombBoxList.Add(TypeComboBox.Items.Count - 1, "我的设备");
-                MenuItemInfo tem = new MenuItemInfo();
-                tem.Desc = "我的设备";
-                tem.TreeType = "1";
-                deviceNameCombBoxList.Add(TypeComboBox.Items.Count - 1, tem);
+                MenuItemInfo myDevicesItem = new MenuItemInfo();
+                myDevicesItem.Desc = "我的设备";
+                myDevicesItem.TreeType = "1";
+                deviceNameCombBoxList.Add(TypeComboBox.Items.Count - 1, myDevicesItem);
                 // With the manage button hidden, the refresh button moves to a right margin of 24
                 // to take its place.
                 btnRegionManager.Visibility = Visibility.Collapsed;
@@ -301,11 +301,11 @@ namespace CyveNo.Views.WorkBenchs
                                  if (!TypeComboBox.Items.Contains(cusDeviceTree.rootName))
                                  {
                                      TypeComboBox.Items.Add(cusDeviceTree.rootName);
-                                     MenuItemInfo tem = new MenuItemInfo();
-                                     tem.Desc = cusDeviceTree.rootName;
-                                     tem.TreeType = cusDeviceTree.treeType;
-                                     tem.Key = cusDeviceTree.regionCode;
-                                     deviceNameCombBoxList.Add(index, tem);
+                                     MenuItemInfo rootItem = new MenuItemInfo();
+                                     rootItem.Desc = cusDeviceTree.rootName;
+                                     rootItem.TreeType = cusDeviceTree.treeType;
+                                     rootItem.Key = cusDeviceTree.regionCode;
+                                     deviceNameCombBoxList.Add(index, rootItem);
                                  }
                                  index = TypeComboBox.Items.IndexOf(cusDeviceTree.rootName);
                                  if (deviceCombBoxList.ContainsKey(index))
@@ -369,14 +369,14 @@ namespace CyveNo.Views.WorkBenchs
             // device count for the root.
             if (obj == null || obj.Count() != 2) return;
             string rootName = obj[0] as string;
-            int onelineCount = Convert.ToInt32(obj[1]);
+            int totalCount = Convert.ToInt32(obj[1]);
             if (totalCountDic.ContainsKey(rootName))
             {
-                totalCountDic[rootName] = onelineCount;
+                totalCountDic[rootName] = totalCount;
             }
             else
             {
-                totalCountDic.Add(rootName, onelineCount);
+                totalCountDic.Add(rootName, totalCount);
             }
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("", () =>
             {
@@ -524,11 +524,11 @@ namespace CyveNo.Views.WorkBenchs
 
         private void TypeComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ComboBox tem = sender as ComboBox;
+            ComboBox comboBox = sender as ComboBox;
             System.Console.WriteLine("TypeComboBox_SelectionChanged");
             // The two fixed entries refetch from the server with the cache cleared; the response
             // arrives through CallBackGetUserDeviceCount.
-            if (tem.SelectedItem.ToString() == "自定义监控目录")
+            if (comboBox.SelectedItem.ToString() == "自定义监控目录")
             {
                 TalleViaLogHelper.AddTalleViaLogByAction("0104", "工作台_监控目录");
 
@@ -538,7 +538,7 @@ namespace CyveNo.Views.WorkBenchs
                 HttpMgr.SendGet(S_GetUserDeviceCount._ID, S_GetUserDeviceCount._URL, parameters, "2");
                 return;
             }
-            else if(tem.SelectedItem.ToString() == "我的设备")
+            else if(comboBox.SelectedItem.ToString() == "我的设备")
             {
                 TalleViaLogHelper.AddTalleViaLogByAction("0105", "工作台_我的设备");
 
@@ -551,7 +551,7 @@ namespace CyveNo.Views.WorkBenchs
 
             // Any other entry is a root name shown from the cached counts, so both caches must
             // already hold the selected name.
-            updateCount(onlineCountDic[tem.SelectedItem.ToString()], totalCountDic[tem.SelectedItem.ToString()], tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
+            updateCount(onlineCountDic[comboBox.SelectedItem.ToString()], totalCountDic[comboBox.SelectedItem.ToString()], tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
         }
     }
 }
