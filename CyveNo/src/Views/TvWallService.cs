@@ -512,12 +512,12 @@ namespace CyveNo.Views
             {
                 try
                 {
-                    int count1 = App.db.ExecuteNonQuery($@"update t_tv set tvName='{SqlText(tvWallTreeItem.TvName)}',formCount={tvWallTreeItem.FormCount},
+                    int updatedRows = App.db.ExecuteNonQuery($@"update t_tv set tvName='{SqlText(tvWallTreeItem.TvName)}',formCount={tvWallTreeItem.FormCount},
                         row={tvWallTreeItem.Row},column={tvWallTreeItem.Column},isUsing={tvWallTreeItem.UsingIntValue} 
                         where tvId ='{SqlText(tvWallTreeItem.TvId)}'and phone='{XXTeaHelper.Encrypt(LoginUserModel.phone, NetConfig.appsecret)}';");
                     // No matching row for this user means nothing is done to its windows, and
                     // false is returned.
-                    if (count1 <= 0)
+                    if (updatedRows <= 0)
                     {
                         return false;
                     }
