@@ -139,15 +139,15 @@ namespace CyveNo.Views.SettingPage.VM
                         // column 0 and the check box column 1.
                         this.window.msgCenterGrid.RowDefinitions.Add(rowContent);
 
-                        Grid grid1 = new Grid();
-                        grid1.Height = rowCount * 40;
+                        Grid nameGrid = new Grid();
+                        nameGrid.Height = rowCount * 40;
 
                         //多行定义
                         for (int k = 0; k < rowCount; k++)
                         {
                             RowDefinition rowDefinition = new RowDefinition();
                             rowDefinition.Height = new GridLength(40);
-                            grid1.RowDefinitions.Add(rowDefinition);
+                            nameGrid.RowDefinitions.Add(rowDefinition);
                         }
 
                         Label label = new Label();
@@ -157,10 +157,10 @@ namespace CyveNo.Views.SettingPage.VM
                         label.FontSize = 13;
                         Grid.SetRow(label, 0);
                         Grid.SetColumn(label, 0);
-                        grid1.Children.Add(label);
-                        Grid.SetRow(grid1, j);
-                        Grid.SetColumn(grid1, 0);
-                        this.window.msgCenterGrid.Children.Add(grid1);
+                        nameGrid.Children.Add(label);
+                        Grid.SetRow(nameGrid, j);
+                        Grid.SetColumn(nameGrid, 0);
+                        this.window.msgCenterGrid.Children.Add(nameGrid);
 
                         //多行定义
                         for (int m = 0; m < rowCount; m++)
@@ -178,7 +178,7 @@ namespace CyveNo.Views.SettingPage.VM
                         }
 
                         int i = 0, r = 0;
-                        foreach (SmallAlertTypeDto item1 in alertInfo.smallAlertTypeList)
+                        foreach (SmallAlertTypeDto smallAlertInfo in alertInfo.smallAlertTypeList)
                         {
                             Border border = new Border();
                             border.Width = 160;
@@ -194,26 +194,26 @@ namespace CyveNo.Views.SettingPage.VM
                             checkBox.Style = checkBoxStyle;
                             checkBox.Width = 36;
                             checkBox.Height = 20;
-                            checkBox.ToolTip = item1.smallAlertTypeName;
+                            checkBox.ToolTip = smallAlertInfo.smallAlertTypeName;
                             checkBox.Click += CheckBox_Checked;
 
-                            Label label1 = new Label();
-                            label1.Margin = new Thickness(14, 0, 0, 0);
-                            label1.Width = 100;
-                            label1.Height = 30;
-                            label1.FontSize = 13;
-                            label1.VerticalAlignment = VerticalAlignment.Center;
-                            label1.VerticalContentAlignment = VerticalAlignment.Center;
-                            label1.Opacity = 0.7;
+                            Label smallNameLabel = new Label();
+                            smallNameLabel.Margin = new Thickness(14, 0, 0, 0);
+                            smallNameLabel.Width = 100;
+                            smallNameLabel.Height = 30;
+                            smallNameLabel.FontSize = 13;
+                            smallNameLabel.VerticalAlignment = VerticalAlignment.Center;
+                            smallNameLabel.VerticalContentAlignment = VerticalAlignment.Center;
+                            smallNameLabel.Opacity = 0.7;
                             // Names longer than 6 characters show their first 5 plus "...", so a
                             // 6-character name shows in full; the tooltip always has the full
                             // name.
-                            if (item1.smallAlertTypeName.Length > 6)
-                                label1.Content = item1.smallAlertTypeName.Substring(0, 5) + "...";
+                            if (smallAlertInfo.smallAlertTypeName.Length > 6)
+                                smallNameLabel.Content = smallAlertInfo.smallAlertTypeName.Substring(0, 5) + "...";
                             else
-                                label1.Content = item1.smallAlertTypeName;
+                                smallNameLabel.Content = smallAlertInfo.smallAlertTypeName;
 
-                            panel.Children.Add(label1);
+                            panel.Children.Add(smallNameLabel);
                             panel.Children.Add(checkBox);
                             border.Child = panel;
                             Grid.SetRow(border, r);
@@ -226,7 +226,7 @@ namespace CyveNo.Views.SettingPage.VM
                                 i = 0;
                             }
 
-                            checkBoxs.Add(item1.smallAlertType.ToString(), checkBox);
+                            checkBoxs.Add(smallAlertInfo.smallAlertType.ToString(), checkBox);
 
                             grid.Children.Add(border);
                         }
