@@ -356,7 +356,7 @@ namespace CyveNo.Views.SettingPage
              else if (_fullPath.data?.Count > 0)
             {
 
-                List<IModelDataHandle.ResponseModel.NetDataGroupInfo> list1 = new List<IModelDataHandle.ResponseModel.NetDataGroupInfo>();
+                List<IModelDataHandle.ResponseModel.NetDataGroupInfo> pathGroups = new List<IModelDataHandle.ResponseModel.NetDataGroupInfo>();
                  string searchId = "";
 
                  // The root is the pid that no entry's id matches. If several entries have such a
@@ -364,11 +364,11 @@ namespace CyveNo.Views.SettingPage
                  // [{id:B,pid:A,name:"区域"},{id:C,pid:B,name:"楼"}], A matches no id, so the walk
                  // starts from A.
                  int count = _fullPath.data.Count;
-                 foreach (var temp in _fullPath.data)
+                 foreach (var groupInfo in _fullPath.data)
                  {
-                     if (_fullPath.data.Find(t => { return t.id == temp.pid; }) == null)
+                     if (_fullPath.data.Find(t => { return t.id == groupInfo.pid; }) == null)
                      {
-                         searchId = temp.pid;
+                         searchId = groupInfo.pid;
                      }
                  }
 
@@ -382,28 +382,28 @@ namespace CyveNo.Views.SettingPage
 
                      // Find returns only the first child of searchId, so when siblings share a
                      // parent only one branch is followed.
-                     IModelDataHandle.ResponseModel.NetDataGroupInfo data2 = _fullPath.data.Find(t => { return t.pid == searchId; });
-                     if (data2 != null)
+                     IModelDataHandle.ResponseModel.NetDataGroupInfo childGroup = _fullPath.data.Find(t => { return t.pid == searchId; });
+                     if (childGroup != null)
                      {
-                         searchId = data2.id;
-                         list1.Add(data2);
+                         searchId = childGroup.id;
+                         pathGroups.Add(childGroup);
                      }
                      count--;
 
                  } while (count > 0);
 
-                // An empty list1 joins to "", which the UI callback treats like a missing path and
+                // An empty pathGroups joins to "", which the UI callback treats like a missing path and
                 // hides both the title and the value.
-                string lujin = string.Join(" > ", list1.Select(t => t.name));
+                string devicePath = string.Join(" > ", pathGroups.Select(t => t.name));
 
                  AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新设备路径", () =>
                  {
 
-                    if (lujin != null && lujin != "")
+                    if (devicePath != null && devicePath != "")
                     {
                          tbDevicePath.Visibility = Visibility.Visible;
                          tbDevicePathTitle.Visibility = Visibility.Visible;
-                         tbDevicePath.Text = lujin;
+                         tbDevicePath.Text = devicePath;
                     }
                     else
                     {

@@ -334,20 +334,20 @@ namespace CyveNo.Views.SettingPage
 
         private void btnCopy_Click(object sender, RoutedEventArgs e)
         {
-            string str = "";
-            str = str.Insert(0, "设备名称 ");
+            string copiedText = "";
+            copiedText = copiedText.Insert(0, "设备名称 ");
             // The name comes from the field, but the other values come from the text blocks, so
             // any placeholder or failure text shown there is copied as is.
-            str = str.Insert(str.Length, m_deviceName + "\n");
+            copiedText = copiedText.Insert(copiedText.Length, m_deviceName + "\n");
 
-            str = str.Insert(str.Length, "设备码 ");
-            str = str.Insert(str.Length, tbDeviceCode.Text + "\n");
+            copiedText = copiedText.Insert(copiedText.Length, "设备码 ");
+            copiedText = copiedText.Insert(copiedText.Length, tbDeviceCode.Text + "\n");
 
-            str = str.Insert(str.Length, "固件版本 ");
-            str = str.Insert(str.Length, tbDeviceVerson.Text + "\n");
+            copiedText = copiedText.Insert(copiedText.Length, "固件版本 ");
+            copiedText = copiedText.Insert(copiedText.Length, tbDeviceVerson.Text + "\n");
 
-            str = str.Insert(str.Length, "SDK版本 ");
-            str = str.Insert(str.Length, tbSDKVerson.Text + "\n");
+            copiedText = copiedText.Insert(copiedText.Length, "SDK版本 ");
+            copiedText = copiedText.Insert(copiedText.Length, tbSDKVerson.Text + "\n");
 
             if (m_treeType == "1" || m_treeType == "2" || m_treeType == "6")
             {
@@ -355,8 +355,8 @@ namespace CyveNo.Views.SettingPage
                 // trailing newline.
                 if (tbDevicePath.Text != null && tbDevicePath.Text != "获取中..." && tbDevicePath.Text != "")
                 {
-                    str = str.Insert(str.Length, "设备路径 ");
-                    str = str.Insert(str.Length, tbDevicePath.Text);
+                    copiedText = copiedText.Insert(copiedText.Length, "设备路径 ");
+                    copiedText = copiedText.Insert(copiedText.Length, tbDevicePath.Text);
                 }
             }
             
@@ -365,7 +365,7 @@ namespace CyveNo.Views.SettingPage
                 // Clipboard access can throw when another process holds the clipboard. The button
                 // is only disabled after a successful copy, so a failure leaves it usable for a
                 // retry.
-                Clipboard.SetDataObject(str);
+                Clipboard.SetDataObject(copiedText);
                 btnCopy.Content = "已复制设备信息";
                 btnCopy.IsEnabled = false;
             }
@@ -398,12 +398,12 @@ namespace CyveNo.Views.SettingPage
 
         private void btnCopy2_Click(object sender, RoutedEventArgs e)
         {
-            string str = "";
+            string copiedText = "";
             // Copies the code alone, without a label.
-            str = str.Insert(str.Length, tbDeviceCode.Text);
+            copiedText = copiedText.Insert(copiedText.Length, tbDeviceCode.Text);
             try
             {
-                Clipboard.SetDataObject(str);
+                Clipboard.SetDataObject(copiedText);
                 btnCopy2.Content = "已复制";
                 btnCopy2.IsEnabled = false;
             }
