@@ -61,14 +61,14 @@ namespace CyveNo.Views
                     decoderItem.netStatus = "未连接";
 
                     #region 源码中加锁
-                    if (_connectors.TryGetValue(decoderItem, out var cc))
+                    if (_connectors.TryGetValue(decoderItem, out var oldConnector))
                     {
                         if (needRemove)
                         {
-                            _connectors.TryRemove(decoderItem, out cc);
-                            cc?.Stop();
+                            _connectors.TryRemove(decoderItem, out oldConnector);
+                            oldConnector?.Stop();
                             Console.WriteLine($"解码器 {decoderItem.DecoderName} 停止");
-                            cc = null;
+                            oldConnector = null;
                         }
                     }
                     #endregion
@@ -224,15 +224,15 @@ namespace CyveNo.Views
             // Stop runs on a pool thread, so the lock is not held while the connection closes.
             lock (_connectors)
             {
-                if (_connectors.TryRemove(decoderItem, out var cc))
+                if (_connectors.TryRemove(decoderItem, out var connector))
                 {
                     Task.Run(()=> 
                     {
                         try
                         {
-                            cc.Stop();
+                            connector.Stop();
                             Console.WriteLine($"解码器 {decoderItem.DecoderName} 停止");
-                            cc = null;
+                            connector = null;
                         }
                         catch (Exception e)
                         {
@@ -255,14 +255,14 @@ namespace CyveNo.Views
                 // skipped.
                 foreach (var decoder in decoderItems)
                 {
-                    if (_connectors.TryRemove(decoder, out var cc))
+                    if (_connectors.TryRemove(decoder, out var connector))
                     {
                         Task.Run(() =>
                         {
                             try
                             {
-                                cc.Stop();
-                                cc = null;
+                                connector.Stop();
+                                connector = null;
                             }
                             catch (Exception e)
                             {
@@ -285,8 +285,8 @@ namespace CyveNo.Views
             // in CreateConnecter does not deadlock.
             lock (_connectors)
             {
-                if (_connectors.TryGetValue(decoderItem, out var cc))
-                    return cc;
+                if (_connectors.TryGetValue(decoderItem, out var connector))
+                    return connector;
                 else
                     return CreateConnecter(decoderItem);
             }
@@ -315,10 +315,10 @@ namespace CyveNo.Views
             }
             catch (Exception e)
             {
-                foreach (var e1 in _connectors)
+                foreach (var entry in _connectors)
                 {
-                    if (e1.Value == connector)
-                        return (e1.Key, e1.Value);
+                    if (entry.Value == connector)
+                        return (entry.Key, entry.Value);
                 }
             }
             return (null, connector);
@@ -413,11 +413,11 @@ namespace CyveNo.Views
             // Stops every connector, then empties the map.
             lock (_connectors)
             {
-                foreach (var it in _connectors)
+                foreach (var entry in _connectors)
                 {
-                    _connectors.TryGetValue(it.Key, out var cc);
-                    cc?.Stop();
-                    cc = null;
+                    _connectors.TryGetValue(entry.Key, out var connector);
+                    connector?.Stop();
+                    connector = null;
                 }
                 _connectors.Clear();
             }
