@@ -201,14 +201,14 @@ namespace CyveNo.Views.SearchTreeView
                             // One submenu entry per existing group. VM.AddToGroup finds the target
                             // group from the clicked item, so group names are assumed to be
                             // unique.
-                            Dictionary<string, MyGroupItem> tempDic = GroupDataMgr.GetAllMyGroupDataList();
-                            List<string> tempList = tempDic.Values.Select(o => o.groupName).ToList();
-                            var length = DeviceTreeFunction.GetMaxStringLong(tempList) * 7.5 + 16;
+                            Dictionary<string, MyGroupItem> myGroups = GroupDataMgr.GetAllMyGroupDataList();
+                            List<string> groupNames = myGroups.Values.Select(o => o.groupName).ToList();
+                            var length = DeviceTreeFunction.GetMaxStringLong(groupNames) * 7.5 + 16;
 
-                            foreach (var item1 in tempDic)
+                            foreach (var groupEntry in myGroups)
                             {
-                                MenuItem item2 = Function.UIHelper.CreateMenuItem(item1.Value.groupName, new RoutedEventHandler(VM.AddToGroup));
-                                menuItemAddGroup.Items.Add(item2);
+                                MenuItem groupMenuItem = Function.UIHelper.CreateMenuItem(groupEntry.Value.groupName, new RoutedEventHandler(VM.AddToGroup));
+                                menuItemAddGroup.Items.Add(groupMenuItem);
                             }
 
                             contextMenu.Height += 131;
@@ -236,8 +236,8 @@ namespace CyveNo.Views.SearchTreeView
         {
             try
             {
-                Dictionary<string, MyGroupItem> tempDic = GroupDataMgr.GetAllMyGroupDataList();
-                if (tempDic != null && tempDic.Count > 0)
+                Dictionary<string, MyGroupItem> myGroups = GroupDataMgr.GetAllMyGroupDataList();
+                if (myGroups != null && myGroups.Count > 0)
                 {
                     return;
                 }
@@ -292,7 +292,7 @@ namespace CyveNo.Views.SearchTreeView
                 }
                 if (item != null)
                 {
-                    var v = GetViewItem(item as TreeViewItem, targetItem);
+                    var v = GetViewItem(item, targetItem);
                     if (v != null)
                     {
                         return v;
