@@ -68,53 +68,53 @@ namespace CyveNo.Views.SettingPage
 
         private void MyDeviceTreeView_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            CameraItemVM VM = null;
+            CameraItemVM item = null;
             // Clicks on text content report a FrameworkContentElement, which is not a
             // FrameworkElement, so both kinds are checked for the node's data.
             if (e.OriginalSource is FrameworkElement)
             {
-                VM = (e.OriginalSource as FrameworkElement).DataContext as CameraItemVM;
+                item = (e.OriginalSource as FrameworkElement).DataContext as CameraItemVM;
             }
             else if (e.OriginalSource is FrameworkContentElement)
             {
-                VM = (e.OriginalSource as FrameworkContentElement).DataContext as CameraItemVM;
+                item = (e.OriginalSource as FrameworkContentElement).DataContext as CameraItemVM;
             }
 
-            if (VM == null) return;
+            if (item == null) return;
 
             // 判断是不是下一页
-            if (VM.TreeNodeType != 100) return;
+            if (item.TreeNodeType != 100) return;
 
             // Only nodes of type 100 trigger paging. The event is not marked handled, so the tree
             // still receives the click.
             if (e.LeftButton == MouseButtonState.Pressed)
             {
-                this.VM.MyDeviceGetNextPage(VM);
+                this.VM.MyDeviceGetNextPage(item);
             }
         }
 
         private void MyOrgTreeView_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            CameraItemVM VM = null;
+            CameraItemVM item = null;
             if (e.OriginalSource is FrameworkElement)
             {
-                VM = (e.OriginalSource as FrameworkElement).DataContext as CameraItemVM;
+                item = (e.OriginalSource as FrameworkElement).DataContext as CameraItemVM;
             }
             else if (e.OriginalSource is FrameworkContentElement)
             {
-                VM = (e.OriginalSource as FrameworkContentElement).DataContext as CameraItemVM;
+                item = (e.OriginalSource as FrameworkContentElement).DataContext as CameraItemVM;
             }
 
-            if (VM == null) return;
+            if (item == null) return;
 
             // 判断是不是下一页
-            if (VM.TreeNodeType != 100) return;
+            if (item.TreeNodeType != 100) return;
 
             // This tree is hooked to PreviewMouseDown, so right and middle clicks also arrive and
             // are filtered out here.
             if (e.LeftButton == MouseButtonState.Pressed)
             {
-                this.VM.MyOrgGetNextPage(VM);
+                this.VM.MyOrgGetNextPage(item);
             }
         }
 
