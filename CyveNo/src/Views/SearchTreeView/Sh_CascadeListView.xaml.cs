@@ -105,7 +105,7 @@ namespace CyveNo.Views.SearchTreeView
             }
             // Only nodes with TreeNodeType 100 request the next page. The event is not handled, so
             // normal selection still follows.
-            if (item == null || (item.TreeNodeType != 100))
+            if (item == null || (item.TreeNodeType != TreeNodeTypeEnum.MoreLoad))
             {
                 return;
             }

@@ -120,7 +120,7 @@ namespace CyveNo.Views.SearchTreeView
             {
                 return;
             }
-            if (item.TreeNodeType != 100)
+            if (item.TreeNodeType != TreeNodeTypeEnum.MoreLoad)
             {
                 return;
             }

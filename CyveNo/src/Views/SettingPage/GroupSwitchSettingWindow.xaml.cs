@@ -83,7 +83,7 @@ namespace CyveNo.Views.SettingPage
             if (item == null) return;
 
             // 判断是不是下一页
-            if (item.TreeNodeType != 100) return;
+            if (item.TreeNodeType != TreeNodeTypeEnum.MoreLoad) return;
 
             // Only nodes of type 100 trigger paging. The event is not marked handled, so the tree
             // still receives the click.
@@ -108,7 +108,7 @@ namespace CyveNo.Views.SettingPage
             if (item == null) return;
 
             // 判断是不是下一页
-            if (item.TreeNodeType != 100) return;
+            if (item.TreeNodeType != TreeNodeTypeEnum.MoreLoad) return;
 
             // This tree is hooked to PreviewMouseDown, so right and middle clicks also arrive and
             // are filtered out here.
