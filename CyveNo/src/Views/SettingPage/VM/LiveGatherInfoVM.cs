@@ -284,12 +284,12 @@ namespace CyveNo.Views.SettingPage.VM
                     Consumed.Basic = consume.baseNum.ToString();
                     Consumed.Total = consume.totalNum.ToString();
                 }
-                var lf = info.data.FirstOrDefault(detail => detail.numType == "1");
-                if (lf != null)
+                var remaining = info.data.FirstOrDefault(detail => detail.numType == "1");
+                if (remaining != null)
                 {
-                    Left.Smart = lf.smartNum.ToString();
-                    Left.Basic = lf.baseNum.ToString();
-                    Left.Total = lf.totalNum.ToString();
+                    Left.Smart = remaining.smartNum.ToString();
+                    Left.Basic = remaining.baseNum.ToString();
+                    Left.Total = remaining.totalNum.ToString();
                 }
             }
             UpdateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
