@@ -49,22 +49,22 @@ namespace CyveNo.Views.PassengerStatistics
 
         private void txtDeviceCode_TextChanged(object sender, TextChangedEventArgs e)
         {
-            string InputStr = deviceCode.Text;
+            string inputText = deviceCode.Text;
             // Characters that fail the check are removed one at a time. For example, "ab-12"
             // becomes "ab12". Setting Text raises TextChanged again, but that second pass finds
             // valid text and stops.
-            if (!string.IsNullOrWhiteSpace(InputStr) && !CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(InputStr))
+            if (!string.IsNullOrWhiteSpace(inputText) && !CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(inputText))
             {
-                string tempStr = "";
-                for (int i = 0; i < InputStr.Length; i++)
+                string filteredText = "";
+                for (int i = 0; i < inputText.Length; i++)
                 {
-                    if (CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(InputStr[i].ToString()))
+                    if (CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(inputText[i].ToString()))
                     {
-                        tempStr += InputStr[i].ToString();
+                        filteredText += inputText[i].ToString();
                     }
                 }
 
-                deviceCode.Text = tempStr;
+                deviceCode.Text = filteredText;
             }
         }
 

@@ -120,28 +120,28 @@ namespace CyveNo.Views.RegionalInvasion
         /// </summary>
         private void txtDeviceCode_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var tempStr = txtDeviceCode.Text;
+            var inputText = txtDeviceCode.Text;
 
             // Empty or whitespace-only text is left as is.
-            if (!string.IsNullOrWhiteSpace(tempStr))
+            if (!string.IsNullOrWhiteSpace(inputText))
             {
-                if (CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(tempStr))
+                if (CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(inputText))
                 {
 
                 }
                 else
                 {
-                    string tempresult = "";
-                    for (int i = 0; i < tempStr.Length; i++)
+                    string filteredText = "";
+                    for (int i = 0; i < inputText.Length; i++)
                     {
-                        if (CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(tempStr[i].ToString()))
+                        if (CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(inputText[i].ToString()))
                         {
-                            tempresult += tempStr[i].ToString();
+                            filteredText += inputText[i].ToString();
                         }
                     }
                     // Setting Text raises TextChanged again, but the filtered text then passes the
                     // check and the handler stops.
-                    txtDeviceCode.Text = tempresult;
+                    txtDeviceCode.Text = filteredText;
                 }
             }
         }
