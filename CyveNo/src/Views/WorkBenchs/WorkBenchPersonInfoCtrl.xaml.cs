@@ -149,31 +149,31 @@ namespace CyveNo.Views.WorkBenchs
             if (pArg == null) { return; }
             // Unlike the other two callbacks, this one receives an object array of response and
             // tag rather than the response itself.
-            object[] tmpArg = pArg as object[];
-            S_GetCascadeList tmpData = tmpArg[0] as S_GetCascadeList;
-            string tmpParms = tmpArg[1].ToString();
+            object[] args = pArg as object[];
+            S_GetCascadeList response = args[0] as S_GetCascadeList;
+            string tag = args[1].ToString();
             // A non-zero code is ignored silently here. An unknown tag is ignored as well, so each
             // count keeps its XAML default of 0.
-            if(tmpData.code == 0)
+            if(response.code == 0)
             {
-                switch(tmpParms)
+                switch(tag)
                 {
                     case "0":
                         AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取级联待审核数据展示", () =>
                         {
-                            tbToBeReview.Text = tmpData.total.ToString();
+                            tbToBeReview.Text = response.total.ToString();
                         });
                         break;
                     case "1":
                         AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取级联审核通过数据展示", () =>
                         {
-                            tbPassCount.Text = tmpData.total.ToString();
+                            tbPassCount.Text = response.total.ToString();
                         });
                         break;
                     case "2":
                         AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取级联审核不通过数据展示", () =>
                         {
-                            tbFailCount.Text = tmpData.total.ToString();
+                            tbFailCount.Text = response.total.ToString();
                         });
                         break;
                 }
