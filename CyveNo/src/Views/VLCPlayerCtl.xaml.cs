@@ -594,8 +594,8 @@ namespace CyveNo.Views
         private void OnCreatePlayer_VLC(nint picHandle)
         {
             // plugins path
-            var pluin_path = Environment.CurrentDirectory + "\\AddIns\\VlcPlayerAddin\\plugins\\";
-            string pluginArg = "--plugin-path=" + pluin_path;
+            var pluginPath = Environment.CurrentDirectory + "\\AddIns\\VlcPlayerAddin\\plugins\\";
+            string pluginArg = "--plugin-path=" + pluginPath;
             var arr = new string[]
             {
                 "--no-osd",
@@ -1288,7 +1288,7 @@ namespace CyveNo.Views
             {
                 if (m_IsLocalZoom == false) return;
 
-                float fn = 1.1f;
+                float zoomStep = 1.1f;
                 // Zoom-out stops once the panel is smaller than the background, and zoom-in stops
                 // past 5000 px width. Because && binds tighter than ||, each limit applies only to
                 // its own wheel direction.
@@ -1301,15 +1301,15 @@ namespace CyveNo.Views
                 {
                     // Each notch scales the panel by 1.1, for example 800×450 to 880×495, then to
                     // 968×544. Every zoom resets the position to the top-left corner.
-                    wfPanel.Width = (int)(fn * wfPanel.Width);
-                    wfPanel.Height = (int)(fn * wfPanel.Height);
+                    wfPanel.Width = (int)(zoomStep * wfPanel.Width);
+                    wfPanel.Height = (int)(zoomStep * wfPanel.Height);
                     wfPanel.Location = new System.Drawing.Point(0, 0);
                 }
                 else
                 {
                     // If the next step would reach the background size, it snaps to exactly that
                     // size instead of shrinking below it.
-                    if (((int)(wfPanel.Width / fn) <= wfPanelBackground.Width) || ((int)(wfPanel.Height / fn) <= wfPanelBackground.Height))
+                    if (((int)(wfPanel.Width / zoomStep) <= wfPanelBackground.Width) || ((int)(wfPanel.Height / zoomStep) <= wfPanelBackground.Height))
                     {
                         wfPanel.Width = wfPanelBackground.Width;
                         wfPanel.Height = wfPanelBackground.Height;
@@ -1317,8 +1317,8 @@ namespace CyveNo.Views
                     }
                     else
                     {
-                        wfPanel.Width = (int)(wfPanel.Width / fn);
-                        wfPanel.Height = (int)(wfPanel.Height / fn);
+                        wfPanel.Width = (int)(wfPanel.Width / zoomStep);
+                        wfPanel.Height = (int)(wfPanel.Height / zoomStep);
                         wfPanel.Location = new System.Drawing.Point(0, 0);
                     }
                 }
