@@ -313,11 +313,11 @@ namespace CyveNo.Views.WorkBenchs
         {
             //检测AI应用是否存在，返回true 执行绑定其他操作的
             var aiItem = AIModelList.Find(t => t.appName == ctName);
-            // bo is true only when ctName matches an AI entry by appName and that entry has both
+            // isAiApp is true only when ctName matches an AI entry by appName and that entry has both
             // appType and appId. It decides whether the click log below is written and whether the
             // default branch further down opens an AI window or an industry app.
-            var bo = aiItem != null && aiItem.appType != null && aiItem.appId != null;
-            if (bo)
+            var isAiApp = aiItem != null && aiItem.appType != null && aiItem.appId != null;
+            if (isAiApp)
             {
                 switch (ctName)
                 {
@@ -744,7 +744,7 @@ namespace CyveNo.Views.WorkBenchs
                         break;
                 }
             }
-            // This switch runs whether or not bo is set. The fixed keys such as "cloudRadioPage"
+            // This switch runs whether or not isAiApp is set. The fixed keys such as "cloudRadioPage"
             // are internal names passed from CallBackNotifyBackToMenu, not menu display names.
             switch (ctName)
             {
@@ -852,10 +852,10 @@ namespace CyveNo.Views.WorkBenchs
                     hIKArMapTreeFireWindow.ShowDialog();
                     break;
                 default:
-                    if (bo)
+                    if (isAiApp)
                     {
 
-                        // This repeats the lookup behind bo, so item is the same entry as aiItem.
+                        // This repeats the lookup behind isAiApp, so item is the same entry as aiItem.
                         // The window key is appName, set both as Tag and as the lookup string.
                         var item = AIModelList.Find(t => t.appName == ctName);
                         if (item != null && item.appType != null && item.appId != null)
