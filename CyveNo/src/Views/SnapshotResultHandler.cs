@@ -46,11 +46,11 @@ namespace CyveNo.Views
                     }
 
                     #region 生成背景图
-                    string uporPath = snapshotResultInfo.devicecode + ".jpg";
+                    string fileName = snapshotResultInfo.devicecode + ".jpg";
                     // The trailing separator keeps the prefix check from matching a sibling folder
                     // whose name only starts with the same text.
                     string baseFullPath = Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-                    string targetFullPath = Path.GetFullPath(Path.Combine(path, uporPath));
+                    string targetFullPath = Path.GetFullPath(Path.Combine(path, fileName));
                     // A device code that resolves outside the picture folder, for example one
                     // containing "..\", writes nothing.
                     if (!targetFullPath.StartsWith(baseFullPath, StringComparison.OrdinalIgnoreCase))
@@ -58,7 +58,7 @@ namespace CyveNo.Views
                         return;
                     }
                     var imgContent = snapshotResultInfo.pic;
-                    if (uporPath != "" && imgContent != null)
+                    if (fileName != "" && imgContent != null)
                     {
                         // Both a data URI such as "data:image/jpeg;base64,xxxx" and bare Base64
                         // are accepted. With commas present, only the text between the first and
@@ -71,18 +71,18 @@ namespace CyveNo.Views
                             System.Drawing.Image images = System.Drawing.Image.FromStream(ms);
                             // The file name depends only on the device code, so each new snapshot
                             // of a device replaces the earlier one.
-                            images.Save(Path.Combine(path, uporPath));
+                            images.Save(Path.Combine(path, fileName));
                         }
 
                         Dictionary<string, string> dic = new Dictionary<string, string>();
-                        dic.Add("Picture", Path.Combine(path, uporPath));
+                        dic.Add("Picture", Path.Combine(path, fileName));
                         // Single quotes are doubled because both values are embedded as SQL string
                         // literals.
-                        string where = "Picture = '" + Path.Combine(path, uporPath).Replace("'", "''") + "' and Phone='" +
+                        string where = "Picture = '" + Path.Combine(path, fileName).Replace("'", "''") + "' and Phone='" +
                                        IModelDataHandle.RunData.RunDataMgr.login.mobileName?.Replace("'", "''") + "'";
                         App.db.Update("DeviceBackGroundImageTable", dic, where);
                         // Listeners receive the device code and the full file path, in that order.
-                        DrareTra.Event.EventMgr.TriggerEvent(CyveNo.Event.EventId.UpdateDeviceBackground, new object[] { snapshotResultInfo.devicecode, Path.Combine(path, uporPath) });
+                        DrareTra.Event.EventMgr.TriggerEvent(CyveNo.Event.EventId.UpdateDeviceBackground, new object[] { snapshotResultInfo.devicecode, Path.Combine(path, fileName) });
                     }
                     #endregion 生成背景图
                 }
