@@ -191,9 +191,9 @@ namespace CyveNo.Views
                 //将当前按钮属性修改为查看
                 var currButton = buttons[VM.CurrentRecordIndex];
                 currButton.Content = "查看";
-                var bor = currButton.GetVisualParent<Border>();
-                bor.BorderThickness = new Thickness(0, 0, 0, 0);
-                bor.BorderBrush = new SolidColorBrush(Colors.Transparent);
+                var border = currButton.GetVisualParent<Border>();
+                border.BorderThickness = new Thickness(0, 0, 0, 0);
+                border.BorderBrush = new SolidColorBrush(Colors.Transparent);
             }
             this.VM.LocalRecordPrePlayExcute(this.VM.CurrentRecordIndex - 1);
         }
@@ -219,9 +219,9 @@ namespace CyveNo.Views
                 //将当前按钮属性修改为查看
                 var currButton = buttons[VM.CurrentRecordIndex];
                 currButton.Content = "查看";
-                var bor = currButton.GetVisualParent<Border>();
-                bor.BorderThickness = new Thickness(0, 0, 0, 0);
-                bor.BorderBrush = new SolidColorBrush(Colors.Transparent);
+                var border = currButton.GetVisualParent<Border>();
+                border.BorderThickness = new Thickness(0, 0, 0, 0);
+                border.BorderBrush = new SolidColorBrush(Colors.Transparent);
             }
             this.VM.LocalRecordNextPlayExcute(this.VM.CurrentRecordIndex + 1);
         }

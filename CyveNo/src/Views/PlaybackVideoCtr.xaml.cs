@@ -48,8 +48,8 @@ namespace CyveNo.Views
             {
                 // A null payload converts to false, so the toolbars stay visible. A string that is
                 // neither "True" nor "False" throws.
-                var bullFullscreen = Convert.ToBoolean(obj);
-                MultiToolBars.Visibility = bullFullscreen ? Visibility.Collapsed : Visibility.Visible;
+                var isFullScreen = Convert.ToBoolean(obj);
+                MultiToolBars.Visibility = isFullScreen ? Visibility.Collapsed : Visibility.Visible;
             });
         }
 
