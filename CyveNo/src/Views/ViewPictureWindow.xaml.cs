@@ -94,10 +94,10 @@ namespace CyveNo.Views
                 {
                     string fileName = sfd.FileName;
 
-                    int re = DownLoadMgr.CreateAndStartDownLoad(imgUrl, fileName, null, this.CallBackDownLoadProgress, this.CallBackDownLoadCompleted);
+                    int downloadHandle = DownLoadMgr.CreateAndStartDownLoad(imgUrl, fileName, null, this.CallBackDownLoadProgress, this.CallBackDownLoadCompleted);
                     // A zero return means the download could not be started; later failures come
                     // through the completed callback.
-                    if(re == 0)
+                    if(downloadHandle == 0)
                     {
                         MessageBox_Ext.Show("请求下载失败！");
                     }
@@ -166,8 +166,8 @@ namespace CyveNo.Views
                     {
                         if (backUpTask.Result != null)
                         {
-                            MemoryStream stream1 = new MemoryStream(backUpTask.Result);
-                            ImgAIFace.Source = BitmapFrame.Create(stream1, BitmapCreateOptions.None, BitmapCacheOption.Default);
+                            MemoryStream imageStream = new MemoryStream(backUpTask.Result);
+                            ImgAIFace.Source = BitmapFrame.Create(imageStream, BitmapCreateOptions.None, BitmapCacheOption.Default);
                             ImgLoading.Visibility = System.Windows.Visibility.Collapsed;
                         }
                         else
