@@ -562,10 +562,10 @@ namespace CyveNo.Views.SearchTreeView
             Console.WriteLine("ScrollViewer_PreviewMouseWheel");
             // A new MouseWheel event with the same delta is raised on the first tree so its own
             // ScrollViewer scrolls. The original event is left unhandled.
-            var e_new = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
-            e_new.RoutedEvent = UIElement.MouseWheelEvent;
-            e_new.Source = sender;
-            TreeViewReginWithGroup.RaiseEvent(e_new);
+            var forwardedArgs = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+            forwardedArgs.RoutedEvent = UIElement.MouseWheelEvent;
+            forwardedArgs.Source = sender;
+            TreeViewReginWithGroup.RaiseEvent(forwardedArgs);
         }
 
         /// <summary>
