@@ -71,8 +71,8 @@ namespace CyveNo.Views
             TvWallTreeItems.Remove(obj);
             if (oldCount == TvWallTreeItems.Count && oldCount !=0)
             {
-                var temp = TvWallTreeItems.FirstOrDefault(item => item.TvId == obj.TvId);
-                TvWallTreeItems.Remove(temp);
+                var sameIdItem = TvWallTreeItems.FirstOrDefault(item => item.TvId == obj.TvId);
+                TvWallTreeItems.Remove(sameIdItem);
             }
 
             // The first remaining wall is selected when the deleted wall was selected or nothing
@@ -102,12 +102,12 @@ namespace CyveNo.Views
             // Each call replaces _initDatasTask. Callers already awaiting keep the older task.
             _initDatasTask = Task.Run(async () =>
             {
-                var tvWallIttvItems = await _service.GetTvWallItemsAsync();
+                var tvWallItems = await _service.GetTvWallItemsAsync();
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载电视墙列表", () =>
                 {
                     // The whole collection is replaced on the UI thread, and the setter raises
                     // PropertyChanged so bindings pick up the new list.
-                    TvWallTreeItems = new ObservableCollection<TvWallTreeItem>(tvWallIttvItems);
+                    TvWallTreeItems = new ObservableCollection<TvWallTreeItem>(tvWallItems);
                     if (TvWallTreeItems.Count > 0)
                     {
                         // Prefers the wall marked IsUsing, otherwise takes the first one.
