@@ -502,13 +502,13 @@ namespace CyveNo.Views.Patrol.VM
                     daily.VideoQuality = (DailyModel.VideoQualityChoice) daily.VideoQualityCode;
                     // ParseExact throws unless dateTime matches the pattern exactly, including the
                     // colon before the milliseconds. The displayed value drops the milliseconds.
-                    DateTime denvernow = DateTime.ParseExact(item.dateTime, "yyyy-MM-dd HH:mm:ss:fff",
+                    DateTime recordTime = DateTime.ParseExact(item.dateTime, "yyyy-MM-dd HH:mm:ss:fff",
                         CultureInfo.CurrentCulture);
-                    daily.DateTime = denvernow.ToString("yyyy-MM-dd HH:mm:ss");
+                    daily.DateTime = recordTime.ToString("yyyy-MM-dd HH:mm:ss");
                     daily.DeviceCode = DeviceCode;
                     daily.RecordId = item.recordId;
 
-                    DateTime denvernows = DateTime.ParseExact(item.dateTime, "yyyy-MM-dd HH:mm:ss:fff",
+                    DateTime itemTime = DateTime.ParseExact(item.dateTime, "yyyy-MM-dd HH:mm:ss:fff",
                         CultureInfo.CurrentCulture);
                     string time = "";
                     if (string.IsNullOrEmpty(time))
@@ -517,8 +517,8 @@ namespace CyveNo.Views.Patrol.VM
                     }
                     else
                     {
-                        var s1 = DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss:fff", CultureInfo.CurrentCulture);
-                        var result = s1.Subtract(denvernows).TotalMilliseconds;
+                        var keptTime = DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss:fff", CultureInfo.CurrentCulture);
+                        var result = keptTime.Subtract(itemTime).TotalMilliseconds;
 
                         if (result > 0)
                         {
@@ -738,15 +738,15 @@ namespace CyveNo.Views.Patrol.VM
                         // the enum cast, even one without a named value.
                         daily.VideoQualityCode = Convert.ToInt32(item.videoQualityCode);
                         daily.VideoQuality = (DailyModel.VideoQualityChoice) daily.VideoQualityCode;
-                        DateTime denvernow = DateTime.ParseExact(item.dateTime, "yyyy-MM-dd HH:mm:ss:fff",
+                        DateTime recordTime = DateTime.ParseExact(item.dateTime, "yyyy-MM-dd HH:mm:ss:fff",
                             CultureInfo.CurrentCulture);
-                        daily.DateTime = denvernow.ToString("yyyy-MM-dd HH:mm:ss");
+                        daily.DateTime = recordTime.ToString("yyyy-MM-dd HH:mm:ss");
                         // Uses the device code echoed in the callback arguments, whereas
                         // PreviousPage uses DeviceCode.
                         daily.DeviceCode = deviceCode;
                         daily.RecordId = item.recordId;
 
-                        DateTime denvernows = DateTime.ParseExact(item.dateTime, "yyyy-MM-dd HH:mm:ss:fff",
+                        DateTime itemTime = DateTime.ParseExact(item.dateTime, "yyyy-MM-dd HH:mm:ss:fff",
                             CultureInfo.CurrentCulture);
                         if (string.IsNullOrEmpty(time))
                         {
@@ -754,8 +754,8 @@ namespace CyveNo.Views.Patrol.VM
                         }
                         else
                         {
-                            var s1 = DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss:fff", CultureInfo.CurrentCulture);
-                            var result = s1.Subtract(denvernows).TotalMilliseconds;
+                            var keptTime = DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss:fff", CultureInfo.CurrentCulture);
+                            var result = keptTime.Subtract(itemTime).TotalMilliseconds;
 
                             if (result > 0)
                             {
