@@ -554,7 +554,7 @@ namespace CyveNo.Views.PassengerStatistics.VM
                                 if (s_GetDeviceState.data.fullNameList?.Count > 0)
                                 {
                                     List<NetDataGroupInfo> netDataGroupInfoList = new List<NetDataGroupInfo>();
-                                    string p_id = "";
+                                    string searchId = "";
                                     int num = s_GetDeviceState.data.fullNameList.Count;
 
                                     foreach (var note in s_GetDeviceState.data.fullNameList)
@@ -564,7 +564,7 @@ namespace CyveNo.Views.PassengerStatistics.VM
                                         // found is used.
                                         if (s_GetDeviceState.data.fullNameList.Find(t => t.id == note.pid) == null)
                                         {
-                                            p_id = note.pid;
+                                            searchId = note.pid;
                                         }
                                     }
                                     // Walks down from the root, taking the child whose pid is the
@@ -573,11 +573,11 @@ namespace CyveNo.Views.PassengerStatistics.VM
                                     // C(pid B) give "A > B > C".
                                     do
                                     {
-                                        NetDataGroupInfo notenote = s_GetDeviceState.data.fullNameList.Find(t => t.pid == p_id);
-                                        if (notenote != null)
+                                        NetDataGroupInfo childGroup = s_GetDeviceState.data.fullNameList.Find(t => t.pid == searchId);
+                                        if (childGroup != null)
                                         {
-                                            p_id = notenote.id;
-                                            netDataGroupInfoList.Add(notenote);
+                                            searchId = childGroup.id;
+                                            netDataGroupInfoList.Add(childGroup);
                                         }
 
                                         num--;

@@ -504,16 +504,16 @@ namespace CyveNo.Views.Patrol.VM
             ObservableCollection<PatrolDBManagementModel> ChangedCollection = new ObservableCollection<PatrolDBManagementModel>();
             foreach (IModelDataHandle.ResponseModel.AI.DeviceBaseDto lostItem in getPage.data.list)
             {
-                PatrolDBManagementModel temp = new PatrolDBManagementModel();
-                temp.DeviceName = lostItem.deviceName;
-                temp.UID = lostItem.deviceCode;
+                PatrolDBManagementModel model = new PatrolDBManagementModel();
+                model.DeviceName = lostItem.deviceName;
+                model.UID = lostItem.deviceCode;
                 // Status values are not in the page reply. "查看" marks a cell that must be clicked
                 // to fetch that device's state.
-                temp.OnLineStatusText = "查看";
-                temp.CloudStatusText = "查看";
-                temp.AISwitchStatusText = "查看";
-                temp.OperateStatus = "查看巡检报表";
-                ChangedCollection.Add(temp);
+                model.OnLineStatusText = "查看";
+                model.CloudStatusText = "查看";
+                model.AISwitchStatusText = "查看";
+                model.OperateStatus = "查看巡检报表";
+                ChangedCollection.Add(model);
             }
 
             // Swapping in a new collection raises the change notification once. Clearing and
@@ -695,17 +695,17 @@ namespace CyveNo.Views.Patrol.VM
                                 // Turns the flat id/pid list into one root-to-leaf path.
                                 if (s_GetDeviceState.data.fullNameList?.Count > 0)
                                 {
-                                    var noteslistsid = new List<NetDataGroupInfo>();
-                                    var firstfionde = s_GetDeviceState.data.fullNameList.Count;
-                                    var aaid = "";
+                                    var pathGroups = new List<NetDataGroupInfo>();
+                                    var remainingSteps = s_GetDeviceState.data.fullNameList.Count;
+                                    var searchId = "";
                                     // The root is the node whose pid matches no id in the list. If
                                     // there are several such nodes, the last one wins.
                                     foreach (var note in s_GetDeviceState.data.fullNameList)
                                     {
-                                        var fionde = s_GetDeviceState.data.fullNameList.Find(t => t.id == note.pid);
-                                        if (fionde == null)
+                                        var parentGroup = s_GetDeviceState.data.fullNameList.Find(t => t.id == note.pid);
+                                        if (parentGroup == null)
                                         {
-                                            aaid = note.pid;
+                                            searchId = note.pid;
                                         }
 
                                     }
@@ -715,15 +715,15 @@ namespace CyveNo.Views.Patrol.VM
                                     // A), C(pid B) gives "A > B > C".
                                     do
                                     {
-                                        var fionde = s_GetDeviceState.data.fullNameList.Find(t => t.pid == aaid);
-                                        if (fionde != null)
+                                        var childGroup = s_GetDeviceState.data.fullNameList.Find(t => t.pid == searchId);
+                                        if (childGroup != null)
                                         {
-                                            aaid = fionde.id;
-                                            noteslistsid.Add(fionde);
+                                            searchId = childGroup.id;
+                                            pathGroups.Add(childGroup);
                                         }
-                                        firstfionde--;
-                                    } while (firstfionde > 0);
-                                    var deviceRoute = string.Join(" > ", noteslistsid.Select(t => t.name));
+                                        remainingSteps--;
+                                    } while (remainingSteps > 0);
+                                    var deviceRoute = string.Join(" > ", pathGroups.Select(t => t.name));
                                     if (deviceRoute != null && deviceRoute != "")
                                     {
                                         msgItemVM.DeviceRoute = deviceRoute;
