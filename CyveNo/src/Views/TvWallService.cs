@@ -90,16 +90,16 @@ namespace CyveNo.Views
                     XXTeaHelper.Encrypt(LoginUserModel.phone, NetConfig.appsecret) + "'; ";
                     DataTable dt_find = App.db.GetDataTable(oldSql);
 
-                    int lst_find_tv = 0;
+                    int existingWallCount = 0;
 
                     // COUNT(*) yields a single row, so the loop simply reads that one value.
                     foreach (DataRow dr in dt_find.AsEnumerable())
                     {
-                        lst_find_tv = Convert.ToInt32(dr[0]);
+                        existingWallCount = Convert.ToInt32(dr[0]);
                     }
                     // Returning here keeps repeated calls from inserting a second default wall for
                     // the same user.
-                    if (lst_find_tv > 0)
+                    if (existingWallCount > 0)
                     {
                         // 有数据不用添加
                         return;
