@@ -749,7 +749,7 @@ namespace CyveNo.Views.SettingPage.VM
                         m_watingDeviceData = false;
                         return;
                     }
-                    int temp = 0;
+                    int added = 0;
                     int queued = 0;
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                     {
@@ -763,7 +763,7 @@ namespace CyveNo.Views.SettingPage.VM
 
                                 currentItem.Children.Add(cameraNode);
 
-                                temp++;
+                                added++;
                             }
                         });
 
@@ -775,7 +775,7 @@ namespace CyveNo.Views.SettingPage.VM
                     }
 
                     //防止异步数据填充没有完成
-                    while (temp != queued)
+                    while (added != queued)
                     {
                         Thread.Sleep(10);
                     }
@@ -989,7 +989,7 @@ namespace CyveNo.Views.SettingPage.VM
                         m_watingDeviceData = false;
                         return;
                     }
-                    int temp = 0;
+                    int added = 0;
                     int queued = 0;
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                     {
@@ -1000,7 +1000,7 @@ namespace CyveNo.Views.SettingPage.VM
 
                                 currentItem.Children.Add(cameraNode);
 
-                                temp++;
+                                added++;
                             }
                         });
 
@@ -1012,7 +1012,7 @@ namespace CyveNo.Views.SettingPage.VM
                     }
 
                     //防止异步数据填充没有完成
-                    while (temp != queued)
+                    while (added != queued)
                     {
                         Thread.Sleep(10);
                     }
@@ -1384,40 +1384,40 @@ namespace CyveNo.Views.SettingPage.VM
                         }
                         var organizationDeviceNode = parentItem.Value;
 
-                        CameraItemVM cItem = TreeDataManager.Instance().CreatRegionNode(organizationDeviceNode);
+                        CameraItemVM regionNode = TreeDataManager.Instance().CreatRegionNode(organizationDeviceNode);
 
                         //客户父节点特殊处理
-                        if (cItem.treeType == "6" && cItem.parentId == null && organizationDeviceNode.name != organizationDeviceNode.rootName)
+                        if (regionNode.treeType == "6" && regionNode.parentId == null && organizationDeviceNode.name != organizationDeviceNode.rootName)
                         {
-                            cItem.id = cItem.DisplayName;
-                            cItem.regionCode = cItem.DisplayName;
-                            cItem.realRegionCode = cItem.DisplayName;
-                            cItem.OnLineCount = 0;
-                            cItem.DeviceCount = 0;
+                            regionNode.id = regionNode.DisplayName;
+                            regionNode.regionCode = regionNode.DisplayName;
+                            regionNode.realRegionCode = regionNode.DisplayName;
+                            regionNode.OnLineCount = 0;
+                            regionNode.DeviceCount = 0;
                         }
                         //数据去重
-                        var existItem = CascadeListCameraList.FirstOrDefault(obj => obj.DisplayName == cItem.DisplayName);
+                        var existItem = CascadeListCameraList.FirstOrDefault(obj => obj.DisplayName == regionNode.DisplayName);
                         if (existItem != null)
                         {
                             var existItemIndex = CascadeListCameraList.IndexOf(existItem);
                         }
                         else
                         {
-                            CascadeListCameraList.Add(cItem);
+                            CascadeListCameraList.Add(regionNode);
                         }
 
-                        if (CascadeListCameraList.Where(t => t.id == cItem.id).ToList().Count == 0)
+                        if (CascadeListCameraList.Where(t => t.id == regionNode.id).ToList().Count == 0)
                         {
-                            CascadeListCameraList.Add(cItem);
+                            CascadeListCameraList.Add(regionNode);
                         }
 
                         // For nodes below level 1, a second node with the organization name is
-                        // bound under the root entry whose id is cItem.id.
+                        // bound under the root entry whose id is regionNode.id.
                         if (organizationDeviceNode.level != 1)
                         {
                             CameraItemVM cameraNode = TreeDataManager.Instance().CreatRegionNode(organizationDeviceNode);
                             cameraNode.DisplayName = organizationDeviceNode.name;
-                            cameraNode.parentId = cItem.id;
+                            cameraNode.parentId = regionNode.id;
                             CascadeListCameraList = DeviceTreeFunction.BindReginWithGroupDataList(CascadeListCameraList, cameraNode);
                         }
                     }
