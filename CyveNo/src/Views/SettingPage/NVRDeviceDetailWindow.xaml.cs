@@ -29,11 +29,11 @@ namespace CyveNo.Views.SettingPage
         /// The view model gets this window and the device code, and is set after
         /// InitializeComponent so bindings find it.
         /// </summary>
-        public NVRDeviceDetailWindow(string m_deviceCode)
+        public NVRDeviceDetailWindow(string deviceCode)
         {
             InitializeComponent();
 
-            VM = new NVRDeviceDetailVM(this, m_deviceCode);
+            VM = new NVRDeviceDetailVM(this, deviceCode);
         }
 
         /// <summary>
