@@ -60,10 +60,10 @@ namespace CyveNo.Views
             this.UpdateButton.IsEnabled = false;
             try
             {
-                var s = await new DecoderController().GetUpdateStatus(_decoderItem);
+                var updateStatus = await new DecoderController().GetUpdateStatus(_decoderItem);
                 // Only the exact message "更新中" means an upgrade is running; a null status or any
                 // other message re-enables the button.
-                if ("更新中".Equals(s?.msg))
+                if ("更新中".Equals(updateStatus?.msg))
                 {
                     _decoderItem.IsUpdatedating = true;
                     this.Updateing.Visibility = Visibility.Visible;
