@@ -199,19 +199,19 @@ namespace CyveNo.Views
                 _tvWallTreeItem.DeviceFormItems = new List<DeviceFormItem>();
                 _tvWallTreeItem.DecoderItems = new List<DecoderItem>();
             }
-            var tvFormItem = _tvWallTreeItem ?? new TvWallTreeItem();
-            tvFormItem.Version = TvWallTreeItem.CurrentVersion;
-            tvFormItem.TvName = WinTtile;
-            tvFormItem.FormCount = Rows * Columns;
-            tvFormItem.Row = Rows;
-            tvFormItem.Column = Columns;
+            var wallItem = _tvWallTreeItem ?? new TvWallTreeItem();
+            wallItem.Version = TvWallTreeItem.CurrentVersion;
+            wallItem.TvName = WinTtile;
+            wallItem.FormCount = Rows * Columns;
+            wallItem.Row = Rows;
+            wallItem.Column = Columns;
             var decoderItems = await DecoderService.Instance.GetDecoderItems();
             foreach (var item in FormItems)
             {
-                tvFormItem.DeviceFormItems.Add(new DeviceFormItem
+                wallItem.DeviceFormItems.Add(new DeviceFormItem
                 {
                     WinNumber = item.Index,
-                    TvId = tvFormItem.TvId,
+                    TvId = wallItem.TvId,
                     DecoderId = item.DecoderId,
                     channel = item.Channel,
                     squareCount = item.SquareCount,
@@ -223,15 +223,15 @@ namespace CyveNo.Views
             }
 
             var decoderIds = FormItems.Select(item => item.DecoderId).Distinct().ToList();
-            tvFormItem.DecoderItems = decoderItems.Where(item => decoderIds.Contains(item.DecoderId)).ToList();
+            wallItem.DecoderItems = decoderItems.Where(item => decoderIds.Contains(item.DecoderId)).ToList();
 
             if (useOutPut > availableCount)
                 return (false, "设置的窗口数量超出可用数量，请重新设置");
 
             if (_tvWallTreeItem != null)
-                await TvWallService.Instance.UpdateTvWall(tvFormItem);
+                await TvWallService.Instance.UpdateTvWall(wallItem);
             else
-                await TvWallService.Instance.AddTvWall(tvFormItem, false);
+                await TvWallService.Instance.AddTvWall(wallItem, false);
             return (true, "操作成功");
         }
 
@@ -297,8 +297,8 @@ namespace CyveNo.Views
                             item.SeleteIndex = item.Decoders.IndexOf(decoder);
                         }
 
-                        var counter = item.SquareCounts.FirstOrDefault(obj => obj.Key == formItem.squareCount);
-                        item.SelectedSquareCount = counter == null ? 0 : item.SquareCounts.IndexOf(counter);
+                        var squareCountItem = item.SquareCounts.FirstOrDefault(obj => obj.Key == formItem.squareCount);
+                        item.SelectedSquareCount = squareCountItem == null ? 0 : item.SquareCounts.IndexOf(squareCountItem);
                         item.Channel = formItem.channel;
                         if (decoder?.Channels != null)
                         {
