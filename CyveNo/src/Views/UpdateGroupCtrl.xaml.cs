@@ -78,23 +78,23 @@ namespace CyveNo.Views
                 MessageBox_Ext.Show("不能包含特殊字符，请重新输入");
                 return;
             }
-            var mDicUrlArgs = new Dictionary<string, string>();
-            mDicUrlArgs.Add("groupName", inputGroupName);
+            var parameters = new Dictionary<string, string>();
+            parameters.Add("groupName", inputGroupName);
             // The two endpoints name the id field differently: "id" for cloud-broadcast groups,
             // "groupId" otherwise.
             if (m_SourceWindows == SourceWindows.天翼云播)
             {
-                mDicUrlArgs.Add("id", m_inputGroupId);
+                parameters.Add("id", m_inputGroupId);
                 m_pendingCloudGroupName = inputGroupName;
-                HttpMgr.SendPost(S_CloudRadioUpdateGroupInfo._ID, S_CloudRadioUpdateGroupInfo._URL, mDicUrlArgs);
+                HttpMgr.SendPost(S_CloudRadioUpdateGroupInfo._ID, S_CloudRadioUpdateGroupInfo._URL, parameters);
 
             }
             else
             {
-                mDicUrlArgs.Add("groupId", m_inputGroupId);
+                parameters.Add("groupId", m_inputGroupId);
                 // The new name is passed as an extra argument; UpdateGroup expects it back as the
                 // second element of the event payload.
-                HttpMgr.SendPost(S_SaveGroup._ID, S_SaveGroup._URL, mDicUrlArgs, inputGroupName);
+                HttpMgr.SendPost(S_SaveGroup._ID, S_SaveGroup._URL, parameters, inputGroupName);
             }
 
         }
@@ -135,11 +135,11 @@ namespace CyveNo.Views
                 return;
             }
 
-            object[] _args = pArg as object[];
-            if (_args != null && _args.Length >= 2)
+            object[] args = pArg as object[];
+            if (args != null && args.Length >= 2)
             {
-                var data = _args[0] as S_SaveGroup;
-                var newGroupName = _args[1] as string;
+                var data = args[0] as S_SaveGroup;
+                var newGroupName = args[1] as string;
                 if (data == null || string.IsNullOrEmpty(newGroupName))
                 {
                     return;
@@ -185,41 +185,41 @@ namespace CyveNo.Views
         /// </summary>
         private void CloudRadioUpdateGroup(object obj)
         {
-            var _data = obj as S_CloudRadioUpdateGroupInfo;
-            _data.at = 3;
-            TalleViaLogHelper.AddTalleViaLog(_data, "70000", S_CloudRadioUpdateGroupInfo._URL);
+            var response = obj as S_CloudRadioUpdateGroupInfo;
+            response.at = 3;
+            TalleViaLogHelper.AddTalleViaLog(response, "70000", S_CloudRadioUpdateGroupInfo._URL);
 
 
-            if (_data.code != 0)
+            if (response.code != 0)
             {
                 // Code -1 shows the server's own message; other non-zero codes go through the
                 // shared network message handler.
-                if (_data.code == -1)
+                if (response.code == -1)
                 {
-                    MessageBox_Ext.Show(_data.msg);
+                    MessageBox_Ext.Show(response.msg);
                 }
                 else
                 {
-                    NetDataCommon.ShowNetMsg(_data);
+                    NetDataCommon.ShowNetMsg(response);
                 }
 
                 return;
             }
 
             m_inputGroupName = m_pendingCloudGroupName;
-            if (_data.data == null)
+            if (response.data == null)
             {
                 return;
             }
 
 
-            var groupId = _data.data.groupId.ToString();
+            var groupId = response.data.groupId.ToString();
             //改变datamgr数据，然后触发改变
             var dicMyGroupItem = CloudRadioGroupDataMgr.GetAllMyGroupDataList();
-            if (dicMyGroupItem.ContainsKey(_data.data.groupId.ToString()))
+            if (dicMyGroupItem.ContainsKey(response.data.groupId.ToString()))
             {
                 // Uses m_inputGroupName, set above to the name sent with this request.
-                dicMyGroupItem[_data.data.groupId.ToString()].groupName = m_inputGroupName;
+                dicMyGroupItem[response.data.groupId.ToString()].groupName = m_inputGroupName;
             }
             //发送通知改变
             EventMgr.TriggerEvent(CyveNo.Event.EventId.NotifyCloudRadioGroupDataToCtl, dicMyGroupItem);
