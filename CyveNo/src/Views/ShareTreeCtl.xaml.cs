@@ -75,11 +75,11 @@ namespace CyveNo.Views
                     mainBase.SelectedTab = senderBase.SelectedTab;
                     return;
                 }
-                if (mainBase.SelectedTab != 1)
+                if (mainBase.SelectedTab != (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace)
                 {
                     // Save the panel state only when leaving tab 1, so switching between other
                     // tabs does not overwrite it with the hidden state.
-                    if (mainBase.OldSelectedTab == 1)
+                    if (mainBase.OldSelectedTab == (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace)
                     {
                         isShowCameraPan = cameraPanCtrl.IsShow;
                         isShowFocusZoomPan = focusZoomPanCtrl.IsShow;

@@ -1105,7 +1105,7 @@ namespace CyveNo.Views.WorkBenchs
                 switch (tabIndex)
                 {
                     case "实时视频":
-                        mainGridCommonBase.SelectedTab = 1;
+                        mainGridCommonBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace;
                         switch (TalleViaLogHelper.talleviaRolePrefix)
                         {
                             case "01":
@@ -1120,7 +1120,7 @@ namespace CyveNo.Views.WorkBenchs
                         }
                         break;
                     case "云回看":
-                        mainGridCommonBase.SelectedTab = 2;
+                        mainGridCommonBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.PlayBackWorkSpace;
                         switch (TalleViaLogHelper.talleviaRolePrefix)
                         {
                             case "01":
@@ -1135,7 +1135,7 @@ namespace CyveNo.Views.WorkBenchs
                         }
                         break;
                     case "电子地图":
-                        mainGridCommonBase.SelectedTab = 3;
+                        mainGridCommonBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.ElectronicMapWorkSpace;
 
                         switch (TalleViaLogHelper.talleviaRolePrefix)
                         {
@@ -1151,7 +1151,7 @@ namespace CyveNo.Views.WorkBenchs
                         }
                         break;
                     case "消息中心":
-                        mainGridCommonBase.SelectedTab = 4;
+                        mainGridCommonBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.MessagesCenterWorkSpace;
 
                         switch (TalleViaLogHelper.talleviaRolePrefix)
                         {

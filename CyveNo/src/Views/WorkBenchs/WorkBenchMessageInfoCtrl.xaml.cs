@@ -82,7 +82,7 @@ namespace CyveNo.Views.WorkBenchs
             var commonBase = (((RalleRel)Application.Current.MainWindow).DataContext as MainWindowVM)?.CommonBase;
             if (commonBase != null)
             {
-                commonBase.SelectedTab = 4;
+                commonBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.MessagesCenterWorkSpace;
             }
         }
     }
