@@ -369,8 +369,8 @@ namespace CyveNo.Views.Patrol.VM
 
             // The patrol tab is switched through an event, which PatrolVM handles, rather than
             // being set directly here.
-            if (commonBase.SelectedPatrolTab != 0)
-                EventMgr.TriggerEvent(EventId.NotifySwitchPatrolDBMsg, 0);
+            if (commonBase.SelectedPatrolTab != (int)CommonBase.EPatrolManagementWorkSpaceTab.PatrolDBManagementWorkSpaceTab)
+                EventMgr.TriggerEvent(EventId.NotifySwitchPatrolDBMsg, (int)CommonBase.EPatrolManagementWorkSpaceTab.PatrolDBManagementWorkSpaceTab);
 
             // Raises the same event that RefreshData listens for, so the list is reset and queried
             // again.
