@@ -170,8 +170,7 @@ namespace CyveNo.Views
             // ContainerFromItem returns null when the item has no generated container, and
             // FindName returns null for a name absent from the template.
             var container = MultiToolBars.ItemContainerGenerator.ContainerFromItem(context) as ContentPresenter;
-            var grid = container.ContentTemplate.FindName(name, container) as object;
-            return grid;
+            return container.ContentTemplate.FindName(name, container);
         }
         /// <summary>
         /// 点击滑动录像:上一帧
