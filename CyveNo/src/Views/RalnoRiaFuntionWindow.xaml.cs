@@ -147,31 +147,31 @@ namespace CyveNo.Views
             if (pArgs == null) return;
             // The argument is expected to be an object[] of { S_LoginWithOutRedirect, label }.
             object[] args = pArgs as object[];
-            S_LoginWithOutRedirect pArg = args[0] as S_LoginWithOutRedirect;
+            S_LoginWithOutRedirect response = args[0] as S_LoginWithOutRedirect;
             string pLogText = args[1] as string;
-            if (pArg != null)
+            if (response != null)
             {
-                if (pArg.code == 0 && !string.IsNullOrWhiteSpace(pArg.data))//返回成功
+                if (response.code == 0 && !string.IsNullOrWhiteSpace(response.data))//返回成功
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("单点登录" + pLogText, () =>
                     {
                         Uri pageUri;
                         // Only absolute http or https addresses are opened. Process.Start would
                         // hand any other scheme to whatever handler is registered for it.
-                        if (Uri.TryCreate(pArg.data.Trim(), UriKind.Absolute, out pageUri)
+                        if (Uri.TryCreate(response.data.Trim(), UriKind.Absolute, out pageUri)
                             && (pageUri.Scheme == Uri.UriSchemeHttp || pageUri.Scheme == Uri.UriSchemeHttps))
                         {
                             System.Diagnostics.Process.Start(pageUri.AbsoluteUri);
                         }
                         else
                         {
-                            LogHelper.WriteLog("单点登录返回的页面地址无效：" + pArg.data, LogType.ERROR);
+                            LogHelper.WriteLog("单点登录返回的页面地址无效：" + response.data, LogType.ERROR);
                         }
                     });
                 }
                 else
                 {
-                    NetDataCommon.ShowNetMsg(pArg);
+                    NetDataCommon.ShowNetMsg(response);
                 }
             }
         }
@@ -189,8 +189,8 @@ namespace CyveNo.Views
                 // Only the existence of the App Paths key is tested, not its value. OpenSubKey
                 // returns null when the key is missing, and errors such as denied access end in
                 // the catch.
-                var value = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\" + subPath);
-                if (value != null)
+                var appPathKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\" + subPath);
+                if (appPathKey != null)
                 {
                     return true;
                 }
