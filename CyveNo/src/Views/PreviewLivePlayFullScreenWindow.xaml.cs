@@ -48,16 +48,16 @@ namespace CyveNo.Views
         private void HandleToMulitLivingFullScreen(object obj)
         {
             //在线视频最大化
-            Control control1 = obj as Control;
+            Control control = obj as Control;
             // A WPF element can have only one parent, so it must be detached before being assigned
             // to brFullScreen. Only a Border parent is detached here.
-            _parentPanel = control1?.Parent as Border;
+            _parentPanel = control?.Parent as Border;
 
             if (_parentPanel != null)
             {
                 _parentPanel.Child = null;
             }
-            brFullScreen.Child = control1;
+            brFullScreen.Child = control;
         }
 
         private void Window_Unloaded(object sender, RoutedEventArgs e)
