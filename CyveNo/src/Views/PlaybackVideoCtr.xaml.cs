@@ -133,30 +133,30 @@ namespace CyveNo.Views
                 timeBar.ChangeSqe((int)slider.Value);
                 
                 var toolTip = GetTargetInTheSameContainerByName(slider.DataContext, "toolTipsRate") as ToolTip;
-                string faultText = "";
+                string intervalText = "";
                 // The slider snaps to integers 0 to 4, from the coarsest interval to the finest: 0
                 // means 1 hour, 4 means 1 minute. Any other value leaves the tooltip empty.
                 switch((int)slider.Value)
                 {
                     case 0:
-                        faultText = "间隔1小时";
+                        intervalText = "间隔1小时";
                         break;
                     case 1:
-                        faultText = "间隔30分钟";
+                        intervalText = "间隔30分钟";
                         break;
                     case 2:
-                        faultText = "间隔10分钟";
+                        intervalText = "间隔10分钟";
                         break;
                     case 3:
-                        faultText = "间隔5分钟";
+                        intervalText = "间隔5分钟";
                         break;
                     case 4:
-                        faultText = "间隔1分钟";
+                        intervalText = "间隔1分钟";
                         break;
 
 
                 }
-                toolTip.Content = faultText;
+                toolTip.Content = intervalText;
             }
             catch (Exception ex)
             {
