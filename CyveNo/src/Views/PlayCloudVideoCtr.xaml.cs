@@ -151,12 +151,12 @@ namespace CyveNo.Views
         {
             try
             {
-                var _radio = sender as RadioButton;
-                var _recordVideoItem = _radio.DataContext as RecordVideoItem;
-                if (_recordVideoItem != null)
+                var radioButton = sender as RadioButton;
+                var recordVideoItem = radioButton.DataContext as RecordVideoItem;
+                if (recordVideoItem != null)
                 {
-                    var idx = _recordVideoItem.ItemIdx;
-                    this.VM.LocalRecordPlayExcute(_recordVideoItem.ItemIdx);
+                    var idx = recordVideoItem.ItemIdx;
+                    this.VM.LocalRecordPlayExcute(recordVideoItem.ItemIdx);
                     LogHelper.WriteLog($"本地录像点击查看——当前播放块索引{idx}", LogType.Debug);
                 }
                 else
@@ -345,7 +345,7 @@ namespace CyveNo.Views
         //快捷进入sd卡点击
         private void BtnSDCardClicked(object sender, RoutedEventArgs e)
         {
-            Action<CameraItemVM> a = (cameraItemVM) =>
+            Action<CameraItemVM> showSdCardInfo = (cameraItemVM) =>
             {
                 if (cameraItemVM != null)
                 {
@@ -353,7 +353,7 @@ namespace CyveNo.Views
                     win.ShowDialog();
                 }
             };
-            EventMgr.TriggerEvent(EventId.GetCurrentCamera, a);
+            EventMgr.TriggerEvent(EventId.GetCurrentCamera, showSdCardInfo);
         }
         /// <summary>
         /// 回访时间轴双击刷新到当前时间
@@ -450,19 +450,19 @@ namespace CyveNo.Views
         {
             // The cast throws InvalidCastException for an ImageSource that is not a BitmapSource,
             // such as a DrawingImage.
-            BitmapSource m = (BitmapSource)imageSource;
+            BitmapSource bitmapSource = (BitmapSource)imageSource;
 
             // The bitmap is always 32bpp premultiplied ARGB, so CopyPixels writes raw bytes in the
             // source's own layout; a source in another pixel format ends up with mismatched bytes
             // or a size error.
-            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(m.PixelWidth, m.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(bitmapSource.PixelWidth, bitmapSource.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
             System.Drawing.Imaging.BitmapData data = bmp.LockBits(
             new System.Drawing.Rectangle(System.Drawing.Point.Empty, bmp.Size),
             System.Drawing.Imaging.ImageLockMode.WriteOnly,
             System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
             // Int32Rect.Empty copies the whole source; the buffer size is rows times stride of the
             // locked bitmap, which must hold at least the source's full pixel data.
-            m.CopyPixels(Int32Rect.Empty,
+            bitmapSource.CopyPixels(Int32Rect.Empty,
             data.Scan0,
             data.Height * data.Stride,
             data.Stride);
