@@ -60,7 +60,7 @@ namespace CyveNo.Views
         /// <summary>
         /// 录像计时数
         /// </summary>
-        int recordText = 0;
+        int recordSeconds = 0;
 
         /// <summary>
         /// 播放器是否需要锁定云台
@@ -250,7 +250,7 @@ namespace CyveNo.Views
 
             // Elapsed fires once a second; the recording timer in the popup counts these ticks.
             recordTimer.Interval = 1000;
-            recordTimer.Elapsed += new ElapsedEventHandler(dispatcherTimer_Tick);
+            recordTimer.Elapsed += new ElapsedEventHandler(recordTimer_Elapsed);
         }
 
 
@@ -531,29 +531,29 @@ namespace CyveNo.Views
                 FileInfo fileInfo = new FileInfo(path + $"\\{fileName}");
                 // Only the oldname part is replaced, so the extension is kept. For example,
                 // "ab12.mp4" with oldname "ab12" and newname "cam" becomes "cam.mp4".
-                string strConvert = fileName.Replace(oldname, newname);
+                string newFileName = fileName.Replace(oldname, newname);
 
                 int sameCount = 1;
-                if (File.Exists(path + $"\\{strConvert}"))
+                if (File.Exists(path + $"\\{newFileName}"))
                 {
                     // Puts a counter before the last dot to avoid a name clash: "cam.mp4" becomes
                     // "cam(1).mp4", then "cam(2).mp4", until a free name is found. A name with no
                     // dot makes Substring throw, which is logged.
-                    string newStrConvert = strConvert.Substring(0, strConvert.LastIndexOf('.'))
+                    string numberedFileName = newFileName.Substring(0, newFileName.LastIndexOf('.'))
                        + "(" + Convert.ToString(sameCount) + ")"
-                       + strConvert.Substring(strConvert.LastIndexOf('.'), strConvert.Length - strConvert.LastIndexOf('.'));
-                    while (File.Exists(path + $"\\{newStrConvert}"))
+                       + newFileName.Substring(newFileName.LastIndexOf('.'), newFileName.Length - newFileName.LastIndexOf('.'));
+                    while (File.Exists(path + $"\\{numberedFileName}"))
                     {
                         sameCount++;
-                        newStrConvert = strConvert.Substring(0, strConvert.LastIndexOf('.'))
+                        numberedFileName = newFileName.Substring(0, newFileName.LastIndexOf('.'))
                          + "(" + Convert.ToString(sameCount) + ")"
-                         + strConvert.Substring(strConvert.LastIndexOf('.'), strConvert.Length - strConvert.LastIndexOf('.'));
+                         + newFileName.Substring(newFileName.LastIndexOf('.'), newFileName.Length - newFileName.LastIndexOf('.'));
                     }
-                    fileInfo.MoveTo(path + $"\\{newStrConvert}");
+                    fileInfo.MoveTo(path + $"\\{numberedFileName}");
                 }
                 else
                 {
-                    fileInfo.MoveTo(path + $"\\{strConvert}");
+                    fileInfo.MoveTo(path + $"\\{newFileName}");
                 }
             }
             catch (Exception ex)
@@ -836,7 +836,7 @@ namespace CyveNo.Views
 
                         wfPanel.ContextMenuStrip.Items[3].Text = "开始录像";
                         recordTimer.Stop();
-                        recordText = 0;
+                        recordSeconds = 0;
                         IsPopUpVideo = false;
                         AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("重置云回看录像时间", () =>
                         {
@@ -978,12 +978,12 @@ namespace CyveNo.Views
                     contextMenuStrip.ShowImageMargin = false;
                     contextMenuStrip.ForeColor = System.Drawing.Color.White;
 
-                    var deleteToolStripMenuItem = new ToolStripMenuItem();
-                    deleteToolStripMenuItem.Text = "停止播放";
-                    deleteToolStripMenuItem.Click += StopPlay_Click;
-                    deleteToolStripMenuItem.MouseEnter += ContextMenuStrip_MouseEnter;
-                    deleteToolStripMenuItem.MouseLeave += ContextMenuStrip_MouseLeave;
-                    deleteToolStripMenuItem.Paint += ContextMenuStrip_Paint;
+                    var stopToolStripMenuItem = new ToolStripMenuItem();
+                    stopToolStripMenuItem.Text = "停止播放";
+                    stopToolStripMenuItem.Click += StopPlay_Click;
+                    stopToolStripMenuItem.MouseEnter += ContextMenuStrip_MouseEnter;
+                    stopToolStripMenuItem.MouseLeave += ContextMenuStrip_MouseLeave;
+                    stopToolStripMenuItem.Paint += ContextMenuStrip_Paint;
 
                     var PauseToolStripMenuItem = new ToolStripMenuItem();
                     PauseToolStripMenuItem.Text = "暂停播放";
@@ -1041,7 +1041,7 @@ namespace CyveNo.Views
                     // pause/resume, 3 is record, 6 is local zoom and 9 is full screen; 2, 4 and 8
                     // are separators. Inserting or removing an item here shifts those indexes and
                     // retitles the wrong entries.
-                    contextMenuStrip.Items.AddRange(new ToolStripItem[] { deleteToolStripMenuItem, PauseToolStripMenuItem, toolStripSeparatorBegin, BeginVideoToolStripMenuItem, toolStripSeparatorEnd, ShotPictureToolStripMenuItem,LocalZoomToolStripMenuItem, VoiceMonitoringToolStripMenuItem,toolStripSeparatorEnd2, FullScreenToolStripMenuItem });
+                    contextMenuStrip.Items.AddRange(new ToolStripItem[] { stopToolStripMenuItem, PauseToolStripMenuItem, toolStripSeparatorBegin, BeginVideoToolStripMenuItem, toolStripSeparatorEnd, ShotPictureToolStripMenuItem,LocalZoomToolStripMenuItem, VoiceMonitoringToolStripMenuItem,toolStripSeparatorEnd2, FullScreenToolStripMenuItem });
                     wfPanel.ContextMenuStrip = contextMenuStrip;
                     // One menu is shared by the panel and the background, so index-based caption
                     // changes show on both.
@@ -1136,13 +1136,13 @@ namespace CyveNo.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void dispatcherTimer_Tick(object sender, ElapsedEventArgs e)
+        private void recordTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             // Each tick counts as one elapsed second because the interval is set to 1000 ms in the
             // constructor.
-            recordText++;
+            recordSeconds++;
 
-            TimeSpan ts = TimeSpan.FromSeconds(recordText);
+            TimeSpan ts = TimeSpan.FromSeconds(recordSeconds);
 
             int maxSeconds = 0;
             // The setting is in minutes, so "5" gives 300 seconds. A setting that does not parse
