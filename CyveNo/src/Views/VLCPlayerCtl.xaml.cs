@@ -218,8 +218,7 @@ namespace CyveNo.Views
         public event PropertyChangedEventHandler PropertyChanged;
         protected void OnPropertyChanged<T>(Expression<Func<T>> action)
         {
-            var propertyName = GetPropertyName(action);
-            OnPropertyChanged(propertyName);
+            OnPropertyChanged(GetPropertyName(action));
         }
 
         private static string GetPropertyName<T>(Expression<Func<T>> action)
@@ -227,8 +226,7 @@ namespace CyveNo.Views
             // The lambda must be a plain property access such as () => IsShowLoading. Anything
             // else fails this cast.
             var expression = (MemberExpression)action.Body;
-            var propertyName = expression.Member.Name;
-            return propertyName;
+            return expression.Member.Name;
         }
 
         private void OnPropertyChanged(string propertyName)
@@ -1420,8 +1418,7 @@ namespace CyveNo.Views
                 Thread.Sleep(500);
                 vlc.videoSetAspectRatio(Convert.ToString(ActualWidth) + ":" + Convert.ToString(ActualHeight));
                 Thread.Sleep(1000);
-                var width = Convert.ToInt32(vlc.mediaGetSize().width);
-                resolutionWidth = width;
+                resolutionWidth = Convert.ToInt32(vlc.mediaGetSize().width);
 
                 var res = vlc.videoSetMarqueeText(RunData.RunDataMgr.CurrentDeviceName, 9, (int)(resolutionWidth * 14 / this.ActualWidth));
                 DrareTra.Helpers.LogHelper.WriteLog($"vlc播放前设置设备名称完毕--{res}");
