@@ -957,8 +957,8 @@ namespace CyveNo.Views.WorkBenchs
                                 }
                                 else
                                 {
-                                    var vm = new CountryGrantMenuWindow(item);
-                                    vm.ShowDialog();
+                                    var grantWindow = new CountryGrantMenuWindow(item);
+                                    grantWindow.ShowDialog();
                                 }
                             }
                             else if (item.AppBigType == 3)//政企
@@ -985,8 +985,8 @@ namespace CyveNo.Views.WorkBenchs
                                 }
                                 else
                                 {
-                                    var vm = new GrantMenuWindow(item);
-                                    vm.ShowDialog();
+                                    var grantWindow = new GrantMenuWindow(item);
+                                    grantWindow.ShowDialog();
                                 }
 
                             }
@@ -1101,8 +1101,8 @@ namespace CyveNo.Views.WorkBenchs
 
                 // Names with no case here, which covers AI and industry app names, go straight to
                 // CheckBindChildControl.
-                string tabIndex = obj.ToString();
-                switch (tabIndex)
+                string menuName = obj.ToString();
+                switch (menuName)
                 {
                     case "实时视频":
                         mainGridCommonBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace;
@@ -1438,8 +1438,8 @@ namespace CyveNo.Views.WorkBenchs
 
                         // The icon download starts at once on the thread pool while the model is
                         // built with a placeholder icon. Any exception is swallowed and becomes
-                        // null, so BackGround leaves the placeholder in place.
-                        var t = Task.Run(() =>
+                        // null, so ApplyDownloadedIcon leaves the placeholder in place.
+                        var iconTask = Task.Run(() =>
                         {
                             try
                             {
@@ -1477,7 +1477,7 @@ namespace CyveNo.Views.WorkBenchs
                             model.serviceAgreement = item.clientInfoList.FirstOrDefault().serviceAgreement;
                         }
                         //end 保留原有逻辑
-                        t.GetAwaiter().OnCompleted(() => BackGround(model, t));
+                        iconTask.GetAwaiter().OnCompleted(() => ApplyDownloadedIcon(model, iconTask));
 
                         if (item.serviceName == "ytst")
                         {
@@ -1513,7 +1513,7 @@ namespace CyveNo.Views.WorkBenchs
                             continue;
                         }
 
-                        var t = Task.Run(() =>
+                        var iconTask = Task.Run(() =>
                         {
                             try
                             {
@@ -1589,12 +1589,12 @@ namespace CyveNo.Views.WorkBenchs
                 // Moving the item to the end of both lists is how the new icon gets shown, because
                 // the lists do not notify changes. Icons therefore reorder the industry entries in
                 // the order their downloads finish, not in server order.
-                void BackGround(ApplicationDetailModel model, Task<byte[]> t)
+                void ApplyDownloadedIcon(ApplicationDetailModel model, Task<byte[]> iconTask)
                 {
-                    if (t.Result != null)
+                    if (iconTask.Result != null)
                     {
                         var image = new BitmapImage();
-                        using (var ms = new MemoryStream(t.Result))
+                        using (var ms = new MemoryStream(iconTask.Result))
                         {
                             // OnLoad decodes the whole stream during EndInit, so disposing the
                             // MemoryStream afterwards is allowed. Freeze makes the bitmap usable
