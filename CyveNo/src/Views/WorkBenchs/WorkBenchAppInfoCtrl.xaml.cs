@@ -126,8 +126,7 @@ namespace CyveNo.Views.WorkBenchs
 
             // For roleType 4, the AI list is never requested from here, and both extra tabs are
             // hidden. The All tab then holds only the fixed entries.
-            var user = LoginUserModel.roleType;
-            if (user != 4)
+            if (LoginUserModel.roleType != 4)
             {
                 SaveMenuListData.GetInstance().getAIList();
             }
@@ -1374,8 +1373,7 @@ namespace CyveNo.Views.WorkBenchs
 
                     // The industry app list is requested only from here, after the AI list has
                     // loaded. If m_AIListDict is null or empty, the else branch below requests it.
-                    var user = LoginUserModel.roleType;
-                    if (user != 4)
+                    if (LoginUserModel.roleType != 4)
                     {
                         SaveMenuListData.GetInstance().getAppList();
                     }
