@@ -246,13 +246,13 @@ namespace CyveNo.Views.WorkBenchs
         /// task. Unlike cloud and AI, the available count comes from the server rather than being
         /// derived as total minus used.
         /// </summary>
-        private void UpdateDecoder(OrderNum orderNum, TextBlock allTextBlock, TextBlock usedTextBlock, TextBlock aTextBlock)
+        private void UpdateDecoder(OrderNum orderNum, TextBlock allTextBlock, TextBlock usedTextBlock, TextBlock availableTextBlock)
         {
             AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("解码器套餐展示", () =>
             {
                 allTextBlock.Text = orderNum.effectCount + "" ?? "0";
                 usedTextBlock.Text = orderNum.useCount + "" ?? "0";
-                aTextBlock.Text = orderNum.availableCount + "" ?? "0";
+                availableTextBlock.Text = orderNum.availableCount + "" ?? "0";
             });
         }
         private void borderSmokeAi_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
