@@ -239,13 +239,13 @@ namespace CyveNo.Views.WorkBenchs
             MyGroupModelItem group = (sender as Button).DataContext as MyGroupModelItem;
 
             PatrolModeWindow win = new PatrolModeWindow(true);
-            CyveNo.ViewModels.PatrolModeWindowVM pvm = win.DataContext as CyveNo.ViewModels.PatrolModeWindowVM;
-            pvm.m_PatrolModeWindow = win;
+            CyveNo.ViewModels.PatrolModeWindowVM patrolModeVM = win.DataContext as CyveNo.ViewModels.PatrolModeWindowVM;
+            patrolModeVM.m_PatrolModeWindow = win;
 
             // Everything on the group page is set up before ShowDialog, because ShowDialog blocks
             // until the window closes.
-            pvm.NextPageExcute(null);
-            CyveNo.ViewModels.PatrolGroupPageVM vm = pvm.m_PatrolModeWindow.uc_PatrolGroupPage.DataContext as CyveNo.ViewModels.PatrolGroupPageVM;
+            patrolModeVM.NextPageExcute(null);
+            CyveNo.ViewModels.PatrolGroupPageVM vm = patrolModeVM.m_PatrolModeWindow.uc_PatrolGroupPage.DataContext as CyveNo.ViewModels.PatrolGroupPageVM;
             vm.SelectGroupGotoVideoPatrol(group.groupId);
 
             win.ShowDialog();
@@ -281,14 +281,14 @@ namespace CyveNo.Views.WorkBenchs
             int index = 1;
             foreach (var p in PatrolList)
             {
-                ViewModels.PatrolDeviceItem tmp = new ViewModels.PatrolDeviceItem();
-                tmp.Number = index++;
-                tmp.DeviceCode = p.DeviceCode;
-                tmp.DeviceName = p.DeviceName;
-                tmp.GroupId = p.GroupId;
-                tmp.GroupName = p.GroupName;
-                tmp.PatrolTimes = p.PatrolTimes;
-                searchPatrolList.Add(tmp);
+                ViewModels.PatrolDeviceItem reportItem = new ViewModels.PatrolDeviceItem();
+                reportItem.Number = index++;
+                reportItem.DeviceCode = p.DeviceCode;
+                reportItem.DeviceName = p.DeviceName;
+                reportItem.GroupId = p.GroupId;
+                reportItem.GroupName = p.GroupName;
+                reportItem.PatrolTimes = p.PatrolTimes;
+                searchPatrolList.Add(reportItem);
             }
 
             PatrolReportWindow win = new PatrolReportWindow(data, item.patrolNum);
