@@ -186,8 +186,8 @@ namespace CyveNo.Views.SettingPage.VM
                 {
                     // The value is in minutes. Requests go out only after more than five minutes,
                     // e.g. 6.2 > 5; at 4.9 nothing is sent.
-                    var totalSecond = current.Subtract(lateTime).TotalMinutes;
-                    if(totalSecond > 5)
+                    var elapsedMinutes = current.Subtract(lateTime).TotalMinutes;
+                    if(elapsedMinutes > 5)
                     {
                         lateTime = DateTime.Now;
                         HttpMgr.SendPost(S_GetVideoGatherDetailData._ID, S_GetVideoGatherDetailData._URL);
