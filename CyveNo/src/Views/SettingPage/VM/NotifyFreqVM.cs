@@ -154,11 +154,11 @@ namespace CyveNo.Views.SettingPage.VM
             if (LoadingVisiable != Visibility.Visible)
                 LoadingVisiable = Visibility.Visible;
 
-            Dictionary<string, string> headers = new Dictionary<string, string>();
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
 
-            // The get request carries an empty header set; the answer arrives through
+            // The get request carries an empty parameter set; the answer arrives through
             // CallBackGetMsgPushConfig.
-            HttpMgr.SendPost(S_GetMsgPushConfig._ID, S_GetMsgPushConfig._URL, headers);
+            HttpMgr.SendPost(S_GetMsgPushConfig._ID, S_GetMsgPushConfig._URL, parameters);
         }
 
         /// <summary>
@@ -285,46 +285,46 @@ namespace CyveNo.Views.SettingPage.VM
                 return;
 
             ComboBox comboBox = sender as ComboBox;
-            Dictionary<string, string> headers = new Dictionary<string, string>();
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
             switch (comboBox.Name)
             {
                 case "MoveComboBox":
                     MoveTimeIndex = comboBox.SelectedIndex;
-                    headers.Add("bigAlertType", "1");
+                    parameters.Add("bigAlertType", "1");
                     break;
                 case "LineStateComboBox":
                     LineStateTimeIndex = comboBox.SelectedIndex;
-                    headers.Add("bigAlertType", "2");
+                    parameters.Add("bigAlertType", "2");
                     break;
                 case "AiMsgComboBox":
                     AiMsgTimeIndex = comboBox.SelectedIndex;
-                    headers.Add("bigAlertType", "3");
+                    parameters.Add("bigAlertType", "3");
                     break;
                 case "ApplyComboBox":
                     ApplyTimeIndex = comboBox.SelectedIndex;
-                    headers.Add("bigAlertType", "4");
+                    parameters.Add("bigAlertType", "4");
                     break;
             }
 
-            string _noticeInterval;
+            string noticeInterval;
             // Inverse of the load mapping: index 2 is sent as "10"; an index outside 0-3, such as
             // -1 with no selection, is sent as "1".
             switch (comboBox.SelectedIndex)
             {
-                case 0: _noticeInterval = "1"; break;
-                case 1: _noticeInterval = "5"; break;
-                case 2: _noticeInterval = "10"; break;
-                case 3: _noticeInterval = "30"; break;
-                default: _noticeInterval = "1"; break;
+                case 0: noticeInterval = "1"; break;
+                case 1: noticeInterval = "5"; break;
+                case 2: noticeInterval = "10"; break;
+                case 3: noticeInterval = "30"; break;
+                default: noticeInterval = "1"; break;
             }
-            headers.Add("noticeIntervalBigAlertType", _noticeInterval);
+            parameters.Add("noticeIntervalBigAlertType", noticeInterval);
             // MsgPushId comes from the constructor and identifies which push configuration record
             // is updated.
-            headers.Add("id", MsgPushId);
+            parameters.Add("id", MsgPushId);
             if (LoadingVisiable != Visibility.Visible)
                 LoadingVisiable = Visibility.Visible;
 
-            HttpMgr.SendPost(S_SetMsgPushConfig._ID, S_SetMsgPushConfig._URL, headers);
+            HttpMgr.SendPost(S_SetMsgPushConfig._ID, S_SetMsgPushConfig._URL, parameters);
         }
         #endregion
     }
