@@ -326,19 +326,19 @@ namespace CyveNo.Views.SettingPage.VM
             // matches, alertType is sent empty.
             foreach (var item in checkBoxs.Keys)
             {
-                CheckBox checkbox = new CheckBox();
-                checkBoxs.TryGetValue(item, out checkbox);
-                if (checkbox == checkBox)
+                CheckBox storedCheckBox = new CheckBox();
+                checkBoxs.TryGetValue(item, out storedCheckBox);
+                if (storedCheckBox == checkBox)
                 {
                     alerttype = item;
                 }
             }
 
-            Dictionary<string, string> headers = new Dictionary<string, string>();
-            headers.Add("alertType", alerttype);
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            parameters.Add("alertType", alerttype);
             // IsChecked is sent as "1" for checked and "0" otherwise.
-            headers.Add("status", Convert.ToBoolean(checkBox.IsChecked) ? "1" : "0");
-            HttpMgr.SendPost(S_UpdateAlertReceiveSwitch._ID, S_UpdateAlertReceiveSwitch._URL, headers);
+            parameters.Add("status", Convert.ToBoolean(checkBox.IsChecked) ? "1" : "0");
+            HttpMgr.SendPost(S_UpdateAlertReceiveSwitch._ID, S_UpdateAlertReceiveSwitch._URL, parameters);
         }
         #endregion
 
