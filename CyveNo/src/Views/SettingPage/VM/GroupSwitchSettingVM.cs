@@ -492,8 +492,8 @@ namespace CyveNo.Views.SettingPage.VM
         /// <param name="obj"></param>
         public void SwitchConfigExcute(object obj, bool ischeck)
         {
-            DataGrid DataGrid = obj as DataGrid;
-            MsgPushSwitchSettingModel curItem = DataGrid.CurrentItem as MsgPushSwitchSettingModel;
+            DataGrid dataGrid = obj as DataGrid;
+            MsgPushSwitchSettingModel curItem = dataGrid.CurrentItem as MsgPushSwitchSettingModel;
 
             if (curItem == null)
             {
@@ -1131,7 +1131,7 @@ namespace CyveNo.Views.SettingPage.VM
                 return;
             }
 
-            CameraItemVM TreeViemItem = null;
+            CameraItemVM treeItem = null;
             OrganizationDeviceItem parentPItem = pArg as OrganizationDeviceItem;
 
             // Search result nodes are not relabeled here.
@@ -1144,15 +1144,15 @@ namespace CyveNo.Views.SettingPage.VM
             if (SelectTabIndex == 0)
 
             {
-                TreeViemItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, parentPItem);
+                treeItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, parentPItem);
             }
             else
             {
-                TreeViemItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, parentPItem);
+                treeItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, parentPItem);
             }
 
 
-            if (TreeViemItem == null)
+            if (treeItem == null)
             {
                 return;
             }
@@ -1160,7 +1160,7 @@ namespace CyveNo.Views.SettingPage.VM
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("设置加载中", () =>
             {
                 // Only the first load-more placeholder is relabeled as loading.
-                CameraItemVM vm = TreeViemItem.Children?.Where(t => t.IsShowLoadMore)?.FirstOrDefault();
+                CameraItemVM vm = treeItem.Children?.Where(t => t.IsShowLoadMore)?.FirstOrDefault();
                 if (vm != null)
                 {
                     vm.DisplayName = "加载中";
@@ -1189,18 +1189,18 @@ namespace CyveNo.Views.SettingPage.VM
         /// <param name="treeType">树节点类型</param>
         private void GetPageDataList(string Id, string treeType, bool isLoadMore = false)
         {
-            OrganizationDeviceItem userInfo = null;
+            OrganizationDeviceItem organizationItem = null;
 
             // Tree types "2" and "6" read the cascade cache and stamp the cascade start time. Every
             // other type reads the my-device cache.
             if (treeType == "2" || treeType == "6")
             {
-                userInfo =  CusDeviceMgr.GetOrganizationDeviceItem(Id, -1, CusDeviceMgr.GetAllOrganizationCusDevice());
+                organizationItem =  CusDeviceMgr.GetOrganizationDeviceItem(Id, -1, CusDeviceMgr.GetAllOrganizationCusDevice());
                 CusDeviceMgr.dtCascadeListBegin = DateTime.Now;
             }
             else
             {
-                userInfo = CusDeviceMgr.GetOrganizationDeviceItem(Id, -1, CusDeviceMgr.GetAllOrganizationDevice());
+                organizationItem = CusDeviceMgr.GetOrganizationDeviceItem(Id, -1, CusDeviceMgr.GetAllOrganizationDevice());
                 CusDeviceMgr.dtDeviceListBegin = DateTime.Now;
             }
 
@@ -1209,13 +1209,13 @@ namespace CyveNo.Views.SettingPage.VM
             // Example: with LastPageIndex 3, page 2 comes from the cache and page 3 goes to the
             // server. The single | evaluates both sides, and for bools it gives the same result as
             // ||.
-            if (userInfo.LastPageIndex <= m_PageIndex | isLoadMore)
+            if (organizationItem.LastPageIndex <= m_PageIndex | isLoadMore)
             {//当前页大于最后页
-                TreeViemItemLoadMore(userInfo);
+                TreeViemItemLoadMore(organizationItem);
             }
             else
             {
-                TreeViemItemCache(userInfo);
+                TreeViemItemCache(organizationItem);
             }
         }
 
