@@ -582,7 +582,7 @@ namespace CyveNo.Views.SettingPage
                         {
                             if (_devicePro.deviceInfo.groupInfo.Count > 0)
                             {
-                                List<IModelDataHandle.ResponseModel.NetDataGroupInfo> list1 = new List<IModelDataHandle.ResponseModel.NetDataGroupInfo>();
+                                List<IModelDataHandle.ResponseModel.NetDataGroupInfo> pathGroups = new List<IModelDataHandle.ResponseModel.NetDataGroupInfo>();
                                 IModelDataHandle.ResponseModel.NetDataGroupInfo lastNote = new IModelDataHandle.ResponseModel.NetDataGroupInfo();
 
                                 // Starts from the first group of type "2" and places it at the end
@@ -593,7 +593,7 @@ namespace CyveNo.Views.SettingPage
                                     if (group.type == "2")
                                     {
                                         lastNote = group;
-                                        list1.Insert(0, group);
+                                        pathGroups.Insert(0, group);
                                         break;
                                     }
                                 }
@@ -605,11 +605,11 @@ namespace CyveNo.Views.SettingPage
                                     IModelDataHandle.ResponseModel.NetDataGroupInfo group = _devicePro.deviceInfo.groupInfo.Where(t => { return t.id == lastNote.pid; }).FirstOrDefault();
                                     if (group != null)
                                     {
-                                        list1.Insert(0, group);
+                                        pathGroups.Insert(0, group);
                                         lastNote = group;
                                     }
                                 }
-                                string winGroupPath = string.Join(" > ", list1.Select(t => t.name));
+                                string winGroupPath = string.Join(" > ", pathGroups.Select(t => t.name));
 
                             }
                         }
