@@ -233,10 +233,10 @@ namespace CyveNo.Views.ShareTreeView.Vms
                 // the logged-in user's phone. Any other status does nothing.
                 if (dataModel.ActivateStatus == ActivateStatus.待激活)
                 {
-                    VerifyActivateShareWindow Activate = new VerifyActivateShareWindow(dataModel);
-                    Activate.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                    Activate.Owner = parentWindow;
-                    Activate.ShowDialog();
+                    VerifyActivateShareWindow activateWindow = new VerifyActivateShareWindow(dataModel);
+                    activateWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                    activateWindow.Owner = parentWindow;
+                    activateWindow.ShowDialog();
                 }
                 else if (dataModel.ActivateStatus == ActivateStatus.已激活)//分享已激活，执行删除操作
                 {
