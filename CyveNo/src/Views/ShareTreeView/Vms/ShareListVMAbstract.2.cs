@@ -462,18 +462,18 @@ namespace CyveNo.Views.ShareTreeView.Vms
                     cameraItem.IsExpand = true;
                 }
                 // Only the id is set, so the parent lookup below is done by id alone.
-                Device.OrganizationDeviceItem OrganizationDeviceItem = new Device.OrganizationDeviceItem();
+                Device.OrganizationDeviceItem parentNode = new Device.OrganizationDeviceItem();
                 if (cameraItem.parentId != null)
                 {
-                    OrganizationDeviceItem.id = cameraItem.parentId;
+                    parentNode.id = cameraItem.parentId;
                     CameraItemVM cameraItemVM = null;
                     if (shareType == Device.ShareDeviceMgr.ShareType.myShare.ToString())
                     {
-                        cameraItemVM = Function.DeviceTreeFunction.GetCurrentCameraItem(MyShareCameraItemCollection, OrganizationDeviceItem);
+                        cameraItemVM = Function.DeviceTreeFunction.GetCurrentCameraItem(MyShareCameraItemCollection, parentNode);
                     }
                     else
                     {
-                        cameraItemVM = Function.DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, OrganizationDeviceItem);
+                        cameraItemVM = Function.DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, parentNode);
                     }
                     if (cameraItemVM != null)
 					{
