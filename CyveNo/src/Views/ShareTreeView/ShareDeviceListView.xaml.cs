@@ -47,7 +47,7 @@ namespace CyveNo.Views.ShareTreeView
             // Null when nothing is selected or the item is not a CameraItemVM, and is still passed
             // on.
             var item = (sender as TreeView).SelectedValue as CameraItemVM;
-            if (item?.TreeNodeType == 3)
+            if (item?.TreeNodeType == (int)eTreeNodeType.TYPE_CAMERA)
             {
                 shareDatePickerCtrl.VM = item;
             }

@@ -107,12 +107,12 @@ namespace CyveNo.Views.ShareTreeView.Vms
 
             // Every node type other than 3 is a container: double-click only toggles its
             // expansion.
-            if (SelectedValue.TreeNodeType != 3)
+            if (SelectedValue.TreeNodeType != (int)eTreeNodeType.TYPE_CAMERA)
             {
                 SelectedValue.TreeViemItemExpanded();
                 return;
             }
-            else if (SelectedValue.TreeNodeType == 3)
+            else if (SelectedValue.TreeNodeType == (int)eTreeNodeType.TYPE_CAMERA)
             {
                 // Only activateStatus "1" passes; "2" and "4" get specific messages and any other
                 // value, null included, gets the generic one.
@@ -356,7 +356,7 @@ namespace CyveNo.Views.ShareTreeView.Vms
                     result = item;
                     break;
                 }
-                else if (item.TreeNodeType != 3 && item.Children.Count() > 0)
+                else if (item.TreeNodeType != (int)eTreeNodeType.TYPE_CAMERA && item.Children.Count() > 0)
                 {
                     result = SearchDeviceTree(item.Children, id);
                     // A recursive miss returns the empty sentinel, whose null id lets the loop go
@@ -382,7 +382,7 @@ namespace CyveNo.Views.ShareTreeView.Vms
                     result = item;
                     break;
                 }
-                else if (item.TreeNodeType != 3 && item.Children.Count() > 0)
+                else if (item.TreeNodeType != (int)eTreeNodeType.TYPE_CAMERA && item.Children.Count() > 0)
                 {
                     result = SearchDeviceTree(item.Children, isPlaying);
                     if (result.id != null)
