@@ -82,17 +82,17 @@ namespace CyveNo.Views.SearchTreeView.Vms
                     // A row counts as already listed when both its content and its type match an
                     // entry. Matching rows are counted but not added again, so repeated calls
                     // never duplicate an entry.
-                    bool exitFlag = false;
+                    bool alreadyListed = false;
                     for (int i = 0; i < SearchModel.Count(); i++)
                     {
                         if (SearchModel[i].searchContent == dataRow[1].ToString() && SearchModel[i].searchType == dataRow[2].ToString())
                         {
-                            exitFlag = true;
+                            alreadyListed = true;
                             break;
                         }
                     }
 
-                    if (exitFlag)
+                    if (alreadyListed)
                     {
                         dataCount += 1;
                         continue;
