@@ -68,7 +68,7 @@ namespace CyveNo.Views.PassengerStatistics.VM
         }
 
         public string SearchDate;
-        private ChartCtrl dailyCtrl;
+        private ChartCtrl chartWindow;
         private ImageSource _iconSource = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/Tree/iCON_Divers_offline_normal-nocloud.png", UriKind.RelativeOrAbsolute));
         public ImageSource IconSource
         {
@@ -83,18 +83,18 @@ namespace CyveNo.Views.PassengerStatistics.VM
         }
         /// <summary>
         /// windows must be a ChartCtrl for DetermineCommand to close it; any other object leaves
-        /// dailyCtrl null.
+        /// chartWindow null.
         /// </summary>
-        public ChartVM(object windows, PassengerStatisticsSearchModel patrolModel)
+        public ChartVM(object windows, PassengerStatisticsSearchModel searchModel)
         {
             DetermineCommand = new CommandBase(DetermineCommand_Excute, null);
             Window_LoadedCommand = new CommandBase(LoadCommand_Excute, null);
             Window_ClosingCommand = new CommandBase(ClosingCommand_Excute, null);
-            dailyCtrl = windows as ChartCtrl;
-            DeviceCode = patrolModel.UID;
-            DeviceName = patrolModel.DeviceName;
+            chartWindow = windows as ChartCtrl;
+            DeviceCode = searchModel.UID;
+            DeviceName = searchModel.DeviceName;
 
-            SearchDate = patrolModel.SearchDate;
+            SearchDate = searchModel.SearchDate;
             BarValues = new ObservableCollection<KeyValuePair<string, int>>();
         }
 
@@ -165,7 +165,7 @@ namespace CyveNo.Views.PassengerStatistics.VM
         }
         private void DetermineCommand_Excute(object obj)
         {
-            dailyCtrl.Close();
+            chartWindow.Close();
         }
         /// <summary>
         /// Handles the seven-day total; only SevenTotalNum is taken from it.
@@ -237,10 +237,10 @@ namespace CyveNo.Views.PassengerStatistics.VM
                         // 使用ParseExact精确匹配时间格式
                         DateTime startTime = DateTime.ParseExact(item.time, "yyyyMMddHH",
                             CultureInfo.CurrentCulture);
-                        DateTime startTime2 = startTime.AddHours(1);
+                        DateTime endTime = startTime.AddHours(1);
                         // Label spans one hour from the reported hour; item.time "2024030514"
                         // becomes "14:00-15:00", and hour 23 wraps to "23:00-00:00".
-                        string formattedTimeOnly = startTime.ToString("HH:mm")+"-"+startTime2.ToString("HH:mm");
+                        string formattedTimeOnly = startTime.ToString("HH:mm")+"-"+endTime.ToString("HH:mm");
                         // BarValues is never cleared here, so a second response for the same
                         // window appends a second set of bars.
                         BarValues.Add(new KeyValuePair<string, int>(formattedTimeOnly, item.newPersonNum));
