@@ -83,8 +83,7 @@ namespace CyveNo.Views.PassengerStatistics.VM
         {
             // The payload must be a boxed int. The sender in PassengerStatisticsSearchVM passes a
             // tab enum value cast to int.
-            int tab = (int)pArg;
-            SelectedTab = tab;
+            SelectedTab = (int)pArg;
         }
     }
 }

@@ -110,8 +110,7 @@ namespace CyveNo.Views.Patrol.VM
         private void NotifySwitchTabCallBack(object pArg)
         {
             // The payload must be a boxed int. Any other type throws an InvalidCastException.
-            var tab = (int)pArg;
-            SelectedTab = tab;
+            SelectedTab = (int)pArg;
         }
     }
 }

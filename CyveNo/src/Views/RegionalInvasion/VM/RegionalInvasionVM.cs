@@ -87,8 +87,7 @@ namespace CyveNo.Views.RegionalInvasion.VM
         private void NotifySwitchTabCallBack(object pArg)
         {
             // The event argument must be a boxed int or the cast throws.
-            var tempTab = (int)pArg;
-            SelectedTab = tempTab;
+            SelectedTab = (int)pArg;
         }
     }
 }
