@@ -642,11 +642,11 @@ namespace CyveNo.Views.Patrol.VM
             if (pArg is CyveNo.Device.DeviceItem)
                 return;
 
-            object[] pArgss = pArg as object[];
-            S_GetInspectionMsg dataModel = pArgss[0] as S_GetInspectionMsg;
+            object[] args = pArg as object[];
+            S_GetInspectionMsg dataModel = args[0] as S_GetInspectionMsg;
             if (dataModel == null)
                 return;
-            string deviceCode = pArgss[1] as string;
+            string deviceCode = args[1] as string;
 
             if (dataModel == null)
                 return;
@@ -657,7 +657,7 @@ namespace CyveNo.Views.Patrol.VM
                 // the next paging action starts from there.
                 m_LastPageIndex = PageIndex;
 
-                CyveNo.ViewModels.NetDataCommon.ShowNetMsg(pArgss[0]);
+                CyveNo.ViewModels.NetDataCommon.ShowNetMsg(args[0]);
                 return;
             }
 
@@ -833,8 +833,8 @@ namespace CyveNo.Views.Patrol.VM
                 DailyModel dailyModel = dg.SelectedItem as DailyModel;
                 try
                 {
-                    AbnormalPictureWindow r = new AbnormalPictureWindow(dailyModel, DeviceCode, DeviceName);
-                    r.ShowDialog();
+                    AbnormalPictureWindow pictureWindow = new AbnormalPictureWindow(dailyModel, DeviceCode, DeviceName);
+                    pictureWindow.ShowDialog();
                 }
                 catch
                 {
