@@ -530,7 +530,7 @@ namespace CyveNo.Views.Patrol.VM
             // page actually returned.
             PageSize = getPage.data.pageSize;
             PageIndex = getPage.data.pageNo;
-             TotalCount = (int)getPage.data.totalCount;
+             TotalCount = getPage.data.totalCount;
         }
 
         #endregion
