@@ -605,8 +605,8 @@ namespace CyveNo.Views.Patrol.VM
                                         //埋点记录
                                         TalleViaLogHelper.AddTalleViaLog(null, "151000", "", "pc_AIcenter_pictureAbnormalCheck_checkReport");
                                         //打开画面异常巡检报表
-                                        DailyCtrl getdailyCtrl = new DailyCtrl(msgItemVM);
-                                        getdailyCtrl.ShowDialog();
+                                        DailyCtrl dailyWindow = new DailyCtrl(msgItemVM);
+                                        dailyWindow.ShowDialog();
                                     }
                                 else
                                 {
