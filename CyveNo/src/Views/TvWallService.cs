@@ -27,7 +27,7 @@ namespace CyveNo.Views
         private List<TvWallTreeItem> _tvWallTreeItems = new List<TvWallTreeItem>();
         private Task InitTask { get; set; }
         private readonly SemaphoreSlim _semaphoreSlim = new SemaphoreSlim(1);
-        private static object obj = new object();
+        private static object dbLock = new object();
 
         public int TvCount{ get { return _tvWallTreeItems.Count; }}
 
@@ -86,14 +86,14 @@ namespace CyveNo.Views
 
                     string tvId = tvWallTreeItem.TvId;
                     // 如果数据库已经存在该电视墙，静默退出
-                    var oldSql = @"SELECT COUNT(*)  from t_tv where tvName='默认电视墙' and phone = '" +
+                    var countSql = @"SELECT COUNT(*)  from t_tv where tvName='默认电视墙' and phone = '" +
                     XXTeaHelper.Encrypt(LoginUserModel.phone, NetConfig.appsecret) + "'; ";
-                    DataTable dt_find = App.db.GetDataTable(oldSql);
+                    DataTable countTable = App.db.GetDataTable(countSql);
 
                     int existingWallCount = 0;
 
                     // COUNT(*) yields a single row, so the loop simply reads that one value.
-                    foreach (DataRow dr in dt_find.AsEnumerable())
+                    foreach (DataRow dr in countTable.AsEnumerable())
                     {
                         existingWallCount = Convert.ToInt32(dr[0]);
                     }
@@ -334,7 +334,7 @@ namespace CyveNo.Views
 
             // Every database write in this class takes this same lock, so wall rows and their
             // window rows are not interleaved between callers.
-            lock (obj)
+            lock (dbLock)
             {
                 try
                 {
@@ -404,7 +404,7 @@ namespace CyveNo.Views
 
         private bool RemoveFromDb(TvWallTreeItem tvWallTreeItem)
         {
-            lock (obj)
+            lock (dbLock)
             {
                 try
                 {
@@ -481,7 +481,7 @@ namespace CyveNo.Views
                 }
             });
 
-            lock (obj)
+            lock (dbLock)
             {
                 for (int i = 0; i < _tvWallTreeItems.Count; i++)
                 {
@@ -508,7 +508,7 @@ namespace CyveNo.Views
 
         private bool UpdateDb(TvWallTreeItem tvWallTreeItem)
         {
-            lock (obj)
+            lock (dbLock)
             {
                 try
                 {
