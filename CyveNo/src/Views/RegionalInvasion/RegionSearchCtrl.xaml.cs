@@ -95,8 +95,8 @@ namespace CyveNo.Views.RegionalInvasion
             this.Dispatcher.Invoke(new Action(() =>
             {
                 // A payload of another type becomes null and leaves the grid empty.
-                System.Collections.ObjectModel.ObservableCollection<RegionalInvasionItem> tempCmorScanDevice = obj as System.Collections.ObjectModel.ObservableCollection<RegionalInvasionItem>;
-                dgMessages.ItemsSource = tempCmorScanDevice;
+                System.Collections.ObjectModel.ObservableCollection<RegionalInvasionItem> messageList = obj as System.Collections.ObjectModel.ObservableCollection<RegionalInvasionItem>;
+                dgMessages.ItemsSource = messageList;
             }));
 
         }
