@@ -237,8 +237,7 @@ namespace CyveNo.Views
             {
                 // Popups open in this same browser: targetUrl is loaded here, and returning true
                 // cancels the new window.
-                ChromiumWebBrowser browser1 = (ChromiumWebBrowser)chromiumWebBrowser;
-                browser1.Load(targetUrl);
+                ((ChromiumWebBrowser)chromiumWebBrowser).Load(targetUrl);
                 newBrowser = null;
                 return true;
             }
