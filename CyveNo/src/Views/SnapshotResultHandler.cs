@@ -64,14 +64,14 @@ namespace CyveNo.Views
                         // are accepted. With commas present, only the text between the first and
                         // second comma is decoded.
                         string[] base64Strs = imgContent.Split(',');
-                        Byte[] myByteArray = Convert.FromBase64String(base64Strs.Length > 1 ? base64Strs[1] : base64Strs[0]);
-                        using (var ms = new MemoryStream(myByteArray, 0, myByteArray.Length))
+                        Byte[] imageBytes = Convert.FromBase64String(base64Strs.Length > 1 ? base64Strs[1] : base64Strs[0]);
+                        using (var ms = new MemoryStream(imageBytes, 0, imageBytes.Length))
                         {
-                            ms.Write(myByteArray, 0, myByteArray.Length);
-                            System.Drawing.Image images = System.Drawing.Image.FromStream(ms);
+                            ms.Write(imageBytes, 0, imageBytes.Length);
+                            System.Drawing.Image image = System.Drawing.Image.FromStream(ms);
                             // The file name depends only on the device code, so each new snapshot
                             // of a device replaces the earlier one.
-                            images.Save(Path.Combine(path, fileName));
+                            image.Save(Path.Combine(path, fileName));
                         }
 
                         Dictionary<string, string> dic = new Dictionary<string, string>();
