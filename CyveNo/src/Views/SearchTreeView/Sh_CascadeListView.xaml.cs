@@ -148,7 +148,7 @@ namespace CyveNo.Views.SearchTreeView
         {
             try
             {
-                var dgTree = TreeViewReginWithGroup;
+                var treeView = TreeViewReginWithGroup;
                 var item = this.VM.SelectItem;
                 // With nothing selected the type stays 0, and only the default "refresh tree"
                 // entry is offered.
@@ -160,7 +160,7 @@ namespace CyveNo.Views.SearchTreeView
                     // Nodes for which CheckIsDisable returns false get no menu.
                     if (!TreeDataManager.Instance().CheckIsDisable(item))
                     {
-                        dgTree.ContextMenu = null;
+                        treeView.ContextMenu = null;
                         return;
                     }
                 }
@@ -191,7 +191,7 @@ namespace CyveNo.Views.SearchTreeView
                     case 3:
                         if (LivePatrol.IsPlayPatroling)
                         {
-                            dgTree.ContextMenu = null;
+                            treeView.ContextMenu = null;
                             MessageBox.Show("轮巡模式下，不支持右键菜单.");
                             // Under patrol no menu is shown.
                             return;
@@ -315,8 +315,8 @@ namespace CyveNo.Views.SearchTreeView
                 }
                 // The menu is assigned during the right-button release, before WPF opens it for
                 // that same release, so the newly built menu is the one shown.
-                dgTree.ContextMenu = menu;
-                dgTree.ContextMenu.Style = Application.Current.Resources["CommonCMenuStyle"] as Style;
+                treeView.ContextMenu = menu;
+                treeView.ContextMenu.Style = Application.Current.Resources["CommonCMenuStyle"] as Style;
             }
             catch (Exception ex)
             {
@@ -336,7 +336,7 @@ namespace CyveNo.Views.SearchTreeView
             // CheckIsDisable gate, no video-gather submenu and no device restart entry.
             try
             {
-                var dgTree = TreeViewReginWithGroup2;
+                var treeView = TreeViewReginWithGroup2;
                 var item = this.VM.SelectItem;
                 int sourceType = 0;
                 if (item != null)
@@ -367,7 +367,7 @@ namespace CyveNo.Views.SearchTreeView
 
                         if (LivePatrol.IsPlayPatroling)
                         {
-                            dgTree.ContextMenu = null;
+                            treeView.ContextMenu = null;
                             MessageBox.Show("轮巡模式下，不支持右键菜单.");
                             return;
                         }
@@ -447,8 +447,8 @@ namespace CyveNo.Views.SearchTreeView
                         menu.Items.Add(UIHelper.CreateMenuItem("刷新目录树", new RoutedEventHandler(this.VM.RefreshTreeView)));
                         break;
                 }
-                dgTree.ContextMenu = menu;
-                dgTree.ContextMenu.Style = Application.Current.Resources["CommonCMenuStyle"] as Style;
+                treeView.ContextMenu = menu;
+                treeView.ContextMenu.Style = Application.Current.Resources["CommonCMenuStyle"] as Style;
             }
             catch (Exception ex)
             {
@@ -466,9 +466,9 @@ namespace CyveNo.Views.SearchTreeView
         {
             try
             {
-                var list = GroupDataMgr.GetAllMyGroupDataList();
+                var myGroups = GroupDataMgr.GetAllMyGroupDataList();
                 // A null list counts as empty. The dialog opens only when the user has no groups.
-                if (list != null && list.Count > 0)
+                if (myGroups != null && myGroups.Count > 0)
                 {
                     return;
                 }
@@ -476,13 +476,13 @@ namespace CyveNo.Views.SearchTreeView
                 // dialog closes.
                 Application.Current.Dispatcher.Invoke(delegate
                 {
-                    var item = new AddGroupCtrl()
+                    var addGroupWindow = new AddGroupCtrl()
                     {
                         Width = 580,
                         Height = 260,
                         WindowStartupLocation = WindowStartupLocation.CenterScreen
                     };
-                    item.ShowDialog();
+                    addGroupWindow.ShowDialog();
                 });
             }
             catch (Exception ex)
