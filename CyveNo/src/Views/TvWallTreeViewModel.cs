@@ -61,8 +61,8 @@ public class TvWallTreeViewModel : ViewModelBase
                         // confirmation free each window that still holds an ability, then remove.
                         if (MultiTvWallManager<IBlockGridItemSelector>.Instance.GetAllLivingBlockGrids().Count > 0)
                         {
-                            var r = MessageBox_Ext.Show("当前电视墙正在播放中，删除电视墙将中止当前的电视墙设备播放", "更换电视墙", MessageBox_ExtButton.OKCancel);
-                            if (r == false)
+                            var confirmed = MessageBox_Ext.Show("当前电视墙正在播放中，删除电视墙将中止当前的电视墙设备播放", "更换电视墙", MessageBox_ExtButton.OKCancel);
+                            if (confirmed == false)
                             {
                                 return;
                             }
@@ -82,8 +82,8 @@ public class TvWallTreeViewModel : ViewModelBase
                     {
                         // Reached for walls other than the selected one, or for the selected one
                         // when nothing is live.
-                        var r = MessageBox_Ext.ShowDelete("删除后数据将不再恢复，确认删除？", "删除电视墙", MessageBox_ExtButton.OKCancel);
-                        if (r == false)
+                        var confirmed = MessageBox_Ext.ShowDelete("删除后数据将不再恢复，确认删除？", "删除电视墙", MessageBox_ExtButton.OKCancel);
+                        if (confirmed == false)
                         {
                             return;
                         }
@@ -126,8 +126,8 @@ public class TvWallTreeViewModel : ViewModelBase
                         if (MultiTvWallManager<IBlockGridItemSelector>.Instance.GetAllLivingBlockGrids().Count > 0)
                         {
 
-                            var r = MessageBox_Ext.Show("当前电视墙正在播放中,编辑电视墙将中止当前的电视墙设备播放", "编辑电视墙", MessageBox_ExtButton.OKCancel);
-                            if (r == false)
+                            var confirmed = MessageBox_Ext.Show("当前电视墙正在播放中,编辑电视墙将中止当前的电视墙设备播放", "编辑电视墙", MessageBox_ExtButton.OKCancel);
+                            if (confirmed == false)
                             {
                                 return;
                             }
