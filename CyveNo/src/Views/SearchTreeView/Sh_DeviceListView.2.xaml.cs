@@ -269,10 +269,10 @@ namespace CyveNo.Views.SearchTreeView
         {
             foreach (TreeViewItem item in VisualTreeExtensions.GetVisualChildCollection<TreeViewItem>(this))
             {
-                var v = GetViewItem(item, itemVM);
-                if (v != null)
+                var viewItem = GetViewItem(item, itemVM);
+                if (viewItem != null)
                 {
-                    v?.BringIntoView();
+                    viewItem?.BringIntoView();
                     return;
                 }
             }
@@ -292,10 +292,10 @@ namespace CyveNo.Views.SearchTreeView
                 }
                 if (item != null)
                 {
-                    var v = GetViewItem(item, targetItem);
-                    if (v != null)
+                    var foundItem = GetViewItem(item, targetItem);
+                    if (foundItem != null)
                     {
-                        return v;
+                        return foundItem;
                     }
                 }
             }
