@@ -824,9 +824,9 @@ namespace CyveNo.Views.WorkBenchs
                 //以图搜视频
                 case "SearchImagesCtrl":
                     var visionRetrievalCtrl = new WorkBenchNormalWeb(NetDataBase._BaseURLs + "/vcpbs/web-ai/image-search/index.html#/");
-                    var imageswindow = new WorkBenchAppWindow("以图搜视频", 1230);
-                    imageswindow.contentControl.Children.Add(visionRetrievalCtrl);
-                    imageswindow.ShowDialog();
+                    var imageSearchWindow = new WorkBenchAppWindow("以图搜视频", 1230);
+                    imageSearchWindow.contentControl.Children.Add(visionRetrievalCtrl);
+                    imageSearchWindow.ShowDialog();
                     break;
                 //虚拟体验
                 case "VirtualExperienceCtrl":
