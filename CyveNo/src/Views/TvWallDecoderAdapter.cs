@@ -164,7 +164,6 @@ namespace CyveNo.Views
                             try
                             {
                                 Console.WriteLine($"err:{tid} " + err);
-                                int temp = new Random().Next(2500, 5000);
                                 List<DecoderItem> list = DecoderService.Instance.GetDecoderItemsSync();
                                 DrareTra.Helpers.LogHelper.WriteLog(decoder.DecoderName + " 出错 详细信息"+ JsonConvert.SerializeObject(list) + " " + err);
                                 // A decoder that is no longer in the service list counts as
