@@ -343,7 +343,7 @@ namespace CyveNo.Views
                     }
 
                     // This sleeping task serves only as the 30-second deadline for the loop below.
-                    var task = Task.Run(() =>
+                    var timeoutTask = Task.Run(() =>
                     {
                         Thread.Sleep(30000);
                     });
@@ -352,7 +352,7 @@ namespace CyveNo.Views
                     {
                         Thread.Sleep(100);
 
-                        if (task.IsCompleted)
+                        if (timeoutTask.IsCompleted)
                         {
                             StopTvOnWall(tvWallTreeItem);
                             return false;
