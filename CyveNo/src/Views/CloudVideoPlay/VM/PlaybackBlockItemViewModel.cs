@@ -334,7 +334,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
           dictionary.Add("appEnterUrl", WorkBenchAppInfoCtrl.YtstApplicationDetailModel.appEnterUrl);
           HttpMgr.SendPost(NetData.CloudEyes.S_GetAppUrl._ID, NetData.CloudEyes.S_GetAppUrl._URL, dictionary, new object[1]
           {
-            (object) empty
+            empty
           });
         }
       }
@@ -363,14 +363,14 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         {
           WorkBenchAppWindow target = new WorkBenchAppWindow(WorkBenchAppInfoCtrl.YtstApplicationDetailModel.appName, 1230);
           AppCenterWeb appCenterWeb = new AppCenterWeb(base64Str);
-          appCenterWeb.Tag = (object) WorkBenchAppInfoCtrl.YtstApplicationDetailModel.appName;
-          EventMgr.TriggerEvent(EventId.NotifyMoreAppPageChooseApp, (object) true);
+          appCenterWeb.Tag = WorkBenchAppInfoCtrl.YtstApplicationDetailModel.appName;
+          EventMgr.TriggerEvent(EventId.NotifyMoreAppPageChooseApp, true);
           if (s_GetAppUrl.data.LastOrDefault<char>() != '&')
             s_GetAppUrl.data += "&";
           s_GetAppUrl.data = s_GetAppUrl.data + "origin=catchPic&deviceCode=" + this.CameraItem?.id + "&deviceName=" + this.CameraItem?.DisplayName;
-          EventMgr.TriggerEvent(EventId.NotifyAppCenterLoadUrl, (object) s_GetAppUrl.data);
+          EventMgr.TriggerEvent(EventId.NotifyAppCenterLoadUrl, s_GetAppUrl.data);
           target.contentControl.Children.Add((UIElement) appCenterWeb);
-          target.Tag = (object) WorkBenchAppInfoCtrl.YtstApplicationDetailModel.appName;
+          target.Tag = WorkBenchAppInfoCtrl.YtstApplicationDetailModel.appName;
           AppWindowApiHelper.SetWindowToForegroundWithAttachThreadInput(target);
         }
         else
@@ -378,7 +378,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
           if (s_GetAppUrl.data.LastOrDefault<char>() != '&')
             s_GetAppUrl.data += "&";
           s_GetAppUrl.data = s_GetAppUrl.data + "origin=catchPic&deviceCode=" + this.CameraItem?.id + "&deviceName=" + this.CameraItem?.DisplayName;
-          EventMgr.TriggerEvent(EventId.NotifyAppCenterLoadUrl, (object) s_GetAppUrl.data);
+          EventMgr.TriggerEvent(EventId.NotifyAppCenterLoadUrl, s_GetAppUrl.data);
           AppWindowApiHelper.SetWindowToForegroundWithAttachThreadInput(window);
         }
       }));
@@ -429,10 +429,10 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     EventMgr.AddListener(NetData.CloudEyes.S_GetAlertMessageConfig._ID, new EventCallBack(this.HandleGetAlertTypeList));
     HttpMgr.SendPost(NetData.CloudEyes.S_GetAlertMessageConfig._ID, NetData.CloudEyes.S_GetAlertMessageConfig._URL, dictionary, new object[4]
     {
-      (object) this,
-      (object) videos,
-      (object) starttime,
-      (object) endtime
+      this,
+      videos,
+      starttime,
+      endtime
     });
   }
 
@@ -475,8 +475,8 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       }
       HttpMgr.SendPost(id, url, dictionary, new object[2]
       {
-        (object) this,
-        (object) videos
+        this,
+        videos
       });
     }
     catch (Exception ex)
@@ -494,7 +494,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       string id = "";
       string url = "";
       object[] objArray = obj as object[];
-      if (objArray == null || objArray.Length != 3 || objArray[1] != (object) this)
+      if (objArray == null || objArray.Length != 3 || objArray[1] != this)
         return;
       NetDataBase netDataBase = objArray[0] as NetDataBase;
       if (netDataBase.code != 0)
@@ -615,7 +615,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     try
     {
       object[] objArray = obj as object[];
-      if (objArray == null || objArray.Length != 5 || objArray[1] != (object) this)
+      if (objArray == null || objArray.Length != 5 || objArray[1] != this)
         return;
       EventMgr.RemoveListener(NetData.CloudEyes.S_GetAlertMessageConfig._ID, new EventCallBack(this.HandleGetAlertTypeList));
       NetData.CloudEyes.S_GetAlertMessageConfig alertMessageConfig = objArray[0] as NetData.CloudEyes.S_GetAlertMessageConfig;
@@ -704,11 +704,11 @@ public class PlaybackBlockItemViewModel : ViewModelBase
 
   private void CallBackDownLoadProgress(object sender, DownloadProgressChangedEventArgs pEvent)
   {
-    LogHelper.WriteLog("回调文件下载中时间：" + DateTime.Now.TimeOfDay.ToString() + " 下载中百分比：" + (object) (int) pEvent.ProgressPercentage + "%", LogType.DEBUG);
+    LogHelper.WriteLog("回调文件下载中时间：" + DateTime.Now.TimeOfDay.ToString() + " 下载中百分比：" + (int) pEvent.ProgressPercentage + "%", LogType.DEBUG);
     FileDownLoadMgrVMModel pArg = sender as FileDownLoadMgrVMModel;
     pArg.DownLoadProgress = ((int) pEvent.ProgressPercentage).ToString();
     pArg.DownLoadPercent = ((int) pEvent.ProgressPercentage).ToString() + "%";
-    EventMgr.TriggerEvent(EventId.NotifyDownLoadStatesChanged, (object) pArg);
+    EventMgr.TriggerEvent(EventId.NotifyDownLoadStatesChanged, pArg);
   }
 
   private void CallBackDownLoadCompleted(object sender, AsyncCompletedEventArgs pEvent)
@@ -724,10 +724,10 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         if (!Convert.ToBoolean(pEvent.Error?.Message.Contains("正由另一进程使用，因此该进程无法访问此文件")) && !string.IsNullOrWhiteSpace(pEvent.Error?.InnerException?.Message))
           LogHelper.WriteLog(pEvent.Error?.InnerException?.Message, LogType.INFO);
       }
-      EventMgr.TriggerEvent(EventId.NotifyDownLoadCompletedException, (object) pArg);
+      EventMgr.TriggerEvent(EventId.NotifyDownLoadCompletedException, pArg);
     }
     else
-      EventMgr.TriggerEvent(EventId.NotifyDownLoadCompleted, (object) pArg);
+      EventMgr.TriggerEvent(EventId.NotifyDownLoadCompleted, pArg);
   }
 
   private string GetTimeFormat(string datetime)
@@ -814,7 +814,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       string extension = ".ps";
       downLoadModel.FileName = ViewModels.CommonBase.GetStringFilePath(downLoadModel.FileName);
       string FilePath = ViewModels.CommonBase.GetStringFilePath(downLoadModel.FilePath + "~" + downLoadModel.ID + extension) + ".temp";
-      DownLoadMgr.StartDownLoad(DownLoadMgr.CreateDownLoad(downLoadModel.DownLoadUrl, FilePath, (object) downLoadModel, new DownLoadProgress(this.CallBackDownLoadProgress), new DownLoadCompleted(this.CallBackDownLoadCompleted)));
+      DownLoadMgr.StartDownLoad(DownLoadMgr.CreateDownLoad(downLoadModel.DownLoadUrl, FilePath, downLoadModel, new DownLoadProgress(this.CallBackDownLoadProgress), new DownLoadCompleted(this.CallBackDownLoadCompleted)));
     }));
     new frmFileDownLoad().ShowDialog();
   }
@@ -1170,7 +1170,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   private void CloudVideoFullScreen(object obj)
   {
     TalleViaLogHelper.AddTalleViaLogByAction("0312", "云回看_全屏");
-    EventMgr.TriggerEvent(EventId.PlaybackFullScreenSwitch, (object) true);
+    EventMgr.TriggerEvent(EventId.PlaybackFullScreenSwitch, true);
   }
 
   public void PlayOrPauseCloudVideo(object obj)
@@ -1216,13 +1216,13 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       Trace.WriteLine("拖动在区域范围之外");
       if (seekTo > this.PlayRegion.RegionList[count - 1].endDateTime)
       {
-        LogHelper.WriteLog(string.Format("回放拖动 -范围外 nowSecond:{0} beginDateTime:{1}", (object) seekTo, (object) this.PlayRegion.RegionList[count - 1].beginDateTime), LogType.DEBUG);
+        LogHelper.WriteLog(string.Format("回放拖动 -范围外 nowSecond:{0} beginDateTime:{1}", seekTo, this.PlayRegion.RegionList[count - 1].beginDateTime), LogType.DEBUG);
         this.VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PlayerStateReconnect);
         this._StrategyContext.RefreshVideoURL(this.CameraItem?.id, this.CameraItem?.treeType, this.PlayRegion.RegionList[count - 1]);
       }
       else if (seekTo < this.PlayRegion.RegionList[0].beginDateTime)
       {
-        LogHelper.WriteLog(string.Format("回放拖动 -范围外 nowSecond:{0} beginDateTime:{1}", (object) seekTo, (object) this.PlayRegion.RegionList[0].beginDateTime), LogType.DEBUG);
+        LogHelper.WriteLog(string.Format("回放拖动 -范围外 nowSecond:{0} beginDateTime:{1}", seekTo, this.PlayRegion.RegionList[0].beginDateTime), LogType.DEBUG);
         this.VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PlayerStateReconnect);
         this._StrategyContext.RefreshVideoURL(this.CameraItem?.id, this.CameraItem?.treeType, this.PlayRegion.RegionList[0]);
       }
@@ -1232,7 +1232,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         {
           if (seekTo < region.beginDateTime)
           {
-            LogHelper.WriteLog(string.Format("回放拖动 -范围外 nowSecond:{0} beginDateTime:{1}", (object) seekTo, (object) region.beginDateTime), LogType.DEBUG);
+            LogHelper.WriteLog(string.Format("回放拖动 -范围外 nowSecond:{0} beginDateTime:{1}", seekTo, region.beginDateTime), LogType.DEBUG);
             if (this.CurrentRegionItem == region)
               break;
             region.startProgress = 0L;
@@ -1386,7 +1386,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     this.VlcPlayerCtl.PlayerStateChanged += new Action<PlayerStateTypeEnum>(this.PlayerStateChanged);
     this.VlcPlayerCtl.BusinessCallback += new Func<string, object, object>(this.BusinessCallback);
     this.LayerItem = layer;
-    layer.DataContext = (object) this;
+    layer.DataContext = this;
     this.VideoToolAddin = new VideoToolAddin_Cloud(vlcCtl.VlcPlayer);
     this.VideoToolAddin.RecordingProgress += new Action<TimeSpan>(this.VideoToolAddinRecordingProgress);
     this.VideoToolAddin.RecordCompleted += new Action<string, string>(this.VideoToolAddinRecordCompleted);
@@ -1475,7 +1475,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
           return;
         this.OpenVideo(this.CurrentRegionItem);
       }), _CountDownPeroid);
-    return (object) null;
+    return null;
   }
 
   public async void CloseView(System.Action onComplete = null)
@@ -1522,12 +1522,12 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   private void PlayAndCheckAccess(object param, PlayType type, bool bReset)
   {
     LogHelper.WriteLog($"{this._SquareApprrence} 调用SDK播放地址", LogType.INFO);
-    this.VlcPlayerCtl.VlcPlayer.SetTags("SetUserInfo", (object) new object[4]
+    this.VlcPlayerCtl.VlcPlayer.SetTags("SetUserInfo", new object[4]
     {
-      (object) (string.IsNullOrWhiteSpace(CyveNo.Net.NetAutoUpdateEyes.m_Channel) ? "default" : CyveNo.Net.NetAutoUpdateEyes.m_Channel),
-      (object) NetConfig.appVersion,
-      (object) (!string.IsNullOrWhiteSpace(this._Uuid) ? this._Uuid : Guid.Empty.ToString()),
-      (object) (!this._IsReported && !string.IsNullOrEmpty(this._Uuid) ? 0 : 1)
+      string.IsNullOrWhiteSpace(CyveNo.Net.NetAutoUpdateEyes.m_Channel) ? "default" : CyveNo.Net.NetAutoUpdateEyes.m_Channel,
+      NetConfig.appVersion,
+      !string.IsNullOrWhiteSpace(this._Uuid) ? this._Uuid : Guid.Empty.ToString(),
+      !this._IsReported && !string.IsNullOrEmpty(this._Uuid) ? 0 : 1
     });
     this.VlcPlayerCtl.VlcPlayer.Play(param, type, bReset, !this._IsReported && !string.IsNullOrEmpty(this._Uuid) ? 0 : 1);
     Dictionary<string, string> dictionary = new Dictionary<string, string>()
@@ -1542,8 +1542,8 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     EventMgr.AddListener(NetData.CloudEyes.S_QryDevicePer._ID, new EventCallBack(this.OnQryDevicePer));
     HttpMgr.SendPost(NetData.CloudEyes.S_QryDevicePer._ID, NetData.CloudEyes.S_QryDevicePer._URL, dictionary, new object[2]
     {
-      (object) this,
-      (object) this.CameraItem.id
+      this,
+      this.CameraItem.id
     });
   }
 
@@ -1612,7 +1612,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     else
     {
       object[] objArray = pArg as object[];
-      if (objArray == null || objArray.Length != 3 || objArray[1] != (object) this)
+      if (objArray == null || objArray.Length != 3 || objArray[1] != this)
         return;
       EventMgr.RemoveListener(NetData.CloudEyes.S_QryDevicePer._ID, new EventCallBack(this.OnQryDevicePer));
       if (!(objArray[0] is NetData.CloudEyes.S_QryDevicePer s_QryDevicePer))
@@ -1633,7 +1633,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         string str1 = this.FileSource == PlayType.VideoPlayCloudPlayback ? "暂无回看权限" : "暂无卡回看权限";
         if (!this.IsIfEnabled)
         {
-          this.StopCurrentPlayingVideo((object) null);
+          this.StopCurrentPlayingVideo(null);
           MessageBox_Ext.Show("不在可用时间段内", str1);
         }
         else
@@ -1646,7 +1646,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
             flag2 = this.IsSdOrRecordPer;
           if (flag1 && flag2)
             return;
-          this.StopCurrentPlayingVideo((object) null);
+          this.StopCurrentPlayingVideo(null);
           if (this.DeviceCascadingPermissionSource == 1)
             MessageBox_Ext.Show("下级未授权回看权限，您无法看到该级联设备的回看画面", str1);
           else if (this.DeviceCascadingPermissionSource == 2)
@@ -1660,10 +1660,10 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         if (s_QryDevicePer.code == 10002)
         {
           NetDataCommon.ShowNetMsg((NetDataBase) s_QryDevicePer);
-          LogHelper.WriteLog($"{this._SquareApprrence} S_QryDevicePer接口请求异常！" + JsonHelper.JsonSerializerByObj((object) s_QryDevicePer, false), LogType.FATAL);
+          LogHelper.WriteLog($"{this._SquareApprrence} S_QryDevicePer接口请求异常！" + JsonHelper.JsonSerializerByObj(s_QryDevicePer, false), LogType.FATAL);
         }
         else
-          LogHelper.WriteLog($"{this._SquareApprrence} S_QryDevicePer接口请求异常！" + JsonHelper.JsonSerializerByObj((object) s_QryDevicePer, false), LogType.FATAL);
+          LogHelper.WriteLog($"{this._SquareApprrence} S_QryDevicePer接口请求异常！" + JsonHelper.JsonSerializerByObj(s_QryDevicePer, false), LogType.FATAL);
       }
     }
   }
@@ -1703,7 +1703,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         {
           this.LayerItem.CallBackPlaybackTypeNotSupportNotify(new object[1]
           {
-            (object) this.FileSource
+            this.FileSource
           });
           return false;
         }
@@ -1713,7 +1713,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         {
           this.LayerItem.CallBackPlaybackTypeNotSupportNotify(new object[1]
           {
-            (object) this.FileSource
+            this.FileSource
           });
           return false;
         }
@@ -1763,7 +1763,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     {
       EventMgr.RemoveListener(NetData.CloudEyes.S_GatherStateInfoForCloudPlay._ID, new EventCallBack(this.OnGatherStateInfoForCloudPlay));
       object[] objArray = obj as object[];
-      if (objArray[1] != (object) this)
+      if (objArray[1] != this)
         return;
       NetData.CloudEyes.S_GatherStateInfoForCloudPlay cloudPlay = objArray[0] as NetData.CloudEyes.S_GatherStateInfoForCloudPlay;
       if (cloudPlay != null && cloudPlay.code == 0 && cloudPlay.data.Length != 0 && 1 == cloudPlay.data[0].isRelatedNvr)
@@ -1783,12 +1783,12 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   {
     this.VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PlayerStateReconnect);
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
-    string json = JsonConvert.SerializeObject((object) new { deviceId = this.CameraItem?.id, type = 5 });
+    string json = JsonConvert.SerializeObject(new { deviceId = this.CameraItem?.id, type = 5 });
     dictionary.Add("reqParam", json);
     EventMgr.AddListener(NetData.CloudEyes.S_GetDeviceAbility2ForPlayback._ID, new EventCallBack(this.OnGetDeviceAbility2ForPlayback));
     HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceAbility2ForPlayback._ID, NetData.CloudEyes.S_GetDeviceAbility2ForPlayback._URL, dictionary, new object[1]
     {
-      (object) this
+      this
     });
   }
 
@@ -1838,7 +1838,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       if (obj is List<NetDataVideoCloud>)
       {
         List<NetDataVideoCloud> netDataVideoCloudList = obj as List<NetDataVideoCloud>;
-        if (!this.CheckNetDataVideoCloud((object) netDataVideoCloudList.ToArray()))
+        if (!this.CheckNetDataVideoCloud(netDataVideoCloudList.ToArray()))
           return;
         this.SetTimeBarSourceData(netDataVideoCloudList.ToArray());
         this.CurrentRegionItem = this.PlayRegion.RegionList[0];
@@ -1848,7 +1848,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       if (!(obj is List<NetDataLocalRecord>))
         return;
       List<NetDataLocalRecord> dataLocalRecordList = obj as List<NetDataLocalRecord>;
-      if (!this.CheckNetDataVideoCloud((object) dataLocalRecordList.ToArray()))
+      if (!this.CheckNetDataVideoCloud(dataLocalRecordList.ToArray()))
         return;
       this.SetTimeBarSourceData(dataLocalRecordList.ToArray());
     }
@@ -1917,7 +1917,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
           }
           if (dateTime2.Subtract(dateTime1).TotalMinutes > 6.0)
           {
-            string message = string.Format("{0} 开始时间和结束时间相差异常：{1}分钟,id={2},deviceCode={3},开始时间：{4},结束时间：{5}", (object) this._SquareApprrence, (object) dateTime2.Subtract(dateTime1).TotalMinutes, (object) dataVideoCloud.id, (object) dataVideoCloud.deviceCode, (object) dateTime1, (object) dateTime2);
+            string message = string.Format("{0} 开始时间和结束时间相差异常：{1}分钟,id={2},deviceCode={3},开始时间：{4},结束时间：{5}", this._SquareApprrence, dateTime2.Subtract(dateTime1).TotalMinutes, dataVideoCloud.id, dataVideoCloud.deviceCode, dateTime1, dateTime2);
             Console.WriteLine(message);
             LogHelper.WriteLog(message, LogType.INFO);
             if (index + 1 < _netDataVideoCloud.Length)
@@ -2054,7 +2054,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         if (this.FileSource == PlayType.VideoPlayStoragePlayback)
         {
           string param = regionItem.beginDateTime.ToString("yyyy-MM-dd HH:mm:ss");
-          this.PlayAndCheckAccess((object) param, PlayType.VideoPlayStoragePlayback, false);
+          this.PlayAndCheckAccess(param, PlayType.VideoPlayStoragePlayback, false);
         }
         else if (string.IsNullOrEmpty(this.CurrentRegionItem.currentUrl))
         {
@@ -2067,9 +2067,9 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         else
         {
           this.VlcPlayerCtl.userInfor = this.FromCameraItem();
-          this.VlcPlayerCtl.VlcPlayer?.SetTags("Key", (object) (this.CurrentRegionItem.encodeKey ?? ""));
-          this.VlcPlayerCtl.VlcPlayer?.SetTags("Iv", (object) (this.CurrentRegionItem.encodeV ?? ""));
-          this.VlcPlayerCtl.VlcPlayer?.SetTags("Start", this._SeekAfterPlay ? (object) 0L : (object) this.CurrentRegionItem.startProgress);
+          this.VlcPlayerCtl.VlcPlayer?.SetTags("Key", this.CurrentRegionItem.encodeKey ?? "");
+          this.VlcPlayerCtl.VlcPlayer?.SetTags("Iv", this.CurrentRegionItem.encodeV ?? "");
+          this.VlcPlayerCtl.VlcPlayer?.SetTags("Start", this._SeekAfterPlay ? 0L : this.CurrentRegionItem.startProgress);
           if (this.VlcPlayerCtl.userInfor?.deviceSource == 20.ToString())
           {
             if (!MediaSdkHelper.GetInstance().CheckMediaSdkInit(null))
@@ -2082,43 +2082,43 @@ public class PlaybackBlockItemViewModel : ViewModelBase
             {
               this.CloseView();
               this.VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PlayerStateInit);
-              MessageBox_Ext.Show(string.Format("当前Ukey最多支持{0}路GB35114设备同时播放，请先关闭其他设备播放后，再发起播放", (object) Media35114Mgr.m_UkeyMaxPlayCount), "Ukey提示");
+              MessageBox_Ext.Show(string.Format("当前Ukey最多支持{0}路GB35114设备同时播放，请先关闭其他设备播放后，再发起播放", Media35114Mgr.m_UkeyMaxPlayCount), "Ukey提示");
               return;
             }
-            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", (object) new object[2]
+            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", new object[2]
             {
-              (object) "fp/codec/security_level",
-              (object) Media35114Mgr.m_S_UkeyAuth?.data?.securityLevel
+              "fp/codec/security_level",
+              Media35114Mgr.m_S_UkeyAuth?.data?.securityLevel
             });
-            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", (object) new object[2]
+            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", new object[2]
             {
-              (object) "fp/codec/device_id",
-              (object) this.VlcPlayerCtl.userInfor.uid
+              "fp/codec/device_id",
+              this.VlcPlayerCtl.userInfor.uid
             });
-            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", (object) new object[2]
+            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", new object[2]
             {
-              (object) "fp/codec/channel_id",
-              (object) this.VlcPlayerCtl.userInfor.uid
+              "fp/codec/channel_id",
+              this.VlcPlayerCtl.userInfor.uid
             });
-            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", (object) new object[2]
+            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", new object[2]
             {
-              (object) "fp/codec/token",
-              (object) Media35114Mgr.m_UkeyToken
+              "fp/codec/token",
+              Media35114Mgr.m_UkeyToken
             });
             DateTime dateTime = this.CurrentRegionItem.beginDateTime.AddMilliseconds((double) this.CurrentRegionItem.startProgress);
-            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", (object) new object[2]
+            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", new object[2]
             {
-              (object) "fp/codec/video_start_time",
-              (object) dateTime.ToString("yyyy-MM-ddTHH:mm:ss")
+              "fp/codec/video_start_time",
+              dateTime.ToString("yyyy-MM-ddTHH:mm:ss")
             });
-            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", (object) new object[2]
+            this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", new object[2]
             {
-              (object) "fp/codec/video_end_time",
-              (object) this.CurrentRegionItem.endDateTime.ToString("yyyy-MM-ddTHH:mm:ss")
+              "fp/codec/video_end_time",
+              this.CurrentRegionItem.endDateTime.ToString("yyyy-MM-ddTHH:mm:ss")
             });
           }
           this.VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PlayerStateIniting);
-          this.PlayAndCheckAccess((object) this.CurrentRegionItem.currentUrl, this.FileSource, true);
+          this.PlayAndCheckAccess(this.CurrentRegionItem.currentUrl, this.FileSource, true);
           TalleViaLogHelper.playInfoToReport(this.FromCameraItem(), "40000", "", "cloud_getMediaUrlSuccess", ModeFactory.CurrentMode(), "", 3);
         }
       }
@@ -2179,7 +2179,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       this.SwitchRecordVideo();
     if (this.CurrentRegionItem == null)
       return;
-    LogHelper.WriteLog(string.Format("{0} vlc -- PlayEnded 当前块号:{1}", (object) this._SquareApprrence, (object) this.CurrentRegionItem.Count), LogType.DEBUG);
+    LogHelper.WriteLog(string.Format("{0} vlc -- PlayEnded 当前块号:{1}", this._SquareApprrence, this.CurrentRegionItem.Count), LogType.DEBUG);
     this.CheckIsPlayCompletedAndToPlayNext();
   }
 
@@ -2199,7 +2199,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       this.OpenVideo(region);
       if (PlayType.VideoPlayStoragePlayback == this.FileSource || PlayType.VideoPlayLoalPlayback == this.FileSource)
         this.RecordVideoItemList[this.CurrentRegionItem.Count].isSelected = true;
-      LogHelper.WriteLog(string.Format("{0} {1} 开始播放，块号:{2}", (object) this._SquareApprrence, (object) region.pDeviceCode, (object) region.Count), LogType.DEBUG);
+      LogHelper.WriteLog(string.Format("{0} {1} 开始播放，块号:{2}", this._SquareApprrence, region.pDeviceCode, region.Count), LogType.DEBUG);
     }
   }
 
@@ -2219,12 +2219,12 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     this.IsOneSpeed = true;
     this._StrategyContext.ClearCurrntListData();
     this._StrategyContext.Cancel();
-    EventMgr.TriggerEvent(EventId.NotifyDeviceTreeDevicePlaying, (object) new string[2]
+    EventMgr.TriggerEvent(EventId.NotifyDeviceTreeDevicePlaying, new string[2]
     {
       "1",
       this.CameraItem?.id
     });
-    EventMgr.TriggerEvent(EventId.NotifyMyGroupDevicePlaying, (object) new string[2]
+    EventMgr.TriggerEvent(EventId.NotifyMyGroupDevicePlaying, new string[2]
     {
       "1",
       this.CameraItem?.id
@@ -2288,7 +2288,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     else
     {
       object[] objArray = obj as object[];
-      if (objArray.Length != 2 || (object) this != objArray[1] || this.CameraItem == null)
+      if (objArray.Length != 2 || this != objArray[1] || this.CameraItem == null)
         return;
       LogHelper.WriteLog($"{this._SquareApprrence} 获取设备能力返回", LogType.INFO);
       EventMgr.RemoveListener(NetData.CloudEyes.S_GetDeviceAbility2ForPlayback._ID, new EventCallBack(this.OnGetDeviceAbility2ForPlayback));
@@ -2351,7 +2351,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       else
       {
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        string json = JsonConvert.SerializeObject((object) new { deviceIds = new List<string>()
+        string json = JsonConvert.SerializeObject(new { deviceIds = new List<string>()
         {
           this.CameraItem?.id
         } });
@@ -2359,9 +2359,9 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         EventMgr.AddListener(NetData.CloudEyes.S_BatchGetDidStatus._ID, new EventCallBack(this.OnBatchGetDidStatus));
         HttpMgr.SendPost(NetData.CloudEyes.S_BatchGetDidStatus._ID, NetData.CloudEyes.S_BatchGetDidStatus._URL, dictionary, new object[3]
         {
-          (object) this,
-          (object) this.CameraItem?.id,
-          (object) iReserve
+          this,
+          this.CameraItem?.id,
+          iReserve
         });
       }
     }
@@ -2376,7 +2376,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     else
     {
       object[] objArray = pArg as object[];
-      if (objArray == null || objArray.Length != 4 || (object) this != objArray[1] || this.CameraItem == null || (this.CameraItem?.id != objArray[2].ToString() || this.ApprenceIndex != 1))
+      if (objArray == null || objArray.Length != 4 || this != objArray[1] || this.CameraItem == null || (this.CameraItem?.id != objArray[2].ToString() || this.ApprenceIndex != 1))
         return;
       try
       {
@@ -2412,7 +2412,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   private void WakeupDevice()
   {
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
-    string json = JsonConvert.SerializeObject((object) new { deviceId = this.CameraItem?.id, status = "1" });
+    string json = JsonConvert.SerializeObject(new { deviceId = this.CameraItem?.id, status = "1" });
     dictionary.Add("reqParam", json);
     HttpMgr.SendPost(NetData.CloudEyes.S_SetDeviceSwitchStatus._ID, NetData.CloudEyes.S_SetDeviceSwitchStatus._URL, dictionary);
   }
@@ -2482,7 +2482,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   public void OpenDevice(CameraItemVM camera = null)
   {
     CameraItemVM temp = this.CameraItem;
-    this.StopCurrentPlayingVideo((object) (System.Action) (() =>
+    this.StopCurrentPlayingVideo((System.Action) (() =>
     {
       this.VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PlayerStateReconnect);
       if (camera != null)
@@ -2493,12 +2493,12 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         if (this.CameraItem == null)
           return;
       }
-      EventMgr.TriggerEvent(EventId.NotifyDeviceTreeDevicePlaying, (object) new string[2]
+      EventMgr.TriggerEvent(EventId.NotifyDeviceTreeDevicePlaying, new string[2]
       {
         "0",
         this.CameraItem?.id
       });
-      EventMgr.TriggerEvent(EventId.NotifyMyGroupDevicePlaying, (object) new string[2]
+      EventMgr.TriggerEvent(EventId.NotifyMyGroupDevicePlaying, new string[2]
       {
         "0",
         this.CameraItem?.id
