@@ -646,8 +646,8 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       }));
       if (((List<NetDataVideoCloud>) objArray[2]).Count == 0)
         return;
-      this.ReqAlertMessageListByPage(NetData.CloudEyes.S_CloudPlayGetAlertInfoListV3._ID, NetData.CloudEyes.S_CloudPlayGetAlertInfoListV3._URL, ((IEnumerable<NetDataVideoCloud>) (List<NetDataVideoCloud>) objArray[2]).FirstOrDefault<NetDataVideoCloud>().deviceCode, (string) objArray[3], (string) objArray[4], 1, (List<NetDataVideoCloud>) objArray[2]);
-      this.ReqAlertMessageListByPage(NetData.CloudEyes.S_CloudPlayGetAiAlertInfoList._ID, NetData.CloudEyes.S_CloudPlayGetAiAlertInfoList._URL, ((IEnumerable<NetDataVideoCloud>) (List<NetDataVideoCloud>) objArray[2]).FirstOrDefault<NetDataVideoCloud>().deviceCode, (string) objArray[3], (string) objArray[4], 1, (List<NetDataVideoCloud>) objArray[2]);
+      this.ReqAlertMessageListByPage(NetData.CloudEyes.S_CloudPlayGetAlertInfoListV3._ID, NetData.CloudEyes.S_CloudPlayGetAlertInfoListV3._URL, ((List<NetDataVideoCloud>) objArray[2]).FirstOrDefault<NetDataVideoCloud>().deviceCode, (string) objArray[3], (string) objArray[4], 1, (List<NetDataVideoCloud>) objArray[2]);
+      this.ReqAlertMessageListByPage(NetData.CloudEyes.S_CloudPlayGetAiAlertInfoList._ID, NetData.CloudEyes.S_CloudPlayGetAiAlertInfoList._URL, ((List<NetDataVideoCloud>) objArray[2]).FirstOrDefault<NetDataVideoCloud>().deviceCode, (string) objArray[3], (string) objArray[4], 1, (List<NetDataVideoCloud>) objArray[2]);
     }
     catch (Exception ex)
     {
@@ -714,7 +714,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   private void CallBackDownLoadCompleted(object sender, AsyncCompletedEventArgs pEvent)
   {
     FileDownLoadMgrVMModel pArg = sender as FileDownLoadMgrVMModel;
-    pArg.DownLoadUrl = (string) null;
+    pArg.DownLoadUrl = null;
     LogHelper.WriteLog(pArg.DeviceCode + "-" + pArg.StartTime + "-" + pArg.EndTime + "请求文件下载完成时间：" + DateTime.Now.TimeOfDay.ToString(), LogType.DEBUG);
     if (pEvent.Cancelled || pEvent.Error != null)
     {
@@ -1077,7 +1077,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     set
     {
       this._SpeedNumber = value;
-      this.IsOneSpeed = (double) this.SpeedNumber == 1.0;
+      this.IsOneSpeed = this.SpeedNumber == 1.0;
     }
   }
 
@@ -2105,7 +2105,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
               "fp/codec/token",
               Media35114Mgr.m_UkeyToken
             });
-            DateTime dateTime = this.CurrentRegionItem.beginDateTime.AddMilliseconds((double) this.CurrentRegionItem.startProgress);
+            DateTime dateTime = this.CurrentRegionItem.beginDateTime.AddMilliseconds(this.CurrentRegionItem.startProgress);
             this.VlcPlayerCtl.VlcPlayer?.SetTags("Media35114Init", new object[2]
             {
               "fp/codec/video_start_time",
@@ -2153,17 +2153,17 @@ public class PlaybackBlockItemViewModel : ViewModelBase
           TimeSpan timeSpan = this.CurrentRegionItem.endDateTime - this.CurrentRegionItem.beginDateTime;
           double num = 0.0;
           if (PlayType.VideoPlayLoalPlayback == this.FileSource)
-            num = (double) this.CurrentRegionItem.startProgress / 100.0;
+            num = this.CurrentRegionItem.startProgress / 100.0;
           else
             num = 0.0;
           long second1 = (long) (timeSpan.TotalSeconds * num);
           long second2 = second + second1;
           if (this.PlayRegion.RegionList.Count<RegionItem>() <= 0)
             return;
-          this.CurPos = 100.0 * ((double) second2 / (this.CurrentRegionItem.endDateTime - this.CurrentRegionItem.beginDateTime).TotalSeconds);
+          this.CurPos = 100.0 * (second2 / (this.CurrentRegionItem.endDateTime - this.CurrentRegionItem.beginDateTime).TotalSeconds);
           this.TotalTime = timeSpan.Hours.ToString().PadLeft(2, '0') + ":" + timeSpan.Minutes.ToString().PadLeft(2, '0') + ":" + timeSpan.Seconds.ToString().PadLeft(2, '0');
           this.CurTime = (second2 / 3600L).ToString().PadLeft(2, '0') + ":" + (second2 % 3600L / 60L).ToString().PadLeft(2, '0') + ":" + (second2 % 3600L % 60L).ToString().PadLeft(2, '0');
-          this.SelectedTime = this.CurrentRegionItem.beginDateTime.AddSeconds((double) second2);
+          this.SelectedTime = this.CurrentRegionItem.beginDateTime.AddSeconds(second2);
         }
       }
       catch (Exception ex)
