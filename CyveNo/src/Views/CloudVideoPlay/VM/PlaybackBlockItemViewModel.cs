@@ -404,9 +404,9 @@ public class PlaybackBlockItemViewModel : ViewModelBase
 
   private bool GetRationalItem(AlertMessageItem item, string startTime, string endTime)
   {
-    DateTime dateTime1 = DateTime.ParseExact(startTime, "yyyyMMddHHmmss", (IFormatProvider) CultureInfo.CurrentCulture);
-    DateTime dateTime2 = DateTime.ParseExact(endTime, "yyyyMMddHHmmss", (IFormatProvider) CultureInfo.CurrentCulture);
-    DateTime dateTime3 = DateTime.ParseExact(item.actualTime, "yyyy-MM-dd HH:mm:ss:fff", (IFormatProvider) CultureInfo.CurrentCulture);
+    DateTime dateTime1 = DateTime.ParseExact(startTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture);
+    DateTime dateTime2 = DateTime.ParseExact(endTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture);
+    DateTime dateTime3 = DateTime.ParseExact(item.actualTime, "yyyy-MM-dd HH:mm:ss:fff", CultureInfo.CurrentCulture);
     if (dateTime3 < dateTime1 || dateTime3 > dateTime2)
       return false;
     DateTime val1 = dateTime3.AddSeconds(-10.0);
@@ -425,7 +425,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     string endtime)
   {
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
-    dictionary.Add("deviceCode", ((IEnumerable<NetDataVideoCloud>) videos).FirstOrDefault<NetDataVideoCloud>().deviceCode);
+    dictionary.Add("deviceCode", videos.FirstOrDefault<NetDataVideoCloud>().deviceCode);
     EventMgr.AddListener(NetData.CloudEyes.S_GetAlertMessageConfig._ID, new EventCallBack(this.HandleGetAlertTypeList));
     HttpMgr.SendPost(NetData.CloudEyes.S_GetAlertMessageConfig._ID, NetData.CloudEyes.S_GetAlertMessageConfig._URL, dictionary, new object[4]
     {
@@ -575,11 +575,11 @@ public class PlaybackBlockItemViewModel : ViewModelBase
             page = this._iOtherPage;
             num1 = this._iOther1stPageSize;
           }
-          if (((IEnumerable<NetDataVideoCloud>) videos).FirstOrDefault<NetDataVideoCloud>() == null)
+          if (videos.FirstOrDefault<NetDataVideoCloud>() == null)
             return;
-          string start = DateTime.ParseExact(((IEnumerable<NetDataVideoCloud>) videos).FirstOrDefault<NetDataVideoCloud>()?.startTime, "yyyyMMddHHmmss", (IFormatProvider) CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss:fff");
-          string end = DateTime.ParseExact(((IEnumerable<NetDataVideoCloud>) videos).LastOrDefault<NetDataVideoCloud>()?.endTime, "yyyyMMddHHmmss", (IFormatProvider) CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss:fff");
-          string deviceCode = ((IEnumerable<NetDataVideoCloud>) videos).FirstOrDefault<NetDataVideoCloud>()?.deviceCode;
+          string start = DateTime.ParseExact(videos.FirstOrDefault<NetDataVideoCloud>()?.startTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss:fff");
+          string end = DateTime.ParseExact(videos.LastOrDefault<NetDataVideoCloud>()?.endTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss:fff");
+          string deviceCode = videos.FirstOrDefault<NetDataVideoCloud>()?.deviceCode;
           if (num1 != data.Length || total == 0)
             this.SetAlertMessage(id);
           else
@@ -600,8 +600,8 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       List<NetDataVideoCloud> videos = obj as List<NetDataVideoCloud>;
       if (videos == null || videos.Count == 0)
         return;
-      string starttime = DateTime.ParseExact(((IEnumerable<NetDataVideoCloud>) videos).FirstOrDefault<NetDataVideoCloud>().startTime, "yyyyMMddHHmmss", (IFormatProvider) CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss:fff");
-      string endtime = DateTime.ParseExact(((IEnumerable<NetDataVideoCloud>) videos).LastOrDefault<NetDataVideoCloud>().endTime, "yyyyMMddHHmmss", (IFormatProvider) CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss:fff");
+      string starttime = DateTime.ParseExact(videos.FirstOrDefault<NetDataVideoCloud>().startTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss:fff");
+      string endtime = DateTime.ParseExact(videos.LastOrDefault<NetDataVideoCloud>().endTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss:fff");
       this.ReqAlertMessageTypeList(videos, starttime, endtime);
     }
     catch (Exception ex)
@@ -687,7 +687,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     {
       if (!messageSettingWindow.Confirm)
         return;
-      this.GetMarkMessage(((IEnumerable<NetDataVideoCloud>) this.PlayRegion.netDataVideoCloud).ToList<NetDataVideoCloud>());
+      this.GetMarkMessage(this.PlayRegion.netDataVideoCloud.ToList<NetDataVideoCloud>());
     });
     messageSettingWindow.ShowDialog();
   }
@@ -1560,7 +1560,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       string str6 = DateTimeString.Substring(12, 2);
       DateTimeFormatInfo provider = new DateTimeFormatInfo();
       provider.ShortDatePattern = "yyyy-MM-dd HH:mm:ss";
-      dateTime = DateTime.Parse(str1 + "-" + str2 + "-" + str3 + " " + str4 + ":" + str5 + ":" + str6, (IFormatProvider) provider);
+      dateTime = DateTime.Parse(str1 + "-" + str2 + "-" + str3 + " " + str4 + ":" + str5 + ":" + str6, provider);
     }
     return dateTime;
   }
@@ -1933,7 +1933,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
             pDeviceCode = dataVideoCloud.deviceCode,
             pFileId = dataVideoCloud.id,
             pFileName = dataVideoCloud.name,
-            datetime000 = DateTime.ParseExact(dataVideoCloud.startTime.Substring(0, 8), "yyyyMMdd", (IFormatProvider) CultureInfo.CurrentCulture),
+            datetime000 = DateTime.ParseExact(dataVideoCloud.startTime.Substring(0, 8), "yyyyMMdd", CultureInfo.CurrentCulture),
             beginDateTime = dateTime1,
             endDateTime = dateTime2,
             playType = this.FileSource == PlayType.VideoPlayCloudPlayback ? Model.PlayType.Cloud : (this.FileSource == PlayType.VideoPlayLoalPlayback ? Model.PlayType.Local : Model.PlayType.SDCard)
@@ -1941,7 +1941,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
           ++num;
           if (index == 0)
           {
-            DateTime dateTime3 = DateTime.ParseExact(dataVideoCloud.endTime.Substring(0, 8), "yyyyMMdd", (IFormatProvider) CultureInfo.CurrentCulture);
+            DateTime dateTime3 = DateTime.ParseExact(dataVideoCloud.endTime.Substring(0, 8), "yyyyMMdd", CultureInfo.CurrentCulture);
             if (dateTime1 < dateTime3)
             {
               dateTime1 = dateTime3;
@@ -2002,7 +2002,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
               endSecond = DateTimeHelper.GetTimeOfDayForSecond(dateTime2),
               pDeviceCode = netDataLocalRecord.deviceCode,
               pFileId = netDataLocalRecord.recordName,
-              datetime000 = DateTime.ParseExact(netDataLocalRecord.beginTime.Substring(0, 10), "yyyy-MM-dd", (IFormatProvider) CultureInfo.CurrentCulture),
+              datetime000 = DateTime.ParseExact(netDataLocalRecord.beginTime.Substring(0, 10), "yyyy-MM-dd", CultureInfo.CurrentCulture),
               beginDateTime = dateTime1,
               endDateTime = dateTime2,
               playType = this.FileSource == PlayType.VideoPlayCloudPlayback ? Model.PlayType.Cloud : (this.FileSource == PlayType.VideoPlayLoalPlayback ? Model.PlayType.Local : Model.PlayType.SDCard)
