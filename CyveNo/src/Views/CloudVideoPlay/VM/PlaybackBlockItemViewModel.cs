@@ -308,24 +308,24 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       }
       else
       {
-        string str1 = directory + "\\" + filename;
+        string imagePath = directory + "\\" + filename;
         if (this.IsCutWaterMark)
         {
-          string str2 = Regex.Replace(IModelDataHandle.RunData.RunDataMgr.login.mobileName, "(\\d{3})\\d{4}(\\d{4})", "$1****$2");
-          WaterMarkTagger.AddWaterMark(str2, str1, str1, -30);
+          string maskedMobile = Regex.Replace(IModelDataHandle.RunData.RunDataMgr.login.mobileName, "(\\d{3})\\d{4}(\\d{4})", "$1****$2");
+          WaterMarkTagger.AddWaterMark(maskedMobile, imagePath, imagePath, -30);
         }
-        if (!System.IO.File.Exists(str1))
+        if (!System.IO.File.Exists(imagePath))
         {
           MessageBox_Ext.Show("截图文件不存在，请稍后再试！");
         }
         else
         {
-          string empty = string.Empty;
-          using (FileStream fileStream = new FileStream(str1, FileMode.Open, FileAccess.Read, FileShare.Read))
+          string imageBase64 = string.Empty;
+          using (FileStream fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read))
           {
-            byte[] numArray = new byte[fileStream.Length];
-            fileStream.Read(numArray, 0, numArray.Length);
-            empty = Convert.ToBase64String(numArray);
+            byte[] imageBytes = new byte[fileStream.Length];
+            fileStream.Read(imageBytes, 0, imageBytes.Length);
+            imageBase64 = Convert.ToBase64String(imageBytes);
             fileStream.Close();
           }
           EventMgr.AddListener(NetData.CloudEyes.S_GetAppUrl._ID, new EventCallBack(this.CallBackGetAppUrl));
@@ -334,7 +334,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
           dictionary.Add("appEnterUrl", WorkBenchAppInfoCtrl.YtstApplicationDetailModel.appEnterUrl);
           HttpMgr.SendPost(NetData.CloudEyes.S_GetAppUrl._ID, NetData.CloudEyes.S_GetAppUrl._URL, dictionary, new object[1]
           {
-            empty
+            imageBase64
           });
         }
       }
@@ -404,18 +404,18 @@ public class PlaybackBlockItemViewModel : ViewModelBase
 
   private bool GetRationalItem(AlertMessageItem item, string startTime, string endTime)
   {
-    DateTime dateTime1 = DateTime.ParseExact(startTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture);
-    DateTime dateTime2 = DateTime.ParseExact(endTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture);
-    DateTime dateTime3 = DateTime.ParseExact(item.actualTime, "yyyy-MM-dd HH:mm:ss:fff", CultureInfo.CurrentCulture);
-    if (dateTime3 < dateTime1 || dateTime3 > dateTime2)
+    DateTime clipStart = DateTime.ParseExact(startTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture);
+    DateTime clipEnd = DateTime.ParseExact(endTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture);
+    DateTime alertTime = DateTime.ParseExact(item.actualTime, "yyyy-MM-dd HH:mm:ss:fff", CultureInfo.CurrentCulture);
+    if (alertTime < clipStart || alertTime > clipEnd)
       return false;
-    DateTime val1 = dateTime3.AddSeconds(-10.0);
-    DateTime dateTime4 = val1 < dateTime1 ? dateTime1 : val1;
-    DateTime val2 = dateTime3.AddSeconds(10.0);
-    DateTime dateTime5 = val2 > dateTime2 ? dateTime2 : val2;
-    DateTime localTime = new DateTime(1970, 1, 1).ToLocalTime();
-    item.startTime = (long) (dateTime4 - localTime).TotalSeconds;
-    item.endTime = (long) (dateTime5 - localTime).TotalSeconds;
+    DateTime earliest = alertTime.AddSeconds(-10.0);
+    DateTime markStart = earliest < clipStart ? clipStart : earliest;
+    DateTime latest = alertTime.AddSeconds(10.0);
+    DateTime markEnd = latest > clipEnd ? clipEnd : latest;
+    DateTime epoch = new DateTime(1970, 1, 1).ToLocalTime();
+    item.startTime = (long) (markStart - epoch).TotalSeconds;
+    item.endTime = (long) (markEnd - epoch).TotalSeconds;
     return true;
   }
 
@@ -530,16 +530,16 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         {
           foreach (AlertInfoDto alertInfoDto in data)
           {
-            bool flag = false;
+            bool typeSelected = false;
             foreach (AlertMessageTypeItem alertMessageType in this._MessageConfig.allAlertTypeList)
             {
               if (alertMessageType.ID.ToString() == alertInfoDto.alertType && alertMessageType.Selected)
               {
-                flag = true;
+                typeSelected = true;
                 break;
               }
             }
-            if (flag)
+            if (typeSelected)
             {
               foreach (AlertMessageTypeItem alertMessageType in this._MessageConfig.allAlertTypeList)
               {
@@ -558,14 +558,14 @@ public class PlaybackBlockItemViewModel : ViewModelBase
             }
           }
           int page = 0;
-          int num1 = 0;
+          int firstPageSize = 0;
           if (id == NetData.CloudEyes.S_CloudPlayGetAiAlertInfoList._ID)
           {
             if (1 == this._iAiPage)
               this._iAi1stPageSize = pageSize;
             ++this._iAiPage;
             page = this._iAiPage;
-            num1 = this._iAi1stPageSize;
+            firstPageSize = this._iAi1stPageSize;
           }
           else if (id == NetData.CloudEyes.S_CloudPlayGetAlertInfoListV3._ID)
           {
@@ -573,14 +573,14 @@ public class PlaybackBlockItemViewModel : ViewModelBase
               this._iOther1stPageSize = pageSize;
             ++this._iOtherPage;
             page = this._iOtherPage;
-            num1 = this._iOther1stPageSize;
+            firstPageSize = this._iOther1stPageSize;
           }
           if (videos.FirstOrDefault<NetDataVideoCloud>() == null)
             return;
           string start = DateTime.ParseExact(videos.FirstOrDefault<NetDataVideoCloud>()?.startTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss:fff");
           string end = DateTime.ParseExact(videos.LastOrDefault<NetDataVideoCloud>()?.endTime, "yyyyMMddHHmmss", CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss:fff");
           string deviceCode = videos.FirstOrDefault<NetDataVideoCloud>()?.deviceCode;
-          if (num1 != data.Length || total == 0)
+          if (firstPageSize != data.Length || total == 0)
             this.SetAlertMessage(id);
           else
             this.ReqAlertMessageListByPage(id, url, deviceCode, start, end, page, videos);
@@ -626,16 +626,16 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         string[] strArray = alertMessageConfig.data.Split(',');
         foreach (AlertMessageTypeItem alertMessageType in this._MessageConfig.allAlertTypeList)
         {
-          bool flag = false;
+          bool selected = false;
           foreach (string str in strArray)
           {
             if (alertMessageType.ID == int.Parse(str))
             {
-              flag = true;
+              selected = true;
               break;
             }
           }
-          alertMessageType.Selected = flag;
+          alertMessageType.Selected = selected;
         }
       }
       System.Windows.Application.Current.Dispatcher.Invoke((Action) (() =>
@@ -1552,15 +1552,15 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     DateTime dateTime = new DateTime();
     if (!string.IsNullOrWhiteSpace(DateTimeString) && DateTimeString.Length == 14)
     {
-      string str1 = DateTimeString.Substring(0, 4);
-      string str2 = DateTimeString.Substring(4, 2);
-      string str3 = DateTimeString.Substring(6, 2);
-      string str4 = DateTimeString.Substring(8, 2);
-      string str5 = DateTimeString.Substring(10, 2);
-      string str6 = DateTimeString.Substring(12, 2);
+      string year = DateTimeString.Substring(0, 4);
+      string month = DateTimeString.Substring(4, 2);
+      string day = DateTimeString.Substring(6, 2);
+      string hour = DateTimeString.Substring(8, 2);
+      string minute = DateTimeString.Substring(10, 2);
+      string second = DateTimeString.Substring(12, 2);
       DateTimeFormatInfo provider = new DateTimeFormatInfo();
       provider.ShortDatePattern = "yyyy-MM-dd HH:mm:ss";
-      dateTime = DateTime.Parse(str1 + "-" + str2 + "-" + str3 + " " + str4 + ":" + str5 + ":" + str6, provider);
+      dateTime = DateTime.Parse(year + "-" + month + "-" + day + " " + hour + ":" + minute + ":" + second, provider);
     }
     return dateTime;
   }
@@ -1630,29 +1630,29 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         this.IsSdOrRecordPer = 1 == s_QryDevicePer.data.sdOrRecordPer || -1 == s_QryDevicePer.data.sdOrRecordPer;
         this.IsIfEnabled = 1 == s_QryDevicePer.data.ifEnabled || -1 == s_QryDevicePer.data.ifEnabled;
         this.IsAiServicePer = "1" == s_QryDevicePer.data.aiServicePer || "-1" == s_QryDevicePer.data.aiServicePer;
-        string str1 = this.FileSource == PlayType.VideoPlayCloudPlayback ? "暂无回看权限" : "暂无卡回看权限";
+        string tipTitle = this.FileSource == PlayType.VideoPlayCloudPlayback ? "暂无回看权限" : "暂无卡回看权限";
         if (!this.IsIfEnabled)
         {
           this.StopCurrentPlayingVideo(null);
-          MessageBox_Ext.Show("不在可用时间段内", str1);
+          MessageBox_Ext.Show("不在可用时间段内", tipTitle);
         }
         else
         {
-          bool flag1 = true;
-          bool flag2 = true;
+          bool pictureAllowed = true;
+          bool sdOrRecordAllowed = true;
           if (this.FileSource == PlayType.VideoPlayCloudPlayback)
-            flag1 = this.PlaybackPictureEnable;
+            pictureAllowed = this.PlaybackPictureEnable;
           else
-            flag2 = this.IsSdOrRecordPer;
-          if (flag1 && flag2)
+            sdOrRecordAllowed = this.IsSdOrRecordPer;
+          if (pictureAllowed && sdOrRecordAllowed)
             return;
           this.StopCurrentPlayingVideo(null);
           if (this.DeviceCascadingPermissionSource == 1)
-            MessageBox_Ext.Show("下级未授权回看权限，您无法看到该级联设备的回看画面", str1);
+            MessageBox_Ext.Show("下级未授权回看权限，您无法看到该级联设备的回看画面", tipTitle);
           else if (this.DeviceCascadingPermissionSource == 2)
-            MessageBox_Ext.Show("企业主未授权回看权限，您无法看到该设备的回看画面", str1);
+            MessageBox_Ext.Show("企业主未授权回看权限，您无法看到该设备的回看画面", tipTitle);
           else
-            MessageBox_Ext.Show("企业主未授权回看权限，您无法看到该设备的回看画面", str1);
+            MessageBox_Ext.Show("企业主未授权回看权限，您无法看到该设备的回看画面", tipTitle);
         }
       }
       else
@@ -1901,62 +1901,62 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       this.TimeBarDate = DateTimeHelper.GetTimeof000(this.TimeBarDate);
       this.SetAxisTime000(this.TimeBarDate);
       this.SetAxisTime000(this.SelectedTime);
-      int num = 0;
+      int regionIndex = 0;
       ObservableCollection<VideoStateItem> observableCollection = new ObservableCollection<VideoStateItem>();
       for (int index = 0; index < _netDataVideoCloud.Length; ++index)
       {
         try
         {
           NetDataVideoCloud dataVideoCloud = _netDataVideoCloud[index];
-          DateTime dateTime1 = this.DateTimeStringToDateTime(dataVideoCloud.startTime);
-          DateTime dateTime2 = this.DateTimeStringToDateTime(dataVideoCloud.endTime);
-          if (dateTime2 < dateTime1)
+          DateTime clipBegin = this.DateTimeStringToDateTime(dataVideoCloud.startTime);
+          DateTime clipEnd = this.DateTimeStringToDateTime(dataVideoCloud.endTime);
+          if (clipEnd < clipBegin)
           {
             LogHelper.WriteLog($"{this._SquareApprrence} 返回云存列表数据时间异常！id=" + dataVideoCloud.id + ",deviceCode=" + dataVideoCloud.deviceCode + ",startTime=" + dataVideoCloud.startTime + ",endTime=" + dataVideoCloud.endTime, LogType.DEBUG);
             continue;
           }
-          if (dateTime2.Subtract(dateTime1).TotalMinutes > 6.0)
+          if (clipEnd.Subtract(clipBegin).TotalMinutes > 6.0)
           {
-            string message = string.Format("{0} 开始时间和结束时间相差异常：{1}分钟,id={2},deviceCode={3},开始时间：{4},结束时间：{5}", this._SquareApprrence, dateTime2.Subtract(dateTime1).TotalMinutes, dataVideoCloud.id, dataVideoCloud.deviceCode, dateTime1, dateTime2);
+            string message = string.Format("{0} 开始时间和结束时间相差异常：{1}分钟,id={2},deviceCode={3},开始时间：{4},结束时间：{5}", this._SquareApprrence, clipEnd.Subtract(clipBegin).TotalMinutes, dataVideoCloud.id, dataVideoCloud.deviceCode, clipBegin, clipEnd);
             Console.WriteLine(message);
             LogHelper.WriteLog(message, LogType.INFO);
             if (index + 1 < _netDataVideoCloud.Length)
-              dateTime2 = this.DateTimeStringToDateTime(_netDataVideoCloud[index + 1].startTime);
+              clipEnd = this.DateTimeStringToDateTime(_netDataVideoCloud[index + 1].startTime);
             else
-              dateTime2 = dateTime1.AddMinutes(5.0);
+              clipEnd = clipBegin.AddMinutes(5.0);
           }
           this.PlayRegion.RegionList.Add(new RegionItem()
           {
-            Count = num,
+            Count = regionIndex,
             beginSecond = DateTimeHelper.GetTimeOfDayForSecond(dataVideoCloud.startTime),
             endSecond = DateTimeHelper.GetTimeOfDayForSecond(dataVideoCloud.endTime),
             pDeviceCode = dataVideoCloud.deviceCode,
             pFileId = dataVideoCloud.id,
             pFileName = dataVideoCloud.name,
             datetime000 = DateTime.ParseExact(dataVideoCloud.startTime.Substring(0, 8), "yyyyMMdd", CultureInfo.CurrentCulture),
-            beginDateTime = dateTime1,
-            endDateTime = dateTime2,
+            beginDateTime = clipBegin,
+            endDateTime = clipEnd,
             playType = this.FileSource == PlayType.VideoPlayCloudPlayback ? Model.PlayType.Cloud : (this.FileSource == PlayType.VideoPlayLoalPlayback ? Model.PlayType.Local : Model.PlayType.SDCard)
           });
-          ++num;
+          ++regionIndex;
           if (index == 0)
           {
-            DateTime dateTime3 = DateTime.ParseExact(dataVideoCloud.endTime.Substring(0, 8), "yyyyMMdd", CultureInfo.CurrentCulture);
-            if (dateTime1 < dateTime3)
+            DateTime dayStart = DateTime.ParseExact(dataVideoCloud.endTime.Substring(0, 8), "yyyyMMdd", CultureInfo.CurrentCulture);
+            if (clipBegin < dayStart)
             {
-              dateTime1 = dateTime3;
-              this.PlayRegion.RegionList[this.PlayRegion.RegionList.Count - 1].datetime000 = dateTime3;
+              clipBegin = dayStart;
+              this.PlayRegion.RegionList[this.PlayRegion.RegionList.Count - 1].datetime000 = dayStart;
             }
           }
           observableCollection.Add(new VideoStateItem()
           {
-            beginsecond = DateTimeHelper.GetTotalSecond(dateTime1),
-            endsecond = DateTimeHelper.GetTotalSecond(dateTime2)
+            beginsecond = DateTimeHelper.GetTotalSecond(clipBegin),
+            endsecond = DateTimeHelper.GetTotalSecond(clipEnd)
           });
         }
         catch (Exception ex)
         {
-          LogHelper.WriteLog($"{this._SquareApprrence} 设置时间轴数据对象异常：index " + num.ToString() + " :" + ex.Message, LogType.DEBUG);
+          LogHelper.WriteLog($"{this._SquareApprrence} 设置时间轴数据对象异常：index " + regionIndex.ToString() + " :" + ex.Message, LogType.DEBUG);
         }
       }
       this.HisVideoSources = observableCollection;
@@ -1981,15 +1981,15 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       this.TimeBarDate = DateTimeHelper.GetTimeof000(this.TimeBarDate);
       this.SetAxisTime000(this.TimeBarDate);
       this.SetAxisTime000(this.SelectedTime);
-      int num = 0;
+      int regionIndex = 0;
       for (int index = 0; index < _netDataLocalRecord.Length; ++index)
       {
         try
         {
           NetDataLocalRecord netDataLocalRecord = _netDataLocalRecord[index];
-          DateTime dateTime1 = Convert.ToDateTime(netDataLocalRecord.beginTime);
-          DateTime dateTime2 = Convert.ToDateTime(netDataLocalRecord.endTime);
-          if (dateTime2 < dateTime1)
+          DateTime recordBegin = Convert.ToDateTime(netDataLocalRecord.beginTime);
+          DateTime recordEnd = Convert.ToDateTime(netDataLocalRecord.endTime);
+          if (recordEnd < recordBegin)
           {
             LogHelper.WriteLog($"{this._SquareApprrence} 返回本地录像列表数据时间异常！record=" + netDataLocalRecord.recordName + ",startTime=" + netDataLocalRecord.beginTime + ",endTime=" + netDataLocalRecord.endTime, LogType.ERROR);
           }
@@ -1997,23 +1997,23 @@ public class PlaybackBlockItemViewModel : ViewModelBase
           {
             this.PlayRegion.RegionList.Add(new RegionItem()
             {
-              Count = num,
-              beginSecond = DateTimeHelper.GetTimeOfDayForSecond(dateTime1),
-              endSecond = DateTimeHelper.GetTimeOfDayForSecond(dateTime2),
+              Count = regionIndex,
+              beginSecond = DateTimeHelper.GetTimeOfDayForSecond(recordBegin),
+              endSecond = DateTimeHelper.GetTimeOfDayForSecond(recordEnd),
               pDeviceCode = netDataLocalRecord.deviceCode,
               pFileId = netDataLocalRecord.recordName,
               datetime000 = DateTime.ParseExact(netDataLocalRecord.beginTime.Substring(0, 10), "yyyy-MM-dd", CultureInfo.CurrentCulture),
-              beginDateTime = dateTime1,
-              endDateTime = dateTime2,
+              beginDateTime = recordBegin,
+              endDateTime = recordEnd,
               playType = this.FileSource == PlayType.VideoPlayCloudPlayback ? Model.PlayType.Cloud : (this.FileSource == PlayType.VideoPlayLoalPlayback ? Model.PlayType.Local : Model.PlayType.SDCard)
             });
-            ++num;
+            ++regionIndex;
             this.RecordVideoItemList.Add(new RecordVideoItem()
             {
               ItemIdx = index,
-              text = dateTime1.ToString("HH:mm:ss") + "-" + dateTime2.ToString("HH:mm:ss"),
-              startTime = dateTime1,
-              endTime = dateTime2,
+              text = recordBegin.ToString("HH:mm:ss") + "-" + recordEnd.ToString("HH:mm:ss"),
+              startTime = recordBegin,
+              endTime = recordEnd,
               isSelected = index == 0
             });
           }
@@ -2151,19 +2151,19 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         {
           this._CurrentPos = second;
           TimeSpan timeSpan = this.CurrentRegionItem.endDateTime - this.CurrentRegionItem.beginDateTime;
-          double num = 0.0;
+          double startRatio = 0.0;
           if (PlayType.VideoPlayLoalPlayback == this.FileSource)
-            num = this.CurrentRegionItem.startProgress / 100.0;
+            startRatio = this.CurrentRegionItem.startProgress / 100.0;
           else
-            num = 0.0;
-          long second1 = (long) (timeSpan.TotalSeconds * num);
-          long second2 = second + second1;
+            startRatio = 0.0;
+          long offsetSeconds = (long) (timeSpan.TotalSeconds * startRatio);
+          long positionSeconds = second + offsetSeconds;
           if (this.PlayRegion.RegionList.Count<RegionItem>() <= 0)
             return;
-          this.CurPos = 100.0 * (second2 / (this.CurrentRegionItem.endDateTime - this.CurrentRegionItem.beginDateTime).TotalSeconds);
+          this.CurPos = 100.0 * (positionSeconds / (this.CurrentRegionItem.endDateTime - this.CurrentRegionItem.beginDateTime).TotalSeconds);
           this.TotalTime = timeSpan.Hours.ToString().PadLeft(2, '0') + ":" + timeSpan.Minutes.ToString().PadLeft(2, '0') + ":" + timeSpan.Seconds.ToString().PadLeft(2, '0');
-          this.CurTime = (second2 / 3600L).ToString().PadLeft(2, '0') + ":" + (second2 % 3600L / 60L).ToString().PadLeft(2, '0') + ":" + (second2 % 3600L % 60L).ToString().PadLeft(2, '0');
-          this.SelectedTime = this.CurrentRegionItem.beginDateTime.AddSeconds(second2);
+          this.CurTime = (positionSeconds / 3600L).ToString().PadLeft(2, '0') + ":" + (positionSeconds % 3600L / 60L).ToString().PadLeft(2, '0') + ":" + (positionSeconds % 3600L % 60L).ToString().PadLeft(2, '0');
+          this.SelectedTime = this.CurrentRegionItem.beginDateTime.AddSeconds(positionSeconds);
         }
       }
       catch (Exception ex)
@@ -2294,23 +2294,23 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       EventMgr.RemoveListener(NetData.CloudEyes.S_GetDeviceAbility2ForPlayback._ID, new EventCallBack(this.OnGetDeviceAbility2ForPlayback));
       try
       {
-        NetData.CloudEyes.S_GetDeviceAbility2ForPlayback playback3 = objArray[0] as NetData.CloudEyes.S_GetDeviceAbility2ForPlayback;
-        if (playback3.code == 0)
+        NetData.CloudEyes.S_GetDeviceAbility2ForPlayback abilityResp = objArray[0] as NetData.CloudEyes.S_GetDeviceAbility2ForPlayback;
+        if (abilityResp.code == 0)
         {
-          if (playback3.data.getDeviceAbility2 != null && playback3.data.getDeviceAbility2.Count > 0)
+          if (abilityResp.data.getDeviceAbility2 != null && abilityResp.data.getDeviceAbility2.Count > 0)
           {
-            bool flag;
-            if (playback3.data.getDeviceAbility2[0].ai?.aovAbility == 1)
+            bool supportsWakeup;
+            if (abilityResp.data.getDeviceAbility2[0].ai?.aovAbility == 1)
             {
-              DeviceInfo3 deviceInfo = playback3.data.getDeviceAbility2[0].deviceInfo;
+              DeviceInfo3 deviceInfo = abilityResp.data.getDeviceAbility2[0].deviceInfo;
               if (deviceInfo == null)
-                flag = true;
+                supportsWakeup = true;
               else
-                flag = deviceInfo.awakeAbility != 0;
+                supportsWakeup = deviceInfo.awakeAbility != 0;
             }
             else
-              flag = false;
-            if (flag && this.ApprenceIndex != 0)
+              supportsWakeup = false;
+            if (supportsWakeup && this.ApprenceIndex != 0)
             {
               this._CallbackAfterWakeup = (System.Action) (() => this.GetRecord(this._BeginDateTime, this._EndDateTime));
               this.GetCurrentWakeupStatus(PlaybackBlockItemViewModel.iDefaultAovStatusCount);
