@@ -104,8 +104,8 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
         {
             // Both bounds are turned into 14-digit numbers so they can be compared with the clip
             // start times as integers.
-            string IssueTq_Begin = Convert.ToDateTime(BeginDateTime).ToString("yyyyMMddHHmmss");
-            string IssueTq_End = Convert.ToDateTime(EndDateTime).ToString("yyyyMMddHHmmss");
+            string beginStamp = Convert.ToDateTime(BeginDateTime).ToString("yyyyMMddHHmmss");
+            string endStamp = Convert.ToDateTime(EndDateTime).ToString("yyyyMMddHHmmss");
 
             if (obj == null)
             {
@@ -152,8 +152,8 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                         ResetVideoTime(xItem);
 
                         // Only clips that start inside [Begin, End] of the real day are kept.
-                        if (Convert.ToInt64(xItem.startTime) >= Convert.ToInt64(IssueTq_Begin)
-                         && Convert.ToInt64(xItem.startTime) <= Convert.ToInt64(IssueTq_End)
+                        if (Convert.ToInt64(xItem.startTime) >= Convert.ToInt64(beginStamp)
+                         && Convert.ToInt64(xItem.startTime) <= Convert.ToInt64(endStamp)
                          && m_Videolist.Where(p => p.name == xItem.name).Count() == 0)
                         {
                             m_Videolist.Add(xItem);
@@ -282,11 +282,11 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
             }
 
             string FileName = pNetDataVideo.name;
-            int catLastIndexdex = FileName.LastIndexOf('.');
+            int dotIndex = FileName.LastIndexOf('.');
             // A dot at index 0 is not treated as an extension separator.
-            if (catLastIndexdex != -1 && catLastIndexdex > 0)
+            if (dotIndex != -1 && dotIndex > 0)
             {
-                FileName = FileName.Substring(0, catLastIndexdex);
+                FileName = FileName.Substring(0, dotIndex);
             }
             string[] arr = FileName.Split(new char[] { '_' });
             if (arr == null || arr.Length == 0) { return; }

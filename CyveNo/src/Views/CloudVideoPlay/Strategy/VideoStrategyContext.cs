@@ -116,7 +116,7 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
         /// (关键方法)根据设备编号和文件ID获取视频的URL地址
         /// </summary>
         /// <param name="pDeviceCode"></param>
-        public void RefreshVideoURL(string pDeviceCode, object obj, object obj1, bool isagain)
+        public void RefreshVideoURL(string pDeviceCode, object obj, object region, bool isagain)
         {
             UserDeviceCode = pDeviceCode;
 
@@ -129,18 +129,18 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                 return;
             }
 
-            RegionItem _list = obj1 as RegionItem;
+            RegionItem regionItem = region as RegionItem;
             // With no device or file id, the previous URL item is sent again instead of asking the
             // strategy.
-            if (string.IsNullOrWhiteSpace(pDeviceCode) || string.IsNullOrWhiteSpace(_list?.pFileId))
+            if (string.IsNullOrWhiteSpace(pDeviceCode) || string.IsNullOrWhiteSpace(regionItem?.pFileId))
             {
                 object[] ehobj = new object[] { m_CloudUrlItem, isagain, pDeviceCode };
                 EventMgr.TriggerEvent(EventId.CloudUrlItem, ehobj);
                 return;
             }
             // Stored before the request so CallBackVideoUrl can drop answers for any other file.
-            m_RegionItem = _list;
-            videoStrategy.RefreshVideoURL(pDeviceCode, _list, new EventCallBack(CallBackVideoUrl), isagain);
+            m_RegionItem = regionItem;
+            videoStrategy.RefreshVideoURL(pDeviceCode, regionItem, new EventCallBack(CallBackVideoUrl), isagain);
         }
 
         private void CallBackNetRawData(object pArgs)
