@@ -104,8 +104,8 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
         {
             // Both bounds are turned into 14-digit numbers so they can be compared with the clip
             // start times as integers.
-            string beginStamp = Convert.ToDateTime(BeginDateTime).ToString("yyyyMMddHHmmss");
-            string endStamp = Convert.ToDateTime(EndDateTime).ToString("yyyyMMddHHmmss");
+            string beginStamp = BeginDateTime.ToString("yyyyMMddHHmmss");
+            string endStamp = EndDateTime.ToString("yyyyMMddHHmmss");
 
             if (obj == null)
             {
@@ -178,7 +178,7 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                         // For an earlier day only the first clip that ends after RealDate is kept.
                         // Its progress is the offset into the clip where playback starts.
                         long xendTime = Convert.ToInt64(xItem.endTime);
-                        long RealDateTime = Convert.ToInt64(Convert.ToDateTime(RealDate).ToString("yyyyMMddHHmmss"));
+                        long RealDateTime = Convert.ToInt64(RealDate.ToString("yyyyMMddHHmmss"));
 
                         if (xendTime > RealDateTime)
                         {
