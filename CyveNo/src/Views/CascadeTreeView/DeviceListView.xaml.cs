@@ -72,24 +72,24 @@ namespace CyveNo.Views.CascadeTreeView
         private void DeviceListView_Loaded(object sender, RoutedEventArgs e)
         {
             this.treeViewSearch.AiPackagesVisibility = Visibility.Visible;
-            List<Button> btns11 = new List<Button>();
+            List<Button> aiButtons = new List<Button>();
 
             // One button per AI entry. DataContext carries the entry so CommonClick can read it
             // back.
             foreach (var item in SaveMenuListData.m_AIListDict.Values)
             {
 
-                var btnn = new CALVOTEC.Views.Controls.IconTextButton();
-                btnn.Content = item.aiName;
-                btnn.Margin = new Thickness(16, 10, 0, 0);
-                btnn.Padding = new Thickness(12, 0, 12, 0);
-                btnn.HorizontalContentAlignment = HorizontalAlignment.Left;
-                btnn.FontSize = 13;
-                btnn.DataContext = item;
+                var aiButton = new CALVOTEC.Views.Controls.IconTextButton();
+                aiButton.Content = item.aiName;
+                aiButton.Margin = new Thickness(16, 10, 0, 0);
+                aiButton.Padding = new Thickness(12, 0, 12, 0);
+                aiButton.HorizontalContentAlignment = HorizontalAlignment.Left;
+                aiButton.FontSize = 13;
+                aiButton.DataContext = item;
                 // Removing before adding keeps at most one CommonClick handler on each button.
-                btnn.Click -= CommonClick;
-                btnn.Click += CommonClick;
-                btns11.Add(btnn);
+                aiButton.Click -= CommonClick;
+                aiButton.Click += CommonClick;
+                aiButtons.Add(aiButton);
             }
 
             // The listener is registered before the request is sent, so the response event has a

@@ -859,14 +859,14 @@ namespace CyveNo.Views.CascadeTreeView.Vms
             {
                 EventMgr.AddListener(S_UpdateRegionAllDeviceSwitchFromMenu._ID, OnDeviceSwitch);
 
-                MenuItem temp = sender as MenuItem;
+                MenuItem menuItem = sender as MenuItem;
 
                 //deviceInfoArr有两个值，其中第二个值状态 0 不再接收 1 接收并弹窗通知
                 Dictionary<string, string> parameters = new Dictionary<string, string>();
                // Only the header text "接收并弹窗通知" maps to 1; any other header maps to 0. For
                // example, device "A1" with that header sends "A1:1".
-               string temp2="接收并弹窗通知"== temp.Header.ToString()? "1":"0";
-                parameters.Add("deviceInfoArr", $"{SelectItem.id}:{temp2}");
+               string receiveStatus="接收并弹窗通知"== menuItem.Header.ToString()? "1":"0";
+                parameters.Add("deviceInfoArr", $"{SelectItem.id}:{receiveStatus}");
                 parameters.Add("treeType", SelectItem.treeType);
                 //regionCode 是其他的需要传。
                 if ("6" == SelectItem.treeType)
