@@ -346,9 +346,9 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     EventMgr.RemoveListener(NetData.CloudEyes.S_GetAppUrl._ID, new EventCallBack(this.CallBackGetAppUrl));
     if (pArg == null)
       return;
-    object[] objArray1 = pArg as object[];
-    NetData.CloudEyes.S_GetAppUrl s_GetAppUrl = objArray1[0] as NetData.CloudEyes.S_GetAppUrl;
-    string base64Str = objArray1[1] as string;
+    object[] appUrlArgs = pArg as object[];
+    NetData.CloudEyes.S_GetAppUrl s_GetAppUrl = appUrlArgs[0] as NetData.CloudEyes.S_GetAppUrl;
+    string base64Str = appUrlArgs[1] as string;
     if (s_GetAppUrl.code == 0)
     {
       if (s_GetAppUrl.data == null || string.IsNullOrWhiteSpace(s_GetAppUrl.data))
@@ -453,16 +453,16 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       dictionary.Add("deviceCode", deviceCode);
       dictionary.Add("pageNo", pageNo.ToString());
       dictionary.Add("alertSearchSwitch", "1");
-      string str = "";
+      string alertTypeIds = "";
       foreach (AlertMessageTypeItem alertMessageType in this._MessageConfig.allAlertTypeList)
       {
         if (alertMessageType.Selected)
-          str = str + alertMessageType.ID.ToString() + ",";
+          alertTypeIds = alertTypeIds + alertMessageType.ID.ToString() + ",";
       }
-      if (str.Length > 0)
+      if (alertTypeIds.Length > 0)
       {
-        str = str.Substring(0, str.Length - 1);
-        dictionary.Add("alertTypeList", str);
+        alertTypeIds = alertTypeIds.Substring(0, alertTypeIds.Length - 1);
+        dictionary.Add("alertTypeList", alertTypeIds);
       }
       EventMgr.AddListener(id, new EventCallBack(this.HandleGetPageAlertMessageListCallback));
       if (1 == pageNo)
@@ -783,11 +783,11 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   {
     this.SetTempInfo();
     string directoryPath = SaveSettingData.DownLoadFilePath + "\\" + IModelDataHandle.RunData.RunDataMgr.login.mobileName + "\\" + IModelDataHandle.RunData.RunDataMgr.CurrentDeviceName + "\\" + IModelDataHandle.RunData.RunDataMgr.CurrentCloudVideoDate + "\\" + IModelDataHandle.RunData.RunDataMgr.CurrentDeviceCode;
-    string str;
+    string downloadName;
     if (this.CurrentRegionItem.pFileName.Contains<char>('_'))
-      str = this.CurrentRegionItem.pFileName.Substring(0, this.CurrentRegionItem.pFileName.LastIndexOf('_'));
+      downloadName = this.CurrentRegionItem.pFileName.Substring(0, this.CurrentRegionItem.pFileName.LastIndexOf('_'));
     else
-      str = this.CurrentRegionItem.pFileName.Substring(0, this.CurrentRegionItem.pFileName.LastIndexOf('.'));
+      downloadName = this.CurrentRegionItem.pFileName.Substring(0, this.CurrentRegionItem.pFileName.LastIndexOf('.'));
     FileDownLoadMgrVMModel downLoadModel = new FileDownLoadMgrVMModel()
     {
       RowId = 0,
@@ -798,19 +798,19 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       DeviceName = IModelDataHandle.RunData.RunDataMgr.CurrentDeviceName,
       StartTime = this.GetTimeFormat(this.CurrentRegionItem.beginDateTime.ToString("yyyyMMddHHmmss")),
       EndTime = this.GetTimeFormat(this.CurrentRegionItem.endDateTime.ToString("yyyyMMddHHmmss")),
-      FileName = str,
+      FileName = downloadName,
       ID = this.CurrentRegionItem.pFileId,
       FileType = 1,
-      FilePath = ViewModels.CommonBase.GetStringFilePath(directoryPath) + "\\" + str,
+      FilePath = ViewModels.CommonBase.GetStringFilePath(directoryPath) + "\\" + downloadName,
       DeviceCode = this.CurrentRegionItem.pDeviceCode,
       DownLoadUrl = this.CurrentRegionItem.currentUrl,
       FileSize = "0MB"
     };
     AsyncExecuteHelper.CreateTask("云存文件下载完成回调", (Action) (() =>
     {
-      string directoryPath1 = downLoadModel.FilePath.Substring(0, downLoadModel.FilePath.LastIndexOf("\\"));
-      if (!Directory.Exists(directoryPath1))
-        Directory.CreateDirectory(directoryPath1);
+      string downloadDirectory = downLoadModel.FilePath.Substring(0, downLoadModel.FilePath.LastIndexOf("\\"));
+      if (!Directory.Exists(downloadDirectory))
+        Directory.CreateDirectory(downloadDirectory);
       string extension = ".ps";
       downLoadModel.FileName = ViewModels.CommonBase.GetStringFilePath(downLoadModel.FileName);
       string FilePath = ViewModels.CommonBase.GetStringFilePath(downLoadModel.FilePath + "~" + downLoadModel.ID + extension) + ".temp";
@@ -1280,15 +1280,15 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       }
       else
       {
-        string input = directory + "\\" + filename;
+        string imagePath = directory + "\\" + filename;
         if (this.IsCutWaterMark)
         {
-          string str = Regex.Replace(IModelDataHandle.RunData.RunDataMgr.login.mobileName, "(\\d{3})\\d{4}(\\d{4})", "$1****$2");
-          WaterMarkTagger.AddWaterMark(str, input, input, -30);
+          string maskedMobile = Regex.Replace(IModelDataHandle.RunData.RunDataMgr.login.mobileName, "(\\d{3})\\d{4}(\\d{4})", "$1****$2");
+          WaterMarkTagger.AddWaterMark(maskedMobile, imagePath, imagePath, -30);
         }
         if (SaveSettingData.IsSnapshotEditing)
         {
-          Process.Start("mspaint.exe", "\"" + input + "\"");
+          Process.Start("mspaint.exe", "\"" + imagePath + "\"");
         }
         else
         {
@@ -1310,8 +1310,8 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     string directoryPath = ViewModels.CommonBase.GetStringFilePath(path);
     if (!Directory.Exists(directoryPath))
       Directory.CreateDirectory(directoryPath);
-    string str = this.CameraItem.DisplayName.Length > 20 ? this.CameraItem.DisplayName.Substring(0, 20) : this.CameraItem.DisplayName;
-    string filename = $"{str}.jpg";
+    string shortName = this.CameraItem.DisplayName.Length > 20 ? this.CameraItem.DisplayName.Substring(0, 20) : this.CameraItem.DisplayName;
+    string filename = $"{shortName}.jpg";
     this.VideoToolAddin.SnapShotBySpecifyFile(directoryPath, filename, (Action<bool, string, string>) ((ok, directory, name) =>
     {
       string backImage = $"{directoryPath}\\{filename}";
@@ -1724,8 +1724,8 @@ public class PlaybackBlockItemViewModel : ViewModelBase
 
   private void SetAxisTime000(DateTime dt)
   {
-    string str = dt.ToString("yyyy-MM-dd ") + "00:00:00";
-    this.SelectedTime = Convert.ToDateTime(str);
+    string dayStartText = dt.ToString("yyyy-MM-dd ") + "00:00:00";
+    this.SelectedTime = Convert.ToDateTime(dayStartText);
   }
 
   private void SpecifyDeviceInfo()
