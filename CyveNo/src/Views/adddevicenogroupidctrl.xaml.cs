@@ -54,12 +54,12 @@ namespace CyveNo.Views
         {
             try
             {
-                TreeView btn = leftTree;
+                TreeView tree = leftTree;
                 ContextMenu contextMenu = new ContextMenu();
                 contextMenu.Items.Add(UIHelper.CreateMenuItem("刷新组织树", VM.RefreshTreeView));
                 contextMenu.Height = 60;
-                btn.ContextMenu = contextMenu;
-                btn.ContextMenu.Style = App.Current.Resources["CommonCMenuStyle"] as Style;
+                tree.ContextMenu = contextMenu;
+                tree.ContextMenu.Style = App.Current.Resources["CommonCMenuStyle"] as Style;
             }
             catch (Exception r)
             {

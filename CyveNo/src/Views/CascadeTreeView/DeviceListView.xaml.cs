@@ -109,14 +109,14 @@ namespace CyveNo.Views.CascadeTreeView
                 // search control's ItemsSource unchanged.
                 if (pargs == null) return;
 
-                var x = pargs as S_GetDeviceAiAbilityList;
-                if(x != null)
+                var abilityList = pargs as S_GetDeviceAiAbilityList;
+                if(abilityList != null)
                 {
                     // The collection is filled off the UI thread and only handed to the control
                     // inside the UI invoke below.
                     ObservableCollection<DeviceAiAbility> lists = new ObservableCollection<DeviceAiAbility>();
-                    if (x.data == null) return;
-                    foreach(var item in x.data)
+                    if (abilityList.data == null) return;
+                    foreach(var item in abilityList.data)
                     {
                         lists.Add(item);
                     }
@@ -155,16 +155,16 @@ namespace CyveNo.Views.CascadeTreeView
         }
         private void MyDeviceListToChangeSearchAiServicePkType(object obj)
         {
-            var vv = obj as IModelDataHandle.NetData.CloudEyes.AIPackageSearch.DeviceAiAbility;
-            if(vv != null)
+            var ability = obj as IModelDataHandle.NetData.CloudEyes.AIPackageSearch.DeviceAiAbility;
+            if(ability != null)
             {
                 // searchType is cleared. Each AI field passes through an empty value before the
                 // new one, so a value is assigned even when the same ability is chosen twice.
                 treeViewSearch.searchType = "";
                 treeViewSearch.AiName = "";
                 treeViewSearch.AiSearchType = "";
-                treeViewSearch.AiName = vv.aiName;
-                treeViewSearch.AiSearchType = vv.aiType;
+                treeViewSearch.AiName = ability.aiName;
+                treeViewSearch.AiSearchType = ability.aiType;
             }
         }
 
@@ -718,8 +718,8 @@ namespace CyveNo.Views.CascadeTreeView
             if (item == null) return;
             if (item.IsGbNvr == 0)
             {
-                NVRDeviceDetailWindow c = new NVRDeviceDetailWindow(item.id);
-                c.ShowDialog();
+                NVRDeviceDetailWindow nvrWindow = new NVRDeviceDetailWindow(item.id);
+                nvrWindow.ShowDialog();
             }
         }
 

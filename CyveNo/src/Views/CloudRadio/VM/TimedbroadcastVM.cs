@@ -276,34 +276,34 @@ namespace CyveNo.Views.CloudRadio.VM
                         model.TaskId = item.taskId.ToString();
                         model.Phone = item.phone;
                         model.PlayDuration = CloudRadioTimeHelper.GetPlayDuration(item.playDuration.GetValueOrDefault());
-                        var ct = item.currentTime;
-                        var t_cttime = DateTimeHelper.ToDateTime(ct.ToString());
+                        var currentTime = item.currentTime;
+                        var currentDateTime = DateTimeHelper.ToDateTime(currentTime.ToString());
                         // Rebuilds currentTime as midnight of its calendar day, dropping the time
                         // of day, so a task ending today still counts as in progress all day.
                         DateTime dateTime_Beginning = DateTime.MinValue;
-                        dateTime_Beginning = dateTime_Beginning.AddYears(t_cttime.Year - 1);
-                        dateTime_Beginning = dateTime_Beginning.AddMonths(t_cttime.Month - 1);
-                        var t_cttim = dateTime_Beginning.AddDays(t_cttime.Day - 1);
-                        var t_now_time = t_cttim.ToUniversalTime();
+                        dateTime_Beginning = dateTime_Beginning.AddYears(currentDateTime.Year - 1);
+                        dateTime_Beginning = dateTime_Beginning.AddMonths(currentDateTime.Month - 1);
+                        var currentDay = dateTime_Beginning.AddDays(currentDateTime.Day - 1);
+                        var currentDayUtc = currentDay.ToUniversalTime();
                         // 621355968000000000 is the tick count of 1970-01-01, and dividing by
                         // 10000 turns ticks into milliseconds, giving Unix milliseconds comparable
                         // to startDate and endDate.
-                        long ttt = (t_now_time.Ticks - 621355968000000000) / 10000;
+                        long currentDayMillis = (currentDayUtc.Ticks - 621355968000000000) / 10000;
 
                         //判断当前任务时间
                         if (item.status == 4) //判断是否取消
                         {
                             model.OpearType = OpearType.已取消 ;
                         }
-                        else if (ttt < item.startDate)  //判断是否未开始
+                        else if (currentDayMillis < item.startDate)  //判断是否未开始
                         {
                             model.OpearType = OpearType.待执行;
                         }
-                        else if (ttt > item.endDate)    //判断是否已完成
+                        else if (currentDayMillis > item.endDate)    //判断是否已完成
                         {
                             model.OpearType = OpearType.已完成;
                         }
-                        else if (ttt >= item.startDate && ttt <= item.endDate) //判断是否进行中
+                        else if (currentDayMillis >= item.startDate && currentDayMillis <= item.endDate) //判断是否进行中
                         {
                             model.OpearType = OpearType.执行中;
                         }
