@@ -86,14 +86,14 @@ namespace CyveNo.Views.CloudRadio
             foreach (var item in PlayDateTimeStackPanel.Children)
             {
                 var contol = ((PlayDateTimeControl)item).DataContext as PlayDateTimeControlVM;
-                string temp = contol.StartLongTime + "→" +contol.EndLongTime;
-                chooseTimeList.Add(temp);    
+                string slot = contol.StartLongTime + "→" +contol.EndLongTime;
+                chooseTimeList.Add(slot);    
             }
 
             for (int i = 0; i < chooseTimeList.Count(); i++)
             {
-                // compare(i) checks only later entries, so each pair is tested once.
-                if (compare(i))
+                // OverlapsLaterSlot(i) checks only later entries, so each pair is tested once.
+                if (OverlapsLaterSlot(i))
                 {
                     MessageBox_Ext.Show("不能添加重复的时间，请重新选择");
                     return;
@@ -106,7 +106,7 @@ namespace CyveNo.Views.CloudRadio
         /// <summary>
         /// 与其他时间段比较
         /// </summary>
-        private bool compare(int i)
+        private bool OverlapsLaterSlot(int i)
         {
             var compareTime1 = chooseTimeList[i];
             string start1 = compareTime1.Substring(0, compareTime1.IndexOf("→"));

@@ -518,7 +518,7 @@ namespace CyveNo.Views.CloudVideoPlay
                 Task.Run(async () =>
                 {
                     await Task.Delay(100);
-                    Application.Current.Dispatcher.Invoke(new Action(repeatOP));
+                    Application.Current.Dispatcher.Invoke(new Action(ReapplyMute));
                 });
             }
 
@@ -537,7 +537,7 @@ namespace CyveNo.Views.CloudVideoPlay
             ItemPlayerStateTypeChanged?.Invoke(this, this.VlcPlayerCtl.PlayerStateType);
 
 
-            void repeatOP()
+            void ReapplyMute()
             {
                 // m_isSendTallevia is lowered so that this automatic mute is not logged as a user
                 // sound action. It also bypasses the permission gate, which only applies when
