@@ -57,8 +57,7 @@ namespace CyveNo.Views
         private static string GetPropertyName<T>(Expression<Func<T>> action)
         {
             var expression = (MemberExpression)action.Body;
-            string propertyName = expression.Member.Name;
-            return propertyName;
+            return expression.Member.Name;
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

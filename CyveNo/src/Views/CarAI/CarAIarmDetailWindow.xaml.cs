@@ -487,8 +487,7 @@ namespace CyveNo.Views.CarAI
             {
                 LogHelper.WriteLog("处理AlertInfoDto 出现未知异常:" + ex.Message, LogType.Error);
             }
-            string sortArrStr = string.Join(",", items);
-            return sortArrStr;
+            return string.Join(",", items);
         }
 
 
