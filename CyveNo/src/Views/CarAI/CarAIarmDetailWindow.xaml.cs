@@ -306,8 +306,8 @@ namespace CyveNo.Views.CarAI
                     {
                         try
                         {
-                            byte[] carImageData = DrareTra.Net.HttpMgr.GetImageFromResponse(bgImageUrl);
-                            return carImageData;
+                            byte[] bgImageData = DrareTra.Net.HttpMgr.GetImageFromResponse(bgImageUrl);
+                            return bgImageData;
                         }
                         catch
                         {
