@@ -916,7 +916,7 @@ namespace CyveNo.Views.CloudRadio.VM
                     MyBase.SelectedCloudRadioAITab = 4;
                     break;
                 case TabIndex.Timedbroadcast:
-                    MyBase.SelectedCloudRadioAITab = 5;
+                    MyBase.SelectedCloudRadioAITab = (int)CloudRadioAITab.定时播发;
                     break;
                 case TabIndex.TabMedia:
                 case TabIndex.TabBroad:
