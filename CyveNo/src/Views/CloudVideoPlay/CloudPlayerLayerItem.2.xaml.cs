@@ -664,7 +664,7 @@ namespace CyveNo.Views.CloudVideoPlay
 		/// <param name="e"></param>
 		public void CloudPlayerLayerItem_MouseDown(object sender, MouseEventArgs e)
 		{
-			CloudPlayerLayerItem DrawingColumnItem = (sender as Control) as CloudPlayerLayerItem;
+			CloudPlayerLayerItem DrawingColumnItem = sender as CloudPlayerLayerItem;
 			if (!m_IsOpenMouseWheelVlc)
 				return;
 			// A call made without event args returns here before any visual-tree walk.
@@ -727,7 +727,7 @@ namespace CyveNo.Views.CloudVideoPlay
 			if (MoveFlag)//鼠标左键按下
 			{
 				System.Console.WriteLine("Pb_MouseMove");
-				CloudPlayerLayerItem DrawingColumnItem = (sender as Control) as CloudPlayerLayerItem;
+				CloudPlayerLayerItem DrawingColumnItem = sender as CloudPlayerLayerItem;
 				Point currentMousePoint = e.GetPosition(DrawingColumnItem);
 
 				var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
@@ -793,7 +793,7 @@ namespace CyveNo.Views.CloudVideoPlay
 		{
 			if (!m_IsOpenMouseWheelVlc)
 				return;
-			CloudPlayerLayerItem DrawingColumnItem = (sender as Control) as CloudPlayerLayerItem;
+			CloudPlayerLayerItem DrawingColumnItem = sender as CloudPlayerLayerItem;
 			System.Console.WriteLine($"Pb_MouseWheel：{DrawingColumnItem.Id}");
 
 			var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
@@ -859,7 +859,7 @@ namespace CyveNo.Views.CloudVideoPlay
 		{
 			if (!m_IsOpenMouseWheelVlc)
 				return;
-			CloudPlayerLayerItem DrawingColumnItem = (sender as Control) as CloudPlayerLayerItem;
+			CloudPlayerLayerItem DrawingColumnItem = sender as CloudPlayerLayerItem;
 			System.Console.WriteLine($"Pb_MouseWheel：{DrawingColumnItem.Id}");
 
 			var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
@@ -1270,7 +1270,7 @@ namespace CyveNo.Views.CloudVideoPlay
         /// </summary>
         private void LocateMovement()
         {
-            var cloudControl = (this as CloudPlayerLayerItem);
+            var cloudControl = this;
             int seq = cloudControl.Id;
             Console.WriteLine($"Pb_MouseWheel：{cloudControl.Id}");
             var parentControl = VisualTreeHelper.GetParent(cloudControl);
