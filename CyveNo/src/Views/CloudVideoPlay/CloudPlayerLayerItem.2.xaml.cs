@@ -951,9 +951,9 @@ namespace CyveNo.Views.CloudVideoPlay
 				return;
 			}
 
-			NetDataVideoCloud[] uids = VideoStrategyContext.GetAllVideoCloud();
+			NetDataVideoCloud[] clips = VideoStrategyContext.GetAllVideoCloud();
 			// With nothing to replay, the tile just returns to the default view.
-			if (uids == null || uids.Length == 0)
+			if (clips == null || clips.Length == 0)
 			{
 				SwitchView(ViewIdx.DefaultView);
 				return;
@@ -1282,11 +1282,11 @@ namespace CyveNo.Views.CloudVideoPlay
             }
             if (parentControl is Alpha)
             {
-                var path = ((Alpha)parentControl).bckgnd;
+                var background = ((Alpha)parentControl).bckgnd;
 
-                if (path != null && (path.Content as Grid).Children != null && (path.Content as Grid).Children.Count > 0 && (path.Content as Grid).Children[0] is FastPlayerHostAgreegate)
+                if (background != null && (background.Content as Grid).Children != null && (background.Content as Grid).Children.Count > 0 && (background.Content as Grid).Children[0] is FastPlayerHostAgreegate)
                 {
-                    var agreegate = (path.Content as Grid).Children[0] as FastPlayerHostAgreegate;
+                    var agreegate = (background.Content as Grid).Children[0] as FastPlayerHostAgreegate;
                     if (agreegate != null)
                     {
                         var playerHost = agreegate.GridAgreegate.Children[seq] as PlayerHost;
