@@ -917,9 +917,9 @@ namespace CyveNo.Views.CloudRadio.VM
                             {
                                 m_LoaclRecordTimer.Change(Timeout.Infinite, m_TimerSpan);
                                 CloudRadioTipStr = "录制已暂停";
-                                DateTime ss = CloudRadioTimeHelper.GetPlayDurationDateTime(playDuartion);
+                                DateTime recordedDuration = CloudRadioTimeHelper.GetPlayDurationDateTime(playDuartion);
                                 m_LocalRecordIntervalTime = m_LocalRecordTime.AddSeconds(playDuartion);
-                                LocalRecordMediaDurationStr = $"{ss.ToString(@"mm:ss")}";
+                                LocalRecordMediaDurationStr = $"{recordedDuration.ToString(@"mm:ss")}";
 
                             }
                         }
