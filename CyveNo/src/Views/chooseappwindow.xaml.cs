@@ -112,9 +112,9 @@ namespace CyveNo.Views
             paras.Add("sign", sign);
             paras.Add("timestamp", timestamp);
 
-            string str = JsonHelper.JsonSerializerByObj(paras, false);
+            string loginJson = JsonHelper.JsonSerializerByObj(paras, false);
 
-            string code = DESHelper.Encrypt3Des(str, NetConfig.smartSpeakerAppsecret, CipherMode.CBC, NetConfig.smartSpeakerAppId);
+            string code = DESHelper.Encrypt3Des(loginJson, NetConfig.smartSpeakerAppsecret, CipherMode.CBC, NetConfig.smartSpeakerAppId);
 
             paras = new Dictionary<string, string>();
             paras.Add("code", System.Web.HttpUtility.UrlEncode(code, Encoding.UTF8));
