@@ -74,7 +74,7 @@ namespace CyveNo.Views
             return result;
         }
 
-        object obj;
+        object scriptCallbackManager;
         string base64Str="";
         public AppCenterWeb(string strBase64="")
         {
@@ -94,9 +94,9 @@ namespace CyveNo.Views
             EventMgr.AddListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
             EventMgr.AddListener(EventId.NotifySendCloudImagesDataToWebWiew, CallBackSendCloudImagesDataToWebWiew);
 
-            obj = ScriptCallbackManager.GetInstance();
+            scriptCallbackManager = ScriptCallbackManager.GetInstance();
             webBrowser.JavascriptObjectRepository.Settings.LegacyBindingEnabled = true;
-            webBrowser.JavascriptObjectRepository.Register("jsObj", obj, true);
+            webBrowser.JavascriptObjectRepository.Register("jsObj", scriptCallbackManager, true);
         }
 
         private void uc_AppCenterWeb_Loaded(object sender, RoutedEventArgs e)
@@ -119,7 +119,7 @@ namespace CyveNo.Views
 
             AsyncExecuteHelper.CreateTask("等待网页加载完成后，传递图片参数", () =>
             {
-                while (!(obj as ScriptCallbackManager).m_IsLoadSetCloudImagesEvent)
+                while (!(scriptCallbackManager as ScriptCallbackManager).m_IsLoadSetCloudImagesEvent)
                 {
                     Thread.Sleep(20);
                 }
@@ -470,9 +470,9 @@ namespace CyveNo.Views
             EventMgr.AddListener(EventId.NotifyAppCenterLoadUrl, CallBackAppCenterLoadUrl);
             EventMgr.AddListener(EventId.NotifyMoreAppPageChooseApp, CallBackMoreAppPageChooseApp);
 
-            obj =  ScriptCallbackManager.GetInstance();
+            scriptCallbackManager =  ScriptCallbackManager.GetInstance();
             webBrowser.JavascriptObjectRepository.Settings.LegacyBindingEnabled = true;
-            webBrowser.JavascriptObjectRepository.Register("jsObj", obj, true, BindingOptions.DefaultBinder);
+            webBrowser.JavascriptObjectRepository.Register("jsObj", scriptCallbackManager, true, BindingOptions.DefaultBinder);
 
         }
     }
