@@ -159,7 +159,7 @@ namespace CyveNo.Views
                         }
                         strUrl += string.Format("roleId={0}&theme={1}", DrareTra.LoginUserModel.roleId, SkinHelper.GetCurrentSkinStyle());
                     }
-                    webBrowser.Address = strUrl.ToString();
+                    webBrowser.Address = strUrl;
                     DrareTra.Helpers.LogHelper.WriteLog("打开网页页面【" + webBrowser.Address + "】", DrareTra.Helpers.LogType.Info);
                     Task.Run(async () =>
                     {
