@@ -378,11 +378,11 @@ namespace CyveNo.Views.CarAI
             }
             // Same rule as the msgId path, but read from carType.
             txtType.Text = detailkDto.carType ==1 ? "黑名单告警" : "陌生车辆告警";
-            Visibility detailstype = detailkDto.carType == 1 ? Visibility.Visible : Visibility.Collapsed;
-            txtUserName.Visibility = detailstype;
-            txtRemark.Visibility = detailstype;
-            txtUserNametag.Visibility = detailstype;
-            txtRemarktag.Visibility = detailstype;
+            Visibility blacklistInfoVisibility = detailkDto.carType == 1 ? Visibility.Visible : Visibility.Collapsed;
+            txtUserName.Visibility = blacklistInfoVisibility;
+            txtRemark.Visibility = blacklistInfoVisibility;
+            txtUserNametag.Visibility = blacklistInfoVisibility;
+            txtRemarktag.Visibility = blacklistInfoVisibility;
 
             Imgbg.Source =
                    new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/iCON-Topbar-Car-normal.png"));
@@ -456,11 +456,11 @@ namespace CyveNo.Views.CarAI
             }
             
 
-            Dictionary<string, string> parp = new Dictionary<string, string>();
-            parp.Add("id", nextData.msgId);
-            parp.Add("alertType", nextData.MsgType.ToString());
+            Dictionary<string, string> detailParams = new Dictionary<string, string>();
+            detailParams.Add("id", nextData.msgId);
+            detailParams.Add("alertType", nextData.MsgType.ToString());
             DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID,
-                IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._URL, parp, nextData, sortArrStr, this);
+                IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._URL, detailParams, nextData, sortArrStr, this);
         }
 
         /// <summary>
@@ -549,11 +549,11 @@ namespace CyveNo.Views.CarAI
                 return;
             }
 
-            Dictionary<string, string> parp = new Dictionary<string, string>();
-            parp.Add("id", preData.msgId);
-            parp.Add("alertType", preData.MsgType.ToString());
+            Dictionary<string, string> detailParams = new Dictionary<string, string>();
+            detailParams.Add("id", preData.msgId);
+            detailParams.Add("alertType", preData.MsgType.ToString());
             DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID,
-                IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._URL, parp, preData, sortArrStr, this);
+                IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._URL, detailParams, preData, sortArrStr, this);
         }
 
         private void IconButton_Click(object sender, RoutedEventArgs e)

@@ -27,8 +27,8 @@ namespace CyveNo.Views.CloudRadio
         public TimedbroadcastDetail(S_GetBcFixedDetail s_GetBcFixedDetail)
         {
             InitializeComponent();
-            TimedbroadcastDetailVM timedbroadcasRodelVM = new TimedbroadcastDetailVM(this, s_GetBcFixedDetail);
-            DataContext= timedbroadcasRodelVM;
+            TimedbroadcastDetailVM timedbroadcastDetailVM = new TimedbroadcastDetailVM(this, s_GetBcFixedDetail);
+            DataContext= timedbroadcastDetailVM;
             
         }
 
@@ -38,8 +38,8 @@ namespace CyveNo.Views.CloudRadio
         public TimedbroadcastDetail()
         {
             InitializeComponent();
-            TimedbroadcastDetailVM timedbroadcasRodelVM = new TimedbroadcastDetailVM(this);
-            DataContext = timedbroadcasRodelVM;
+            TimedbroadcastDetailVM timedbroadcastDetailVM = new TimedbroadcastDetailVM(this);
+            DataContext = timedbroadcastDetailVM;
         }
 
         private void Close_Click(object sender, RoutedEventArgs e)

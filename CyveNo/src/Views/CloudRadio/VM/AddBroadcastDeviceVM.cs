@@ -344,8 +344,8 @@ namespace CyveNo.Views.CloudRadio.VM
                 foreach (var item in myGroupDataDic.Values)
                 {
                     string rightStr = string.Format("({0})", item.deviceCount);
-                    CameraItemVM WxquipmentNode = TreeDataManager.Instance().CreatGroupRegionNode(item, Models.TreeViewArea.CloudRadioRealTime);
-                    CameraList.Add(WxquipmentNode);
+                    CameraItemVM GroupNode = TreeDataManager.Instance().CreatGroupRegionNode(item, Models.TreeViewArea.CloudRadioRealTime);
+                    CameraList.Add(GroupNode);
                 }
             }));
             EventMgr.TriggerEvent(EventId.NotifyRefreshGroupViewControl, true);
