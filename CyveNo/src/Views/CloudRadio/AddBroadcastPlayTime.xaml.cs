@@ -322,43 +322,43 @@ namespace CyveNo.Views.CloudRadio
 
             // Maps the icon to its list index; chip N always shows entry N-1 because
             // showSelectDateTime fills chips in list order.
-            int theNum = 0;
+            int slotIndex = 0;
             if (getImage.Name == "TimeChooseButton5Img")
             {
-                theNum = 4;
+                slotIndex = 4;
             }
             else if (getImage.Name == "TimeChooseButton4Img")
             {
-                theNum = 3;
+                slotIndex = 3;
             }
             else if (getImage.Name == "TimeChooseButton3Img")
             {
-                theNum = 2;
+                slotIndex = 2;
             }
             else if (getImage.Name == "TimeChooseButton2Img")
             {
-                theNum = 1;
+                slotIndex = 1;
             }
             else if (getImage.Name == "TimeChooseButton1Img")
             {
-                theNum = 0;
+                slotIndex = 0;
             }
 
 
-            DateTime _starttimestr = Convert.ToDateTime(chooseTimeList[theNum].Substring(0, 5));
-            DateTime _endtimestr = DateTime.Now;
+            DateTime slotStart = Convert.ToDateTime(chooseTimeList[slotIndex].Substring(0, 5));
+            DateTime slotEnd = DateTime.Now;
 
-            int index = chooseTimeList[theNum].IndexOf("→");
-            endtimestr = chooseTimeList[theNum].Substring(index + 1);
+            int index = chooseTimeList[slotIndex].IndexOf("→");
+            endtimestr = chooseTimeList[slotIndex].Substring(index + 1);
             // "23:59" stands for the end of the day, so the last slot 23:50 is included:
             // 23:00→23:59 re-enables 23:00 through 23:50.
             if (endtimestr == "23:59")
             {
-                _endtimestr = Convert.ToDateTime("23:50");
+                slotEnd = Convert.ToDateTime("23:50");
             }
             else
             {
-                _endtimestr = Convert.ToDateTime(endtimestr);
+                slotEnd = Convert.ToDateTime(endtimestr);
             }
 
             foreach (var item in timeChooseStack.Children)
@@ -375,11 +375,11 @@ namespace CyveNo.Views.CloudRadio
                             DateTime buttontime = Convert.ToDateTime(getbuttonstrtime);
                             // Otherwise the end is exclusive: 08:00→08:40 re-enables 08:00, 08:10,
                             // 08:20 and 08:30.
-                            if (buttontime < _endtimestr && buttontime >= _starttimestr)
+                            if (buttontime < slotEnd && buttontime >= slotStart)
                             {
                                 getbutton.IsEnabled = true;
                             }
-                            else if (endtimestr == "23:59" && buttontime == _endtimestr)
+                            else if (endtimestr == "23:59" && buttontime == slotEnd)
                             {
                                 getbutton.IsEnabled = true;
                             }
@@ -389,7 +389,7 @@ namespace CyveNo.Views.CloudRadio
             }
 
             // Removed after the slots are restored, since the restore reads this entry.
-            chooseTimeList.RemoveAt(theNum);
+            chooseTimeList.RemoveAt(slotIndex);
 
             // Redraw shifts later entries into lower chips, keeping chip position equal to list
             // index.

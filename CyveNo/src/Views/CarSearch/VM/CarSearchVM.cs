@@ -104,7 +104,7 @@ namespace CyveNo.Views.CarSearch.VM
             // input is rejected.
             if (carSearchCtrl.carNumber.Text != null)
             {
-                int n = carSearchCtrl.carNumber.Text.IndexOf(" ");
+                int spaceIndex = carSearchCtrl.carNumber.Text.IndexOf(" ");
 
                 CarNumber = carSearchCtrl.carNumber.Text.Trim();
 
@@ -114,7 +114,7 @@ namespace CyveNo.Views.CarSearch.VM
                     return;
                 }
 
-                if (CarNumber.Length != 0 && n != 7 && n != -1)
+                if (CarNumber.Length != 0 && spaceIndex != 7 && spaceIndex != -1)
                 {
                     MessageBox_Ext.Show("车牌号输入有误");
                     return;
