@@ -154,7 +154,7 @@ namespace CyveNo.Views.CarAI.VM
                 {
                     // Position of the first space: a valid entry has none, or has its first space
                     // right after seven characters.
-                    int carShow = carDBManagementCtrl.uc_CarAI.SelectedValue.IndexOf(" ");
+                    int spaceIndex = carDBManagementCtrl.uc_CarAI.SelectedValue.IndexOf(" ");
                     string carNumber = carDBManagementCtrl.uc_CarAI.SelectedValue.Trim();
                     // Text of one to six characters is rejected only for an explicit search; other
                     // refreshes fall back to the last accepted CarNumber.
@@ -167,7 +167,7 @@ namespace CyveNo.Views.CarAI.VM
                         }
                         else carNumber = CarNumber;
                     }
-                    else if (carNumber.Length != 0 && (carShow != 7 && carShow != -1))
+                    else if (carNumber.Length != 0 && (spaceIndex != 7 && spaceIndex != -1))
                     {
                         if (tagStr == "search")
                         {
@@ -273,8 +273,8 @@ namespace CyveNo.Views.CarAI.VM
         private void NewCar(object obj)
         {
             TalleViaLogHelper.AddTalleViaLog(null, "156000", "", "pc_AIcenter_carControl_carNumberManage_newCarNumber");//GET请求
-            AddCarInfo CarWin = new AddCarInfo(Type);
-            CarWin.ShowDialog();
+            AddCarInfo addCarWindow = new AddCarInfo(Type);
+            addCarWindow.ShowDialog();
         }
 
         /// <summary>
