@@ -87,7 +87,7 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                             return SDKGetLoginParam(handle, userdata, what, arg, strarg);
                         };
 
-                        videoCtrlVM.VlcPlayerCtl.VlcPlayer.UserAction("CreateSDCardPlayer", (object)new object[] { pDeviceCode, getLoginParam });
+                        videoCtrlVM.VlcPlayerCtl.VlcPlayer.UserAction("CreateSDCardPlayer", new object[] { pDeviceCode, getLoginParam });
 
                         //拿sd卡列表
                         _seqId = _rand.Next();
@@ -116,7 +116,7 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                     }
 
                     //数据回调
-                    EventMgr.TriggerEvent(typeof(SDCardStrategy).ToString(), (object)new object[] { sdkResp, pDeviceCode, BeginDateTime, EndDateTime });
+                    EventMgr.TriggerEvent(typeof(SDCardStrategy).ToString(), new object[] { sdkResp, pDeviceCode, BeginDateTime, EndDateTime });
                 });
             }
             catch (Exception e)
