@@ -197,12 +197,12 @@ namespace CyveNo.Views.CloudRadio.VM
             if (bconfirm != true)
                 return;
             MediaFileListModel selectItem = obj as MediaFileListModel;
-            Dictionary<string, string> mediaAuditPoraData = new Dictionary<string, string>();
-            mediaAuditPoraData.Add("mediaId", selectItem.FileId);
+            Dictionary<string, string> auditParams = new Dictionary<string, string>();
+            auditParams.Add("mediaId", selectItem.FileId);
             // Deletion goes through the audit endpoint with type "4". The list is refreshed when
             // that request's reply arrives in CallBackGetMediaAuditResult, not here.
-            mediaAuditPoraData.Add("type", "4");
-            HttpMgr.SendPost(S_AuditMedia._ID, S_AuditMedia._URL, mediaAuditPoraData);
+            auditParams.Add("type", "4");
+            HttpMgr.SendPost(S_AuditMedia._ID, S_AuditMedia._URL, auditParams);
         }
         
         /// <summary>

@@ -264,16 +264,16 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
         {
             EventMgr.RemoveListener(S_GetP2PDevice._ID, HandleGetP2PDevice);
             S_GetP2PDevice resp = obj as S_GetP2PDevice;
-            GetStunTurnInfo stturnInfo = new GetStunTurnInfo();
+            GetStunTurnInfo stunTurnInfo = new GetStunTurnInfo();
             try
             {
                 if (resp.code == 0)
                 {
-                    stturnInfo.stun = resp.data.BODY.StunUrl;
-                    stturnInfo.turn = resp.data.BODY.TurnUrl;
-                    stturnInfo.turnUser = resp.data.BODY.TurnUsername;
-                    stturnInfo.turnPwd = resp.data.BODY.TurnCredential;
-                    _sdkResp = JsonConvert.SerializeObject(stturnInfo);
+                    stunTurnInfo.stun = resp.data.BODY.StunUrl;
+                    stunTurnInfo.turn = resp.data.BODY.TurnUrl;
+                    stunTurnInfo.turnUser = resp.data.BODY.TurnUsername;
+                    stunTurnInfo.turnPwd = resp.data.BODY.TurnCredential;
+                    _sdkResp = JsonConvert.SerializeObject(stunTurnInfo);
                 }
             }
             catch (Exception e)
@@ -281,7 +281,7 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                 LogHelper.WriteLog(e.Message);
             }
             // Always reassigned after the try, so a failure still sends default, empty settings.
-            _sdkResp = JsonConvert.SerializeObject(stturnInfo);
+            _sdkResp = JsonConvert.SerializeObject(stunTurnInfo);
         }
         private void HandleGetP2PDeviceRegister(object obj)
         {

@@ -124,8 +124,8 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
             // answer.
             if (obj == null)
             {
-                object[] ehobj = new object[] { null, isagain, pDeviceCode };
-                EventMgr.TriggerEvent(EventId.CloudUrlItem, ehobj);
+                object[] urlEventArgs = new object[] { null, isagain, pDeviceCode };
+                EventMgr.TriggerEvent(EventId.CloudUrlItem, urlEventArgs);
                 return;
             }
 
@@ -134,8 +134,8 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
             // strategy.
             if (string.IsNullOrWhiteSpace(pDeviceCode) || string.IsNullOrWhiteSpace(regionItem?.pFileId))
             {
-                object[] ehobj = new object[] { m_CloudUrlItem, isagain, pDeviceCode };
-                EventMgr.TriggerEvent(EventId.CloudUrlItem, ehobj);
+                object[] urlEventArgs = new object[] { m_CloudUrlItem, isagain, pDeviceCode };
+                EventMgr.TriggerEvent(EventId.CloudUrlItem, urlEventArgs);
                 return;
             }
             // Stored before the request so CallBackVideoUrl can drop answers for any other file.
@@ -225,8 +225,8 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
             m_CloudUrlItem.fileId = objs[2].ToString();
 
             // Listeners receive the shared m_CloudUrlItem, which the next answer overwrites.
-            object[] ehobj = new object[4] { m_CloudUrlItem, isAgain, _deviceCode, objs[0] };
-            EventMgr.TriggerEvent(EventId.CloudUrlItem, ehobj);
+            object[] urlEventArgs = new object[4] { m_CloudUrlItem, isAgain, _deviceCode, objs[0] };
+            EventMgr.TriggerEvent(EventId.CloudUrlItem, urlEventArgs);
         }
 
         private void MatchVideoListType<T>(List<T> list)
