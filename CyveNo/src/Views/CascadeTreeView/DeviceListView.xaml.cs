@@ -647,10 +647,10 @@ namespace CyveNo.Views.CascadeTreeView
                 {
                     if (chid != null)
                     {
-                        FrameworkElement chidren = GetViewItem(chid, targetItem);
-                        if (chidren != null)
+                        FrameworkElement found = GetViewItem(chid, targetItem);
+                        if (found != null)
                         {
-                            return chidren;
+                            return found;
                         }
                     }
                 }
