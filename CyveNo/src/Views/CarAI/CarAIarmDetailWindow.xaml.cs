@@ -566,10 +566,10 @@ namespace CyveNo.Views.CarAI
         }
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            Dictionary<string, string> d = new Dictionary<string, string>();
-            d.Add("id", detailModel != null ? detailModel.msgId : m_msgId);
+            Dictionary<string, string> errorAlertParams = new Dictionary<string, string>();
+            errorAlertParams.Add("id", detailModel != null ? detailModel.msgId : m_msgId);
             DrareTra.Event.EventMgr.AddListener(IModelDataHandle.NetData.AlroRen.S_SubmitErrorAlert._ID, SubmitErrorAlertCallback);
-            DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.AlroRen.S_SubmitErrorAlert._ID, IModelDataHandle.NetData.AlroRen.S_SubmitErrorAlert._URL, d);
+            DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.AlroRen.S_SubmitErrorAlert._ID, IModelDataHandle.NetData.AlroRen.S_SubmitErrorAlert._URL, errorAlertParams);
         }
         private void SubmitErrorAlertCallback(object pArg)
         {         

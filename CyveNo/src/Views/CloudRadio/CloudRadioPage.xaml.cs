@@ -37,12 +37,12 @@ namespace CyveNo.Views.CloudRadio
             this.VM = new CloudRadioVM(this);
 
             // TabMedia 右键菜单
-            ContextMenu cMenu = new ContextMenu();
+            ContextMenu mediaMenu = new ContextMenu();
             // The header strings must match the case labels in MenuItem_Click exactly, because
             // clicks are routed by comparing header text.
-            cMenu.Items.Add(UIHelper.CreateMenuItem("媒体文件列表", MenuItem_Click));
-            cMenu.Items.Add(UIHelper.CreateMenuItem("媒体文件审核", MenuItem_Click));
-            TabMedia.ContextMenu = cMenu;
+            mediaMenu.Items.Add(UIHelper.CreateMenuItem("媒体文件列表", MenuItem_Click));
+            mediaMenu.Items.Add(UIHelper.CreateMenuItem("媒体文件审核", MenuItem_Click));
+            TabMedia.ContextMenu = mediaMenu;
             // Relative placement with a horizontal offset of 40 opens the menu 40 units to the
             // right of the tab's own origin.
             TabMedia.ContextMenu.PlacementTarget = TabMedia;
@@ -51,10 +51,10 @@ namespace CyveNo.Views.CloudRadio
             TabMedia.ContextMenu.Style = Application.Current.Resources["CommonCMenuStyle"] as Style;
 
             // TabBroad 右键菜单
-            ContextMenu cMenu2 = new ContextMenu();
-            cMenu2.Items.Add(UIHelper.CreateMenuItem("发起实时播报", MenuItem_Click));
-            cMenu2.Items.Add(UIHelper.CreateMenuItem("实时播报记录", MenuItem_Click));
-            TabBroad.ContextMenu = cMenu2;
+            ContextMenu broadcastMenu = new ContextMenu();
+            broadcastMenu.Items.Add(UIHelper.CreateMenuItem("发起实时播报", MenuItem_Click));
+            broadcastMenu.Items.Add(UIHelper.CreateMenuItem("实时播报记录", MenuItem_Click));
+            TabBroad.ContextMenu = broadcastMenu;
             TabBroad.ContextMenu.PlacementTarget = TabBroad;
             TabBroad.ContextMenu.HorizontalOffset = 40;
             TabBroad.ContextMenu.Placement = System.Windows.Controls.Primitives.PlacementMode.Relative;
