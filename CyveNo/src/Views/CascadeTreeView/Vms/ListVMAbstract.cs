@@ -458,15 +458,15 @@ namespace CyveNo.Views.CascadeTreeView.Vms
         public void ShowAiServicePackage(object sender, RoutedEventArgs e)
         {
             Console.WriteLine(sender);
-            var tempSender = sender as MenuItem;
-            if (tempSender is not null)
+            var menuItem = sender as MenuItem;
+            if (menuItem is not null)
             {
                 // The window receives the list view model bound to the menu item, not this
                 // instance.
-                var tempDataContext = tempSender.DataContext as ListVMAbstract;
-                if (tempDataContext is not null && tempDataContext.SelectItem is not null)
+                var listVM = menuItem.DataContext as ListVMAbstract;
+                if (listVM is not null && listVM.SelectItem is not null)
                 {
-                    AIServicePackageWindow aiServicePackageWindow = new AIServicePackageWindow(tempDataContext);
+                    AIServicePackageWindow aiServicePackageWindow = new AIServicePackageWindow(listVM);
                     aiServicePackageWindow.Show();
                 }
             }
@@ -645,8 +645,8 @@ namespace CyveNo.Views.CascadeTreeView.Vms
                 EventMgr.AddListener(S_GetDeviceAbility2._ID, OnDeviceAbility2);
 
                 Dictionary<string, string> parameters = new Dictionary<string, string>();
-                string d = JsonConvert.SerializeObject(new RequestDevice() { deviceId = SelectItem.id, type = 5 });
-                parameters.Add("reqParam", d);
+                string deviceReqParam = JsonConvert.SerializeObject(new RequestDevice() { deviceId = SelectItem.id, type = 5 });
+                parameters.Add("reqParam", deviceReqParam);
                 // The CameraItemVM is passed as state so the static handler can read it from
                 // args[1] without using this instance.
                 HttpMgr.SendPost(S_GetDeviceAbility2._ID, S_GetDeviceAbility2._URL, parameters, SelectItem);
@@ -655,12 +655,12 @@ namespace CyveNo.Views.CascadeTreeView.Vms
                 HttpMgr.SendPost(S_GetDeviceConfig2._ID, S_GetDeviceConfig2._URL, parameters, SelectItem.id);
 
                 //获取 视频回传丢包统计、视频解码丢包统计
-                Dictionary<string, string> parameters2 = new Dictionary<string, string>();
+                Dictionary<string, string> netInfoParameters = new Dictionary<string, string>();
                 List<string> deviceIdsArr = new List<string>();
                 deviceIdsArr.Add(SelectItem.id);
-                string d2 = JsonConvert.SerializeObject(new RequestDevice2() { deviceIds = deviceIdsArr });
-                parameters2.Add("reqParam", d2);
-                HttpMgr.SendPost(S_GetNetInfo._ID, S_GetNetInfo._URL, parameters2, SelectItem.id);
+                string netInfoReqParam = JsonConvert.SerializeObject(new RequestDevice2() { deviceIds = deviceIdsArr });
+                netInfoParameters.Add("reqParam", netInfoReqParam);
+                HttpMgr.SendPost(S_GetNetInfo._ID, S_GetNetInfo._URL, netInfoParameters, SelectItem.id);
             }
         }
 
