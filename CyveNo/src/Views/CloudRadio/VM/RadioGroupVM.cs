@@ -142,21 +142,21 @@ namespace CyveNo.Views.CloudRadio.VM
             {
                 return;
             }
-            List<CloudRadioGroupModel> temp = new List<CloudRadioGroupModel>();
+            List<CloudRadioGroupModel> pageItems = new List<CloudRadioGroupModel>();
             // For page 2 the previous page is page 1, so the first PageSize items are taken.
             // Skip(0) in the general branch gives the same result.
             if (PageIndex == 2)
             {
-                temp = m_DataList.Take(PageSize).ToList();
+                pageItems = m_DataList.Take(PageSize).ToList();
             }
             else
             {
                 // Page n starts at (n-1)*PageSize, so the page before the current one starts at
                 // (PageIndex-2)*PageSize. On page 3 with size 10 this skips 10 and shows items
                 // 11-20.
-                temp = m_DataList.Skip((PageIndex - 2) * PageSize).Take(PageSize).ToList();
+                pageItems = m_DataList.Skip((PageIndex - 2) * PageSize).Take(PageSize).ToList();
             }
-            BindPageData(temp);
+            BindPageData(pageItems);
             // The page is rebound before the index changes, so the index is still the old page
             // while the offset is computed.
             PageIndex -= 1;
@@ -170,8 +170,8 @@ namespace CyveNo.Views.CloudRadio.VM
                 return;
             }
             // The next page starts at PageIndex*PageSize. On page 1 with size 10 this skips 10.
-            var temp = m_DataList.Skip(PageIndex * PageSize).Take(PageSize).ToList();
-            BindPageData(temp);
+            var pageItems = m_DataList.Skip(PageIndex * PageSize).Take(PageSize).ToList();
+            BindPageData(pageItems);
             PageIndex += 1;
         }
 
@@ -196,8 +196,8 @@ namespace CyveNo.Views.CloudRadio.VM
                     count = totalCount / PageSize + 1;
                 }
                 PageCount = count;
-                var temp = m_DataList.Take(PageSize).ToList();
-                BindPageData(temp);
+                var pageItems = m_DataList.Take(PageSize).ToList();
+                BindPageData(pageItems);
             }
         }
 
@@ -243,7 +243,7 @@ namespace CyveNo.Views.CloudRadio.VM
             // Set before the list is rebuilt, so a query made now targets this group.
             m_groupId = parentItem.id;
 
-            List<CloudRadioGroupModel> temp = new List<CloudRadioGroupModel>();
+            List<CloudRadioGroupModel> groupDevices = new List<CloudRadioGroupModel>();
 
             AsyncExecuteUIHelper.AsyncExecuteTaskUIInvoke("获取播报分组父节点列表数据回调", () =>
             {
@@ -257,11 +257,11 @@ namespace CyveNo.Views.CloudRadio.VM
                     // Maps the raw HaveSound value directly onto the IsConnHorn enum, so the two
                     // numeric schemes must match.
                     model.IsConnHorn = (IsConnHorn)child.HaveSound;
-                    temp.Add(model);
+                    groupDevices.Add(model);
                 }
                 // Swapped in only after the list is complete, so paging never sees a partly built
                 // list.
-                m_DataList = temp;
+                m_DataList = groupDevices;
                 BingData();
             });
         }
@@ -297,7 +297,7 @@ namespace CyveNo.Views.CloudRadio.VM
                     return;
                 }
 
-                List<CloudRadioGroupModel> temp = new List<CloudRadioGroupModel>();
+                List<CloudRadioGroupModel> groupDevices = new List<CloudRadioGroupModel>();
                 foreach (var item in input.data.deviceList)
                 {
                     CloudRadioGroupModel model = new CloudRadioGroupModel();
@@ -307,10 +307,10 @@ namespace CyveNo.Views.CloudRadio.VM
                     model.OnLineStatusStr = item.onlineStatus ? "在线" : "离线";
                     // A missing haveSound becomes 0 before the enum cast.
                     model.IsConnHorn = (IsConnHorn)item.haveSound.GetValueOrDefault();
-                    temp.Add(model);
+                    groupDevices.Add(model);
                 }
 
-                m_DataList = temp;
+                m_DataList = groupDevices;
                 BingData();
             });
         }
@@ -369,8 +369,8 @@ namespace CyveNo.Views.CloudRadio.VM
                 count = totalCount / PageSize + 1;
             }
             PageCount = count;
-            var temp = m_DataList.Take(PageSize).ToList();
-            BindPageData(temp);
+            var pageItems = m_DataList.Take(PageSize).ToList();
+            BindPageData(pageItems);
         }
 
         /// <summary>

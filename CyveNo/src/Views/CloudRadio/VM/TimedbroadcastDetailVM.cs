@@ -595,35 +595,35 @@ namespace CyveNo.Views.CloudRadio.VM
 
         private bool DataCheck()
         {
-            string str = string.Empty;
+            string problems = string.Empty;
             // The trimmed title is written back, so the name sent to the server has no leading or
             // trailing spaces. A null title throws here.
             BroadCastTitle = BroadCastTitle.Trim();
             if (string.IsNullOrEmpty(BroadCastTitle))
             {
-                str += "播报名称为空；";
+                problems += "播报名称为空；";
             }
             if (ChooseAudioModelList == null || ChooseAudioModelList.Count < 1)
             {
-                str += "没有选择音频文件；";
+                problems += "没有选择音频文件；";
             }
             if (ChooseCameraModelList == null || ChooseCameraModelList.Count < 1)
             {
-                str += "没有选择设备；";
+                problems += "没有选择设备；";
             }
             if (m_chooseTimeList == null || m_chooseTimeList.Count < 1)
             {
-                str += "没有选择时间段；";
+                problems += "没有选择时间段；";
             }
             if (DeviceTreeFunction.IsContainsWrongWord(BroadCastTitle))
             {
-                str += "播报标题不能包含特殊字符，请重新输入";
+                problems += "播报标题不能包含特殊字符，请重新输入";
             }
             // All problems are collected into one message so the user sees every missing field at
             // once.
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(problems))
             {
-                MessageBox_Ext.Show(str);
+                MessageBox_Ext.Show(problems);
                 return false;
             }
             return true;
@@ -633,17 +633,17 @@ namespace CyveNo.Views.CloudRadio.VM
         {
             // The picker receives a copy of the current selection, so changes inside it only reach
             // this view model through the audio callback.
-            ObservableCollection<AudioModel> temp = new ObservableCollection<AudioModel>();
+            ObservableCollection<AudioModel> selectionCopy = new ObservableCollection<AudioModel>();
             foreach (AudioModel item in ChooseAudioModelList)
             {
-                temp.Add(item);
+                selectionCopy.Add(item);
             }
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("添加音频对话框",
                 () =>
                 {
-                    AddAudio j = new AddAudio(temp);
-                    j.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
-                    j.ShowDialog();
+                    AddAudio dialog = new AddAudio(selectionCopy);
+                    dialog.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
+                    dialog.ShowDialog();
                 });
         }
 
@@ -651,17 +651,17 @@ namespace CyveNo.Views.CloudRadio.VM
         {
             // The device picker also gets a copy; the chosen list comes back through
             // CallBackAddTimedBroadCastDevice.
-            ObservableCollection<CameraItemVM> temp = new ObservableCollection<CameraItemVM>();
+            ObservableCollection<CameraItemVM> selectionCopy = new ObservableCollection<CameraItemVM>();
             foreach (var item in ChooseCameraModelList)
             {
-                temp.Add(item); 
+                selectionCopy.Add(item); 
             }
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("选择设备对话框",
                 () =>
                 {
-                    AddBroadcastDevice j = new AddBroadcastDevice(temp);
-                    j.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
-                    j.ShowDialog();
+                    AddBroadcastDevice dialog = new AddBroadcastDevice(selectionCopy);
+                    dialog.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
+                    dialog.ShowDialog();
                 });
         }
 
