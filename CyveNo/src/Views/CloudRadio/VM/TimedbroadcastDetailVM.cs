@@ -794,9 +794,7 @@ namespace CyveNo.Views.CloudRadio.VM
         {
             // A payload that is not a List<string> makes the list null, and the redraw then fails
             // on Count.
-            var temp = obj as List<string>;
-
-            m_chooseTimeList = temp;
+            m_chooseTimeList = obj as List<string>;
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("控制时间显示控件",
                 () =>
                 {
