@@ -417,23 +417,23 @@ namespace CyveNo.Views.CloudRadio.VM
                     return;
                 }
 
-                var tempList = new ObservableCollection<AudioModel>();
+                var pageAudios = new ObservableCollection<AudioModel>();
                 foreach (MediaListModel item in dataModel.data.mediaList)
                 {
-                    var temp = new AudioModel();
-                    temp.id = item.mediaId.ToString();
-                    temp.MediaId = item.mediaId.ToString();
-                    temp.PlayDuration = item.playDuration ?? 0;
-                    temp.FileSize = item.fileSize ?? 0;
-                    temp.DisplayName = item.mediaName;
-                    temp.IsEnableCameraImg = false;
-                    temp.IsCheckBoxEnable = true;
-                    temp.TreeNodeType = 3;
-                    tempList.Add(temp);
+                    var audio = new AudioModel();
+                    audio.id = item.mediaId.ToString();
+                    audio.MediaId = item.mediaId.ToString();
+                    audio.PlayDuration = item.playDuration ?? 0;
+                    audio.FileSize = item.fileSize ?? 0;
+                    audio.DisplayName = item.mediaName;
+                    audio.IsEnableCameraImg = false;
+                    audio.IsCheckBoxEnable = true;
+                    audio.TreeNodeType = 3;
+                    pageAudios.Add(audio);
                 }
                 // The whole collection is replaced, so check marks from the previous page are not
                 // carried over.
-                AudioList = tempList;
+                AudioList = pageAudios;
 
                 // Paging values come back from the server, so the page index and size follow what
                 // it actually returned rather than what was requested.
