@@ -39,14 +39,14 @@ namespace CyveNo.Views.CloudRadio
             this.PlayDateTimeStackPanel.Children.Clear();
             foreach (var item in getchooseTimeList)
             {
-                PlayDateTimeControlVM temp = new PlayDateTimeControlVM(null);
+                PlayDateTimeControlVM slotVM = new PlayDateTimeControlVM(null);
                 PlayDateTimeControl control = new PlayDateTimeControl();
                 // Each item must contain "→". Text before the first arrow is the start and text
                 // after it is the end, so "08:00→09:00" gives "08:00" and "09:00". Without an
                 // arrow, IndexOf returns -1 and Substring throws.
-                temp.StartLongTime = item.Substring(0, item.IndexOf("→"));
-                temp.EndLongTime = item.Substring(item.IndexOf("→") + 1, item.Length - item.IndexOf("→") - 1);
-                control.DataContext = temp;
+                slotVM.StartLongTime = item.Substring(0, item.IndexOf("→"));
+                slotVM.EndLongTime = item.Substring(item.IndexOf("→") + 1, item.Length - item.IndexOf("→") - 1);
+                control.DataContext = slotVM;
                 PlayDateTimeStackPanel.Children.Add(control);
                 chooseTimeList.Add(item);
             }
@@ -55,11 +55,11 @@ namespace CyveNo.Views.CloudRadio
             {
                 // A row cannot be deleted when it is the only one, so an empty list is seeded with
                 // one 08:00→09:00 slot.
-                PlayDateTimeControlVM temp = new PlayDateTimeControlVM(null);
+                PlayDateTimeControlVM slotVM = new PlayDateTimeControlVM(null);
                 PlayDateTimeControl control = new PlayDateTimeControl();
-                temp.StartLongTime = "08:00"; 
-                temp.EndLongTime = "09:00";
-                control.DataContext = temp;
+                slotVM.StartLongTime = "08:00"; 
+                slotVM.EndLongTime = "09:00";
+                control.DataContext = slotVM;
                 PlayDateTimeStackPanel.Children.Add(control);
                 chooseTimeList.Add("08:00→09:00");
             }

@@ -1554,26 +1554,26 @@ namespace CyveNo.Views.CascadeTreeView.Vms
                         break;
                     case "2":
                         {
-                            CameraItemVM tmp = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCusDeviceTree, OrganizationDeviceItem);
-                            if (tmp != null)
+                            CameraItemVM cameraItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCusDeviceTree, OrganizationDeviceItem);
+                            if (cameraItem != null)
                             {
-                                tmp.IsExpand = true;
-                                if (tmp.id != "0")
+                                cameraItem.IsExpand = true;
+                                if (cameraItem.id != "0")
                                 {
-                                    ExpandTree(tmp.id, treeType);
+                                    ExpandTree(cameraItem.id, treeType);
                                 }
                             }
                         }
                         break;
                     case "6":
                         {
-                            CameraItemVM tmp = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCusGDDeviceTree, OrganizationDeviceItem);
-                            if (tmp != null)
+                            CameraItemVM cameraItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCusGDDeviceTree, OrganizationDeviceItem);
+                            if (cameraItem != null)
                             {
-                                tmp.IsExpand = true;
-                                if (tmp.id != "0")
+                                cameraItem.IsExpand = true;
+                                if (cameraItem.id != "0")
                                 {
-                                    ExpandTree(tmp.id, treeType);
+                                    ExpandTree(cameraItem.id, treeType);
                                 }
                             }
                         }

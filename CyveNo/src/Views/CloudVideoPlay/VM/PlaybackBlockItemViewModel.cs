@@ -2481,7 +2481,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
 
   public void OpenDevice(CameraItemVM camera = null)
   {
-    CameraItemVM temp = this.CameraItem;
+    CameraItemVM previousCamera = this.CameraItem;
     this.StopCurrentPlayingVideo((System.Action) (() =>
     {
       this.VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PlayerStateReconnect);
@@ -2489,7 +2489,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         this.CameraItem = camera;
       else
       {
-        this.CameraItem = temp;
+        this.CameraItem = previousCamera;
         if (this.CameraItem == null)
           return;
       }
