@@ -81,8 +81,7 @@ namespace CyveNo.Views.CarAI.VM
         private void NotifySwitchTabCallBack(object pArg)
         {
             // The event argument must be a boxed int, or the cast throws.
-            int index = (int)pArg;
-            SelectedTab = index;
+            SelectedTab = (int)pArg;
         }
 
     }

@@ -187,8 +187,7 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
                             // The offset is cast to int, so it overflows for gaps longer than
                             // about 24.8 days. For example, a clip starting at 23:50 with RealDate
                             // 23:55 gives 300000.
-                            long Begin = (int)(RealDate - xstart).TotalMilliseconds;
-                            xItem.progress = Begin;
+                            xItem.progress = (int)(RealDate - xstart).TotalMilliseconds;
 
                             if (m_Videolist.Where(p => p.name == xItem.name).Count() == 0)
                             {

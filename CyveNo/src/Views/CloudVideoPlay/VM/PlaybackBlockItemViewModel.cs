@@ -1314,8 +1314,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     string filename = $"{shortName}.jpg";
     this.VideoToolAddin.SnapShotBySpecifyFile(directoryPath, filename, (Action<bool, string, string>) ((ok, directory, name) =>
     {
-      string backImage = $"{directoryPath}\\{filename}";
-      this.LayerItem.BackImage = backImage;
+      this.LayerItem.BackImage = $"{directoryPath}\\{filename}";
     }));
   }
 
