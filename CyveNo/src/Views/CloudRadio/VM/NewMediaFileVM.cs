@@ -1379,10 +1379,10 @@ namespace CyveNo.Views.CloudRadio.VM
             int res = -1;
             Task.Run(() =>
             {
-                // flag goes 0..3, so there are at most four attempts, each after a one-second
+                // attempt goes 0..3, so there are at most four attempts, each after a one-second
                 // wait. The loop stops at the first result of 0. An exception leaves res at its
                 // previous value.
-                int flag = 0;
+                int attempt = 0;
                 do
                 {
                     System.Threading.Thread. Sleep(1000);
@@ -1394,8 +1394,8 @@ namespace CyveNo.Views.CloudRadio.VM
                     {
                         LogHelper.WriteLog($"云存文件：{inputPath}——ps转码mp3失败，ErrorMsg:{ex.Message}", LogType.Error);
                     }
-                    flag++;
-                } while (flag <= 3 && res != 0);//调用接口转码，转码失败，最大尝试次数3次
+                    attempt++;
+                } while (attempt <= 3 && res != 0);//调用接口转码，转码失败，最大尝试次数3次
             }).GetAwaiter().OnCompleted(new System.Action(() =>
             {
                 if (res == 0)
