@@ -84,7 +84,7 @@ namespace CyveNo.Views
 
             // Only nodes whose TreeNodeType is 100 load a next page. Clicks on other nodes reach
             // the tree unchanged.
-            if (null == selectedCameraItem || selectedCameraItem.TreeNodeType != 100)
+            if (null == selectedCameraItem || selectedCameraItem.TreeNodeType != TreeNodeTypeEnum.MoreLoad)
                 return;
 
             if (e.LeftButton == MouseButtonState.Pressed)
@@ -105,7 +105,7 @@ namespace CyveNo.Views
                 selectedCameraItem = (e.OriginalSource as FrameworkContentElement).DataContext as CameraItemVM;
             }
 
-            if (null == selectedCameraItem || selectedCameraItem.TreeNodeType != 100)
+            if (null == selectedCameraItem || selectedCameraItem.TreeNodeType != TreeNodeTypeEnum.MoreLoad)
                 return;
 
             // The org tree is wired to PreviewMouseDown, so right and middle clicks also arrive

@@ -79,7 +79,7 @@ namespace CyveNo.Views
             {
                 treeNodeVM = (e.OriginalSource as FrameworkContentElement).DataContext as CameraItemVM;
             }
-            if (treeNodeVM == null || treeNodeVM.TreeNodeType != 100)
+            if (treeNodeVM == null || treeNodeVM.TreeNodeType != TreeNodeTypeEnum.MoreLoad)
             {
                 return;
             }

@@ -700,7 +700,7 @@ namespace CyveNo.Views.CascadeTreeView
             if (item == null) return;
             // Only items with TreeNodeType 100 react, and only to a left press, by asking the view
             // model for the next page.
-            if (item.TreeNodeType != 100) return;
+            if (item.TreeNodeType != TreeNodeTypeEnum.MoreLoad) return;
             if (e.LeftButton == MouseButtonState.Pressed)
             {
                 VM.GetNextPage(item);

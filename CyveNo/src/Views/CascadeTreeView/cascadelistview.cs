@@ -591,7 +591,7 @@ namespace CyveNo.Views.CascadeTreeView
 
             // Only nodes with TreeNodeType 100 react here. Because this is a Preview handler on
             // the tree, it runs before the item under the mouse is selected.
-            if (treeNodeModel == null || treeNodeModel.TreeNodeType != 100)
+            if (treeNodeModel == null || treeNodeModel.TreeNodeType != TreeNodeTypeEnum.MoreLoad)
             {
                 return;
             }
