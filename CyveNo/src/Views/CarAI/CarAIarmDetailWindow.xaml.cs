@@ -75,7 +75,7 @@ namespace CyveNo.Views.CarAI
 
             this.cameraItem.id = deviceCode;
             this.cameraItem.DisplayName = m_detailModel.DeviceName;
-            this.cameraItem.TreeNodeType = 3;
+            this.cameraItem.TreeNodeType = CameraItemVM.NodeType.Device;
             this.cameraItem.videoIsDisable = 1;
             Dictionary<string, string> dicpara = new Dictionary<string, string>();
             dicpara.Add("deviceCodeList", detailModel.DeviceCode);

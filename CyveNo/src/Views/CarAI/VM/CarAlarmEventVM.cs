@@ -352,7 +352,7 @@ namespace CyveNo.Views.CarAI.VM
 
             // Node type 3 is a single device and type 2 a device group; the id is sent under
             // deviceCode or groupId to match.
-            if (!string.IsNullOrEmpty(urlParam) && (selectItem?.TreeNodeType == 3))
+            if (!string.IsNullOrEmpty(urlParam) && (selectItem?.TreeNodeType == CameraItemVM.NodeType.Device))
             {
                 m_SelectDeviceCode = urlParam;
                 //设备
@@ -365,7 +365,7 @@ namespace CyveNo.Views.CarAI.VM
                 m_SelectDeviceCode = selectItem?.id;
                 parame.Add("groupId", urlParam);
             }
-            else if (selectItem?.TreeNodeType != 2 && selectItem?.TreeNodeType != 3)
+            else if (selectItem?.TreeNodeType != 2 && selectItem?.TreeNodeType != CameraItemVM.NodeType.Device)
             {
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
@@ -418,7 +418,7 @@ namespace CyveNo.Views.CarAI.VM
             QuaryDeviceCode = obj.ToString();
             m_SelectDeviceCode = QuaryDeviceCode;
             // Node type 3 makes later refresh and paging send deviceCode rather than groupId.
-            m_SelectTreeNodeType = 3;
+            m_SelectTreeNodeType = CameraItemVM.NodeType.Device;
             Dictionary<string, string> parame = new Dictionary<string, string>();
             parame.Add("deviceCode", QuaryDeviceCode);
             parame.Add("pageSize", PageSize.ToString());
@@ -539,7 +539,7 @@ namespace CyveNo.Views.CarAI.VM
             PageIndex = 1;
             Dictionary<string, string> parame = new Dictionary<string, string>();
 
-            if (m_SelectTreeNodeType == 3)
+            if (m_SelectTreeNodeType == CameraItemVM.NodeType.Device)
             {
                 parame.Add("deviceCode", m_SelectDeviceCode);
             }
@@ -582,7 +582,7 @@ namespace CyveNo.Views.CarAI.VM
 
             Dictionary<string, string> parame = new Dictionary<string, string>();
 
-            if (m_SelectTreeNodeType == 3)
+            if (m_SelectTreeNodeType == CameraItemVM.NodeType.Device)
             {
                 parame.Add("deviceCode", m_SelectDeviceCode);
             }
@@ -622,7 +622,7 @@ namespace CyveNo.Views.CarAI.VM
 
             Dictionary<string, string> parame = new Dictionary<string, string>();
 
-            if (m_SelectTreeNodeType == 3)
+            if (m_SelectTreeNodeType == CameraItemVM.NodeType.Device)
             {
                 parame.Add("deviceCode", m_SelectDeviceCode);
             }
