@@ -469,13 +469,13 @@ namespace CyveNo.Views.CloudRadio.VM
             }
             // The audit reply arrives as an array. It holds the response object and then the tag
             // passed as the last SendPost argument, which is "2" or "3".
-            var obj = pArg as object[];
-            if (obj == null)
+            var replyArgs = pArg as object[];
+            if (replyArgs == null)
             {
                 return;
             }
-            var dataModel = obj[0] as S_AuditMedia;
-            var type = obj[1] as string;
+            var dataModel = replyArgs[0] as S_AuditMedia;
+            var type = replyArgs[1] as string;
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("获取媒体文件审核结果回调", () =>
             {
                 if (dataModel.code!=0)
