@@ -248,11 +248,11 @@ namespace CyveNo.Views.CarSearch.VM
             // The reply array carries the response in slot 0 and the "search" or "scroll" tag in
             // slot 1. The tag is the one given to SendPost.
             if (pArg == null) return;
-            object[] obj = pArg as object[];
-            if (obj == null) return;
-            S_GetPictureList s_GetCarSearchMsg = obj[0] as S_GetPictureList;
+            object[] replyArgs = pArg as object[];
+            if (replyArgs == null) return;
+            S_GetPictureList s_GetCarSearchMsg = replyArgs[0] as S_GetPictureList;
 
-            string isScrolled = obj[1] as string;
+            string isScrolled = replyArgs[1] as string;
 
             // A fresh search empties the list before anything is added. A scroll reply appends to
             // what is already shown.
