@@ -58,14 +58,14 @@ namespace DrareTra.Helpers
         /// 等待条件成立，每50毫秒检查一次
         /// </summary>
         /// <param name="pCondition">条件</param>
-        /// <param name="waittimeoutms">最长等待的秒数</param>
+        /// <param name="waitTimeoutSeconds">最长等待的秒数</param>
         /// <returns>条件是否成立</returns>
-        public static async Task<bool> WaitForTrue(Func<bool> pCondition, int waittimeoutms)
+        public static async Task<bool> WaitForTrue(Func<bool> pCondition, int waitTimeoutSeconds)
         {
             Stopwatch _watch = Stopwatch.StartNew();
             while (!pCondition())
             {
-                if (_watch.Elapsed.TotalSeconds >= waittimeoutms)
+                if (_watch.Elapsed.TotalSeconds >= waitTimeoutSeconds)
                 {
                     return false;
                 }

@@ -800,7 +800,7 @@ namespace CyveNo.Views.Patrol.VM
                 HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceRelevantState._ID
                         + "PatrolSearchVM", NetData.CloudEyes.S_GetDeviceRelevantState._URL, dic);
                 await CodingHelper.WaitForTrue(
-                    () => CodingHelper.GetCache(_cacheQueryStatusKey) != null, waittimeoutms: 20);
+                    () => CodingHelper.GetCache(_cacheQueryStatusKey) != null, waitTimeoutSeconds: 20);
                 // Pop empties the slot, so each reply is used only once.
                 return CodingHelper.PopCache(_cacheQueryStatusKey)
                     as NetData.CloudEyes.S_GetDeviceRelevantState;
