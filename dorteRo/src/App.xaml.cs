@@ -275,7 +275,7 @@ namespace dorteRo
                 // The id is stored as hex. Base 16 conversion also accepts a 0x prefix, so
                 // "0x1a2c" gives 6700.
                 int processid = Convert.ToInt32(entry.ReplacementStrings[proIndex], 16);
-                MainProcessMsg processMsg = null;//mmsg用于记录该程序
+                MainProcessMsg processMsg = null;//processMsg用于记录该程序
                 // Entries for processes not in the dictionary are ignored.
                 if (mProcessesDict.TryGetValue(processid, out processMsg))
                 {
