@@ -738,18 +738,18 @@ namespace dorteRo
         {
             try
             {
-                string str = "CurrentDomain_UnhandledException exception occurred." + Environment.NewLine;
+                string message = "CurrentDomain_UnhandledException exception occurred." + Environment.NewLine;
                 Exception exception = e.ExceptionObject as Exception;
                 // IsTerminating true means the process ends after this handler.
                 if (e.IsTerminating)
                 {
-                    str = str + "program dead exception:" + Environment.NewLine + exception?.Message + Environment.NewLine + exception?.StackTrace + Environment.NewLine + exception?.InnerException?.StackTrace;
+                    message = message + "program dead exception:" + Environment.NewLine + exception?.Message + Environment.NewLine + exception?.StackTrace + Environment.NewLine + exception?.InnerException?.StackTrace;
                 }
                 else
                 {
-                    str = str + "program exception occurred but do not crash :" + Environment.NewLine + Environment.NewLine + exception?.Message + Environment.NewLine + exception?.StackTrace + Environment.NewLine + exception?.InnerException?.StackTrace;
+                    message = message + "program exception occurred but do not crash :" + Environment.NewLine + Environment.NewLine + exception?.Message + Environment.NewLine + exception?.StackTrace + Environment.NewLine + exception?.InnerException?.StackTrace;
                 }
-                LogHelper.WriteLog(str, LogType.LocalException);
+                LogHelper.WriteLog(message, LogType.LocalException);
             }
             catch
             {
@@ -765,10 +765,10 @@ namespace dorteRo
         {
             try
             {
-                string str = "CurrentDomain_FirstChanceException exception occurred." + Environment.NewLine;
+                string message = "CurrentDomain_FirstChanceException exception occurred." + Environment.NewLine;
                 Exception exception = e.Exception;
-                str = str + "program exception first occurred:" + Environment.NewLine + exception?.Message + Environment.NewLine + exception?.StackTrace + Environment.NewLine + exception?.InnerException?.StackTrace;
-                LogHelper.WriteLog(str, LogType.LocalException);
+                message = message + "program exception first occurred:" + Environment.NewLine + exception?.Message + Environment.NewLine + exception?.StackTrace + Environment.NewLine + exception?.InnerException?.StackTrace;
+                LogHelper.WriteLog(message, LogType.LocalException);
             }
             catch
             {
