@@ -261,7 +261,7 @@ namespace TELNERIO.VLC
             {
                 return;
             }
-            DateTime time2;
+            DateTime receivedTime;
             switch (type)
             {
                 case VLCActions.PlayerTimeTypeEnum.rtspStartTime:
@@ -294,32 +294,32 @@ namespace TELNERIO.VLC
                     LogHelper.WriteLog("[" + deviceCodestr + "]:" + "RecordIFrameArrive:");
                     break;
                 case VLCActions.PlayerTimeTypeEnum.vpsFrameTime:
-                    time2 = DateTime.Now;
-                    var firstFrameToVps = time2.Subtract(firstFrameTime);
-                    var playToVps = time2.Subtract(rtspEndTime);
-                    var initToVps = time2.Subtract(logstartTime);
+                    receivedTime = DateTime.Now;
+                    var firstFrameToVps = receivedTime.Subtract(firstFrameTime);
+                    var playToVps = receivedTime.Subtract(rtspEndTime);
+                    var initToVps = receivedTime.Subtract(logstartTime);
                     LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to VPS arrive:" + firstFrameToVps.TotalSeconds.ToString() + ",sendOptionsCommand to VPS arrive: " + playToVps.TotalSeconds.ToString() + ",init to VPS arrive:" + initToVps.TotalSeconds.ToString());
                     break;
                 case VLCActions.PlayerTimeTypeEnum.ppsFrameTime:
-                    time2 = DateTime.Now;
-                    var firstFrameToPps = time2.Subtract(firstFrameTime);
-                    var playToPps = time2.Subtract(rtspEndTime);
-                    var initToPps = time2.Subtract(logstartTime);
+                    receivedTime = DateTime.Now;
+                    var firstFrameToPps = receivedTime.Subtract(firstFrameTime);
+                    var playToPps = receivedTime.Subtract(rtspEndTime);
+                    var initToPps = receivedTime.Subtract(logstartTime);
                     LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to PPS arrive:" + firstFrameToPps.TotalSeconds.ToString() + ",sendOptionsCommand to PPS arrive: " + playToPps.TotalSeconds.ToString() + ",init to PPS arrive:" + initToPps.TotalSeconds.ToString());
                     break;
                 case VLCActions.PlayerTimeTypeEnum.spsFrameTime:
-                    time2 = DateTime.Now;
-                    var firstFrameToSps = time2.Subtract(firstFrameTime);
-                    var playToSps = time2.Subtract(rtspEndTime);
-                    var initToSps = time2.Subtract(logstartTime);
+                    receivedTime = DateTime.Now;
+                    var firstFrameToSps = receivedTime.Subtract(firstFrameTime);
+                    var playToSps = receivedTime.Subtract(rtspEndTime);
+                    var initToSps = receivedTime.Subtract(logstartTime);
                     LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to SPS arrive:" + firstFrameToSps.TotalSeconds.ToString() + ",sendOptionsCommand to SPS arrive: " + playToSps.TotalSeconds.ToString() + ",init to SPS arrive:" + initToSps.TotalSeconds.ToString());
                     break;
                 case VLCActions.PlayerTimeTypeEnum.logstartTime:
                     logstartTime = System.DateTime.Now;
                     break;
                 case VLCActions.PlayerTimeTypeEnum.VoutTime:
-                    time2 = System.DateTime.Now;
-                    var initToVout = time2.Subtract(logstartTime);
+                    receivedTime = System.DateTime.Now;
+                    var initToVout = receivedTime.Subtract(logstartTime);
                     LogHelper.WriteLog("[" + deviceCodestr + "]--------打开播放器到画面输出的耗时::" + initToVout);
                     break;
                 case VLCActions.PlayerTimeTypeEnum.FrameLostALotTimes:

@@ -1289,8 +1289,8 @@ namespace TELNERIO.VLC
                     // new_time is in milliseconds and is truncated to whole seconds, so 65900 ms
                     // becomes 65. SecondPositionChanged gets -1 instead of the id, while
                     // CallBackTrigger on the matched player gets the same seconds value.
-                    TimeSpan T = TimeSpan.FromMilliseconds(evt.MediaDescriptor.media_player_time_changed.new_time);
-                    long time = (long)T.TotalSeconds;
+                    TimeSpan playTime = TimeSpan.FromMilliseconds(evt.MediaDescriptor.media_player_time_changed.new_time);
+                    long time = (long)playTime.TotalSeconds;
                     VLCActions.SecondPositionChanged(-1, time);
 
                     VLCPlayerV1 vLCPlayer2 = GetVLCPlayer(id);
