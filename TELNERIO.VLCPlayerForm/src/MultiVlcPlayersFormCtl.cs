@@ -141,15 +141,15 @@ namespace TELNERIO.VLCPlayerForm
 
         private void MultiVlcPlayersFormCtl_Load(object sender, EventArgs e)
         {
-            var t = _table.GetType();
-            PropertyInfo pi1 = t.GetProperty("DoubleBuffered", BindingFlags.NonPublic | BindingFlags.Instance);//获取table的DoubleBuffered属性
-            pi1.SetValue(_table, true, null);//将table的DoubleBuffered属性设置为true
+            var tableType = _table.GetType();
+            PropertyInfo tableDoubleBuffered = tableType.GetProperty("DoubleBuffered", BindingFlags.NonPublic | BindingFlags.Instance);//获取table的DoubleBuffered属性
+            tableDoubleBuffered.SetValue(_table, true, null);//将table的DoubleBuffered属性设置为true
 
-            var t2 = this.GetType();
-            PropertyInfo pi2 = t2.GetProperty("DoubleBuffered", BindingFlags.NonPublic | BindingFlags.Instance);//获取table的DoubleBuffered属性
+            var controlType = this.GetType();
+            PropertyInfo controlDoubleBuffered = controlType.GetProperty("DoubleBuffered", BindingFlags.NonPublic | BindingFlags.Instance);//获取table的DoubleBuffered属性
             // The value is set on the table, not on this control, even though the property comes
             // from this control's type.
-            pi2.SetValue(_table, true, null);//将table的DoubleBuffered属性设置为true
+            controlDoubleBuffered.SetValue(_table, true, null);//将table的DoubleBuffered属性设置为true
         }
 
         /// <summary>

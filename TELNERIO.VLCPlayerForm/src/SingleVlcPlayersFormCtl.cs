@@ -102,16 +102,16 @@ namespace TELNERIO.VLCPlayerForm
 
         private void SingleVlcPlayersFormCtl_Load(object sender, EventArgs e)
         {
-            var t = _table.GetType();
+            var tableType = _table.GetType();
             // DoubleBuffered is protected on Control, so it is set through reflection.
-            PropertyInfo pi1 = t.GetProperty("DoubleBuffered", BindingFlags.NonPublic | BindingFlags.Instance);//获取table的DoubleBuffered属性
-            pi1.SetValue(_table, true, null);//将table的DoubleBuffered属性设置为true
+            PropertyInfo tableDoubleBuffered = tableType.GetProperty("DoubleBuffered", BindingFlags.NonPublic | BindingFlags.Instance);//获取table的DoubleBuffered属性
+            tableDoubleBuffered.SetValue(_table, true, null);//将table的DoubleBuffered属性设置为true
         
-            var t2 = this.GetType();
-            PropertyInfo pi2 = t2.GetProperty("DoubleBuffered", BindingFlags.NonPublic | BindingFlags.Instance);//获取table的DoubleBuffered属性
+            var controlType = this.GetType();
+            PropertyInfo controlDoubleBuffered = controlType.GetProperty("DoubleBuffered", BindingFlags.NonPublic | BindingFlags.Instance);//获取table的DoubleBuffered属性
             // The property is read from this control's type but the value is set on the table, so
             // this control's own flag is not changed.
-            pi2.SetValue(_table, true, null);//将table的DoubleBuffered属性设置为true
+            controlDoubleBuffered.SetValue(_table, true, null);//将table的DoubleBuffered属性设置为true
         }
 
         /// <summary>
