@@ -311,14 +311,14 @@ namespace TELNERIO.VLCPlayerForm
         /// <returns></returns>
         private Panel CreatePb()
         {
-            var Pb = new Panel();
-            Pb.Dock = DockStyle.Fill;
-            Pb.BackColor = Color.Transparent;
-            Pb.Enabled = false;
-            Pb.Visible = false;
-            Pb.SizeChanged += Pb_SizeChanged;
-            Pb.VisibleChanged += Pb_VisibleChanged;
-            return Pb;
+            var pb = new Panel();
+            pb.Dock = DockStyle.Fill;
+            pb.BackColor = Color.Transparent;
+            pb.Enabled = false;
+            pb.Visible = false;
+            pb.SizeChanged += Pb_SizeChanged;
+            pb.VisibleChanged += Pb_VisibleChanged;
+            return pb;
         }
 
         /// <summary>
