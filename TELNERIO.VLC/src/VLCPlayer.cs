@@ -57,7 +57,7 @@ namespace TELNERIO.VLC
         /// </summary>
         private bool isOpen;
 
-        private VLCActions.MediaStatusEnum isStop = VLCActions.MediaStatusEnum.stop;
+        private VLCActions.MediaStatusEnum mediaStatus = VLCActions.MediaStatusEnum.stop;
 
         private System.Timers.Timer statsTimer = new System.Timers.Timer();
 
@@ -352,7 +352,7 @@ namespace TELNERIO.VLC
                     statsTimer.Start();
                     break;
                 case VLCActions.PlayerTimeTypeEnum.stopTimerStop:
-                    isStop = VLCActions.MediaStatusEnum.stop;
+                    mediaStatus = VLCActions.MediaStatusEnum.stop;
                     break;
                 case VLCActions.PlayerTimeTypeEnum.earlyPicutre:
                     // The first early-picture message starts a window. The 1800th message closes
@@ -480,7 +480,7 @@ namespace TELNERIO.VLC
                 eventPara.DeviceCode = DeviceCode;
                 //获取日志配置
                 IntPtr eventParaPtr = Marshal.StringToHGlobalAnsi(eventPara.ToString());
-                isStop = VLCActions.MediaStatusEnum.play;
+                mediaStatus = VLCActions.MediaStatusEnum.play;
                 // Both reconnect flags are cleared here and nowhere else. Each new play can raise
                 // each of those events once.
                 latePictureReconnect = false;
@@ -530,7 +530,7 @@ namespace TELNERIO.VLC
         {
             try
             {
-                isStop = VLCActions.MediaStatusEnum.stopping;
+                mediaStatus = VLCActions.MediaStatusEnum.stopping;
                 LogHelper.WriteLog("vlcplayer-release");
                 ReleaseMediaPlayer();
                 return true;
@@ -589,7 +589,7 @@ namespace TELNERIO.VLC
         {
             LogHelper.WriteLog("VlcPlayer--Stop 标识：" + DeviceCode, LogType.Operation);
             statsTimer.Stop();
-            this.isStop = VLCActions.MediaStatusEnum.stopping;
+            this.mediaStatus = VLCActions.MediaStatusEnum.stopping;
             bool res = MediaPlayerStop();
 
             return res;
@@ -646,7 +646,7 @@ namespace TELNERIO.VLC
             {
                 if (isOpen)
                 {
-                    isStop = VLCActions.MediaStatusEnum.pause;
+                    mediaStatus = VLCActions.MediaStatusEnum.pause;
                     LogHelper.WriteLog("暂停播放");
                     LogHelper.WriteLog("暂停播放", LogType.MediaMsg);
                     return MediaPlayerPause();
@@ -2406,7 +2406,7 @@ namespace TELNERIO.VLC
             var _stats = new libvlc_media_stats_t();
             // The loop keeps polling for as long as the state stays play, with no delay between
             // polls. It ends on stop, pause, a missing media or a failed stats read.
-            while (isStop == VLCActions.MediaStatusEnum.play)
+            while (mediaStatus == VLCActions.MediaStatusEnum.play)
             {
                 try
                 {
