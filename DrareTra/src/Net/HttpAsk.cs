@@ -600,7 +600,7 @@ namespace DrareTra.Net
                     CallPrivateMethod(m_Request, "SetSpecialHeaders", "date", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
 
                     //非客户端修改，防止服务端出现异常
-                    Stream memStreamT = new MemoryStream();
+                    Stream bodyStream = new MemoryStream();
 
                     //分割线 用于区分普通参数和文件参数，防止文件内容与参数混淆误判
                     var boundary = "----" + DateTime.Now.Ticks.ToString("x"); // 分隔符
@@ -614,14 +614,14 @@ namespace DrareTra.Net
                     {
                         string header = string.Format(headerTemplate, "file", Path.GetFileName(fileName));
 
-                        byte[] headerbytes = Encoding.UTF8.GetBytes(memStreamT.Length == 0 ? header.Substring(2, header.Length - 2) : header);
-                        memStreamT.Write(headerbytes, 0, headerbytes.Length);
+                        byte[] headerbytes = Encoding.UTF8.GetBytes(bodyStream.Length == 0 ? header.Substring(2, header.Length - 2) : header);
+                        bodyStream.Write(headerbytes, 0, headerbytes.Length);
 
                         var bytes = new byte[1024];
                         int bytesRead = 0;
                         while ((bytesRead = fileStream.Read(bytes, 0, bytes.Length)) != 0)
                         {
-                            memStreamT.Write(bytes, 0, bytesRead);
+                            bodyStream.Write(bytes, 0, bytesRead);
                         }
                     }
 
@@ -634,31 +634,31 @@ namespace DrareTra.Net
                     var tParambytes = Encoding.UTF8.GetBytes(tParam);
                     var signParambytes = Encoding.UTF8.GetBytes(signParam);
                     //字典参数和加密签名参数写入
-                    memStreamT.Write(signParambytes, 0, signParambytes.Length);
-                    memStreamT.Write(tParambytes, 0, tParambytes.Length);
+                    bodyStream.Write(signParambytes, 0, signParambytes.Length);
+                    bodyStream.Write(tParambytes, 0, tParambytes.Length);
                     // 写入最后的结束边界
                     byte[] endBytes = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
-                    memStreamT.Write(endBytes, 0, endBytes.Length);
+                    bodyStream.Write(endBytes, 0, endBytes.Length);
                     //获取长度之后copy到用于pos的数据流
                     m_Request.ContentType = string.Format("multipart/form-data; boundary={0}", boundary);
-                    m_Request.ContentLength = memStreamT != null ? memStreamT.Length : 0;
+                    m_Request.ContentLength = bodyStream != null ? bodyStream.Length : 0;
                     m_Request.Accept = "*/*";
                     m_Request.KeepAlive = true;
                     m_Request.UserAgent = "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/31.0.1650.57 Safari/537.36";
                     // 写入请求
-                    if (memStreamT != null)
+                    if (bodyStream != null)
                     {
-                        memStreamT.Position = 0;
+                        bodyStream.Position = 0;
                         Stream tempStream = m_Request.GetRequestStream();
                         byte[] tempBuffer = new byte[1024];
                         int bytesRead = 0;
-                        while ((bytesRead = memStreamT.Read(tempBuffer, 0, tempBuffer.Length)) != 0)
+                        while ((bytesRead = bodyStream.Read(tempBuffer, 0, tempBuffer.Length)) != 0)
                         {
                             tempStream.Write(tempBuffer, 0, bytesRead);
                         }
 
                         // 关闭临时流
-                        memStreamT.Close();
+                        bodyStream.Close();
                     }
 
                     try
@@ -722,7 +722,7 @@ namespace DrareTra.Net
                     CallPrivateMethod(m_Request, "SetSpecialHeaders", "Date", Date);
                     CallPrivateMethod(m_Request, "SetSpecialHeaders", "Content-Type", Content_Type);
 
-                    Stream memStreamT = new MemoryStream();
+                    Stream bodyStream = new MemoryStream();
 
                     // 写入文件
                     using (var fileStream = FileToStream(fileName))
@@ -731,34 +731,34 @@ namespace DrareTra.Net
                         int bytesRead = 0;
                         while ((bytesRead = fileStream.Read(bytes, 0, bytes.Length)) != 0)
                         {
-                            memStreamT.Write(bytes, 0, bytesRead);
+                            bodyStream.Write(bytes, 0, bytesRead);
                         }
                     }
                     //获取长度之后copy到用于pos的数据流
-                    m_Request.ContentLength = memStreamT != null ? memStreamT.Length : 0;
+                    m_Request.ContentLength = bodyStream != null ? bodyStream.Length : 0;
                     m_Request.Accept = "*/*";
                     m_Request.KeepAlive = true;
                     m_Request.UserAgent = "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/31.0.1650.57 Safari/537.36";
                     m_Request.Headers.Add("Accept-Encoding", "gzip, deflate, br");
                     //语言
                     CultureInfo provider = new CultureInfo("en-US");
-                    DateTime time_out;
-                    DateTime.TryParseExact(Date, "r", provider, DateTimeStyles.None, out time_out);
+                    DateTime parsedDate;
+                    DateTime.TryParseExact(Date, "r", provider, DateTimeStyles.None, out parsedDate);
                     m_Request.ContentType = "application/octet-stream";
                     // 写入请求
-                    if (memStreamT != null)
+                    if (bodyStream != null)
                     {
-                        memStreamT.Position = 0;
+                        bodyStream.Position = 0;
                         Stream tempStream = m_Request.GetRequestStream();
                         byte[] tempBuffer = new byte[1024];
                         int bytesRead = 0;
-                        while ((bytesRead = memStreamT.Read(tempBuffer, 0, tempBuffer.Length)) != 0)
+                        while ((bytesRead = bodyStream.Read(tempBuffer, 0, tempBuffer.Length)) != 0)
                         {
                             tempStream.Write(tempBuffer, 0, bytesRead);
                         }
 
                         // 关闭临时流
-                        memStreamT.Close();
+                        bodyStream.Close();
                     }
 
                     try
