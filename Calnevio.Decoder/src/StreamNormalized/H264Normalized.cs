@@ -71,8 +71,8 @@ namespace Calnevio.Decoder.StreamNormalized
                     // A unit needs a header byte after its start code; shorter ones are ignored.
                     if (item.Length > 4)
                     {
-                        byte vps = (byte)(item[4] & 0x1F);
-                        switch (vps)
+                        byte nalType = (byte)(item[4] & 0x1F);
+                        switch (nalType)
                         {
                             case 0x07:
                                 _sps = new byte[item.Length];
@@ -171,8 +171,8 @@ namespace Calnevio.Decoder.StreamNormalized
                 // start code must be followed by at least one byte.
                 foreach (int p in positions)
                 {
-                    byte VpsType = (byte)(byteData[p + 4] & 0x1F);
-                    if (VpsType == 0x05)
+                    byte nalType = (byte)(byteData[p + 4] & 0x1F);
+                    if (nalType == 0x05)
                     {
                         result = true;
                         break;
@@ -214,8 +214,8 @@ namespace Calnevio.Decoder.StreamNormalized
                     }
 
                     int position = positions[i] + 4;
-                    byte vps = (byte)(byteData[position] & 0x1F);
-                    switch (vps)
+                    byte nalType = (byte)(byteData[position] & 0x1F);
+                    switch (nalType)
                     {
                         case 0x07:
                             _sps = new byte[len];
