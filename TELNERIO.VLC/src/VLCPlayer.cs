@@ -2150,8 +2150,8 @@ namespace TELNERIO.VLC
                     // The event time is in milliseconds and is truncated to whole seconds. For
                     // example, 65 900 ms is reported as 65.
                     var time = TimeSpan.FromMilliseconds(evt.MediaDescriptor.media_player_time_changed.new_time);
-                    var TotalSeconds = (long)time.TotalSeconds;
-                    player?.CallBackTrigger?.Invoke("PlayTimeChanged", TotalSeconds);
+                    var totalSeconds = (long)time.TotalSeconds;
+                    player?.CallBackTrigger?.Invoke("PlayTimeChanged", totalSeconds);
                     break;
 
                 case EventType.MediaPlayerPositionChanged://视频播放进度变化回调
@@ -2373,7 +2373,7 @@ namespace TELNERIO.VLC
         private int GetDisplayedPictures()
         {
             var mediaDescriptor = IntPtr.Zero;
-            var _stats = new libvlc_media_stats_t();
+            var stats = new libvlc_media_stats_t();
             try
             {
                 mediaDescriptor = SafeNativeMethods.libvlc_media_player_get_media(_player.pointer);
@@ -2385,9 +2385,9 @@ namespace TELNERIO.VLC
 
                 // libvlc_media_get_stats returns 1 on success. Any other value reports zero
                 // frames.
-                if (1 == SafeNativeMethods.libvlc_media_get_stats(mediaDescriptor, ref _stats))
+                if (1 == SafeNativeMethods.libvlc_media_get_stats(mediaDescriptor, ref stats))
                 {
-                    return _stats.i_displayed_pictures;
+                    return stats.i_displayed_pictures;
                 }
                 return 0;
             }
@@ -2403,7 +2403,7 @@ namespace TELNERIO.VLC
         public void Get_stats()
         {
             var mediaDescriptor = IntPtr.Zero;
-            var _stats = new libvlc_media_stats_t();
+            var stats = new libvlc_media_stats_t();
             // The loop keeps polling for as long as the state stays play, with no delay between
             // polls. It ends on stop, pause, a missing media or a failed stats read.
             while (mediaStatus == VLCActions.MediaStatusEnum.play)
@@ -2417,7 +2417,7 @@ namespace TELNERIO.VLC
                         break;
                     }
 
-                    if (1 != SafeNativeMethods.libvlc_media_get_stats(mediaDescriptor, ref _stats))
+                    if (1 != SafeNativeMethods.libvlc_media_get_stats(mediaDescriptor, ref stats))
                     {
                         break;
                     }
