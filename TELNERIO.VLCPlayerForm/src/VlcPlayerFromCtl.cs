@@ -452,11 +452,11 @@ namespace TELNERIO.VLCPlayerForm
             }
             return null;
         }
-        private static Stream FindStream(string str)
+        private static Stream FindStream(string fileName)
         {
             var assembly = System.Reflection.Assembly.GetExecutingAssembly();
             foreach (var name in assembly.GetManifestResourceNames())
-                if (name == (("TELNERIO.VLCPlayerForm.Assets.") + str))
+                if (name == (("TELNERIO.VLCPlayerForm.Assets.") + fileName))
                     return assembly.GetManifestResourceStream(name);
             return null;
         }
