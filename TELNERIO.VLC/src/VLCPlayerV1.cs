@@ -1316,8 +1316,8 @@ namespace TELNERIO.VLC
                         }
                         LogHelper.WriteLog("id2:" + id, LogType.Normal);
                         isVoutSucess = true;
-                        int VoutIsZero = Interlocked.Exchange(ref countVoutIsZero, 0);
-                        LogHelper.WriteLog("----MediaPlayerVoutCallback: VoutIsZero-" + VoutIsZero, LogType.Normal);
+                        int previousZeroVoutCount = Interlocked.Exchange(ref countVoutIsZero, 0);
+                        LogHelper.WriteLog("----MediaPlayerVoutCallback: VoutIsZero-" + previousZeroVoutCount, LogType.Normal);
                         if (vLCPlayer != null)
                         {
                             vLCPlayer.PlayerStateChanged?.Invoke(PlayerStateTypeEnum.ReFlashSucess);
