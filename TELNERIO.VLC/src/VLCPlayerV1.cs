@@ -1438,7 +1438,7 @@ namespace TELNERIO.VLC
         /// <returns></returns>
         private IntPtr Create_Media_Instance(String[] args)
         {
-            IntPtr m_libvlc_instance = IntPtr.Zero;
+            IntPtr instance = IntPtr.Zero;
             IntPtr intPtr = IntPtr.Zero;
             try
             {
@@ -1453,13 +1453,13 @@ namespace TELNERIO.VLC
                     return IntPtr.Zero;
                 }
                 //初始化libvlc对象,播放内核对象
-                m_libvlc_instance = SafeNativeMethodsV1.libvlc_new(args.Length, intPtr);
-                if (m_libvlc_instance == IntPtr.Zero)
+                instance = SafeNativeMethodsV1.libvlc_new(args.Length, intPtr);
+                if (instance == IntPtr.Zero)
                 {
                     return IntPtr.Zero;
                 }
                 LogHelper.WriteLog("Create_Media_Instance -- 4", LogType.Trace);
-                return m_libvlc_instance;
+                return instance;
             }
             catch
             {
@@ -1490,7 +1490,7 @@ namespace TELNERIO.VLC
         private IntPtr Create_MediaPlayer(IntPtr libvlc_instance, IntPtr handle)
         {
             LogHelper.WriteLog("Create_MediaPlayer -- 1", LogType.Trace);
-            IntPtr m_libvlc_media_player = IntPtr.Zero;
+            IntPtr mediaPlayer = IntPtr.Zero;
             try
             {
                 // A window handle is required. With a zero handle no player is created.
@@ -1500,22 +1500,22 @@ namespace TELNERIO.VLC
                 }
                 LogHelper.WriteLog("Create_MediaPlayer -- 2", LogType.Trace);
                 //创建一个空的播放器
-                m_libvlc_media_player = SafeNativeMethodsV1.libvlc_media_player_new(libvlc_instance);
-                if (m_libvlc_media_player == IntPtr.Zero)
+                mediaPlayer = SafeNativeMethodsV1.libvlc_media_player_new(libvlc_instance);
+                if (mediaPlayer == IntPtr.Zero)
                 {
                     return IntPtr.Zero;
                 }
                 LogHelper.WriteLog("Create_MediaPlayer -- 3", LogType.Trace);
                 //获取视频播放窗口
-                SafeNativeMethodsV1.libvlc_media_player_set_hwnd(m_libvlc_media_player, (int)handle);
+                SafeNativeMethodsV1.libvlc_media_player_set_hwnd(mediaPlayer, (int)handle);
                 LogHelper.WriteLog("Create_MediaPlayer -- 4", LogType.Trace);
-                return m_libvlc_media_player;
+                return mediaPlayer;
             }
             catch
             {
-                // m_libvlc_media_player may still be zero here if the exception came before it was
+                // mediaPlayer may still be zero here if the exception came before it was
                 // assigned.
-                SafeNativeMethodsV1.libvlc_media_player_release(m_libvlc_media_player);
+                SafeNativeMethodsV1.libvlc_media_player_release(mediaPlayer);
                 return IntPtr.Zero;
             }
         }
@@ -1523,7 +1523,7 @@ namespace TELNERIO.VLC
         private IntPtr Create_MediaPlayer(IntPtr libvlc_instance)
         {
             LogHelper.WriteLog("Create_MediaPlayer -- 1", LogType.Trace);
-            IntPtr m_libvlc_media_player = IntPtr.Zero;
+            IntPtr mediaPlayer = IntPtr.Zero;
             try
             {
                 if (libvlc_instance == IntPtr.Zero)
@@ -1532,18 +1532,18 @@ namespace TELNERIO.VLC
                 }
                 LogHelper.WriteLog("Create_MediaPlayer -- 2", LogType.Trace);
                 //创建一个空的播放器
-                m_libvlc_media_player = SafeNativeMethodsV1.libvlc_media_player_new(libvlc_instance);
-                if (m_libvlc_media_player == IntPtr.Zero)
+                mediaPlayer = SafeNativeMethodsV1.libvlc_media_player_new(libvlc_instance);
+                if (mediaPlayer == IntPtr.Zero)
                 {
                     return IntPtr.Zero;
                 }
                 LogHelper.WriteLog("Create_MediaPlayer -- 3", LogType.Trace);
                 LogHelper.WriteLog("Create_MediaPlayer -- 4", LogType.Trace);
-                return m_libvlc_media_player;
+                return mediaPlayer;
             }
             catch
             {
-                SafeNativeMethodsV1.libvlc_media_player_release(m_libvlc_media_player);
+                SafeNativeMethodsV1.libvlc_media_player_release(mediaPlayer);
                 return IntPtr.Zero;
             }
         }
@@ -1584,7 +1584,7 @@ namespace TELNERIO.VLC
         private bool NetWork_Media_Play(IntPtr libvlc_instance, IntPtr libvlc_media_player, string url)
         {
             IntPtr intPtr = IntPtr.Zero;
-            IntPtr m_media = IntPtr.Zero;
+            IntPtr media = IntPtr.Zero;
             LogHelper.WriteLog("Vlc NetWork_Media_Play  ----- 1", LogType.Debug);
             try
             {
@@ -1600,12 +1600,12 @@ namespace TELNERIO.VLC
                     return false;
                 }
                 LogHelper.WriteLog("Vlc NetWork_Media_Play  ----- 2", LogType.Trace);
-                m_media = SafeNativeMethodsV1.libvlc_media_new_location(libvlc_instance, intPtr);
+                media = SafeNativeMethodsV1.libvlc_media_new_location(libvlc_instance, intPtr);
                 // mediaHandle keeps this pointer after libvlc_media_release below. getVideoDuration,
                 // mediaGetState and mediaAddOption use it, so it stays usable only while the
                 // player still holds this media.
-                mediaHandle = m_media;
-                if (m_media == IntPtr.Zero)
+                mediaHandle = media;
+                if (media == IntPtr.Zero)
                 {
                     return false;
                 }
@@ -1613,39 +1613,39 @@ namespace TELNERIO.VLC
                 // These options are set per media, before it is handed to the player, so they
                 // apply only to this stream. The first two turn hardware decoding off.
                 String option1 = ":avcodec-hw=none";
-                SafeNativeMethodsV1.libvlc_media_add_option(m_media, System.Text.Encoding.UTF8.GetBytes(option1));
+                SafeNativeMethodsV1.libvlc_media_add_option(media, System.Text.Encoding.UTF8.GetBytes(option1));
                 String option2 = ":avcodec-hw-h264=none";
-                SafeNativeMethodsV1.libvlc_media_add_option(m_media, System.Text.Encoding.UTF8.GetBytes(option2));
+                SafeNativeMethodsV1.libvlc_media_add_option(media, System.Text.Encoding.UTF8.GetBytes(option2));
                 String option3 = ":base-hevc-dpb-size=5";
-                SafeNativeMethodsV1.libvlc_media_add_option(m_media, System.Text.Encoding.UTF8.GetBytes(option3));
+                SafeNativeMethodsV1.libvlc_media_add_option(media, System.Text.Encoding.UTF8.GetBytes(option3));
                 String option4 = ":picture-buffers-per-thread=1";
-                SafeNativeMethodsV1.libvlc_media_add_option(m_media, System.Text.Encoding.UTF8.GetBytes(option4));
+                SafeNativeMethodsV1.libvlc_media_add_option(media, System.Text.Encoding.UTF8.GetBytes(option4));
                 if (!string.IsNullOrEmpty(VideoFilter))
                 {
-                    SafeNativeMethodsV1.libvlc_media_add_option(m_media, System.Text.Encoding.UTF8.GetBytes(":video-filter=" + VideoFilter));
+                    SafeNativeMethodsV1.libvlc_media_add_option(media, System.Text.Encoding.UTF8.GetBytes(":video-filter=" + VideoFilter));
                 }
 
                 //播放内核---事件对象   //从media中获取事件模块；
-                IntPtr m_md_em = SafeNativeMethodsV1.libvlc_media_event_manager(m_media);
+                IntPtr mediaEventManager = SafeNativeMethodsV1.libvlc_media_event_manager(media);
 
                 //event_media_media_changed 可以换成其他的所有事件模块
                 //void(*libvlc_callback_t)(const libvlc_event_t *p_event, void *p_data);
                 var ptr = Marshal.StringToHGlobalAnsi(eventPara.ToString());//传入用户信息
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaMetaChanged, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaSubItemAdded, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaDurationChanged, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaParsedChanged, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaFreed, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaStateChanged, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaSubItemTreeAdded, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaMetaChanged, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaSubItemAdded, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaDurationChanged, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaParsedChanged, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaFreed, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaStateChanged, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaSubItemTreeAdded, EventCallbackHandle, ptr);
 
                 //media播放器对象    将第一步创建的媒体，传入播放器   ， 一个播放器可以被多个媒体使用
-                SafeNativeMethodsV1.libvlc_media_player_set_media(libvlc_media_player, m_media);
+                SafeNativeMethodsV1.libvlc_media_player_set_media(libvlc_media_player, media);
                 LogHelper.WriteLog("Vlc NetWork_Media_Play  ----- 3", LogType.Trace);
                 //创建完Media媒体对象后  直接释放  ---->因为MediaPlayer已经包含了媒体  ， MediaPlayer 已经set媒体数据之后 ，媒体就释放啦啦
 
-                SafeNativeMethodsV1.libvlc_media_release(m_media);
-                m_media = IntPtr.Zero;
+                SafeNativeMethodsV1.libvlc_media_release(media);
+                media = IntPtr.Zero;
                 
                 LogHelper.WriteLog("Vlc NetWork_Media_Play  ----- 4", LogType.Trace);
                 // Cleared before each network play so that the vout and "can't get output picture"
@@ -1665,11 +1665,11 @@ namespace TELNERIO.VLC
             }
             catch (Exception ex)
             {
-                if (m_media != IntPtr.Zero)
+                if (media != IntPtr.Zero)
                 {
-                    SafeNativeMethodsV1.libvlc_media_release(m_media);
+                    SafeNativeMethodsV1.libvlc_media_release(media);
                 }
-                m_media = IntPtr.Zero;
+                media = IntPtr.Zero;
                 return false;
             }
         }
@@ -1677,7 +1677,7 @@ namespace TELNERIO.VLC
         private bool Local_Media_Play(IntPtr libvlc_instance, IntPtr libvlc_media_player, string url)
         {
             IntPtr intPtr = IntPtr.Zero;
-            IntPtr m_media = IntPtr.Zero;
+            IntPtr media = IntPtr.Zero;
             try
             {
                 //这里特别注意  在参考文章中 作者忽略了 对url的UTF8编码
@@ -1691,32 +1691,32 @@ namespace TELNERIO.VLC
                 {
                     return false;
                 }
-                m_media = SafeNativeMethodsV1.libvlc_media_new_path(libvlc_instance, intPtr); //路径版本
-                mediaHandle = m_media;
-                if (m_media == IntPtr.Zero)
+                media = SafeNativeMethodsV1.libvlc_media_new_path(libvlc_instance, intPtr); //路径版本
+                mediaHandle = media;
+                if (media == IntPtr.Zero)
                 {
                     return false;
                 }
 
                 //播放内核---事件对象   //从media中获取事件模块；
-                IntPtr m_md_em = SafeNativeMethodsV1.libvlc_media_event_manager(m_media);
+                IntPtr mediaEventManager = SafeNativeMethodsV1.libvlc_media_event_manager(media);
 
                 //event_media_media_changed 可以换成其他的所有事件模块
                 //void(*libvlc_callback_t)(const libvlc_event_t *p_event, void *p_data);
                 var ptr = Marshal.StringToHGlobalAnsi(eventPara.ToString());
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaMetaChanged, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaSubItemAdded, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaDurationChanged, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaParsedChanged, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaFreed, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaStateChanged, EventCallbackHandle, ptr);
-                SafeNativeMethodsV1.libvlc_event_attach(m_md_em, EventType.MediaSubItemTreeAdded, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaMetaChanged, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaSubItemAdded, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaDurationChanged, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaParsedChanged, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaFreed, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaStateChanged, EventCallbackHandle, ptr);
+                SafeNativeMethodsV1.libvlc_event_attach(mediaEventManager, EventType.MediaSubItemTreeAdded, EventCallbackHandle, ptr);
                 //media播放器对象    将第一步创建的媒体，传入播放器   ， 一个播放器可以被多个媒体使用
-                SafeNativeMethodsV1.libvlc_media_player_set_media(libvlc_media_player, m_media);
+                SafeNativeMethodsV1.libvlc_media_player_set_media(libvlc_media_player, media);
 
                 //创建完Media媒体对象后  直接释放  ---->因为MediaPlayer已经包含了媒体  ， MediaPlayer 已经set媒体数据之后 ，媒体就释放啦啦
-                SafeNativeMethodsV1.libvlc_media_release(m_media);
-                m_media = IntPtr.Zero;
+                SafeNativeMethodsV1.libvlc_media_release(media);
+                media = IntPtr.Zero;
 
                 if (SafeNativeMethodsV1.libvlc_media_player_play(libvlc_media_player) != 0)
                 {
@@ -1729,11 +1729,11 @@ namespace TELNERIO.VLC
             }
             catch (Exception ex)
             {
-                if (m_media != IntPtr.Zero)
+                if (media != IntPtr.Zero)
                 {
-                    SafeNativeMethodsV1.libvlc_media_release(m_media);
+                    SafeNativeMethodsV1.libvlc_media_release(media);
                 }
-                m_media = IntPtr.Zero;
+                media = IntPtr.Zero;
                 return false;
             }
         }
