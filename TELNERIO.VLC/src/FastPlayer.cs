@@ -112,10 +112,10 @@ namespace TELNERIO.VLC
         {
             try
             {
-                var t = Marshal.PtrToStructure(info, typeof(T));
-                if (t is T)
+                var structure = Marshal.PtrToStructure(info, typeof(T));
+                if (structure is T)
                 {
-                    return (T)t;
+                    return (T)structure;
                 }
                 else
                 {
