@@ -137,7 +137,7 @@ namespace Calnevio.Decoder.VideoDrawer
             // The RGB24 output needs 3 bytes per pixel while the YV12 input has 1.5, so twice the
             // input size is enough; a 1920x1080 frame gives 3110400 bytes in and 6220800 bytes
             // allocated.
-            IntPtr ImgData = Marshal.AllocHGlobal(bufSize * 2);
+            IntPtr rgbData = Marshal.AllocHGlobal(bufSize * 2);
 
             IntPtr pY = imgBuf;
             // The planes are assumed to be packed one after another: Y is width*height bytes and
@@ -148,24 +148,24 @@ namespace Calnevio.Decoder.VideoDrawer
 
             unsafe
             {
-                CsscLib.ColorSpaceConvert.YV12_to_RGB24((byte*)pY, (byte*)pU, (byte*)pV, (byte*)ImgData, imgWidth,
+                CsscLib.ColorSpaceConvert.YV12_to_RGB24((byte*)pY, (byte*)pU, (byte*)pV, (byte*)rgbData, imgWidth,
                     imgHeight);
             }
 
-            VfwSharp.BitmapInfoHeader m_header = new VfwSharp.BitmapInfoHeader();
-            m_header.biBitCount = 24;
-            m_header.biClrImportant = 0;
-            m_header.biCompression = 0;
+            VfwSharp.BitmapInfoHeader bitmapHeader = new VfwSharp.BitmapInfoHeader();
+            bitmapHeader.biBitCount = 24;
+            bitmapHeader.biClrImportant = 0;
+            bitmapHeader.biCompression = 0;
             // A positive biHeight describes a bottom-up DIB, so the converter's row order decides
             // whether the picture appears upright.
-            m_header.biHeight = imgHeight;
-            m_header.biWidth = imgWidth;
-            m_header.biPlanes = 1;
-            m_header.biXPelsPerMeter = 0;
-            m_header.biYPelsPerMeter = 0;
-            m_header.biClrUsed = 0;
-            m_header.biSize = (uint)Marshal.SizeOf(m_header);
-            m_header.biSizeImage = 0;
+            bitmapHeader.biHeight = imgHeight;
+            bitmapHeader.biWidth = imgWidth;
+            bitmapHeader.biPlanes = 1;
+            bitmapHeader.biXPelsPerMeter = 0;
+            bitmapHeader.biYPelsPerMeter = 0;
+            bitmapHeader.biClrUsed = 0;
+            bitmapHeader.biSize = (uint)Marshal.SizeOf(bitmapHeader);
+            bitmapHeader.biSizeImage = 0;
             // _isInit is checked again under the lock because Dispose may have released the DC and
             // DrawDib handle since the check at the top.
             lock (_drawerLocker)
@@ -174,13 +174,13 @@ namespace Calnevio.Decoder.VideoDrawer
                 {
                     VfwSharp.DrawDibDraw(_dcHandle, _windowHdc, _dstRect.X, _dstRect.Y,
                         _dstRect.Width, _dstRect.Height,
-                        ref m_header, ImgData, 0, 0, imgWidth, imgHeight, 0);
+                        ref bitmapHeader, rgbData, 0, 0, imgWidth, imgHeight, 0);
                 }
             }
 
             // The RGB buffer is freed on every call, including when drawing was skipped, so
             // nothing leaks across frames.
-            Marshal.FreeHGlobal(ImgData);
+            Marshal.FreeHGlobal(rgbData);
         }
 
         public void Dispose()
