@@ -1143,15 +1143,15 @@ namespace TELNERIO.VLC
         /// <param name="outputFile"></param>
         public void ConvertVideo(string inputFile, string outputFile)
         {
-            System.Diagnostics.Process P = new System.Diagnostics.Process();
+            System.Diagnostics.Process process = new System.Diagnostics.Process();
             try
             {
-                P.StartInfo.UseShellExecute = false;
-                P.StartInfo.FileName = "ffmpeg";
-                P.StartInfo.Arguments = "-i " + QuoteArgument(inputFile) + " " + QuoteArgument(outputFile);
-                P.StartInfo.CreateNoWindow = true;
-                P.Start();
-                P.WaitForExit();
+                process.StartInfo.UseShellExecute = false;
+                process.StartInfo.FileName = "ffmpeg";
+                process.StartInfo.Arguments = "-i " + QuoteArgument(inputFile) + " " + QuoteArgument(outputFile);
+                process.StartInfo.CreateNoWindow = true;
+                process.Start();
+                process.WaitForExit();
             }
             catch (Exception ex)
             {

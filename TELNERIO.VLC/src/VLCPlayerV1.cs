@@ -789,22 +789,22 @@ namespace TELNERIO.VLC
         /// @param outputFile
         public void ConvertVideo(String inputFile, String outputFile)
         {
-            Process pc = new Process();
+            Process process = new Process();
             try
             {
-                pc.StartInfo.UseShellExecute = false;
-                pc.StartInfo.FileName = "ffmpeg";
+                process.StartInfo.UseShellExecute = false;
+                process.StartInfo.FileName = "ffmpeg";
                 // ffmpeg is resolved through the search path. Each path is quoted so that spaces
                 // and quotes survive the command line.
-                pc.StartInfo.Arguments = "-i " + QuoteArgument(inputFile) + " " + QuoteArgument(outputFile);
-                pc.StartInfo.CreateNoWindow = true;
-                pc.StartInfo.RedirectStandardOutput = true;
-                pc.StartInfo.RedirectStandardInput = true;
-                pc.Start();
-                StreamReader sr = pc.StandardOutput; //可读取Cmd返回信息
+                process.StartInfo.Arguments = "-i " + QuoteArgument(inputFile) + " " + QuoteArgument(outputFile);
+                process.StartInfo.CreateNoWindow = true;
+                process.StartInfo.RedirectStandardOutput = true;
+                process.StartInfo.RedirectStandardInput = true;
+                process.Start();
+                StreamReader sr = process.StandardOutput; //可读取Cmd返回信息
                 // Blocks the caller until ffmpeg exits. Start errors are only written to the
                 // console.
-                pc.WaitForExit();
+                process.WaitForExit();
             }
             catch (Exception e)
             {
