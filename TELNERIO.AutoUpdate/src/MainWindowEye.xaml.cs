@@ -22,13 +22,13 @@ namespace TELNERIO.AutoUpdate
             this.InitializeComponent();
             try
             {
-                MainWindowEyeVM VM = new MainWindowEyeVM();
+                MainWindowEyeVM viewModel = new MainWindowEyeVM();
                 if (args != null && args.Length > 0)
                 {
-                    VM.updateUrl = args[0];
-                    VM.updateMd5 = args.Length > 1 ? args[1] : "";
+                    viewModel.updateUrl = args[0];
+                    viewModel.updateMd5 = args.Length > 1 ? args[1] : "";
                 }
-                this.DataContext = VM;
+                this.DataContext = viewModel;
             }
             catch (Exception ex)
             {
