@@ -399,8 +399,8 @@ namespace TELNERIO.AutoUpdate
         }
         private bool IsConnected()
         {
-            int Desc = 0;
-            return InternetGetConnectedState(out Desc, 0);
+            int connectionDescription = 0;
+            return InternetGetConnectedState(out connectionDescription, 0);
 
         }
 
