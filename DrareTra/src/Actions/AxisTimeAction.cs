@@ -12,11 +12,11 @@ namespace DrareTra.Actions
         /// 当时间轴时间改变时执行
         /// </summary>
         public static Action<DateTime> OnAxisTimeChangedHandler;
-        public static void OnAxisTimeChanged(DateTime t)
+        public static void OnAxisTimeChanged(DateTime time)
         {
             // The field is read twice, so a handler removed on another thread between the check
             // and the call could throw.
-            if (OnAxisTimeChangedHandler != null) OnAxisTimeChangedHandler(t);
+            if (OnAxisTimeChangedHandler != null) OnAxisTimeChangedHandler(time);
         }
 
         /// <summary>
@@ -35,9 +35,9 @@ namespace DrareTra.Actions
         /// <summary>
         /// Raised for the part of the timeline shown before 00:00.
         /// </summary>
-        public static void OnAxisTime000(DateTime t)
+        public static void OnAxisTime000(DateTime time)
         { 
-            if (OnAxisTime000Handler != null) OnAxisTime000Handler(t);
+            if (OnAxisTime000Handler != null) OnAxisTime000Handler(time);
         }
     }
 }
