@@ -90,19 +90,19 @@ namespace CyveNo.Styles.Controls {
         private void Button_Click(object sender, System.Windows.RoutedEventArgs e) {
             Button button = sender as Button;
             HandleCarKeyShow(button.Content);
-            StringBuilder str = new StringBuilder();
-            str.Append(this.carNumber0.Text);
-            str.Append(this.carNumber1.Text);
-            str.Append(this.carNumber2.Text);
-            str.Append(this.carNumber3.Text);
-            str.Append(this.carNumber4.Text);
-            str.Append(this.carNumber5.Text);
-            str.Append(this.carNumber6.Text);
+            StringBuilder plateNumber = new StringBuilder();
+            plateNumber.Append(this.carNumber0.Text);
+            plateNumber.Append(this.carNumber1.Text);
+            plateNumber.Append(this.carNumber2.Text);
+            plateNumber.Append(this.carNumber3.Text);
+            plateNumber.Append(this.carNumber4.Text);
+            plateNumber.Append(this.carNumber5.Text);
+            plateNumber.Append(this.carNumber6.Text);
             if (this.carNumber7.Text == " ") {
-                SetValue(SelectedValueProperty, str.ToString());
+                SetValue(SelectedValueProperty, plateNumber.ToString());
             } else {
-                str.Append(this.carNumber7.Text);
-                SetValue(SelectedValueProperty, str.ToString());
+                plateNumber.Append(this.carNumber7.Text);
+                SetValue(SelectedValueProperty, plateNumber.ToString());
             }
         }
 
@@ -165,19 +165,19 @@ namespace CyveNo.Styles.Controls {
             // to true.
             this.carNumberKey.StaysOpen = false;
             this.carNumberKey2.StaysOpen = false;
-            StringBuilder str = new StringBuilder();
-            str.Append(this.carNumber0.Text);
-            str.Append(this.carNumber1.Text);
-            str.Append(this.carNumber2.Text);
-            str.Append(this.carNumber3.Text);
-            str.Append(this.carNumber4.Text);
-            str.Append(this.carNumber5.Text);
-            str.Append(this.carNumber6.Text);
+            StringBuilder plateNumber = new StringBuilder();
+            plateNumber.Append(this.carNumber0.Text);
+            plateNumber.Append(this.carNumber1.Text);
+            plateNumber.Append(this.carNumber2.Text);
+            plateNumber.Append(this.carNumber3.Text);
+            plateNumber.Append(this.carNumber4.Text);
+            plateNumber.Append(this.carNumber5.Text);
+            plateNumber.Append(this.carNumber6.Text);
             if (this.carNumber7.Text == " ") {
-                SetValue(SelectedValueProperty, str.ToString());
+                SetValue(SelectedValueProperty, plateNumber.ToString());
             } else {
-                str.Append(this.carNumber7.Text);
-                SetValue(SelectedValueProperty, str.ToString());
+                plateNumber.Append(this.carNumber7.Text);
+                SetValue(SelectedValueProperty, plateNumber.ToString());
             }
         }
 
