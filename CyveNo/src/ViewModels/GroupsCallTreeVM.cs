@@ -520,13 +520,13 @@ namespace CyveNo.ViewModels
             // The payload is [flag, deviceCode, optional page]. A flag of "0" means start playing.
             // Without a page element, the current page is assumed, so the check below always
             // passes.
-            var ss = obj as string[];
-            bool isAdd = ss[0] == "0";
-            string deviceCode = ss[1];
+            var args = obj as string[];
+            bool isAdd = args[0] == "0";
+            string deviceCode = args[1];
             string pageType = this.MyBase?.CurrentPage;
-            if (ss.Count() > 2)
+            if (args.Count() > 2)
             {
-                pageType = ss[2];
+                pageType = args[2];
             }
 
             if (pageType != this.MyBase?.CurrentPage)

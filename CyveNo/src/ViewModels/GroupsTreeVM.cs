@@ -332,16 +332,16 @@ namespace CyveNo.ViewModels
         /// <param name="obj"></param>
         void CallBackDevicePlayingStatus(object obj)
         {
-            string[] pa = obj as string[];
+            string[] args = obj as string[];
             // Layout: [0] is "0" to mark a device as playing and anything else to mark it stopped.
             // [1] is the device code. An optional [2] names the page the event is for.
-            bool isAdd = pa[0] == "0";
-            string deviceCode = pa[1];
+            bool isAdd = args[0] == "0";
+            string deviceCode = args[1];
 
             string currentPage = MyBase?.CurrentPage;
-            if (pa.Count() > 2)
+            if (args.Count() > 2)
             {
-                currentPage = pa[2];
+                currentPage = args[2];
             }
 
             // Without a third element the page equals the current one, so the event is always

@@ -493,17 +493,17 @@ namespace CyveNo.ViewModels
         /// <param name="obj"></param>
         private void CallBackDevicePlayingStatus(object obj)
         {
-            var str = obj as string[];
+            var args = obj as string[];
             // The first element is "0" to mark a device as playing; any other value clears it. The
             // second element is the device code.
-            var isAdd = str[0] == "0";
-            var deviceCode = str[1];
+            var isAdd = args[0] == "0";
+            var deviceCode = args[1];
             var currentPage = MyBase?.CurrentPage;
             // An optional third element names the page the status belongs to. Statuses for a page
             // other than the current one are ignored.
-            if (str.Count() > 2)
+            if (args.Count() > 2)
             {
-                currentPage = str[2];
+                currentPage = args[2];
             }
 
             if (currentPage != MyBase?.CurrentPage)
