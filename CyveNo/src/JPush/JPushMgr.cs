@@ -335,7 +335,7 @@ namespace CyveNo.JPush
             // logged and swallowed, so a bad message is dropped.
             try
             {
-                string str = System.Text.Encoding.UTF8.GetString(msg);
+                string messageText = System.Text.Encoding.UTF8.GetString(msg);
 
 
                 // Native callbacks can arrive off the UI thread. Invoke re-enters this method on
@@ -349,10 +349,10 @@ namespace CyveNo.JPush
                     return 0;
                 }
 
-                Console.WriteLine("消息通知内容：" + str);
-                LogHelper.WriteLog("消息通知内容：" + str, LogType.ErrorPush);
+                Console.WriteLine("消息通知内容：" + messageText);
+                LogHelper.WriteLog("消息通知内容：" + messageText, LogType.ErrorPush);
 
-                jpushMsg jpushmsg = JsonHelper.JsonDeserializeByObj<jpushMsg>(str);
+                jpushMsg jpushmsg = JsonHelper.JsonDeserializeByObj<jpushMsg>(messageText);
 
                 if (jpushmsg.extras.alertType == -1)//更改标签或者别名的消息推送 消息推送 退出登录
                 {

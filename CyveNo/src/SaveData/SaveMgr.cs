@@ -139,8 +139,8 @@ namespace CyveNo.SaveData
                 using (System.IO.FileStream fs = new System.IO.FileStream(GetSaveFile(), System.IO.FileMode.OpenOrCreate))
                 using (System.IO.StreamReader sr = new System.IO.StreamReader(fs))
                 {
-                    string str = sr.ReadToEnd();
-                    m_SaveData = JsonHelper.JsonDeserializeByObj<SaveData>(str);
+                    string json = sr.ReadToEnd();
+                    m_SaveData = JsonHelper.JsonDeserializeByObj<SaveData>(json);
                 }
             }
             catch(Exception ex)

@@ -1835,9 +1835,9 @@ namespace CyveNo.VM
                 Application.Current.Shutdown();
             });
             Thread threadRunCurrentProcess = new Thread(RunCurrentProcess);
-            object obj = System.Windows.Forms.Application.ExecutablePath;
+            object executablePath = System.Windows.Forms.Application.ExecutablePath;
             Thread.Sleep(10);
-            threadRunCurrentProcess.Start(obj);
+            threadRunCurrentProcess.Start(executablePath);
         }
 
         private void RunCurrentProcess(object obj)
@@ -2207,32 +2207,32 @@ namespace CyveNo.VM
 
         private string GetWeek(DateTime time)
         {
-            string str = string.Empty;
+            string weekName = string.Empty;
             switch (time.DayOfWeek)
             {
                 case DayOfWeek.Sunday:
-                    str = "周日";
+                    weekName = "周日";
                     break;
                 case DayOfWeek.Monday:
-                    str = "周一";
+                    weekName = "周一";
                     break;
                 case DayOfWeek.Tuesday:
-                    str = "周二";
+                    weekName = "周二";
                     break;
                 case DayOfWeek.Wednesday:
-                    str = "周三";
+                    weekName = "周三";
                     break;
                 case DayOfWeek.Thursday:
-                    str = "周四";
+                    weekName = "周四";
                     break;
                 case DayOfWeek.Friday:
-                    str = "周五";
+                    weekName = "周五";
                     break;
                 case DayOfWeek.Saturday:
-                    str = "周六";
+                    weekName = "周六";
                     break;
             }
-            return str;
+            return weekName;
         }
 
         //为灰色风格添加命令栏

@@ -86,7 +86,7 @@ namespace CyveNo.ViewModels
             Action<List<NetDataVideoCloud>> call = delegate (List<NetDataVideoCloud> videos)
             {
                 Dictionary<string, string> param = new Dictionary<string, string>();
-                string str = "";
+                string alertTypeIds = "";
                 foreach (AlertMessageTypeItem item in AlertTypeList)
                 {
                     if (item.Selected)
@@ -94,14 +94,14 @@ namespace CyveNo.ViewModels
                         // Builds a comma-separated list of selected IDs, for example "1,4,7" once
                         // the trailing comma is trimmed. With nothing selected it sends an empty
                         // string.
-                        str = str + item.ID.ToString() + ",";
+                        alertTypeIds = alertTypeIds + item.ID.ToString() + ",";
                     }
                 }
-                if (str.Length != 0)
+                if (alertTypeIds.Length != 0)
                 {
-                    str= str.Substring(0, str.Length - 1);
+                    alertTypeIds= alertTypeIds.Substring(0, alertTypeIds.Length - 1);
                 }
-                param.Add("alertTypeList",str);
+                param.Add("alertTypeList",alertTypeIds);
                 // Only the first device's code is sent. An empty list makes FirstOrDefault return
                 // null, and this line throws.
                 param.Add("deviceCode", m_DeviceCode ?? videos.FirstOrDefault().deviceCode);

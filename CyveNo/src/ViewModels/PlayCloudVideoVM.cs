@@ -1621,8 +1621,8 @@ namespace CyveNo.ViewModels
         private void SetAxisTime000(DateTime dt)
         {
             // This sets the cursor to midnight of the given day.
-            string str = dt.ToString("yyyy-MM-dd ") + "00:00:00";
-            SelectedTime = Convert.ToDateTime(str);
+            string midnightText = dt.ToString("yyyy-MM-dd ") + "00:00:00";
+            SelectedTime = Convert.ToDateTime(midnightText);
         }
 
         /// <summary>
