@@ -1198,15 +1198,15 @@ namespace CyveNo.Device
                     HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceConfig2._ID, NetData.CloudEyes.S_GetDeviceConfig2._URL, configParameters, new object[] { pDeviceCode });
 
                     // 查询云设备在线状态
-                    Dictionary<string, string> data2 = new Dictionary<string, string>();
+                    Dictionary<string, string> netInfoParameters = new Dictionary<string, string>();
                     List<string> devs = new List<string>();
                     devs.Add(pDeviceCode);
                     string device = JsonConvert.SerializeObject(new RequestDevice2
                     {
                         deviceIds = devs,
                     });
-                    data2.Add("reqParam", device);
-                    HttpMgr.SendPost(NetData.CloudEyes.S_GetNetInfo._ID, NetData.CloudEyes.S_GetNetInfo._URL, data2, new object[] { pDeviceCode });
+                    netInfoParameters.Add("reqParam", device);
+                    HttpMgr.SendPost(NetData.CloudEyes.S_GetNetInfo._ID, NetData.CloudEyes.S_GetNetInfo._URL, netInfoParameters, new object[] { pDeviceCode });
                 }
                 catch (Exception ex)
                 {
@@ -1238,15 +1238,15 @@ namespace CyveNo.Device
             HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceConfig2._ID, NetData.CloudEyes.S_GetDeviceConfig2._URL, configParameters, new object[] { pDeviceCode });
 
             // 查询云设备在线状态
-            Dictionary<string, string> data2 = new Dictionary<string, string>();
+            Dictionary<string, string> netInfoParameters = new Dictionary<string, string>();
             List<string> devs = new List<string>();
             devs.Add(pDeviceCode);
             string device = JsonConvert.SerializeObject(new RequestDevice2
             {
                 deviceIds = devs,
             });
-            data2.Add("reqParam", device);
-            HttpMgr.SendPost(NetData.CloudEyes.S_GetNetInfo._ID, NetData.CloudEyes.S_GetNetInfo._URL, data2, new object[] { pDeviceCode });
+            netInfoParameters.Add("reqParam", device);
+            HttpMgr.SendPost(NetData.CloudEyes.S_GetNetInfo._ID, NetData.CloudEyes.S_GetNetInfo._URL, netInfoParameters, new object[] { pDeviceCode });
         }
         
         /// <summary>

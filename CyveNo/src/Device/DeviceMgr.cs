@@ -207,20 +207,20 @@ namespace CyveNo.Device
         /// <returns></returns>
         public static Dictionary<string, DeviceItem> GetAllDeviceItem(int m_AIAbilityType)
         {
-            Dictionary<string, DeviceItem> temp = null;
+            Dictionary<string, DeviceItem> deviceDict = null;
             switch(m_AIAbilityType)
             {
                 case 1:
-                    temp = m_FaceCaptureDeviceDict;
+                    deviceDict = m_FaceCaptureDeviceDict;
                     break;
                 case 2:
-                    temp = m_FaceAIDeviceDict;
+                    deviceDict = m_FaceAIDeviceDict;
                     break;
                 default:
                     break;
             }
 
-            return temp;
+            return deviceDict;
         }
 
         /// <summary>
@@ -229,20 +229,20 @@ namespace CyveNo.Device
         /// <returns></returns>
         public static Dictionary<string, OrganizationDeviceItem> GetAllOrganizationDevice(int m_AIAbilityType)
         {
-            Dictionary<string, OrganizationDeviceItem> temp = null;
+            Dictionary<string, OrganizationDeviceItem> deviceTreeDict = null;
             switch (m_AIAbilityType)
             {
                 case 1:
-                    temp = m_FaceCaptureDeviceTreeDict;
+                    deviceTreeDict = m_FaceCaptureDeviceTreeDict;
                     break;
                 case 2:
-                    temp = m_FaceAIDeviceTreeDict;
+                    deviceTreeDict = m_FaceAIDeviceTreeDict;
                     break;
                 default:
                     break;
             }
 
-            return temp;
+            return deviceTreeDict;
         }
 
         /// <summary>

@@ -207,8 +207,8 @@ namespace CyveNo.ViewModels
                     cItem.IsCheckBoxEnable = false;
                     cItem.IsExpand = false;
                     //去重
-                    var list2 = DeviceListCameraList.Where(t => t.id == cItem.id).ToList();
-                    if (list2.Count == 0)
+                    var sameIdItems = DeviceListCameraList.Where(t => t.id == cItem.id).ToList();
+                    if (sameIdItems.Count == 0)
                     {
                         DeviceListCameraList.Add(cItem);
                     }
@@ -495,8 +495,8 @@ namespace CyveNo.ViewModels
                     cItem.IsCheckBoxEnable = false;
                     cItem.IsExpand = false;
                     //去重
-                    var list2 = CascadeListCameraList.Where(t => t.id == cItem.id).ToList();
-                    if (list2.Count == 0)
+                    var sameIdItems = CascadeListCameraList.Where(t => t.id == cItem.id).ToList();
+                    if (sameIdItems.Count == 0)
                     {
                         CascadeListCameraList.Add(cItem);
                     }

@@ -546,10 +546,10 @@ namespace CyveNo.ViewModels
 
                                 // An empty join means no chain was found, and the route is then
                                 // stored as null rather than as an empty string.
-                                var cc = string.Join(" > ", group.Select(t => t.name));
-                                if (cc != null && cc != "")
+                                var deviceRoute = string.Join(" > ", group.Select(t => t.name));
+                                if (deviceRoute != null && deviceRoute != "")
                                 {
-                                    regionalInvasionItem.DeviceRoute = cc;
+                                    regionalInvasionItem.DeviceRoute = deviceRoute;
                                     return;
                                 }
                                 regionalInvasionItem.DeviceRoute = null;
@@ -615,10 +615,10 @@ namespace CyveNo.ViewModels
                                         count--;
                                     } while (count > 0);
 
-                                    var cc = string.Join(" > ", group.Select(t => t.name));
-                                    if (cc != null && cc != "")
+                                    var deviceRoute = string.Join(" > ", group.Select(t => t.name));
+                                    if (deviceRoute != null && deviceRoute != "")
                                     {
-                                        regionalInvasionItem.DeviceRoute = cc;
+                                        regionalInvasionItem.DeviceRoute = deviceRoute;
                                     }
                                     else
                                     {

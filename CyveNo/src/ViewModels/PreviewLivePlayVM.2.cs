@@ -861,9 +861,9 @@ namespace CyveNo.ViewModels
                             deviceItem.TopIdPathName = organizationItem.TopIdPathName + "," + deviceItem.deviceName;
                             deviceItem.IsChecked = organizationItem.IsChecked;
                             deviceItem.videoIsDisable = item.videoIsDisable;
-                            var temp = TreeDataManager.Instance().CreatDeviceNode(deviceItem);
-                            temp.treeType = trteeType;
-                            cameraItems.Add(temp);
+                            var deviceNode = TreeDataManager.Instance().CreatDeviceNode(deviceItem);
+                            deviceNode.treeType = trteeType;
+                            cameraItems.Add(deviceNode);
                         }
                         catch (Exception ex)
                         {
@@ -1062,10 +1062,10 @@ namespace CyveNo.ViewModels
                         deviceItem.sourceTypeFlag = item.sourceTypeFlag;
                         deviceItem.treeNodeType = (int)EnumTreeNodeType.DeviceItem;
                         deviceItem.videoIsDisable = item.videoIsDisable;
-                        var temp = TreeDataManager.Instance().CreatDeviceNode(deviceItem);
+                        var deviceNode = TreeDataManager.Instance().CreatDeviceNode(deviceItem);
                         // The tree type comes from sourceTypeFlag, or "" when that is null.
-                        temp.treeType = item.sourceTypeFlag == null ? "" : item.sourceTypeFlag.ToString();
-                        cameraItems.Add(temp);
+                        deviceNode.treeType = item.sourceTypeFlag == null ? "" : item.sourceTypeFlag.ToString();
+                        cameraItems.Add(deviceNode);
                     }
                     catch (Exception ex)
                     {
