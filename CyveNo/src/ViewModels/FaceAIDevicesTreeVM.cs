@@ -77,8 +77,8 @@ namespace CyveNo.ViewModels
         /// <param name="obj"></param>
         private void WindowLoad_Excute(object obj)
         {
-            var mm = (RalleRel)System.Windows.Application.Current.MainWindow;
-            var vm = mm.DataContext as VM.MainWindowVM;
+            var mainWindow = (RalleRel)System.Windows.Application.Current.MainWindow;
+            var vm = mainWindow.DataContext as VM.MainWindowVM;
             var cvm = vm?.CommonBase;
         }
         /// <summary>

@@ -819,9 +819,9 @@ namespace CyveNo.ViewModels
         private bool JudgeDateTimeIn24Hour()
         {
             // Convert.ToDateTime throws if the joined date and time text cannot be parsed.
-            DateTime dt = Convert.ToDateTime(StartTime + " " + StartLongTime);
-            DateTime dt1 = Convert.ToDateTime(EndTime + " " + EndLongTime);
-            if (dt > dt1)
+            DateTime startTime = Convert.ToDateTime(StartTime + " " + StartLongTime);
+            DateTime endTime = Convert.ToDateTime(EndTime + " " + EndLongTime);
+            if (startTime > endTime)
             {
                 MessageBox_Ext.Show("开始时间不允许大于结束时间");
                 return false;

@@ -141,14 +141,14 @@ namespace CyveNo.ViewModels
         /// <param name="pArgs"></param>
         private void CallBackDeviceList(object pArgs)
         {
-            OrganizationDeviceItem obj = pArgs as OrganizationDeviceItem;
+            OrganizationDeviceItem organizationItem = pArgs as OrganizationDeviceItem;
             CameraItemVM item;
 
             // The clear runs synchronously on the UI thread, so m_currentItem is set and emptied
             // before any of the per-device adds below are queued.
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("清空设备分享列表子节点", () =>
             {
-                m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, obj);
+                m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, organizationItem);
                 if (m_currentItem != null)
                 {
                     m_currentItem.Children.Clear();
@@ -156,22 +156,22 @@ namespace CyveNo.ViewModels
                 }
             });
 
-            if (obj.deviceModelList != null && obj.deviceModelList.Count > 0)
+            if (organizationItem.deviceModelList != null && organizationItem.deviceModelList.Count > 0)
             {
-                foreach (var item1 in obj.deviceModelList)
+                foreach (var device in organizationItem.deviceModelList)
                 {
                     // Each device is added in its own ContextIdle dispatch so a long list loads
                     // gradually and does not block input; the adds run in list order after the
                     // clear above.
                     AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载设备分享列表", () =>
                     {
-                        bool isPlaying = SetIsPlaying(item1);
-                        item = TreeDataManager.Instance().CreatDeviceNode(item1, isPlaying, false);
+                        bool isPlaying = SetIsPlaying(device);
+                        item = TreeDataManager.Instance().CreatDeviceNode(device, isPlaying, false);
                         // Children added here are leaf device nodes ("3"), and HasChildren is
                         // false, so they never show an expander.
                         item.treeType = "3";
-                        item.ownedPrivilege = item1.ownedPrivilege;
-                        item.activateStatus = item1.activateStatus ?? "";//区域子节点添加设备的激活/未激活状态，20190725
+                        item.ownedPrivilege = device.ownedPrivilege;
+                        item.activateStatus = device.activateStatus ?? "";//区域子节点添加设备的激活/未激活状态，20190725
                         item.HasChildren = false;
                         // m_currentItem is shared by every queued add; if GetCurrentCameraItem
                         // found no match, it is null when these adds run.
