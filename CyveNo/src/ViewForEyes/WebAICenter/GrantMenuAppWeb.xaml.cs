@@ -390,10 +390,10 @@ namespace CyveNo.ViewForEyes.WebAICenter
                 IBrowserSettings browserSettings, ref bool noJavascriptAccess, out IWebBrowser newBrowser)
             {
                 newBrowser = null;
-                // The cast fails for any host that is not a WPF ChromiumWebBrowser, and c is then
+                // The cast fails for any host that is not a WPF ChromiumWebBrowser, and chromeBrowser is then
                 // null.
-                ChromiumWebBrowser c = chromiumWebBrowser as ChromiumWebBrowser;
-                c.Load(targetUrl);
+                ChromiumWebBrowser chromeBrowser = chromiumWebBrowser as ChromiumWebBrowser;
+                chromeBrowser.Load(targetUrl);
 
                 return true;
             }
