@@ -105,18 +105,18 @@ namespace CyveNo.ViewModels
             // all devices. Empty lists are skipped, so the map keeps its previous devices.
             if (MyBase!=null && MyBase.SelectedTreeTab==0)
             {
-                Dictionary<string,DeviceItem>  list = CusDeviceMgr.GetAllCusDeviceItem();
-                if(list != null && list.Count>0)
+                Dictionary<string,DeviceItem>  devices = CusDeviceMgr.GetAllCusDeviceItem();
+                if(devices != null && devices.Count>0)
                 {
-                    ShowDeviceInfoToMap(list);
+                    ShowDeviceInfoToMap(devices);
                 }
             }
             else
             {
-                Dictionary<string, DeviceItem> list = CusDeviceMgr.GetAllDeviceItem();
-                if (list != null && list.Count > 0)
+                Dictionary<string, DeviceItem> devices = CusDeviceMgr.GetAllDeviceItem();
+                if (devices != null && devices.Count > 0)
                 {// 如果设备列表不为空 执行
-                    ShowDeviceInfoToMap(list);
+                    ShowDeviceInfoToMap(devices);
                 }
             }
 
