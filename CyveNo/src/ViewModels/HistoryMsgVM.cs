@@ -901,44 +901,44 @@ namespace CyveNo.ViewModels
             HourList.Clear();
             for (int i = 0; i < 24; i++)
             {
-                ChooseDateTimeModel t = new ChooseDateTimeModel();
+                ChooseDateTimeModel model = new ChooseDateTimeModel();
                 if(i.ToString().Length < 2)
                 {
-                    t.TimeName = "0"+ i.ToString();
+                    model.TimeName = "0"+ i.ToString();
                 }
                 else
                 {
-                    t.TimeName = i.ToString();
+                    model.TimeName = i.ToString();
                 }
-                HourList.Add(t);
+                HourList.Add(model);
             }
             MinuteList.Clear();
             for (int i = 0; i < 60; i++)
             {
-                ChooseDateTimeModel t = new ChooseDateTimeModel();
+                ChooseDateTimeModel model = new ChooseDateTimeModel();
                 if (i.ToString().Length < 2)
                 {
-                    t.TimeName = "0" + i.ToString();
+                    model.TimeName = "0" + i.ToString();
                 }
                 else
                 {
-                    t.TimeName = i.ToString();
+                    model.TimeName = i.ToString();
                 }
-                MinuteList.Add(t);
+                MinuteList.Add(model);
             }
             SecondList.Clear();
             for (int i = 0; i < 60; i++)
             {
-                ChooseDateTimeModel t = new ChooseDateTimeModel();
+                ChooseDateTimeModel model = new ChooseDateTimeModel();
                 if (i.ToString().Length < 2)
                 {
-                    t.TimeName = "0" + i.ToString();
+                    model.TimeName = "0" + i.ToString();
                 }
                 else
                 {
-                    t.TimeName = i.ToString();
+                    model.TimeName = i.ToString();
                 }
-                SecondList.Add(t);
+                SecondList.Add(model);
             }
         }
 

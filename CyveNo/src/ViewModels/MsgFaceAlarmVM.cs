@@ -698,28 +698,28 @@ namespace CyveNo.ViewModels
 
         public void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ListBox dp = sender as ListBox;
+            ListBox listBox = sender as ListBox;
             // Each list box sets its time part by its name. A null selection throws when TimeName
             // is read.
-            switch (dp.Name)
+            switch (listBox.Name)
             {
                 case "startHour":
-                    StartLongTimeForHour = (dp.SelectedItem as ChooseDateTimeModel).TimeName;
+                    StartLongTimeForHour = (listBox.SelectedItem as ChooseDateTimeModel).TimeName;
                     break;
                 case "startMinute":
-                    StartLongTimeForMinute = (dp.SelectedItem as ChooseDateTimeModel).TimeName;
+                    StartLongTimeForMinute = (listBox.SelectedItem as ChooseDateTimeModel).TimeName;
                     break;
                 case "startSecond":
-                    StartLongTimeForSecond = (dp.SelectedItem as ChooseDateTimeModel).TimeName;
+                    StartLongTimeForSecond = (listBox.SelectedItem as ChooseDateTimeModel).TimeName;
                     break;
                 case "endHour":
-                    EndLongTimeForHour = (dp.SelectedItem as ChooseDateTimeModel).TimeName;
+                    EndLongTimeForHour = (listBox.SelectedItem as ChooseDateTimeModel).TimeName;
                     break;
                 case "endMinute":
-                    EndLongTimeForMinute = (dp.SelectedItem as ChooseDateTimeModel).TimeName;
+                    EndLongTimeForMinute = (listBox.SelectedItem as ChooseDateTimeModel).TimeName;
                     break;
                 case "endSecond":
-                    EndLongTimeForSecond = (dp.SelectedItem as ChooseDateTimeModel).TimeName;
+                    EndLongTimeForSecond = (listBox.SelectedItem as ChooseDateTimeModel).TimeName;
                     break;
             }
             // Both combined times are rebuilt after any list change, so they always match the six

@@ -779,44 +779,44 @@ namespace CyveNo.ViewModels
             HourList.Clear();
             for (int i = 0; i < 24; i++)
             {
-                ChooseDateTimeModel m = new ChooseDateTimeModel();
+                ChooseDateTimeModel model = new ChooseDateTimeModel();
                 if (i.ToString().Length < 2)
                 {
-                    m.TimeName = "0" + i.ToString();
+                    model.TimeName = "0" + i.ToString();
                 }
                 else
                 {
-                    m.TimeName = i.ToString();
+                    model.TimeName = i.ToString();
                 }
-                HourList.Add(m);
+                HourList.Add(model);
             }
             MinuteList.Clear();
             for (int i = 0; i < 60; i++)
             {
-                ChooseDateTimeModel m = new ChooseDateTimeModel();
+                ChooseDateTimeModel model = new ChooseDateTimeModel();
                 if (i.ToString().Length < 2)
                 {
-                    m.TimeName = "0" + i.ToString();
+                    model.TimeName = "0" + i.ToString();
                 }
                 else
                 {
-                    m.TimeName = i.ToString();
+                    model.TimeName = i.ToString();
                 }
-                MinuteList.Add(m);
+                MinuteList.Add(model);
             }
             SecondList.Clear();
             for (int i = 0; i < 60; i++)
             {
-                ChooseDateTimeModel m = new ChooseDateTimeModel();
+                ChooseDateTimeModel model = new ChooseDateTimeModel();
                 if (i.ToString().Length < 2)
                 {
-                    m.TimeName = "0" + i.ToString();
+                    model.TimeName = "0" + i.ToString();
                 }
                 else
                 {
-                    m.TimeName = i.ToString();
+                    model.TimeName = i.ToString();
                 }
-                SecondList.Add(m);
+                SecondList.Add(model);
             }
         }
 
