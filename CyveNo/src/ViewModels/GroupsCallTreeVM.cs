@@ -211,9 +211,9 @@ namespace CyveNo.ViewModels
                 // Resets the flag before the prompt, so cancelling leaves no stale "deletion
                 // pending" state for later update callbacks.
                 m_haveDelData = false;
-                var r = MessageBox_Ext.ShowDelGroupOKCancel("确认删除分组信息？");
+                var confirmed = MessageBox_Ext.ShowDelGroupOKCancel("确认删除分组信息？");
                 // Only an explicit false aborts. A null result from the dialog goes on to delete.
-                if (r != null && r == false)
+                if (confirmed != null && confirmed == false)
                 {
                     return;
                 }
@@ -416,9 +416,9 @@ namespace CyveNo.ViewModels
         public void DelGroupData(object sender, RoutedEventArgs e)
         {
             m_haveDelData = false;
-            var r = MessageBox_Ext.ShowDelGroupOKCancel("确认删除分组信息？", "删除该分组，将同时删除该分组下的摄像头");
+            var confirmed = MessageBox_Ext.ShowDelGroupOKCancel("确认删除分组信息？", "删除该分组，将同时删除该分组下的摄像头");
             // Same rule as the bulk delete: only an explicit false cancels.
-            if (r != null && r == false)
+            if (confirmed != null && confirmed == false)
             {
                 return;
             }
