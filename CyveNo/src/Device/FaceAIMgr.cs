@@ -42,13 +42,13 @@ namespace CyveNo.Device
             // message. On success the whole array is forwarded, not only the status object.
             if (objs != null && objs.Length > 2)
             {
-                var s = objs[0] as S_GetDeviceStatus;
+                var status = objs[0] as S_GetDeviceStatus;
                 var subvendorId = Convert.ToInt32(objs[2]);
 
-                if (s == null) return;
-                if (s.code != 0)
+                if (status == null) return;
+                if (status.code != 0)
                 {
-                    NetDataCommon.ShowNetMsg(s);
+                    NetDataCommon.ShowNetMsg(status);
                     return;
                 }
                 EventMgr.TriggerEvent(EventId.DeviceLineState, pArg);

@@ -301,15 +301,15 @@ namespace CyveNo.Function
                 if (instance != null)
                 {
                     //非第一次启动,传递参数
-                    string s = args[0];
+                    string argument = args[0];
                     // Encoding.Default is the ANSI code page, matching the LPStr marshalling; e.g.
                     // "abc" gives 3 bytes and cbData 4, counting the terminator.
-                    int len = System.Text.Encoding.Default.GetBytes(s).Length;
+                    int len = System.Text.Encoding.Default.GetBytes(argument).Length;
 
                     COPYDATASTRUCT cds;
                     cds.dwData = (IntPtr)(Convert.ToInt16(0));
                     cds.cbData = len + 1;
-                    cds.lpData = s;
+                    cds.lpData = argument;
                     // SendMessage waits until the target window has handled the message.
                     SendMessage(instance.MainWindowHandle, FreeSignOnManager.WM_COPYDATA, 0, ref cds);
 

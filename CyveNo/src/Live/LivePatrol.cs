@@ -1084,7 +1084,7 @@ namespace CyveNo.Live
                 List<CameraItemVM> playingDeviceList = GetPattrolData(obj);
 
                 //获得需要轮巡的设备列表
-                string s = "";
+                string patrolledIds = "";
                 // Published as statics. LiveControl reads PatrolOrigin to choose between event and
                 // direct playback.
                 PatrolType = patrolModeData.m_PatrolType;
@@ -1142,7 +1142,7 @@ namespace CyveNo.Live
                     // The next device goes to the next tile, unless the lock skip above moves it
                     // further.
                     squaredIndex++;
-                    s += (itemChild.id + "，");
+                    patrolledIds += (itemChild.id + "，");
                     if (patrolModeData.m_PullFlowType == 0)
                     {
                         // Pull type 0 spaces device openings by LivePatrolSleepTime milliseconds.

@@ -653,8 +653,8 @@ namespace CyveNo.VM
             // _isNormalSize starts true, the window opens maximized to the work area.
             MaxExcute(null);
 
-            string s = Environment.Is64BitProcess ? "x64" : "x86";
-            LogHelper.WriteLog("主程序启动-程序进程：" + s + " " + AppVersion, LogType.Information);
+            string processBitness = Environment.Is64BitProcess ? "x64" : "x86";
+            LogHelper.WriteLog("主程序启动-程序进程：" + processBitness + " " + AppVersion, LogType.Information);
 
             LoadingHandleAtNewThread load = new LoadingHandleAtNewThread(ralleRel, 1);
             load.Start();

@@ -1157,8 +1157,8 @@ namespace CyveNo.ViewModels
                 child.Dispose();
             }
             Children.Clear();
-            var nd = TreeDataManager.Instance().CreatIsLoadingNode(id, treeType);
-            Children.Add(nd);
+            var loadingNode = TreeDataManager.Instance().CreatIsLoadingNode(id, treeType);
+            Children.Add(loadingNode);
         }
 
         #region  方法
