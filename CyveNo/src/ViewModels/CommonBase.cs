@@ -528,8 +528,7 @@ namespace CyveNo.ViewModels
             // The lambda must be a plain member access such as () => CurrentPage. Anything else
             // fails this cast with InvalidCastException.
             var expression = (MemberExpression)action.Body;
-            var propertyName = expression.Member.Name;
-            return propertyName;
+            return expression.Member.Name;
         }
         private void OnPropertyChanged(string propertyName)
         {

@@ -48,8 +48,7 @@ namespace CyveNo.ViewModels
         private static string GetPropertyName<T>(Expression<Func<T>> action)
         {
             var expression = (MemberExpression)action.Body;
-            var propertyName = expression.Member.Name;
-            return propertyName;
+            return expression.Member.Name;
         }
 
         private void OnPropertyChanged(string propertyName)
