@@ -1471,13 +1471,13 @@ namespace CyveNo.VM
         /// 开始压缩文件
         /// </summary>
         /// <param name="file">文件</param>
-        /// <param name="s">压缩流</param>
-        private void beginZipFile(string file, ZipOutputStream s)
+        /// <param name="zipStream">压缩流</param>
+        private void beginZipFile(string file, ZipOutputStream zipStream)
         {
             Console.WriteLine("采集文件地址：" + file);
             ZipEntry entry = new ZipEntry(Path.GetFileName(file));
             entry.DateTime = DateTime.Now;
-            s.PutNextEntry(entry);
+            zipStream.PutNextEntry(entry);
             try
             {
                 using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
@@ -1489,7 +1489,7 @@ namespace CyveNo.VM
                     do
                     {
                         size = fs.Read(buffer, 0, buffer.Length);
-                        s.Write(buffer, 0, size);
+                        zipStream.Write(buffer, 0, size);
                     } while (size > 0);
                 }
             }
