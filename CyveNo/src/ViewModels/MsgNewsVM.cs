@@ -121,15 +121,15 @@ namespace CyveNo.ViewModels
             // The loading indicator is switched on here and cleared in the reply callback.
             EventMgr.TriggerEvent(EventId.MainWindowLoading, true);
 
-            DateTime endDt1 = DateTime.Now;
-            endDt1 = endDt1.AddDays(-1);
+            DateTime dayAgo = DateTime.Now;
+            dayAgo = dayAgo.AddDays(-1);
             // The start is one day minus one second before now, and the end is now. For example,
             // at 2024-05-02 10:00:00 the range is 2024-05-01 10:00:01 to 2024-05-02 10:00:00. The
             // request asks for page 1 with 20 rows.
-            DateTime startDt1 = endDt1.AddSeconds(1);
-            DateTime endDt11 = System.DateTime.Now;
+            DateTime startTime = dayAgo.AddSeconds(1);
+            DateTime endTime = System.DateTime.Now;
 
-            AlarmMessageMgr.GetAlarmMessage(startDt1.ToString(timeFormat), endDt11.ToString(timeFormat), 1, 20, true, false, "");
+            AlarmMessageMgr.GetAlarmMessage(startTime.ToString(timeFormat), endTime.ToString(timeFormat), 1, 20, true, false, "");
         }
 
         private void NewsCtrl_Unloaded(object obj)
@@ -259,12 +259,12 @@ namespace CyveNo.ViewModels
             }
             EventMgr.TriggerEvent(EventId.MainWindowLoading, true);
 
-            DateTime endDt1 = System.DateTime.Now;
-            endDt1 = endDt1.AddDays(-1);
-            DateTime startDt1 = endDt1.AddSeconds(1);
-            DateTime endDt11 = System.DateTime.Now;
+            DateTime dayAgo = System.DateTime.Now;
+            dayAgo = dayAgo.AddDays(-1);
+            DateTime startTime = dayAgo.AddSeconds(1);
+            DateTime endTime = System.DateTime.Now;
 
-            AlarmMessageMgr.GetAlarmMessage(startDt1.ToString(timeFormat), endDt11.ToString(timeFormat), 1, 20, true, false, "");
+            AlarmMessageMgr.GetAlarmMessage(startTime.ToString(timeFormat), endTime.ToString(timeFormat), 1, 20, true, false, "");
         }
         //实时监控设置
         private void OpenMonitoringSettingCtrl_Excute(object obj)
