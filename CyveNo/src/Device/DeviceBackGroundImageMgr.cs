@@ -137,30 +137,30 @@ namespace CyveNo.Device
                 if (count == 0)
                 {
                     //新纪录
-                    Dictionary<string, string> listT = new Dictionary<string, string>();
-                    listT.Add("Phone",DrareTra.Helpers.XXTeaHelper.Encrypt(DrareTra.LoginUserModel.phone, DrareTra.Net.NetConfig.appsecret));
-                    listT.Add("Devicecode", deviceCode);
-                    listT.Add("Picture", DrareTra.Helpers.XXTeaHelper.Encrypt(Picture, DrareTra.Net.NetConfig.appsecret));
-                    listT.Add("BlockIndex", blockIndex.ToString());
-                    listT.Add("Frequent", "1");
+                    Dictionary<string, string> row = new Dictionary<string, string>();
+                    row.Add("Phone",DrareTra.Helpers.XXTeaHelper.Encrypt(DrareTra.LoginUserModel.phone, DrareTra.Net.NetConfig.appsecret));
+                    row.Add("Devicecode", deviceCode);
+                    row.Add("Picture", DrareTra.Helpers.XXTeaHelper.Encrypt(Picture, DrareTra.Net.NetConfig.appsecret));
+                    row.Add("BlockIndex", blockIndex.ToString());
+                    row.Add("Frequent", "1");
                     // A fixed, zero-padded format keeps text ordering chronological, which the
                     // cleanup ORDER BY relies on.
-                    listT.Add("RecentDatetime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-                    App.db.Insert("DeviceBackGroundImageTable", listT);
+                    row.Add("RecentDatetime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                    App.db.Insert("DeviceBackGroundImageTable", row);
                 }
                 else
                 {
                     //重复纪录
-                    Dictionary<string, string> listT = new Dictionary<string, string>();
-                    listT.Add("Phone", DrareTra.Helpers.XXTeaHelper.Encrypt(DrareTra.LoginUserModel.phone, DrareTra.Net.NetConfig.appsecret));
-                    listT.Add("Devicecode", deviceCode);
-                    listT.Add("Picture", DrareTra.Helpers.XXTeaHelper.Encrypt(Picture, DrareTra.Net.NetConfig.appsecret));
-                    listT.Add("BlockIndex", blockIndex.ToString());
+                    Dictionary<string, string> row = new Dictionary<string, string>();
+                    row.Add("Phone", DrareTra.Helpers.XXTeaHelper.Encrypt(DrareTra.LoginUserModel.phone, DrareTra.Net.NetConfig.appsecret));
+                    row.Add("Devicecode", deviceCode);
+                    row.Add("Picture", DrareTra.Helpers.XXTeaHelper.Encrypt(Picture, DrareTra.Net.NetConfig.appsecret));
+                    row.Add("BlockIndex", blockIndex.ToString());
                     // Each repeat adds one to the use count. For example, 4 becomes 5.
-                    listT.Add("Frequent", (oldFrequent + 1).ToString());
-                    listT.Add("RecentDatetime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                    row.Add("Frequent", (oldFrequent + 1).ToString());
+                    row.Add("RecentDatetime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                     string where = $"Devicecode = '{EscapeSqlValue(deviceCode)}' and (Phone=@phone or Phone=@plainPhone)";
-                    App.db.Update("DeviceBackGroundImageTable", listT, where, new Dictionary<string, string> { { "@phone", DrareTra.Helpers.XXTeaHelper.Encrypt(DrareTra.LoginUserModel.phone, DrareTra.Net.NetConfig.appsecret) }, { "@plainPhone", DrareTra.LoginUserModel.phone } });
+                    App.db.Update("DeviceBackGroundImageTable", row, where, new Dictionary<string, string> { { "@phone", DrareTra.Helpers.XXTeaHelper.Encrypt(DrareTra.LoginUserModel.phone, DrareTra.Net.NetConfig.appsecret) }, { "@plainPhone", DrareTra.LoginUserModel.phone } });
                 }
             }
             catch

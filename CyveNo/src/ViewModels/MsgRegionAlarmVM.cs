@@ -628,26 +628,26 @@ namespace CyveNo.ViewModels
 
         public void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ListBox ls = (sender as ListBox);
-            switch (ls.Name)
+            ListBox listBox = (sender as ListBox);
+            switch (listBox.Name)
             {
                 case "startHour":
-                    StartLongTimeForHour = (ls.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
+                    StartLongTimeForHour = (listBox.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
                     break;
                 case "startMinute":
-                    StartLongTimeForMinute = (ls.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
+                    StartLongTimeForMinute = (listBox.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
                     break;
                 case "startSecond":
-                    StartLongTimeForSecond = (ls.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
+                    StartLongTimeForSecond = (listBox.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
                     break;
                 case "endHour":
-                    EndLongTimeForHour = (ls.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
+                    EndLongTimeForHour = (listBox.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
                     break;
                 case "endMinute":
-                    EndLongTimeForMinute = (ls.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
+                    EndLongTimeForMinute = (listBox.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
                     break;
                 case "endSecond":
-                    EndLongTimeForSecond = (ls.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
+                    EndLongTimeForSecond = (listBox.SelectedItem as Views.LeftDevicesTreeViews.ChooseDateTimeModel).TimeName;
                     break;
                 default:
                     break;

@@ -1214,11 +1214,11 @@ namespace CyveNo.ViewModels
         {
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("我的分组添加分组弹窗", () =>
             {
-                AddGroupCtrl atg = new AddGroupCtrl();
-                atg.Width = 580.0;
-                atg.Height = 260.0;
-                atg.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                atg.ShowDialog();
+                AddGroupCtrl addGroupWindow = new AddGroupCtrl();
+                addGroupWindow.Width = 580.0;
+                addGroupWindow.Height = 260.0;
+                addGroupWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+                addGroupWindow.ShowDialog();
             });
         }
     }
