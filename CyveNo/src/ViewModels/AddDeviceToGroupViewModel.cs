@@ -127,10 +127,10 @@ namespace CyveNo.ViewModels
             // The listener is removed only once its own response arrives, and before the code
             // check, so failures also unsubscribe. The early returns above keep it registered.
             EventMgr.RemoveListener(IS_EditGroupDevice._ID, CallBackEditGroupDevice);
-            IS_EditGroupDevice j_s = lArray[0] as IS_EditGroupDevice;
-            if (j_s.code != 0)
+            IS_EditGroupDevice response = lArray[0] as IS_EditGroupDevice;
+            if (response.code != 0)
             {
-                NetDataCommon.ShowNetMsg(j_s);
+                NetDataCommon.ShowNetMsg(response);
                 return;
             }
 

@@ -636,17 +636,17 @@ namespace CyveNo.ViewModels
                 string filePath = mFilePathList[m_FileModelCount];
 
                 DirectoryInfo dir = Directory.GetParent(filePath);//设备编号目录
-                string middlestr = "";
+                string extension = "";
                 if (filePath.Contains("."))
                 {
-                    middlestr = filePath.Substring(filePath.LastIndexOf('.'));//文件后缀
+                    extension = filePath.Substring(filePath.LastIndexOf('.'));//文件后缀
                 }
                 string fileName;
                 string fileId = "";
                 // The temp names are "<start>-<end>~<id>.ps.temp". The outer extension is stripped
                 // first, then the id is cut out after '~' and its ".ps" removed. For example,
                 // "0930-1000~abc.ps.temp" gives the name "0930-1000" and the id "abc".
-                if (middlestr == ".temp")
+                if (extension == ".temp")
                 {
                     fileName = filePath.Substring(filePath.LastIndexOf('\\') + 1);
                     fileName = fileName.Substring(0, fileName.LastIndexOf('.'));

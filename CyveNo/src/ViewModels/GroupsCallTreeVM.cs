@@ -599,14 +599,14 @@ namespace CyveNo.ViewModels
             data.Children.Clear();
 
             // 添加加载中虚拟节点
-            var iend = new OrganizationDeviceItem
+            var loadingGroup = new OrganizationDeviceItem
                            {
                                id = groupId,
                                treeNodeLevel = 1,
                                treeType = "4"
                            };
 
-            var loadNode = TreeDataManager.Instance().CreatIsLoadingNode(iend);
+            var loadNode = TreeDataManager.Instance().CreatIsLoadingNode(loadingGroup);
 
             data.Children.Add(loadNode);
         }

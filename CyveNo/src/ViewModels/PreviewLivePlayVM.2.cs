@@ -940,12 +940,12 @@ namespace CyveNo.ViewModels
             {
                 // Drops the trailing comma, so "a,b," becomes "a,b".
                 deviceCodeList = deviceCodeList.Substring(0, deviceCodeList.Length - 1);
-                Dictionary<string, string> rems = new Dictionary<string, string>();
-                rems.Add("deviceCodes", deviceCodeList);
+                Dictionary<string, string> parameters = new Dictionary<string, string>();
+                parameters.Add("deviceCodes", deviceCodeList);
                 // Millisecond timestamp as the request id. Only the response to the latest request
                 // is applied, so two requests in the same millisecond would share an id.
                 _reqId = DateTimeOffset.Now.ToUnixTimeMilliseconds();
-                HttpMgr.SendPost(S_GetDevicemediaImg._ID, S_GetDevicemediaImg._URL, rems, _reqId);
+                HttpMgr.SendPost(S_GetDevicemediaImg._ID, S_GetDevicemediaImg._URL, parameters, _reqId);
             }
         }
 
