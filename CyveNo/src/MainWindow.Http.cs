@@ -686,7 +686,7 @@ namespace CyveNo
             if (vm != null)
             {
                 //去实况页
-                vm.SelectedTab = 1;
+                vm.SelectedTab = (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace;
             }
 
             if (Views.MultiLivePlay.MultiLivePlayersCtr.Current.Mode != 1)
@@ -753,7 +753,7 @@ namespace CyveNo
             if (vm != null)
             {
                 //去回放页
-                vm.SelectedTab = 2;
+                vm.SelectedTab = (int)CommonBase.EWorkSpaceTab.PlayBackWorkSpace;
             }
             var device = new DeviceItem
             {
@@ -804,7 +804,7 @@ namespace CyveNo
             CommonBase cb = (main.DataContext as VM.MainWindowVM)?.CommonBase;
             if (null != cb)
             {
-                cb.SelectedTab = 2;
+                cb.SelectedTab = (int)CommonBase.EWorkSpaceTab.PlayBackWorkSpace;
             }
             PlayCloudVideoVM.Instance.Selected_Date = DateTime.Now.ToString("yyyy-MM-dd");
 

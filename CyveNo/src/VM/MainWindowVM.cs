@@ -1052,7 +1052,7 @@ namespace CyveNo.VM
                 ShowShareDeviceTree = Visibility.Visible;
                 if (CommonBase != null)
                 {
-                    CommonBase.SelectedTab = 1;
+                    CommonBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace;
                 }
             }
 
@@ -2365,7 +2365,7 @@ namespace CyveNo.VM
                                 }
                                 if (MyBase != null)
                                 {
-                                    MyBase.SelectedTab = 4;
+                                    MyBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.MessagesCenterWorkSpace;
                                     return;
                                 }
                                 LogHelper.WriteLog("MyBase=null无法实现跳转", LogType.Error);

@@ -102,7 +102,7 @@ namespace CyveNo.ViewModels
                 if (null != MyBase)
                 {
                     // Tab index 1 is the live-view tab; the playback jumps below select index 2.
-                    MyBase.SelectedTab = 1;
+                    MyBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace;
                 }
                 else
                 {
@@ -154,7 +154,7 @@ namespace CyveNo.ViewModels
                 }
                 if (null != MyBase)
                 {
-                    MyBase.SelectedTab = 2;
+                    MyBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.PlayBackWorkSpace;
                     LogHelper.WriteLog("跳转到云回看页面", LogType.ERROR);
                 }
             });
@@ -195,7 +195,7 @@ namespace CyveNo.ViewModels
                 }
                 if (null != MyBase)
                 {
-                    MyBase.SelectedTab = 2;
+                    MyBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.PlayBackWorkSpace;
                     LogHelper.WriteLog("跳转到云回看页面", LogType.ERROR);
                 }
             });
@@ -232,7 +232,7 @@ namespace CyveNo.ViewModels
                 }
                 if (null != MyBase)
                 {
-                    MyBase.SelectedTab = 2;
+                    MyBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.PlayBackWorkSpace;
                     LogHelper.WriteLog("跳转到云回看页面", LogType.ERROR);
                 }
             });

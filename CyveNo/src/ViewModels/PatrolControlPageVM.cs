@@ -533,9 +533,9 @@ namespace CyveNo.ViewModels
                 if (baseobj != null)
                 {
                     // Only tab 0 is moved to the live tab 1; any other selected tab stays.
-                    if (baseobj.SelectedTab == 0)
+                    if (baseobj.SelectedTab == (int)CommonBase.EWorkSpaceTab.WorkBenchWorkSpace)
                     {
-                        baseobj.SelectedTab = 1;
+                        baseobj.SelectedTab = (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace;
                     }
                 }
             });

@@ -563,8 +563,8 @@ namespace CyveNo.ViewModels
             {
                 // Switches to tab 1 before the patrol starts, so the patrol runs on the preview
                 // tab.
-                if (commonBase.SelectedTab != 1)
-                    commonBase.SelectedTab = 1;
+                if (commonBase.SelectedTab != (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace)
+                    commonBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace;
             }
 
             patrolModeData.startTime = DateTime.Now;
