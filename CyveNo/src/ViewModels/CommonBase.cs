@@ -66,37 +66,37 @@ namespace CyveNo.ViewModels
                 // names the old page.
                 switch (value)
                 {
-                    case 0://工作台
+                    case (int)EWorkSpaceTab.WorkBenchWorkSpace://工作台
                         CurrentPage = "WorkBenchCtl";
                         TalleViaLogHelper.AddTalleViaLog(null, "20000", "", "pc_navi_workBench", "");
                         break;
-                    case 1://实时预览
+                    case (int)EWorkSpaceTab.PreViewWorkSpace://实时预览
                         CurrentPage = "PreViewCtl";
                         TalleViaLogHelper.actionType = 1;
                         TalleViaLogHelper.AddTalleViaLog(null, "20001", "", "pc_navi_live", "");
                         break;
-                    case 2://云回放
+                    case (int)EWorkSpaceTab.PlayBackWorkSpace://云回放
                         CurrentPage = "PlayBackCtl";
                         TalleViaLogHelper.actionType = 2;
                         TalleViaLogHelper.AddTalleViaLog(null, "20002", "", "pc_navi_cloud", "");
                         break;
-                    case 3://电子地图
+                    case (int)EWorkSpaceTab.ElectronicMapWorkSpace://电子地图
                         CurrentPage = "ElectronicMapPage";
                         TalleViaLogHelper.AddTalleViaLog(null, "20003", "", "pc_navi_digitalMap", "");
                         break;
-                    case 4://消息中心
+                    case (int)EWorkSpaceTab.MessagesCenterWorkSpace://消息中心
                         CurrentPage = "MessagesCenterCtrl";
                         TalleViaLogHelper.AddTalleViaLog(null, "20004", "", "pc_navi_messagesCenter", "");
                         break;
-                    case 5://更多应用
+                    case (int)EWorkSpaceTab.PatrolManagementWorkSpace://更多应用
                         CurrentPage = "MoreAppCtrl";
                         TalleViaLogHelper.AddTalleViaLog(null, "20005", "", "pc_navi_moreApp", "");
                         break;
-                    case 6://AI应用
+                    case (int)EWorkSpaceTab.AICenterWorkSpace://AI应用
                         CurrentPage = "AICenterCtrl";
                         TalleViaLogHelper.AddTalleViaLog(null, "20006", "", "pc_navi_aiCenter", "");
                         break;
-                    case 7://管理中心
+                    case (int)EWorkSpaceTab.ManagementCenterWorkSpace://管理中心
                         CurrentPage = "ManagementCenterCtl";
                         TalleViaLogHelper.AddTalleViaLog(null, "20007", "", "pc_navi_managementCenter", "");
                         break;
