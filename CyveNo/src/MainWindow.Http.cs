@@ -92,8 +92,8 @@ namespace CyveNo
                             ViewModels.MessageBox_Ext.Show("当前时间不在企业主给你分配该设备时的可用时间段内，您无法使用");
                             return;
                         }
-                        var wind = new Views.RegionVideoWindow(detailModel, title, objList);
-                        wind.Show();
+                        var regionVideoWindow = new Views.RegionVideoWindow(detailModel, title, objList);
+                        regionVideoWindow.Show();
                     },
                     DispatcherPriority.Background);
             }

@@ -638,8 +638,8 @@ namespace CyveNo.ViewModels
             {
                 if (dg.SelectedItem is  MsgItemVM  msg)
                 {
-                    ViewPictureWindow vpw = new ViewPictureWindow(msg.PictureInfo, msg.DeviceCode);
-                    vpw.ShowDialog();
+                    ViewPictureWindow pictureWindow = new ViewPictureWindow(msg.PictureInfo, msg.DeviceCode);
+                    pictureWindow.ShowDialog();
                 }
             }
         }

@@ -529,13 +529,13 @@ namespace CyveNo.ViewModels
                 var mainvm = (Application.Current.MainWindow as RalleRel).DataContext as MainWindowVM;
              
 
-                var baseobj = mainvm?.CommonBase;
-                if (baseobj != null)
+                var commonBase = mainvm?.CommonBase;
+                if (commonBase != null)
                 {
                     // Only tab 0 is moved to the live tab 1; any other selected tab stays.
-                    if (baseobj.SelectedTab == (int)CommonBase.EWorkSpaceTab.WorkBenchWorkSpace)
+                    if (commonBase.SelectedTab == (int)CommonBase.EWorkSpaceTab.WorkBenchWorkSpace)
                     {
-                        baseobj.SelectedTab = (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace;
+                        commonBase.SelectedTab = (int)CommonBase.EWorkSpaceTab.PreViewWorkSpace;
                     }
                 }
             });

@@ -148,9 +148,9 @@ namespace CyveNo.ViewModels
         {
             // The result follows the order of MyGroupDataList, not of ids. Ids with no matching
             // camera are dropped, and repeated ids add nothing. ids must not be null.
-            PatrolGroupPageVM PGPVM = (m_PatrolModeWindow.uc_PatrolGroupPage.DataContext) as PatrolGroupPageVM;
+            PatrolGroupPageVM patrolGroupPageVM = (m_PatrolModeWindow.uc_PatrolGroupPage.DataContext) as PatrolGroupPageVM;
             ObservableCollection<CameraItemVM> list = new ObservableCollection<CameraItemVM>();
-            foreach (CameraItemVM cm in PGPVM.MyGroupDataList)
+            foreach (CameraItemVM cm in patrolGroupPageVM.MyGroupDataList)
             {
                 if (ids.Contains(cm.id))
                 {
@@ -171,24 +171,24 @@ namespace CyveNo.ViewModels
             m_PatrolModeWindow.txtTitle.Content = "选择分组及设备";
             IsShowPatrolGroupPage = true;
             m_PatrolModeWindow.uc_PatrolGroupPage.Visibility = Visibility.Visible;
-            PatrolGroupPageVM pgp = (m_PatrolModeWindow.uc_PatrolGroupPage.DataContext) as PatrolGroupPageVM;
+            PatrolGroupPageVM patrolGroupPageVM = (m_PatrolModeWindow.uc_PatrolGroupPage.DataContext) as PatrolGroupPageVM;
 
             // Only type and origin are handed over; every other group page setting keeps its
             // current value.
             if (m_PatrolType != (int)PatrolModelEnum.PatrolLast)    //选择单组平铺，多组并发，多组串行轮巡
             {
-                pgp.PatrolType = m_PatrolType;
-                pgp.PatrolOrigin = m_PatrolOrigin;
+                patrolGroupPageVM.PatrolType = m_PatrolType;
+                patrolGroupPageVM.PatrolOrigin = m_PatrolOrigin;
 
                 // The window chooser is toggled only on the TV wall page: hidden for single-group,
                 // shown for serial. Other modes leave it as it was.
-                if (pgp.PatrolType == 0)
+                if (patrolGroupPageVM.PatrolType == 0)
                 {
                     if (DrareTra.PageHelper.IsPage("TvWallCtrl"))
                         m_PatrolModeWindow.uc_PatrolGroupPage.st_chooseWin.Visibility = Visibility.Collapsed;
                 }
 
-                if (pgp.PatrolType == 2)
+                if (patrolGroupPageVM.PatrolType == 2)
                 {
                     if (DrareTra.PageHelper.IsPage("TvWallCtrl"))
                         m_PatrolModeWindow.uc_PatrolGroupPage.st_chooseWin.Visibility = Visibility.Visible;
@@ -210,7 +210,7 @@ namespace CyveNo.ViewModels
 
                     DataTable dt = App.db.GetDataTable(strSql);
                     // With no saved run, the dialog returns to the mode page: the group page is
-                    // hidden and the title restored, while pgp stays untouched.
+                    // hidden and the title restored, while patrolGroupPageVM stays untouched.
                     if (dt.AsEnumerable().Count() == 0)
                     {
                         MessageBox_Ext.Show("没有上一次轮巡的记录，请重新选择轮巡模式");
@@ -231,7 +231,7 @@ namespace CyveNo.ViewModels
                     {
                         // Columns are read by position, so the PatrolTable column order must not
                         // change. A DBNull makes Convert.ToInt32 throw; the outer catch only logs
-                        // it, leaving pgp partly filled.
+                        // it, leaving patrolGroupPageVM partly filled.
                         int PatrolTableID = Convert.ToInt32(dr[0]);
                         int PatrolScreenType = Convert.ToInt32(dr[4]);
                         int PatrolMode = Convert.ToInt32(dr[7]);
@@ -246,26 +246,26 @@ namespace CyveNo.ViewModels
                         List<string> DeviceIDs = new List<string>();
 
                         //初始化配置
-                        pgp.IsMultiScreen = IsMultiScreen == 0 ? true : false;//多组上墙或者逐组上墙
+                        patrolGroupPageVM.IsMultiScreen = IsMultiScreen == 0 ? true : false;//多组上墙或者逐组上墙
                         // Together with the line above: 0 means all groups on the wall at once, 1
                         // means step by step, and any other value clears both.
-                        pgp.IsStepbyStepOnScreen = IsMultiScreen == 1 ? true : false;//逐步上墙。暂时添加该处判断。
+                        patrolGroupPageVM.IsStepbyStepOnScreen = IsMultiScreen == 1 ? true : false;//逐步上墙。暂时添加该处判断。
 
-                        pgp.PatrolInterval = PatrolInterval.ToString();
-                        pgp.PatrolTimes = PatrolTimes.ToString();
+                        patrolGroupPageVM.PatrolInterval = PatrolInterval.ToString();
+                        patrolGroupPageVM.PatrolTimes = PatrolTimes.ToString();
                         // A stored -1 means unlimited repeats.
-                        pgp.IsPatrolTimesLimit = PatrolTimes == -1 ? true : false;
-                        pgp.PatrolType = PatrolMode;
+                        patrolGroupPageVM.IsPatrolTimesLimit = PatrolTimes == -1 ? true : false;
+                        patrolGroupPageVM.PatrolType = PatrolMode;
                         // A replay always reports origin 0, whatever m_PatrolOrigin holds.
-                        pgp.PatrolOrigin = 0;
+                        patrolGroupPageVM.PatrolOrigin = 0;
 
-                        if (pgp.PatrolType == 0)
+                        if (patrolGroupPageVM.PatrolType == 0)
                         {
                             if (DrareTra.PageHelper.IsPage("TvWallCtrl"))
                                 m_PatrolModeWindow.uc_PatrolGroupPage.st_chooseWin.Visibility = Visibility.Collapsed;
                         }
 
-                        if (pgp.PatrolType == 2)
+                        if (patrolGroupPageVM.PatrolType == 2)
                         {
                             if (DrareTra.PageHelper.IsPage("TvWallCtrl"))
                                 m_PatrolModeWindow.uc_PatrolGroupPage.st_chooseWin.Visibility = Visibility.Visible;
@@ -275,92 +275,92 @@ namespace CyveNo.ViewModels
                         // further down compares against this text. Counts not listed, e.g. 2,
                         // leave SquaredNumIndex at its previous value. 01, 04, 05 and 06 are plain
                         // decimal literals.
-                        pgp.SquaredNum = PatrolScreenType.ToString() + "分屏";
+                        patrolGroupPageVM.SquaredNum = PatrolScreenType.ToString() + "分屏";
                         switch (PatrolScreenType)
                         {
                             case 01:
-                                pgp.SquaredNumIndex = (int)SquaredType.SingleSplit;
+                                patrolGroupPageVM.SquaredNumIndex = (int)SquaredType.SingleSplit;
                                 break;
                             case 04:
-                                pgp.SquaredNumIndex = (int)SquaredType.FourSplit;
+                                patrolGroupPageVM.SquaredNumIndex = (int)SquaredType.FourSplit;
                                 break;
                             case 05:
-                                pgp.SquaredNumIndex = (int)SquaredType.FiveSplit;
+                                patrolGroupPageVM.SquaredNumIndex = (int)SquaredType.FiveSplit;
                                 break;
                             case 06:
-                                pgp.SquaredNumIndex = (int)SquaredType.SixSplit;
+                                patrolGroupPageVM.SquaredNumIndex = (int)SquaredType.SixSplit;
                                 break;
                             case 8:
-                                pgp.SquaredNumIndex = (int)SquaredType.EightSplit;
+                                patrolGroupPageVM.SquaredNumIndex = (int)SquaredType.EightSplit;
                                 break;
                             case 9:
-                                pgp.SquaredNumIndex = (int)SquaredType.NineSplit;
+                                patrolGroupPageVM.SquaredNumIndex = (int)SquaredType.NineSplit;
                                 break;
                             case 12:
-                                pgp.SquaredNumIndex = (int)SquaredType.TwelveSplit;
+                                patrolGroupPageVM.SquaredNumIndex = (int)SquaredType.TwelveSplit;
                                 break;
                             case 16:
-                                pgp.SquaredNumIndex = (int)SquaredType.SixteenSplit;
+                                patrolGroupPageVM.SquaredNumIndex = (int)SquaredType.SixteenSplit;
                                 break;
                         }
 
-                        pgp.IsOnlyOnline = IsOnlyOnline == 1 ? true : false;
+                        patrolGroupPageVM.IsOnlyOnline = IsOnlyOnline == 1 ? true : false;
 
                         //清晰度
                         if (Definition == 0)
                         {
-                            pgp.IsStandardDefinition = true;
-                            pgp.IsHighDefinition = false;
-                            pgp.IsTipChooseDefinition = false;
+                            patrolGroupPageVM.IsStandardDefinition = true;
+                            patrolGroupPageVM.IsHighDefinition = false;
+                            patrolGroupPageVM.IsTipChooseDefinition = false;
                         }
                         else
                         {
-                            pgp.IsStandardDefinition = false;
-                            pgp.IsHighDefinition = true;
+                            patrolGroupPageVM.IsStandardDefinition = false;
+                            patrolGroupPageVM.IsHighDefinition = true;
                             // The tip is set only for high definition with exactly the "16分屏"
                             // label.
-                            if (pgp.SquaredNum == "16分屏")
+                            if (patrolGroupPageVM.SquaredNum == "16分屏")
                             {
-                                pgp.IsTipChooseDefinition = true;
+                                patrolGroupPageVM.IsTipChooseDefinition = true;
                             }
                             else
                             {
-                                pgp.IsTipChooseDefinition = false;
+                                patrolGroupPageVM.IsTipChooseDefinition = false;
                             }
                         }
                         // The match is on the stored number's text, so an interval such as 45
                         // falls to the default index 1 while PatrolInterval still reads "45".
-                        switch (pgp.PatrolInterval)
+                        switch (patrolGroupPageVM.PatrolInterval)
                         {
-                            case "10": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second10; break;
-                            case "20": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second20; break;
-                            case "30": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second30; break;
-                            case "40": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second40; break;
-                            case "50": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second50; break;
-                            case "60": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second60; break;
-                            case "120": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second120; break;
-                            case "180": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second180; break;
-                            case "240": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second240; break;
-                            case "300": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second300; break;
-                            case "600": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second600; break;
-                            case "900": pgp.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second900; break;
-                            case "20分": pgp.PatrolIntervalIndex = 1200; break;
+                            case "10": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second10; break;
+                            case "20": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second20; break;
+                            case "30": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second30; break;
+                            case "40": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second40; break;
+                            case "50": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second50; break;
+                            case "60": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second60; break;
+                            case "120": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second120; break;
+                            case "180": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second180; break;
+                            case "240": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second240; break;
+                            case "300": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second300; break;
+                            case "600": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second600; break;
+                            case "900": patrolGroupPageVM.PatrolIntervalIndex = (int)PatrolIntervalEnum.Second900; break;
+                            case "20分": patrolGroupPageVM.PatrolIntervalIndex = 1200; break;
                             default:
-                                pgp.PatrolIntervalIndex = 1;
+                                patrolGroupPageVM.PatrolIntervalIndex = 1;
                                 break;
                         }
 
                         // Counts outside the listed set, e.g. 40, get the Infinite index, while
                         // PatrolTimes keeps "40" and IsPatrolTimesLimit stays false.
-                        switch (pgp.PatrolTimes)
+                        switch (patrolGroupPageVM.PatrolTimes)
                         {
-                            case "-1": pgp.PatrolTimesIndex = (int)PatrolTimesEnum.Infinite; break;
-                            case "20": pgp.PatrolTimesIndex = (int)PatrolTimesEnum.Times20; break;
-                            case "30": pgp.PatrolTimesIndex = (int)PatrolTimesEnum.Times30; break;
-                            case "50": pgp.PatrolTimesIndex = (int)PatrolTimesEnum.Times50; break;
-                            case "100": pgp.PatrolTimesIndex = (int)PatrolTimesEnum.Times100; break;
+                            case "-1": patrolGroupPageVM.PatrolTimesIndex = (int)PatrolTimesEnum.Infinite; break;
+                            case "20": patrolGroupPageVM.PatrolTimesIndex = (int)PatrolTimesEnum.Times20; break;
+                            case "30": patrolGroupPageVM.PatrolTimesIndex = (int)PatrolTimesEnum.Times30; break;
+                            case "50": patrolGroupPageVM.PatrolTimesIndex = (int)PatrolTimesEnum.Times50; break;
+                            case "100": patrolGroupPageVM.PatrolTimesIndex = (int)PatrolTimesEnum.Times100; break;
                             default:
-                                pgp.PatrolTimesIndex = (int)PatrolTimesEnum.Infinite;
+                                patrolGroupPageVM.PatrolTimesIndex = (int)PatrolTimesEnum.Infinite;
                                 break;
                         }
 
@@ -381,7 +381,7 @@ namespace CyveNo.ViewModels
                                     if (!DeviceIDs.Contains(deviceId))
                                     {
                                         DeviceIDs.Add(deviceId);
-                                        CameraItemVM cameraItemVM = pgp.MyGroupDataList.Where(p => p.id == deviceId).FirstOrDefault();
+                                        CameraItemVM cameraItemVM = patrolGroupPageVM.MyGroupDataList.Where(p => p.id == deviceId).FirstOrDefault();
                                         if (cameraItemVM != null)
                                         {
                                             cameraItemVM.IsChecked = true;

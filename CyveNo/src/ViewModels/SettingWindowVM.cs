@@ -756,20 +756,20 @@ namespace CyveNo.ViewModels
 
         private void NotifyFreqExcute(object obj)
         {
-            NotifyFreqWindow nfw = new NotifyFreqWindow(MsgPushId);
-            nfw.ShowDialog();
+            NotifyFreqWindow notifyFreqWindow = new NotifyFreqWindow(MsgPushId);
+            notifyFreqWindow.ShowDialog();
         }
 
         private void NotifyMsgTypeExcute(object obj)
         {
-            NotifyMsgTypeWindow nmtw = new NotifyMsgTypeWindow();
-            nmtw.ShowDialog();
+            NotifyMsgTypeWindow notifyMsgTypeWindow = new NotifyMsgTypeWindow();
+            notifyMsgTypeWindow.ShowDialog();
         }
 
         private void SwitchExcute(object obj)
         {
-            GroupSwitchSettingWindow gssw = new GroupSwitchSettingWindow();
-            gssw.ShowDialog();
+            GroupSwitchSettingWindow groupSwitchSettingWindow = new GroupSwitchSettingWindow();
+            groupSwitchSettingWindow.ShowDialog();
         }
 
         private bool msgCheckedDisturbInitLoad = true;
