@@ -182,13 +182,13 @@ namespace CyveNo.ViewModels
 
                 // The window chooser is toggled only on the TV wall page: hidden for single-group,
                 // shown for serial. Other modes leave it as it was.
-                if (patrolGroupPageVM.PatrolType == 0)
+                if (patrolGroupPageVM.PatrolType == (int)PatrolModelEnum.SingleMode)
                 {
                     if (DrareTra.PageHelper.IsPage("TvWallCtrl"))
                         m_PatrolModeWindow.uc_PatrolGroupPage.st_chooseWin.Visibility = Visibility.Collapsed;
                 }
 
-                if (patrolGroupPageVM.PatrolType == 2)
+                if (patrolGroupPageVM.PatrolType == (int)PatrolModelEnum.MultipleConcatenated)
                 {
                     if (DrareTra.PageHelper.IsPage("TvWallCtrl"))
                         m_PatrolModeWindow.uc_PatrolGroupPage.st_chooseWin.Visibility = Visibility.Visible;
@@ -259,13 +259,13 @@ namespace CyveNo.ViewModels
                         // A replay always reports origin 0, whatever m_PatrolOrigin holds.
                         patrolGroupPageVM.PatrolOrigin = 0;
 
-                        if (patrolGroupPageVM.PatrolType == 0)
+                        if (patrolGroupPageVM.PatrolType == (int)PatrolModelEnum.SingleMode)
                         {
                             if (DrareTra.PageHelper.IsPage("TvWallCtrl"))
                                 m_PatrolModeWindow.uc_PatrolGroupPage.st_chooseWin.Visibility = Visibility.Collapsed;
                         }
 
-                        if (patrolGroupPageVM.PatrolType == 2)
+                        if (patrolGroupPageVM.PatrolType == (int)PatrolModelEnum.MultipleConcatenated)
                         {
                             if (DrareTra.PageHelper.IsPage("TvWallCtrl"))
                                 m_PatrolModeWindow.uc_PatrolGroupPage.st_chooseWin.Visibility = Visibility.Visible;
