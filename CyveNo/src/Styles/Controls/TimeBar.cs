@@ -971,10 +971,10 @@ namespace CyveNo.Styles.Controls
             DateTime dts, dte, dts_w;
 
 
-            dts = Convert.ToDateTime(SelectedTime.ToString("D").ToString());
+            dts = Convert.ToDateTime(SelectedTime.ToString("D"));
             dts_w = SelectedTime;
             dts_w = dts_w.AddDays(1);
-            dts_w = Convert.ToDateTime(dts_w.ToString("D").ToString());
+            dts_w = Convert.ToDateTime(dts_w.ToString("D"));
             dte = dts_w.AddSeconds(-1);
             if (dt < dts)
             {
