@@ -188,17 +188,17 @@ namespace CyveNo.ViewModels
             {
                 // JiTuanGongSi children are always rebuilt. WangGe children are rebuilt only when
                 // sub-regions are already cached.
-                if (organizationDeviceItem.treeNodeType == ( int )TreeNodeType.JiTuanGongSi || (organizationDeviceItem.treeNodeType == ( int )TreeNodeType.WangGe && organizationDeviceItem.organizationDeviceModelListDict != null && organizationDeviceItem.organizationDeviceModelListDict.Count > 0))
+                if (organizationDeviceItem.treeNodeType == TreeNodeType.JiTuanGongSi || (organizationDeviceItem.treeNodeType == TreeNodeType.WangGe && organizationDeviceItem.organizationDeviceModelListDict != null && organizationDeviceItem.organizationDeviceModelListDict.Count > 0))
                 {
                     CallBackCloudRadioReginWithGroupDataList(organizationDeviceItem);
                 }
 
-                if (organizationDeviceItem.treeNodeType == ( int )TreeNodeType.WangGe && organizationDeviceItem.deviceModelList != null && organizationDeviceItem.deviceModelList.Count > 0)
+                if (organizationDeviceItem.treeNodeType == TreeNodeType.WangGe && organizationDeviceItem.deviceModelList != null && organizationDeviceItem.deviceModelList.Count > 0)
                 {
                     CallBackDeviceList(organizationDeviceItem);
                 }
 
-                if (organizationDeviceItem.hasChildren && organizationDeviceItem.treeNodeType == ( int )TreeNodeType.JiTuanGongSi && organizationDeviceItem.organizationDeviceModelListDict.Count > 0)
+                if (organizationDeviceItem.hasChildren && organizationDeviceItem.treeNodeType == TreeNodeType.JiTuanGongSi && organizationDeviceItem.organizationDeviceModelListDict.Count > 0)
                 {
                     foreach (var item in organizationDeviceItem.organizationDeviceModelListDict.Values)
                     {
@@ -228,7 +228,7 @@ namespace CyveNo.ViewModels
                     List<CameraItemVM> lstResult = new List<CameraItemVM>();
                     foreach (var item in currentCameraItem.Children)
                     {
-                        if (item.TreeNodeType == ( int )TreeNodeType.JiTuanGongSi || item.TreeNodeType == ( int )TreeNodeType.WangGe || item.TreeNodeType == ( int )TreeNodeType.Group)
+                        if (item.TreeNodeType == TreeNodeType.JiTuanGongSi || item.TreeNodeType == TreeNodeType.WangGe || item.TreeNodeType == TreeNodeType.Group)
                         {
                             lstResult.Add(item);
                         }
@@ -250,7 +250,7 @@ namespace CyveNo.ViewModels
                         ObservableCollection<CameraItemVM> cameraItems = new ObservableCollection<CameraItemVM>();
                         foreach (var item in organizationDeviceItem.organizationDeviceModelListDict)
                         {
-                            OrganizationDeviceItem org = item.Value as OrganizationDeviceItem;
+                            OrganizationDeviceItem org = item.Value;
                             CameraItemVM regionModel = TreeDataManager.Instance().CreatRegionNode(org, false, TreeViewArea.AddDeviceLeft);
                             regionModel.aiAbilityType = (int)AbilityTypeEnum.IchboxAbility;
                             // The cached expand state is restored only when the node already has
@@ -485,7 +485,7 @@ namespace CyveNo.ViewModels
                 {
                     foreach (var item in myGroupItem.myGroupDeviceModelList)
                     {
-                        CameraItemVM cameraItem = TreeDataManager.Instance().CreatGroupDeviceNode(item as DeviceModel, myGroupItem.groupId, TreeViewArea.AddDeviceRight);
+                        CameraItemVM cameraItem = TreeDataManager.Instance().CreatGroupDeviceNode(item, myGroupItem.groupId, TreeViewArea.AddDeviceRight);
                         cameraItem.IsCheckBoxEnable = true;
                         cameraItem.IsChecked = CurrentMyGroup.IsChecked;
                         CurrentMyGroup.Children.Add(cameraItem);
@@ -597,7 +597,7 @@ namespace CyveNo.ViewModels
             for (int i = GroupData.Count; i > 0; i--)
             {
                 CameraItemVM itemRight = GroupData[i - 1];
-                if (itemRight.TreeNodeType == (int)TreeNodeType.ComDevice)
+                if (itemRight.TreeNodeType == TreeNodeType.ComDevice)
                 {
                     if (itemRight.IsChecked)
                     {
@@ -643,11 +643,11 @@ namespace CyveNo.ViewModels
             foreach (CameraItemVM sourceModel in cameraList)
             {
                 CameraItemVM model = sourceModel.Clone() as CameraItemVM;
-                if (model.IsChecked && model.TreeNodeType == ( int )TreeNodeType.ComDevice && !m_leftCheckedItem.Contains(model))
+                if (model.IsChecked && model.TreeNodeType == TreeNodeType.ComDevice && !m_leftCheckedItem.Contains(model))
                 {
                     m_leftCheckedItem.Add(model);
                 }
-                if (sourceModel.TreeNodeType != ( int )TreeNodeType.ComDevice && sourceModel.Children.Count() > 0)
+                if (sourceModel.TreeNodeType != TreeNodeType.ComDevice && sourceModel.Children.Count() > 0)
                 {
                     GetLeftCheckedItem(sourceModel.Children);
                 }
@@ -712,7 +712,7 @@ namespace CyveNo.ViewModels
                 return;
             }
 
-            if (device.TreeNodeType != ( int )TreeNodeType.ComDevice)
+            if (device.TreeNodeType != TreeNodeType.ComDevice)
             {
                 // These are the root-level treeType "6" nodes rewritten in
                 // CallBackTopReginWithGroupDataList. They expand with isSearchInfo instead of
@@ -740,7 +740,7 @@ namespace CyveNo.ViewModels
                 return;
             }
 
-            if ( OrGroupModel.TreeNodeType != ( int )TreeNodeType.ComDevice)
+            if ( OrGroupModel.TreeNodeType != TreeNodeType.ComDevice)
             {
                 OrGroupModel.IsExpand = true;
                 OrGroupModel.TreeViemItemExpanded(true);
@@ -766,7 +766,7 @@ namespace CyveNo.ViewModels
 
             if (checkBoxParas.isCheck)
             {
-                if (checkBoxParas.treeViewType == ( int )TreeNodeType.JiTuanGongSi || checkBoxParas.treeViewType == ( int )TreeNodeType.WangGe)
+                if (checkBoxParas.treeViewType == TreeNodeType.JiTuanGongSi || checkBoxParas.treeViewType == TreeNodeType.WangGe)
                 {
                     if (!m_LeftCheckedDic.ContainsKey(checkBoxParas.id))
                     {
@@ -820,7 +820,7 @@ namespace CyveNo.ViewModels
             }
             else
             {
-                if (checkBoxParas.treeViewType == ( int )TreeNodeType.JiTuanGongSi || checkBoxParas.treeViewType == ( int )TreeNodeType.WangGe)
+                if (checkBoxParas.treeViewType == TreeNodeType.JiTuanGongSi || checkBoxParas.treeViewType == TreeNodeType.WangGe)
                 {
                     CameraItemVM selectItem = DeviceTreeFunction.GetCurrentCameraItem(CameraList_1, checkBoxParas.id);
                     if (selectItem == null)
@@ -903,7 +903,7 @@ namespace CyveNo.ViewModels
 
             if (checkBoxParas.isCheck)
             {
-                if (checkBoxParas.treeViewType == ( int )TreeNodeType.JiTuanGongSi || checkBoxParas.treeViewType == ( int )TreeNodeType.WangGe)
+                if (checkBoxParas.treeViewType == TreeNodeType.JiTuanGongSi || checkBoxParas.treeViewType == TreeNodeType.WangGe)
                 {
                     if (!m_RightCheckedDic.ContainsKey(checkBoxParas.id))
                     {
@@ -934,7 +934,7 @@ namespace CyveNo.ViewModels
             }
             else
             {
-                if (checkBoxParas.treeViewType == ( int )TreeNodeType.JiTuanGongSi || checkBoxParas.treeViewType == ( int )TreeNodeType.WangGe)
+                if (checkBoxParas.treeViewType == TreeNodeType.JiTuanGongSi || checkBoxParas.treeViewType == TreeNodeType.WangGe)
                 {
                     var selectItem = GroupData.Where(t => t.id == checkBoxParas.id).FirstOrDefault();
                     if (selectItem.Children != null && selectItem.Children.Count > 0)
@@ -1076,7 +1076,7 @@ namespace CyveNo.ViewModels
                             id = "jiankongRoot",
                             name = "自定义监控目录",
                             treeType = "2",
-                            treeNodeType = ( int )TreeNodeType.WangGe,
+                            treeNodeType = TreeNodeType.WangGe,
                             hasChildren = true,
                             haveDevice = 0,
                             regionCode = "",

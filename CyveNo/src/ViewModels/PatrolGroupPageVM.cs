@@ -1093,7 +1093,7 @@ namespace CyveNo.ViewModels
 
             // Only non-camera nodes expand. The waiting indicator is shown before
             // PatrolTreeViemItemExpanded is called.
-            if (citem.TreeNodeType != (int)TreeNodeType.Camera)
+            if (citem.TreeNodeType != TreeNodeType.Camera)
             {
                 citem.IsExpand = true;
 

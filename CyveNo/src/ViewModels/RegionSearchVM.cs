@@ -787,7 +787,7 @@ namespace CyveNo.ViewModels
             MessageList?.Clear();
             foreach (var item in result)
             {
-                MessageList?.Add(item as RegionalInvasionItem);
+                MessageList?.Add(item);
             }
             EventMgr.TriggerEvent(EventId.NotifyBindRegionSearchMessageMsg, MessageList);
         }
