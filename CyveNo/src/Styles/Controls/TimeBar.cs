@@ -968,19 +968,19 @@ namespace CyveNo.Styles.Controls
         /// </summary>
         private DateTime TimeConvertToCurrentDay(DateTime dt)
         {
-            DateTime dts, dte, dts_w;
+            DateTime dayStart, dayEnd, nextDayStart;
 
 
-            dts = Convert.ToDateTime(SelectedTime.ToString("D"));
-            dts_w = SelectedTime;
-            dts_w = dts_w.AddDays(1);
-            dts_w = Convert.ToDateTime(dts_w.ToString("D"));
-            dte = dts_w.AddSeconds(-1);
-            if (dt < dts)
+            dayStart = Convert.ToDateTime(SelectedTime.ToString("D"));
+            nextDayStart = SelectedTime;
+            nextDayStart = nextDayStart.AddDays(1);
+            nextDayStart = Convert.ToDateTime(nextDayStart.ToString("D"));
+            dayEnd = nextDayStart.AddSeconds(-1);
+            if (dt < dayStart)
             {
                 dt = dt.AddHours(24);
             }
-            else if (dt > dte)
+            else if (dt > dayEnd)
             {
                 dt = dt.AddHours(-24);
             }
