@@ -547,18 +547,18 @@ namespace CyveNo
                         }
                     }
 
-                    string[] files2 = Directory.GetFiles(System.AppDomain.CurrentDomain.BaseDirectory + "logs//KJ_Log");
+                    string[] kjLogFiles = Directory.GetFiles(System.AppDomain.CurrentDomain.BaseDirectory + "logs//KJ_Log");
                     int filemax = 7;
-                    Array.Sort(files2, (first, second) => File.GetCreationTime(first).CompareTo(File.GetCreationTime(second)));
+                    Array.Sort(kjLogFiles, (first, second) => File.GetCreationTime(first).CompareTo(File.GetCreationTime(second)));
 
                     // 如果文件数量大于 filemax，则删除最旧的文件
-                    if (files2.Length > filemax)
+                    if (kjLogFiles.Length > filemax)
                     {
-                        for (int j = 0; j < files2.Length - filemax; j++)
+                        for (int j = 0; j < kjLogFiles.Length - filemax; j++)
                         {
                             try
                             {
-                                File.Delete(files2[j]);
+                                File.Delete(kjLogFiles[j]);
                             }
                             catch (Exception ex)
                             {

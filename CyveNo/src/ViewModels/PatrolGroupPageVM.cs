@@ -586,8 +586,8 @@ namespace CyveNo.ViewModels
                 }
 
                 var endTime = DateTime.Now;
-                TimeSpan ts3 = endTime.Subtract(beginTime);
-                Console.WriteLine("绑定轮巡-我的分组数据耗时：" + ts3.ToString());
+                TimeSpan elapsed = endTime.Subtract(beginTime);
+                Console.WriteLine("绑定轮巡-我的分组数据耗时：" + elapsed.ToString());
             });
         }
 
