@@ -395,7 +395,7 @@ namespace CyveNo.ViewModels
             _numPageByStored = ((mSum_MessageList.Count + pData.data.Alarms.Count) / PageSize) + ((mSum_MessageList.Count + pData.data.Alarms.Count) % PageSize > 0 ? 1 : 0);
             foreach (NetDataFaceAIAlarmMessageDto item in pData.data.Alarms)
             {
-                MsgCenterDataItemVM mf = new MsgCenterDataItemVM()
+                MsgCenterDataItemVM message = new MsgCenterDataItemVM()
                 {
                     Index = ++_currentCellIndex,
                     msgId = item.msgId,
@@ -406,7 +406,7 @@ namespace CyveNo.ViewModels
                     WarmDetail = "查看",
                     id = item.id
                 };
-                mSum_MessageList.Add(mf);
+                mSum_MessageList.Add(message);
             }
         }
 

@@ -460,8 +460,8 @@ namespace CyveNo.ViewModels
             {
                 if (MessageList != null && MessageList.Count > 0 && m_isCompletedNextSearch)
                 {
-                    MsgItemVM mvm = MessageList[MessageList.Count - 1];
-                    string lastId = string.Format("{0},{1}", mvm.alertType, mvm.createTime);
+                    MsgItemVM lastMessage = MessageList[MessageList.Count - 1];
+                    string lastId = string.Format("{0},{1}", lastMessage.alertType, lastMessage.createTime);
                     AlarmMessageMgr.GetAlertInfoList($"{StartTime} {StartLongTime}", $"{EndTime} {EndLongTime}", lastId, PageSize + 1, 1, QuaryDeviceCode);
                     m_isCompletedNextSearch = false;
                 }

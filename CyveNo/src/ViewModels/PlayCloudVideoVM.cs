@@ -1284,8 +1284,8 @@ namespace CyveNo.ViewModels
 
         public void Speed_Popup_OnClosed(object sender, EventArgs e)
         {
-            var sp = ((sender as Popup).Parent as Grid).Children[0] as IconRightButton;
-            var isMouseOverSpeedButton = sp.IsMouseOver;
+            var speedButton = ((sender as Popup).Parent as Grid).Children[0] as IconRightButton;
+            var isMouseOverSpeedButton = speedButton.IsMouseOver;
         }
 
         #region ui event

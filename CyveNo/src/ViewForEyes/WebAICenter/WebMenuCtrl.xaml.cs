@@ -138,18 +138,18 @@ namespace CyveNo.ViewForEyes.WebAICenter
         private void MenuBorder_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             // The sender is the template's Border, and its DataContext is the bound list item.
-            var m = (sender as Border).DataContext as MenuDetailModel;
-            if (m != null)
+            var menu = (sender as Border).DataContext as MenuDetailModel;
+            if (menu != null)
             {
                 // The "coming soon" placeholder has an empty menuId, so clicking it does nothing.
-                if (String.IsNullOrWhiteSpace(m.menuId))
+                if (String.IsNullOrWhiteSpace(menu.menuId))
                 {
                     return;
                 }
 
                 // The dialog is modal and receives the whole entry; this handler blocks until it
                 // closes.
-                GrantMenuWindow window = new GrantMenuWindow(m);
+                GrantMenuWindow window = new GrantMenuWindow(menu);
                 window.ShowDialog();
             }
             else
