@@ -342,8 +342,8 @@ namespace CyveNo.Views.CascadeTreeView.Vms
                             break;
                         case "2":
                         case "6":
-                            var dev2 = CusDeviceMgr.GetCusDevice(SelectedValue.id);
-                            EventMgr.TriggerEvent(EventId.NotifyLocateToMapSelectedNode, dev2);
+                            var cusDevice = CusDeviceMgr.GetCusDevice(SelectedValue.id);
+                            EventMgr.TriggerEvent(EventId.NotifyLocateToMapSelectedNode, cusDevice);
                             break;
                     }
                     break;
@@ -727,8 +727,8 @@ namespace CyveNo.Views.CascadeTreeView.Vms
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("获取设备详情",() =>
                     {
-                        AOVDeviceDetailWindow detailWindow2 = new AOVDeviceDetailWindow(SelectItem.id, SelectItem.DisplayName, SelectItem.treeType, SelectItem.deviceSource.ToString(), regioncode);
-                        detailWindow2.ShowDialog();
+                        AOVDeviceDetailWindow aovDetailWindow = new AOVDeviceDetailWindow(SelectItem.id, SelectItem.DisplayName, SelectItem.treeType, SelectItem.deviceSource.ToString(), regioncode);
+                        aovDetailWindow.ShowDialog();
                     });
 
                 }
@@ -1592,20 +1592,20 @@ namespace CyveNo.Views.CascadeTreeView.Vms
                                 item.IsExpand = true;
                             }
 
-                            OrganizationDeviceItem tempItem = new OrganizationDeviceItem();
+                            OrganizationDeviceItem parentOrgItem = new OrganizationDeviceItem();
                             if (item != null)
                             {
                                 if (item.parentId != null)
                                 {
-                                    tempItem.id = item.parentId;
-                                    CameraItemVM item2 = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, tempItem);
-                                    if (item2 != null)
+                                    parentOrgItem.id = item.parentId;
+                                    CameraItemVM parentItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, parentOrgItem);
+                                    if (parentItem != null)
                                     {
-                                        item2.IsExpand = true;
-                                        Console.WriteLine(item2.DisplayName);
-                                        if (item2.id != "0")
+                                        parentItem.IsExpand = true;
+                                        Console.WriteLine(parentItem.DisplayName);
+                                        if (parentItem.id != "0")
                                         {
-                                            ExpandTree(item2.id, treeType);
+                                            ExpandTree(parentItem.id, treeType);
                                         }
                                     }
                                 }
@@ -1620,20 +1620,20 @@ namespace CyveNo.Views.CascadeTreeView.Vms
                             {
                                 item.IsExpand = true;
                             }
-                            OrganizationDeviceItem tempItem = new OrganizationDeviceItem();
+                            OrganizationDeviceItem parentOrgItem = new OrganizationDeviceItem();
                             if (item != null)
                             {
                                 if (item.parentId != null)
                                 {
-                                    tempItem.id = item.parentId;
-                                    CameraItemVM item2 = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCusDeviceTree, tempItem);
-                                    if (item2 != null)
+                                    parentOrgItem.id = item.parentId;
+                                    CameraItemVM parentItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCusDeviceTree, parentOrgItem);
+                                    if (parentItem != null)
                                     {
-                                        item2.IsExpand = true;
-                                        Console.WriteLine(item2.DisplayName);
-                                        if (item2.id != "0")
+                                        parentItem.IsExpand = true;
+                                        Console.WriteLine(parentItem.DisplayName);
+                                        if (parentItem.id != "0")
                                         {
-                                            ExpandTree(item2.id, treeType);
+                                            ExpandTree(parentItem.id, treeType);
                                         }
                                     }
                                 }
@@ -1648,20 +1648,20 @@ namespace CyveNo.Views.CascadeTreeView.Vms
                             {
                                 item.IsExpand = true;
                             }
-                            OrganizationDeviceItem tempItem = new OrganizationDeviceItem();
+                            OrganizationDeviceItem parentOrgItem = new OrganizationDeviceItem();
                             if (item != null)
                             {
                                 if (item.parentId != null)
                                 {
-                                    tempItem.id = item.parentId;
-                                    CameraItemVM item2 = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCusGDDeviceTree, tempItem);
-                                    if (item2 != null)
+                                    parentOrgItem.id = item.parentId;
+                                    CameraItemVM parentItem = DeviceTreeFunction.GetCurrentCameraItem(CameraItemCusGDDeviceTree, parentOrgItem);
+                                    if (parentItem != null)
                                     {
-                                        item2.IsExpand = true;
-                                        Console.WriteLine(item2.DisplayName);
-                                        if (item2.id != "0")
+                                        parentItem.IsExpand = true;
+                                        Console.WriteLine(parentItem.DisplayName);
+                                        if (parentItem.id != "0")
                                         {
-                                            ExpandTree(item2.id, treeType);
+                                            ExpandTree(parentItem.id, treeType);
                                         }
                                     }
                                 }

@@ -387,25 +387,25 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
             else
             {
                 //没查询到数据,遍历树层级,通过设备uid查找对应的分组uid如:'local://XXX_111' 定位通道--->'local:///XXX'
-                CameraItemVM cameraItem1 = SearchDeviceTree(CameraItemCollection, deviceCode);
+                CameraItemVM deviceItem = SearchDeviceTree(CameraItemCollection, deviceCode);
                 // When no organisation entry exists, the node is found by scanning the tree. It is
                 // expanded only if it has children, and then its parentId is used to continue the
                 // walk upward.
-                if (cameraItem1?.Children?.Count > 0)
+                if (deviceItem?.Children?.Count > 0)
                 {
-                    cameraItem1.IsExpand = true;
+                    deviceItem.IsExpand = true;
                 }
-                OrganizationDeviceItem orgItem1 = new OrganizationDeviceItem();
-                if (cameraItem1.parentId!=null) {
-                    orgItem1.id = cameraItem1.parentId;
-                    var cameraItem2 = CyveNo.Function.DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, orgItem1);
-                    if (cameraItem2!=null)
+                OrganizationDeviceItem parentOrgItem = new OrganizationDeviceItem();
+                if (deviceItem.parentId!=null) {
+                    parentOrgItem.id = deviceItem.parentId;
+                    var parentItem = CyveNo.Function.DeviceTreeFunction.GetCurrentCameraItem(CameraItemCollection, parentOrgItem);
+                    if (parentItem!=null)
                     {
-                        cameraItem2.IsExpand = true;
-                        Console.WriteLine(cameraItem2.DisplayName);
-                        if (cameraItem2.id != "0")
+                        parentItem.IsExpand = true;
+                        Console.WriteLine(parentItem.DisplayName);
+                        if (parentItem.id != "0")
                         {
-                            ExpandTree(cameraItem2.id);
+                            ExpandTree(parentItem.id);
                         }
                     }
                 }
