@@ -1212,17 +1212,17 @@ namespace CyveNo.Views.IOT
             if (_pArr[1].ToString() != "iotRelateCameraNumber")
                 return;
             EventMgr.RemoveListener(S_GetDict._ID, CallBackGetMaxCount);
-            S_GetDict sd = _pArr[0] as S_GetDict;
+            S_GetDict dictReply = _pArr[0] as S_GetDict;
             // On a failed reply, MaxCount keeps its current value, 4 unless changed.
-            if (sd.code != 0)
+            if (dictReply.code != 0)
             {
                 LogHelper.WriteLog("获取关联摄像头数量限制失败");
                 return;
             }
             // Only the first dictionary entry is read, and a blank value leaves MaxCount
             // unchanged.
-            if (!string.IsNullOrWhiteSpace(sd?.data?[0].dictValue))
-                MaxCount = Convert.ToInt32(sd?.data?[0].dictValue);
+            if (!string.IsNullOrWhiteSpace(dictReply?.data?[0].dictValue))
+                MaxCount = Convert.ToInt32(dictReply?.data?[0].dictValue);
         }
 
         /// <summary>
@@ -1305,20 +1305,20 @@ namespace CyveNo.Views.IOT
         /// <param name="pArgs"></param>
         private void OnUpdateMyGroupCallBack(object pArgs)
         {
-            object[] parambj = pArgs as object[];
+            object[] replyArgs = pArgs as object[];
             // The argument must be exactly a two-element array: the response, then the event type
             // passed to SendPost.
-            if (parambj == null || parambj.Count() != 2)
+            if (replyArgs == null || replyArgs.Count() != 2)
             {
                 return;
             }
-            S_AddOrDelRelDevice sARD = parambj[0] as S_AddOrDelRelDevice;
-            int eventType = Convert.ToInt32(parambj[1]);
+            S_AddOrDelRelDevice reply = replyArgs[0] as S_AddOrDelRelDevice;
+            int eventType = Convert.ToInt32(replyArgs[1]);
             // Any failed or unreadable reply shows the server message and closes the window at
             // once. It does not wait for the other request.
-            if (sARD == null || sARD.code != 0)
+            if (reply == null || reply.code != 0)
             {
-                NetDataCommon.ShowNetMsg(sARD);
+                NetDataCommon.ShowNetMsg(reply);
                 LogHelper.WriteLog("添加关联设备失败");
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("关闭关联摄像头窗口", () =>
                 {
@@ -1575,7 +1575,7 @@ namespace CyveNo.Views.IOT
                     });
                 }
             }
-            bool flag = false;
+            bool requestSent = false;
             if (addList.Count > 0)
             {
 
@@ -1590,7 +1590,7 @@ namespace CyveNo.Views.IOT
                 // other flag keeps its initial true, so a single successful reply closes the
                 // window.
                 hasAddFinish = false;
-                flag = true;
+                requestSent = true;
                 // The trailing 1 comes back as the second element of the callback argument. It is
                 // how OnUpdateMyGroupCallBack tells an add reply from a delete reply, since both
                 // use the same S_AddOrDelRelDevice event id.
@@ -1606,7 +1606,7 @@ namespace CyveNo.Views.IOT
                 param.Add("eventType", "0");
                 param.Add("iotDeviceTreeType", this.TreeType);
                 hasDelFinish = false;
-                flag = true;
+                requestSent = true;
                 // The trailing 0 marks this as the delete reply for OnUpdateMyGroupCallBack. Add
                 // and delete are posted back to back, and their replies may arrive in either
                 // order.
@@ -1614,7 +1614,7 @@ namespace CyveNo.Views.IOT
             }
             // Nothing changed, so no request was sent and no reply will arrive to close the
             // window. It is closed here instead.
-            if (!flag)
+            if (!requestSent)
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("关闭添加设备窗口", () =>
                 {
