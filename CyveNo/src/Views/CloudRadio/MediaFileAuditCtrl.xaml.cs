@@ -113,8 +113,8 @@ namespace CyveNo.Views.CloudRadio
             // The number is parsed from the label by removing both words, for example "每页20条"
             // gives "20" and then 20. A label in any other form makes Convert.ToInt32 throw
             // FormatException.
-            string temp = iTBM.Text.Replace("每页", "");
-            this.VM.PageSize = Convert.ToInt32(temp.Replace("条", ""));
+            string countEveryPage = iTBM.Text.Replace("每页", "");
+            this.VM.PageSize = Convert.ToInt32(countEveryPage.Replace("条", ""));
             // The list is reloaded at once so that the new page size takes effect.
             this.VM.RefreshOpenNode(null);
         }

@@ -416,26 +416,26 @@ namespace CyveNo.Views.CloudRadio.VM
                     OnPropertyChanged(() => MediaFileList);
                     return;
                 }
-                List<MediaFileListModel> meList = new List<MediaFileListModel>();
-                foreach (ResponseModel.MediaListModel t in dataModel.data.mediaList)
+                List<MediaFileListModel> mediaFiles = new List<MediaFileListModel>();
+                foreach (ResponseModel.MediaListModel media in dataModel.data.mediaList)
                 {
-                    MediaFileListModel me = new MediaFileListModel();
-                    me.FileId = t.mediaId.ToString();
-                    me.FileName = t.mediaName;
-                    me.FileSourceType = (MediaFileSourceType)t.mediaType;
-                    me.AuditType = (MediaFileAuditType)t.auditStatus;
-                    me.Creator = t.account;
+                    MediaFileListModel mediaFile = new MediaFileListModel();
+                    mediaFile.FileId = media.mediaId.ToString();
+                    mediaFile.FileName = media.mediaName;
+                    mediaFile.FileSourceType = (MediaFileSourceType)media.mediaType;
+                    mediaFile.AuditType = (MediaFileAuditType)media.auditStatus;
+                    mediaFile.Creator = media.account;
                     // createTime is converted through its string form and shown as "yyyy-MM-dd
                     // HH:mm:ss".
-                    me.CreatorTime = DateTimeHelper.ToDateTime(t.createTime
+                    mediaFile.CreatorTime = DateTimeHelper.ToDateTime(media.createTime
                         .ToString()).ToString("yyyy-MM-dd HH:mm:ss");
-                    me.PlayDuration = t.playDuration;
-                    me.FileSize = t.fileSize;
-                    meList.Add(me);
+                    mediaFile.PlayDuration = media.playDuration;
+                    mediaFile.FileSize = media.fileSize;
+                    mediaFiles.Add(mediaFile);
                 }
                 // Replace the whole list and raise the change. List<T> raises no notifications of
                 // its own, so changing it in place would not update the view.
-                MediaFileList = meList;
+                MediaFileList = mediaFiles;
                 OnPropertyChanged(() => MediaFileList);
                 // totalPage bounds NextPage. A value of 0 or 1 keeps NextPage from moving.
                 PageCount = dataModel.data.totalPage;
