@@ -546,11 +546,11 @@ namespace CyveNo.Views.CascadeTreeView
                             //计算出 LocationNameWidth 这个的值
                             List<string> desList = myGroupTemp.Values.Select(t => t.groupName).ToList();
                             double LocationNameWidth = DeviceTreeFunction.GetMaxStringLong(desList) * 7.5 + 16;
-                            foreach (KeyValuePair<string, MyGroupItem> item1 in myGroupTemp)
+                            foreach (KeyValuePair<string, MyGroupItem> groupEntry in myGroupTemp)
                             {
                                 // Every group entry shares VM.AddToGroup, and the header is the
                                 // group name.
-                                MenuItem subItem = UIHelper.CreateMenuItem(item1.Value.groupName, VM.AddToGroup);
+                                MenuItem subItem = UIHelper.CreateMenuItem(groupEntry.Value.groupName, VM.AddToGroup);
                                 itemA.Items.Add(subItem);
                             }
                         }

@@ -352,18 +352,18 @@ namespace CyveNo.Views.CarAI.VM
                 PageSizeText = "每页" + carDataList.pageSize.ToString() + "条";
                 // Paging values come from the server reply, overriding whatever was sent.
                 PageIndex = carDataList.pageNo;
-                foreach (CarInfo temp in carDataList.data)
+                foreach (CarInfo carInfo in carDataList.data)
                 {
                     CarDBManageModel car = new CarDBManageModel();
-                    car.Id = temp.Id;
-                    car.Type = temp.type == 1 ? "黑名单" : temp.type == 2 ? "白名单" : "";//1：黑名单;2：白名单
+                    car.Id = carInfo.Id;
+                    car.Type = carInfo.type == 1 ? "黑名单" : carInfo.type == 2 ? "白名单" : "";//1：黑名单;2：白名单
                     // Type follows each row, so after the loop it holds the type of the last row
                     // listed.
-                    Type = temp.type;
-                    car.UserName = temp.userName;
-                    car.Remark = temp.remark;
-                    car.CarNumber = temp.carNum;
-                    car.SourceType = temp.sourceType == 1 ? "手动上传" : "抓拍标记";//来源1：手动上传 2抓拍标记
+                    Type = carInfo.type;
+                    car.UserName = carInfo.userName;
+                    car.Remark = carInfo.remark;
+                    car.CarNumber = carInfo.carNum;
+                    car.SourceType = carInfo.sourceType == 1 ? "手动上传" : "抓拍标记";//来源1：手动上传 2抓拍标记
 
                     listData.Add(car);
                 }

@@ -427,13 +427,13 @@ namespace CyveNo.Views.IOT.VM
                     MAC = $"{item.MAC1}/{item.MAC2}";
                     if (!string.IsNullOrWhiteSpace(item.longitude))
                     {
-                        Double l = Convert.ToDouble(item.longitude);
-                        Longitude = l.ToString("f6");
+                        Double longitudeValue = Convert.ToDouble(item.longitude);
+                        Longitude = longitudeValue.ToString("f6");
                     }
                     if (!string.IsNullOrWhiteSpace(item.latitude))
                     {
-                        Double l = Convert.ToDouble(item.latitude);
-                        Latitude = l.ToString("f6");
+                        Double latitudeValue = Convert.ToDouble(item.latitude);
+                        Latitude = latitudeValue.ToString("f6");
                     }
 
                     // Device type "3" marks the device as an Ms device.
