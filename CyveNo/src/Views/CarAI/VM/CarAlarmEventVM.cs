@@ -481,7 +481,7 @@ namespace CyveNo.Views.CarAI.VM
                                 // Each picture is fetched on a worker thread so the UI thread is
                                 // not blocked; any download error becomes null and the default
                                 // icon stays.
-                                System.Threading.Tasks.Task<byte[]> t = Task.Run(() =>
+                                System.Threading.Tasks.Task<byte[]> imageTask = Task.Run(() =>
                                 {
                                     try
                                     {
@@ -495,11 +495,11 @@ namespace CyveNo.Views.CarAI.VM
                                 // The continuation runs off the UI thread, so the decoded frame is
                                 // assigned through the dispatcher; the row object is captured, so
                                 // a late picture still lands on its own row.
-                                t.GetAwaiter().OnCompleted(() =>
+                                imageTask.GetAwaiter().OnCompleted(() =>
                                 {
-                                    if (t.Result != null)
+                                    if (imageTask.Result != null)
                                     {
-                                        System.IO.MemoryStream ms = new System.IO.MemoryStream(t.Result);
+                                        System.IO.MemoryStream ms = new System.IO.MemoryStream(imageTask.Result);
                                         Application.Current.Dispatcher.Invoke(new Action(() =>
                                         {
                                             car.CarImageUrl = BitmapFrame.Create(ms);

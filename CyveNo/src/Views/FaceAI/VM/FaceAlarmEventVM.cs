@@ -217,7 +217,7 @@ namespace CyveNo.Views.FaceAI.VM
                             {
                                 // Image downloads run off the UI thread; any exception becomes a
                                 // null result so the continuation simply keeps the placeholder.
-                                Task<byte[]> task1 = Task.Run(() =>
+                                Task<byte[]> imageTask = Task.Run(() =>
                                 {
                                     try
                                     {
@@ -232,11 +232,11 @@ namespace CyveNo.Views.FaceAI.VM
                                 // The continuation may run on a pool thread, so the bitmap is
                                 // built inside a UI invoke; the stream is not disposed because
                                 // BitmapCacheOption.Default may read it lazily.
-                                task1.GetAwaiter().OnCompleted(() =>
+                                imageTask.GetAwaiter().OnCompleted(() =>
                                 {
-                                    if (task1.Result != null)
+                                    if (imageTask.Result != null)
                                     {
-                                        MemoryStream ms = new MemoryStream(task1.Result);
+                                        MemoryStream ms = new MemoryStream(imageTask.Result);
 
                                         AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("设置人脸告警消息列表的抓拍图片", delegate
                                         {
