@@ -1018,7 +1018,7 @@ namespace CyveNo.Views
 
             S_GetAllTagTypeList s_GetAllTagTypeList = pArg as S_GetAllTagTypeList;
 
-            List<MenuItemInfo> menuList01 = new List<MenuItemInfo>();
+            List<MenuItemInfo> labelItems = new List<MenuItemInfo>();
             List<MenuItemInfo> menuList = new List<MenuItemInfo>();
 
             AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取标签数据接口回调", () =>
@@ -1045,9 +1045,9 @@ namespace CyveNo.Views
                     });
                 }
 
-                menuList01.AddRange(menuList);
+                labelItems.AddRange(menuList);
 
-                MenuLabels = new ObservableCollection<MenuItemInfo>(menuList01);
+                MenuLabels = new ObservableCollection<MenuItemInfo>(labelItems);
 
             }, System.Windows.Threading.DispatcherPriority.Background);
 

@@ -380,8 +380,8 @@ namespace CyveNo.Views.DecodingOnWall
                 if (string.IsNullOrWhiteSpace(tvWallTreeItem.TvId))
                 {
                     EventMgr.AddListener(S_SetLayoutInfo._ID, CallBackSetLayoutInfo);
-                    Dictionary<string, string> par0Dic = new Dictionary<string, string>();
-                    par0Dic.Add("tvWallName", tvWallTreeItem.TvName);
+                    Dictionary<string, string> createParams = new Dictionary<string, string>();
+                    createParams.Add("tvWallName", tvWallTreeItem.TvName);
                     int seconds = 0;
                     // Waits up to about 5 seconds for an access token before posting. After that
                     // it posts anyway.
@@ -395,7 +395,7 @@ namespace CyveNo.Views.DecodingOnWall
                         seconds++;
                     }
 
-                    HttpMgr.SendPost(S_SetLayoutInfo._ID, S_SetLayoutInfo._URL, par0Dic);
+                    HttpMgr.SendPost(S_SetLayoutInfo._ID, S_SetLayoutInfo._URL, createParams);
                     await Task.Run(() =>
                     {
                         seconds = 0;
@@ -450,14 +450,14 @@ namespace CyveNo.Views.DecodingOnWall
                     }
                 });
 
-                var layoutResInfo1 = (CodingHelper.PopCache(S_SetLayoutInfo._ID) as S_SetLayoutInfo) ?? new S_SetLayoutInfo();
+                var saveReply = (CodingHelper.PopCache(S_SetLayoutInfo._ID) as S_SetLayoutInfo) ?? new S_SetLayoutInfo();
 
                 foreach (var tmpDeviceFormItem in tvWallTreeItem.DeviceFormItems)
                 {
-                    tmpDeviceFormItem.TvId = layoutResInfo1.data.ToString();
+                    tmpDeviceFormItem.TvId = saveReply.data.ToString();
                 }
                 // Success means the id returned by the server matches the item's own id.
-                return tvWallTreeItem.TvId == layoutResInfo1.data.ToString();
+                return tvWallTreeItem.TvId == saveReply.data.ToString();
             }
             catch (Exception e)
             {

@@ -142,17 +142,17 @@ namespace CyveNo.Views.CloudVideoPlay.Strategy
 
                         return _sdkResp;
                     case 2://SDK请求P2P信息
-                        Dictionary<string, string> params_dict1 = new Dictionary<string, string>();
-                        params_dict1.Add("deviceCode", _DeviceCode);
+                        Dictionary<string, string> p2pParams = new Dictionary<string, string>();
+                        p2pParams.Add("deviceCode", _DeviceCode);
                         // This uses the client id saved from the register reply, so case 1 must
                         // have completed first or an empty id is sent.
-                        params_dict1.Add("clientId", _clientId);
+                        p2pParams.Add("clientId", _clientId);
                         EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_GetP2PDevice._ID, HandleGetP2PDevice);
                         _sdkResp = "";
                         HttpMgr.SendPost(
                                         IModelDataHandle.NetData.CloudEyes.S_GetP2PDevice._ID,
                                         IModelDataHandle.NetData.CloudEyes.S_GetP2PDevice._URL,
-                                        params_dict1, new object[] { this });
+                                        p2pParams, new object[] { this });
 
                         //等待接口数据返回
                         if (!_InfoEvent.WaitOne(_WaitTimeout))
