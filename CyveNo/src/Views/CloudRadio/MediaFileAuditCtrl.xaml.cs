@@ -108,12 +108,12 @@ namespace CyveNo.Views.CloudRadio
             CountEveryPageBtn.IsChecked = false;
             // The parameter must be the clicked Button, because its model is read from
             // DataContext.
-            IconTextButtonModel iTBM = (obj as System.Windows.Controls.Button).DataContext as IconTextButtonModel;
-            CountEveryPageBtn.Content = iTBM.Text;
+            IconTextButtonModel btnModel = (obj as System.Windows.Controls.Button).DataContext as IconTextButtonModel;
+            CountEveryPageBtn.Content = btnModel.Text;
             // The number is parsed from the label by removing both words, for example "每页20条"
             // gives "20" and then 20. A label in any other form makes Convert.ToInt32 throw
             // FormatException.
-            string countEveryPage = iTBM.Text.Replace("每页", "");
+            string countEveryPage = btnModel.Text.Replace("每页", "");
             this.VM.PageSize = Convert.ToInt32(countEveryPage.Replace("条", ""));
             // The list is reloaded at once so that the new page size takes effect.
             this.VM.RefreshOpenNode(null);
