@@ -67,13 +67,13 @@ namespace CyveNo.Views
                 param.Add("code", decoderItem.windowAppVersionID + "");//指定编号转换版本
                 if (decoderItem.is64BitOperatingSystem == 1)
                 {
-                    var val64 = ConfigurationManager.AppSettings["windowAppChannel64Decoder"]?.ToString();
+                    var val64 = ConfigurationManager.AppSettings["windowAppChannel64Decoder"];
                     // A missing or blank setting falls back to the built-in channel.
                     param.Add("channel", string.IsNullOrWhiteSpace(val64) ? "defaultQD64" : val64);
                 }
                 else
                 {
-                    var val32 = ConfigurationManager.AppSettings["windowAppChannel32Decoder"]?.ToString();
+                    var val32 = ConfigurationManager.AppSettings["windowAppChannel32Decoder"];
                     param.Add("channel", string.IsNullOrWhiteSpace(val32) ? "defaultQD" : val32);
                 }
                 //渠道编号
