@@ -186,7 +186,7 @@ namespace CyveNo.Views
             // Blank input is ignored. The pattern accepts only CJK ideographs, ASCII letters and
             // digits, so spaces inside the text are rejected; text over 15 characters after
             // trimming is also rejected.
-            if ("" != txtDeviceName.Text.Trim().ToString())
+            if ("" != txtDeviceName.Text.Trim())
             {
                 var pattren = "[^\u4e00-\u9fa5A-Za-z0-9]";
                 if (Regex.IsMatch(txtDeviceName.Text.Trim(), pattren))
@@ -200,7 +200,7 @@ namespace CyveNo.Views
                     return;
                 }
                 //搜索中
-                SquaredAction.NotifyLeftListToExpandTreeBySearchName(txtDeviceName.Text.Trim().ToString());
+                SquaredAction.NotifyLeftListToExpandTreeBySearchName(txtDeviceName.Text.Trim());
             }
         }
 
@@ -208,7 +208,7 @@ namespace CyveNo.Views
 
         private void SearchDeviceName_Excute(object sender)
         {
-            SquaredAction.NotifyLeftListToExpandTreeBySearchName(txtDeviceName.Text.Trim().ToString());
+            SquaredAction.NotifyLeftListToExpandTreeBySearchName(txtDeviceName.Text.Trim());
         }
     }
 }
