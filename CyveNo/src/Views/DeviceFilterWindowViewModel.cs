@@ -809,16 +809,16 @@ namespace CyveNo.Views
             {
                 // Counts responses, including the empty pages that trigger the retry below.
                 PageIndex++;
-                Dictionary<string, string> datax = new Dictionary<string, string>();
+                Dictionary<string, string> countParams = new Dictionary<string, string>();
                 // A non-empty uuId identifies the server-side query. It resets the running total,
                 // is kept for later page and count requests, and starts the count polling.
                 if (!string.IsNullOrEmpty(s_DeviceFilterSelect.data.uuId))
                 {
                     DeviceFilterTotalCount = 0;
                     uuid = s_DeviceFilterSelect.data.uuId;
-                    datax.Add("uuId", s_DeviceFilterSelect.data.uuId);
+                    countParams.Add("uuId", s_DeviceFilterSelect.data.uuId);
                     EventMgr.AddListener(S_DeviceFilterCount._ID, CallBackDeviceFilterCount);
-                    HttpMgr.SendPost(S_DeviceFilterCount._ID, S_DeviceFilterCount._URL, datax);
+                    HttpMgr.SendPost(S_DeviceFilterCount._ID, S_DeviceFilterCount._URL, countParams);
                     // Totals are then polled every two seconds until End or a finished count stops
                     // the timer.
                     timer.Interval = TimeSpan.FromSeconds(2);

@@ -84,9 +84,9 @@ namespace CyveNo.Views.CascadeTreeView
             // visual tree. Each run adds this listener, the AiItemSelecedChanged subscription and
             // the request again.
             EventMgr.AddListener(S_GetDeviceAiAbilityList._ID, OnS_GetDeviceAiAbilityList);
-            Dictionary<string, string> params_t = new Dictionary<string, string>();
-            params_t.Add("deviceCode", "");
-            HttpMgr.SendPost(S_GetDeviceAiAbilityList._ID, S_GetDeviceAiAbilityList._URL, params_t);
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("deviceCode", "");
+            HttpMgr.SendPost(S_GetDeviceAiAbilityList._ID, S_GetDeviceAiAbilityList._URL, param);
 
             //订阅套餐选中事件
             treeViewSearch.AiItemSelecedChanged += TreeViewSearch_AiItemSelecedChanged;

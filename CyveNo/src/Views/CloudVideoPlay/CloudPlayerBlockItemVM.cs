@@ -855,13 +855,13 @@ namespace CyveNo.Views.CloudVideoPlay
                 #region 获取设备权限
                 if (PlayCloudVideoVM.CloudVideoContext == VideoType.CloudVideo)
                 {
-                    Dictionary<string, string> p = new Dictionary<string, string>();
-                    p.Add("deviceCode", deviceCode);
+                    Dictionary<string, string> param = new Dictionary<string, string>();
+                    param.Add("deviceCode", deviceCode);
 
                     // Cloud video goes on in OnQryDevicePer once permissions arrive. It returns
                     // before the delay, so m_IsCompletedPlay stays false until that callback
                     // releases it.
-                    HttpMgr.SendPost(NetData.CloudEyes.S_QryDevicePer._ID, NetData.CloudEyes.S_QryDevicePer._URL, p, new object[] { deviceCode, progress });
+                    HttpMgr.SendPost(NetData.CloudEyes.S_QryDevicePer._ID, NetData.CloudEyes.S_QryDevicePer._URL, param, new object[] { deviceCode, progress });
                     LogHelper.WriteLog(string.Format("{0}云回看获取本地录像or云存列表耗时：{1}秒", PlayInfo?.uid, DateTime.Now.Subtract(dtGetVideoData).TotalSeconds), LogType.Normal);
                     return;
                 }
@@ -908,8 +908,8 @@ namespace CyveNo.Views.CloudVideoPlay
             {
                 _isDouble = false;
 
-                Dictionary<string, string> p = new Dictionary<string, string>();
-                p.Add("deviceCode", deviceCode);
+                Dictionary<string, string> param = new Dictionary<string, string>();
+                param.Add("deviceCode", deviceCode);
 
                 LogHelper.WriteLog("云回看请求设备能力===>Request:" + deviceCode, LogType.Normal);
                 // This one-shot listener clears itself on the first response, then calls OpenVideo
@@ -938,7 +938,7 @@ namespace CyveNo.Views.CloudVideoPlay
                     }
                     OpenVideo(deviceCode, fileId, progress, regionItem);
                 });
-                HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceAbilityForCloudPlay._ID, NetData.CloudEyes.S_GetDeviceAbilityForCloudPlay._URL, p, new object[] { deviceCode });
+                HttpMgr.SendPost(NetData.CloudEyes.S_GetDeviceAbilityForCloudPlay._ID, NetData.CloudEyes.S_GetDeviceAbilityForCloudPlay._URL, param, new object[] { deviceCode });
                 return;
             }
 

@@ -155,9 +155,9 @@ namespace CyveNo.Views.DecodingOnWall.TvWall
 
             // Registered before the post is sent so the response cannot arrive unheard.
             EventMgr.AddListener(S_SensitiveWordCheck._ID, CallBackSensitiveWordCheck);
-            Dictionary<string, string> d = new Dictionary<string, string>();
-            d.Add("word", TvName.Text);
-            HttpMgr.SendPost(S_SensitiveWordCheck._ID, S_SensitiveWordCheck._URL, d);
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("word", TvName.Text);
+            HttpMgr.SendPost(S_SensitiveWordCheck._ID, S_SensitiveWordCheck._URL, param);
         }
 
         public void limitnumber(object sender, TextCompositionEventArgs e)//文本限定数字输入
