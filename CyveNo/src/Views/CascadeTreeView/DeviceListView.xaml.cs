@@ -590,13 +590,13 @@ namespace CyveNo.Views.CascadeTreeView
                 if (myGroupItems != null && myGroupItems.Count > 0) return;
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    AddGroupCtrl msgBox = new AddGroupCtrl();
-                    msgBox.Width = 580;
-                    msgBox.Height = 260;
-                    msgBox.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+                    AddGroupCtrl addGroupCtrl = new AddGroupCtrl();
+                    addGroupCtrl.Width = 580;
+                    addGroupCtrl.Height = 260;
+                    addGroupCtrl.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                     // ShowDialog is modal, and Dispatcher.Invoke waits for it, so this call blocks
                     // until the dialog closes.
-                    msgBox.ShowDialog();
+                    addGroupCtrl.ShowDialog();
                 });
             }
             catch (Exception ee)

@@ -172,8 +172,8 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 // it.
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
-                    AddGroupCtrl uc = new AddGroupCtrl() { Width = 580, Height = 260, WindowStartupLocation = WindowStartupLocation.CenterScreen };
-                    uc.ShowDialog();
+                    AddGroupCtrl addGroupCtrl = new AddGroupCtrl() { Width = 580, Height = 260, WindowStartupLocation = WindowStartupLocation.CenterScreen };
+                    addGroupCtrl.ShowDialog();
                 }));
             }
             catch (Exception ex)
