@@ -125,17 +125,17 @@ namespace CyveNo.Views.DeviceFilter
                     // The command parameter must be an ExportDataItem; its FileName is the default
                     // name in the save dialog.
                     ExportDataItem data = p as ExportDataItem;
-                    System.Windows.Forms.SaveFileDialog f = new System.Windows.Forms.SaveFileDialog();
-                    f.Title = "请选择文件";
-                    f.Filter = "(*.xlsx)|*.xlsx";
-                    f.FileName = data.FileName;
-                    f.FilterIndex = 1;
-                    if (f.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    System.Windows.Forms.SaveFileDialog saveFileDialog = new System.Windows.Forms.SaveFileDialog();
+                    saveFileDialog.Title = "请选择文件";
+                    saveFileDialog.Filter = "(*.xlsx)|*.xlsx";
+                    saveFileDialog.FileName = data.FileName;
+                    saveFileDialog.FilterIndex = 1;
+                    if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         // StorePath is set before the request because the item is passed along
                         // with it and comes back as the second callback argument, which supplies
                         // the target path.
-                        data.StorePath = f.FileName;
+                        data.StorePath = saveFileDialog.FileName;
                         RequestDownload(data);
                     }
                 });

@@ -367,9 +367,9 @@ namespace CyveNo.Views.CarSearch.VM
                         if (isScrolled == "search")
                         {
                             ObservableCollection<CarSearchDetailModel> collection = new ObservableCollection<CarSearchDetailModel>();
-                            foreach (var re in CarSearchDetailModelList.OrderByDescending(n => n.SearchTime))
+                            foreach (var detail in CarSearchDetailModelList.OrderByDescending(n => n.SearchTime))
                             {
-                                collection.Add(re);
+                                collection.Add(detail);
                             }
                             CarSearchDetailModelList.Clear();
                             // The list is replaced with a new instance, and OnPropertyChanged

@@ -578,12 +578,12 @@ namespace CyveNo.Views.FaceAI.VM
         /// </summary>
         public void ShowAlarmMessageCallBack(object obj)
         {
-            ViewModels.CommonBase cb = ((Application.Current.MainWindow as RalleRel).DataContext as MainWindowVM)?.CommonBase;
+            ViewModels.CommonBase commonBase = ((Application.Current.MainWindow as RalleRel).DataContext as MainWindowVM)?.CommonBase;
             // Tab index 6 and face tab 2 are the positions this view relies on in the main
             // window's tab layout.
-            if (cb.CurrentPage != "AICenterCtrl")
-                cb.SelectedTab = (int)ViewModels.CommonBase.EWorkSpaceTab.AICenterWorkSpace;
-            if (cb.SelectedFaceAITab != 2)
+            if (commonBase.CurrentPage != "AICenterCtrl")
+                commonBase.SelectedTab = (int)ViewModels.CommonBase.EWorkSpaceTab.AICenterWorkSpace;
+            if (commonBase.SelectedFaceAITab != 2)
                 EventMgr.TriggerEvent(EventId.NotifySwitchFaceDBMsg, 2);
             EventMgr.TriggerEvent(EventId.NotifyBackToMenu, "人脸布控");
 

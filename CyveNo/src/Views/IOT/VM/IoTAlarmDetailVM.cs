@@ -885,11 +885,11 @@ namespace CyveNo.Views.IOT.VM
                 // bully picture. Later devices are ignored.
                 if (!IsVideoWindow && info.friendDeviceInfoList != null)
                 {
-                    foreach (var d in info.friendDeviceInfoList)
+                    foreach (var friendDevice in info.friendDeviceInfoList)
                     {
-                        if (!string.IsNullOrEmpty(d.snapImgUrl))
+                        if (!string.IsNullOrEmpty(friendDevice.snapImgUrl))
                         {
-                            BullySnapshotUrl = d.snapImgUrl;
+                            BullySnapshotUrl = friendDevice.snapImgUrl;
                             break;
                         }
                     }
