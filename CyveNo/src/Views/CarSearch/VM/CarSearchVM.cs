@@ -252,11 +252,11 @@ namespace CyveNo.Views.CarSearch.VM
             if (replyArgs == null) return;
             S_GetPictureList s_GetCarSearchMsg = replyArgs[0] as S_GetPictureList;
 
-            string isScrolled = replyArgs[1] as string;
+            string requestTag = replyArgs[1] as string;
 
             // A fresh search empties the list before anything is added. A scroll reply appends to
             // what is already shown.
-            if (isScrolled == "search")
+            if (requestTag == "search")
             {
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
@@ -364,7 +364,7 @@ namespace CyveNo.Views.CarSearch.VM
                         // Only a fresh search re-sorts, newest first, by the formatted time
                         // string. That string is yyyy-MM-dd HH:mm:ss, so text order matches time
                         // order. Appended pages are not re-sorted.
-                        if (isScrolled == "search")
+                        if (requestTag == "search")
                         {
                             ObservableCollection<CarSearchDetailModel> collection = new ObservableCollection<CarSearchDetailModel>();
                             foreach (var detail in CarSearchDetailModelList.OrderByDescending(n => n.SearchTime))
