@@ -515,7 +515,7 @@ namespace CyveNo.Views.CascadeTreeView
                             //管理员登录账号，才添加监视点坐标调整菜单
                             if (LoginUserModel.isManagerRole)
                                 contextMenu.Items.Add(UIHelper.CreateMenuItem("调整坐标", VM.MotifyPoint));
-                            if (selectItem.deviceSource == 20)
+                            if (selectItem.deviceSource == (int)DeviceSource.GB35114)
                                 contextMenu.Items.Add(UIHelper.CreateMenuItem("设备重启", VM.DeviceReset));
                         }
                         else
@@ -539,7 +539,7 @@ namespace CyveNo.Views.CascadeTreeView
                             itemB.Items.Add(UIHelper.CreateMenuItem("屏蔽设备消息", VM.DeviceSwitch));
                             contextMenu.Items.Add(itemB);
 
-                            if (selectItem.deviceSource == 20)
+                            if (selectItem.deviceSource == (int)DeviceSource.GB35114)
                                 contextMenu.Items.Add(UIHelper.CreateMenuItem("设备重启", VM.DeviceReset));
 
                             Dictionary<string, MyGroupItem> myGroupTemp = GroupDataMgr.GetAllMyGroupDataList();

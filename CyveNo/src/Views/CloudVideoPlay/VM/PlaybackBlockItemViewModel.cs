@@ -1732,7 +1732,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
     this.IsGB = this.CameraItem.deviceSource == 8 || this.CameraItem.deviceSource == 7 || this.CameraItem.deviceSource == 6;
     this.IsSB = this.CameraItem.deviceSource == 11;
     this.IsQB4 = !this.IsSB && !this.IsGB && this.CameraItem.fwVersion == 3;
-    this.Is35114Device = this.CameraItem.deviceSource == 20;
+    this.Is35114Device = this.CameraItem.deviceSource == (int)DeviceSource.GB35114;
   }
 
   private void SpecifyActualFileSource()
@@ -2069,7 +2069,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
           this.VlcPlayerCtl.VlcPlayer?.SetTags("Key", this.CurrentRegionItem.encodeKey ?? "");
           this.VlcPlayerCtl.VlcPlayer?.SetTags("Iv", this.CurrentRegionItem.encodeV ?? "");
           this.VlcPlayerCtl.VlcPlayer?.SetTags("Start", this._SeekAfterPlay ? 0L : this.CurrentRegionItem.startProgress);
-          if (this.VlcPlayerCtl.userInfor?.deviceSource == 20.ToString())
+          if (this.VlcPlayerCtl.userInfor?.deviceSource == ((int)DeviceSource.GB35114).ToString())
           {
             if (!MediaSdkHelper.GetInstance().CheckMediaSdkInit(null))
             {
