@@ -826,7 +826,7 @@ namespace CyveNo.Views.CarAI.VM
             // another one is open.
             if (commonBase.CurrentPage != "MoreAppCtrl")
             {
-                commonBase.SelectedTab = 6;
+                commonBase.SelectedTab = (int)CyveNo.ViewModels.CommonBase.EWorkSpaceTab.AICenterWorkSpace;
             }
             if (commonBase.SelectedCarAITab != 2)
             {

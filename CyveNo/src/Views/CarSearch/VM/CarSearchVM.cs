@@ -921,7 +921,7 @@ namespace CyveNo.Views.CarSearch.VM
             //将导航栏底色去掉
             var commonBase = (((RalleRel)Application.Current.MainWindow).DataContext as MainWindowVM)?.CommonBase;
             if (commonBase.CurrentPage != "MoreAppCtrl")
-                commonBase.SelectedTab = 6;
+                commonBase.SelectedTab = (int)CyveNo.ViewModels.CommonBase.EWorkSpaceTab.AICenterWorkSpace;
             //修改导航栏文本
             EventMgr.TriggerEvent(EventId.NotifyBackToMenu, "车辆抓拍");
         }
