@@ -36,7 +36,7 @@ namespace CyveNo.Views.ElectronicMapPage
             GetTokenCode();
         }
 
-        object obj;//用来操作地图上面的方法
+        object scriptCallbackManager;//用来操作地图上面的方法
         private async void GetTokenCode()
         {
             string result = await FreeSignOnManager.GetTokenCodeByToken();
@@ -53,9 +53,9 @@ namespace CyveNo.Views.ElectronicMapPage
                 // a missing MapPrefix key makes ToString throw.
                 webBrowser.Address = ConfigurationManager.AppSettings["MapPrefix"].ToString() + "?tokenCode=" + tokencode + $"&roleId={LoginUserModel.roleId}";
                 webBrowser.FrameLoadEnd += WebBrowser_FrameLoadEnd;
-                obj = ScriptCallbackManager.GetInstance();
+                scriptCallbackManager = ScriptCallbackManager.GetInstance();
                 webBrowser.JavascriptObjectRepository.Settings.LegacyBindingEnabled = true;//直接绑定对象的属性和方法
-                webBrowser.JavascriptObjectRepository.Register("jsObj", obj, isAsync: true, options: BindingOptions.DefaultBinder);
+                webBrowser.JavascriptObjectRepository.Register("jsObj", scriptCallbackManager, isAsync: true, options: BindingOptions.DefaultBinder);
             }));
         }
 
