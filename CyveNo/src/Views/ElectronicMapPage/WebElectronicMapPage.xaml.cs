@@ -39,8 +39,7 @@ namespace CyveNo.Views.ElectronicMapPage
         object scriptCallbackManager;//用来操作地图上面的方法
         private async void GetTokenCode()
         {
-            string result = await FreeSignOnManager.GetTokenCodeByToken();
-            string tokencode = result;
+            string tokencode = await FreeSignOnManager.GetTokenCodeByToken();
             // The browser setup runs through the application dispatcher, on the UI thread.
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
