@@ -132,7 +132,7 @@ namespace CyveNo.Views.CarAI.VM
                 CarNumber = m_carNumberText = carDBManageModel.CarNumber;
                 SourceType = carDBManageModel.SourceType;
                 // Only the exact text "黑名单" counts as blocked; any other value loads as allowed.
-                m_typeRadioBtn = TypeIsBlack = (carDBManageModel.Type == "黑名单" ? true : false);
+                m_typeRadioBtn = TypeIsBlack = (carDBManageModel.Type == "黑名单");
                 addCarInfo.DetermineBtn.IsEnabled = true;
                 // Raising this event fills the plate picker with the plate being edited.
                 EventMgr.TriggerEvent(EventId.NotifyCarKeyShow, CarNumber);
@@ -157,7 +157,7 @@ namespace CyveNo.Views.CarAI.VM
                 UserName = m_userNameText = carDBManageModel.UserName;
                 Remark = m_remarkText = carDBManageModel.Remark;
                 CarNumber = m_carNumberText = carDBManageModel.CarNumber;
-                m_typeRadioBtn = TypeIsBlack = (carDBManageModel.Type == "黑名单" ? true : false);
+                m_typeRadioBtn = TypeIsBlack = (carDBManageModel.Type == "黑名单");
                 addCarInfo.DetermineBtn.IsEnabled = true;
             }
         }
@@ -171,7 +171,7 @@ namespace CyveNo.Views.CarAI.VM
             Window_ClosingCommand = new CommandBase(ClosingCommand_Excute);
 
             addCarInfo = windows as AddCarInfo;
-            TypeIsBlack = (type == 1 ? true : false);
+            TypeIsBlack = (type == 1);
         }
 
         private void LoadCommand_Excute(object obj)

@@ -497,7 +497,7 @@ namespace CyveNo.Views.CloudRadio.VM
             
             StartTime = bcFixedDetail.data?.bcFixed?.startDate;
             EndTime = bcFixedDetail.data?.bcFixed?.endDate;
-            IsPlayOneTimes = bcFixedDetail.data?.bcFixed?.playType == 1 ? true : false;
+            IsPlayOneTimes = bcFixedDetail.data?.bcFixed?.playType == 1;
             IsPlayMulTimes = !IsPlayOneTimes;
         }
         #endregion
