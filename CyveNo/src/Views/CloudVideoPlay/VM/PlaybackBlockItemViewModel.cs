@@ -388,7 +388,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       if (s_GetAppUrl.code == 1000)
         MessageBox_Ext.Show($"您尚未开通{WorkBenchAppInfoCtrl.YtstApplicationDetailModel.appName}业务，暂无法登录。", "授权登录失败");
       else
-        NetDataCommon.ShowNetMsg((NetDataBase) s_GetAppUrl);
+        NetDataCommon.ShowNetMsg(s_GetAppUrl);
     }
   }
 
@@ -619,7 +619,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
         return;
       EventMgr.RemoveListener(NetData.CloudEyes.S_GetAlertMessageConfig._ID, new EventCallBack(this.HandleGetAlertTypeList));
       NetData.CloudEyes.S_GetAlertMessageConfig alertMessageConfig = objArray[0] as NetData.CloudEyes.S_GetAlertMessageConfig;
-      if (((NetDataBase) alertMessageConfig).code != 0)
+      if (alertMessageConfig.code != 0)
         return;
       if (alertMessageConfig.data != null)
       {
@@ -1658,7 +1658,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       {
         if (s_QryDevicePer.code == 10002)
         {
-          NetDataCommon.ShowNetMsg((NetDataBase) s_QryDevicePer);
+          NetDataCommon.ShowNetMsg(s_QryDevicePer);
           LogHelper.WriteLog($"{this._SquareApprrence} S_QryDevicePer接口请求异常！" + JsonHelper.JsonSerializerByObj(s_QryDevicePer, false), LogType.FATAL);
         }
         else
