@@ -300,7 +300,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   private void SearchImagesExcute(object obj)
   {
     this.SetTempInfo();
-    this.VideoToolAddin.SnapShot((Action<bool, string, string>) ((ok, directory, filename) =>
+    this.VideoToolAddin.SnapShot((ok, directory, filename) =>
     {
       if (!ok)
       {
@@ -338,7 +338,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
           });
         }
       }
-    }));
+    });
   }
 
   private void CallBackGetAppUrl(object pArg)
@@ -666,7 +666,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       }
       else
       {
-        List<AlertMessageItem> list = this._gotMesssages.OrderBy<AlertMessageItem, long>((Func<AlertMessageItem, long>) (item => item.startTime)).ToList<AlertMessageItem>();
+        List<AlertMessageItem> list = this._gotMesssages.OrderBy<AlertMessageItem, long>(item => item.startTime).ToList<AlertMessageItem>();
         this.AlertMessages = new ObservableCollection<AlertMessageItem>((IEnumerable<AlertMessageItem>) list);
       }
     }));
@@ -1272,7 +1272,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
   public void SnapShot()
   {
     this.SetTempInfo();
-    this.VideoToolAddin.SnapShot((Action<bool, string, string>) ((ok, directory, filename) =>
+    this.VideoToolAddin.SnapShot((ok, directory, filename) =>
     {
       if (!ok)
       {
@@ -1301,7 +1301,7 @@ public class PlaybackBlockItemViewModel : ViewModelBase
           }));
         }
       }
-    }));
+    });
   }
 
   private void BackgroundSnapShoot()
@@ -1312,10 +1312,10 @@ public class PlaybackBlockItemViewModel : ViewModelBase
       Directory.CreateDirectory(directoryPath);
     string shortName = this.CameraItem.DisplayName.Length > 20 ? this.CameraItem.DisplayName.Substring(0, 20) : this.CameraItem.DisplayName;
     string filename = $"{shortName}.jpg";
-    this.VideoToolAddin.SnapShotBySpecifyFile(directoryPath, filename, (Action<bool, string, string>) ((ok, directory, name) =>
+    this.VideoToolAddin.SnapShotBySpecifyFile(directoryPath, filename, (ok, directory, name) =>
     {
       this.LayerItem.BackImage = $"{directoryPath}\\{filename}";
-    }));
+    });
   }
 
   public async Task<bool> SwitchRecordVideo()
