@@ -146,29 +146,29 @@ namespace CyveNo.Views.LeftDevicesTreeViews
                 // both pads and hides the speed slider.
                 if (parent?.CommonBase?.CurrentPage == "TvWallCtrl")
                 {
-                    tTips.Visibility = playInfo.deviceControlStatus || getdeviceSource(playInfo) ? Visibility.Collapsed : Visibility.Visible;
-                    tGBTips.Visibility = getdeviceSource(playInfo) ? Visibility.Visible : Visibility.Collapsed;
+                    tTips.Visibility = playInfo.deviceControlStatus || IsGBDevice(playInfo) ? Visibility.Collapsed : Visibility.Visible;
+                    tGBTips.Visibility = IsGBDevice(playInfo) ? Visibility.Visible : Visibility.Collapsed;
                     fsCameraPan.Opacity = tTips.Visibility == Visibility.Visible ? 0.5 : 1;
                     fsCameraPan.IsEnabled = !string.IsNullOrWhiteSpace(this.Header);
                     eightFsCameraPan.Opacity = tTips.Visibility == Visibility.Visible ? 0.5 : 1;
                     eightFsCameraPan.IsEnabled = !string.IsNullOrWhiteSpace(this.Header);
-                    // Exactly one of the two pads is visible, chosen by getdeviceSource. Both
+                    // Exactly one of the two pads is visible, chosen by IsGBDevice. Both
                     // always get the same opacity and enabled state.
-                    fsCameraPan.Visibility = getdeviceSource(playInfo) ? Visibility.Collapsed : Visibility.Visible;
-                    eightFsCameraPan.Visibility = getdeviceSource(playInfo) ? Visibility.Visible : Visibility.Collapsed;
+                    fsCameraPan.Visibility = IsGBDevice(playInfo) ? Visibility.Collapsed : Visibility.Visible;
+                    eightFsCameraPan.Visibility = IsGBDevice(playInfo) ? Visibility.Visible : Visibility.Collapsed;
                     yuntaiSpeedPan.Visibility = playInfo.IsSupportYuntaiSpeed ? Visibility.Visible : Visibility.Collapsed;
                     this.yuntaiSpeedPan.Value = playInfo.YunTaiSpeed;
                     return;
                 }
 
-                tTips.Visibility = !string.IsNullOrWhiteSpace(playInfo.url) && (playInfo.deviceControlStatus || getdeviceSource(playInfo)) ? Visibility.Collapsed : Visibility.Visible;
-                tGBTips.Visibility = getdeviceSource(playInfo) ? Visibility.Visible : Visibility.Collapsed;
+                tTips.Visibility = !string.IsNullOrWhiteSpace(playInfo.url) && (playInfo.deviceControlStatus || IsGBDevice(playInfo)) ? Visibility.Collapsed : Visibility.Visible;
+                tGBTips.Visibility = IsGBDevice(playInfo) ? Visibility.Visible : Visibility.Collapsed;
                 fsCameraPan.Opacity = tTips.Visibility == Visibility.Visible ? 0.5 : 1;
                 fsCameraPan.IsEnabled = !(string.IsNullOrWhiteSpace(playInfo.url) || (string.IsNullOrWhiteSpace(this.Header)));
                 eightFsCameraPan.Opacity = tTips.Visibility == Visibility.Visible ? 0.5 : 1;
                 eightFsCameraPan.IsEnabled = !(string.IsNullOrWhiteSpace(playInfo.url) || (string.IsNullOrWhiteSpace(this.Header)));
-                fsCameraPan.Visibility = getdeviceSource(playInfo) ? Visibility.Collapsed : Visibility.Visible;
-                eightFsCameraPan.Visibility = getdeviceSource(playInfo) ? Visibility.Visible : Visibility.Collapsed;
+                fsCameraPan.Visibility = IsGBDevice(playInfo) ? Visibility.Collapsed : Visibility.Visible;
+                eightFsCameraPan.Visibility = IsGBDevice(playInfo) ? Visibility.Visible : Visibility.Collapsed;
                 yuntaiSpeedPan.Visibility = !string.IsNullOrWhiteSpace(playInfo.url) && playInfo.IsSupportYuntaiSpeed ? Visibility.Visible : Visibility.Collapsed;
 
                 this.yuntaiSpeedPan.Value = playInfo.YunTaiSpeed;
@@ -179,7 +179,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
         /// </summary>
         /// <param name="playInfo"></param>
         /// <returns></returns>
-        private bool getdeviceSource(UserInfor playInfo)
+        private bool IsGBDevice(UserInfor playInfo)
         {
             // An ordinal string comparison against these source codes; a null deviceSource returns
             // false.

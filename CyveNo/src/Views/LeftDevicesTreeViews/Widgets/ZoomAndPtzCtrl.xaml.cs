@@ -203,10 +203,10 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Widgets
                 // control also needs a non-empty url.
                 if ((win.DataContext as MainWindowVM)?.CommonBase?.CurrentPage == "TvWallCtrl")
                 {
-                    // Devices matched by getdeviceSource hide the tip even when
+                    // Devices matched by IsGBDevice hide the tip even when
                     // deviceControlStatus is false.
-                    this.tTips.Visibility = playInfo.deviceControlStatus || getdeviceSource(playInfo) ? Visibility.Collapsed : Visibility.Visible;
-                    this.tGBTips.Visibility = getdeviceSource(playInfo) ? Visibility.Visible : Visibility.Collapsed;
+                    this.tTips.Visibility = playInfo.deviceControlStatus || IsGBDevice(playInfo) ? Visibility.Collapsed : Visibility.Visible;
+                    this.tGBTips.Visibility = IsGBDevice(playInfo) ? Visibility.Visible : Visibility.Collapsed;
                     // Opacity follows tTips, so tTips must be set first.
                     this.fsCameraPan.Opacity = this.tTips.Visibility == Visibility.Visible ? 0.5 : 1;
                     // Depends on Header, which is assigned at the start of this block; keep that
@@ -217,15 +217,15 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Widgets
                     this.eightFsCameraPan.Opacity = this.tTips.Visibility == Visibility.Visible ? 0.5 : 1;
                     this.eightFsCameraPan.IsEnabled = !string.IsNullOrWhiteSpace(this.Header);
 
-                    // Exactly one of the two pads is visible, chosen by getdeviceSource.
-                    this.fsCameraPan.Visibility = getdeviceSource(playInfo) ? Visibility.Collapsed : Visibility.Visible;
-                    this.eightFsCameraPan.Visibility = getdeviceSource(playInfo) ? Visibility.Visible : Visibility.Collapsed;
+                    // Exactly one of the two pads is visible, chosen by IsGBDevice.
+                    this.fsCameraPan.Visibility = IsGBDevice(playInfo) ? Visibility.Collapsed : Visibility.Visible;
+                    this.eightFsCameraPan.Visibility = IsGBDevice(playInfo) ? Visibility.Visible : Visibility.Collapsed;
                     this.yuntaiSpeedPan.Visibility = playInfo.IsSupportYuntaiSpeed ? Visibility.Visible : Visibility.Collapsed;
                 }
                 else
                 {
-                    this.tTips.Visibility =  !string.IsNullOrWhiteSpace(playInfo.url) && (playInfo.deviceControlStatus || getdeviceSource(playInfo)) ? Visibility.Collapsed : Visibility.Visible;
-                    this.tGBTips.Visibility = getdeviceSource(playInfo) ? Visibility.Visible : Visibility.Collapsed;
+                    this.tTips.Visibility =  !string.IsNullOrWhiteSpace(playInfo.url) && (playInfo.deviceControlStatus || IsGBDevice(playInfo)) ? Visibility.Collapsed : Visibility.Visible;
+                    this.tGBTips.Visibility = IsGBDevice(playInfo) ? Visibility.Visible : Visibility.Collapsed;
                     this.fsCameraPan.Opacity = this.tTips.Visibility == Visibility.Visible ? 0.5 : 1;
                     this.fsCameraPan.IsEnabled = !string.IsNullOrWhiteSpace(playInfo.url) && !string.IsNullOrWhiteSpace(this.Header);
                     this.brFocus.IsEnabled = !string.IsNullOrWhiteSpace(playInfo.url) && playInfo.focusControlStatus;
@@ -233,8 +233,8 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Widgets
                     this.eightFsCameraPan.Opacity = this.tTips.Visibility == Visibility.Visible ? 0.5 : 1;
                     this.eightFsCameraPan.IsEnabled = !string.IsNullOrWhiteSpace(playInfo.url) && !string.IsNullOrWhiteSpace(this.Header);
 
-                    this.fsCameraPan.Visibility = getdeviceSource(playInfo) ? Visibility.Collapsed : Visibility.Visible;
-                    this.eightFsCameraPan.Visibility = getdeviceSource(playInfo) ? Visibility.Visible : Visibility.Collapsed;
+                    this.fsCameraPan.Visibility = IsGBDevice(playInfo) ? Visibility.Collapsed : Visibility.Visible;
+                    this.eightFsCameraPan.Visibility = IsGBDevice(playInfo) ? Visibility.Visible : Visibility.Collapsed;
                     this.yuntaiSpeedPan.Visibility = !string.IsNullOrWhiteSpace(playInfo.url) && playInfo.IsSupportYuntaiSpeed ? Visibility.Visible : Visibility.Collapsed;
                 }
                 // Setting Value raises yuntaiSpeedPan_ValueChanged, which writes the speed back
@@ -248,7 +248,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Widgets
         /// </summary>
         /// <param name="playInfo"></param>
         /// <returns></returns>
-        private bool getdeviceSource(UserInfor playInfo)
+        private bool IsGBDevice(UserInfor playInfo)
         {
             // Exact string match against four source codes; a null or padded deviceSource never
             // matches.
