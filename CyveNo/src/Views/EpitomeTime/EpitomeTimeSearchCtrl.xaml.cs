@@ -94,8 +94,8 @@ namespace CyveNo.Views.EpitomeTime
             this.Dispatcher.Invoke(new Action(() =>
             {
                 // A payload of another type becomes null and leaves the grid empty.
-                System.Collections.ObjectModel.ObservableCollection<EpitomeTimeItem> tempCmorScanDevice = obj as System.Collections.ObjectModel.ObservableCollection<EpitomeTimeItem>;
-                dgMessages.ItemsSource = tempCmorScanDevice;
+                System.Collections.ObjectModel.ObservableCollection<EpitomeTimeItem> epitomeTimeItems = obj as System.Collections.ObjectModel.ObservableCollection<EpitomeTimeItem>;
+                dgMessages.ItemsSource = epitomeTimeItems;
             }));
 
         }
@@ -119,28 +119,28 @@ namespace CyveNo.Views.EpitomeTime
         /// </summary>
         private void txtDeviceCode_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var tempStr = txtDeviceCode.Text;
+            var deviceCodeText = txtDeviceCode.Text;
 
             // Empty or whitespace-only text is left as is.
-            if (!string.IsNullOrWhiteSpace(tempStr))
+            if (!string.IsNullOrWhiteSpace(deviceCodeText))
             {
-                if (CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(tempStr))
+                if (CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(deviceCodeText))
                 {
 
                 }
                 else
                 {
-                    string tempresult = "";
-                    for (int i = 0; i < tempStr.Length; i++)
+                    string filteredText = "";
+                    for (int i = 0; i < deviceCodeText.Length; i++)
                     {
-                        if (CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(tempStr[i].ToString()))
+                        if (CyveNo.ViewModels.NetDataCommon.ValidateTxtNumBerOrEnglish(deviceCodeText[i].ToString()))
                         {
-                            tempresult += tempStr[i].ToString();
+                            filteredText += deviceCodeText[i].ToString();
                         }
                     }
                     // Setting Text raises TextChanged again, but the filtered text then passes the
                     // check and the handler stops.
-                    txtDeviceCode.Text = tempresult;
+                    txtDeviceCode.Text = filteredText;
                 }
             }
         }

@@ -446,17 +446,17 @@ namespace CyveNo.Views.FaceAI.VM
                         // change only through the OnPropertyChanged call below.
                         FaceDataList?.Clear();
                         List<GetFaceListByAccountModel> list = res.data.FaceGroups;
-                        List<FaceDBManageModel> tempList = new List<FaceDBManageModel>();
+                        List<FaceDBManageModel> faceModels = new List<FaceDBManageModel>();
                         if (list != null && list.Count > 0)
                         {
                             foreach (var item in list)
                             {
                                 //文本数据更新
-                                FaceDBManageModel tempModel = new FaceDBManageModel();
-                                tempModel.Id = item.id;
-                                tempModel.UserName = item.userName;
-                                tempModel.Remark = item.remark;
-                                tempModel.SourceType = item.sourceType;
+                                FaceDBManageModel faceModel = new FaceDBManageModel();
+                                faceModel.Id = item.id;
+                                faceModel.UserName = item.userName;
+                                faceModel.Remark = item.remark;
+                                faceModel.SourceType = item.sourceType;
                                 //使用Task异步执行，避免阻塞UI线程
                                 Task<byte[]> task = Task.Run(() =>
                                 {
@@ -484,7 +484,7 @@ namespace CyveNo.Views.FaceAI.VM
                                             // BitmapCacheOption.Default can read the image lazily
                                             // from it.
                                             MemoryStream ms = new MemoryStream(task.Result);
-                                            tempModel.FacePic = BitmapFrame.Create(ms, BitmapCreateOptions.None, BitmapCacheOption.Default);
+                                            faceModel.FacePic = BitmapFrame.Create(ms, BitmapCreateOptions.None, BitmapCacheOption.Default);
                                         }
                                         catch (Exception ex)
                                         {
@@ -496,10 +496,10 @@ namespace CyveNo.Views.FaceAI.VM
                                         LogHelper.WriteLog($"获取图片失败", LogType.Error);
                                     }
                                 });
-                                tempList.Add(tempModel);
+                                faceModels.Add(faceModel);
                             }
                         }
-                        FaceDataList = tempList;
+                        FaceDataList = faceModels;
                         OnPropertyChanged(() => FaceDataList);
                     }
                     else
