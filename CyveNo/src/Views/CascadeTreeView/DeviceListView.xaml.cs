@@ -728,8 +728,8 @@ namespace CyveNo.Views.CascadeTreeView
             var item = (sender as Button).DataContext as CameraItemVM;
             if (item == null) return;
             // Opens a non-modal window, one per click, for the clicked camera.
-            var tempWindow = new RelIotDeviceWindow(item.id, item.DisplayName, item.IsRelatedIot);
-            tempWindow.Show();
+            var relIotDeviceWindow = new RelIotDeviceWindow(item.id, item.DisplayName, item.IsRelatedIot);
+            relIotDeviceWindow.Show();
         }
 
         #endregion 工具方法

@@ -1269,8 +1269,8 @@ namespace CyveNo.Views.CascadeTreeView.Vms
                     //弹出检查在线设备数量窗口
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("检查视频汇聚路数提示", () =>
                     {
-                        CheckDeviceCountTip tempTip = new CheckDeviceCountTip(RunDataMgr.convergeNum);
-                        tempTip.ShowDialog();
+                        CheckDeviceCountTip countTip = new CheckDeviceCountTip(RunDataMgr.convergeNum);
+                        countTip.ShowDialog();
                     });
                     return;
                 }

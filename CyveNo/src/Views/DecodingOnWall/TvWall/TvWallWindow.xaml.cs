@@ -93,9 +93,9 @@ namespace CyveNo.Views.DecodingOnWall.TvWall
                         // are still ignored.
                         AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("解码器铭感词校验通过", async ( )=>
                         {
-                            var tempDataContext = DataContext as TvWallWindowViewModel;
-                            var tempTreeView = await tempDataContext.Commit(null);
-                            if (tempTreeView.Item1)
+                            var viewModel = DataContext as TvWallWindowViewModel;
+                            var commitResult = await viewModel.Commit(null);
+                            if (commitResult.Item1)
                             {
                                 isSaving = false;
                                 Close();
@@ -104,7 +104,7 @@ namespace CyveNo.Views.DecodingOnWall.TvWall
                             {
                                 isSaving = false;
                                 var defaultText = "请检查解码器参数选择是否选择有误";
-                                MessageBox_Ext.Show(tempTreeView.Item2 ?? defaultText);
+                                MessageBox_Ext.Show(commitResult.Item2 ?? defaultText);
                             }
                         }, DispatcherPriority.Background);
                         return;
