@@ -197,9 +197,9 @@ namespace CyveNo.Views
             List<DeviceInfoWithoutOnlineStatus> addDeviceInfos = new List<DeviceInfoWithoutOnlineStatus>();
             string newGroupId = NewGroupId;
             // Converted to MyGroupItem so the same device-code comparison as AddNewGroup applies.
-            MyGroupItem tempGroupItems = DeviceTreeFunction.ConvertToMyGroupItem(CloudRadioGroupDataMgr.GetMyGroupDataByGroupId(newGroupId));
+            MyGroupItem groupItem = DeviceTreeFunction.ConvertToMyGroupItem(CloudRadioGroupDataMgr.GetMyGroupDataByGroupId(newGroupId));
             List<string> currentGroupInDeviceCodes = new List<string>();
-            List<NetDataDeviceList> currentDevices = tempGroupItems.myGroupDeviceModelList;
+            List<NetDataDeviceList> currentDevices = groupItem.myGroupDeviceModelList;
             if (currentDevices != null && currentDevices.Count > 0)
             {
                 currentGroupInDeviceCodes = currentDevices.Select(t => t.deviceCode).ToList();

@@ -709,7 +709,7 @@ namespace CyveNo.Views
                 // marked selected, the choice is cleared and the label text restored. Each branch
                 // ends the item walk after one decision.
                 threeListBox = sender as ListBox;
-                ObservableCollection<MenuItemInfo> tempinfo = new ObservableCollection<MenuItemInfo>();
+                ObservableCollection<MenuItemInfo> labels = new ObservableCollection<MenuItemInfo>();
                 foreach (var label in MenuLabels)
                 {
                     if (label.IsSelected)
@@ -766,11 +766,11 @@ namespace CyveNo.Views
                             }
                         }
                     }
-                    tempinfo.Add(label);
+                    labels.Add(label);
                 }
                 // Assigning a new collection goes through the MenuLabels setter, which raises the
                 // change notification so bound views show the edited Desc values.
-                MenuLabels = tempinfo;
+                MenuLabels = labels;
             }
 
         }
@@ -1298,16 +1298,16 @@ namespace CyveNo.Views
                     ThreeSelectItem = null;
                     if (MenuLabels!=null)
                     {
-                        ObservableCollection<MenuItemInfo> tempinfo = new ObservableCollection<MenuItemInfo>();
+                        ObservableCollection<MenuItemInfo> labels = new ObservableCollection<MenuItemInfo>();
                         // Same rebuild as after a label click, so the bound view shows the
                         // original texts.
                         foreach (MenuItemInfo label in MenuLabels)
                         {
                             label.Children.Clear();
                             label.Desc = label.AlternativeDesc;
-                            tempinfo.Add(label);
+                            labels.Add(label);
                         }
-                        MenuLabels = tempinfo;
+                        MenuLabels = labels;
                     }
 
                 }));
