@@ -77,11 +77,11 @@ namespace CyveNo.Views
 
             // Runs on every Loaded: every living grid is logged, but only grids with a non-blank
             // uid are restored.
-            foreach (var g in MultiTvWallManager<IBlockGridItemSelector>.Instance.GetAllLivingBlockGrids())
+            foreach (var blockGrid in MultiTvWallManager<IBlockGridItemSelector>.Instance.GetAllLivingBlockGrids())
             {
-                uids += "设备码：【" + g.UserInfo?.uid + "】id【" + g.BlockGridItem.Id.ToString() + "】  ";
-                if (g.UserInfo != null && !string.IsNullOrWhiteSpace(g.UserInfo.uid))
-                    g.Player.RestorePlay();
+                uids += "设备码：【" + blockGrid.UserInfo?.uid + "】id【" + blockGrid.BlockGridItem.Id.ToString() + "】  ";
+                if (blockGrid.UserInfo != null && !string.IsNullOrWhiteSpace(blockGrid.UserInfo.uid))
+                    blockGrid.Player.RestorePlay();
             }
             LogHelper.WriteLog($"恢复实时视频页面，记录正在播放的设备及索引：{uids}", LogType.INFO);
             // Loaded fires again each time the control re-enters the visual tree; everything below

@@ -165,9 +165,9 @@ namespace CyveNo.Views.CloudVideoPlay
 
 		private void Slider_VideoProgress_PreviewMouseDown(object sender, MouseButtonEventArgs e)
 		{
-			var s = sender as Slider;
+			var slider = sender as Slider;
 			//转化为视频时间
-			var time = (e.GetPosition(s).X / s.ActualWidth) * (s.Maximum - s.Minimum);
+			var time = (e.GetPosition(slider).X / slider.ActualWidth) * (slider.Maximum - slider.Minimum);
 			PlayCloudVideoVM.Instance.Seek(time);
 		}
 
@@ -675,14 +675,14 @@ namespace CyveNo.Views.CloudVideoPlay
 			// Walks up the visual tree to the Alpha ancestor, whose background holds the
 			// PlayerHost with the WinForms player. Each lookup below returns quietly when any
 			// piece is absent.
-			var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
-			while (ap != null && !(ap is Alpha))
+			var ancestor = VisualTreeHelper.GetParent(DrawingColumnItem);
+			while (ancestor != null && !(ancestor is Alpha))
 			{
-				ap = VisualTreeHelper.GetParent(ap);
+				ancestor = VisualTreeHelper.GetParent(ancestor);
 			}
-			if (ap is Alpha)
+			if (ancestor is Alpha)
 			{
-				UserControl userControl = (ap as Alpha).bckgnd;
+				UserControl userControl = (ancestor as Alpha).bckgnd;
 				if ((userControl.Content as Grid).Children != null
 						&& (userControl.Content as Grid).Children.Count > 0
 						&& (userControl.Content as Grid).Children[0] is CALVOTEC.Views.Controls.PlayerHost)
@@ -730,14 +730,14 @@ namespace CyveNo.Views.CloudVideoPlay
 				CloudPlayerLayerItem DrawingColumnItem = sender as CloudPlayerLayerItem;
 				Point currentMousePoint = e.GetPosition(DrawingColumnItem);
 
-				var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
-				while (ap != null && !(ap is Alpha))
+				var ancestor = VisualTreeHelper.GetParent(DrawingColumnItem);
+				while (ancestor != null && !(ancestor is Alpha))
 				{
-					ap = VisualTreeHelper.GetParent(ap);
+					ancestor = VisualTreeHelper.GetParent(ancestor);
 				}
-				if (ap is Alpha)
+				if (ancestor is Alpha)
 				{
-					UserControl userControl = (ap as Alpha).bckgnd;
+					UserControl userControl = (ancestor as Alpha).bckgnd;
 					if ((userControl.Content as Grid).Children != null
 						&& (userControl.Content as Grid).Children.Count > 0
 						&& (userControl.Content as Grid).Children[0] is CALVOTEC.Views.Controls.PlayerHost)
@@ -796,14 +796,14 @@ namespace CyveNo.Views.CloudVideoPlay
 			CloudPlayerLayerItem DrawingColumnItem = sender as CloudPlayerLayerItem;
 			System.Console.WriteLine($"Pb_MouseWheel：{DrawingColumnItem.Id}");
 
-			var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
-			while (ap != null && !(ap is Alpha))
+			var ancestor = VisualTreeHelper.GetParent(DrawingColumnItem);
+			while (ancestor != null && !(ancestor is Alpha))
 			{
-				ap = VisualTreeHelper.GetParent(ap);
+				ancestor = VisualTreeHelper.GetParent(ancestor);
 			}
-			if (ap is Alpha)
+			if (ancestor is Alpha)
 			{
-				UserControl userControl = (ap as Alpha).bckgnd;
+				UserControl userControl = (ancestor as Alpha).bckgnd;
 				if ((userControl.Content as Grid).Children != null
 					&& (userControl.Content as Grid).Children.Count > 0
 					&& (userControl.Content as Grid).Children[0] is CALVOTEC.Views.Controls.PlayerHost)
@@ -862,14 +862,14 @@ namespace CyveNo.Views.CloudVideoPlay
 			CloudPlayerLayerItem DrawingColumnItem = sender as CloudPlayerLayerItem;
 			System.Console.WriteLine($"Pb_MouseWheel：{DrawingColumnItem.Id}");
 
-			var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
-			while (ap != null && !(ap is Alpha))
+			var ancestor = VisualTreeHelper.GetParent(DrawingColumnItem);
+			while (ancestor != null && !(ancestor is Alpha))
 			{
-				ap = VisualTreeHelper.GetParent(ap);
+				ancestor = VisualTreeHelper.GetParent(ancestor);
 			}
-			if (ap is Alpha)
+			if (ancestor is Alpha)
 			{
-				UserControl userControl = (ap as Alpha).bckgnd;
+				UserControl userControl = (ancestor as Alpha).bckgnd;
 				if ((userControl.Content as Grid).Children != null
 					&& (userControl.Content as Grid).Children.Count > 0
 					&& (userControl.Content as Grid).Children[0] is CALVOTEC.Views.Controls.PlayerHost)
@@ -911,14 +911,14 @@ namespace CyveNo.Views.CloudVideoPlay
 
 			CloudPlayerLayerItem DrawingColumnItem = this;
 			System.Console.WriteLine($"Pb_MouseWheel：{DrawingColumnItem.Id}");
-			var ap = VisualTreeHelper.GetParent(DrawingColumnItem);
-			while (ap != null && !(ap is Alpha))
+			var ancestor = VisualTreeHelper.GetParent(DrawingColumnItem);
+			while (ancestor != null && !(ancestor is Alpha))
 			{
-				ap = VisualTreeHelper.GetParent(ap);
+				ancestor = VisualTreeHelper.GetParent(ancestor);
 			}
-			if (ap is Alpha)
+			if (ancestor is Alpha)
 			{
-				UserControl userControl = (ap as Alpha).bckgnd;
+				UserControl userControl = (ancestor as Alpha).bckgnd;
 				if ((userControl.Content as Grid).Children != null
 					&& (userControl.Content as Grid).Children.Count > 0
 					&& (userControl.Content as Grid).Children[0] is CALVOTEC.Views.Controls.PlayerHost)
