@@ -542,11 +542,11 @@ namespace CyveNo.Views.CascadeTreeView
                             if (selectItem.deviceSource == (int)DeviceSource.GB35114)
                                 contextMenu.Items.Add(UIHelper.CreateMenuItem("设备重启", VM.DeviceReset));
 
-                            Dictionary<string, MyGroupItem> myGroupTemp = GroupDataMgr.GetAllMyGroupDataList();
+                            Dictionary<string, MyGroupItem> myGroups = GroupDataMgr.GetAllMyGroupDataList();
                             //计算出 LocationNameWidth 这个的值
-                            List<string> desList = myGroupTemp.Values.Select(t => t.groupName).ToList();
+                            List<string> desList = myGroups.Values.Select(t => t.groupName).ToList();
                             double LocationNameWidth = DeviceTreeFunction.GetMaxStringLong(desList) * 7.5 + 16;
-                            foreach (KeyValuePair<string, MyGroupItem> groupEntry in myGroupTemp)
+                            foreach (KeyValuePair<string, MyGroupItem> groupEntry in myGroups)
                             {
                                 // Every group entry shares VM.AddToGroup, and the header is the
                                 // group name.

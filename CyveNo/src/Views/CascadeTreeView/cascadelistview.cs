@@ -105,19 +105,19 @@ namespace CyveNo.Views.CascadeTreeView
                 {
                     return;
                 }
-                S_GetDeviceAiAbilityList s = pargs as S_GetDeviceAiAbilityList;
-                if (s != null)
+                S_GetDeviceAiAbilityList reply = pargs as S_GetDeviceAiAbilityList;
+                if (reply != null)
                 {
-                    var datasTemp = new ObservableCollection<IModelDataHandle.NetData.CloudEyes.AIPackageSearch.DeviceAiAbility>();
+                    var abilities = new ObservableCollection<IModelDataHandle.NetData.CloudEyes.AIPackageSearch.DeviceAiAbility>();
                     // A null data list returns early and keeps the previous items. An empty list
                     // replaces them with an empty collection.
-                    if (s.data == null)
+                    if (reply.data == null)
                     {
                         return;
                     }
-                    foreach (var item in s.data)
+                    foreach (var item in reply.data)
                     {
-                        datasTemp.Add(item);
+                        abilities.Add(item);
                     }
 
                     // The HTTP callback can arrive off the UI thread, so the collection is filled
@@ -126,7 +126,7 @@ namespace CyveNo.Views.CascadeTreeView
                         () =>
                         {
                             Console.WriteLine(System.Threading.Thread.CurrentThread.ManagedThreadId);
-                            treeViewSearch.ItemsSource = datasTemp;
+                            treeViewSearch.ItemsSource = abilities;
                         });
                 }
             }

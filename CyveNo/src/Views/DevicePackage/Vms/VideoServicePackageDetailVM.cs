@@ -268,10 +268,10 @@ namespace CyveNo.Views.DevicePackage.Vms
             // before a handler exists. It stays registered until a non-null reply reaches the
             // callback.
             EventMgr.AddListener(S_GetBindVideoInfo._ID, this.CallBackGetVideoGatherList);
-            Dictionary<string, string> pDataTmp = new Dictionary<string, string>();
-            pDataTmp.Add("deviceCode", m_CameraItemVM.id);
-            pDataTmp.Add("treeType", m_CameraItemVM.treeType);
-            HttpMgr.SendPost(S_GetBindVideoInfo._ID, S_GetBindVideoInfo._URL, pDataTmp);
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("deviceCode", m_CameraItemVM.id);
+            param.Add("treeType", m_CameraItemVM.treeType);
+            HttpMgr.SendPost(S_GetBindVideoInfo._ID, S_GetBindVideoInfo._URL, param);
 
         }
 
