@@ -37,24 +37,24 @@ namespace CyveNo.Views.MessagesCenter
 
         private void txtDeviceCode_TextChanged(object sender, TextChangedEventArgs e)
         {
-            string str = this.txtDeviceCode.Text;
+            string inputText = this.txtDeviceCode.Text;
             // Text that is empty or all whitespace is left as it is.
-            if (!string.IsNullOrWhiteSpace(str))
+            if (!string.IsNullOrWhiteSpace(inputText))
             {
-                if (!NetDataCommon.ValidateTxtNumBerOrEnglish(str))
+                if (!NetDataCommon.ValidateTxtNumBerOrEnglish(inputText))
                 {
                     // Only characters that pass the validator are kept, for example "A-1b" becomes
                     // "A1b". Setting Text raises TextChanged again, and that second pass passes
                     // validation and stops.
-                    string strResult = "";
-                    for (int i = 0; i < str.Length; i++)
+                    string filteredText = "";
+                    for (int i = 0; i < inputText.Length; i++)
                     {
-                        if (NetDataCommon.ValidateTxtNumBerOrEnglish(str[i].ToString()))
+                        if (NetDataCommon.ValidateTxtNumBerOrEnglish(inputText[i].ToString()))
                         {
-                            strResult += str[i].ToString();
+                            filteredText += inputText[i].ToString();
                         }
                     }
-                    this.txtDeviceCode.Text = strResult;
+                    this.txtDeviceCode.Text = filteredText;
                 }
             }
         }
