@@ -1751,14 +1751,14 @@ namespace CyveNo.Views.MultiLivePlay
             // is for another tile or this tile has been closed, and CallBackLiveMediaUrl then
             // leaves the reconnect timer alone. Otherwise the return value decides: true keeps
             // retrying at the current TSIndex interval, false stops the timer.
-            IModelDataHandle.NetData.CloudEyes.S_GetDeviceMediaUrl s;
+            IModelDataHandle.NetData.CloudEyes.S_GetDeviceMediaUrl mediaUrlReply;
             string deviceCode;
             try
             {
                 handled = true;
 
                 object[] tmpObj = pArgs as object[];
-                s = tmpObj[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceMediaUrl;
+                mediaUrlReply = tmpObj[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceMediaUrl;
                 deviceCode = tmpObj[2] as string;
                 if (tmpObj[1] as string != Id.ToString())
                 {
@@ -1780,21 +1780,21 @@ namespace CyveNo.Views.MultiLivePlay
                     HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_InsertOrUpdateDeviceAbilityAndConfig._ID,
                                      IModelDataHandle.NetData.CloudEyes.S_InsertOrUpdateDeviceAbilityAndConfig._URL, reqDevice);
                 }
-                PlayInfo.password = s.ri; //待播放设备属性赋值
+                PlayInfo.password = mediaUrlReply.ri; //待播放设备属性赋值
                
                 // This is reset before branching so that a permission error from an earlier
                 // attempt no longer makes VlcPlayerCtl_PlayerStateChanged return early for this
                 // attempt.
                 m_lastPlayerState = PlayerStateTypeEnum.PW_NetworkOffLine;
 
-                if (s.code != 0)
+                if (mediaUrlReply.code != 0)
                 {
                     PlayInfo.url = "";
                     // 标志播放器地址获取异常，显示服务器响应错误。异常信息格式如下code：11033#没有权限
-                    string ddnsMsg = s.code + "#" + s.msg;
+                    string ddnsMsg = mediaUrlReply.code + "#" + mediaUrlReply.msg;
                     PlayInfo.ddns = ddnsMsg;
-                    if (s.code == 20004 || s.code == 20012
-                        || (s.msg.Contains("设备响应超时"))
+                    if (mediaUrlReply.code == 20004 || mediaUrlReply.code == 20012
+                        || (mediaUrlReply.msg.Contains("设备响应超时"))
                         )
                     {
                         // Backoff between retries is 5 s, then 1 min, 2 min, and 5 min for every
@@ -1812,8 +1812,8 @@ namespace CyveNo.Views.MultiLivePlay
                         {
                             TSIndex = TimerInterval.wait5Min;
                         }
-                        NetResult = s.msg;
-                        if (s.msg.Contains("设备响应超时"))
+                        NetResult = mediaUrlReply.msg;
+                        if (mediaUrlReply.msg.Contains("设备响应超时"))
                         {
                             VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PW_DeviceBusy);
                         }
@@ -1822,13 +1822,13 @@ namespace CyveNo.Views.MultiLivePlay
                             VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PW_NetworkOffLine);
                         }
 
-                        if (s.msg == "系统繁忙")
+                        if (mediaUrlReply.msg == "系统繁忙")
                         {
                             LogHelper.WriteLog(deviceCode + "系统繁忙");
                         }
-                        else if (s.msg.Contains("设备响应超时"))
+                        else if (mediaUrlReply.msg.Contains("设备响应超时"))
                         {
-                            LogHelper.WriteLog(deviceCode + s.msg);
+                            LogHelper.WriteLog(deviceCode + mediaUrlReply.msg);
                         }
                         else
                         {
@@ -1838,7 +1838,7 @@ namespace CyveNo.Views.MultiLivePlay
                         m_IsStateKeepQuieq = true;
                         return true;
                     }
-                    else if (s.code == 20008 || s.code == 20001)
+                    else if (mediaUrlReply.code == 20008 || mediaUrlReply.code == 20001)
                     {
                         // Permission errors stop retrying. Because the tile still has a uid, the
                         // state handler then returns early for this state.
@@ -1848,29 +1848,29 @@ namespace CyveNo.Views.MultiLivePlay
 
                         return false;
                     }
-                    else if (s.code == 10002 || s.code == 10005)
+                    else if (mediaUrlReply.code == 10002 || mediaUrlReply.code == 10005)
                     {
                         // These two codes show the server message and stop retrying without
                         // changing the tile's state.
-                        NetDataCommon.ShowNetMsg(s);
-                        LogHelper.WriteLog("S_GetDeviceMediaUrl接口请求异常！" + s.code + "#" + s.msg, LogType.FATAL);
+                        NetDataCommon.ShowNetMsg(mediaUrlReply);
+                        LogHelper.WriteLog("S_GetDeviceMediaUrl接口请求异常！" + mediaUrlReply.code + "#" + mediaUrlReply.msg, LogType.FATAL);
                         return false;
                     }
-                    else if (s.code == 20011 || s.code == 20013 || s.code == 20016 || s.code == 30040)
+                    else if (mediaUrlReply.code == 20011 || mediaUrlReply.code == 20013 || mediaUrlReply.code == 20016 || mediaUrlReply.code == 30040)
                     {
                         // Device-busy codes show the busy state and stop retrying.
-                        NetResult = s.msg;
+                        NetResult = mediaUrlReply.msg;
                         VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PW_DeviceBusy);
-                        LogHelper.WriteLog("S_GetDeviceMediaUrl接口请求异常！" + s.code + "#" + s.msg, LogType.FATAL);
+                        LogHelper.WriteLog("S_GetDeviceMediaUrl接口请求异常！" + mediaUrlReply.code + "#" + mediaUrlReply.msg, LogType.FATAL);
                         return false;
                     }
                     else
                     {
                         // Any other code shows as busy and keeps retrying at the current interval,
                         // which is not lengthened here.
-                        NetResult = s.msg;
+                        NetResult = mediaUrlReply.msg;
                         
-                        if (FirstClick && s.msg== "设备离线")
+                        if (FirstClick && mediaUrlReply.msg== "设备离线")
                         {
                             // On a first open of an offline device, this waits for
                             // OnDeviceAbility2 to set CallBackGetDeviceAbility2 so that IsAOV is
@@ -1895,13 +1895,13 @@ namespace CyveNo.Views.MultiLivePlay
                                 }
                                 else
                                 {
-                                    NetResult = s.msg;
+                                    NetResult = mediaUrlReply.msg;
                                 }
                             }
                         }
                         else
                         {
-                            NetResult = s.msg;
+                            NetResult = mediaUrlReply.msg;
                         }
                         VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.PW_DeviceBusy);
 
@@ -1912,9 +1912,9 @@ namespace CyveNo.Views.MultiLivePlay
 
                 string url;
                 string tmpUrl = string.Empty;
-                if (s.data?.url != null)
+                if (mediaUrlReply.data?.url != null)
                 {
-                    tmpUrl = s.data?.url;
+                    tmpUrl = mediaUrlReply.data?.url;
                 }
 
                 PlayInfo.url = url = tmpUrl;
