@@ -71,14 +71,14 @@ namespace CyveNo.Views.MoreAppPage
 
         private void btnCopy_Click(object sender, RoutedEventArgs e)
         {
-            var str = "";
-            str = str.Insert(0, tbDeviceCode.Text);
+            var copyText = "";
+            copyText = copyText.Insert(0, tbDeviceCode.Text);
             try
             {
                 // The clipboard can be held by another process and throw. On success the button is
                 // disabled, so one copy is allowed per window. On failure it is re-enabled so the
                 // user can retry.
-                Clipboard.SetDataObject(str);
+                Clipboard.SetDataObject(copyText);
                 btnCopy.Content = "已复制";
                 btnCopy.IsEnabled = false;
             }

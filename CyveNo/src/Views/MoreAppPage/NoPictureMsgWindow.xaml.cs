@@ -74,11 +74,11 @@ namespace CyveNo.Views.MoreAppPage
         /// </summary>
         private void btnCopy_Click(object sender, RoutedEventArgs e)
         {
-            var str = "";
-            str = str.Insert(0, tbDeviceCode.Text);
+            var copyText = "";
+            copyText = copyText.Insert(0, tbDeviceCode.Text);
             try
             {
-                Clipboard.SetDataObject(str);
+                Clipboard.SetDataObject(copyText);
                 btnCopy.Content = "已复制";
                 btnCopy.IsEnabled = false;
             }
