@@ -93,33 +93,33 @@ namespace CyveNo.Views
 
         public int AvailableBlockCount()
         {
-            IEnumerable<T> c = _itemSelectors.Where(obj => obj.IsChannelAvailable && (obj as IBlockGridItem)?.Visible == true && obj.DecoderItem?.IsOnline == true && obj.DeviceFormItem?.HasAbility == true);
-            if (c == null) return 0;
-            return c.Count();
+            IEnumerable<T> availableBlocks = _itemSelectors.Where(obj => obj.IsChannelAvailable && (obj as IBlockGridItem)?.Visible == true && obj.DecoderItem?.IsOnline == true && obj.DeviceFormItem?.HasAbility == true);
+            if (availableBlocks == null) return 0;
+            return availableBlocks.Count();
         }
 
         public int HasAbilityCount()
         {
             // Counts decoder/channel groups, not cells, and judges each group only by its first
             // cell. Four cells on one channel with ability count as 1.
-            List<List<T>> b = BlockSplitByDecoder();
+            List<List<T>> decoderGroups = BlockSplitByDecoder();
             int? a, e;
-            if (b == null)
+            if (decoderGroups == null)
             {
                 a = default(int?);
                 e = a;
             }
             else
             {
-                IEnumerable<List<T>> d = b.Where(obj => obj[0]?.DeviceFormItem?.HasAbility == true);
-                if (d == null)
+                IEnumerable<List<T>> abilityGroups = decoderGroups.Where(obj => obj[0]?.DeviceFormItem?.HasAbility == true);
+                if (abilityGroups == null)
                 {
                     a = default(int?);
                     e = a;
                 }
                 else
                 {
-                    e = new int?(d.Count());
+                    e = new int?(abilityGroups.Count());
                 }
             }
             a = e;
@@ -139,18 +139,18 @@ namespace CyveNo.Views
 
         public int AvailableBlockCountByWinId(int winId)
         {
-            IEnumerable<T> c = GetBlockByWinId(winId).Where(obj => obj.IsChannelAvailable && (obj as IBlockGridItem)?.Visible == true && obj.DecoderItem?.IsOnline == true && obj.DeviceFormItem?.HasAbility == true);
-            if (c == null) return 0;
-            return c.Count();
+            IEnumerable<T> availableBlocks = GetBlockByWinId(winId).Where(obj => obj.IsChannelAvailable && (obj as IBlockGridItem)?.Visible == true && obj.DecoderItem?.IsOnline == true && obj.DeviceFormItem?.HasAbility == true);
+            if (availableBlocks == null) return 0;
+            return availableBlocks.Count();
         }
 
         public List<List<T>> BlockSplitByDecoder()
         {
-            IEnumerable<T> c = _itemSelectors.Where(obj => obj.IsChannelAvailable && (obj as IBlockGridItem)?.Visible == true && obj.DecoderItem?.IsOnline == true);
-            if (c == null) return null;
+            IEnumerable<T> availableBlocks = _itemSelectors.Where(obj => obj.IsChannelAvailable && (obj as IBlockGridItem)?.Visible == true && obj.DecoderItem?.IsOnline == true);
+            if (availableBlocks == null) return null;
             // Groups by the text DecoderId followed by Channel. DecoderId 3 with Channel "1" gives
             // the key "31".
-            return c.GroupBy(obj => obj.DecoderId.ToString() + obj.Channel).Select(x => x.ToList()).ToList();
+            return availableBlocks.GroupBy(obj => obj.DecoderId.ToString() + obj.Channel).Select(x => x.ToList()).ToList();
         }
 
         public void OnSelected(T blockGrid)
@@ -297,11 +297,11 @@ namespace CyveNo.Views
                 {
                     if (!_itemSelectors.Any(obj => obj.IsSelected))
                     {
-                        T c = _itemSelectors.FirstOrDefault();
-                        if (c != null)
+                        T firstBlock = _itemSelectors.FirstOrDefault();
+                        if (firstBlock != null)
                         {
-                            c.IsSelected = true;
-                            OnBlockGridItemSeletorChanged?.Invoke(c);
+                            firstBlock.IsSelected = true;
+                            OnBlockGridItemSeletorChanged?.Invoke(firstBlock);
                         }
                     }
                 }
@@ -310,14 +310,14 @@ namespace CyveNo.Views
 
         public T GetCurrentSelectorBlockGrid()
         {
-            T c = _itemSelectors.FirstOrDefault(obj => obj.IsSelected && (obj as IBlockGridItem)?.Visible == true);
-            if (c != null)
+            T selectedBlock = _itemSelectors.FirstOrDefault(obj => obj.IsSelected && (obj as IBlockGridItem)?.Visible == true);
+            if (selectedBlock != null)
             {
                 // Unlike GetCurrentBlockGrid, this reserves the selected cell, so
                 // GetNextNotBlockGrid will prefer other free cells.
-                c.IsPreUsed = true;
+                selectedBlock.IsPreUsed = true;
             }
-            return c;
+            return selectedBlock;
         }
 
         public T GetCurrentBlockGrid()
@@ -385,10 +385,10 @@ namespace CyveNo.Views
 
         public void setCurrentSelectorBlockGrids(int decoderId, int id)
         {
-            T c = _itemSelectors.FirstOrDefault(obj => obj.WinId == id && obj.DecoderId == decoderId);
-            if (c != null)
+            T matchingBlock = _itemSelectors.FirstOrDefault(obj => obj.WinId == id && obj.DecoderId == decoderId);
+            if (matchingBlock != null)
             {
-                c.IsSelected = true;
+                matchingBlock.IsSelected = true;
             }
         }
 
@@ -396,9 +396,9 @@ namespace CyveNo.Views
         {
             // All cells sharing the decoder and channel get the same flag: true if any of them is
             // living or reserved.
-            List<T> d = _itemSelectors.Where(obj => obj.DecoderItem == block.DecoderItem && obj.Channel == block.Channel).ToList();
-            List<T> livingItems = d?.Where(obj => obj.IsLiving || obj.IsPreUsed).ToList();
-            foreach (T m in d)
+            List<T> sameChannelBlocks = _itemSelectors.Where(obj => obj.DecoderItem == block.DecoderItem && obj.Channel == block.Channel).ToList();
+            List<T> livingItems = sameChannelBlocks?.Where(obj => obj.IsLiving || obj.IsPreUsed).ToList();
+            foreach (T m in sameChannelBlocks)
             {
                 m.CanCloseWindow(livingItems != null && livingItems.Any());
             }
@@ -452,9 +452,9 @@ namespace CyveNo.Views
                     EventMgr.TriggerEvent(EventId.NotifyPatrolReadyToFinish, null, false);
                 }
             }
-            List<T> c = _itemSelectors.Where(obj => obj.DecoderItem == decoder).ToList();
-            if (c.Count == 0) return;
-            foreach (T g in c)
+            List<T> decoderBlocks = _itemSelectors.Where(obj => obj.DecoderItem == decoder).ToList();
+            if (decoderBlocks.Count == 0) return;
+            foreach (T g in decoderBlocks)
             {
                 g.OnDecoderDisConnected();
             }
