@@ -412,11 +412,11 @@ namespace CyveNo.Views
         {
             List<string> sortArr = new List<string>();
             // This order fixes the position of each value in the joined string.
-            List<string> SortArr = new List<string>() { "id", "alertType", "deviceCode", "deviceName", "createTime", "alertSource", "featureId", "msg_req_no" };
+            List<string> sortKeys = new List<string>() { "id", "alertType", "deviceCode", "deviceName", "createTime", "alertSource", "featureId", "msg_req_no" };
             PropertyValue<MsgDataSortDto> reflection = new PropertyValue<MsgDataSortDto>(alertInfoDto);
             try
             {
-                foreach (string item in SortArr)
+                foreach (string item in sortKeys)
                 {
                     // Null properties become empty fields. For example, id "a1", alertType "7" and
                     // all other fields null give "a1,7,,,,,,".

@@ -2151,11 +2151,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
             // The field order is fixed. Each field is written as text, with null written as "",
             // and the fields are joined by commas. Eight fields always give seven commas, even
             // when every field is null.
-            List<string> list = new List<string> { "id", "alertType", "deviceCode", "deviceName", "createTime", "alertSource", "featureId", "msg_req_no" };
+            List<string> sortKeys = new List<string> { "id", "alertType", "deviceCode", "deviceName", "createTime", "alertSource", "featureId", "msg_req_no" };
             PropertyValue<MsgDataSortDto> propertyValue = new PropertyValue<MsgDataSortDto>(alertInfoDto);
             try
             {
-                foreach (var item in list)
+                foreach (var item in sortKeys)
                 {
                     string para = propertyValue.Get(item) == null ? "" : propertyValue.Get(item).ToString();
                     sortArr.Add(para);

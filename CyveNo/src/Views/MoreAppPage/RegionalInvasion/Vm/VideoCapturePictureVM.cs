@@ -852,25 +852,25 @@ public class VideoCapturePictureVM : ViewModelBase
 		// Values are taken in this fixed key order and joined with commas, with null becoming
 		// empty. A DTO with only id "a" and deviceCode "d" gives "a,,d,,,,,". If a lookup throws,
 		// the values gathered so far are still returned.
-		List<string> list = new List<string>();
-		List<string> list2 = new List<string>
+		List<string> sortArr = new List<string>();
+		List<string> sortKeys = new List<string>
 		{
 			"id", "alertType", "deviceCode", "deviceName", "createTime", "alertSource", "featureId", "msg_req_no"
 		};
 		PropertyValue<MsgDataSortDto> propertyValue = new PropertyValue<MsgDataSortDto>(alertInfoDto);
 		try
 		{
-			foreach (string item in list2)
+			foreach (string item in sortKeys)
 			{
-				string item2 = ((propertyValue.Get(item) == null) ? "" : propertyValue.Get(item).ToString());
-				list.Add(item2);
+				string itemValue = ((propertyValue.Get(item) == null) ? "" : propertyValue.Get(item).ToString());
+				sortArr.Add(itemValue);
 			}
 		}
 		catch (Exception ex)
 		{
 			LogHelper.WriteLog("处理AlertInfoDto 出现未知异常:" + ex.Message, LogType.Error);
 		}
-		return string.Join(",", list);
+		return string.Join(",", sortArr);
 	}
 
 	private void Pre(object obj)
