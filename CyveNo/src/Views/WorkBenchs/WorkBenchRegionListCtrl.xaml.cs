@@ -329,12 +329,12 @@ namespace CyveNo.Views.WorkBenchs
         /// <param name="pArgs"></param>
         private void getOnelineCount(object pArgs)
         {
-            var obj = pArgs as object[];
+            var args = pArgs as object[];
             // The payload must be a two-element array of root name and count; any other shape is
             // ignored.
-            if (obj == null || obj.Count() != 2) return;
-            string rootName = obj[0] as string;
-            int onelineCount = Convert.ToInt32(obj[1]);
+            if (args == null || args.Count() != 2) return;
+            string rootName = args[0] as string;
+            int onelineCount = Convert.ToInt32(args[1]);
             // The cache is updated even when another entry is selected, so switching to this root
             // later shows it without a new request.
             if (onlineCountDic.ContainsKey(rootName))
@@ -364,12 +364,12 @@ namespace CyveNo.Views.WorkBenchs
         /// <param name="pArgs"></param>
         private void getTotalCount(object pArgs)
         {
-            var obj = pArgs as object[];
+            var args = pArgs as object[];
             // Same two-element payload as the online count; here the second element is the total
             // device count for the root.
-            if (obj == null || obj.Count() != 2) return;
-            string rootName = obj[0] as string;
-            int totalCount = Convert.ToInt32(obj[1]);
+            if (args == null || args.Count() != 2) return;
+            string rootName = args[0] as string;
+            int totalCount = Convert.ToInt32(args[1]);
             if (totalCountDic.ContainsKey(rootName))
             {
                 totalCountDic[rootName] = totalCount;

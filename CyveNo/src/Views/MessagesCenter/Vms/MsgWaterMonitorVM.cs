@@ -69,9 +69,9 @@ namespace CyveNo.Views.MessagesCenter.Vms
             }
             else
             {
-                object[] temps = pArg as object[];
-                dataModel = temps[0] as S_GetTabAlertTypeList;
-                isFirstTime = Convert.ToBoolean(temps[1]);
+                object[] replyArgs = pArg as object[];
+                dataModel = replyArgs[0] as S_GetTabAlertTypeList;
+                isFirstTime = Convert.ToBoolean(replyArgs[1]);
             }
 
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载AI中心消息类型", () =>
