@@ -1757,10 +1757,10 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 handled = true;
 
-                object[] tmpObj = pArgs as object[];
-                mediaUrlReply = tmpObj[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceMediaUrl;
-                deviceCode = tmpObj[2] as string;
-                if (tmpObj[1] as string != Id.ToString())
+                object[] replyArgs = pArgs as object[];
+                mediaUrlReply = replyArgs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceMediaUrl;
+                deviceCode = replyArgs[2] as string;
+                if (replyArgs[1] as string != Id.ToString())
                 {
                     handled = false;
                     return false;
@@ -2980,24 +2980,24 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 return;
             }
-            object[] obj = pArg as object[];
-            IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo _deviceInfo = obj[0] as IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo;
-            string uid = obj[1] as string;
+            object[] replyArgs = pArg as object[];
+            IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo deviceInfo = replyArgs[0] as IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo;
+            string uid = replyArgs[1] as string;
 
             if (!string.IsNullOrWhiteSpace(uid) && PlayInfo != null && uid != PlayInfo.uid)
             {
                 return;
             }
-            if (_deviceInfo.code == 0 && _deviceInfo.data != null && _deviceInfo.data.Length > 0)
+            if (deviceInfo.code == 0 && deviceInfo.data != null && deviceInfo.data.Length > 0)
             {
 
 
-                if (_deviceInfo.data[0].fwVersion.HasValue)
+                if (deviceInfo.data[0].fwVersion.HasValue)
                 {
 
-                    PlayInfo.fwVersion = _deviceInfo.data[0].fwVersion.Value;
+                    PlayInfo.fwVersion = deviceInfo.data[0].fwVersion.Value;
                 }
-                if (_deviceInfo.data[0].cascadePlatformType == 1)
+                if (deviceInfo.data[0].cascadePlatformType == 1)
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("是否视融平台设备标识", () =>
                     {
@@ -3014,12 +3014,12 @@ namespace CyveNo.Views.MultiLivePlay
         /// <param name="pArgs"></param>
         public void CallBackQryDevicePerGot(object pArgs)
         {
-            object[] tmpObj = pArgs as object[];
-            if (PlayInfo.uid != tmpObj[1] as string)
+            object[] replyArgs = pArgs as object[];
+            if (PlayInfo.uid != replyArgs[1] as string)
             {
                 return;
             }
-            S_QryDevicePerBeforeLive reply = tmpObj[0] as S_QryDevicePerBeforeLive;
+            S_QryDevicePerBeforeLive reply = replyArgs[0] as S_QryDevicePerBeforeLive;
             QryDevicePerDto qryDevicePer = reply.data;
 
             // code -1 never closes the tile; it only shows the busy state. Any other error closes
@@ -3090,12 +3090,12 @@ namespace CyveNo.Views.MultiLivePlay
         /// </summary>
         public void CallBackGBAbilityGot(object pArgs)
         {
-            object[] tmpObj = pArgs as object[];
-            if (PlayInfo.uid != tmpObj[1] as string)
+            object[] replyArgs = pArgs as object[];
+            if (PlayInfo.uid != replyArgs[1] as string)
             {
                 return;
             }
-            var reply = tmpObj[0] as IModelDataHandle.NetData.CloudEyes.S_GetGDDeviceAbility;
+            var reply = replyArgs[0] as IModelDataHandle.NetData.CloudEyes.S_GetGDDeviceAbility;
 
             if (reply.code != 0)
             {
@@ -3195,13 +3195,13 @@ namespace CyveNo.Views.MultiLivePlay
         /// </summary>
         public void CallBackAbilityGot(object pArgs)
         {
-            object[] tmpObj = pArgs as object[];
-            if (PlayInfo?.uid != tmpObj[1] as string)
+            object[] replyArgs = pArgs as object[];
+            if (PlayInfo?.uid != replyArgs[1] as string)
             {
                 return;
             }
 
-            var reply = tmpObj[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbilityBeforeLive;
+            var reply = replyArgs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbilityBeforeLive;
 
             if (reply.code != 0)
             {
@@ -3353,9 +3353,9 @@ namespace CyveNo.Views.MultiLivePlay
             }
 
             object[] objs = pArg as object[];
-            IModelDataHandle.NetData.CloudEyes.S_GetNetInfo _deviceInfo = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetNetInfo;
+            IModelDataHandle.NetData.CloudEyes.S_GetNetInfo netInfo = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetNetInfo;
             string uid = objs[1] as string;
-            if (_deviceInfo == null)
+            if (netInfo == null)
             {
                 return;
             }
@@ -3363,9 +3363,9 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 return;
             }
-            if (_deviceInfo.code != 0)
+            if (netInfo.code != 0)
             {
-                NetDataCommon.ShowNetMsg(_deviceInfo);
+                NetDataCommon.ShowNetMsg(netInfo);
                 return;
             }
             #endregion
@@ -3373,21 +3373,21 @@ namespace CyveNo.Views.MultiLivePlay
             try
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取信号",()=>{
-                    if (_deviceInfo.data.getNetInfo.Count > 0 && _deviceInfo.data.getNetInfo[0] != null)
+                    if (netInfo.data.getNetInfo.Count > 0 && netInfo.data.getNetInfo[0] != null)
                     {
                         // Signal 0 shows one bar, 1 to 29 two, 30 to 69 three, and 70 or more
                         // full. Example: 45 shows three bars.
-                        if (_deviceInfo.data.getNetInfo[0].signal == 0)
+                        if (netInfo.data.getNetInfo[0].signal == 0)
                         {
                             SignalImg = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/ICON_1signal.png", UriKind.RelativeOrAbsolute));
 
                         }
-                        else if (_deviceInfo.data.getNetInfo[0].signal < 30)
+                        else if (netInfo.data.getNetInfo[0].signal < 30)
                         {
                             SignalImg = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/ICON_2signal.png", UriKind.RelativeOrAbsolute));
 
                         }
-                        else if (_deviceInfo.data.getNetInfo[0].signal < 70)
+                        else if (netInfo.data.getNetInfo[0].signal < 70)
                         {
                             SignalImg = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/ICON_3signal.png", UriKind.RelativeOrAbsolute));
 
@@ -3422,9 +3422,9 @@ namespace CyveNo.Views.MultiLivePlay
             }
 
             object[] objs = pArg as object[];
-            IModelDataHandle.NetData.CloudEyes.S_GetDeviceConfig2 _deviceInfo = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceConfig2;
+            IModelDataHandle.NetData.CloudEyes.S_GetDeviceConfig2 deviceConfig = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceConfig2;
             string uid = objs[1] as string;
-            if (_deviceInfo == null)
+            if (deviceConfig == null)
             {
                 return;
             }
@@ -3432,9 +3432,9 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 return;
             }
-            if (_deviceInfo.code != 0)
+            if (deviceConfig.code != 0)
             {
-                NetDataCommon.ShowNetMsg(_deviceInfo);
+                NetDataCommon.ShowNetMsg(deviceConfig);
 
                 return;
             }
@@ -3443,31 +3443,31 @@ namespace CyveNo.Views.MultiLivePlay
             try
             {
                 #region 头部信息填充
-                if (_deviceInfo.data.getDeviceConfig2[0].deviceInfo != null)
+                if (deviceConfig.data.getDeviceConfig2[0].deviceInfo != null)
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取电量",()=>{
-                        this.PowerLevel = _deviceInfo.data.getDeviceConfig2[0].deviceInfo.powerLevel + "%";
+                        this.PowerLevel = deviceConfig.data.getDeviceConfig2[0].deviceInfo.powerLevel + "%";
 
                         // Battery icons are limited below 20, low from 20 to 39, mid from 40 to 79
                         // and full from 80 to 100. Above 100 the previous icon is kept while the
                         // text still shows the raw value. Example: 35 gives the low icon and
                         // "35%".
-                        if (Convert.ToInt32(_deviceInfo.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 20)
+                        if (Convert.ToInt32(deviceConfig.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 20)
                         {
                             LimmitedpowerImg = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/ICON_limmitedpower.png", UriKind.RelativeOrAbsolute));
 
                         }
-                        else if (Convert.ToInt32(_deviceInfo.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 40)
+                        else if (Convert.ToInt32(deviceConfig.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 40)
                         {
                             LimmitedpowerImg = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/ICON_lowpower.png", UriKind.RelativeOrAbsolute));
 
                         }
-                        else if (Convert.ToInt32(_deviceInfo.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 80)
+                        else if (Convert.ToInt32(deviceConfig.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 80)
                         {
                             LimmitedpowerImg = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/ICON_midpower.png", UriKind.RelativeOrAbsolute));
 
                         }
-                        else if (Convert.ToInt32(_deviceInfo.data.getDeviceConfig2[0].deviceInfo.powerLevel) <= 100)
+                        else if (Convert.ToInt32(deviceConfig.data.getDeviceConfig2[0].deviceInfo.powerLevel) <= 100)
                         {
                             LimmitedpowerImg = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/ICON_fullpower.png", UriKind.RelativeOrAbsolute));
 
