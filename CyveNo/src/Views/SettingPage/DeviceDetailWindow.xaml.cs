@@ -143,12 +143,12 @@ namespace CyveNo.Views.SettingPage
                 HttpMgr.SendGet(NetData.CloudEyes.S_GetDeviceFullPath._ID, NetData.CloudEyes.S_GetDeviceFullPath._URL, dictionary, m_deviceCode);
             }
 
-            Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-            dictionary2.Add("infoType", "14");
-            dictionary2.Add("deviceCodeList", m_deviceCode);
+            Dictionary<string, string> gatherStateParams = new Dictionary<string, string>();
+            gatherStateParams.Add("infoType", "14");
+            gatherStateParams.Add("deviceCodeList", m_deviceCode);
             // The device code passed last comes back in the callback array. OnDeviceFullPath
             // checks that second element against m_deviceCode.
-            HttpMgr.SendPost(NetData.CloudEyes.S_GatherStateInfo._ID, NetData.CloudEyes.S_GatherStateInfo._URL, dictionary2, m_deviceCode);
+            HttpMgr.SendPost(NetData.CloudEyes.S_GatherStateInfo._ID, NetData.CloudEyes.S_GatherStateInfo._URL, gatherStateParams, m_deviceCode);
         }
 
         private void OnDeviceAbility(object pArg)

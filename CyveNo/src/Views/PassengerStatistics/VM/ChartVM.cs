@@ -107,8 +107,8 @@ namespace CyveNo.Views.PassengerStatistics.VM
             EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.S_GetDailyPassengerFlowMsg._ID, CallBackDailyPassengerFlowMsg);
 
 
-            Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add("deviceCode", DeviceCode);
+            Dictionary<string, string> hourlyParams = new Dictionary<string, string>();
+            hourlyParams.Add("deviceCode", DeviceCode);
             // Dispatcher.Invoke runs synchronously on the UI thread, so IconSource is set before
             // the requests go out.
             System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
@@ -116,47 +116,47 @@ namespace CyveNo.Views.PassengerStatistics.VM
                 Idonac = new BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/Tree/iCON_Divers_online_normal-nocloud.png", UriKind.RelativeOrAbsolute));
                 IconSource = Idonac;
             }));
-            dic.Add("staCycle", "0");
-            dic.Add("staType", "0");
-            dic.Add("type", "1");
+            hourlyParams.Add("staCycle", "0");
+            hourlyParams.Add("staType", "0");
+            hourlyParams.Add("type", "1");
             if (string.IsNullOrWhiteSpace(SearchDate))
             {
                 // Hourly request (staCycle 0) for today from midnight up to now, formatted
                 // yyyyMMddHHmm, as 202403050000 to 202403051520.
-                dic.Add("startTime", DateTime.Now.ToString("yyyyMMdd") + "0000");
-                dic.Add("endTime", DateTime.Now.ToString("yyyyMMddHHmm"));
+                hourlyParams.Add("startTime", DateTime.Now.ToString("yyyyMMdd") + "0000");
+                hourlyParams.Add("endTime", DateTime.Now.ToString("yyyyMMddHHmm"));
             }
             else
             {
                 // Convert.ToDateTime parses with the current culture and throws FormatException on
                 // text it cannot read, which would stop the load before either request is sent.
-                dic.Add("startTime", Convert.ToDateTime(SearchDate).ToString("yyyyMMdd") + "0000");
+                hourlyParams.Add("startTime", Convert.ToDateTime(SearchDate).ToString("yyyyMMdd") + "0000");
                 // With a SearchDate the daily range ends one hour after that moment, not at its
                 // day's end. Example: "2024-03-05 14:20" gives startTime 202403050000 and endTime
                 // 202403051520.
-                dic.Add("endTime", Convert.ToDateTime(SearchDate).AddHours(1).ToString("yyyyMMddHHmm"));
+                hourlyParams.Add("endTime", Convert.ToDateTime(SearchDate).AddHours(1).ToString("yyyyMMddHHmm"));
             }
-            HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetDailyPassengerFlowMsg._ID, IModelDataHandle.NetData.CloudEyes.S_GetDailyPassengerFlowMsg._URL, dic);
+            HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetDailyPassengerFlowMsg._ID, IModelDataHandle.NetData.CloudEyes.S_GetDailyPassengerFlowMsg._URL, hourlyParams);
 
-            Dictionary<string, string> dic2 = new Dictionary<string, string>();
-            dic2.Add("deviceCode", DeviceCode);
-            dic2.Add("staCycle", "1");
-            dic2.Add("staType", "2");
-            dic2.Add("type", "1");
+            Dictionary<string, string> weeklyParams = new Dictionary<string, string>();
+            weeklyParams.Add("deviceCode", DeviceCode);
+            weeklyParams.Add("staCycle", "1");
+            weeklyParams.Add("staType", "2");
+            weeklyParams.Add("type", "1");
             if (string.IsNullOrWhiteSpace(SearchDate))
             {
                 // Seven-day request (staCycle 1) uses whole days as yyyyMMdd; now on 20240305
                 // gives 20240227 to 20240305, so the end day is included as an eighth calendar
                 // date.
-                dic2.Add("startTime", DateTime.Now.AddDays(-7).ToString("yyyyMMdd"));
-                dic2.Add("endTime", DateTime.Now.ToString("yyyyMMdd"));
+                weeklyParams.Add("startTime", DateTime.Now.AddDays(-7).ToString("yyyyMMdd"));
+                weeklyParams.Add("endTime", DateTime.Now.ToString("yyyyMMdd"));
             }
             else
             {
-                dic2.Add("startTime", Convert.ToDateTime(SearchDate).AddDays(-7).ToString("yyyyMMdd"));
-                dic2.Add("endTime", Convert.ToDateTime(SearchDate).ToString("yyyyMMdd"));
+                weeklyParams.Add("startTime", Convert.ToDateTime(SearchDate).AddDays(-7).ToString("yyyyMMdd"));
+                weeklyParams.Add("endTime", Convert.ToDateTime(SearchDate).ToString("yyyyMMdd"));
             }
-            HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetPassengerFlowMsg._ID, IModelDataHandle.NetData.CloudEyes.S_GetPassengerFlowMsg._URL, dic2);
+            HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetPassengerFlowMsg._ID, IModelDataHandle.NetData.CloudEyes.S_GetPassengerFlowMsg._URL, weeklyParams);
         }
         private void ClosingCommand_Excute(object obj)
         {
