@@ -555,13 +555,13 @@ namespace CyveNo.Views
 
                 if (!LivePatrol.IsPlayPatroling)
                 {
-                    var isExistDevice = blockItems.FirstOrDefault(obj => obj.UserInfo != null && obj.UserInfo.uid == user.uid); //是否已存在
-                    if (isExistDevice != null)
+                    var existingBlock = blockItems.FirstOrDefault(obj => obj.UserInfo != null && obj.UserInfo.uid == user.uid); //是否已存在
+                    if (existingBlock != null)
                     {
-                        var blockGridItem = isExistDevice as IBlockGridItem;
+                        var blockGridItem = existingBlock as IBlockGridItem;
                         // The view number is 1-based, so block Id 0 is reported as the first view.
                         var tagStr = blockGridItem != null ? $"，第{blockGridItem.Id + 1}视窗" : "";
-                        MessageBox_Ext.Show($"设备【{user.currentDevice}】已在第{isExistDevice.WinId}窗口{tagStr}中打开");
+                        MessageBox_Ext.Show($"设备【{user.currentDevice}】已在第{existingBlock.WinId}窗口{tagStr}中打开");
                         return;
                     }
                 }
@@ -589,12 +589,12 @@ namespace CyveNo.Views
                             if (!isMyGroupDevice)
                             {
 
-                                var isExistDevice1 = blockItems.FirstOrDefault(obj => obj.UserInfo != null && obj.UserInfo.uid == user.uid);
-                                if (isExistDevice1 != null)
+                                var existingBlock = blockItems.FirstOrDefault(obj => obj.UserInfo != null && obj.UserInfo.uid == user.uid);
+                                if (existingBlock != null)
                                 {
-                                    var blockGridItem = isExistDevice1 as IBlockGridItem;
+                                    var blockGridItem = existingBlock as IBlockGridItem;
                                     var tagStr = blockGridItem != null ? $"，第{blockGridItem.Id + 1}视窗" : "";
-                                    MessageBox_Ext.Show($"设备【{user.currentDevice}】已在第{isExistDevice1.WinId}窗口{tagStr}中打开");
+                                    MessageBox_Ext.Show($"设备【{user.currentDevice}】已在第{existingBlock.WinId}窗口{tagStr}中打开");
                                     return;
                                 }
                             }
@@ -812,18 +812,18 @@ namespace CyveNo.Views
             if (!isPatrol)
             {
                 //获取设备能力集
-                Dictionary<string, string> PostData2 = new Dictionary<string, string>();
-                PostData2.Add("deviceCode", deviceCode);
-                DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbilityBeforeLive._ID, IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbilityBeforeLive._URL, PostData2, deviceCode);
+                Dictionary<string, string> abilityParams = new Dictionary<string, string>();
+                abilityParams.Add("deviceCode", deviceCode);
+                DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbilityBeforeLive._ID, IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbilityBeforeLive._URL, abilityParams, deviceCode);
 
-                Dictionary<string, string> PostData1 = new Dictionary<string, string>();
-                PostData1.Add("deviceCode", deviceCode);
-                DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_QryDevicePerBeforeLive._ID, IModelDataHandle.NetData.CloudEyes.S_QryDevicePerBeforeLive._URL, PostData1, deviceCode, isPatrol, treeType);
+                Dictionary<string, string> permissionParams = new Dictionary<string, string>();
+                permissionParams.Add("deviceCode", deviceCode);
+                DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_QryDevicePerBeforeLive._ID, IModelDataHandle.NetData.CloudEyes.S_QryDevicePerBeforeLive._URL, permissionParams, deviceCode, isPatrol, treeType);
 
-                Dictionary<string, string> PostData3 = new Dictionary<string, string>();
-                PostData3.Add("deviceCodeList", deviceCode);
-                PostData3.Add("infoType", "2,6,9,10,12,13,15");
-                DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo._ID, IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo._URL, PostData3, deviceCode, "GroupData");
+                Dictionary<string, string> gatherStateParams = new Dictionary<string, string>();
+                gatherStateParams.Add("deviceCodeList", deviceCode);
+                gatherStateParams.Add("infoType", "2,6,9,10,12,13,15");
+                DrareTra.Net.HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo._ID, IModelDataHandle.NetData.CloudEyes.S_GatherStateInfo._URL, gatherStateParams, deviceCode, "GroupData");
 
                 //获取国电设备的状态数据
                 Dictionary<string, string> PostDataApptype = new Dictionary<string, string>();
