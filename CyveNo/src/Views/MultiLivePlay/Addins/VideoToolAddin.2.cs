@@ -229,7 +229,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                     await HandleVideoRecord(_recordingFolderPath, _recordingFileName, true, true);
                     LogHelper.WriteLog(_recordingFileName + " 启动录像处理", LogType.Info);
                       
-                    DateTime dt1 = DateTime.Now;
+                    DateTime waitStart = DateTime.Now;
                     this.m_IsBeginRecordVideo = false;
                     // Busy-waits in 20 ms steps, with no timeout, until the player reports
                     // RECORDSEARCHIFRAMESTART or RECORDSTART, or StopRecord clears the file name.
@@ -241,8 +241,8 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                             break;
                         }
                     }
-                    DateTime dt2 = DateTime.Now;
-                    LogHelper.WriteLog($"{DateTime.Now} {_recordingFileName} 等待I帧到来耗时：{dt2.Subtract(dt1).TotalSeconds} 秒", LogType.Info);
+                    DateTime waitEnd = DateTime.Now;
+                    LogHelper.WriteLog($"{DateTime.Now} {_recordingFileName} 等待I帧到来耗时：{waitEnd.Subtract(waitStart).TotalSeconds} 秒", LogType.Info);
                     // The timer starts and the recording counts as begun only on
                     // RECORDSEARCHIFRAMESTART. Ending on RECORDSTART leaves m_IsBeginRecordVideo
                     // false, and StopRecord then treats the recording as failed.

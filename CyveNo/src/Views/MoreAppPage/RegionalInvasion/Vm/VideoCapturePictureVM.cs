@@ -1539,10 +1539,10 @@ public class VideoCapturePictureVM : ViewModelBase
 				// the end time handed to the codec equals the start time. DateTime.Parse throws on
 				// a malformed CreateDateTime; the catch below logs it, and the UI reset after it
 				// still runs.
-				DateTime dateTime = DateTime.Parse(CreateDateTime);
-				DateTime dateTime2 = dateTime.AddSeconds(m_totalSeconds);
-				m_fastPlayerCtrl.GetPlayer(0)?.SetTags("Media35114Init", new object[] { "fp/codec/video_start_time", dateTime.ToString("yyyy-MM-ddTHH:mm:ss") });
-				m_fastPlayerCtrl.GetPlayer(0)?.SetTags("Media35114Init", new object[] { "fp/codec/video_end_time", dateTime2.ToString("yyyy-MM-ddTHH:mm:ss") });
+				DateTime videoStart = DateTime.Parse(CreateDateTime);
+				DateTime videoEnd = videoStart.AddSeconds(m_totalSeconds);
+				m_fastPlayerCtrl.GetPlayer(0)?.SetTags("Media35114Init", new object[] { "fp/codec/video_start_time", videoStart.ToString("yyyy-MM-ddTHH:mm:ss") });
+				m_fastPlayerCtrl.GetPlayer(0)?.SetTags("Media35114Init", new object[] { "fp/codec/video_end_time", videoEnd.ToString("yyyy-MM-ddTHH:mm:ss") });
 			}
 			m_fastPlayerCtrl.GetPlayer(0).Play(playUrl, PlayType.VodPlayer, true, 1);
 		}
