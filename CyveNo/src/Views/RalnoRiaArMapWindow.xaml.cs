@@ -60,43 +60,43 @@ namespace CyveNo.Views
 
         public void brARmap_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            Dictionary<string, string> tmpParams = new Dictionary<string, string>();
+            Dictionary<string, string> param = new Dictionary<string, string>();
             // Without the AR client, single sign-on opens the download page and no ticket is
             // requested.
             if (!this.CheckAppInstall())
             {
                 EventMgr.AddListener(S_LoginWithOutRedirect._ID, CallBackLoginWithOutRedirect);
-                tmpParams.Add("thirdAppId", "YOUR_THIRD_APP_ID");
-                tmpParams.Add("menuUrl", "/portal/download");
-                // The callback reads this last argument back as tmpArgs[1] and uses it as the web
+                param.Add("thirdAppId", "YOUR_THIRD_APP_ID");
+                param.Add("menuUrl", "/portal/download");
+                // The callback reads this last argument back as args[1] and uses it as the web
                 // window title.
-                HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, tmpParams, "下载页");
+                HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, param, "下载页");
                 return;
             }
             // The listener is registered only when the client is installed. CallBackGetTgc removes
             // it on the first non-null reply.
             EventMgr.AddListener(S_GetTgc._ID, CallBackGetTgc);
-            tmpParams = new Dictionary<string, string>();
-            tmpParams.Add("thirdAppId", "YOUR_THIRD_APP_ID");
+            param = new Dictionary<string, string>();
+            param.Add("thirdAppId", "YOUR_THIRD_APP_ID");
             // No title is passed, so the reply arrives as a bare S_GetTgc that CallBackGetTgc
             // casts directly.
-            HttpMgr.SendPost(S_GetTgc._ID, S_GetTgc._URL, tmpParams);
+            HttpMgr.SendPost(S_GetTgc._ID, S_GetTgc._URL, param);
         }
         private void brTreeFireApp_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             EventMgr.AddListener(S_LoginWithOutRedirect._ID, CallBackLoginWithOutRedirect);
-            Dictionary<string, string> tmpParams = new Dictionary<string, string>();
-            tmpParams.Add("thirdAppId", "YOUR_THIRD_APP_ID");
-            tmpParams.Add("menuUrl", "/bfportal");
-            HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, tmpParams, "森林防火应用");
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("thirdAppId", "YOUR_THIRD_APP_ID");
+            param.Add("menuUrl", "/bfportal");
+            HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, param, "森林防火应用");
         }
         private void brDeviceBind_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             EventMgr.AddListener(S_LoginWithOutRedirect._ID, CallBackLoginWithOutRedirect);
-            Dictionary<string, string> tmpParams = new Dictionary<string, string>();
-            tmpParams.Add("thirdAppId", "YOUR_THIRD_APP_ID");
-            tmpParams.Add("menuUrl", "/portal/config");
-            HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, tmpParams, "鹰眼设备绑定");
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("thirdAppId", "YOUR_THIRD_APP_ID");
+            param.Add("menuUrl", "/portal/config");
+            HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, param, "鹰眼设备绑定");
         }
 
         private void CallBackGetTgc(object pArg)
@@ -105,8 +105,8 @@ namespace CyveNo.Views
                 return;
             // Removing the listener here means one click launches the client at most once.
             EventMgr.RemoveListener(S_GetTgc._ID, CallBackGetTgc);
-            S_GetTgc tmpModel = (S_GetTgc)pArg;
-            if (tmpModel.code == 0)
+            S_GetTgc response = (S_GetTgc)pArg;
+            if (response.code == 0)
             {
                 // The client fills the work area (the screen minus the taskbar) in WPF
                 // device-independent units, anchored at 0,0. For example, a 1920 x 1080 screen at
@@ -119,12 +119,12 @@ namespace CyveNo.Views
                 // The empty quoted title after start keeps cmd from reading the quoted URI as a
                 // window title. The arguments are, in order: relay host, phone, ticket, device
                 // code, x, y, width, height, tgc 3.
-                ExcuteDosCommand("start \"\" \"" + $"pccloud://UP {"ar-relay.example:443"} {SafeArg(LoginUserModel.phone)} {SafeArg(tmpModel.data)} {SafeArg(m_DeviceCode)} {x} {y} {width} {height} tgc 3"
+                ExcuteDosCommand("start \"\" \"" + $"pccloud://UP {"ar-relay.example:443"} {SafeArg(LoginUserModel.phone)} {SafeArg(response.data)} {SafeArg(m_DeviceCode)} {x} {y} {width} {height} tgc 3"
                     + "\"");
             }
             else
             {
-                NetDataCommon.ShowNetMsg(tmpModel);
+                NetDataCommon.ShowNetMsg(response);
             }
         }
         private void CallBackLoginWithOutRedirect(object pArgs)
@@ -132,32 +132,32 @@ namespace CyveNo.Views
             if (pArgs == null)
                 return;
             EventMgr.RemoveListener(S_LoginWithOutRedirect._ID, CallBackLoginWithOutRedirect);
-            object[] tmpArgs = pArgs as object[];
-            var tmpModel = tmpArgs[0] as S_LoginWithOutRedirect;
-            var title = tmpArgs[1] as string;
-            if (tmpModel != null)
+            object[] args = pArgs as object[];
+            var response = args[0] as S_LoginWithOutRedirect;
+            var title = args[1] as string;
+            if (response != null)
             {
                 // The web view opens only on a success code with non-blank data, passed on
                 // unchanged.
-                if (tmpModel.code == 0 && !string.IsNullOrWhiteSpace(tmpModel.data))
+                if (response.code == 0 && !string.IsNullOrWhiteSpace(response.data))
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("单点登录" + title, () =>
                     {
                         // Closing first means this window is gone before the single sign-on window
                         // shows.
                         this.Close();
-                        WorkBenchAppWindow tmpWin = new WorkBenchAppWindow(title, 1230)
+                        WorkBenchAppWindow appWindow = new WorkBenchAppWindow(title, 1230)
                         {
                             WindowState = WindowState.Maximized,
                         };
-                        RalnoRiaFuntionNormalWeb tmpView = new RalnoRiaFuntionNormalWeb(tmpModel.data);
-                        tmpWin.contentControl.Children.Add(tmpView);
-                        tmpWin.Show();
+                        RalnoRiaFuntionNormalWeb webView = new RalnoRiaFuntionNormalWeb(response.data);
+                        appWindow.contentControl.Children.Add(webView);
+                        appWindow.Show();
                     });
                 }
                 else
                 {
-                    NetDataCommon.ShowNetMsg(tmpModel);
+                    NetDataCommon.ShowNetMsg(response);
                 }
             }
         }

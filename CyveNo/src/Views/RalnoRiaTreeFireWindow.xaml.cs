@@ -53,7 +53,7 @@ namespace CyveNo.Views
 
         private void brARmap_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            Dictionary<string, string> tmpParams = new Dictionary<string, string>();
+            Dictionary<string, string> param = new Dictionary<string, string>();
             // Without the AR client, single sign-on opens the download page and no ticket is
             // requested.
             if (!this.CheckAppInstall())
@@ -61,49 +61,49 @@ namespace CyveNo.Views
                 // This is registered per request. CallBackLoginWithOutRedirect removes it on the
                 // first non-null reply.
                 EventMgr.AddListener(S_LoginWithOutRedirect._ID, CallBackLoginWithOutRedirect);
-                tmpParams.Add("thirdAppId", "YOUR_THIRD_APP_ID");
-                tmpParams.Add("menuUrl", "/portal/download");
-                // The callback reads this last argument back as tmpArgs[1] and uses it as the web
+                param.Add("thirdAppId", "YOUR_THIRD_APP_ID");
+                param.Add("menuUrl", "/portal/download");
+                // The callback reads this last argument back as args[1] and uses it as the web
                 // window title.
-                HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, tmpParams, "下载页");
+                HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, param, "下载页");
             }
             else
             {
-                tmpParams = new Dictionary<string, string>();
-                tmpParams.Add("thirdAppId", "YOUR_THIRD_APP_ID");
+                param = new Dictionary<string, string>();
+                param.Add("thirdAppId", "YOUR_THIRD_APP_ID");
                 // No title is passed here, so CallBackGetTgc casts the reply straight to S_GetTgc
                 // instead of unpacking an object array.
-                HttpMgr.SendPost(S_GetTgc._ID, S_GetTgc._URL, tmpParams);
+                HttpMgr.SendPost(S_GetTgc._ID, S_GetTgc._URL, param);
             }
         }
         public void brTreeFireApp_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             EventMgr.AddListener(S_LoginWithOutRedirect._ID, CallBackLoginWithOutRedirect);
-            Dictionary<string, string> tmpParams = new Dictionary<string, string>();
-            tmpParams.Add("thirdAppId", "YOUR_THIRD_APP_ID");
-            tmpParams.Add("menuUrl", "/bfportal");
-            HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, tmpParams, "森林防火应用");
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("thirdAppId", "YOUR_THIRD_APP_ID");
+            param.Add("menuUrl", "/bfportal");
+            HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, param, "森林防火应用");
         }
         private void brDeviceBind_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             EventMgr.AddListener(S_LoginWithOutRedirect._ID, CallBackLoginWithOutRedirect);
-            Dictionary<string, string> tmpParams = new Dictionary<string, string>();
-            tmpParams.Add("thirdAppId", "YOUR_THIRD_APP_ID");
-            tmpParams.Add("menuUrl", "/portal/config");
-            HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, tmpParams, "鹰眼设备绑定");
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("thirdAppId", "YOUR_THIRD_APP_ID");
+            param.Add("menuUrl", "/portal/config");
+            HttpMgr.SendPost(S_LoginWithOutRedirect._ID, S_LoginWithOutRedirect._URL, param, "鹰眼设备绑定");
         }
 
         private void CallBackGetTgc(object pArg)
         {
             if (pArg == null)
                 return;
-            S_GetTgc tmpModel = (S_GetTgc)pArg;
-            if (tmpModel.code == 0)
+            S_GetTgc response = (S_GetTgc)pArg;
+            if (response.code == 0)
             {
-                int tmpWidth = 1230;
-                int tmpHeight = 690;
-                int tmpX = 0;
-                int tmpY = 0;
+                int currentWidth = 1230;
+                int currentHeight = 690;
+                int left = 0;
+                int top = 0;
                 // Margin and size are dependency properties, so they are read through the
                 // UI-thread helper.
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("获取AR窗口location", () =>
@@ -111,18 +111,18 @@ namespace CyveNo.Views
                     // Integer division truncates. For example, Margin.Left 0 and Width 800 give
                     // (615 - 400) / 2 = 107, and Margin.Top 0 and Height 500 give (345 - 250) / 2
                     // = 47.
-                    tmpX = (tmpWidth / 2 - ((int)Margin.Left + (int)Width / 2)) / 2;
-                    tmpY = (tmpHeight / 2 - ((int)Margin.Top + (int)Height / 2)) / 2;
+                    left = (currentWidth / 2 - ((int)Margin.Left + (int)Width / 2)) / 2;
+                    top = (currentHeight / 2 - ((int)Margin.Top + (int)Height / 2)) / 2;
                 });
                 // The empty quoted title after start keeps cmd from taking the quoted URI as the
                 // window title. The arguments are, in order: relay host, phone, ticket, 01, x, y,
                 // width, height, tgc 3.
-                this.ExcuteDosCommand("start \"\" \"" + $"pccloud://UP {"ar-relay.example:443"} {SafeArg(LoginUserModel.phone)} {SafeArg(tmpModel.data)} 01 {tmpX} {tmpY} {tmpWidth} {tmpHeight} tgc 3"
+                this.ExcuteDosCommand("start \"\" \"" + $"pccloud://UP {"ar-relay.example:443"} {SafeArg(LoginUserModel.phone)} {SafeArg(response.data)} 01 {left} {top} {currentWidth} {currentHeight} tgc 3"
                     + "\"");
             }
             else
             {
-                NetDataCommon.ShowNetMsg(tmpModel);
+                NetDataCommon.ShowNetMsg(response);
             }
         }
         private void CallBackLoginWithOutRedirect(object pArgs)
@@ -132,32 +132,32 @@ namespace CyveNo.Views
             // The listener is removed on the first non-null reply, so one click opens at most one
             // web window.
             EventMgr.RemoveListener(S_LoginWithOutRedirect._ID, CallBackLoginWithOutRedirect);
-            object[] tmpArgs = pArgs as object[];
-            var tmpModel = tmpArgs[0] as S_LoginWithOutRedirect;
-            var title = tmpArgs[1] as string;
-            if (tmpModel != null)
+            object[] args = pArgs as object[];
+            var response = args[0] as S_LoginWithOutRedirect;
+            var title = args[1] as string;
+            if (response != null)
             {
                 // The web view opens only on a success code with non-blank data, and that data is
                 // handed to RalnoRiaFuntionNormalWeb unchanged.
-                if (tmpModel.code == 0 && !string.IsNullOrWhiteSpace(tmpModel.data))
+                if (response.code == 0 && !string.IsNullOrWhiteSpace(response.data))
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("单点登录" + title, () =>
                     {
                         // Closing also runs MoreAppWin_Closing, which drops the ticket listener
                         // before the new window shows.
                         this.Close();
-                        WorkBenchAppWindow tmpWin = new WorkBenchAppWindow(title, 1230)
+                        WorkBenchAppWindow appWindow = new WorkBenchAppWindow(title, 1230)
                         {
                             WindowState = WindowState.Maximized,
                         };
-                        RalnoRiaFuntionNormalWeb tmpView = new RalnoRiaFuntionNormalWeb(tmpModel.data);
-                        tmpWin.contentControl.Children.Add(tmpView);
-                        tmpWin.Show();
+                        RalnoRiaFuntionNormalWeb webView = new RalnoRiaFuntionNormalWeb(response.data);
+                        appWindow.contentControl.Children.Add(webView);
+                        appWindow.Show();
                     });
                 }
                 else
                 {
-                    NetDataCommon.ShowNetMsg(tmpModel);
+                    NetDataCommon.ShowNetMsg(response);
                 }
             }
         }
