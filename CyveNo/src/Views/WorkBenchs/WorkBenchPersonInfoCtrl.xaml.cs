@@ -108,16 +108,16 @@ namespace CyveNo.Views.WorkBenchs
             // On a non-zero code the server message is shown and the count stays at its previous
             // value.
             if (pArg == null) { return; }
-            S_GetSubAccountList tmpData = pArg as S_GetSubAccountList;
-            if (tmpData.code != 0)
+            S_GetSubAccountList response = pArg as S_GetSubAccountList;
+            if (response.code != 0)
             {
-                NetDataCommon.ShowNetMsg(tmpData);
+                NetDataCommon.ShowNetMsg(response);
                 return;
             }
             // The count is written through the UI helper rather than directly in this callback.
             AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("展示子账号数量", () =>
             {
-                tbChildUserCount.Text = tmpData.data.Count.ToString() ?? "";
+                tbChildUserCount.Text = response.data.Count.ToString() ?? "";
             });
         }
 
@@ -128,15 +128,15 @@ namespace CyveNo.Views.WorkBenchs
         private void CallBackGetSubAccountRoles(object pArg)
         {
             if (pArg == null) { return; }
-            S_GetSubAccountRoles tmpData = pArg as S_GetSubAccountRoles;
-            if (tmpData.code != 0)
+            S_GetSubAccountRoles response = pArg as S_GetSubAccountRoles;
+            if (response.code != 0)
             {
-                NetDataCommon.ShowNetMsg(tmpData);
+                NetDataCommon.ShowNetMsg(response);
                 return;
             }
             AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("展示人员角色数量", () =>
             {
-                tbUserRoleCount.Text = tmpData.data.Count.ToString() ?? "";
+                tbUserRoleCount.Text = response.data.Count.ToString() ?? "";
             });
         }
 
@@ -183,8 +183,8 @@ namespace CyveNo.Views.WorkBenchs
         private void btnMyCascadeCode_Click(object sender, RoutedEventArgs e)
         {
             TalleViaLogHelper.AddTalleViaLogByAction("0102", "工作台_我的级联码");
-            var tmpWindow = new CascadeCodeWindow();
-            tmpWindow.ShowDialog();
+            var cascadeCodeWindow = new CascadeCodeWindow();
+            cascadeCodeWindow.ShowDialog();
         }
 
         private void btnPersonManager_Click(object sender, RoutedEventArgs e)
@@ -192,31 +192,31 @@ namespace CyveNo.Views.WorkBenchs
             TalleViaLogHelper.AddTalleViaLogByAction("0103", "工作台_级联管理");
             // The Tag given at creation below must match this lookup string, so a second click
             // reuses the open window instead of opening another.
-            var tmpChildWindow = AppWindowApiHelper.GetCurrentWindow("ManagementCenterWeb");
-            if (tmpChildWindow == null)
+            var openWindow = AppWindowApiHelper.GetCurrentWindow("ManagementCenterWeb");
+            if (openWindow == null)
             {
-                var tmpWebCtrl = new ManagementCenterWeb("cascade");
-                var tmpWindow = new WorkBenchAppWindow("管理中心", 1230)
+                var webCtrl = new ManagementCenterWeb("cascade");
+                var appWindow = new WorkBenchAppWindow("管理中心", 1230)
                 {
-                    contentControl = { Children = { tmpWebCtrl } }
+                    contentControl = { Children = { webCtrl } }
                     ,
                     Tag = "ManagementCenterWeb"
                 };
-                AppWindowApiHelper.SetWindowToForegroundWithAttachThreadInput(tmpWindow);
+                AppWindowApiHelper.SetWindowToForegroundWithAttachThreadInput(appWindow);
             }
             else
             {
-                AppWindowApiHelper.SetWindowToForegroundWithAttachThreadInput(tmpChildWindow);
+                AppWindowApiHelper.SetWindowToForegroundWithAttachThreadInput(openWindow);
             }
         }
 
         private void btnVirtualExperience_Click(object sender, RoutedEventArgs e)
         {
             TalleViaLogHelper.AddTalleViaLogByAction("0102", "工作台_虚拟体验");
-            var tmpWebCtrl = new WorkBenchNormalWeb($"{NetDataBase._BaseURLs}/eh5/virtually-web/#/virtuals");
+            var webCtrl = new WorkBenchNormalWeb($"{NetDataBase._BaseURLs}/eh5/virtually-web/#/virtuals");
             var showWindow = new WorkBenchAppWindow("虚拟体验", 1230)
             {
-                contentControl = { Children = { tmpWebCtrl } }
+                contentControl = { Children = { webCtrl } }
             };
             // Modal, unlike the management window, which is only brought to the foreground.
             showWindow.ShowDialog();
