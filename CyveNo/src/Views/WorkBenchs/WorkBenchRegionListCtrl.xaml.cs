@@ -310,8 +310,8 @@ namespace CyveNo.Views.WorkBenchs
                                  index = TypeComboBox.Items.IndexOf(cusDeviceTree.rootName);
                                  if (deviceCombBoxList.ContainsKey(index))
                                  {
-                                     string tempValue = deviceCombBoxList[index];
-                                     deviceCombBoxList[index] = tempValue + "," + cusDeviceTree.id;
+                                     string existingIds = deviceCombBoxList[index];
+                                     deviceCombBoxList[index] = existingIds + "," + cusDeviceTree.id;
                                  }
                                  else
                                  {

@@ -470,11 +470,11 @@ namespace CyveNo.Views.MoreAppPage.Vm
                 // C".
                 do
                 {
-                    var tempModel= m_DataBase.data.Find(t => t.pid == pid);
-                    if (tempModel!=null)
+                    var childNode= m_DataBase.data.Find(t => t.pid == pid);
+                    if (childNode!=null)
                     {
-                        pid = tempModel.id ;
-                        infoList.Add(tempModel);
+                        pid = childNode.id ;
+                        infoList.Add(childNode);
                     }
                     // After the chain ends, Find keeps returning null with the same pid, so the
                     // remaining passes add nothing.

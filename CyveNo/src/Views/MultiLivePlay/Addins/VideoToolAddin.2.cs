@@ -271,7 +271,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
             _recordTimer.Stop();
             // Path and old name are captured before the fields are cleared, since the rename and
             // delete tasks below run afterwards.
-            string tempPath = _recordingFolderPath = CommonBase.GetStringFilePath(_recordingFolderPath);
+            string folderPath = _recordingFolderPath = CommonBase.GetStringFilePath(_recordingFolderPath);
             DateTime endTime = DateTime.Now;
             string oldName = _recordingFileName;
             string newName = _recordingFileName;
@@ -296,7 +296,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                     //删除无效录像文件
                     await Task.Delay(500);
                     // Waits 500 ms first so the player can finish closing the file.
-                    FileHelper.DeleteFileName(tempPath, oldName + ".avi");
+                    FileHelper.DeleteFileName(folderPath, oldName + ".avi");
                     return "异步执行result";
                 });
             }
@@ -312,7 +312,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
                     await Task.Delay(500);
                     // The rename also waits 500 ms for the player to release the file, then writes
                     // the end time into the name.
-                    FileHelper.UpdateFileName(tempPath, oldName, newName);
+                    FileHelper.UpdateFileName(folderPath, oldName, newName);
                     return "异步执行result";
                 });
             }
