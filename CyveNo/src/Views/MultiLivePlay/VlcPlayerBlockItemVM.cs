@@ -1614,8 +1614,8 @@ namespace CyveNo.Views.MultiLivePlay
         {
             // Toggles intercom. On the closing path open stays false, so volumeRecover restores
             // the earlier volume and the event reports [id, false].
-            object[] tmpArr = new object[2];
-            tmpArr[0] = id;
+            object[] eventArgs = new object[2];
+            eventArgs[0] = id;
             bool lastStatue = _audioIntercomAddin.IsOpened;
             bool open = false;
             if (lastStatue)
@@ -1631,8 +1631,8 @@ namespace CyveNo.Views.MultiLivePlay
             {
                 volumeRecover(open);
             }, DispatcherPriority.Background);
-            tmpArr[1] = open;
-            EventMgr.TriggerEvent(EventId.SwitchIntercomTalkOpen, tmpArr);
+            eventArgs[1] = open;
+            EventMgr.TriggerEvent(EventId.SwitchIntercomTalkOpen, eventArgs);
         }
         private int? _lastVolume = null;
         /// <summary>
@@ -1876,12 +1876,12 @@ namespace CyveNo.Views.MultiLivePlay
                             // OnDeviceAbility2 to set CallBackGetDeviceAbility2 so that IsAOV is
                             // known. It polls every 500 ms and gives up after 40 sleeps, about 20
                             // s, blocking the thread that delivered this reply.
-                            int tmpCount = 1;
+                            int waitCount = 1;
                             while (!LivePlayHelper.GetInstance().CallBackGetDeviceAbility2)
                             {
                                 Thread.Sleep(500);
-                                tmpCount++;
-                                if (tmpCount > 40)
+                                waitCount++;
+                                if (waitCount > 40)
                                 {
                                     break;
                                 }
@@ -1911,13 +1911,13 @@ namespace CyveNo.Views.MultiLivePlay
                 }
 
                 string url;
-                string tmpUrl = string.Empty;
+                string mediaUrl = string.Empty;
                 if (mediaUrlReply.data?.url != null)
                 {
-                    tmpUrl = mediaUrlReply.data?.url;
+                    mediaUrl = mediaUrlReply.data?.url;
                 }
 
-                PlayInfo.url = url = tmpUrl;
+                PlayInfo.url = url = mediaUrl;
                 if (!string.IsNullOrWhiteSpace(url))
                 {
                     var curPlayStreamUrl = VlcPlayerCtl.VlcPlayer?.Url;

@@ -2102,29 +2102,29 @@ namespace CyveNo.Views.MessagesCenter.Vms
 
             try
             {
-                var temps = input.Split(':').ToList();
-                if (temps.Count() > 1)
+                var timeParts = input.Split(':').ToList();
+                if (timeParts.Count() > 1)
                 {
-                    if (temps.Count == 3)
+                    if (timeParts.Count == 3)
                     {
                         return input;
                     }
 
-                    var last = temps[temps.Count - 1];
+                    var last = timeParts[timeParts.Count - 1];
                     if (last.Length == 2)
                     {
                         return input;
                     }
                     else
                     {
-                        temps.Remove(last);
-                        result = String.Join(":", temps);
+                        timeParts.Remove(last);
+                        result = String.Join(":", timeParts);
                     }
                 }
             }
-            catch (Exception who)
+            catch (Exception ex)
             {
-                LogHelper.WriteLog("尝试转换平台时间失败: " + input + "," + who.Message, LogType.Error);
+                LogHelper.WriteLog("尝试转换平台时间失败: " + input + "," + ex.Message, LogType.Error);
                 return input;
             }
 
