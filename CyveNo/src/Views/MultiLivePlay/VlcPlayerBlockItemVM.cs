@@ -1624,8 +1624,7 @@ namespace CyveNo.Views.MultiLivePlay
             }
             else
             {
-                var flag = await _audioIntercomAddin.Open(AudioIntercomAddin.VoiceTalkType.Default);
-                open = flag;
+                open = await _audioIntercomAddin.Open(AudioIntercomAddin.VoiceTalkType.Default);
             }
             AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("语音对讲右上角图标影藏显示", () =>
             {
