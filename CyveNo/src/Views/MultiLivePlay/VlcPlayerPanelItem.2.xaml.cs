@@ -425,16 +425,16 @@ namespace CyveNo.Views.MultiLivePlay
 
                             BlocksManagerTask(_cancellationTokenSource.Token);
                         }
-                        catch (Exception ex22)
+                        catch (Exception ex)
                         {
-                            LogHelper.WriteLog("BlocksManagerTask Exception：" + ex22.ToString() + ex22.StackTrace, LogType.WARN);
+                            LogHelper.WriteLog("BlocksManagerTask Exception：" + ex.ToString() + ex.StackTrace, LogType.WARN);
                         }
                         return true;
                     }, 0).Result;
                 }
-                catch (Exception exx)
+                catch (Exception ex)
                 {
-                    LogHelper.WriteLog("准备激活插件播放器异常：" + exx.ToString() + exx.StackTrace, LogType.WARN);
+                    LogHelper.WriteLog("准备激活插件播放器异常：" + ex.ToString() + ex.StackTrace, LogType.WARN);
                 }
 
                 // _addInProcess is assigned only after setup. Any earlier use of _addInProcess,
