@@ -44,18 +44,18 @@ namespace CyveNo.Views.WorkBenchs
             // in the layout.
             _ = Task.Run(async () =>
             {
-                bool flag = await TvOnWallEnableProvider.IsEnableAsync();
+                bool tvOnWallEnabled = await TvOnWallEnableProvider.IsEnableAsync();
 
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("近一年套餐数据展示", () =>
                 {
-                    var visibility = flag ? Visibility.Visible : Visibility.Hidden;
+                    var visibility = tvOnWallEnabled ? Visibility.Visible : Visibility.Hidden;
 
                     this.StackPanelDecoderSum6.Visibility = visibility;
                     this.StackPanelDecoderSum12.Visibility = visibility;
                     this.StackPanelDecoderSum3.Visibility = visibility;
                 });
 
-                if (flag == true)
+                if (tvOnWallEnabled == true)
                 {
                     // One decoder order count fills all three tabs. The decoder figures do not
                     // depend on the chosen time range.
@@ -222,15 +222,15 @@ namespace CyveNo.Views.WorkBenchs
             // Each tab change checks again whether decoders are enabled and reloads their counts.
             _= Task.Run(async () =>
             {
-                bool flag = await TvOnWallEnableProvider.IsEnableAsync();
+                bool tvOnWallEnabled = await TvOnWallEnableProvider.IsEnableAsync();
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("近一年套餐数据展示", () =>
                 {
-                    var visibility = flag ? Visibility.Visible : Visibility.Hidden;
+                    var visibility = tvOnWallEnabled ? Visibility.Visible : Visibility.Hidden;
                     this.StackPanelDecoderSum6.Visibility = visibility;
                     this.StackPanelDecoderSum12.Visibility = visibility;
                     this.StackPanelDecoderSum3.Visibility = visibility;
                 });
-                if (flag == true)
+                if (tvOnWallEnabled == true)
                 {
                     var orderNum = await TvManagerRemoteService.Instance.GetOrderNum();
                     UpdateDecoder(orderNum, this.tbDecoderSum3, this.tbDecoderUseCount3, this.tbDecoderNoUseCount3);
