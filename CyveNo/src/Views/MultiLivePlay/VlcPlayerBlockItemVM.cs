@@ -888,7 +888,7 @@ namespace CyveNo.Views.MultiLivePlay
             }
 
 
-            IModelDataHandle.NetData.CloudEyes.S_SetDeviceSwitchStatus _setDeviceSwitchStatus = objList[0] as IModelDataHandle.NetData.CloudEyes.S_SetDeviceSwitchStatus;
+            IModelDataHandle.NetData.CloudEyes.S_SetDeviceSwitchStatus switchStatusReply = objList[0] as IModelDataHandle.NetData.CloudEyes.S_SetDeviceSwitchStatus;
             string deviceCode = objList[1] as string;
             if (deviceCode != PlayInfo?.uid)
             {
@@ -903,11 +903,11 @@ namespace CyveNo.Views.MultiLivePlay
                 AsyncExecuteUIHelper.AsyncExecuteTaskUIBeginInvoke("异步唤醒设备", () =>
                 {
                     bool isSelf = Convert.ToBoolean(objList[2]);
-                    if (_setDeviceSwitchStatus == null)
+                    if (switchStatusReply == null)
                     {
                         return;
                     }
-                    if (_setDeviceSwitchStatus.code == 0)
+                    if (switchStatusReply.code == 0)
                     {
                         Dictionary<string, string> req = new Dictionary<string, string>();
                         List<string> ids = new List<string>();
@@ -927,7 +927,7 @@ namespace CyveNo.Views.MultiLivePlay
                         else
                         {
                             ShowWakeUi();
-                            NetDataCommon.ShowNetMsg(_setDeviceSwitchStatus);
+                            NetDataCommon.ShowNetMsg(switchStatusReply);
                         }
                     }
                     NeedWakeupUpdateContextMenuEnable();
@@ -2871,8 +2871,8 @@ namespace CyveNo.Views.MultiLivePlay
                 {
                     EventMgr.RemoveListener(S_BatchGetDidStatus._ID, new EventCallBack(OnBatchGetDidStatus));
 
-                    S_BatchGetDidStatus _getDidStatus = arr[0] as S_BatchGetDidStatus;
-                    if (_getDidStatus == null)
+                    S_BatchGetDidStatus didStatusReply = arr[0] as S_BatchGetDidStatus;
+                    if (didStatusReply == null)
                     {
                         return;
                     }
@@ -2880,7 +2880,7 @@ namespace CyveNo.Views.MultiLivePlay
                     // Only the first entry is read, since one device was asked for. Status 1 is
                     // awake: the button hides and, if the user asked to open the device, the
                     // stream URL is requested.
-                    if (_getDidStatus.data.batchGetDidStatus[0].status == 1)//设备唤醒状态
+                    if (didStatusReply.data.batchGetDidStatus[0].status == 1)//设备唤醒状态
                     {
                         AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("隐藏唤醒按钮",()=>{
                             HideWakeupUi();
@@ -2890,7 +2890,7 @@ namespace CyveNo.Views.MultiLivePlay
                             }
                         });
                     }
-                    else if (_getDidStatus.data.batchGetDidStatus[0].status == 0)//设备休眠状态
+                    else if (didStatusReply.data.batchGetDidStatus[0].status == 0)//设备休眠状态
                     {
                         // Status 0 is asleep. The same backoff as in HandleMediaUrlResp applies,
                         // and the tile shows offline with the reconnect timer running.
@@ -3261,13 +3261,13 @@ namespace CyveNo.Views.MultiLivePlay
                 return;
             }
 
-            S_GetDeviceAbility2 _deviceAbilityS = objects[0] as S_GetDeviceAbility2;
+            S_GetDeviceAbility2 abilityReply = objects[0] as S_GetDeviceAbility2;
             if (PlayInfo?.uid != objects[1] as string)
             {
 
                 return;
             }
-            if (_deviceAbilityS == null)
+            if (abilityReply == null)
             {
                 return;
             }
@@ -3277,9 +3277,9 @@ namespace CyveNo.Views.MultiLivePlay
             try
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("OnDeviceAbility2",()=>{
-                    if (_deviceAbilityS.data != null && _deviceAbilityS.data.getDeviceAbility2 != null && _deviceAbilityS.data.getDeviceAbility2.Count > 0)
+                    if (abilityReply.data != null && abilityReply.data.getDeviceAbility2 != null && abilityReply.data.getDeviceAbility2.Count > 0)
                     {
-                        foreach (GetDeviceAbility2 info in _deviceAbilityS.data.getDeviceAbility2)
+                        foreach (GetDeviceAbility2 info in abilityReply.data.getDeviceAbility2)
                         {
                             // aovAbility 1 marks a low-power device. Its config and network info
                             // are fetched, and their replies fill the battery and signal icons.
@@ -3319,11 +3319,11 @@ namespace CyveNo.Views.MultiLivePlay
                             }
                         }
                     }
-                    if (_deviceAbilityS.code == 10002)
+                    if (abilityReply.code == 10002)
                     {
 
-                        NetDataCommon.ShowNetMsg(_deviceAbilityS);
-                        LogHelper.WriteLog("S_GetDeviceAbility接口请求异常！" + JsonHelper.JsonSerializerByObj(_deviceAbilityS, false), LogType.FATAL);
+                        NetDataCommon.ShowNetMsg(abilityReply);
+                        LogHelper.WriteLog("S_GetDeviceAbility接口请求异常！" + JsonHelper.JsonSerializerByObj(abilityReply, false), LogType.FATAL);
                         LivePlayHelper.GetInstance().CallBackGetDeviceAbility2 = true;
                         return;
                     }
@@ -3684,19 +3684,19 @@ namespace CyveNo.Views.MultiLivePlay
             Object[] objArr = pArgs as Object[];
             if (objArr != null && objArr.Length >= 2)
             {
-                var tData = objArr[0] as S_GetDeviceAbilitySwitch;
+                var abilitySwitch = objArr[0] as S_GetDeviceAbilitySwitch;
                 var uid = objArr[1] as string;
                 if (uid != PlayInfo?.uid)
                 {
                     return;
                 }
-                if (tData?.featureSet != null && tData.featureSet.OSDSetAbility != null)
+                if (abilitySwitch?.featureSet != null && abilitySwitch.featureSet.OSDSetAbility != null)
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("视频水印开启，隐藏设备名称", () =>
                     {
                         // An OSD value of 1 means the device draws its own name, so the overlay
                         // name is hidden. Any other value, or no value, shows it.
-                        if (tData.featureSet.OSDSetAbility.Value == 1)
+                        if (abilitySwitch.featureSet.OSDSetAbility.Value == 1)
                         {
                             LayerItem.tDeviceName.Visibility = System.Windows.Visibility.Collapsed;
                         }
@@ -3709,15 +3709,15 @@ namespace CyveNo.Views.MultiLivePlay
                 else
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("视频水印叠加设备名称", () => { LayerItem.tDeviceName.Visibility = System.Windows.Visibility.Visible; });
-                    LogHelper.WriteLog("获取设备水印失败,设备码：" + uid + ",返回内容：" + tData?.ToString(), LogType.error);
+                    LogHelper.WriteLog("获取设备水印失败,设备码：" + uid + ",返回内容：" + abilitySwitch?.ToString(), LogType.error);
                 }
-                // Code 10002 shows the account message. tData is not null-checked here.
-                if (tData.code == 10002)
+                // Code 10002 shows the account message. abilitySwitch is not null-checked here.
+                if (abilitySwitch.code == 10002)
                 {
                     // 账号异常，弹出登陆框，提示挤掉了。
                     // 发生后，客户端直接退出。 只要显示一次
-                    NetDataCommon.ShowNetMsg(tData);
-                    LogHelper.WriteLog("S_GetDeviceAbilitySwitch接口请求异常！" + JsonHelper.JsonSerializerByObj(tData, false), LogType.unkown);
+                    NetDataCommon.ShowNetMsg(abilitySwitch);
+                    LogHelper.WriteLog("S_GetDeviceAbilitySwitch接口请求异常！" + JsonHelper.JsonSerializerByObj(abilitySwitch, false), LogType.unkown);
                     return;
                 }
             }
@@ -3857,11 +3857,11 @@ namespace CyveNo.Views.MultiLivePlay
             if (!isPatrol)
             {
                 //2.获取口能力集
-                Dictionary<string, string> dicDa = new Dictionary<string, string> { { "deviceCode", deviceCode } }; //步骤1
-                HttpMgr.SendPost(S_GetDeviceAbilityBeforeLive._ID, S_GetDeviceAbilityBeforeLive._URL, dicDa, deviceCode);//步骤2
+                Dictionary<string, string> abilityParams = new Dictionary<string, string> { { "deviceCode", deviceCode } }; //步骤1
+                HttpMgr.SendPost(S_GetDeviceAbilityBeforeLive._ID, S_GetDeviceAbilityBeforeLive._URL, abilityParams, deviceCode);//步骤2
                 //获取操作权限 
-                Dictionary<string, string> dicDvp = new Dictionary<string, string> { { "deviceCode", deviceCode } };
-                HttpMgr.SendPost(S_QryDevicePerBeforeLive._ID, S_QryDevicePerBeforeLive._URL, dicDvp, deviceCode);
+                Dictionary<string, string> permissionParams = new Dictionary<string, string> { { "deviceCode", deviceCode } };
+                HttpMgr.SendPost(S_QryDevicePerBeforeLive._ID, S_QryDevicePerBeforeLive._URL, permissionParams, deviceCode);
 
                 string deviceSource = PlayInfo?.deviceSource;
                 if (deviceSource == "6" || deviceSource == "7" || deviceSource == "8" || deviceSource == "11")
@@ -3917,11 +3917,11 @@ namespace CyveNo.Views.MultiLivePlay
                 LogHelper.WriteLog("当前窗口已关闭，返回状态也不管了CallBackMediaUrl:" + uid);
                 return;
             }
-            S_GetDeviceMediaUrl tData = objArr[0] as S_GetDeviceMediaUrl;
-            tData.at = 3;
-            TalleViaLogHelper.AddTalleViaLog(tData, "30000", S_GetDeviceMediaUrl._URL, "", uid);
+            S_GetDeviceMediaUrl mediaUrlReply = objArr[0] as S_GetDeviceMediaUrl;
+            mediaUrlReply.at = 3;
+            TalleViaLogHelper.AddTalleViaLog(mediaUrlReply, "30000", S_GetDeviceMediaUrl._URL, "", uid);
 
-            if (!LivePatrol.IsPlayPatroling && tData.fwVersion == 1)
+            if (!LivePatrol.IsPlayPatroling && mediaUrlReply.fwVersion == 1)
             {
                 Dictionary<string, string> dicAbility = new Dictionary<string, string> { { "deviceCode", uid } };
                 HttpMgr.SendPost(S_InsertOrUpdateDeviceAbilityAndConfig._ID, S_InsertOrUpdateDeviceAbilityAndConfig._URL, dicAbility);
@@ -3931,32 +3931,32 @@ namespace CyveNo.Views.MultiLivePlay
             DeviceItem deviceItem = CusDeviceMgr.GetDevice(uid);
             if (deviceItem != null)
             {
-                deviceItem.deviceType = tData.type;
+                deviceItem.deviceType = mediaUrlReply.type;
             }
             DeviceItem deviceItemCus = CusDeviceMgr.GetCusDevice(uid);
             if (deviceItemCus != null)
             {
-                deviceItemCus.deviceType = tData.type;
+                deviceItemCus.deviceType = mediaUrlReply.type;
             }
             DeviceItem deviceItemMyGroup = GroupDataMgr.GetMyGroupDeviceItem(uid);
             if (deviceItemMyGroup != null)
             {
-                deviceItemMyGroup.deviceType = tData.type;
+                deviceItemMyGroup.deviceType = mediaUrlReply.type;
             }
             DeviceItem deviceItemShardDevice = ShareDeviceMgr.GetDevice(PlayInfo?.uid);//共享设备，兼容分享到我的分组的设备(3%)
             if (deviceItemShardDevice != null)
             {
-                deviceItemShardDevice.deviceType = tData.type;
+                deviceItemShardDevice.deviceType = mediaUrlReply.type;
             }
 
             // Clears a recorded Done so state handling for the new stream is not blocked.
             m_lastPlayerState = PlayerStateTypeEnum.Stop;
-            if (tData.code != 0)//同1.1版本
+            if (mediaUrlReply.code != 0)//同1.1版本
             {
-                string toReportResult = tData.code.ToString() + "#" + tData.msg;
+                string toReportResult = mediaUrlReply.code.ToString() + "#" + mediaUrlReply.msg;
                 // Codes 20004 and 20012 mean the device is offline or the system is busy.
                 // Reconnecting continues with a longer delay.
-                if (tData.code == 20004 || tData.code == 20012)
+                if (mediaUrlReply.code == 20004 || mediaUrlReply.code == 20012)
                 {
                     if (PlaySuccess)
                     {
@@ -3986,9 +3986,9 @@ namespace CyveNo.Views.MultiLivePlay
                     {
                         TSIndex = TimerInterval.wait5Min;
                     }
-                    NetResult = tData.msg;
+                    NetResult = mediaUrlReply.msg;
                     VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.Stop);
-                    if (tData.msg == "系统繁忙")
+                    if (mediaUrlReply.msg == "系统繁忙")
                     {
                         LogHelper.WriteLog(uid + "系统繁忙");
                     }
@@ -3999,7 +3999,7 @@ namespace CyveNo.Views.MultiLivePlay
                     // Patrol tiles do not reconnect on their own.
                     SetReconnectTimer(!isPatrol);
                 }
-                else if (tData.code == 20008 || tData.code == 20001)
+                else if (mediaUrlReply.code == 20008 || mediaUrlReply.code == 20001)
                 {
                     if (PlaySuccess)
                     {
@@ -4038,18 +4038,18 @@ namespace CyveNo.Views.MultiLivePlay
                     // A parameter or account error clears the url and stops reconnecting. It also
                     // returns before the error state is raised, so the tile shows no error state
                     // for it.
-                    if (tData.code == 10002 || tData.code == 10005)//获取流地址字段，参数异常
+                    if (mediaUrlReply.code == 10002 || mediaUrlReply.code == 10005)//获取流地址字段，参数异常
                     {
                         PlayInfo.url = "";
                         SetReconnectTimer(false);
-                        NetDataCommon.ShowNetMsg(tData);
-                        LogHelper.WriteLog("S_GetDeviceMediaUrl接口请求异常！" + JsonHelper.JsonSerializerByObj(tData, false), LogType.unkown);
+                        NetDataCommon.ShowNetMsg(mediaUrlReply);
+                        LogHelper.WriteLog("S_GetDeviceMediaUrl接口请求异常！" + JsonHelper.JsonSerializerByObj(mediaUrlReply, false), LogType.unkown);
                         return;
                     }
                     //这里给他结束重连
                     m_IsStateKeepQuieq = true;
 
-                    NetResult = tData.msg;
+                    NetResult = mediaUrlReply.msg;
                     VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.ErrorOccur);
                     SetReconnectTimer(false);
                 }
@@ -4058,13 +4058,13 @@ namespace CyveNo.Views.MultiLivePlay
 
             //解密url
             string decryptedUrl = string.Empty;
-            if (tData.url != null)
+            if (mediaUrlReply.url != null)
             {
                 // The stream address arrives encrypted and is decrypted here with XXTEA and the
                 // app secret. A null address leaves the url empty, which raises the error state
                 // below.
-                decryptedUrl = XXTeaHelper.Decrypt(tData.url, NetConfig.appsecret);
-                LogHelper.WriteLog("url:" + tData.url + "----preiview playUrl:" + DateTime.Now.ToString("yyy-MM-dd hh:mm:ss:zzz"));
+                decryptedUrl = XXTeaHelper.Decrypt(mediaUrlReply.url, NetConfig.appsecret);
+                LogHelper.WriteLog("url:" + mediaUrlReply.url + "----preiview playUrl:" + DateTime.Now.ToString("yyy-MM-dd hh:mm:ss:zzz"));
             }
             //写入播放信息
             string url = PlayInfo.url = decryptedUrl;
@@ -4080,10 +4080,10 @@ namespace CyveNo.Views.MultiLivePlay
                 VlcPlayerCtl.userInfor = PlayInfo;
                 bool playResult = VlcPlayerCtl.PlayUrl(url);
                 VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.HasReConnected);
-                string playResultTemp = (playResult ? "成功" : "失败");
+                string playResultText = (playResult ? "成功" : "失败");
                 if (!LivePatrol.IsPlayPatroling)
                 {
-                    LogHelper.WriteLog($"Block{Id}--VlcPlayerCtl.PlayUrl打开设备{tData.url}---{playResultTemp}");
+                    LogHelper.WriteLog($"Block{Id}--VlcPlayerCtl.PlayUrl打开设备{mediaUrlReply.url}---{playResultText}");
                 }
                 // A failed play with an address that differs from the one loaded before goes back
                 // to the shortest delay and is marked as timed out.
