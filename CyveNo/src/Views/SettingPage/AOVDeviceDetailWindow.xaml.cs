@@ -236,26 +236,26 @@ namespace CyveNo.Views.SettingPage
                 return;
             }
             object[] objs = pArg as object[];
-            IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility2 _deviceAbilityS = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility2;
-            if (_deviceAbilityS == null)
+            IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility2 abilityReply = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility2;
+            if (abilityReply == null)
             {
                 return;
             }
-            if (_deviceAbilityS.code != 0)
+            if (abilityReply.code != 0)
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新固件版本", () =>
                 {
 
                     tbDeviceVerson.Text = "获取固件版本失败！";
                 });
-                NetDataCommon.ShowNetMsg(_deviceAbilityS);
+                NetDataCommon.ShowNetMsg(abilityReply);
             }
-            if (_deviceAbilityS.data?.getDeviceAbility2 != null && _deviceAbilityS.data.getDeviceAbility2.Any())
+            if (abilityReply.data?.getDeviceAbility2 != null && abilityReply.data.getDeviceAbility2.Any())
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新固件版本", () =>
                 {
                     // Only the first entry is read because the request named a single deviceId.
-                    tbDeviceVerson.Text = _deviceAbilityS.data.getDeviceAbility2[0].deviceInfo.fwerVersion;
+                    tbDeviceVerson.Text = abilityReply.data.getDeviceAbility2[0].deviceInfo.fwerVersion;
                 });
 
             }
@@ -283,25 +283,25 @@ namespace CyveNo.Views.SettingPage
                 return;
             }
             object[] objs = pArg as object[];
-            IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility _deviceAbilityS = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility;
-            if (_deviceAbilityS == null)
+            IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility abilityReply = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceAbility;
+            if (abilityReply == null)
             {
                 return;
             }
-            if (_deviceAbilityS.code != 0)
+            if (abilityReply.code != 0)
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新固件版本", () =>
                 {
 
                     tbSDKVerson.Text = "获取SDK版本失败!";
                 });
-                NetDataCommon.ShowNetMsg(_deviceAbilityS);
+                NetDataCommon.ShowNetMsg(abilityReply);
             }
-            if (_deviceAbilityS.deviceList != null && _deviceAbilityS.deviceList.Count > 0)
+            if (abilityReply.deviceList != null && abilityReply.deviceList.Count > 0)
             {
                 // Each item queues its own UI update in list order, so the sdkVersion of the last
                 // item is the one left on screen.
-                foreach (var item in _deviceAbilityS.deviceList)
+                foreach (var item in abilityReply.deviceList)
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新固件版本", () =>
                     {
@@ -328,7 +328,7 @@ namespace CyveNo.Views.SettingPage
                 return;
             }
             object[] objs = pArg as object[];
-            IModelDataHandle.NetData.CloudEyes.S_GetDeviceFullPath _fullPath = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceFullPath;
+            IModelDataHandle.NetData.CloudEyes.S_GetDeviceFullPath fullPathReply = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceFullPath;
             String requestParam = objs[1] as String;
             // objs[1] is compared with the device code this dialog passed as the last SendGet
             // argument. A full-path reply for another device is ignored, and because this returns
@@ -337,13 +337,13 @@ namespace CyveNo.Views.SettingPage
             {
                 return;
             }
-            if (_fullPath == null)
+            if (fullPathReply == null)
             {
                 return;
             }
-            if (_fullPath.code != 0)
+            if (fullPathReply.code != 0)
             {
-                NetDataCommon.ShowNetMsg(_fullPath);
+                NetDataCommon.ShowNetMsg(fullPathReply);
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("隐藏设备路径", () =>
                 {
 
@@ -353,7 +353,7 @@ namespace CyveNo.Views.SettingPage
                     tbDevicePathTitle.Visibility = Visibility.Collapsed;
                 });
             }
-             else if (_fullPath.data?.Count > 0)
+             else if (fullPathReply.data?.Count > 0)
             {
 
                 List<IModelDataHandle.ResponseModel.NetDataGroupInfo> pathGroups = new List<IModelDataHandle.ResponseModel.NetDataGroupInfo>();
@@ -363,10 +363,10 @@ namespace CyveNo.Views.SettingPage
                  // pid, the last one in the list wins. For example, with
                  // [{id:B,pid:A,name:"区域"},{id:C,pid:B,name:"楼"}], A matches no id, so the walk
                  // starts from A.
-                 int count = _fullPath.data.Count;
-                 foreach (var groupInfo in _fullPath.data)
+                 int count = fullPathReply.data.Count;
+                 foreach (var groupInfo in fullPathReply.data)
                  {
-                     if (_fullPath.data.Find(t => { return t.id == groupInfo.pid; }) == null)
+                     if (fullPathReply.data.Find(t => { return t.id == groupInfo.pid; }) == null)
                      {
                          searchId = groupInfo.pid;
                      }
@@ -382,7 +382,7 @@ namespace CyveNo.Views.SettingPage
 
                      // Find returns only the first child of searchId, so when siblings share a
                      // parent only one branch is followed.
-                     IModelDataHandle.ResponseModel.NetDataGroupInfo childGroup = _fullPath.data.Find(t => { return t.pid == searchId; });
+                     IModelDataHandle.ResponseModel.NetDataGroupInfo childGroup = fullPathReply.data.Find(t => { return t.pid == searchId; });
                      if (childGroup != null)
                      {
                          searchId = childGroup.id;
@@ -437,12 +437,12 @@ namespace CyveNo.Views.SettingPage
                 return;
             }
             object[] objs = pArg as object[];
-            IModelDataHandle.NetData.CloudEyes.S_GetDeviceConfig2 _deviceInfo = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceConfig2;
-            if (_deviceInfo == null)
+            IModelDataHandle.NetData.CloudEyes.S_GetDeviceConfig2 deviceConfig = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetDeviceConfig2;
+            if (deviceConfig == null)
             {
                 return;
             }
-            if (_deviceInfo.code != 0)
+            if (deviceConfig.code != 0)
             {
                 NetDataCommon.ShowNetMsg(pArg);
             }
@@ -450,28 +450,28 @@ namespace CyveNo.Views.SettingPage
             {
                 try
                 {
-                    if (_deviceInfo.data.getDeviceConfig2[0].deviceInfo != null)
+                    if (deviceConfig.data.getDeviceConfig2[0].deviceInfo != null)
                     {
                         AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("隐藏设备路径", () =>
                         {
-                            tbElectricalVoltage.Text = _deviceInfo.data.getDeviceConfig2[0].deviceInfo.powerLevel + "%";
+                            tbElectricalVoltage.Text = deviceConfig.data.getDeviceConfig2[0].deviceInfo.powerLevel + "%";
                             // Thresholds are <20 limited, <40 low, <80 mid and <=100 full. For
                             // example, 35 shows the low icon. A value above 100 sets no image, and
                             // a negative value counts as limited. The text shows the raw
                             // powerLevel with "%" appended.
-                            if (Convert.ToInt32(_deviceInfo.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 20)
+                            if (Convert.ToInt32(deviceConfig.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 20)
                             {
                                 tbElectricalVoltageImg.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/ICON_limmitedpower.png", UriKind.RelativeOrAbsolute));
                             }
-                            else if (Convert.ToInt32(_deviceInfo.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 40)
+                            else if (Convert.ToInt32(deviceConfig.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 40)
                             {
                                 tbElectricalVoltageImg.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/ICON_lowpower.png", UriKind.RelativeOrAbsolute));
                             }
-                            else if (Convert.ToInt32(_deviceInfo.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 80)
+                            else if (Convert.ToInt32(deviceConfig.data.getDeviceConfig2[0].deviceInfo.powerLevel) < 80)
                             {
                                 tbElectricalVoltageImg.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/ICON_midpower.png", UriKind.RelativeOrAbsolute));
                             }
-                            else if (Convert.ToInt32(_deviceInfo.data.getDeviceConfig2[0].deviceInfo.powerLevel) <= 100)
+                            else if (Convert.ToInt32(deviceConfig.data.getDeviceConfig2[0].deviceInfo.powerLevel) <= 100)
                             {
                                 tbElectricalVoltageImg.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/ICON_fullpower.png", UriKind.RelativeOrAbsolute));
                             }
@@ -498,12 +498,12 @@ namespace CyveNo.Views.SettingPage
                 return;
             }
             object[] objs = pArg as object[];
-            IModelDataHandle.NetData.CloudEyes.S_GetNetInfo _deviceInfo = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetNetInfo;
-            if (_deviceInfo == null)
+            IModelDataHandle.NetData.CloudEyes.S_GetNetInfo netInfo = objs[0] as IModelDataHandle.NetData.CloudEyes.S_GetNetInfo;
+            if (netInfo == null)
             {
                 return;
             }
-            if (_deviceInfo.code != 0)
+            if (netInfo.code != 0)
             {
                 NetDataCommon.ShowNetMsg(pArg);
             }
@@ -513,24 +513,24 @@ namespace CyveNo.Views.SettingPage
                 {
                     AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载", () =>
                     {
-                        if (_deviceInfo.data.getNetInfo != null && _deviceInfo.data.getNetInfo.Count > 0)
+                        if (netInfo.data.getNetInfo != null && netInfo.data.getNetInfo.Count > 0)
                         {
                             this.Dispatcher.Invoke(new Action(() =>
                             {
                                 // Thresholds are 0 no signal, below 30 weak, below 70 medium, and
                                 // anything else strong. A negative value falls into the weak
                                 // branch.
-                                if (_deviceInfo.data.getNetInfo[0].signal == 0)      //黑点为1
+                                if (netInfo.data.getNetInfo[0].signal == 0)      //黑点为1
                                 {
                                         tbSignalStrength.Text = "无信号";
                                         tbSignalStrengthImg.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/CICON_1signalcolor.png", UriKind.RelativeOrAbsolute));
                                 }
-                                else if (_deviceInfo.data.getNetInfo[0].signal < 30) //黑点为2
+                                else if (netInfo.data.getNetInfo[0].signal < 30) //黑点为2
                                 {
                                         tbSignalStrength.Text = "弱";
                                         tbSignalStrengthImg.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/CICON_2signalcolor.png", UriKind.RelativeOrAbsolute));
                                 }
-                                else if (_deviceInfo.data.getNetInfo[0].signal < 70) //黑点为3
+                                else if (netInfo.data.getNetInfo[0].signal < 70) //黑点为3
                                 {
                                         tbSignalStrength.Text = "中等";
                                         tbSignalStrengthImg.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/CICON_3signalcolor.png", UriKind.RelativeOrAbsolute));
@@ -541,8 +541,8 @@ namespace CyveNo.Views.SettingPage
                                         tbSignalStrengthImg.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(SkinHelper.getDirecotryPrefix() + "/LivePlay/CICON_fullsignalcolor.png", UriKind.RelativeOrAbsolute));
                                 }
 
-                                    tbIMEI.Text = _deviceInfo.data.getNetInfo[0].imei;
-                                    tbICCID.Text = _deviceInfo.data.getNetInfo[0].simCard;
+                                    tbIMEI.Text = netInfo.data.getNetInfo[0].imei;
+                                    tbICCID.Text = netInfo.data.getNetInfo[0].simCard;
                             }));
                         }
                     }, System.Windows.Threading.DispatcherPriority.Background);
