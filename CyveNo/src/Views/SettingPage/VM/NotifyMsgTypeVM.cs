@@ -107,7 +107,7 @@ namespace CyveNo.Views.SettingPage.VM
                 // The argument can also come as an object array whose first item is the data.
                 object[] objArr = pArg as object[];
                 data = objArr[0] as S_GetTabAlertTypeList;
-                bool valve = Convert.ToBoolean(objArr[1]);
+                bool isFirstTime = Convert.ToBoolean(objArr[1]);
             }
 
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载AI中心消息类型", () =>
