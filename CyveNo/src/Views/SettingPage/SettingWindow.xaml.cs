@@ -161,8 +161,8 @@ namespace CyveNo.Views.SettingPage
 
         private void DiyAudioClick(object sender, RoutedEventArgs e)
         {
-            DiyAudioWindow wind = new DiyAudioWindow();
-            wind.ShowDialog();
+            DiyAudioWindow diyAudioWindow = new DiyAudioWindow();
+            diyAudioWindow.ShowDialog();
         }
 
         private void StartTimePreviewMouseUp(object sender, MouseButtonEventArgs e)
