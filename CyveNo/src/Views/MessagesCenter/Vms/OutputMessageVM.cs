@@ -293,18 +293,18 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 MessageBox_Ext.Show("请选择消息类型!");
                 return;
             }
-            Dictionary<string, string> nvc = new Dictionary<string, string>();
-            nvc.Add("deviceCodes", DeviceContent);
+            Dictionary<string, string> exportParams = new Dictionary<string, string>();
+            exportParams.Add("deviceCodes", DeviceContent);
             // 24-hour time, for example 2:05 PM becomes "14:05:00".
-            nvc.Add("startDateTime", start.ToString("yyyy-MM-dd HH:mm:ss"));
-            nvc.Add("endDateTime", end.ToString("yyyy-MM-dd HH:mm:ss"));
-            nvc.Add("alertTypeList", messages);
-            nvc.Add("emails", email);
+            exportParams.Add("startDateTime", start.ToString("yyyy-MM-dd HH:mm:ss"));
+            exportParams.Add("endDateTime", end.ToString("yyyy-MM-dd HH:mm:ss"));
+            exportParams.Add("alertTypeList", messages);
+            exportParams.Add("emails", email);
  
             // Register before sending so a fast response cannot arrive before its handler.
             EventMgr.AddListener(IModelDataHandle.NetData.AlroRen.S_ExportMsg._ID, RequestOuputCallback);
             LoadingVisiable = Visibility.Visible;
-            HttpMgr.SendPost(IModelDataHandle.NetData.AlroRen.S_ExportMsg._ID, IModelDataHandle.NetData.AlroRen.S_ExportMsg._URL, nvc);
+            HttpMgr.SendPost(IModelDataHandle.NetData.AlroRen.S_ExportMsg._ID, IModelDataHandle.NetData.AlroRen.S_ExportMsg._URL, exportParams);
         }
     }
 }
