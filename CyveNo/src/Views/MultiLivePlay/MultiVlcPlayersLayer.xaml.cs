@@ -596,15 +596,15 @@ namespace CyveNo.Views.MultiLivePlay
             if (Convert.ToInt32(item.ActualWidth) == Convert.ToInt32(this.ActualWidth) &&
                 Convert.ToInt32(item.ActualHeight) == Convert.ToInt32(this.ActualHeight))
             {
-              foreach(var VlcPlayerBlockItemVM in MultiLivePlayersCtr.Current.GetAllPlayBlocks())
+              foreach(var playBlock in MultiLivePlayersCtr.Current.GetAllPlayBlocks())
                 {
                     // Blocks with no play info or a blank uid are skipped.
-                    if (VlcPlayerBlockItemVM.PlayInfo == null || string.IsNullOrWhiteSpace(VlcPlayerBlockItemVM.PlayInfo.uid)) continue;
-                    var blockVM = MultiLivePlayersCtr.Current.GetPlayBlockItem(VlcPlayerBlockItemVM.Id);
+                    if (playBlock.PlayInfo == null || string.IsNullOrWhiteSpace(playBlock.PlayInfo.uid)) continue;
+                    var blockVM = MultiLivePlayersCtr.Current.GetPlayBlockItem(playBlock.Id);
                     if(blockVM!=null)
                     {
-                        var DeviceItem = Function.DeviceTreeFunction.GetCurrentDeviceItem(blockVM.PlayInfo?.uid,blockVM.PlayInfo?.treeType);
-                        if(DeviceItem!=null && DeviceItem.channelAbility == 1)
+                        var deviceItem = Function.DeviceTreeFunction.GetCurrentDeviceItem(blockVM.PlayInfo?.uid,blockVM.PlayInfo?.treeType);
+                        if(deviceItem!=null && deviceItem.channelAbility == 1)
                         {
                             blockVM.SetAspectRatio(32, 9);
                         } else
