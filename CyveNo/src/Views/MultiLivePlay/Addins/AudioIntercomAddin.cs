@@ -994,10 +994,10 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 				// a pending one has its handle stopped and disposed.
 				if (arg1 == 43006L)
 				{
-					JObject _json = (JObject)JsonConvert.DeserializeObject(strarg1);
-					JArray talkStatus = (JArray)((JObject)_json["data"])["talkStatus"];
-					int _status = (int)talkStatus[0]["status"];
-					if (_status != 0)
+					JObject json = (JObject)JsonConvert.DeserializeObject(strarg1);
+					JArray talkStatus = (JArray)((JObject)json["data"])["talkStatus"];
+					int status = (int)talkStatus[0]["status"];
+					if (status != 0)
 					{
 						if (this.IsOpened)
 						{
