@@ -415,15 +415,15 @@ namespace CyveNo.Views.MoreAppPage.Vm
             // read so far are still joined and returned. For example, id "m1", alertType "3",
             // deviceCode "d1", deviceName "Cam", createTime "t", alertSource "0", featureId "0"
             // and a null msg_req_no give "m1,3,d1,Cam,t,0,0,".
-            List<string> argArr = new List<string>() { "id", "alertType", "deviceCode", "deviceName", "createTime", "alertSource", "featureId", "msg_req_no" };
+            List<string> sortKeys = new List<string>() { "id", "alertType", "deviceCode", "deviceName", "createTime", "alertSource", "featureId", "msg_req_no" };
 
-            PropertyValue<MsgDataSortDto> account = new PropertyValue<MsgDataSortDto>(alertInfoDto);
+            PropertyValue<MsgDataSortDto> propertyValue = new PropertyValue<MsgDataSortDto>(alertInfoDto);
 
             try
             {
-                foreach (var name in argArr)
+                foreach (var name in sortKeys)
                 {
-                    string value = account.Get(name) == null ? "" : account.Get(name).ToString();
+                    string value = propertyValue.Get(name) == null ? "" : propertyValue.Get(name).ToString();
                     sortArr.Add(value);
                 }
 
