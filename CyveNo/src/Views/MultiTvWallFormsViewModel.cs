@@ -634,8 +634,8 @@ namespace CyveNo.Views
                     {
                         if (commonBase != null)
                         {
-                            var tag = this.Viewer.GetCurrentBlockGrid();
-                            if (tag.WinId == patrolModeData.m_WinId || tag.IsPlayPatroling || !user.isDoubleClick) { }
+                            var currentBlock = this.Viewer.GetCurrentBlockGrid();
+                            if (currentBlock.WinId == patrolModeData.m_WinId || currentBlock.IsPlayPatroling || !user.isDoubleClick) { }
                             else
                             {
                                 MessageBox_Ext.Show($"设备【{user.currentDevice}】轮巡中");
