@@ -189,8 +189,8 @@ namespace CyveNo.Views
                 // unchanged and raises nothing.
                 if (MultiTvWallManager<IBlockGridItemSelector>.Instance.GetAllLivingBlockGrids().Count>0)
                 {    
-                    var res = MessageBox_Ext.Show("当前电视墙正在播放中，更换电视墙将中止当前的电视墙设备播放", "更换电视墙", MessageBox_ExtButton.OKCancel);
-                    if (res == false)
+                    var confirmed = MessageBox_Ext.Show("当前电视墙正在播放中，更换电视墙将中止当前的电视墙设备播放", "更换电视墙", MessageBox_ExtButton.OKCancel);
+                    if (confirmed == false)
                     {
                         return;
                     }
