@@ -529,7 +529,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
             }
 
             var organizationDeviceItem = pArgs as OrganizationDeviceItem;
-            CameraItemVM m_currentItem = null;
+            CameraItemVM currentItem = null;
             // 后台线程辅助类
             TreeThreadHelper treeThreadHelper = new TreeThreadHelper();
 
@@ -540,19 +540,19 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 if (organizationDeviceItem.NeedRefresh)
                 {
                     // 需要清空
-                    m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, organizationDeviceItem);
+                    currentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, organizationDeviceItem);
                 }
                 else
                 {
                     // 需要追加，直接取对象
-                    m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, organizationDeviceItem.deviceModelList.FirstOrDefault().parentId);
+                    currentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, organizationDeviceItem.deviceModelList.FirstOrDefault().parentId);
                 }
 
                 // 如果为空，表示已经移除去
-                if (organizationDeviceItem.NeedRefresh && (m_currentItem != null))
+                if (organizationDeviceItem.NeedRefresh && (currentItem != null))
                 {
                     // 清空目前以外的设备列表
-                    treeThreadHelper.RemoveDataOneByOne(m_currentItem.Children, treeThreadHelper.IsContrainDeviceType, false);
+                    treeThreadHelper.RemoveDataOneByOne(currentItem.Children, treeThreadHelper.IsContrainDeviceType, false);
                 }
 
                 return true;
@@ -560,7 +560,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
            () =>
            {
                // 开启独立的线程逐步修改树节点项
-               if (m_currentItem == null)
+               if (currentItem == null)
                {
                    m_watingDeviceData = false;
                    return;
@@ -581,11 +581,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
                        CameraItemVM deviceVm = TreeDataManager.Instance().CreatDeviceNode(item, isPlay, false);
                        // A new device node takes its parent's tick state, so devices loaded page
                        // by page under a ticked region arrive ticked.
-                       deviceVm.IsChecked = m_currentItem.IsChecked;
+                       deviceVm.IsChecked = currentItem.IsChecked;
                        deviceVm.IsCheckBoxEnable = true;
                        deviceVm.treeViewArea = TreeViewArea.AddDeviceToLeftDeviceList;
 
-                       m_currentItem.Children.Add(deviceVm);
+                       currentItem.Children.Add(deviceVm);
 
                        // 委托参数
                        i++;
@@ -611,17 +611,17 @@ namespace CyveNo.Views.MessagesCenter.Vms
                {
                    // The parent's checkbox is enabled only after all its device children have been
                    // added.
-                   m_currentItem.IsCheckBoxEnable = true;
+                   currentItem.IsCheckBoxEnable = true;
                    // 判断是否还有未加载的树节点
                    if (organizationDeviceItem.IsShowLoadMore)
                    {
                        // 生成加载项
-                       DeviceTreeFunction.SetLoadingLast(m_currentItem.Children, true);
+                       DeviceTreeFunction.SetLoadingLast(currentItem.Children, true);
                    }
                    else
                    {
                        // 移除加载项
-                       DeviceTreeFunction.RemoveLoadingItem(m_currentItem.Children);
+                       DeviceTreeFunction.RemoveLoadingItem(currentItem.Children);
                    }
                }, DispatcherPriority.Background);
                // The paging gate is released as soon as the final UI step is queued, not when that
@@ -709,10 +709,10 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     }
 
                     //已选中的父节点,其子节点也应选中
-                    CameraItemVM m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, checkBoxParas.id);
-                    if (m_currentItem != null && m_currentItem.Children != null && m_currentItem.Children.Count > 0)
+                    CameraItemVM currentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, checkBoxParas.id);
+                    if (currentItem != null && currentItem.Children != null && currentItem.Children.Count > 0)
                     {
-                        foreach (CameraItemVM citem in m_currentItem.Children)
+                        foreach (CameraItemVM citem in currentItem.Children)
                         {
                             if (!citem.IsChecked)
                                 citem.IsChecked = true;
@@ -738,30 +738,30 @@ namespace CyveNo.Views.MessagesCenter.Vms
                         m_LeftCheckedDic[parendId].Add(checkBoxParas);
 
                         //查找父节点
-                        CameraItemVM m_parentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, parendId);
-                        if (m_parentItem == null)
+                        CameraItemVM parentNode = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, parendId);
+                        if (parentNode == null)
                         {
                             return;
                         }
 
                         //若父节点未选中，说明该节点是子节点选中后才展开，子节点列表加载完毕后，应全部选中
-                        if (m_parentItem.IsChecked != true)
+                        if (parentNode.IsChecked != true)
                         {
                             // Partial state is set before the all-ticked check below, which clears
                             // it again when no child is left unticked.
-                            m_parentItem.IsChildMultCheck = true;
+                            parentNode.IsChildMultCheck = true;
                         }
 
                         //如果子节点全部选中，则父节点应全部选中
-                        if (m_parentItem.Children.Where(t => t.IsChecked == false).Count() < 1)
+                        if (parentNode.Children.Where(t => t.IsChecked == false).Count() < 1)
                         {
-                            if (m_parentItem.IsChildMultCheck)
+                            if (parentNode.IsChildMultCheck)
                             {
-                                m_parentItem.IsChildMultCheck = false;
+                                parentNode.IsChildMultCheck = false;
                             }
-                            if (m_parentItem.IsChecked != true)
+                            if (parentNode.IsChecked != true)
                             {
-                                m_parentItem.IsChecked = true;
+                                parentNode.IsChecked = true;
                                 return;
                             }
                         }
@@ -776,16 +776,16 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 if (checkBoxParas.treeViewType == 1 || checkBoxParas.treeViewType == 2)//父节点未选中
                 {
                     //已选中的父节点,取消选中状态，其子节点也应取消选中
-                    CameraItemVM m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, checkBoxParas.id);
+                    CameraItemVM currentItem = DeviceTreeFunction.GetCurrentCameraItem(DeviceListCameraList, checkBoxParas.id);
 
-                    if (m_currentItem == null)
+                    if (currentItem == null)
                     {
                         return;
                     }
 
-                    if (m_currentItem.Children != null && m_currentItem.Children.Count > 0)
+                    if (currentItem.Children != null && currentItem.Children.Count > 0)
                     {
-                        foreach (CameraItemVM citem in m_currentItem.Children)
+                        foreach (CameraItemVM citem in currentItem.Children)
                         {
                             if (citem.IsChecked)
                                 citem.IsChecked = false;
@@ -1034,7 +1034,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
 
             var organizationDeviceItem = pArgs as OrganizationDeviceItem;
             var regionCode2 = organizationDeviceItem.id;
-            CameraItemVM m_currentItem = null;
+            CameraItemVM currentItem = null;
             // 后台线程辅助类
             TreeThreadHelper treeThreadHelper = new TreeThreadHelper();
 
@@ -1045,19 +1045,19 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 if (organizationDeviceItem.NeedRefresh)
                 {
                     // 需要清空
-                    m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, organizationDeviceItem);
+                    currentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, organizationDeviceItem);
                 }
                 else
                 {
                     // 需要追加，直接取对象
-                    m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, organizationDeviceItem.deviceModelList.FirstOrDefault().parentId);
+                    currentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, organizationDeviceItem.deviceModelList.FirstOrDefault().parentId);
                 }
 
                 // 如果为空，表示已经移除去
-                if (organizationDeviceItem.NeedRefresh && (m_currentItem != null))
+                if (organizationDeviceItem.NeedRefresh && (currentItem != null))
                 {
                     // 清空目前以外的设备列表
-                    treeThreadHelper.RemoveDataOneByOne(m_currentItem.Children, treeThreadHelper.IsContrainDeviceType, false);
+                    treeThreadHelper.RemoveDataOneByOne(currentItem.Children, treeThreadHelper.IsContrainDeviceType, false);
                 }
 
                 return true;
@@ -1065,7 +1065,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
             () =>
             {
                 // 开启独立的线程逐步修改树节点项
-                if (m_currentItem == null)
+                if (currentItem == null)
                 {
                     m_watingDeviceData = false;
                     return;
@@ -1083,11 +1083,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
                         CameraItemVM deviceVm = TreeDataManager.Instance().CreatDeviceNode(item, isPlay, false);
                         // A new device node takes its parent's tick state, so devices loaded page
                         // by page under a ticked region arrive ticked.
-                        deviceVm.IsChecked = m_currentItem.IsChecked;
+                        deviceVm.IsChecked = currentItem.IsChecked;
                         deviceVm.IsCheckBoxEnable = true;
                         deviceVm.treeViewArea = TreeViewArea.AddDeviceToLeftCascadeList;
 
-                        m_currentItem.Children.Add(deviceVm);
+                        currentItem.Children.Add(deviceVm);
 
                         // 委托参数
                         i++;
@@ -1110,18 +1110,18 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
                 {
                     // 绑定单选框
-                    m_currentItem.IsCheckBoxEnable = true;
+                    currentItem.IsCheckBoxEnable = true;
 
                     // 判断是否还有未加载的树节点
                     if (organizationDeviceItem.IsShowLoadMore)
                     {
                         // 生成加载项
-                        DeviceTreeFunction.SetLoadingLast(m_currentItem.Children, true);
+                        DeviceTreeFunction.SetLoadingLast(currentItem.Children, true);
                     }
                     else
                     {
                         // 移除加载项
-                        DeviceTreeFunction.RemoveLoadingItem(m_currentItem.Children);
+                        DeviceTreeFunction.RemoveLoadingItem(currentItem.Children);
                     }
                 }, DispatcherPriority.Background);
                 // The paging gate is released as soon as the final UI step is queued, not when
@@ -1232,10 +1232,10 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     }
 
                     //已选中的父节点,其子节点也应选中
-                    CameraItemVM m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, checkBoxParas.id);
-                    if (m_currentItem.Children != null && m_currentItem.Children.Count > 0)
+                    CameraItemVM currentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, checkBoxParas.id);
+                    if (currentItem.Children != null && currentItem.Children.Count > 0)
                     {
-                        foreach (CameraItemVM citem in m_currentItem.Children)
+                        foreach (CameraItemVM citem in currentItem.Children)
                         {
                             if (!citem.IsChecked)
                                 citem.IsChecked = true;
@@ -1259,27 +1259,27 @@ namespace CyveNo.Views.MessagesCenter.Vms
                         m_LeftCheckedDic[parendId].Add(checkBoxParas);
 
                         //查找父节点
-                        CameraItemVM m_parentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, parendId);
-                        if (m_parentItem == null)
+                        CameraItemVM parentNode = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, parendId);
+                        if (parentNode == null)
                         {
                             return;
                         }
                         //若父节点未选中，说明该节点是子节点选中后才展开，子节点列表加载完毕后，应全部选中
-                        if (m_parentItem.IsChecked != true)
+                        if (parentNode.IsChecked != true)
                         {
-                            m_parentItem.IsChildMultCheck = true;
+                            parentNode.IsChildMultCheck = true;
                         }
 
                         //如果子节点全部选中，则父节点应全部选中
-                        if (m_parentItem.Children.Where(t => t.IsChecked == false).Count() < 1)
+                        if (parentNode.Children.Where(t => t.IsChecked == false).Count() < 1)
                         {
-                            if (m_parentItem.IsChildMultCheck)
+                            if (parentNode.IsChildMultCheck)
                             {
-                                m_parentItem.IsChildMultCheck = false;
+                                parentNode.IsChildMultCheck = false;
                             }
-                            if (m_parentItem.IsChecked != true)
+                            if (parentNode.IsChecked != true)
                             {
-                                m_parentItem.IsChecked = true;
+                                parentNode.IsChecked = true;
                                 return;
                             }
                         }
@@ -1292,14 +1292,14 @@ namespace CyveNo.Views.MessagesCenter.Vms
                 if (checkBoxParas.treeViewType == 1 || checkBoxParas.treeViewType == 2)//父节点未选中
                 {
                     //已选中的父节点,取消选中状态，其子节点也应取消选中
-                    CameraItemVM m_currentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, checkBoxParas.id);
-                    if (m_currentItem == null)
+                    CameraItemVM currentItem = DeviceTreeFunction.GetCurrentCameraItem(CascadeListCameraList, checkBoxParas.id);
+                    if (currentItem == null)
                     {
                         return;
                     }
-                    if (m_currentItem.Children != null && m_currentItem.Children.Count > 0)
+                    if (currentItem.Children != null && currentItem.Children.Count > 0)
                     {
-                        foreach (CameraItemVM citem in m_currentItem.Children)
+                        foreach (CameraItemVM citem in currentItem.Children)
                         {
                             if (citem.IsChecked)
                                 citem.IsChecked = false;
