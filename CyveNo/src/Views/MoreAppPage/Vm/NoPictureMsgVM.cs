@@ -431,7 +431,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
             object[] args = pArg as object[];
             if (args == null) return;
             if (args.Count() != 3) return;
-            S_GetDeviceFullPath m_DataBase = args[0] as S_GetDeviceFullPath;
+            S_GetDeviceFullPath fullPathReply = args[0] as S_GetDeviceFullPath;
             string deviceCode = args[1] as string;
             // Only the device code is checked here, so any open window for the same device accepts
             // this path.
@@ -439,12 +439,12 @@ namespace CyveNo.Views.MoreAppPage.Vm
             {
                 return;
             }
-            if (m_DataBase == null)
+            if (fullPathReply == null)
             {
                 return;
             }
             NoPictureMsgVM vm = args[2] as NoPictureMsgVM;
-            if (m_DataBase.code != 0)
+            if (fullPathReply.code != 0)
             {
                 return;
             }
@@ -452,14 +452,14 @@ namespace CyveNo.Views.MoreAppPage.Vm
             // The path is built by first finding the root and then walking down one child at a
             // time. The root is a node whose pid matches no id in the list. If several nodes
             // qualify, the last one wins.
-            if (m_DataBase.data?.Count > 0)
+            if (fullPathReply.data?.Count > 0)
             {
                 List<NetDataGroupInfo> infoList = new List<NetDataGroupInfo>();
                 var pid = "";
-                var count = m_DataBase.data.Count;
-                foreach (var note in m_DataBase.data)
+                var count = fullPathReply.data.Count;
+                foreach (var note in fullPathReply.data)
                 {
-                    if (m_DataBase.data.Find(t=>t.id==note.pid)==null)
+                    if (fullPathReply.data.Find(t=>t.id==note.pid)==null)
                     {
                         pid = note.pid;
                     }
@@ -470,7 +470,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
                 // C".
                 do
                 {
-                    var childNode= m_DataBase.data.Find(t => t.pid == pid);
+                    var childNode= fullPathReply.data.Find(t => t.pid == pid);
                     if (childNode!=null)
                     {
                         pid = childNode.id ;
@@ -513,7 +513,7 @@ namespace CyveNo.Views.MoreAppPage.Vm
             object[] args = pArg as object[];
             if (args == null) return;
             if (args.Count() != 3) return;
-            S_GatherStateInfo m_DataBase = args[0] as S_GatherStateInfo;
+            S_GatherStateInfo gatherStateReply = args[0] as S_GatherStateInfo;
             string deviceCode = args[1] as string;
             if (deviceCode != DeviceCode)
             {
@@ -526,10 +526,10 @@ namespace CyveNo.Views.MoreAppPage.Vm
             {
                 return;
             }
-            UIHelper.GetDeviceInfomation(cameraItem, m_DataBase, this, args[2]);
+            UIHelper.GetDeviceInfomation(cameraItem, gatherStateReply, this, args[2]);
             // Carried over from NoPictureMsgVM.2.cs: the path is asked for once the device info
             // has given the tree type; DeviceCode and this come back as args[1] and args[2].
-            if (m_DataBase?.code == 0)
+            if (gatherStateReply?.code == 0)
                 DrareTra.Net.HttpMgr.SendGet(S_GetDeviceFullPath._ID, S_GetDeviceFullPath._URL, new Dictionary<string, string> { { "deviceCode", DeviceCode }, { "type", cameraItem.treeType } }, DeviceCode, this);
 
         }
