@@ -894,37 +894,37 @@ namespace CyveNo.Views.MessageSend.VM
             {
                 if (response.data?.Count > 0)
                 {
-                    List<NetDataGroupInfo> _info = new List<NetDataGroupInfo>();
-                    string Pid = "";
-                    int _count = response.data.Count;
+                    List<NetDataGroupInfo> pathGroups = new List<NetDataGroupInfo>();
+                    string searchId = "";
+                    int remainingSteps = response.data.Count;
                     // The root is a node whose pid matches no id in the list. If several match,
                     // the last one wins.
                     foreach (NetDataGroupInfo note in response.data)
                     {
                         if (response.data.Find(t => t.id == note.pid) == null)
                         {
-                            Pid = note.pid;
+                            searchId = note.pid;
                         }
                     }
                     // The walk starts at the root's pid and repeatedly takes the node whose pid is
                     // the current id. It is bounded by data.Count, so a broken or cyclic list
                     // cannot loop forever; a missing link only uses up iterations. Example: A(pid
-                    // X), B(pid A), C(pid B) gives Pid X and the path "A > B > C". With siblings,
+                    // X), B(pid A), C(pid B) gives searchId X and the path "A > B > C". With siblings,
                     // Find takes the first child only.
                     do
                     {
-                        NetDataGroupInfo info = response.data.Find(t => t.pid == Pid);
+                        NetDataGroupInfo info = response.data.Find(t => t.pid == searchId);
                         if (info != null)
                         {
-                            Pid = info.id;
-                            _info.Add(info);
+                            searchId = info.id;
+                            pathGroups.Add(info);
                         }
 
-                        _count--;
-                    } while (_count > 0);
+                        remainingSteps--;
+                    } while (remainingSteps > 0);
                     // An empty path leaves DevicePath null, which hides it, the same as empty
                     // data.
-                    string path = string.Join(" > ", _info.Select(t => t.name));
+                    string path = string.Join(" > ", pathGroups.Select(t => t.name));
                     AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新设备路径", () =>
                     {
                         if (path != null && path != "")

@@ -1124,7 +1124,7 @@ public class VideoCapturePictureVM : ViewModelBase
 		}
 		if (s_GetDeviceFullPath.data?.Count > 0)
 		{
-			List<NetDataGroupInfo> list = new List<NetDataGroupInfo>();
+			List<NetDataGroupInfo> pathGroups = new List<NetDataGroupInfo>();
 			string pNodeId = "";
 			int stepsLeft = s_GetDeviceFullPath.data.Count;
 			// The root is a pid that matches no entry's id. If several entries have such a pid,
@@ -1145,12 +1145,12 @@ public class VideoCapturePictureVM : ViewModelBase
 				if (netDataGroupInfo != null)
 				{
 					pNodeId = netDataGroupInfo.id;
-					list.Add(netDataGroupInfo);
+					pathGroups.Add(netDataGroupInfo);
 				}
 				stepsLeft--;
 			}
 			while (stepsLeft > 0);
-			string path = string.Join(" > ", list.Select((NetDataGroupInfo t) => t.name));
+			string path = string.Join(" > ", pathGroups.Select((NetDataGroupInfo t) => t.name));
 			AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("更新设备路径", delegate
 			{
 				if (!(path == null) && path != "")
