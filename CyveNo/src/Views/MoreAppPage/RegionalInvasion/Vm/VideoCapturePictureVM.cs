@@ -698,7 +698,7 @@ public class VideoCapturePictureVM : ViewModelBase
 		index++;
 		MsgMoveModel msgMoveModel = msgMoveModelList.FirstOrDefault((MsgMoveModel p) => p.Index == index.ToString());
 		MsgDataSortDto msgDataSortDto = new MsgDataSortDto();
-		string text = "";
+		string alertInfoDtoStr = "";
 		if (msgMoveModel != null)
 		{
 			msgDataSortDto.createTime = msgMoveModel.createTime;
@@ -709,7 +709,7 @@ public class VideoCapturePictureVM : ViewModelBase
 			msgDataSortDto.alertSource = msgMoveModel.alertSource.ToString();
 			msgDataSortDto.featureId = msgMoveModel.featureId.ToString();
 			msgDataSortDto.msg_req_no = msgMoveModel.msgReqNo;
-			text = BuildSortArrStr(msgDataSortDto);
+			alertInfoDtoStr = BuildSortArrStr(msgDataSortDto);
 			win.Close();
 		}
 		else
@@ -735,7 +735,7 @@ public class VideoCapturePictureVM : ViewModelBase
 		// so when closing runs it, a handler added earlier would be gone before the reply arrives.
 		EventMgr.AddListener(S_GetSnapImgV4._ID, CallBackGetRegionalInvasionSnapImg);
 		Dictionary<string, string> dictionary = new Dictionary<string, string> { { "id", msgMoveModel.msgId } };
-		HttpMgr.SendPost(S_GetSnapImgV4._ID, S_GetSnapImgV4._URL, dictionary, msgMoveModel, text);
+		HttpMgr.SendPost(S_GetSnapImgV4._ID, S_GetSnapImgV4._URL, dictionary, msgMoveModel, alertInfoDtoStr);
 	}
 
 	private void VideoPauseExcute(object obj)
@@ -907,7 +907,7 @@ public class VideoCapturePictureVM : ViewModelBase
 		index--;
 		MsgMoveModel msgMoveModel = msgMoveModelList.FirstOrDefault((MsgMoveModel p) => p.Index == index.ToString());
 		MsgDataSortDto msgDataSortDto = new MsgDataSortDto();
-		string text = "";
+		string alertInfoDtoStr = "";
 		if (msgMoveModel != null)
 		{
 			msgDataSortDto.createTime = msgMoveModel.createTime;
@@ -918,7 +918,7 @@ public class VideoCapturePictureVM : ViewModelBase
 			msgDataSortDto.alertSource = msgMoveModel.alertSource.ToString();
 			msgDataSortDto.featureId = msgMoveModel.featureId.ToString();
 			msgDataSortDto.msg_req_no = msgMoveModel.msgReqNo;
-			text = BuildSortArrStr(msgDataSortDto);
+			alertInfoDtoStr = BuildSortArrStr(msgDataSortDto);
 			win.Close();
 		}
 		else
@@ -928,7 +928,7 @@ public class VideoCapturePictureVM : ViewModelBase
 		// Added after win.Close() for the same reason as in Next: closing removes this handler.
 		EventMgr.AddListener(S_GetSnapImgV4._ID, CallBackGetRegionalInvasionSnapImg);
 		Dictionary<string, string> dictionary = new Dictionary<string, string> { { "id", msgMoveModel.msgId } };
-		HttpMgr.SendPost(S_GetSnapImgV4._ID, S_GetSnapImgV4._URL, dictionary, msgMoveModel, text);
+		HttpMgr.SendPost(S_GetSnapImgV4._ID, S_GetSnapImgV4._URL, dictionary, msgMoveModel, alertInfoDtoStr);
 	}
 
 	private void Look(object obj)
