@@ -97,8 +97,8 @@ namespace CyveNo.Views.MessagesCenter
             // grid gets null and shows nothing.
             this.Dispatcher.Invoke(new Action(() =>
             {
-                ObservableCollection<MsgCenterDataItemVM> tpList = obj as ObservableCollection<MsgCenterDataItemVM>;
-                dgMessages.ItemsSource = tpList;
+                ObservableCollection<MsgCenterDataItemVM> messageList = obj as ObservableCollection<MsgCenterDataItemVM>;
+                dgMessages.ItemsSource = messageList;
             }));
         }
 

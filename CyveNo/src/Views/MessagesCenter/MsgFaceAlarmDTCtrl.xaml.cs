@@ -88,8 +88,8 @@ namespace CyveNo.Views.MessagesCenter
             // finishes. A payload of another type leaves the grid bound to null.
             this.Dispatcher.Invoke(new Action(() =>
             {
-                ObservableCollection<MsgCenterDataItemVM> tpList = obj as ObservableCollection<MsgCenterDataItemVM>;
-                dgMessages.ItemsSource = tpList;
+                ObservableCollection<MsgCenterDataItemVM> messageList = obj as ObservableCollection<MsgCenterDataItemVM>;
+                dgMessages.ItemsSource = messageList;
             }));
         }
 

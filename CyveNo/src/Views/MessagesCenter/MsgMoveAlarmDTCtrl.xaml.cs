@@ -89,8 +89,8 @@ namespace CyveNo.Views.MessagesCenter
             // other two tables, so a MsgCenterDataItemVM list here would bind null.
             this.Dispatcher.Invoke(new Action(() =>
             {
-                ObservableCollection<MsgItemVM> tpList = obj as ObservableCollection<MsgItemVM>;
-                dgMessages.ItemsSource = tpList;
+                ObservableCollection<MsgItemVM> messageList = obj as ObservableCollection<MsgItemVM>;
+                dgMessages.ItemsSource = messageList;
             }));
         }
 
