@@ -68,9 +68,9 @@ namespace CyveNo.Views
             if (this._isEscaped) return;
             this._isEscaped = true;
             //在线视频最大化
-            System.Windows.UIElement obj = this.brFullScreen.Child;
+            System.Windows.UIElement fullScreenContent = this.brFullScreen.Child;
             this.brFullScreen.Child = null;
-            this._parentPanel.Child = obj;
+            this._parentPanel.Child = fullScreenContent;
             System.Windows.Application.Current.MainWindow.Show();
             System.Windows.Application.Current.MainWindow.ShowInTaskbar = true;
             PreviewLivePlayFullScreenWindow.Current = null;
