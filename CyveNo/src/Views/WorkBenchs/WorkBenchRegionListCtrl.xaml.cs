@@ -142,31 +142,31 @@ namespace CyveNo.Views.WorkBenchs
             }
 
             object[] objs = pArg as object[];
-            IModelDataHandle.NetData.CloudEyes.WorkBench.S_GetUserDeviceCount obj =
+            IModelDataHandle.NetData.CloudEyes.WorkBench.S_GetUserDeviceCount deviceCountReply =
                 objs[0] as IModelDataHandle.NetData.CloudEyes.WorkBench.S_GetUserDeviceCount;
             // objs[1] is read as the tree type. Requests in this class tag themselves "1", "2" or
             // "6", and only those values are handled below.
             string treeType = objs[1].ToString();
             // Only code 0 is treated as success; any other code goes to the no-data branch.
-            if (obj.code == 0)
+            if (deviceCountReply.code == 0)
             {
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取目录树统计数据展示", () =>
                 {
                     // A zero total counts as no data: the statistics grid is not made visible and
                     // the counts are reset to zero instead.
-                    if (obj.data.deviceCount != 0)
+                    if (deviceCountReply.data.deviceCount != 0)
                     {
                         gdBusinessOwner.Visibility = Visibility.Visible;
                         //根据不同的选框类型，展示不同的数据
                         switch (treeType)
                         {
                             case "1": //我的设备的UI展示
-                                updateCount(obj.data.onlineCount, obj.data.deviceCount, tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
+                                updateCount(deviceCountReply.data.onlineCount, deviceCountReply.data.deviceCount, tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
                                 break;
                             case "2": //自定义监控目录的UI展示
-                                updateCount(obj.data.onlineCount, obj.data.deviceCount, tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
-                                CusDeviceMgr.MonitorOnlineCount = obj.data.onlineCount;
-                                CusDeviceMgr.MonitorCount = obj.data.deviceCount;
+                                updateCount(deviceCountReply.data.onlineCount, deviceCountReply.data.deviceCount, tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
+                                CusDeviceMgr.MonitorOnlineCount = deviceCountReply.data.onlineCount;
+                                CusDeviceMgr.MonitorCount = deviceCountReply.data.deviceCount;
                                 // Runs once: the first custom-directory response loads the custom
                                 // tree and sends one follow-up count request with tree type "6".
                                 if (!CusDeviceMgr.isMonitorInit)
