@@ -69,12 +69,12 @@ namespace CyveNo.Views
             try
             {
                 SetProcessDPIAware();
-                IntPtr hwnd = GetDC(IntPtr.Zero);
-                int LogicalScreenHeight = GetDeviceCaps(hwnd, LOGPIXELSX);
-                int PhysicalScreenHeight = GetDeviceCaps(hwnd, LOGPIXELSY);
-                result.X = (float)(LogicalScreenHeight / 96.0);
-                result.Y = (float)(PhysicalScreenHeight / 96.0);
-                ReleaseDC(IntPtr.Zero, hwnd);
+                IntPtr hDC = GetDC(IntPtr.Zero);
+                int dpix = GetDeviceCaps(hDC, LOGPIXELSX);
+                int dpiy = GetDeviceCaps(hDC, LOGPIXELSY);
+                result.X = (float)(dpix / 96.0);
+                result.Y = (float)(dpiy / 96.0);
+                ReleaseDC(IntPtr.Zero, hDC);
                 return result;
             }
             catch (Exception)
