@@ -90,13 +90,13 @@ namespace CyveNo.Views.MoreAppPage.RegionalInvasion
         private void btnCopy_Click(object sender, RoutedEventArgs e)
         {
             //复制设备编码到剪贴板
-            string strText = "";
-            strText = strText.Insert(0, this.tbDeviceCode.Text);
+            string copyText = "";
+            copyText = copyText.Insert(0, this.tbDeviceCode.Text);
             try
             {
                 // The clipboard can throw when another process holds it. On success the button is
                 // disabled until the window closes.
-                System.Windows.Clipboard.SetDataObject(strText);
+                System.Windows.Clipboard.SetDataObject(copyText);
                 this.btnCopy.Content = "已复制";
                 this.btnCopy.IsEnabled = false;
             }
