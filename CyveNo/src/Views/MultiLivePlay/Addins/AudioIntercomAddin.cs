@@ -333,10 +333,10 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 							{
 								byte[] audiodata = new byte[len];
 								this._audioIn.Read(audiodata, 0, len);
-								IntPtr voiceData2 = Marshal.AllocHGlobal(audiodata.Length);
-								Marshal.Copy(audiodata, 0, voiceData2, audiodata.Length);
+								IntPtr voiceData = Marshal.AllocHGlobal(audiodata.Length);
+								Marshal.Copy(audiodata, 0, voiceData, audiodata.Length);
 								KjPCSdk.sendVoiceData(this.m_StartTalkPtr_PCSDK, audiodata, len);
-								Marshal.FreeHGlobal(voiceData2);
+								Marshal.FreeHGlobal(voiceData);
 							}
 						}
 						else
@@ -382,19 +382,19 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 						}
 						if (this.IsTalk)
 						{
-							byte[] audiodata2 = new byte[len];
-							this._audioIn.Read(audiodata2, 0, len);
-							IntPtr voiceData3 = Marshal.AllocHGlobal(audiodata2.Length);
-							Marshal.Copy(audiodata2, 0, voiceData3, audiodata2.Length);
+							byte[] audiodata = new byte[len];
+							this._audioIn.Read(audiodata, 0, len);
+							IntPtr voiceData = Marshal.AllocHGlobal(audiodata.Length);
+							Marshal.Copy(audiodata, 0, voiceData, audiodata.Length);
 							if (System.Environment.Is64BitProcess)
 							{
-								RayNetSdk64.COM_AVD_DEV_SendVoiceData(this.m_DeviceHandle_Calnevio64, voiceData3, (uint)len);
+								RayNetSdk64.COM_AVD_DEV_SendVoiceData(this.m_DeviceHandle_Calnevio64, voiceData, (uint)len);
 							}
 							else
 							{
-								RayNetSdk.COM_AVD_DEV_SendVoiceData(this.m_DeviceHandle_Calnevio, voiceData3, (uint)len);
+								RayNetSdk.COM_AVD_DEV_SendVoiceData(this.m_DeviceHandle_Calnevio, voiceData, (uint)len);
 							}
-							Marshal.FreeHGlobal(voiceData3);
+							Marshal.FreeHGlobal(voiceData);
 						}
 					}
 					else
