@@ -1144,10 +1144,10 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 				}
 				else
 				{
-					string[] strs = pData.data.wss.Split(':');
-					string hostip = strs[1].Substring(2, strs[1].Length - 2);
-					string port = strs[2];
-					info.scheme = strs[0];
+					string[] urlParts = pData.data.wss.Split(':');
+					string hostip = urlParts[1].Substring(2, urlParts[1].Length - 2);
+					string port = urlParts[2];
+					info.scheme = urlParts[0];
 					info.hostIP = hostip;
 					info.hostPort = port;
 
