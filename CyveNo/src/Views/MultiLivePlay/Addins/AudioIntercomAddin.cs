@@ -302,8 +302,7 @@ namespace CyveNo.Views.MultiLivePlay.Addins
 				// Reset on every pass because the version 3 branch lowers it to 640. At 8000 Hz,
 				// 16-bit mono (16000 bytes/s), 1024 bytes is 64 ms and 640 bytes is 40 ms.
 				int len = 1024;
-				int fwVersion = this.m_FwVersion;
-				switch (fwVersion)
+				switch (this.m_FwVersion)
 				{
 				case 2:
 					lock(SDKDeviceOpenTalkMrg._audioInSDK)
