@@ -801,10 +801,10 @@ public class VideoCapturePictureVM : ViewModelBase
 		// SendPost.
 		if (pArg != null && (pArg as object[]).Count() >= 3)
 		{
-			object[] array = pArg as object[];
-			S_GetSnapImgV4 dataModel = array[0] as S_GetSnapImgV4;
-			MsgMoveModel curRow = array[1] as MsgMoveModel;
-			string sortArrStr = array[2] as string;
+			object[] replyArgs = pArg as object[];
+			S_GetSnapImgV4 dataModel = replyArgs[0] as S_GetSnapImgV4;
+			MsgMoveModel curRow = replyArgs[1] as MsgMoveModel;
+			string sortArrStr = replyArgs[2] as string;
 			if (dataModel.data == null)
 			{
 				return;
@@ -1106,15 +1106,15 @@ public class VideoCapturePictureVM : ViewModelBase
 		{
 			return;
 		}
-		object[] array = pArg as object[];
-		// Replies must be a three-item array, and the device code in the second slot must match
+		object[] replyArgs = pArg as object[];
+		// Replies must be a three-item replyArgs, and the device code in the second slot must match
 		// this window's.
-		if (array == null || array.Count() != 3)
+		if (replyArgs == null || replyArgs.Count() != 3)
 		{
 			return;
 		}
-		S_GetDeviceFullPath s_GetDeviceFullPath = array[0] as S_GetDeviceFullPath;
-		if (array[1] as string != DeviceCode || s_GetDeviceFullPath == null)
+		S_GetDeviceFullPath s_GetDeviceFullPath = replyArgs[0] as S_GetDeviceFullPath;
+		if (replyArgs[1] as string != DeviceCode || s_GetDeviceFullPath == null)
 		{
 			return;
 		}
@@ -1178,15 +1178,15 @@ public class VideoCapturePictureVM : ViewModelBase
 		{
 			return;
 		}
-		object[] array = pArg as object[];
-		if (array == null || array.Count() != 3)
+		object[] replyArgs = pArg as object[];
+		if (replyArgs == null || replyArgs.Count() != 3)
 		{
 			return;
 		}
-		S_GetDeviceAbility s_GetDeviceAbility = array[0] as S_GetDeviceAbility;
-		if (!(array[1] as string != DeviceCode))
+		S_GetDeviceAbility s_GetDeviceAbility = replyArgs[0] as S_GetDeviceAbility;
+		if (!(replyArgs[1] as string != DeviceCode))
 		{
-			if (s_GetDeviceAbility != null && !(array[2] as VideoCapturePictureVM != this))
+			if (s_GetDeviceAbility != null && !(replyArgs[2] as VideoCapturePictureVM != this))
 			{
 				if (s_GetDeviceAbility.deviceList != null && s_GetDeviceAbility.deviceList.Count > 0)
 				{
@@ -1243,16 +1243,16 @@ public class VideoCapturePictureVM : ViewModelBase
 		{
 			return;
 		}
-		object[] array = pArg as object[];
-		if (!(array == null) && array.Count() == 3)
+		object[] replyArgs = pArg as object[];
+		if (!(replyArgs == null) && replyArgs.Count() == 3)
 		{
-			S_GatherStateInfo s_GatherStateInfo = array[0] as S_GatherStateInfo;
-			if (!(array[1] as string != DeviceCode) && !(array[2] as VideoCapturePictureVM != this))
+			S_GatherStateInfo s_GatherStateInfo = replyArgs[0] as S_GatherStateInfo;
+			if (!(replyArgs[1] as string != DeviceCode) && !(replyArgs[2] as VideoCapturePictureVM != this))
 			{
-				UIHelper.GetDeviceInfomation(cameraItem, s_GatherStateInfo, this, array[2]);
+				UIHelper.GetDeviceInfomation(cameraItem, s_GatherStateInfo, this, replyArgs[2]);
 				// Carried over from VideoCapturePictureVM.2.cs: the path is asked for once the
-				// device info has given the tree type; DeviceCode and this come back as array[1]
-				// and array[2].
+				// device info has given the tree type; DeviceCode and this come back as replyArgs[1]
+				// and replyArgs[2].
 				if (s_GatherStateInfo?.code == 0)
 				{
 					HttpMgr.SendGet(S_GetDeviceFullPath._ID, S_GetDeviceFullPath._URL, new Dictionary<string, string> { { "deviceCode", DeviceCode }, { "type", cameraItem.treeType } }, DeviceCode, this);
@@ -1274,9 +1274,9 @@ public class VideoCapturePictureVM : ViewModelBase
 			// Anything after the 14th character of the second part, such as an extension, is
 			// ignored. Stamps 90 seconds apart give 90. A missing part, a bad stamp or an end
 			// before the start yields 0.
-			string[] array = fileName.Split('-');
-			string startStamp = array[0];
-			string endStamp = array[1].Substring(0, 14);
+			string[] stampParts = fileName.Split('-');
+			string startStamp = stampParts[0];
+			string endStamp = stampParts[1].Substring(0, 14);
 			DateTime startTime = DateTime.ParseExact(startStamp, "yyyyMMddHHmmss", CultureInfo.CurrentUICulture);
 			DateTime endTime = DateTime.ParseExact(endStamp, "yyyyMMddHHmmss", CultureInfo.CurrentUICulture);
 			if (startTime > endTime)
@@ -1770,15 +1770,15 @@ public class VideoCapturePictureVM : ViewModelBase
 		{
 			return;
 		}
-		object[] array = pArg as object[];
-		if (array == null || array.Count() != 2)
+		object[] replyArgs = pArg as object[];
+		if (replyArgs == null || replyArgs.Count() != 2)
 		{
 			return;
 		}
 		S_GetSnapImgV4ForSwitchPage dataModel;
-		// The reply array is [response, sender view model]. Several windows can listen at once, so
+		// The reply replyArgs is [response, sender view model]. Several windows can listen at once, so
 		// a reply sent for another instance is ignored and this listener stays registered.
-		if ((dataModel = array[0] as S_GetSnapImgV4ForSwitchPage) == null || array[1] as VideoCapturePictureVM != this)
+		if ((dataModel = replyArgs[0] as S_GetSnapImgV4ForSwitchPage) == null || replyArgs[1] as VideoCapturePictureVM != this)
 		{
 			return;
 		}
