@@ -879,15 +879,15 @@ namespace CyveNo.Views.MessageSend.VM
 				jpush.connectStatus = 1;
 				// The 32-byte buffer is decoded whole, so any unused trailing zero bytes remain as
 				// '\0' characters in registrationId.
-				byte[] array = new byte[32];
-				result = JpushDll.getRegistrationID(array);
-				string registrationId = Encoding.ASCII.GetString(array);
+				byte[] registrationIdBuffer = new byte[32];
+				result = JpushDll.getRegistrationID(registrationIdBuffer);
+				string registrationId = Encoding.ASCII.GetString(registrationIdBuffer);
 				while (result != 0)
 				{
 					jpush.registrationId = "";
 					TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush));
-					result = JpushDll.getRegistrationID(array);
-					registrationId = Encoding.ASCII.GetString(array);
+					result = JpushDll.getRegistrationID(registrationIdBuffer);
+					registrationId = Encoding.ASCII.GetString(registrationIdBuffer);
 				}
 				jpush.registrationId = registrationId;
 				TalleViaLogHelper.SendJpushTalleViaLog(JsonHelper.JsonSerializerByObj(jpush));
