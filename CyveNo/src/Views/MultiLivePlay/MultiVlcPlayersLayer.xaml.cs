@@ -826,7 +826,7 @@ namespace CyveNo.Views.MultiLivePlay
 
         #region 3.0视界云台控制
         private TranslateTransform _cameraPanTTform = null;//云台控制的偏移量
-        private Point? _pt = null;
+        private Point? _lastDragPoint = null;
         private void InitCameraPan()
         {
             _cameraPanTTform = new TranslateTransform();
@@ -853,19 +853,19 @@ namespace CyveNo.Views.MultiLivePlay
         }
         private void GrCameraPan_MouseMove(object sender, MouseEventArgs e)
         {
-            if (!_pt.HasValue) { return; }
+            if (!_lastDragPoint.HasValue) { return; }
             var position = e.GetPosition(this);
             // The drag is measured against positions relative to this layer, so the panel's own
             // movement does not feed back into the offset. The offset accumulates from the last
             // seen point.
-            _cameraPanTTform.X += position.X - _pt.Value.X;
-            _cameraPanTTform.Y += position.Y - _pt.Value.Y;
-            _pt = position;
+            _cameraPanTTform.X += position.X - _lastDragPoint.Value.X;
+            _cameraPanTTform.Y += position.Y - _lastDragPoint.Value.Y;
+            _lastDragPoint = position;
         }
 
         private void GrCameraPan_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            _pt = e.GetPosition(this);
+            _lastDragPoint = e.GetPosition(this);
         }
 
         /// <summary>
@@ -873,12 +873,12 @@ namespace CyveNo.Views.MultiLivePlay
         /// </summary>
         private void GrCameraPan_MouseLeave(object sender, MouseEventArgs e)
         {
-            _pt = null;
+            _lastDragPoint = null;
         }
 
         private void GrCameraPan_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            _pt = null;
+            _lastDragPoint = null;
         }
         #endregion
 
