@@ -73,12 +73,12 @@ namespace CyveNo.Views
             cameraItem.DisplayName = m_detailModel.DeviceName;
             cameraItem.TreeNodeType = TreeNodeType.camera;
             cameraItem.videoIsDisable = 1;
-            Dictionary<string, string> objData = new Dictionary<string, string>();
-            objData.Add("deviceCodeList", detailModel.DeviceCode);
-            objData.Add("infoType", "1,2,3,5,11,16");
+            Dictionary<string, string> gatherStateParams = new Dictionary<string, string>();
+            gatherStateParams.Add("deviceCodeList", detailModel.DeviceCode);
+            gatherStateParams.Add("infoType", "1,2,3,5,11,16");
             // deviceCode and this come back as the second and third callback arguments, which
             // CallBackDeviceInfo uses to filter replies.
-            HttpMgr.SendPost(S_GatherStateInfo._ID, S_GatherStateInfo._URL, objData, deviceCode, this);
+            HttpMgr.SendPost(S_GatherStateInfo._ID, S_GatherStateInfo._URL, gatherStateParams, deviceCode, this);
             #endregion
             Init(detailDto, deviceCode, m_detailModel.DeviceName, m_detailModel.DateTime);
             // Keeps the title from the XAML when the row has no type name.

@@ -288,14 +288,14 @@ namespace CyveNo.Views
         {
             // The request body always has these three keys. Empty aiType or aiId values are sent
             // as they are.
-            Dictionary<string, string> _dic = new Dictionary<string, string>();
+            Dictionary<string, string> aiUrlParams = new Dictionary<string, string>();
 
-            _dic.Add("aiType", m_aiType);
-            _dic.Add("aiId", m_aiId);
+            aiUrlParams.Add("aiType", m_aiType);
+            aiUrlParams.Add("aiId", m_aiId);
             // The current skin is passed along, so the page that comes back can match the client
             // theme.
-            _dic.Add("theme",SkinHelper.GetCurrentSkinStyle());//当前主题样式
-            HttpMgr.SendPost(S_GetAiWebUrl._ID, S_GetAiWebUrl._URL, _dic);
+            aiUrlParams.Add("theme",SkinHelper.GetCurrentSkinStyle());//当前主题样式
+            HttpMgr.SendPost(S_GetAiWebUrl._ID, S_GetAiWebUrl._URL, aiUrlParams);
         }
         /// <summary>
         /// 处理刷新登录状态，刷新页面
