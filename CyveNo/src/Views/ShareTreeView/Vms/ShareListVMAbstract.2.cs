@@ -50,8 +50,7 @@ namespace CyveNo.Views.ShareTreeView.Vms
                     {
                         // This assumes the main window is a RalleRel whose DataContext is a
                         // MainWindowVM; otherwise the cast throws or returns null.
-                        CommonBase cbase = (((RalleRel)Application.Current.MainWindow).DataContext as MainWindowVM).CommonBase;
-                        base.MyBase = cbase;
+                        base.MyBase = (((RalleRel)Application.Current.MainWindow).DataContext as MainWindowVM).CommonBase;
                     }));
                 }
                 return base.MyBase;
