@@ -16,7 +16,7 @@ namespace CyveNo.Views
         public static readonly DependencyProperty NoDataItemsVisibilityProperty = DependencyProperty.Register(
             "NoDataItemsVisibility", typeof(Visibility), typeof(TreeItemChannelsWindow),
             new PropertyMetadata(Visibility.Visible));
-        List<object> list = new List<object>();
+        List<object> channelRows = new List<object>();
         public Visibility NoDataItemsVisibility
         {
             get { return (Visibility)GetValue(NoDataItemsVisibilityProperty); }
@@ -55,7 +55,7 @@ namespace CyveNo.Views
                     // PageIndex is 1-based and still names the current page here, so it times the
                     // page size gives the first row of the next page. For example, page 1 with 10
                     // rows skips 10 and shows rows 11–20, then becomes page 2.
-                    DecodersDataGrid.ItemsSource = list.Skip(PageIndex * PageSizeText).Take(PageSizeText);
+                    DecodersDataGrid.ItemsSource = channelRows.Skip(PageIndex * PageSizeText).Take(PageSizeText);
                     PageIndex++;
                     // Reaching the last page disables Next; the button state is what keeps the
                     // index within 1..PageCount.
@@ -76,7 +76,7 @@ namespace CyveNo.Views
                     // Step back first, then convert to a 0-based offset. From page 3 with 10 rows,
                     // this gives page 2 and skips 10 rows.
                     PageIndex--;
-                    DecodersDataGrid.ItemsSource = list.Skip((PageIndex - 1) * PageSizeText).Take(PageSizeText);
+                    DecodersDataGrid.ItemsSource = channelRows.Skip((PageIndex - 1) * PageSizeText).Take(PageSizeText);
                     if (PageIndex == 1)
                     {
                         preBtn.IsEnabled = false;
@@ -99,7 +99,7 @@ namespace CyveNo.Views
                 {
                     foreach (var form in forms)
                     {
-                        list.Add(
+                        channelRows.Add(
                             new
                             {
                                 WinNumber = form.WinNumber,
@@ -113,13 +113,13 @@ namespace CyveNo.Views
             }
             // Rows are anonymous objects, so WinNumber is read through dynamic. Every row must
             // carry a comparable WinNumber of the same type.
-            list = list.OrderBy(x => ((dynamic)x).WinNumber).ToList();
-            DecodersDataGrid.ItemsSource = list.Take(PageSizeText);
-            NoDataItemsVisibility = list.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
+            channelRows = channelRows.OrderBy(x => ((dynamic)x).WinNumber).ToList();
+            DecodersDataGrid.ItemsSource = channelRows.Take(PageSizeText);
+            NoDataItemsVisibility = channelRows.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
             DataContext = this;
             // Ceiling keeps a partial last page, so 25 rows at 10 per page gives 3. An empty list
             // gives 0.
-            PageCount = (int)Math.Ceiling(((list.Count * 1.0)) / PageSizeText);
+            PageCount = (int)Math.Ceiling(((channelRows.Count * 1.0)) / PageSizeText);
             preBtn.IsEnabled = false;
             // Covers both a single page and an empty list, where PageCount 0 is below the starting
             // index 1.
@@ -161,8 +161,8 @@ namespace CyveNo.Views
         {
             PageSizeText = num;
             PageIndex = 1;
-            PageCount = (int)Math.Ceiling(((list.Count * 1.0)) / PageSizeText);
-            DecodersDataGrid.ItemsSource = list.Take(PageSizeText);
+            PageCount = (int)Math.Ceiling(((channelRows.Count * 1.0)) / PageSizeText);
+            DecodersDataGrid.ItemsSource = channelRows.Take(PageSizeText);
             preBtn.IsEnabled = false;
             if (PageIndex >= PageCount)
             {
