@@ -563,12 +563,12 @@ namespace CyveNo.Views.SettingPage
             }
             // Unlike the other callbacks, pArg is cast directly to the response here rather than
             // unpacked from an object array.
-            IModelDataHandle.NetData.AlroRen.S_GetSingleDeviceInfo_Pro _devicePro = pArg as IModelDataHandle.NetData.AlroRen.S_GetSingleDeviceInfo_Pro;
-            if (_devicePro == null)
+            IModelDataHandle.NetData.AlroRen.S_GetSingleDeviceInfo_Pro deviceInfoReply = pArg as IModelDataHandle.NetData.AlroRen.S_GetSingleDeviceInfo_Pro;
+            if (deviceInfoReply == null)
             {
                 return;
             }
-            if (_devicePro.code != 0)
+            if (deviceInfoReply.code != 0)
             {
                 NetDataCommon.ShowNetMsg(pArg);
             }
@@ -576,18 +576,18 @@ namespace CyveNo.Views.SettingPage
             {
                 try
                 {
-                    if (_devicePro.deviceInfo != null)
+                    if (deviceInfoReply.deviceInfo != null)
                     {
-                        if (_devicePro.deviceInfo.groupInfo != null)
+                        if (deviceInfoReply.deviceInfo.groupInfo != null)
                         {
-                            if (_devicePro.deviceInfo.groupInfo.Count > 0)
+                            if (deviceInfoReply.deviceInfo.groupInfo.Count > 0)
                             {
                                 List<IModelDataHandle.ResponseModel.NetDataGroupInfo> pathGroups = new List<IModelDataHandle.ResponseModel.NetDataGroupInfo>();
                                 IModelDataHandle.ResponseModel.NetDataGroupInfo lastNote = new IModelDataHandle.ResponseModel.NetDataGroupInfo();
 
                                 // Starts from the first group of type "2" and places it at the end
                                 // of the path.
-                                foreach (IModelDataHandle.ResponseModel.NetDataGroupInfo group in _devicePro.deviceInfo.groupInfo)
+                                foreach (IModelDataHandle.ResponseModel.NetDataGroupInfo group in deviceInfoReply.deviceInfo.groupInfo)
                                 {
                                     //点位
                                     if (group.type == "2")
@@ -600,9 +600,9 @@ namespace CyveNo.Views.SettingPage
                                 // Each pass prepends the parent of the current node. The pass
                                 // count is bounded by the number of groups, so the result runs
                                 // from the top of the tree down to the type "2" node.
-                                for (int i = 0; i < _devicePro.deviceInfo.groupInfo.Count; i++)
+                                for (int i = 0; i < deviceInfoReply.deviceInfo.groupInfo.Count; i++)
                                 {
-                                    IModelDataHandle.ResponseModel.NetDataGroupInfo group = _devicePro.deviceInfo.groupInfo.Where(t => { return t.id == lastNote.pid; }).FirstOrDefault();
+                                    IModelDataHandle.ResponseModel.NetDataGroupInfo group = deviceInfoReply.deviceInfo.groupInfo.Where(t => { return t.id == lastNote.pid; }).FirstOrDefault();
                                     if (group != null)
                                     {
                                         pathGroups.Insert(0, group);
