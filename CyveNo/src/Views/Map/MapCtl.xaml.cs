@@ -254,9 +254,9 @@ namespace CyveNo.Views.Map
 
             if (obj is Dictionary<string, DeviceItem>)
             {
-                Dictionary<string, DeviceItem> dList = obj as Dictionary<string, DeviceItem>;
+                Dictionary<string, DeviceItem> devices = obj as Dictionary<string, DeviceItem>;
                 // Only an empty dictionary resets the view. Other payloads leave it unchanged.
-                if (dList.Count < 1)
+                if (devices.Count < 1)
                 {
                     ResetView();
                 }
@@ -309,18 +309,18 @@ namespace CyveNo.Views.Map
 
         private void btnZoomIn_Click(object sender, RoutedEventArgs e)
         {
-            double val = map.ZoomLevel + 1;
+            double zoomLevel = map.ZoomLevel + 1;
             // Upper zoom limit, the same zoom used when relocating.
-            if (val > 21) val = 21;
-            map.SetView(val, map.Heading);
+            if (zoomLevel > 21) zoomLevel = 21;
+            map.SetView(zoomLevel, map.Heading);
         }
 
         private void btnZoomOut_Click(object sender, RoutedEventArgs e)
         {
-            double val = map.ZoomLevel - 1;
+            double zoomLevel = map.ZoomLevel - 1;
             // Lower zoom limit, equal to the zoom of the default view.
-            if (val < 4.8) val = 4.8;
-            map.SetView(val, map.Heading);
+            if (zoomLevel < 4.8) zoomLevel = 4.8;
+            map.SetView(zoomLevel, map.Heading);
         }
 
         private void RefixMapView()
