@@ -165,8 +165,8 @@ namespace CyveNo.Views.TipWindow
             // The tip closes with false before the guide opens modally.
             DialogResult = false;
             Close();
-            CloudVideoBindGuideWindow frm = new CloudVideoBindGuideWindow();
-            frm.ShowDialog();
+            CloudVideoBindGuideWindow guideWindow = new CloudVideoBindGuideWindow();
+            guideWindow.ShowDialog();
         }
     }
 }
