@@ -321,28 +321,28 @@ namespace CyveNo
                 string roleName = iniHelper.IniReadValue("RoleName", "roleName");
                 string _IsReLogic = iniHelper.IniReadValue("ReLogic", "IsReLogic");
 
-                S_Login savedLogin = null;
+                S_Login _s = null;
                 try
                 {
                     if (!string.IsNullOrWhiteSpace(_accessToken))
                     {
-                        savedLogin = JsonHelper.JsonDeserializeByObj<S_Login>(XXTeaHelper.Decrypt(_accessToken, TalleViaCommon.appMacId));
+                        _s = JsonHelper.JsonDeserializeByObj<S_Login>(XXTeaHelper.Decrypt(_accessToken, TalleViaCommon.appMacId));
                     }
                 }
                 catch
                 {
 
                 }
-                if (savedLogin == null)
+                if (_s == null)
                 {
-                    savedLogin = new S_Login();
+                    _s = new S_Login();
                 }
                 DateTime time = DateTime.Now;
                 try
                 {
-                    if (!string.IsNullOrWhiteSpace(savedLogin.loginDateTime))
+                    if (!string.IsNullOrWhiteSpace(_s.loginDateTime))
                     {
-                        time = DateTimeHelper.ConvertStringToDateTime(savedLogin.loginDateTime);
+                        time = DateTimeHelper.ConvertStringToDateTime(_s.loginDateTime);
                     }
                 }
                 catch
@@ -354,24 +354,24 @@ namespace CyveNo
                 double difference = timeNow.Subtract(time).TotalSeconds;
 
 
-                if ((savedLogin.saveNameType == "1" && difference > 7 * 24 * 3600) || (savedLogin.saveNameType == "2" && difference > 15 * 24 * 3600) ||
-                    (savedLogin.saveNameType == "3" && difference > 30 * 24 * 3600) || string.IsNullOrWhiteSpace(savedLogin.accessToken))
+                if ((_s.saveNameType == "1" && difference > 7 * 24 * 3600) || (_s.saveNameType == "2" && difference > 15 * 24 * 3600) ||
+                    (_s.saveNameType == "3" && difference > 30 * 24 * 3600) || string.IsNullOrWhiteSpace(_s.accessToken))
                 {
-                    savedLogin = new S_Login();
+                    _s = new S_Login();
                 }
 
                 RunDataMgr.login = new S_Login();
-                RunDataMgr.login.accessToken = HttpMgr.accessToken = savedLogin.accessToken;
-                RunDataMgr.login.mobileName = savedLogin.mobileName;
-                RunDataMgr.login.loginMode = savedLogin.loginMode;
-                RunDataMgr.login.isSaveName = savedLogin.isSaveName;
-                RunDataMgr.login.saveNameType = savedLogin.saveNameType;
+                RunDataMgr.login.accessToken = HttpMgr.accessToken = _s.accessToken;
+                RunDataMgr.login.mobileName = _s.mobileName;
+                RunDataMgr.login.loginMode = _s.loginMode;
+                RunDataMgr.login.isSaveName = _s.isSaveName;
+                RunDataMgr.login.saveNameType = _s.saveNameType;
                 ErrorReporterHelper.WriteLoginMsg();
                 if (string.IsNullOrWhiteSpace(HttpMgr.accessToken))
                 {
                     LW.Show();
                 }
-                else if (!string.IsNullOrWhiteSpace(HttpMgr.accessToken) && (savedLogin.loginMode == -1 || RunDataMgr.login.saveNameType != "0"))
+                else if (!string.IsNullOrWhiteSpace(HttpMgr.accessToken) && (_s.loginMode == -1 || RunDataMgr.login.saveNameType != "0"))
                 {
                     NetConfig.roleId = _roleId;
                     if (!LW.CheckUserInformation())
@@ -381,7 +381,7 @@ namespace CyveNo
                     }
                     LoginUserModel.roleName = roleName;
                     LW.OpenMainWindow();
-                    BigScreenGateWay.SaveLogInUserInfo(savedLogin);
+                    BigScreenGateWay.SaveLogInUserInfo(_s);
                 }
                 else if (!string.IsNullOrWhiteSpace(HttpMgr.accessToken) && _IsReLogic == "1")
                 {
@@ -397,7 +397,7 @@ namespace CyveNo
                     }
                     LoginUserModel.roleName = roleName;
                     LW.OpenMainWindow();
-                    BigScreenGateWay.SaveLogInUserInfo(savedLogin);
+                    BigScreenGateWay.SaveLogInUserInfo(_s);
                 }
                 else
                 {
