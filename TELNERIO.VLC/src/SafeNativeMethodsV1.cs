@@ -26,7 +26,7 @@ namespace TELNERIO.VLC
 		internal static extern void libvlc_release(IntPtr libvlc_instance);
 
 		[DllImport("AddIns\\VlcPlayerAddin\\libvlc", EntryPoint = "libvlc_get_version", CallingConvention = CallingConvention.Cdecl, ExactSpelling = true)]
-		internal static extern string libvlc_get_version();
+		internal static extern IntPtr libvlc_get_version();
 
 		/// <summary>
 		/// Takes a pointer to a zero-terminated UTF-8 MRL. The caller allocates and frees it, and

@@ -325,7 +325,7 @@ namespace TELNERIO.VLC
         internal static extern void libvlc_release(IntPtr libvlc_instance);
 
         [DllImport("libvlc", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern string libvlc_get_version();
+        internal static extern IntPtr libvlc_get_version();
 
         #endregion
 
