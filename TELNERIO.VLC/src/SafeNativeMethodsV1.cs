@@ -269,7 +269,7 @@ namespace TELNERIO.VLC
 		internal static extern void libvlc_media_player_set_title(IntPtr libvlc_media_player, int title);
 
 		[DllImport("AddIns\\VlcPlayerAddin\\libvlc.dll", EntryPoint = "libvlc_media_player_get_title", CallingConvention = CallingConvention.Cdecl, ExactSpelling = true)]
-		internal static extern void libvlc_media_player_get_title(IntPtr libvlc_media_player);
+		internal static extern int libvlc_media_player_get_title(IntPtr libvlc_media_player);
 
 		[DllImport("AddIns\\VlcPlayerAddin\\libvlc.dll", EntryPoint = "libvlc_video_set_logo_string", CallingConvention = CallingConvention.Cdecl, ExactSpelling = true)]
 		internal static extern void libvlc_video_set_logo_string(IntPtr libvlc_media_player, libvlc_video_logo_option_t option, byte[] value);

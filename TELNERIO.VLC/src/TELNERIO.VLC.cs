@@ -563,7 +563,7 @@ namespace TELNERIO.VLC
         [DllImport("libvlc.dll", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void libvlc_media_player_set_title(IntPtr libvlc_media_player, int title);
         [DllImport("libvlc.dll", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern void libvlc_media_player_get_title(IntPtr libvlc_media_player);
+        internal static extern int libvlc_media_player_get_title(IntPtr libvlc_media_player);
         [DllImport("libvlc.dll", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void libvlc_video_set_logo_string(IntPtr libvlc_media_player, libvlc_video_logo_option_t option, byte[] value);
 
