@@ -40,6 +40,11 @@ namespace CyveNo
             EventMgr.AddListener(NetData.CloudEyes.S_GetMsgCenterFaceAlarmMsg._ID, OnGetFaceAlarmMsgCallBack);
             EventMgr.AddListener(NetData.CloudEyes.S_GetMsgCenterCarAlarmMsg._ID, OnGetCarAlarmMsgCallBack);
             EventMgr.AddListener(NetData.CloudEyes.AlertInfo.S_GetImgByIds._ID, OnGetImgByIdsCallBack);
+            EventMgr.AddListener(NetData.AlroRen.S_GetDeviceList_Push_Pro._ID, OnGetDeviceListCallBack);
+            EventMgr.AddListener(NetData.AlroRen.S_ModifyDeviceOption_Pro._ID, OnModifyDeviceOptionCallBack);
+            EventMgr.AddListener(NetData.AlroRen.S_GetAlarmMessage_Pro._ID, OnGetAlarmMessageCallBack);
+            EventMgr.AddListener(NetData.AlroRen.S_ExportAlarmMessage_Pro._ID, OnExportAlarmMessageCallBack);
+            EventMgr.AddListener(NetData.AlroRen.S_GetAlarmAIMessage_Pro._ID, OnGetAlarmAIMessageCallBack);
         }
 
         /// <summary>

@@ -58,6 +58,12 @@ namespace CyveNo
             EventMgr.AddListener(NetDataProc.CloudEyes.S_GetMsgCenterFaceAlarmMsg._ID, OnGetFaceAlarmMsgCallBack);
             //监听获取车辆告警消息
             EventMgr.AddListener(NetDataProc.CloudEyes.S_GetMsgCenterCarAlarmMsg._ID, OnGetCarAlarmMsgCallBack);
+            //监听布撤防设备列表、修改设备配置、消息中心消息、导出消息、AI消息
+            EventMgr.AddListener(NetDataProc.AlroRen.S_GetDeviceList_Push_Pro._ID, OnGetDeviceListCallBack);
+            EventMgr.AddListener(NetDataProc.AlroRen.S_ModifyDeviceOption_Pro._ID, OnModifyDeviceOptionCallBack);
+            EventMgr.AddListener(NetDataProc.AlroRen.S_GetAlarmMessage_Pro._ID, OnGetAlarmMessageCallBack);
+            EventMgr.AddListener(NetDataProc.AlroRen.S_ExportAlarmMessage_Pro._ID, OnExportAlarmMessageCallBack);
+            EventMgr.AddListener(NetDataProc.AlroRen.S_GetAlarmAIMessage_Pro._ID, OnGetAlarmAIMessageCallBack);
 
             //监听获取多张图片
             EventMgr.AddListener(NetDataProc.CloudEyes.AlertInfo.S_GetImgByIds._ID, OnGetImgByIdsCallBack);
