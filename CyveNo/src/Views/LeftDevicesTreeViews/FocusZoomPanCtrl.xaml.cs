@@ -77,16 +77,19 @@ namespace CyveNo.Views.LeftDevicesTreeViews
         {
             // Updates that arrive while the bar is hidden are dropped, so it keeps the last shown
             // device until a notification arrives after it opens.
-            if (!IsShow)
+            if (!Dispatcher.Invoke(() => IsShow))
                 return;
 
             var playInfo = obj as UserInfor;
             if (playInfo == null)
             {
-                Header = "";
-                this.fsFocusZoomPan.Visibility = Visibility.Collapsed;
-                this.tFocusZoomTips.Visibility = Visibility.Visible;
-                this.tGBTips.Visibility = Visibility.Collapsed;
+                Dispatcher.Invoke(() =>
+                {
+                    Header = "";
+                    this.fsFocusZoomPan.Visibility = Visibility.Collapsed;
+                    this.tFocusZoomTips.Visibility = Visibility.Visible;
+                    this.tGBTips.Visibility = Visibility.Collapsed;
+                });
                 return;
             }
 

@@ -81,7 +81,7 @@ namespace CyveNo.Views.LeftDevicesTreeViews
         {
             // Updates are dropped while the panel is hidden, so reopening it keeps the last camera
             // until the next context change.
-            if(!IsShow)
+            if(!this.Dispatcher.Invoke(() => IsShow))
             {
                 return;
             }
@@ -90,10 +90,13 @@ namespace CyveNo.Views.LeftDevicesTreeViews
             // Without a camera the panel shows the no-lens-control hint and clears the header.
             if(playInfo==null)
             {
-                Header = "";
-                fsFocusZoomPan.Visibility = Visibility.Collapsed;
-                tFocusZoomTips.Visibility = Visibility.Visible;
-                tGBTips.Visibility = Visibility.Collapsed;
+                this.Dispatcher.Invoke(() =>
+                {
+                    Header = "";
+                    fsFocusZoomPan.Visibility = Visibility.Collapsed;
+                    tFocusZoomTips.Visibility = Visibility.Visible;
+                    tGBTips.Visibility = Visibility.Collapsed;
+                });
                 return;
             }
 
