@@ -85,18 +85,21 @@ namespace CyveNo.Views.LeftDevicesTreeViews
         {
             // A hidden panel ignores updates, so it keeps its old header until the next
             // notification after it is shown.
-            if (!IsShow) return;
+            if (!Dispatcher.Invoke(() => IsShow)) return;
 
             var playInfo = obj as DrareTra.UserInfors.UserInfor;
             // A null or non-UserInfor payload clears the header and greys out and disables the pan
             // control.
             if (playInfo == null)
             {
-                Header = "";
-                tTips.Visibility = Visibility.Visible;
-                fsCameraPan.Opacity = 0.5;
-                this.fsCameraPan.IsEnabled = false;
-                tGBTips.Visibility = Visibility.Collapsed;
+                Dispatcher.Invoke(() =>
+                {
+                    Header = "";
+                    tTips.Visibility = Visibility.Visible;
+                    fsCameraPan.Opacity = 0.5;
+                    this.fsCameraPan.IsEnabled = false;
+                    tGBTips.Visibility = Visibility.Collapsed;
+                });
                 return;
             }
             Dispatcher.Invoke(() =>

@@ -120,17 +120,20 @@ namespace CyveNo.Views.LeftDevicesTreeViews
         {
             // Updates are dropped while the panel is hidden, so the panel keeps its old state
             // until the next notification after it is shown.
-            if (!IsShow)
+            if (!this.Dispatcher.Invoke(() => IsShow))
                 return;
 
             var playInfo = obj as UserInfor;
             if (playInfo == null)
             {
-                this.Header = "";
-                tTips.Visibility = Visibility.Visible;
-                fsCameraPan.Opacity = 0.5;
-                fsCameraPan.IsEnabled = false;
-                tGBTips.Visibility = Visibility.Collapsed;
+                this.Dispatcher.Invoke(() =>
+                {
+                    this.Header = "";
+                    tTips.Visibility = Visibility.Visible;
+                    fsCameraPan.Opacity = 0.5;
+                    fsCameraPan.IsEnabled = false;
+                    tGBTips.Visibility = Visibility.Collapsed;
+                });
                 return;
             }
             PlayInfo = playInfo;

@@ -178,19 +178,22 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Widgets
         {
             // Updates are dropped while hidden, so after reopening the panel shows the previous
             // channel until the selection changes again.
-            if (!IsShow) return;
+            if (!this.Dispatcher.Invoke(() => IsShow)) return;
             UserInfor playInfo = obj as UserInfor;
             // No selection: clear the header, show the tip, dim and disable the pad and the focus
             // and zoom rows. eightFsCameraPan is left as it was.
             if (playInfo == null)
             {
-                this.Header = "";
-                this.tTips.Visibility = Visibility.Visible;
-                this.fsCameraPan.Opacity = 0.5;
-                this.fsCameraPan.IsEnabled = false;
-                this.tGBTips.Visibility = Visibility.Collapsed;
-                this.brFocus.IsEnabled = false;
-                this.brZoom.IsEnabled = false;
+                this.Dispatcher.Invoke(() =>
+                {
+                    this.Header = "";
+                    this.tTips.Visibility = Visibility.Visible;
+                    this.fsCameraPan.Opacity = 0.5;
+                    this.fsCameraPan.IsEnabled = false;
+                    this.tGBTips.Visibility = Visibility.Collapsed;
+                    this.brFocus.IsEnabled = false;
+                    this.brZoom.IsEnabled = false;
+                });
                 return;
             }
 
