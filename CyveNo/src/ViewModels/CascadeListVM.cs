@@ -553,7 +553,7 @@ namespace CyveNo.ViewModels
                     return;
                 }
                 int i = 0;
-                int queued = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
                     // Each device is queued as its own ContextIdle dispatcher operation, so the UI
@@ -575,19 +575,19 @@ namespace CyveNo.ViewModels
                     // recent operation. Items already queued before the abort still run.
                     if (mDispatcherOperation != null)
                     {
+                        operations.Add(mDispatcherOperation);
                         if (mDispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                         {
                             break;
                         }
                     }
-                    queued++;
                 }
 
-                // Blocks this worker thread until every queued UI insertion has run and
-                // incremented i. An aborted operation is not counted in queued.
-                while (i != queued)
+                // Blocks this worker thread until every queued UI insertion has run, failed or
+                // been aborted.
+                foreach (DispatcherOperation operation in operations)
                 {
-                    System.Threading.Thread.Sleep(10);
+                    operation.Wait();
                 }
 
                 // Queued at Background priority, which is lower than ContextIdle, so the load-more
