@@ -192,14 +192,18 @@ namespace CyveNo.Views.MultiLivePlay
                 if (m_PlayerCtl == null)
                 {
                     LogHelper.WriteLog(string.Format("分屏{0}-PlayerCtl播放器UI没有初始化完成", Id), LogType.WARN);
-                    // These loops have no timeout and poll every 10 ms until the add-in UI and the
-                    // player are set. t * 10 / 1000.00 turns the count into seconds, so 250
-                    // iterations log 2.5 s.
+                    // These loops poll every 10 ms until the add-in UI and the player are set, and
+                    // each gives up after 1000 polls, about 10 s, as the wait in initPlayerCtl does.
+                    // t * 10 / 1000.00 turns the count into seconds, so 250 iterations log 2.5 s.
                     var t = 0;
                     while (m_PlayerCtl == null)
                     {
                         System.Threading.Thread.Sleep(10);
                         t++;
+                        if (t > 1000)
+                        {
+                            break;
+                        }
                     }
 
                     LogHelper.WriteLog(string.Format("分屏{0}-PlayerCtl播放器UI没有初始化完成，等待{1} s", Id, t * 10 / 1000.00), LogType.WARN);
@@ -213,6 +217,10 @@ namespace CyveNo.Views.MultiLivePlay
                     {
                         System.Threading.Thread.Sleep(10);
                         t++;
+                        if (t > 1000)
+                        {
+                            break;
+                        }
                     }
                     LogHelper.WriteLog(string.Format("分屏{0}-VlcPlayer播放器没有初始化完成，等待{1} s", Id, t * 10 / 1000.00), LogType.WARN);
                 }
