@@ -430,7 +430,7 @@ namespace CyveNo.ViewModels
                     return;
                 }
                 var count = 0;
-                var queued = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (var device in mOrganizationDeviceItem.deviceModelList)
                 {
                     // Nodes are added one at a time at ContextIdle priority, so the UI keeps
@@ -448,12 +448,15 @@ namespace CyveNo.ViewModels
                     {
                         break;
                     }
-                    queued++;
+                    if (mDispatcherOperation != null)
+                    {
+                        operations.Add(mDispatcherOperation);
+                    }
                 }
-                do
+                foreach (DispatcherOperation operation in operations)
                 {
-                    System.Threading.Thread.Sleep(10);
-                } while (count != queued);
+                    operation.Wait();
+                }
                 // After the page is added, the load-more item is kept at the end if the server
                 // reports more devices. Otherwise it is removed.
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>

@@ -351,7 +351,7 @@ namespace CyveNo.ViewModels
                     return;
                 }
                 var count = 0;
-                var queued = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
                     mDispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据", () =>
@@ -370,17 +370,18 @@ namespace CyveNo.ViewModels
                     {
                         break;
                     }
-                    queued++;
+                    if (mDispatcherOperation != null)
+                    {
+                        operations.Add(mDispatcherOperation);
+                    }
                 }
 
-                // Waits until every queued UI add has run, because count is only incremented on
-                // the UI thread. The loading-more item below must be set after the last device
-                // node exists.
-                do
+                // Waits until every queued UI add has run, failed or been aborted. The
+                // loading-more item below must be set after the last device node exists.
+                foreach (DispatcherOperation operation in operations)
                 {
-                    //wait
-                    System.Threading.Thread.Sleep(10);
-                } while (count != queued);
+                    operation.Wait();
+                }
 
                 // Either the trailing load-more item is kept for the next page, or it is removed
                 // when the server reports no more.

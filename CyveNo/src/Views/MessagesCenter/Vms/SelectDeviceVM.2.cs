@@ -355,7 +355,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     return;
                 }
                 int i = 0;
-                int queued = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 //获取分组下设备,一个个显示在业务树上
 
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
@@ -382,6 +382,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     }, DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null)
                     {
+                        operations.Add(m_DispatcherOperation);
                         // Stops queuing further devices once the dispatcher reports the last
                         // operation aborted, such as when the dispatcher is shutting down.
                         if (m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
@@ -389,14 +390,13 @@ namespace CyveNo.Views.MessagesCenter.Vms
                             break;
                         }
                     }
-                    queued++;
                 }
                 // This loop holds the background thread until every queued addition has run on the
-                // UI thread, so the loading marker is placed only after the last device of this
-                // page is in the tree; an aborted dispatch is not counted in queued.
-                while (i != queued)
+                // UI thread, failed or been aborted, so the loading marker is placed only after the
+                // last device of this page is in the tree.
+                foreach (DispatcherOperation operation in operations)
                 {
-                    System.Threading.Thread.Sleep(10);
+                    operation.Wait();
                 }
                 // Background priority is lower than ContextIdle is not, so this runs after the
                 // queued device additions; it either moves the load-more marker to the end or
@@ -621,7 +621,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     return;
                 }
                 int i = 0;
-                int queued = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 //获取分组下设备,一个个显示在业务树上
 
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
@@ -643,19 +643,19 @@ namespace CyveNo.Views.MessagesCenter.Vms
                      }, DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null)
                     {
+                        operations.Add(m_DispatcherOperation);
                         if (m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                         {
                             break;
                         }
                     }
-                    queued++;
                 }
-                // Holds the background thread until every queued addition has run, so the loading
-                // marker is handled only after the whole page of devices is bound into the cascade
-                // tree.
-                while (i != queued)
+                // Holds the background thread until every queued addition has run, failed or been
+                // aborted, so the loading marker is handled only after the whole page of devices is
+                // bound into the cascade tree.
+                foreach (DispatcherOperation operation in operations)
                 {
-                    System.Threading.Thread.Sleep(10);
+                    operation.Wait();
                 }
                 //对延迟标记进行处理
                 AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", changeUIAction ?? (changeUIAction = () =>

@@ -566,7 +566,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                    return;
                }
                int i = 0;
-               int queued = 0;
+               List<DispatcherOperation> operations = new List<DispatcherOperation>();
                foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                {
                    // Each device is queued as its own ContextIdle operation, so the UI can render
@@ -597,13 +597,16 @@ namespace CyveNo.Views.MessagesCenter.Vms
                    {
                        break;
                    }
-                   queued++;
+                   if (m_DispatcherOperation != null)
+                   {
+                       operations.Add(m_DispatcherOperation);
+                   }
                }
 
                // 等待异步执行结束
-               while (i != queued)
+               foreach (DispatcherOperation operation in operations)
                {
-                   Thread.Sleep(10);
+                   operation.Wait();
                }
 
                // 异步移除加载元素
@@ -1071,7 +1074,7 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     return;
                 }
                 int i = 0;
-                int queued = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据", () =>
@@ -1097,13 +1100,16 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     {
                         break;
                     }
-                    queued++;
+                    if (m_DispatcherOperation != null)
+                    {
+                        operations.Add(m_DispatcherOperation);
+                    }
                 }
 
                 // 等待异步执行结束
-                while (i != queued)
+                foreach (DispatcherOperation operation in operations)
                 {
-                    Thread.Sleep(10);
+                    operation.Wait();
                 }
 
                 // 异步移除加载元素

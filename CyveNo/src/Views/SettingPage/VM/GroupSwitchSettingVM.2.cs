@@ -627,8 +627,8 @@ namespace CyveNo.Views.SettingPage.VM
 
 
             // Runs after the clearing step below, on a worker task. It queues one UI insert per
-            // device and then waits until every insert has run. Only after that does it fix the
-            // trailing load-more item.
+            // device and then waits until every insert has run, failed or been aborted. Only after
+            // that does it fix the trailing load-more item.
             Action act = () =>
             {
                 //增加几个节点展示后Action才能结束
@@ -639,7 +639,7 @@ namespace CyveNo.Views.SettingPage.VM
                 }
 
                 int i = 0;
-                int queued = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载设备树设备列表数据", () =>
@@ -654,12 +654,15 @@ namespace CyveNo.Views.SettingPage.VM
                     {
                         break;
                     }
-                    queued++;
+                    if (m_DispatcherOperation != null)
+                    {
+                        operations.Add(m_DispatcherOperation);
+                    }
                 }
 
-                while (i != queued)
+                foreach (DispatcherOperation operation in operations)
                 {
-                    System.Threading.Thread.Sleep(10);
+                    operation.Wait();
                 }
 
                 
@@ -859,7 +862,7 @@ namespace CyveNo.Views.SettingPage.VM
                 }
                 
                 int i = 0;
-                int queued = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载组织树设备列表数据", () =>
@@ -872,12 +875,15 @@ namespace CyveNo.Views.SettingPage.VM
                     {
                         break;
                     }
-                    queued++;
+                    if (m_DispatcherOperation != null)
+                    {
+                        operations.Add(m_DispatcherOperation);
+                    }
                 }
 
-                while (i != queued)
+                foreach (DispatcherOperation operation in operations)
                 {
-                    System.Threading.Thread.Sleep(10);
+                    operation.Wait();
                 }
 
 

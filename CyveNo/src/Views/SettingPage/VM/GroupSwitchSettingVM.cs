@@ -750,7 +750,7 @@ namespace CyveNo.Views.SettingPage.VM
                         return;
                     }
                     int added = 0;
-                    int queued = 0;
+                    List<DispatcherOperation> operations = new List<DispatcherOperation>();
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                     {
                         // Queues one UI operation per device instead of adding all of them at
@@ -771,13 +771,16 @@ namespace CyveNo.Views.SettingPage.VM
                         {
                             break;
                         }
-                        queued++;
+                        if (this.m_DispatcherOperation != null)
+                        {
+                            operations.Add(this.m_DispatcherOperation);
+                        }
                     }
 
                     //防止异步数据填充没有完成
-                    while (added != queued)
+                    foreach (DispatcherOperation operation in operations)
                     {
-                        Thread.Sleep(10);
+                        operation.Wait();
                     }
 
                     // Background priority makes this run after the device adds queued above at
@@ -990,7 +993,7 @@ namespace CyveNo.Views.SettingPage.VM
                         return;
                     }
                     int added = 0;
-                    int queued = 0;
+                    List<DispatcherOperation> operations = new List<DispatcherOperation>();
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                     {
                         this.m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载组织树设备列表数据", () =>
@@ -1008,13 +1011,16 @@ namespace CyveNo.Views.SettingPage.VM
                         {
                             break;
                         }
-                        queued++;
+                        if (this.m_DispatcherOperation != null)
+                        {
+                            operations.Add(this.m_DispatcherOperation);
+                        }
                     }
 
                     //防止异步数据填充没有完成
-                    while (added != queued)
+                    foreach (DispatcherOperation operation in operations)
                     {
-                        Thread.Sleep(10);
+                        operation.Wait();
                     }
 
                     AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", new Action(() =>
