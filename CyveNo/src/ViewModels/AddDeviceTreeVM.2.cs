@@ -296,6 +296,7 @@ namespace CyveNo.ViewModels
                     return;
                 }
                 int i = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
                     // Each device node is queued separately at ContextIdle priority so the UI
@@ -314,13 +315,17 @@ namespace CyveNo.ViewModels
                     }, DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null)
                     {
+                        operations.Add(m_DispatcherOperation);
                         if (m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                         {
                             break;
                         }
                     }
                 }
-                while (System.Threading.Volatile.Read(ref i) != organizationDeviceItem.deviceModelList.Count && (m_DispatcherOperation == null || m_DispatcherOperation.Status != DispatcherOperationStatus.Aborted)) ;
+                foreach (DispatcherOperation operation in operations)
+                {
+                    operation.Wait();
+                }
 
                 // Background priority sits below ContextIdle, so this runs only after all queued
                 // device nodes have been added, and the "load more" item ends up last.

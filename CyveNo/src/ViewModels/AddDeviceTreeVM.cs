@@ -430,9 +430,9 @@ namespace CyveNo.ViewModels
             }, () =>
             {
                 // Counts the devices actually added to the tree. It is incremented inside each
-                // dispatched action, not here, so it reaches the list count only after every
-                // queued UI operation has executed.
+                // dispatched action, not here.
                 int i = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
 
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
@@ -465,14 +465,18 @@ namespace CyveNo.ViewModels
                     {
                         break;
                     }
+                    if (m_DispatcherOperation != null)
+                    {
+                        operations.Add(m_DispatcherOperation);
+                    }
                 }
 
-                // Busy-wait until every queued add has run. The counter is advanced only by
-                // operations on the dispatcher, so this loop must never run on the UI thread, or
-                // it would wait forever. It polls every 10 ms.
+                // Busy-wait until every queued add has run, failed or been aborted. The
+                // operations finish only on the dispatcher, so this loop must never run on the UI
+                // thread, or it would wait forever. It polls every 10 ms.
                 while (true)
                 {
-                    if (i == organizationDeviceItem.deviceModelList.Count)
+                    if (operations.All(operation => operation.Status != DispatcherOperationStatus.Pending && operation.Status != DispatcherOperationStatus.Executing))
                     {
                         // Queued at Background priority only after all ContextIdle adds have
                         // finished. This keeps the "load more" item or the removal of the loading

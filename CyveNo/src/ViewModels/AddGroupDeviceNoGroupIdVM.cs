@@ -389,6 +389,7 @@ namespace CyveNo.ViewModels
                     // i is only incremented inside the UI-thread delegates, so it counts rows
                     // actually added to the tree, not rows queued.
                     int i = 0;
+                    List<DispatcherOperation> operations = new List<DispatcherOperation>();
                     bool aborted = false;
                     if (m_currentItem == null)
                     {
@@ -408,6 +409,10 @@ namespace CyveNo.ViewModels
                             m_currentItem.Children.Add(cItem);
                             i++;
                         }, DispatcherPriority.ContextIdle);
+                        if (m_DispatcherOperation != null)
+                        {
+                            operations.Add(m_DispatcherOperation);
+                        }
                         if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                         {
                             aborted = true;
@@ -423,10 +428,10 @@ namespace CyveNo.ViewModels
                     while(true)
                     {
                         // Unless an add is aborted, the polling thread waits for every queued add
-                        // before it fixes the
+                        // to run, fail or be aborted before it fixes the
                         // placeholder, so the "load more" item ends up after the new rows. For a
-                        // page of 20 devices, it checks every 10 ms until i reaches 20.
-                        if (aborted || i == organizationDeviceItem.deviceModelList.Count)
+                        // page of 20 devices, it checks every 10 ms until all 20 have ended.
+                        if (aborted || operations.All(operation => operation.Status != DispatcherOperationStatus.Pending && operation.Status != DispatcherOperationStatus.Executing))
                         {
                             AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
                             {
@@ -866,6 +871,7 @@ namespace CyveNo.ViewModels
             }, () =>
             {
                 int i = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 bool aborted = false;
                 if (m_currentItem == null)
                 {
@@ -888,6 +894,10 @@ namespace CyveNo.ViewModels
                         i++;
 
                     }, DispatcherPriority.ContextIdle);
+                    if (m_DispatcherOperation != null)
+                    {
+                        operations.Add(m_DispatcherOperation);
+                    }
                     if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                     {
                         aborted = true;
@@ -902,7 +912,7 @@ namespace CyveNo.ViewModels
                 //加载完数据后再显示去加载图片        
                 while (true)
                 {
-                    if (aborted || i == organizationDeviceItem.deviceModelList.Count)
+                    if (aborted || operations.All(operation => operation.Status != DispatcherOperationStatus.Pending && operation.Status != DispatcherOperationStatus.Executing))
                     {
                         AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
                         {

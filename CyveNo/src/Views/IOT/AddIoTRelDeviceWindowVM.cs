@@ -484,17 +484,17 @@ namespace CyveNo.Views.IOT
                     return;
                 }
                 int i = 0;
-                int addCount = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
                     // Devices with deviceSource 13 are never added to this tree, and they are not
-                    // counted in addCount.
+                    // waited for.
                     if (item.deviceSource == 13)
                     {
                         continue;
                     }
                     // Each device is queued separately at ContextIdle priority, so a large page is
-                    // added in small UI steps. i is counted on the UI thread, addCount here.
+                    // added in small UI steps. Each queued operation is kept in operations.
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据", () =>
                     {
                         bool isPlaying = SetIsPlaying(item);
@@ -513,15 +513,18 @@ namespace CyveNo.Views.IOT
                     {
                         break;
                     }
-                    addCount++;
+                    if (m_DispatcherOperation != null)
+                    {
+                        operations.Add(m_DispatcherOperation);
+                    }
                 }
-                // The loop polls every 10 ms until every queued add has run. Only then is the
-                // load-more marker set last or removed, so it ends up after all devices of the
-                // page.
+                // The loop polls every 10 ms until every queued add has run, failed or been
+                // aborted. Only then is the load-more marker set last or removed, so it ends up
+                // after all devices of the page.
                 while (true)
                 {
                     //加入模型数量和主线程回调的数量对等之后才运行，防止树类型不对的设备添加到树上
-                    if (i == addCount)
+                    if (operations.All(operation => operation.Status != DispatcherOperationStatus.Pending && operation.Status != DispatcherOperationStatus.Executing))
                     {
                         AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
                         {
@@ -926,7 +929,7 @@ namespace CyveNo.Views.IOT
                     return;
                 }
                 int i = 0;
-                int addCount = 0;
+                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 // Same paging flow as CallBackDeviceList, applied to the business tree. Devices
                 // with deviceSource 13 are skipped here too.
                 foreach (var item in organizationDeviceItem.deviceModelList)
@@ -949,14 +952,17 @@ namespace CyveNo.Views.IOT
                     {
                         break;
                     }
-                    addCount++;
+                    if (m_DispatcherOperation != null)
+                    {
+                        operations.Add(m_DispatcherOperation);
+                    }
                 }
-                // The loop waits until every queued add has run before the load-more marker is
-                // placed or removed.
+                // The loop waits until every queued add has run, failed or been aborted before the
+                // load-more marker is placed or removed.
                 while (true)
                 {
                     //加入模型数量和主线程回调的数量对等之后才运行，防止树类型不对的设备添加到树上
-                    if (i == addCount)
+                    if (operations.All(operation => operation.Status != DispatcherOperationStatus.Pending && operation.Status != DispatcherOperationStatus.Executing))
                     {
                         AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("获取设备列表数据回调", () =>
                         {
