@@ -62,5 +62,36 @@ namespace DrareTra.Tests
                 Assert.True(_completed.Cancelled);
             }
         }
+
+        [Fact]
+        public void Download_ThatFailsAtOnce_StillReportsItsCompletion()
+        {
+            // The save folder does not exist, so the download fails before DownloadFileAsync
+            // returns; a context that runs posts at once delivers that completion there and then.
+            string _path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "file.bin");
+            AsyncCompletedEventArgs _completed = null;
+            var _old = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new InlineContext());
+            try
+            {
+                DownLoadMgr.CreateAndStartDownLoad("http://127.0.0.1:9/file.bin", _path, null, null,
+                    (sender, e) => _completed = e);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(_old);
+            }
+
+            Assert.NotNull(_completed);
+            Assert.NotNull(_completed.Error);
+        }
+
+        private sealed class InlineContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                d(state);
+            }
+        }
     }
 }

@@ -50,11 +50,11 @@ namespace DrareTra.DownLoad
                 // app, not only this download.
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-                m_WebClient.DownloadFileAsync(new Uri(m_URL), m_SavePath, m_userToken);
-                // Handlers are attached after the async call starts; the completion event is
-                // raised asynchronously.
+                // Handlers are attached before the async call starts, so a download that fails or
+                // ends at once still reaches them.
                 m_WebClient.DownloadProgressChanged += DownloadProgressChanged;
                 m_WebClient.DownloadFileCompleted += DownloadFileCompleted;
+                m_WebClient.DownloadFileAsync(new Uri(m_URL), m_SavePath, m_userToken);
             }
         }
 
