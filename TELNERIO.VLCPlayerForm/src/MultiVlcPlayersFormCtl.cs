@@ -31,6 +31,7 @@ namespace TELNERIO.VLCPlayerForm
             MultiBlocksTool = new MultiBlocksGridTool<VlcPlayerFromCtl>(
             CreateTHandler, SetPositionOfGridHandler, SetRowSpanHandler, SetColumnSpanHander,
             GetPositionOfGridHandler, GetRowSpanHandler, GetColumnSpanHander);
+            this.Disposed += (sender, e) => MultiBlocksTool.Release();
         }
 
         TableLayoutPanel _table = new TableLayoutPanel();

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using DrareTra.Enums;
+using DrareTra.Utilities;
+using TELNERIO.VLCPlayerForm;
 using Xunit;
 
 namespace TELNERIO.VLC.Tests
@@ -158,6 +160,19 @@ namespace TELNERIO.VLC.Tests
                 Thread.Sleep(300);
                 Assert.True(PlayerFixture.Engine(ctl).IsPlaying());
             });
+        }
+
+        [Fact]
+        public void MultiTiles_OnceDisposed_TakeNoMoreDoubleClicks()
+        {
+            var multi = new MultiVlcPlayersFormCtl();
+            multi.Dispose();
+
+            // Every grid's double click goes out through the shared static event.
+            MultiBlocksGridTool.InvokeItemDoubleClicked(null, 0);
+
+            Assert.Equal(-1, multi.MultiBlocksTool.ViewingItemId);
+            Assert.Empty(multi.MultiBlocksTool.BlockItemList);
         }
 
         [Fact]

@@ -113,13 +113,20 @@ namespace DrareTra.Utilities
             this._createTFunc = createTFunc;
             InitBlocksModeActionsDict();
 
-            // Subscribes to static events with no matching unsubscribe, so every instance ever
-            // built keeps handling swaps and double clicks and stays reachable from the static
-            // events.
+            // Subscribes to static events until Release, so an instance keeps handling swaps and
+            // double clicks and stays reachable from the static events until its view releases it.
             ExchangeBlockRequest += ExchangeBlock;
             ItemDoubleClicked += HandleItemDoubleClicked;
         }
 
+        /// <summary>
+        /// Unsubscribes from the static events, for the view to call when it is destroyed.
+        /// </summary>
+        public void Release()
+        {
+            ExchangeBlockRequest -= ExchangeBlock;
+            ItemDoubleClicked -= HandleItemDoubleClicked;
+        }
 
         /// <summary>
         /// 改變宮格模式

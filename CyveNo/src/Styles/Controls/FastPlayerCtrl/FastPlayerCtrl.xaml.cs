@@ -28,6 +28,8 @@ namespace CyveNo.Styles.Controls.FastPlayerCtrl
 
         public void Release()
         {
+            _players.Agreegates.Release();
+            _layers.Agreegates.Release();
         }
 
 

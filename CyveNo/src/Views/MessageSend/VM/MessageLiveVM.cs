@@ -954,6 +954,7 @@ namespace CyveNo.Views.MessageSend.VM
         {
             this._player.GetPlayer().Stop();
             this._player.GetPlayer().Dispose();
+            this._player.Release();
         }
 
         #region 关闭弹窗
