@@ -165,7 +165,8 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         bool _isStoped = true;
         /// <summary>
         /// The stop runs on a thread-pool task, so Stop returns while the state is still unchanged.
-        /// A call to PlayUrl right afterwards can have its Opening state overwritten by Closed.
+        /// PlayUrl sets _openingUrl again, so a task that comes to run after it neither stops the
+        /// new stream nor overwrites its Opening state.
         /// </summary>
         public void Stop()
         {
@@ -182,20 +183,22 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             {
                 var task = Task.Run(() =>
                 {
+                    if (_openingUrl != null) return;
                     this._playerState = PlayerStateTypeEnum.Stopping;
                     VLCPlayer?.Stop();
                     _isStoped = true;
-                    _playerState = PlayerStateTypeEnum.Closed;
+                    if (_openingUrl == null) _playerState = PlayerStateTypeEnum.Closed;
                 });
             }
             else if (_playerState == PlayerStateTypeEnum.Opening)
             {
                 var task = Task.Run(() =>
                 {
+                    if (_openingUrl != null) return;
                     this._playerState = PlayerStateTypeEnum.Stopping;
                     VLCPlayer?.Stop();
                     _isStoped = true;
-                    _playerState = PlayerStateTypeEnum.Closed;
+                    if (_openingUrl == null) _playerState = PlayerStateTypeEnum.Closed;
                 });
             }
             else if (_playerState == PlayerStateTypeEnum.Stoped ||
@@ -204,10 +207,11 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             {
                 var task = Task.Run(() =>
                 {
+                    if (_openingUrl != null) return;
                     this._playerState = PlayerStateTypeEnum.Stopping;
                     VLCPlayer?.OtherStop();
                     _isStoped = true;
-                    _playerState = PlayerStateTypeEnum.Closed;
+                    if (_openingUrl == null) _playerState = PlayerStateTypeEnum.Closed;
                 });
             }
             else
@@ -365,20 +369,22 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             {
                 var task = Task.Run(() =>
                 {
+                    if (_openingUrl != null) return;
                     this._playerState = PlayerStateTypeEnum.Stopping;
                     VLCPlayer?.Stop();
                     _isStoped = true;
-                    _playerState = PlayerStateTypeEnum.Closed;
+                    if (_openingUrl == null) _playerState = PlayerStateTypeEnum.Closed;
                 });
             }
             else if (_playerState == PlayerStateTypeEnum.Opening)
             {
                 var task = Task.Run(() =>
                 {
+                    if (_openingUrl != null) return;
                     this._playerState = PlayerStateTypeEnum.Stopping;
                     VLCPlayer?.Stop();
                     _isStoped = true;
-                    _playerState = PlayerStateTypeEnum.Closed;
+                    if (_openingUrl == null) _playerState = PlayerStateTypeEnum.Closed;
                 });
             }
             else if (_playerState == PlayerStateTypeEnum.Stoped ||
@@ -387,10 +393,11 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             {
                 var task = Task.Run(() =>
                 {
+                    if (_openingUrl != null) return;
                     this._playerState = PlayerStateTypeEnum.Stopping;
                     VLCPlayer?.OtherStop();
                     _isStoped = true;
-                    _playerState = PlayerStateTypeEnum.Closed;
+                    if (_openingUrl == null) _playerState = PlayerStateTypeEnum.Closed;
                 });
             }
             else
