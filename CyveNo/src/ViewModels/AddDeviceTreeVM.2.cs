@@ -295,7 +295,6 @@ namespace CyveNo.ViewModels
                     m_watingDeviceData = false;
                     return;
                 }
-                int i = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
@@ -311,7 +310,6 @@ namespace CyveNo.ViewModels
                         deviceVM.IsChecked = pItem.IsChecked;
                         deviceVM.treeViewArea = TreeViewArea.AddDeviceLeft;
                         CameraList_1 = DeviceTreeFunction.BindDeviceDataList(CameraList_1, deviceVM);
-                        i++;
                     }, DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null)
                     {

@@ -429,9 +429,6 @@ namespace CyveNo.ViewModels
                 return true;
             }, () =>
             {
-                // Counts the devices actually added to the tree. It is incremented inside each
-                // dispatched action, not here.
-                int i = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
 
                 foreach (var item in organizationDeviceItem.deviceModelList)
@@ -459,7 +456,6 @@ namespace CyveNo.ViewModels
 
                         CameraList_1 = DeviceTreeFunction.BindDeviceDataList(CameraList_1, cItem, true);
 
-                        i++;
                     }), DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                     {

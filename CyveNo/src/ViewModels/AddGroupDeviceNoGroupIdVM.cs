@@ -386,9 +386,6 @@ namespace CyveNo.ViewModels
                     return true;
                 }, () =>
                 {
-                    // i is only incremented inside the UI-thread delegates, so it counts rows
-                    // actually added to the tree, not rows queued.
-                    int i = 0;
                     List<DispatcherOperation> operations = new List<DispatcherOperation>();
                     bool aborted = false;
                     if (m_currentItem == null)
@@ -407,7 +404,6 @@ namespace CyveNo.ViewModels
                             cItem.IsCheckBoxEnable = true;
                             cItem.treeViewArea = TreeViewArea.AddDeviceToLeftDeviceList;
                             m_currentItem.Children.Add(cItem);
-                            i++;
                         }, DispatcherPriority.ContextIdle);
                         if (m_DispatcherOperation != null)
                         {
@@ -870,7 +866,6 @@ namespace CyveNo.ViewModels
                 return true;
             }, () =>
             {
-                int i = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 bool aborted = false;
                 if (m_currentItem == null)
@@ -891,7 +886,6 @@ namespace CyveNo.ViewModels
                         cItem.IsCheckBoxEnable = true;
                         cItem.treeViewArea = TreeViewArea.AddDeviceToLeftCascadeList;
                         m_currentItem.Children.Add(cItem);
-                        i++;
 
                     }, DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null)

@@ -552,7 +552,6 @@ namespace CyveNo.ViewModels
                     this.m_watingDeviceData = false;
                     return;
                 }
-                int i = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
@@ -567,7 +566,6 @@ namespace CyveNo.ViewModels
                         CameraItemVM cameraItemVM = TreeDataManager.Instance().CreatDeviceNode(item, isPlaying);
 
                         m_currentItem.Children.Add(cameraItemVM);
-                        i++;
 
                     }, DispatcherPriority.ContextIdle);
 

@@ -429,7 +429,6 @@ namespace CyveNo.ViewModels
                     m_watingDeviceData = false;
                     return;
                 }
-                var count = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (var device in mOrganizationDeviceItem.deviceModelList)
                 {
@@ -442,7 +441,6 @@ namespace CyveNo.ViewModels
                         var cItem = TreeDataManager.Instance().CreatDeviceNode(device, isPlaying);
                         cItem.isSearchInfo = true;
                         m_currentItem.Children.Add(cItem);
-                        count++;
                     }, DispatcherPriority.ContextIdle);
                     if (mDispatcherOperation != null && mDispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                     {

@@ -350,7 +350,6 @@ namespace CyveNo.ViewModels
                     m_watingDeviceData = false;
                     return;
                 }
-                var count = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
@@ -362,7 +361,6 @@ namespace CyveNo.ViewModels
                         var cItem = TreeDataManager.Instance().CreatDeviceNode(item, isPlaying, false);
                         cItem.isSearchInfo = true;
                         m_currentItem.Children.Add(cItem);
-                        count++;
                     }, DispatcherPriority.ContextIdle);
 
                     // Once the dispatcher aborts an add, the remaining devices are not queued.

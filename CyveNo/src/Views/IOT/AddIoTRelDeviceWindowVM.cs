@@ -483,7 +483,6 @@ namespace CyveNo.Views.IOT
                     m_watingDeviceData = false;
                     return;
                 }
-                int i = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
@@ -505,7 +504,6 @@ namespace CyveNo.Views.IOT
                         cItem.IsCheckBoxEnable = true;
                         cItem.treeViewArea = TreeViewArea.AddDeviceToLeftCascadeList;
                         m_currentItem.Children.Add(cItem);
-                        i++;
                     }, System.Windows.Threading.DispatcherPriority.ContextIdle);
                     // Once the dispatcher reports an aborted operation, no further devices of this
                     // page are queued.
@@ -928,7 +926,6 @@ namespace CyveNo.Views.IOT
                     m_watingDeviceData = false;
                     return;
                 }
-                int i = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 // Same paging flow as CallBackDeviceList, applied to the business tree. Devices
                 // with deviceSource 13 are skipped here too.
@@ -946,7 +943,6 @@ namespace CyveNo.Views.IOT
                         cItem.IsCheckBoxEnable = true;
                         cItem.treeViewArea = TreeViewArea.AddDeviceToLeftCascadeList;
                         m_currentItem.Children.Add(cItem);
-                        i++;
                     }, System.Windows.Threading.DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                     {

@@ -354,15 +354,13 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     m_watingDeviceData = false;
                     return;
                 }
-                int i = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 //获取分组下设备,一个个显示在业务树上
 
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
                     // Each device is queued separately at ContextIdle priority so the tree fills
-                    // one node at a time while the UI stays responsive; i counts the additions
-                    // that have actually run.
+                    // one node at a time while the UI stays responsive.
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据", () =>
                     {
                         bool IsPlaying = SetIsPlaying(item);
@@ -378,7 +376,6 @@ namespace CyveNo.Views.MessagesCenter.Vms
                         }
 
                         m_currentItem.Children.Add(cItem);
-                        i++;
                     }, DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null)
                     {
@@ -620,14 +617,12 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     m_watingDeviceData = false;
                     return;
                 }
-                int i = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 //获取分组下设备,一个个显示在业务树上
 
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
-                    // Each device is queued separately at ContextIdle priority; i counts only the
-                    // additions that have actually run on the UI thread.
+                    // Each device is queued separately at ContextIdle priority.
                     m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载业务树设备列表数据", () =>
                      {
                          bool IsPlaying = SetIsPlaying(item);
@@ -639,7 +634,6 @@ namespace CyveNo.Views.MessagesCenter.Vms
                          cItem.treeViewArea = TreeViewArea.AddDeviceToLeftCascadeList;//树类型-注意操作类型过滤不同-选择设备界面只允许选择主设备
 
                          CascadeListCameraList = DeviceTreeFunction.BindDeviceDataList(CascadeListCameraList, cItem);
-                         i++;
                      }, DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null)
                     {

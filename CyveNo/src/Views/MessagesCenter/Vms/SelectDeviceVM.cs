@@ -565,13 +565,11 @@ namespace CyveNo.Views.MessagesCenter.Vms
                    m_watingDeviceData = false;
                    return;
                }
-               int i = 0;
                List<DispatcherOperation> operations = new List<DispatcherOperation>();
                foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                {
                    // Each device is queued as its own ContextIdle operation, so the UI can render
-                   // and handle input between insertions. i counts the operations that have
-                   // finished.
+                   // and handle input between insertions.
                    m_DispatcherOperation = AsyncExecuteUIHelper.AsyncExecuteAppUIBeginInvoke("异步加载设备树设备列表数据", () =>
                    {
                        // 1.重置树节点数据
@@ -588,7 +586,6 @@ namespace CyveNo.Views.MessagesCenter.Vms
                        currentItem.Children.Add(deviceVm);
 
                        // 委托参数
-                       i++;
                    }, DispatcherPriority.ContextIdle);
 
                    // Once the dispatcher reports the last queued insert as aborted, no further
@@ -1073,7 +1070,6 @@ namespace CyveNo.Views.MessagesCenter.Vms
                     m_watingDeviceData = false;
                     return;
                 }
-                int i = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                 {
@@ -1093,7 +1089,6 @@ namespace CyveNo.Views.MessagesCenter.Vms
                         currentItem.Children.Add(deviceVm);
 
                         // 委托参数
-                        i++;
                     }, DispatcherPriority.ContextIdle);
 
                     if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)

@@ -638,7 +638,6 @@ namespace CyveNo.Views.SettingPage.VM
                     return;
                 }
 
-                int i = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
@@ -646,7 +645,6 @@ namespace CyveNo.Views.SettingPage.VM
                     {
                         CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, false);
                         m_currentItem.Children.Add(cItem);
-                        i++;
                     }, DispatcherPriority.ContextIdle);
                     // An aborted dispatcher operation means the UI is no longer processing these
                     // inserts, so the rest are not queued.
@@ -861,7 +859,6 @@ namespace CyveNo.Views.SettingPage.VM
                     return;
                 }
                 
-                int i = 0;
                 List<DispatcherOperation> operations = new List<DispatcherOperation>();
                 foreach (var item in organizationDeviceItem.deviceModelList)
                 {
@@ -869,7 +866,6 @@ namespace CyveNo.Views.SettingPage.VM
                     {
                         CameraItemVM cItem = TreeDataManager.Instance().CreatDeviceNode(item, false);
                         m_currentItem.Children.Add(cItem);
-                        i++;
                     }, DispatcherPriority.ContextIdle);
                     if (m_DispatcherOperation != null && m_DispatcherOperation.Status == DispatcherOperationStatus.Aborted)
                     {

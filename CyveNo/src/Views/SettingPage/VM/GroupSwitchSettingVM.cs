@@ -749,7 +749,6 @@ namespace CyveNo.Views.SettingPage.VM
                         m_watingDeviceData = false;
                         return;
                     }
-                    int added = 0;
                     List<DispatcherOperation> operations = new List<DispatcherOperation>();
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                     {
@@ -763,7 +762,6 @@ namespace CyveNo.Views.SettingPage.VM
 
                                 currentItem.Children.Add(cameraNode);
 
-                                added++;
                             }
                         });
 
@@ -992,7 +990,6 @@ namespace CyveNo.Views.SettingPage.VM
                         m_watingDeviceData = false;
                         return;
                     }
-                    int added = 0;
                     List<DispatcherOperation> operations = new List<DispatcherOperation>();
                     foreach (DeviceItem item in organizationDeviceItem.deviceModelList)
                     {
@@ -1003,7 +1000,6 @@ namespace CyveNo.Views.SettingPage.VM
 
                                 currentItem.Children.Add(cameraNode);
 
-                                added++;
                             }
                         });
 
