@@ -370,6 +370,7 @@ namespace CyveNo.ViewModels
                 EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.S_GetOpenAiPackageDevicePage._ID, CallBackQueryTimePhotoDeviceByPage);
                 if (pArg == null)
                 {
+                    EventMgr.TriggerEvent(EventId.MainWindowLoading, false);
                     return;
                 }
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载时光缩影设备列表数据", () =>
