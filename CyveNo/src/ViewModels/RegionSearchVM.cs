@@ -337,7 +337,10 @@ namespace CyveNo.ViewModels
                 // Unregister first so a later request's listener is the only one active.
                 EventMgr.RemoveListener(S_GetOpenAiPackageDevicePage._ID, CallBackGetRegionalInvasionDevices);
                 if (pArg == null)
+                {
+                    EventMgr.TriggerEvent(EventId.MainWindowLoading, false);
                     return;
+                }
 
                 AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("加载区域入侵设备列表数据", () =>
                 {
