@@ -115,9 +115,11 @@ namespace CyveNo.Views.LeftDevicesTreeViews.Vms
 
             LogHelper.WriteLog($"请求展开节点：{SelectedValue.DisplayName}");
 
-            // Only nodes of type 3 go on to the page switch; others are just logged.
+            // Only nodes of type 3 go on to the page switch; others load their children through
+            // the face recognition request path.
             if (SelectedValue.TreeNodeType != (int)DeviceTreeType.LeafNode)
             {
+                SelectedValue.TreeViemItemExpandedByFaceAI(SelectedValue.id, SelectedValue.TreeNodeLevel, SelectedValue.IsExpand, false, new List<string>() { "1" });
                 return;
             }
 
