@@ -1319,12 +1319,7 @@ namespace CyveNo.Views.IOT.VM
         {
             SetPlayUI(2);
 
-            Dictionary<string, string> formItems = new Dictionary<string, string>();
-            formItems.Add("id", detailModel.msgId);
-            formItems.Add("alertType", detailModel.MsgType.ToString());
-            HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._ID,
-                             IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetAlertInfoDetailV3._URL,
-                             formItems, this);
+            GetDeviceMediaUrl();
         }
 
         /// <summary>
