@@ -1058,7 +1058,9 @@ namespace CyveNo.Live
         /// <param name="obj"></param>
         private static void StartPlayPatrolData(object obj)
         {
-            AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("打开联动直播窗口", () =>
+            // Runs on the patrol thread, so the waits between opens leave the UI thread free;
+            // LiveControl hands only the play and close calls to the UI thread.
+            try
             {
                 int squaredIndex = 0;
                 //开启轮巡模式
@@ -1160,7 +1162,11 @@ namespace CyveNo.Live
                     }
                     return;
                 }
-            });
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLog("打开联动直播窗口 任务报错！" + ex.ToString(), LogType.ERROR);
+            }
         }
 
         /// <summary>
@@ -1235,7 +1241,7 @@ namespace CyveNo.Live
             if (LivePatrol.IsPlayPatroling == true && LivePatrol.PatrolOrigin != 0)
             {
                 //console支持触发播放事件环境下进行
-                EventMgr.TriggerEvent(EventId.NotifyLiveToPlayDevice, livePlayData);
+                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("轮巡播放设备", () => EventMgr.TriggerEvent(EventId.NotifyLiveToPlayDevice, livePlayData));
             }
             else
             {
@@ -1251,26 +1257,29 @@ namespace CyveNo.Live
                     return;
                 }
                 VlcPlayerBlockItemVM vlcPlayerBlockItem = MultiLivePlayersCtr.Current.GetPlayBlockItem(playDevice.blockIndex);
-                switch (playCode)
+                AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("轮巡控制设备视频", () =>
                 {
-                    //暂停视频推拉流
-                    case (int)VideoCode.PAUS_LIVE:
-                        //[2018-01-23]此时间段为暂停，为暂未处理防止报错停止闪退
-                        vlcPlayerBlockItem.VlcPlayerCtl.VlcPlayer.Pause();
-                        break;
+                    switch (playCode)
+                    {
+                        //暂停视频推拉流
+                        case (int)VideoCode.PAUS_LIVE:
+                            //[2018-01-23]此时间段为暂停，为暂未处理防止报错停止闪退
+                            vlcPlayerBlockItem.VlcPlayerCtl.VlcPlayer.Pause();
+                            break;
 
-                    //播放视频推拉流
-                    case (int)VideoCode.PLAY_LIVE:
-                        // OpenDevice receives the device with its blockIndex already set.
-                        LivePlayHelper.GetInstance().OpenDevice(playDevice, false);
-                        break;
+                        //播放视频推拉流
+                        case (int)VideoCode.PLAY_LIVE:
+                            // OpenDevice receives the device with its blockIndex already set.
+                            LivePlayHelper.GetInstance().OpenDevice(playDevice, false);
+                            break;
 
-                    //停止视频推拉流
-                    case (int)VideoCode.STOP_LIVE:
-                        //[2018-01-23]此时间段为停止播放，未注销播放事件导致系统崩溃！
-                        vlcPlayerBlockItem.CloseView();
-                        break;
-                }
+                        //停止视频推拉流
+                        case (int)VideoCode.STOP_LIVE:
+                            //[2018-01-23]此时间段为停止播放，未注销播放事件导致系统崩溃！
+                            vlcPlayerBlockItem.CloseView();
+                            break;
+                    }
+                });
                 // With pull type 1, each device waits for its player state to reach 3 or more
                 // before the next device opens. It polls every 10 ms and gives up after about 500
                 // polls or when the patrol stops. A tile with no uid is not waited on.
