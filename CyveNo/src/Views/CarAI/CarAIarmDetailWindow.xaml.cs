@@ -616,7 +616,12 @@ namespace CyveNo.Views.CarAI
 
         private void Playback_Click(object sender, RoutedEventArgs e)
         {
-            // detailModel is set only by the list constructor.
+            // detailModel is set only by the constructors that take a message row; a window
+            // opened by msgId has none, so playback does nothing there.
+            if (detailModel == null)
+            {
+                return;
+            }
             AlarmMessageMgr.GotoPlayBack(detailModel, detailModel.MsgTypeName, msgMoveModelList);
             Close();
         }
