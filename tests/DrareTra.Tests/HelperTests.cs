@@ -76,6 +76,9 @@ namespace DrareTra.Tests
             Assert.Equal(_start.AddSeconds(1433491343), DateTimeHelper.ToDateTime("1433491343"));
             Assert.Equal(_start.AddMilliseconds(1433491343123), DateTimeHelper.ToDateTime("1433491343123"));
             Assert.Equal(1433491343, DateTimeHelper.GetTotalSecond(_start.AddSeconds(1433491343)));
+            // GetFromat gives the current time in the invariant general pattern.
+            DateTime _now = DateTime.ParseExact(DateTimeHelper.GetFromat(), "G", System.Globalization.DateTimeFormatInfo.InvariantInfo);
+            Assert.InRange(_now, DateTime.Now.AddMinutes(-1), DateTime.Now);
         }
     }
 }

@@ -684,14 +684,14 @@ namespace DrareTra.Helpers
         }
 
         /// <summary>
-        /// {0}5/23/2013 6:05:07 PM
+        /// {0}05/23/2013 18:05:07
         /// </summary>
         /// <returns></returns>
         public static string GetFromat()
         {
             try
             {
-                return dt.ToString("{0}", DateTimeFormatInfo.InvariantInfo);
+                return string.Format(DateTimeFormatInfo.InvariantInfo, "{0}", dt);
             }
             catch (Exception)
             {
