@@ -409,7 +409,7 @@ namespace CyveNo.Function
         /// <returns></returns>
         public static Process RunningInstance()
         {
-            // Returns the last process with the same name other than this one, or null.
+            // Returns the last process with the same name and program file other than this one, or null.
             Process instance = null;
             Process current = Process.GetCurrentProcess();
             Process[] processes = Process.GetProcessesByName(current.ProcessName);
@@ -418,7 +418,7 @@ namespace CyveNo.Function
                 LogHelper.WriteLog(string.Format("processTemp.Id：{0}——processes.Length：{1}", processTemp.Id,processes.Length));
                 if (processTemp.Id != current.Id)
                 {//相同进程ID的实例不做比较
-                    if (System.Reflection.Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == current.MainModule.FileName)
+                    if (System.Reflection.Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == processTemp.MainModule.FileName)
                     {
                         instance = processTemp;    //获取其他ID的实例
                     }
@@ -443,7 +443,7 @@ namespace CyveNo.Function
                     processTemp.Id,processId, processes.Length));
                 if (processTemp.Id != processId)
                 {//相同进程ID的实例不做比较
-                    if (System.Reflection.Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == current.MainModule.FileName)
+                    if (System.Reflection.Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == processTemp.MainModule.FileName)
                     {
                         processTemp.Kill();
                     }
