@@ -27,6 +27,7 @@ namespace CyveNo
         /// </summary>
         public async Task<string> GetTokenCodeByToken()
         {
+            m_AccessToken = HttpMgr.accessToken;
             EventMgr.AddListener(S_GetTokenCodeByToken._ID, CallBackGetTokenCodeByToken);
             var ht = new Dictionary<string, string>();
             ht.Add("accessToken", m_AccessToken);

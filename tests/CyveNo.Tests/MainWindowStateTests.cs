@@ -1,10 +1,16 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using CyveNo.SaveData;
 using CyveNo.ViewModels;
 using DrareTra;
 using DrareTra.Helpers;
 using DrareTra.Net;
+using IModelDataHandle.NetData.CloudEyes;
 using IModelDataHandle.NetData.Common;
 using IModelDataHandle.RunData;
 using Xunit;
@@ -12,7 +18,8 @@ using Xunit;
 namespace CyveNo.Tests
 {
     /// <summary>
-    /// The main window's page state (which tab shows which page) and the login's role state.
+    /// The main window's page state (which tab shows which page) and the login's role and token
+    /// as requests carry them.
     /// </summary>
     public class MainWindowStateTests
     {
@@ -96,6 +103,44 @@ namespace CyveNo.Tests
             {
                 File.Delete(_ini);
             }
+        }
+
+        [Fact]
+        public void DecoderRegistration_TokenCodeIsLookedUpWithTheLoginsToken()
+        {
+            NetConfig.appId = "app";
+            NetConfig.appsecret = "secret-key";
+            HttpMgr.BindDataType(S_GetTokenCodeByToken._ID, typeof(S_GetTokenCodeByToken));
+            var _probe = new TcpListener(IPAddress.Loopback, 0);
+            _probe.Start();
+            string _url = "http://127.0.0.1:" + ((IPEndPoint)_probe.LocalEndpoint).Port + "/";
+            _probe.Stop();
+            string _sent = null;
+            using (var _cloud = new HttpListener())
+            {
+                _cloud.Prefixes.Add(_url);
+                _cloud.Start();
+                Task.Run(() =>
+                {
+                    HttpListenerContext _ctx = _cloud.GetContext();
+                    string _form = new StreamReader(_ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                    _sent = XXTeaHelper.Decrypt(_form.Split('&').Single(p => p.StartsWith("params=")).Substring(7), NetConfig.appsecret);
+                    byte[] _answer = Encoding.UTF8.GetBytes("{\"code\":0,\"data\":\"tc-1\"}");
+                    _ctx.Response.OutputStream.Write(_answer, 0, _answer.Length);
+                    _ctx.Response.Close();
+                });
+                S_GetTokenCodeByToken._URL = _url + "user/getTokenCodeByToken";
+                HttpMgr.accessToken = "token-7";
+                try
+                {
+                    Assert.Equal(XXTeaHelper.Encrypt("tc-1", NetConfig.appsecret), new RegisterOutputHandler().GetTokenCodeByToken().Result);
+                }
+                finally
+                {
+                    HttpMgr.accessToken = null;
+                }
+            }
+            Assert.StartsWith("accessToken=token-7&thirdAppId=app&", _sent);
         }
     }
 }
