@@ -451,11 +451,6 @@ namespace CyveNo.ViewModels
 
         #region event handle
         /// <summary>
-        /// This is true until the first config response with sound turned off has been handled.
-        /// </summary>
-        private bool isInitLoad = true;
-
-        /// <summary>
         /// 播放设置页加载：重新读取播放设置
         /// </summary>
         public void PlaySet_Load(object obj)
@@ -1225,6 +1220,7 @@ namespace CyveNo.ViewModels
                 if (pResult.data != null)
                 {
                     MsgPushId = pResult.data.id;
+                    bool _isMsgPush = IsMsgPush, _noDisturb = NoDisturb, _hasSound = HasSound;
                     IsMsgPush = pResult.data.globalStatus == 1 ? true : false;
                     NoDisturb = pResult.data.disturbStatus == 1 ? true : false;
                     //注意这里去掉了时间中的毫秒
@@ -1243,22 +1239,19 @@ namespace CyveNo.ViewModels
                     NoticeIntervalList = pResult.data.noticeIntervalList;
                     HasSound = pResult.data.alertVoiceStatus == 1 ? true : false;
                     // The init-load flags swallow the first Checked/Unchecked command that comes
-                    // from binding the loaded values. When a value loads as false, no toggle event
+                    // from binding the loaded values. When a value loads unchanged, no toggle event
                     // fires, so the flag is cleared now; otherwise the user's first real click
                     // would be ignored.
-                    if (!NoDisturb)
+                    if (NoDisturb == _noDisturb)
                     {
                         msgCheckedDisturbInitLoad = false;
                     }
-                    if (!IsMsgPush)
+                    if (IsMsgPush == _isMsgPush)
                     {
                         isMsgPushInitLoad = false;
                     }
-                    // The sound flag is cleared this way only on the first load of the window. On
-                    // later reloads GetMsgNotify has already set it back to true.
-                    if (isInitLoad && !HasSound)
+                    if (HasSound == _hasSound)
                     {
-                        isInitLoad = false;
                         isCheckedSoundInitLoad = false;
                     }
                 }
