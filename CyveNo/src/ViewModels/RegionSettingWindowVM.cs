@@ -105,6 +105,8 @@ namespace CyveNo.ViewModels
         RegionSettingWindow m_RegionSettingWindow = null;
         private DrareTra.UserInfors.UserInfor m_CurrentPlayInfo;//MainWindow内用来播放的播放器播放信息 
         private VlcPlayerBlockItemVM m_BlockItem;
+        int m_EditPointsCount = 0;//修改前的锚点数
+        List<UIElement> m_EditCanvasChildren = null;//修改前的画布内容，修改中时不为null
         #endregion
         #endregion
 
@@ -455,6 +457,9 @@ namespace CyveNo.ViewModels
                 {
                     return;
                 }
+                // The corners and canvas before the edit are kept, so cancel can put them back.
+                m_EditPointsCount = regionSetting.pointsCollection.Count;
+                m_EditCanvasChildren = regionSetting.canvasPhoto.Children.Cast<UIElement>().ToList();
                 regionSetting.IsShowCanelOKToolBtn = true;
                 regionSetting.IsShowEditDelToolBtn = false;
                 m_CurrentRegion = regionSetting;
@@ -495,6 +500,23 @@ namespace CyveNo.ViewModels
         {
             if (m_CurrentRegion != null)
             {
+                // Cancelling an edit of an existing region drops the corners clicked since Edit and
+                // restores its canvas; only a region still being added is removed. Edit only ever
+                // appends corners, and a loaded outline shares pointsCollection, so it is cut back
+                // in place.
+                if (m_EditCanvasChildren != null)
+                {
+                    while (m_CurrentRegion.pointsCollection.Count > m_EditPointsCount)
+                    {
+                        m_CurrentRegion.pointsCollection.RemoveAt(m_CurrentRegion.pointsCollection.Count - 1);
+                    }
+                    m_CurrentRegion.canvasPhoto.Children.Clear();
+                    m_EditCanvasChildren.ForEach(c => m_CurrentRegion.canvasPhoto.Children.Add(c));
+                    m_EditCanvasChildren = null;
+                    m_CurrentRegion.IsShowCanelOKToolBtn = false;
+                    m_CurrentRegion.IsShowEditDelToolBtn = true;
+                    return;
+                }
                 //更新集合内数据
                 var t_RegionSetting = RegionList.FirstOrDefault(p => p.regionId == m_CurrentRegion.regionId);
                 if (t_RegionSetting != null)
@@ -526,6 +548,7 @@ namespace CyveNo.ViewModels
                 // whole set is sent.
                 m_CurrentRegion.IsShowCanelOKToolBtn = false;
                 m_CurrentRegion.IsShowEditDelToolBtn = true;
+                m_EditCanvasChildren = null;
 
                 var t_RegionSetting = RegionList.FirstOrDefault(p => p.regionId == m_CurrentRegion.regionId);
                 if (t_RegionSetting == null)
