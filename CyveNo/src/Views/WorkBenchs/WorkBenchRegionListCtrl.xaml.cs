@@ -347,9 +347,9 @@ namespace CyveNo.Views.WorkBenchs
             }
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("", () =>
             {
-                // The display is refreshed only when the changed root is the one selected, and
-                // reading both caches requires the matching total to be stored for rootName.
-                if (TypeComboBox.SelectedItem.ToString() == rootName)
+                // The display is refreshed only when the changed root is the one selected and its
+                // total has arrived too.
+                if (TypeComboBox.SelectedItem.ToString() == rootName && totalCountDic.ContainsKey(rootName))
                 {
                     updateCount(onlineCountDic[rootName], totalCountDic[rootName], tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
                 }
@@ -380,9 +380,8 @@ namespace CyveNo.Views.WorkBenchs
             }
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("", () =>
             {
-                // Also reads the online cache, so the matching online count must be stored for
-                // rootName.
-                if (TypeComboBox.SelectedItem.ToString() == rootName)
+                // Also reads the online cache, so it waits for the matching online count too.
+                if (TypeComboBox.SelectedItem.ToString() == rootName && onlineCountDic.ContainsKey(rootName))
                 {
                     updateCount(onlineCountDic[rootName], totalCountDic[rootName], tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
                 }
@@ -549,9 +548,13 @@ namespace CyveNo.Views.WorkBenchs
                 return;
             }
 
-            // Any other entry is a root name shown from the cached counts, so both caches must
-            // already hold the selected name.
-            updateCount(onlineCountDic[comboBox.SelectedItem.ToString()], totalCountDic[comboBox.SelectedItem.ToString()], tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
+            // Any other entry is a root name shown from the cached counts. Until both have arrived
+            // the numbers are left as they are; getOnelineCount and getTotalCount show them for
+            // the selected root once the second one comes.
+            if (onlineCountDic.ContainsKey(comboBox.SelectedItem.ToString()) && totalCountDic.ContainsKey(comboBox.SelectedItem.ToString()))
+            {
+                updateCount(onlineCountDic[comboBox.SelectedItem.ToString()], totalCountDic[comboBox.SelectedItem.ToString()], tbOnlineCountByCascade, tbOfflineCountByCascade, tbDeviceCountByCascade, tbOnlineRateByCascade, tbOnlineRateByCascade2);
+            }
         }
     }
 }
