@@ -600,9 +600,11 @@ namespace CyveNo.VM
                 hideTipTimer.Start();
                 return;
             }
+            // Closing this window removed its listener, so it is added again for the reply.
+            EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._ID, CallBackGetRegionalInvasionSnapImg);
             Dictionary<string, string> Params = new Dictionary<string, string>();
             Params.Add("id", cur.msgId);
-            HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._ID, IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._URL, Params, new object[] { cur, sortArrStr });
+            HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._ID, IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._URL, Params, new object[] { cur, sortArrStr, this });
         }
 
 
@@ -615,11 +617,13 @@ namespace CyveNo.VM
             }
             object[] param = pArg as object[];
             // Expected layout: [0] response, [1] the row sent with the request, [2] its sort
-            // string.
-            if (param.Count() < 3)
+            // string, [3] the view model that sent it. Replies reach every open window, so only
+            // the sender handles its own and then stops listening.
+            if (param.Count() < 4 || param[3] != this)
             {
                 return;
             }
+            EventMgr.RemoveListener(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._ID, CallBackGetRegionalInvasionSnapImg);
 
             IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4 dataModel = param[0] as IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4;
             MsgMoveModel curRow = param[1] as MsgMoveModel;
@@ -747,9 +751,11 @@ namespace CyveNo.VM
                 return;
             }
             
+            // Closing this window removed its listener, so it is added again for the reply.
+            EventMgr.AddListener(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._ID, CallBackGetRegionalInvasionSnapImg);
             Dictionary<string, string> Params = new Dictionary<string, string>();
             Params.Add("id", cur.msgId);
-            HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._ID, IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._URL, Params, new object[] { cur, sortArrStr });
+            HttpMgr.SendPost(IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._ID, IModelDataHandle.NetData.CloudEyes.AlertInfo.S_GetSnapImgV4._URL, Params, new object[] { cur, sortArrStr, this });
         }
 
         #endregion
