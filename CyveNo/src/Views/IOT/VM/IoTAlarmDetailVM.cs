@@ -1247,11 +1247,7 @@ namespace CyveNo.Views.IOT.VM
         void QueryVideo()
         {
             SetPlayUI(2);
-            Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add("id", detailModel.msgId);
-            dic.Add("alertType", detailModel.MsgType.ToString());
-            // The view model itself is passed along with the request as its context.
-            HttpMgr.SendPost(S_GetAlertInfoDetailV3._ID, S_GetAlertInfoDetailV3._URL, dic, this);
+            LoadData();
         }
 
         /// <summary>
