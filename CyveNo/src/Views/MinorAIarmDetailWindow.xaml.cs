@@ -564,6 +564,11 @@ namespace CyveNo.Views
         /// </summary>
         private void Playback_Click(object sender, RoutedEventArgs e)
         {
+            // A window opened by msgId has no detailModel, so playback does nothing there.
+            if (detailModel == null)
+            {
+                return;
+            }
             AlarmMessageMgr.GotoPlayBack(detailModel, detailModel.MsgTypeName, msgMoveModelList);
             Close();
         }
