@@ -63,7 +63,7 @@ namespace TELNERIO.VLC
 
         private static string[] arguments;
 
-        private static LibVlcInstance _vlc;
+        private LibVlcInstance _vlc;
         private LibVlcPlayer _player;
         private LibVlcMedia _media;
         private IntPtr _vlchandle;
@@ -193,8 +193,9 @@ namespace TELNERIO.VLC
                     _vlcPlayerDict.Add(id, this);
                 }
 
-                // The LibVLC instance is process-wide. Only the first call's arguments take
-                // effect, and later calls return immediately.
+                // Each player has its own LibVLC instance, because libVLC routes log lines per
+                // instance. Only the first call's arguments take effect, and later calls return
+                // immediately.
                 CreateUniqueVlcInstance(arg);
 
                 eventPara.id = id;
@@ -206,9 +207,8 @@ namespace TELNERIO.VLC
                 Task.Run(() =>
                 {
                     LogHelper.WriteLog("[" + DeviceCode + "]:" + "libvlc_log_set：" + "ThreadId:" + Thread.CurrentThread.ManagedThreadId.ToString() + "processid" + Process.GetCurrentProcess().Id.ToString());
-                    // Log routing is set on the shared instance. Each later call replaces the
-                    // previous player's user data, so instance-wide log lines carry the id of the
-                    // most recent caller.
+                    // Log routing is set on this player's own instance, so its log lines carry
+                    // this player's id.
                     SafeNativeMethods.libvlc_log_set(_vlc.pointer, LogCallbackHandle, eventParaPtr);
                 });
 
@@ -1579,8 +1579,7 @@ namespace TELNERIO.VLC
         {
             lock (_vlcLock)
             {
-                // Under the lock, only the first caller creates the instance. Concurrent players
-                // share it.
+                // Only the player's first call creates its instance.
                 if (_vlc != null) return;
                 LogHelper.WriteLog("[" + deviceCode + "]--CreateUniqueVlcInstance::");
                 arguments = args;

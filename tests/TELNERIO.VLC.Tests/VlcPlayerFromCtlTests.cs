@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using DrareTra.Enums;
 using DrareTra.Utilities;
 using TELNERIO.VLCPlayerForm;
@@ -187,6 +188,43 @@ namespace TELNERIO.VLC.Tests
             Assert.Null(engine.release());
             VLCPlayerV1._vlcPlayerDict.Remove(9001);
             VLCActions.PlayerTimeHandler = timeHandler;
+        }
+
+        [Fact]
+        public void VLCPlayer_OfTwo_TheOneThatFailsToOpenReportsIt()
+        {
+            using (var form = new Form())
+            {
+                form.Show();
+                var failing = new VLCPlayer();
+                var other = new VLCPlayer();
+                var failingStates = new ConcurrentQueue<PlayerStateTypeEnum>();
+                var otherStates = new ConcurrentQueue<PlayerStateTypeEnum>();
+                failing.PlayerStateChanged += failingStates.Enqueue;
+                other.PlayerStateChanged += otherStates.Enqueue;
+                // createPlayer sets a player's log routing on a worker task.
+                failing.CreatePlayer(form.Handle, new[] { "--no-osd" }, 9101);
+                Thread.Sleep(500);
+                other.CreatePlayer(form.Handle, new[] { "--no-osd" }, 9102);
+                Thread.Sleep(500);
+                try
+                {
+                    failing.PlayUrl(new Uri(Path.Combine(_fixture.Dir, "missing.mp4")).AbsoluteUri);
+
+                    // libVLC logs "VLC is unable to open the MRL" for the failing player's stream.
+                    Assert.True(PlayerFixture.WaitFor(() => failingStates.Contains(PlayerStateTypeEnum.openUrlError)));
+                    Assert.DoesNotContain(PlayerStateTypeEnum.openUrlError, otherStates);
+                }
+                finally
+                {
+                    // libVLC's error event is handled after a 600 ms wait (EventCallback).
+                    Thread.Sleep(1000);
+                    failing.Release(null);
+                    other.Release(null);
+                    VLCPlayer._vlcPlayerDict.Remove(9101);
+                    VLCPlayer._vlcPlayerDict.Remove(9102);
+                }
+            }
         }
 
         [Fact]
