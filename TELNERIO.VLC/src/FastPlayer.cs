@@ -709,7 +709,10 @@ namespace TELNERIO.VLC
         /// <returns></returns>
         public bool fastForward(long time)
         {
-            if (isOpen)
+            // Only cloud playback steps. The SD card stream is sought by a date (setVideoTime with
+            // a string), and its position counts from the start of a recording this player does
+            // not know, so an SD card step returns false.
+            if (isOpen && PlayType.Cloud == currentPlayType)
             {
                 var currtime = long.Parse(Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)).ToString());
                 // Target is current plus time, for example 10000 + 5000 = 15000 ms. It is not
@@ -729,7 +732,8 @@ namespace TELNERIO.VLC
         /// <returns></returns>
         public bool fastBackward(long time)
         {
-            if (isOpen)
+            // Cloud playback only, as in fastForward.
+            if (isOpen && PlayType.Cloud == currentPlayType)
             {
                 var currtime = long.Parse(Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)).ToString());
                 // The same sum as fastForward. A negative time moves back, for example 10000 +
