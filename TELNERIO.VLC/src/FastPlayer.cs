@@ -257,12 +257,11 @@ namespace TELNERIO.VLC
         /// <param name="e"></param>
         public void getCurrnetTime(object source, System.Timers.ElapsedEventArgs e)
         {
-            if (IsPlaying())
+            if (IsPlaying() && Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)) is long positionMs)
             {
                 // Position is in milliseconds and is reported as whole seconds, for example 12345
                 // ms becomes 12. This runs on a thread-pool thread because the timer has no
                 // synchronizing object.
-                long positionMs = long.Parse(Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)).ToString());
                 VLCActions.SecondPositionChanged(-1, positionMs / 1000);
             }
         }
@@ -521,7 +520,7 @@ namespace TELNERIO.VLC
 
         public bool IsPlaying()
         {
-            return isOpen ? bool.Parse(Act(nameof(UnionVideoPlayerNode.isPlaying), nameof(KJuniSDCard.isPlaying)).ToString()) : false;
+            return isOpen ? Convert.ToBoolean(Act(nameof(UnionVideoPlayerNode.isPlaying), nameof(KJuniSDCard.isPlaying))) : false;
         }
         /// <summary>
         /// 播放器停止播放，包括界面都重置
@@ -628,8 +627,7 @@ namespace TELNERIO.VLC
             {
                 // 1 mutes with volume 0. Any other value restores volumnSize, which is 0 until
                 // setVideoVolume has succeeded once.
-                Act(nameof(UnionVideoPlayerNode.setPlaybackVolume), nameof(KJuniSDCard.setVolume), types: new Type[] { typeof(float) }, args: new object[] { status == 1 ? (float)0 : volumnSize });
-                return true;
+                return Act(nameof(UnionVideoPlayerNode.setPlaybackVolume), nameof(KJuniSDCard.setVolume), types: new Type[] { typeof(float) }, args: new object[] { status == 1 ? (float)0 : volumnSize }) != null;
             }
             return false;
         }
@@ -653,9 +651,9 @@ namespace TELNERIO.VLC
         /// <returns>当前视频时间</returns>
         public long getVideoTime()
         {
-            if (isOpen)
+            if (isOpen && Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)) is long videoTime)
             {
-                return long.Parse(Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)).ToString());
+                return videoTime;
             }
             return -1;//获取失败返回-1
         }
@@ -712,9 +710,8 @@ namespace TELNERIO.VLC
             // Only cloud playback steps. The SD card stream is sought by a date (setVideoTime with
             // a string), and its position counts from the start of a recording this player does
             // not know, so an SD card step returns false.
-            if (isOpen && PlayType.Cloud == currentPlayType)
+            if (isOpen && PlayType.Cloud == currentPlayType && Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)) is long currtime)
             {
-                var currtime = long.Parse(Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)).ToString());
                 // Target is current plus time, for example 10000 + 5000 = 15000 ms. It is not
                 // clamped to the duration.
                 cloudPlayer.seekTo(currtime + time);//seek是跳转完成的消息，看下快速播放器那里处理的逻辑
@@ -733,9 +730,8 @@ namespace TELNERIO.VLC
         public bool fastBackward(long time)
         {
             // Cloud playback only, as in fastForward.
-            if (isOpen && PlayType.Cloud == currentPlayType)
+            if (isOpen && PlayType.Cloud == currentPlayType && Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)) is long currtime)
             {
-                var currtime = long.Parse(Act(nameof(UnionVideoPlayerNode.getCurrentPosition), nameof(KJuniSDCard.getCurrentPosition)).ToString());
                 // The same sum as fastForward. A negative time moves back, for example 10000 +
                 // (-5000) = 5000 ms.
                 cloudPlayer.seekTo(currtime + time);//seek是跳转完成的消息，看下快速播放器那里处理的逻辑
@@ -766,9 +762,9 @@ namespace TELNERIO.VLC
         /// <returns></returns>
         public bool setVideoVolume(int volumn)
         {
-            if (isOpen)
+            // Both players take the volume as a float.
+            if (isOpen && Act(nameof(UnionVideoPlayerNode.setPlaybackVolume), nameof(KJuniSDCard.setVolume), types: new Type[] { typeof(float) }, args: new object[] { (float)volumn }) != null)
             {
-                Act(nameof(UnionVideoPlayerNode.setPlaybackVolume), nameof(KJuniSDCard.setVolume), types: new Type[] { typeof(int) }, args: new object[] { volumn });
                 LogHelper.WriteLog($"设置音量为{volumn}", LogType.INFO);
                 // Cached for getVideoVolume and for restoring volume after mute.
                 volumnSize = volumn;
@@ -791,8 +787,7 @@ namespace TELNERIO.VLC
                     Directory.CreateDirectory(path);
                 }
                 // The name is used as given. Unlike recording, no extension is added here.
-                Act(nameof(UnionVideoPlayerNode.takeSnapshot), nameof(KJuniSDCard.takesnapshot), types: new Type[] { typeof(string) }, args: new object[] { $@"{path}\{name}" });
-                return true;
+                return Act(nameof(UnionVideoPlayerNode.takeSnapshot), nameof(KJuniSDCard.takesnapshot), types: new Type[] { typeof(string) }, args: new object[] { $@"{path}\{name}" }) != null;
             }
 
             return false;
@@ -805,9 +800,8 @@ namespace TELNERIO.VLC
         /// <returns></returns>
         public bool videoSetSize(int w, int h)//已添加
         {
-            if (isOpen)
+            if (isOpen && Act(nameof(UnionVideoPlayerNode.setWindowSize), nameof(KJuniSDCard.setWindowSize), types: new Type[] { typeof(int), typeof(int) }, args: new object[] { w, h }) != null)
             {
-                Act(nameof(UnionVideoPlayerNode.setWindowSize), nameof(KJuniSDCard.setWindowSize), types: new Type[] { typeof(int), typeof(int) }, args: new object[] { w, h });
                 LogHelper.WriteLog($"设置视频宽{w}和高{h}", LogType.INFO);
                 return true;
             }
@@ -834,11 +828,10 @@ namespace TELNERIO.VLC
         bool isEachFrame = false;
         public bool videoNextFrame()//已修改
         {
-            if (isOpen)
+            if (isOpen && Act(nameof(UnionVideoPlayerNode.stepPlay), nameof(KJuniSDCard.stepPlay)) != null)
             {
-                Act(nameof(UnionVideoPlayerNode.stepPlay), nameof(KJuniSDCard.stepPlay));
                 //获取播放状态，如果播放完成，就显示按钮
-                int state = int.Parse(Act(nameof(UnionVideoPlayerNode.getState), nameof(KJuniSDCard.getPlayerState)).ToString());
+                var state = Act(nameof(UnionVideoPlayerNode.getState), nameof(KJuniSDCard.getPlayerState));
                 LogHelper.WriteLog($"播放下一帧时，当前播放器状态{state}", LogType.INFO);
                 // Marks frame-step mode so the next Pause call resumes instead of pausing. The
                 // state read above is only logged.
@@ -868,14 +861,20 @@ namespace TELNERIO.VLC
                 // name start and then stop.
                 if (string.IsNullOrWhiteSpace(recordPath) || !recordPath.Equals(filename))
                 {
-                    Act(nameof(UnionVideoPlayerNode.startRecord), nameof(KJuniSDCard.startRecord), types: new Type[] { typeof(string) }, args: new object[] { filename });
+                    if (Act(nameof(UnionVideoPlayerNode.startRecord), nameof(KJuniSDCard.startRecord), types: new Type[] { typeof(string) }, args: new object[] { filename }) == null)
+                    {
+                        return false;
+                    }
                     recordPath = filename;
                     Console.WriteLine($"FastPlayer开始录像");
                     LogHelper.WriteLog($"FastPlayer开始录像", LogType.INFO);
                 }
                 else
                 {
-                    Act(nameof(UnionVideoPlayerNode.stopRecord), nameof(KJuniSDCard.stopRecord));
+                    if (Act(nameof(UnionVideoPlayerNode.stopRecord), nameof(KJuniSDCard.stopRecord)) == null)
+                    {
+                        return false;
+                    }
                     recordPath = null;
                     Console.WriteLine($"FastPlayer结束录像");
                     LogHelper.WriteLog($"FastPlayer结束录像", LogType.INFO);
@@ -891,9 +890,8 @@ namespace TELNERIO.VLC
         /// <returns></returns>
         public bool mediaPlayerSetRate(float rate)
         {
-            if (isOpen)
+            if (isOpen && Act(nameof(UnionVideoPlayerNode.setSpeed), nameof(KJuniSDCard.setSpeed), types: new Type[] { typeof(float) }, args: new object[] { rate }) != null)
             {
-                Act(nameof(UnionVideoPlayerNode.setSpeed), nameof(KJuniSDCard.setSpeed), types: new Type[] { typeof(float) }, args: new object[] { rate });
                 LogHelper.WriteLog($"该播放器以{rate}倍速播放", LogType.INFO);
                 return true;
             }
@@ -987,6 +985,10 @@ namespace TELNERIO.VLC
         //KJUNI_DEMUXER 多路解复用器
         #endregion
         #region 内部函数
+        /// <summary>
+        /// Calls the method on the player of the current play type. A void method gives true, and
+        /// null comes back only when the call failed (no player, no such method, or it threw).
+        /// </summary>
         private object Act(string cloudMethod, string sdCardMethod, Type[] types = null, object[] args = null)
         {
             try
@@ -998,7 +1000,7 @@ namespace TELNERIO.VLC
                         throw new Exception("云存播放实例尚未创建！");
                     }
                     Type t = typeof(UnionVideoPlayerNode);
-                    return t.GetMethod(cloudMethod, types == null ? new Type[0] : types).Invoke(cloudPlayer, args == null ? new object[0] : args);
+                    return t.GetMethod(cloudMethod, types == null ? new Type[0] : types).Invoke(cloudPlayer, args == null ? new object[0] : args) ?? true;
                 }
                 else if (PlayType.SDCard == currentPlayType)
                 {
@@ -1007,7 +1009,7 @@ namespace TELNERIO.VLC
                         throw new Exception("sd卡播放实例尚未创建！");
                     }
                     Type t = typeof(KJuniSDCard);
-                    return t.GetMethod(sdCardMethod, types == null ? new Type[0] : types).Invoke(sdCardPlayerer, args == null ? new object[0] : args);
+                    return t.GetMethod(sdCardMethod, types == null ? new Type[0] : types).Invoke(sdCardPlayerer, args == null ? new object[0] : args) ?? true;
                 }
                 else
                 {
