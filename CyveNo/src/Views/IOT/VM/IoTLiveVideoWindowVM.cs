@@ -469,7 +469,6 @@ namespace CyveNo.Views.IOT.VM
         CyveNo.Styles.Controls.FastPlayerCtrl.FastPlayerCtrl<BlankLayer> m_fastPlayerCtrl;
 
         CameraItemVM cameraItem = new CameraItemVM();
-        MsgMoveModel detailModel = new MsgMoveModel();
         public IoTLiveVideoWindowVM(object obj, IoTLiveVideoWindow videoWindow)
         {
             if (obj is MsgMoveModel)
