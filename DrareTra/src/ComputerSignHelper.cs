@@ -722,11 +722,12 @@ namespace DrareTra
                 var lastProcess = Process.GetProcessesByName(process);
                 if (lastProcess.Count() > 0)
                 {
-                    // startTime is zero, so this is the process's total CPU seconds divided by the
-                    // core count. For example, 8000 ms on 4 cores gives 2.0. Only the first
-                    // process with the name is read.
-                    double cup_use = ((lastProcess[0].TotalProcessorTime - startTime).TotalMilliseconds / cpuCovertMsForTotalMs / Environment.ProcessorCount);
+                    // The CPU time the process uses during a wait of cpuCovertMsForTotalMs, as a
+                    // share of that wait and of the core count. For example, 2000 ms in 1000 ms on
+                    // 4 cores gives 0.5. Only the first process with the name is read.
                     startTime = lastProcess[0].TotalProcessorTime;
+                    System.Threading.Thread.Sleep(cpuCovertMsForTotalMs);
+                    double cup_use = ((lastProcess[0].TotalProcessorTime - startTime).TotalMilliseconds / cpuCovertMsForTotalMs / Environment.ProcessorCount);
                     usingCpu = cup_use;
                 }
                 else

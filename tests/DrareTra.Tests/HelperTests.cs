@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography;
 using System.Threading;
@@ -79,6 +80,30 @@ namespace DrareTra.Tests
             // GetFromat gives the current time in the invariant general pattern.
             DateTime _now = DateTime.ParseExact(DateTimeHelper.GetFromat(), "G", System.Globalization.DateTimeFormatInfo.InvariantInfo);
             Assert.InRange(_now, DateTime.Now.AddMinutes(-1), DateTime.Now);
+        }
+
+        [Fact]
+        public void ComputerSignHelper_GetUsingProcess_ReadsTheClientsCurrentCpuRate()
+        {
+            // A busy process under the client's name: its CPU time so far must not count while it is stopped.
+            string _client = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "CyveNo");
+            Directory.CreateDirectory(Path.GetDirectoryName(_client));
+            Process.Start("cp", "/usr/bin/yes \"" + _client + "\"").WaitForExit();
+            // Started by a shell in the background: Mono would name its own child by what it started ("sh").
+            Process _shell = Process.Start(new ProcessStartInfo("sh", "-c \"'" + _client + "' > /dev/null & echo $!\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            string _busy = _shell.StandardOutput.ReadLine();
+            try
+            {
+                Thread.Sleep(1500);
+                Process.Start("kill", "-STOP " + _busy).WaitForExit();
+                Assert.Equal(0, ComputerSignHelper.GetUsingProcess());
+                Process.Start("kill", "-CONT " + _busy).WaitForExit();
+                Assert.InRange(ComputerSignHelper.GetUsingProcess(), 0.01, 1);
+            }
+            finally
+            {
+                Process.Start("kill", "-KILL " + _busy).WaitForExit();
+            }
         }
     }
 }
