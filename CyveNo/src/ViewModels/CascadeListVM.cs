@@ -495,7 +495,8 @@ namespace CyveNo.ViewModels
                 {
                     string deviceCode = pArgs.ToString();
                     var item = CameraItemCusDeviceTree.GetCurrentCameraItem(deviceCode);
-                    item.Children.RemoveLoadingItem();
+                    if (item != null)
+                        item.Children.RemoveLoadingItem();
                 });
 
                 this.m_watingDeviceData = false;
