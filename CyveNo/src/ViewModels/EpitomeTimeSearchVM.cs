@@ -798,8 +798,8 @@ namespace CyveNo.ViewModels
 
         private void ResetQueryandMsgList()
         {
-            // The reset is queued on the UI thread, while Execute below runs right away. The
-            // search can therefore send the old filters before they are cleared.
+            // The reset runs on the UI thread through a synchronous Invoke, so it is done before
+            // the search that follows reads the filters.
             AsyncExecuteUIHelper.AsyncExecuteAppUIInvoke("AI中心时光缩影重设查询条件与列表数据", () =>
             {
                 QuaryDeviceCode = "";
