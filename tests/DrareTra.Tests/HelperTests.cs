@@ -103,6 +103,7 @@ namespace DrareTra.Tests
             finally
             {
                 Process.Start("kill", "-KILL " + _busy).WaitForExit();
+                Directory.Delete(Path.GetDirectoryName(_client), true);
             }
         }
     }
