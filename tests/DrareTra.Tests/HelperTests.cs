@@ -16,11 +16,20 @@ namespace DrareTra.Tests
             string _marker = "entry-" + Guid.NewGuid();
             LogHelper.WriteLog(_marker, LogType.Error);
             string _file = LogHelper.GetEnvironmentPath() + "\\logs\\" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
-            for (int i = 0; i < 100 && !(File.Exists(_file) && File.ReadAllText(_file).Contains(_marker)); i++)
+            for (int i = 0; i < 100 && !(File.Exists(_file) && ReadShared(_file).Contains(_marker)); i++)
             {
                 Thread.Sleep(100);
             }
-            Assert.Contains("Error\t: " + _marker, File.ReadAllText(_file));
+            Assert.Contains("Error\t: " + _marker, ReadShared(_file));
+        }
+
+        // Read as the log's own writer shares the file, so a read never makes a pending write fail.
+        private static string ReadShared(string pPath)
+        {
+            using (var _reader = new StreamReader(new FileStream(pPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                return _reader.ReadToEnd();
+            }
         }
 
         [Fact]
